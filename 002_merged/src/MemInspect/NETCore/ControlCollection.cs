@@ -1,0 +1,17 @@
+namespace MemInspect.NETCore
+{
+    internal sealed class ControlCollection : ActivityList
+    {
+        public string lockCollection;
+        public ControlCollection(ComponentStream header)
+        {
+            // Holds one string read by fqu.
+            this.lockCollection = header.fqu();
+        }
+        public override string ToString()
+        {
+            // Returns the stored string as is, with no formatting.
+            return this.lockCollection;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Networksniff.Export
+{
+	public sealed class FormSerializer
+	{
+		public string variableHandle;
+		public string uriList;
+		public string versionInstance;
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using AppKit;
+using CoreGraphics;
+using System.Collections.Generic;
+using Foundation;
+
+internal sealed class ResourceInvoker : NSTableViewDataSource
+{
+    public Dictionary<string, Comparison<DirectoryProvider>> variableHandle = new Dictionary<string, Comparison<DirectoryProvider>>();
+
+    public List<DirectoryProvider> dcx = new List<DirectoryProvider>();
+
+    public override nint GetRowCount(NSTableView tableView)
+    {
+        return dcx.Count;
+    }
+
+    public override void SortDescriptorsChanged(NSTableView tableView, NSSortDescriptor[] oldDescriptors)
+    {
+        // Only the first descriptor counts; an empty descriptor list throws here.
+        NSSortDescriptor descriptor = tableView.SortDescriptors[0];
+        // The sign multiplies the comparer's result, so each comparer must already order rows the
+        // way the code treats as ascending. A column key absent from variableHandle throws.
+        dcx.Sort((DirectoryProvider a, DirectoryProvider b) => (descriptor.Ascending ? 1 : (-1)) * this.variableHandle[descriptor.Key](a, b));
+        // Rows are read by index, so the table must reload after the list is reordered.
+        tableView.ReloadData();
+    }
+}

@@ -1,0 +1,14 @@
+using Mono.Options;
+
+namespace XamarinComponentManager
+{
+	sealed class ActivatorProvider : ActivatorSite
+	{
+		public ActivatorProvider(ConnectionStream progress, FunctionDesigner logs, bool openlog) : base(progress, logs, openlog ,MemoryDesigner.PublishResource(16121))
+		{
+		}
+
+		public override string ViewMenu { get { return MemoryDesigner.PublishResource(16121); } }
+		public override string DisposeFile => MemoryDesigner.PublishResource(132738);
+	}
+}

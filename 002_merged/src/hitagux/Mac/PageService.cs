@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using Foundation;
+using AppKit;
+using System.IO;
+using ObjCRuntime;
+using System.Net.Http;
+using Newtonsoft.Json;
+#if MAC
+#endif
+
+namespace hitagux.Mac
+{
+	/// <summary>
+	/// Moves the selected files into a chosen destination folder.
+	/// </summary>
+	sealed class PageService : QueueEditor
+	{
+		readonly TreeNodeSerializer urlInitialized;
+		readonly Lazy<string[]> userDataHandle;
+		NSUrl childOutput;
+
+		public PageService (TreeNodeSerializer treeNodeSerializer)
+		{
+			this.urlInitialized = treeNodeSerializer;
+			this.userDataHandle = new Lazy<string[]>(() =>
+			{
+					return this.urlInitialized.childOutput().ToArray();
+			});
+		}
+
+		/// <summary>
+		/// Get all selected filenames and save them.
+		/// </summary>
+		public void QuoteBookmark ()
+		{
+			if (childOutput == null)
+				return;
+			
+			urlInitialized.idHandle(() =>
+			{
+				UncheckEditor();
+			});
+		}
+
+		public string[] DeleteBitmap (NSUrl fileUrl)
+		{
+			this.childOutput = fileUrl;
+			return userDataHandle.Value;
+		}
+
+		void UncheckEditor ()
+		{
+			foreach (string path in userDataHandle.Value)
+			{
+				try
+				{
+					string destination = childOutput.Append (path, false).Path;
+					DirectoryInfo destinationDirectory
+					   = Directory.CreateDirectory (Path.GetDirectoryName (destination));
+					File.Move (urlInitialized.managerAvailable (path), destination);
+				}
+				catch
+				{
+
+				}
+			}
+
+			urlInitialized.outputEnabled ();
+		}
+	}
+}

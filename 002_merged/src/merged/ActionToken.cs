@@ -1,0 +1,160 @@
+namespace merged
+{
+	/// <summary>
+	/// Wires a view's events to the dock panel handlers and sets its panel and purchase prompt
+	/// state.
+	/// </summary>
+	public sealed class ActionToken
+	{
+		public DialogHelper urlInitialized = new DialogHelper();
+
+		public DirectoryStream userDataHandle = new DirectoryStream();
+		public ActivityAttribute childOutput = new ActivityAttribute();
+
+		public FunctionProvider idHandle = new FunctionProvider();
+		public MenuDesigner outputEnabled = new MenuDesigner();
+
+		public PackageResolver managerAvailable;
+
+		private TemplateSerializer rootAddress;
+
+		public ActionToken()
+		{
+		}
+
+		public void LoadActivity(TemplateSerializer thumbView, FormLoader formView)
+		{
+			// Stored first because NavigateDisk, subscribed below, writes through rootAddress.
+			rootAddress = thumbView;
+			rootAddress.ToggleVector = DockingPaneSettings.userDataHandle.platform.DisposePackage;
+
+			formView.activeLog += NavigateDisk;
+
+			thumbView.childOutput += DockingPaneSettings.idToken.JoinCommand;
+			thumbView.idHandle += DockingPaneSettings.dataList.QuoteBookmark;
+			thumbView.userDataLength += UncheckQueue;
+			thumbView.outputEnabled += TestBuilder;
+			thumbView.managerAvailable += formView.idToken.DisposeOutline;
+			thumbView.rootAddress += DockingPaneSettings.parentReason.TestBuilder;
+
+			thumbView.parentReason += () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.urlInitialized);
+
+			thumbView.queryHandle += () =>
+			{
+				MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25351), "", -1);
+				CommandDesigner.childOutput.propStoreDisposed.CheckConnection();
+			};
+
+			thumbView.idToken += () =>
+			{
+				MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
+				DockingPaneSettings.rootAddress.idHandle.UpdateMethod();
+			};
+
+			urlInitialized.UpdateLine(thumbView.expertMode);
+			userDataHandle.UpdateLine(thumbView.FormatNode);
+			childOutput.UpdateLine(thumbView, thumbView.ListIcon, thumbView.deviceTextView);
+			outputEnabled.DisposePackage(thumbView.backupPermissionsView, childOutput);
+			managerAvailable = new PackageResolver(new BuilderAttribute[] { CommandDesigner.urlInitialized, CommandDesigner.userDataHandle, CommandDesigner.idHandle, CommandDesigner.childOutput, CommandDesigner.managerAvailable });
+			managerAvailable.urlInitialized += (browse) => thumbView.CloneAssistant = browse;
+			// The same five entries in the same order as the resolver above.
+			idHandle.UncheckQueue(thumbView.backupMenu, new BuilderAttribute[] { CommandDesigner.urlInitialized, CommandDesigner.userDataHandle, CommandDesigner.idHandle, CommandDesigner.childOutput, CommandDesigner.managerAvailable });
+
+			thumbView.SplitStore = DeviceStack.urlInitialized;
+
+			thumbView.PrintAssembly(DisposePackage, ConditionEventArgs.userDataHandle);
+		}
+
+		void UncheckQueue()
+		{
+			string value = MenuQueue.DisableDomain(MenuQueue.ShowEditor());
+			// A null ListForm replaces the formatted count with fixed text.
+			if (MenuQueue.ListForm() == null)
+				value = MemoryDesigner.PublishResource(25062);
+
+			ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(25087) + MenuQueue.parentReason + MemoryDesigner.PublishResource(25166) + value);
+
+			MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
+		}
+
+		string UpdateMethod()
+		{
+			MenuSerializer label;
+
+			// Any exception while reading this chain yields the fallback text instead of
+			// propagating.
+			try
+			{
+				label = rootAddress.backupMenu.LoadActivity.ItemIcon;
+			}
+			catch
+			{
+				return MemoryDesigner.PublishResource(25263);
+			}
+
+			if ((label == MenuSerializer.idHandle) || (label == MenuSerializer.parentReason) || (label == MenuSerializer.queryHandle))
+				return MemoryDesigner.PublishResource(7444);
+
+			if ((label == MenuSerializer.userDataHandle) || (label == MenuSerializer.childOutput))
+				return MemoryDesigner.PublishResource(12672);
+
+			return MemoryDesigner.PublishResource(25282);
+		}
+
+		void TestBuilder() 
+		{
+			ControlDictionary.QuoteBookmark(MenuQueue.outputEnabled);
+		}
+		void DisposePackage()
+		{
+			DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(FreeBitmap);
+		}
+
+		void NavigateDisk(string timeout, int misses, bool reloading)
+		{
+			DockingPaneSettings.previousFont.UncheckEditor(MenuQueue.CopyForm());
+
+			string parameters = "";
+			string role = MemoryDesigner.PublishResource(25317);
+			// Default role text with empty parameters unless there is more than one miss or a
+			// reload. Then the caller's timeout text becomes the role and the count is formatted
+			// in, e.g. misses 3.
+			if (misses > 1 || reloading)
+			{
+				role = timeout;
+				parameters = string.Format(MemoryDesigner.PublishResource(25342), MenuQueue.DisableDomain(misses));
+			}
+
+			rootAddress.SaveDisk = parameters;
+			rootAddress.ResolveImage = role;
+
+			// True whenever misses is 0 or 1, whatever ClearStore returns; for example, misses 2
+			// gives false.
+			rootAddress.showPurchase = (MenuQueue.ClearStore() && misses <= 1) || (misses <= 1);
+		}
+
+		void FreeDevice()
+		{
+			CommandDesigner.managerAvailable.CloseConfig = true;
+			CommandDesigner.urlInitialized.CloseConfig = true;
+			CommandDesigner.idHandle.CloseConfig = DockingPaneSettings.userDataHandle.platform.JoinSelection;
+
+			// Enabled only when count is at least 1 and the flag is set.
+			ResourceDesigner<string, int, bool> handler = (text, count, enabled) => CommandDesigner.userDataHandle.CloseConfig = count >= 1 && enabled;
+			MenuQueue.userDataHandle.activeLog += handler;
+			// Runs once now so the state matches current values before the first activeLog event.
+			handler("", MenuQueue.ShowEditor(), MenuQueue.ClearStore());
+		}
+
+		void FreeBitmap()
+		{
+			// A null result becomes an empty string, so the role text set by NavigateDisk is never
+			// null.
+			string control = MenuQueue.FreeControl() ?? "";
+
+			NavigateDisk(control, MenuQueue.ShowEditor(), MenuQueue.ClearStore());
+
+			FreeDevice();
+		}
+	}
+}

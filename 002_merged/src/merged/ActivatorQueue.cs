@@ -1,0 +1,16 @@
+using System;
+
+namespace merged
+{
+    /// <summary>
+    /// SQLite access comes as delegates keyed by a path string.
+    /// </summary>
+    public interface ActivatorQueue
+    {
+        BuilderStream clipboard { get; }
+        WindowQueue messageView { get; }
+        PageEditor platform { get; }
+        Func<string, System.Data.IDbConnection> openSqliteDatabase { get; }
+        Action<string> createSqliteDatabase { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using AppKit;
+namespace merged
+{
+	/// <summary>
+	/// Numbered from 0; the default value equals lockCollection.
+	/// </summary>
+	public enum ActivatorToken
+	{
+		lockCollection,
+		userDataList
+	}
+}

@@ -1,0 +1,10 @@
+namespace merged
+{
+    /// <summary>
+    /// Numbered from 0; the default value equals lockCollection.
+    /// </summary>
+    public enum AspectCollection
+    {
+        lockCollection, userDataList
+    }
+}

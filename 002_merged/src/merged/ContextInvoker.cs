@@ -1,0 +1,14 @@
+namespace merged
+{
+	/// <summary>
+	/// Five members numbered 0 to 4 in declaration order.
+	/// </summary>
+	public enum ContextInvoker
+	{
+		lockCollection,
+		userDataList,
+		cancelHandle,
+		activeColor,
+		previousMessage
+	}
+}

@@ -1,0 +1,13 @@
+using AppKit;
+using CoreGraphics;
+
+namespace merged
+{
+    public static class ContextStream
+    {
+        /// <summary>
+        /// Public static field; any assignment is seen by every reader.
+        /// </summary>
+        public static MenuItemLayout lockCollection;
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+
+namespace merged
+{
+	public sealed class ControlTable
+	{
+		private SolutionStack urlInitialized;
+
+		private Action userDataHandle;
+
+		private Action childOutput;
+
+		public ControlTable ()
+		{
+		}
+
+		/// <summary>
+		/// Call this before DeleteBitmap. It points the stack's action at DeleteBitmap and stores
+		/// the callbacks that AddDomain uses.
+		/// </summary>
+		public void QuoteBookmark ( SolutionStack stack, Action onSuccess, Action onFailure )
+		{
+			urlInitialized = stack;
+			urlInitialized.action = DeleteBitmap;
+			userDataHandle = onSuccess;
+			childOutput = onFailure;
+		}
+
+		/// <summary>
+		/// Any command value not listed here does nothing.
+		/// </summary>
+		public void DeleteBitmap ( DeploymentCollection command )
+		{
+			switch (command) {
+			case DeploymentCollection.urlInitialized:
+				AddDomain ();
+					break;
+			case DeploymentCollection.userDataHandle:
+				UncheckEditor ();
+					break;
+			case DeploymentCollection.childOutput:
+				DockingPaneSettings.dataList.QuoteBookmark ();
+					break;
+			}
+		}
+
+		private void AddDomain ()
+		{
+			// ClearStore runs only if ResolveContext is false. If both are false, only onFailure
+			// runs.
+			if (((MenuQueue.ResolveContext () || MenuQueue.ClearStore ())))
+			{
+				MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource (22417), MemoryDesigner.PublishResource (22428), "", -1);
+				userDataHandle ();
+			}
+			else
+			{
+				childOutput ();
+			}
+		}
+
+		private void UncheckEditor ()
+		{
+			ControlDictionary.QuoteBookmark (MenuQueue.urlPurchase.DeleteBitmap (MemoryDesigner.PublishResource(22443) + MenuQueue.TestDockingPane()));
+			MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
+		}
+
+		public void LoadActivity ( ToolboxStack item )
+		{
+			urlInitialized.DisposeOutline (item);
+		}
+	}
+}

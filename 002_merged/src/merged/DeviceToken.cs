@@ -1,0 +1,385 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System.Linq;
+using System.Diagnostics;
+using Foundation;
+using AppKit;
+using CoreGraphics;
+
+namespace merged
+{
+	/// <summary>
+	/// Holds the application-wide controllers and views as static fields. They are shared by the
+	/// startup wiring below and by DirectoryList.
+	/// </summary>
+	public static class DeviceToken
+	{
+		public static readonly int lockCollection = 4;
+		
+		
+		public static DirectoryList ala = new DirectoryList();
+		
+		public static ToolboxEditor alc = new ToolboxEditor();
+		
+		public static FileService ald = new FileService();
+		
+		public static StreamEditor ale = new StreamEditor();
+		
+		public static AddinType alf = new AddinType();
+
+		public static PartitionSet alg = new PartitionSet();
+		
+		public static ImageTable alh = new ImageTable();
+
+		public static DeploymentSettings ali = new DeploymentSettings();
+		
+		public static BookmarkDesigner alj = new BookmarkDesigner();
+
+		public static string all = PartitionFactory.ToggleRegistry(23116);
+		
+		public static AddinLayout aku;
+
+		public static ActionDesigner akw;
+		
+		public static FunctionLayout akx;
+		
+		private static StubStream stubStream;
+		
+		private static StoreTable storeTable;
+		
+		public static OptionsLoader alb;
+		
+		private static NodeCollection nodeCollection;
+		
+		private static bool presentationCompleted = false;	
+		
+		
+		/// <summary>
+		/// An explicitly assigned value takes precedence. Until one is set, this falls back to the
+		/// platform object from Platform, cast to NodeCollection.
+		/// </summary>
+		public static NodeCollection Settings
+		{
+			get => nodeCollection ?? (NodeCollection)Platform;
+			set => nodeCollection = value;
+		}
+		
+		
+		public static MenuItemService Platform
+		{
+			// Returns null until ToggleRegistry has assigned aku.
+			get => aku?.get_platform();
+		}
+		
+		
+		/// <summary>
+		/// Returns true whenever the flag is present, even if no value follows it. For args [app,
+		/// flag], index becomes 2, which equals Count, so value is null but the result is still
+		/// true. Only the first occurrence of the flag is used.
+		/// </summary>
+		private static bool TryGetArgument(string name, out string value)
+		{
+			List<string> args = new List<string>(Environment.GetCommandLineArgs());
+			if (args.Contains(name))
+			{
+				int index = 0;
+				for (int i = 0; i < args.Count; i++)
+				{
+					if (args[i] == name)
+					{
+						index = i + 1;
+						break;
+					}
+				}
+				
+				value = index < args.Count ? args[index] : null;
+				return true;
+			}
+			
+			value = null;
+			return false;
+		}
+		
+		
+		public static bool PresentationCompleted
+		{
+			get { return presentationCompleted; }
+			private set { presentationCompleted = value; }
+		}
+		
+		
+		/// <summary>
+		/// Startup entry point. Error reporting is configured before createLayout runs, so
+		/// createLayout can receive BookmarkCollection.fna as its exception callback.
+		/// </summary>
+		public static void ToggleRegistry(ProjectInvoker invoker, ServerAttribute attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<ActivatorQueue> getActivatorQueue)
+		{
+			PluginHelper pluginHelper = new PluginHelper();
+			pluginHelper.dumpUrl = () => SolutionLoader.get_EditForm();
+			pluginHelper.errorUrl = () => SolutionLoader.get_SaveAction();
+			pluginHelper.userAgent = () => SolutionLoader.InsertProject();
+			pluginHelper.threadHandler = invoker;
+			pluginHelper.messageFallback = attribute;
+
+			ImageCollection.ToggleRegistry(pluginHelper, true);
+			
+			aku = createLayout(BookmarkCollection.fna);
+			
+			// Depends on aku having been assigned on the previous line, because get_platform is
+			// dereferenced immediately.
+			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.get_platform().get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => BookmarkCollection.ToggleRegistry(message, BookmarkCollection.ActivityDictionary.cancelHandle, (Exception)null)));
+			
+			// Everything in this block is deferred. It is handed to UpdateToolbar and does not run
+			// inline here.
+			Action presentation = () =>
+			{
+				SolutionLoader.ConnectionLayout connectionLayout = new SolutionLoader.ConnectionLayout()
+				{
+					lockCollection = PartitionFactory.ToggleRegistry(23143),
+					userDataList = PartitionFactory.ToggleRegistry(23166)
+				};
+				// Milliseconds since the process started. For example, a process that started 1.5
+				// s ago gives 1500.
+				connectionLayout.epp = (int) (DateTime.Now - Process.GetCurrentProcess().StartTime).TotalMilliseconds;
+
+				SolutionLoader.ToggleRegistry(connectionLayout);
+				
+				ImageCollection.ToggleRegistry(new TreeNodeAttribute()
+				{
+					emailSupport = PartitionFactory.ToggleRegistry(23189),
+					appLongName = DeviceToken.aku.get_platform().get_ToggleRegistry(),
+					appIcon = new ContextList(DeviceToken.aku.get_platform().get_resources().get_ToggleRegistry()),
+					injectedUI = getActivatorQueue()
+				});
+				
+				DeviceToken.alb = new OptionsLoader();
+				
+				AssistantToken token = DeviceToken.ToggleRegistry((NodeCollection)DeviceToken.aku.get_platform());
+				string b;
+				// Only the presence of this flag matters here; its value is ignored.
+				if (TryGetArgument(PartitionFactory.ToggleRegistry(23234), out b))
+				{
+					token.ere = true;
+				}
+				
+				// Must come after the flag check, because the choice depends on ere.
+				token.nextWrapper = token.ere ? PartitionFactory.ToggleRegistry(23312) : PartitionFactory.ToggleRegistry(23261);
+				token.era = Parameters;
+				token.nextLog = PartitionFactory.ToggleRegistry(23363);
+				token.erd = true;
+				token.eqy = getEditorDictionary();
+				token.addressLength = all;
+				token.erh = new AssemblyToken(DeviceToken.aku.EditMenuItem);
+				token.eri = new AssemblyToken(DeviceToken.aku.RemoveSelection);
+				token.erb = true;
+				token.erf = true;
+				token.cancelHandle = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23731), false, null);
+				token.userDataList = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23756), false, null);
+				
+				DeviceToken.alf.ToggleRegistry(DeviceToken.aku.get_viewLicenseView());
+				
+				// alg receives alf's handler, so alf is wired to its view first, on the line
+				// above.
+				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.get_mainView().get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.eqz.BuildDisk(true, false));
+				
+				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.get_mainView(), token);
+				
+				SolutionLoader.ToggleRegistry(token);
+				// Reads SolutionLoader.eov only after SolutionLoader has received the token.
+				ImageCollection.ToggleRegistry(SolutionLoader.eov);
+				
+				if (TryGetArgument(PartitionFactory.ToggleRegistry(23777), out b))
+				{
+					ContextStream.lockCollection = new DirectoryQueue(new ConfigService());
+				}
+				
+				if (TryGetArgument(PartitionFactory.ToggleRegistry(23800), out b))
+				{
+					AddinFactory.ToggleRegistry(PartitionFactory.ToggleRegistry(23107));
+				}
+				
+				DeviceToken.alb.ToggleRegistry(DeviceToken.aku.get_nagView());
+				
+				DeviceToken.alj.BuildDisk(DeviceToken.aku.get_pathRenameView(), new QueueQueue(DeviceToken.aku.get_uiFactory().RemoveDomain));
+				
+				// These four views must exist before the dataViews list is built and before
+				// ReduceAssistant runs on them.
+				DeviceToken.storeTable = new StoreTable();
+				DeviceToken.akw = new ActionDesigner(DeviceToken.storeTable.AllocateDisk);
+				DeviceToken.akx = new FunctionLayout();
+				DeviceToken.stubStream = new StubStream();
+				
+				DeviceToken.ala.ToggleRegistry(DeviceToken.aku.get_mainView(), token);
+				DeviceToken.alc.ToggleRegistry(DeviceToken.aku.get_plistEditorView());
+				DeviceToken.ald.ToggleRegistry(DeviceToken.aku.get_preferencesView(), DeviceToken.aku.get_backupPermissionsView());
+				DeviceToken.ale.ToggleRegistry(DeviceToken.aku.get_aboutView());
+				DeviceToken.alh.ToggleRegistry(DeviceToken.aku.get_contactSupportView(), DeviceToken.alf.ToggleRegistry);
+				
+				// Copies the layout's views into a new list, so the additions below do not change
+				// aku's own collection.
+				List<BookmarkSite> dataViews = new List<BookmarkSite>(DeviceToken.aku.get_dataViews());
+				dataViews.Add(DeviceToken.ala.lockCollection);
+				dataViews.Add(DeviceToken.ala.alu);
+				dataViews.Add(DeviceToken.akw);
+				dataViews.Add(DeviceToken.akx);
+				dataViews.Add(DeviceToken.stubStream);
+				dataViews.Add(DeviceToken.storeTable);
+				MenuItemResolver.ToggleRegistry(DeviceToken.aku, dataViews.ToArray());
+				
+				foreach (BookmarkSite staticView in DeviceToken.aku.get_staticDataViews())
+				{
+					// Static views are filled synchronously on this thread, with no cancellation.
+					staticView.RemoveDomain(FileSite.ToggleRegistry(DeviceToken.aku), CancellationToken.None);
+				}
+
+				DeviceToken.akw.ReduceAssistant(DeviceToken.aku, DeviceToken.ala.alu, DeviceToken.alh.ToggleRegistry);
+				DeviceToken.akx.ReduceAssistant(DeviceToken.aku, DeviceToken.ala.alu, DeviceToken.alh.ToggleRegistry);
+				DeviceToken.stubStream.ReduceAssistant(DeviceToken.aku, DeviceToken.ala.alu, DeviceToken.alh.ToggleRegistry);
+
+				// Unlike the three views above, storeTable gets no contact-support callback.
+				DeviceToken.storeTable.ReduceAssistant(DeviceToken.aku, DeviceToken.ala.alu);
+				
+				BuilderInvoker.ToggleRegistry(new DiskOptions(), new StubLayout(), new ViewList());
+				
+				// Loading runs on the thread pool and is not awaited. The continuation runs only
+				// on failure and reports the exception.
+				Task loadTask = Task.Run(MenuItemConverter.ToggleRegistry).ContinueWith(task => BookmarkCollection.ToggleRegistry(task.Exception, BookmarkCollection.ActivityDictionary.cancelHandle), TaskContinuationOptions.OnlyOnFaulted);
+
+				// Set once all wiring is done. It does not mean the background load has finished.
+				DeviceToken.PresentationCompleted = true;
+				SolutionLoader.RemoveDomain();
+			};
+			aku.get_mainView().UpdateToolbar(presentation, ConditionSet.cancelHandle);
+			
+			// Called right after presentation is handed to UpdateToolbar. Whether presentation has
+			// already run at this point depends on UpdateToolbar.
+			aku.EditMenuItem();
+		}
+		
+		
+		/// <summary>
+		/// Builds a new five-entry list on every read, so no caller shares or mutates another
+		/// caller's list.
+		/// </summary>
+		private static List<KeyValuePair<string, string>> Parameters
+		{
+			get
+			{
+				return new List<KeyValuePair<string, string>>
+				{
+					new KeyValuePair<string, string>(PartitionFactory.ToggleRegistry(21442), PartitionFactory.ToggleRegistry(21453)),
+					new KeyValuePair<string, string>(PartitionFactory.ToggleRegistry(21775), PartitionFactory.ToggleRegistry(21786)),
+					new KeyValuePair<string, string>(PartitionFactory.ToggleRegistry(22108), PartitionFactory.ToggleRegistry(22119)),
+					new KeyValuePair<string, string>(PartitionFactory.ToggleRegistry(22441), PartitionFactory.ToggleRegistry(22452)),
+					new KeyValuePair<string, string>(PartitionFactory.ToggleRegistry(22774), PartitionFactory.ToggleRegistry(22785))
+				};
+			}
+		}
+		
+		
+		/// <summary>
+		/// Builds the base token from platform values; the presentation block then fills in the
+		/// remaining fields.
+		/// </summary>
+		internal static AssistantToken ToggleRegistry(NodeCollection platform)
+		{
+			return new AssistantToken
+			{
+				activeColor = platform.get_ToggleRegistry(),
+				era = Parameters,
+				addressHeader = PartitionFactory.ToggleRegistry(23107),
+				previousMessage = platform.get_BuildDisk()
+			};
+		}
+		
+		
+		public static void ToggleRegistry()
+		{
+			ImageCollection.ToggleRegistry();
+		}
+		
+		private static void BuildDisk()
+		{
+		}
+		
+		/// <summary>
+		/// The URL and user-agent settings are delegates, so they are evaluated each time they are
+		/// read, not once at setup.
+		/// </summary>
+		private sealed class PluginHelper : TextFileList
+		{
+			private ProjectInvoker invoker;
+			
+			public ProjectInvoker threadHandler
+			{
+				get { return invoker; }
+				set { invoker = value; }
+			}
+			
+			private ServerAttribute attribute;
+			
+			public ServerAttribute messageFallback
+			{
+				get { return attribute; }
+				set { attribute = value; }
+			}
+			
+			
+			private Func<string> errorUrlProvider;
+			
+			public Func<string> errorUrl
+			{
+				get { return errorUrlProvider; }
+				set { errorUrlProvider = value; }
+			}
+			
+			
+			private Func<string> dumpUrlProvider;
+			
+			public Func<string> dumpUrl
+			{
+				get { return dumpUrlProvider; }
+				set { dumpUrlProvider = value; }
+			}
+			
+			
+			private Func<string> userAgentProvider;
+			
+			public Func<string> userAgent
+			{
+				get { return userAgentProvider; }
+				set { userAgentProvider = value; }
+			}
+			
+			/// <summary>
+			/// Always returns null.
+			/// </summary>
+			public Action ToggleRegistry
+			{
+				get { return null; }
+			}
+		}
+		
+		private sealed class TreeNodeAttribute : ConfigHelper
+		{
+			public string emailSupport
+			{
+				get; set;
+			}
+			public ActivatorQueue injectedUI
+			{
+				get; set;
+			}
+			public string appLongName
+			{
+				get; set;
+			}
+			public ContextList appIcon
+			{
+				get; set;
+			}
+		}
+	}
+}

@@ -1,0 +1,193 @@
+using AppKit;
+using CoreText;
+using CoreGraphics;
+using Newtonsoft.Json;
+using Foundation;
+using System.Runtime.CompilerServices;
+
+namespace merged
+{
+	/// <summary>
+	/// Connects the main window's menus, backup menu and license display to their handlers.
+	/// </summary>
+	public sealed class DirectoryList
+	{
+		public ResourceEventArgs lockCollection = new ResourceEventArgs();
+		
+		public SymbolTable alu = new SymbolTable();
+		
+		public PluginTree alw;
+		
+		public TreeNodeScope alv = new TreeNodeScope();
+		
+		private ConnectionManager connectionManager;
+		
+		public ToolbarOptions alx = new ToolbarOptions();
+		
+		public FunctionAttribute aly = new FunctionAttribute();
+		
+		public void ToggleRegistry(ConnectionManager view, AssistantToken token)
+		{
+			connectionManager = view;
+			
+			// Reads DeviceToken.aku, so this must run after the layout has been created.
+			connectionManager.set_DeleteDomain(((NodeCollection)DeviceToken.aku.get_platform()).get_BuildDisk());
+			
+			token.add_ToggleRegistry(ToggleRegistry);
+			view.add_RemoveOptions(DeviceToken.ale.ToggleRegistry);
+			view.add_EnableStore(DeviceToken.alh.ToggleRegistry);
+			view.add_SplitQueue(ToggleRegistry);
+			view.add_SaveAction(BuildDisk);
+			view.add_BatchBuildPackage(token.eqz.ToggleRegistry);
+			view.add_EditForm(DeviceToken.alc.ToggleRegistry);
+			view.add_ReplaceConfig(() => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection));
+			// Each of these four menu actions sends a different usage event through
+			// SolutionLoader.eov.
+			view.add_ToggleRegistry(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24120)));
+			view.add_EditMenuItem(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24147)));
+			view.add_BuildDisk(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24172)));
+			view.add_RemoveDomain(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24195)));
+			view.add_InsertProject(() =>
+			{
+				SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318),
+					PartitionFactory.ToggleRegistry(24220),
+					"",
+					-1);
+				AspectStream.ajy.lockCollection.fhk();
+			});
+			view.add_CopyPage(() =>
+			{
+				SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318),
+					PartitionFactory.ToggleRegistry(24279),
+					"",
+					-1);
+				DeviceToken.ala.alv.ToggleRegistry();
+			});
+			
+			lockCollection.ReduceAssistant(view.get_expertMode());
+			alu.ReduceAssistant(view.get_InsertActivator());
+			alx.RemoveSelection(view.get_backupPermissionsView(), alu);
+			aly.ToggleRegistry(view.get_icloudReminder());
+			// The same five resolvers, in the same order, are given to both alw and alv.
+			alw = new PluginTree(new BookmarkResolver[]
+			{
+				AspectStream.lockCollection,
+				AspectStream.ajx,
+				AspectStream.ajz,
+				AspectStream.ajy,
+				AspectStream.aka
+			});
+			alw.add_ToggleRegistry(enabled => view.set_IncreasePlugin(enabled));
+			alv.ToggleRegistry(view.get_backupMenu(), new BookmarkResolver[]
+			{
+				AspectStream.lockCollection,
+				AspectStream.ajx,
+				AspectStream.ajz,
+				AspectStream.ajy,
+				AspectStream.aka
+			});
+			view.set_FreeEmulator(NetworkLayout.lockCollection);
+			// Both items start disabled.
+			connectionManager.get_BuildStore().set_ToggleRegistry(OptionsSerializer.nextWrapper, false);
+			connectionManager.get_BuildStore().set_ToggleRegistry(OptionsSerializer.lockCollection, false);
+			// RemoveDomain is queued through UpdateToolbar rather than called inline.
+			view.UpdateToolbar(RemoveDomain, ConditionSet.userDataList);
+		}
+		
+		private void ToggleRegistry()
+		{
+			string environment = SolutionLoader.BuildDisk(SolutionLoader.frd());
+			if (SolutionLoader.ToggleRegistry() == null)
+			{
+				// A null result from SolutionLoader.ToggleRegistry replaces the environment text.
+				environment = PartitionFactory.ToggleRegistry(23831);
+			}
+			DockingPaneResolver.fmr(PartitionFactory.ToggleRegistry(23856) + SolutionLoader.addressHeader + PartitionFactory.ToggleRegistry(23935) + environment);
+			
+			SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(24006),
+				PartitionFactory.ToggleRegistry(24025),
+				"",
+				-1);
+		}
+		
+		/// <summary>
+		/// Any exception while reading the backup menu icon yields the fallback string. The five
+		/// recognised icon values map onto two results.
+		/// </summary>
+		private string fer()
+		{
+			WindowLayout details;
+			try
+			{
+				details = connectionManager.get_backupMenu().get_EditMenuItem().ItemIcon;
+			}
+			catch
+			{
+				return PartitionFactory.ToggleRegistry(24032);
+			}
+			
+			if (details == WindowLayout.activeColor || details == WindowLayout.addressLength || details == WindowLayout.valuesHeader)
+			{
+				return PartitionFactory.ToggleRegistry(7539);
+			}
+			if (details == WindowLayout.userDataList || details == WindowLayout.cancelHandle)
+			{
+				return PartitionFactory.ToggleRegistry(12367);
+			}
+			return PartitionFactory.ToggleRegistry(24051);
+		}
+		
+		private void BuildDisk()
+		{
+			DockingPaneResolver.fmr(SolutionLoader.cancelHandle);
+		}
+		
+		private void RemoveDomain()
+		{
+			// Runs RemoveSelection through the layout's thread handler.
+			DeviceToken.aku.get_threadHandler().RemoveDomain(new AssemblyToken(RemoveSelection));
+		}
+		
+		private void ToggleRegistry(string text, int level, bool active)
+		{
+			string detail = "";
+			string title = PartitionFactory.ToggleRegistry(24086);
+			// The default title and an empty detail are kept unless level is above 1 or active is
+			// true. For example, level 1 and inactive shows the default title.
+			if ((level > 1 | active))
+			{
+				title = text;
+				detail = string.Format(PartitionFactory.ToggleRegistry(24111), SolutionLoader.BuildDisk(level));
+			}
+			
+			connectionManager.set_ShowConfig(detail);
+			connectionManager.set_UncheckNetwork(title);
+
+			// The purchase button is shown exactly when level is 1 or lower. For example, level 2
+			// hides it whatever frn returns.
+			connectionManager.set_showPurchase((SolutionLoader.frn() && level <= 1) || level <= 1);
+		}
+		
+		private void EditMenuItem()
+		{
+			AspectStream.aka.set_ToggleRegistry(true);
+			AspectStream.lockCollection.set_ToggleRegistry(true);
+			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.get_platform().get_RemoveOptions());
+			// ajx is enabled only when level is at least 1 and active is true.
+			RegistrySite<string, int, bool> handler = (text, level, active) => AspectStream.ajx.set_ToggleRegistry((level >= 1 & active));
+			SolutionLoader.eou.add_ToggleRegistry(handler);
+			// Invoked once right away so the menu matches the current status before the first
+			// change event arrives.
+			handler("", SolutionLoader.frd(), SolutionLoader.frn());
+		}
+		
+		private void RemoveSelection()
+		{
+			// A null text becomes empty. The text is shown only when level is above 1 or active is
+			// true.
+			string b = SolutionLoader.frq() ?? "";
+			ToggleRegistry(b, SolutionLoader.frd(), SolutionLoader.frn());
+			EditMenuItem();
+		}
+	}
+}

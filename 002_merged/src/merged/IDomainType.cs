@@ -1,0 +1,7 @@
+namespace merged
+{
+    /// <summary>
+    /// Callback taking one source string.
+    /// </summary>
+    public delegate void DomainType(string source);
+}

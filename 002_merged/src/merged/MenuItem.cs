@@ -1,0 +1,19 @@
+using System;
+using System.Threading.Tasks;
+using System.IO;
+
+namespace merged
+{
+    internal sealed class MenuItem : ResourceOptions
+    {
+        public MenuItem() { }
+
+        /// <summary>
+        /// Awaits the forwarded call, so its faults surface here as exceptions.
+        /// </summary>
+        public async Task<Stream> IncreaseFile(Task<Stream> childOutput, int idHandle)
+        {
+            return await PcitureFactory.QuoteBookmark(childOutput,idHandle);
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+
+using AppKit;
+using WebKit;
+using Foundation;
+using CoreGraphics;
+using SDK;
+using Newtonsoft.Json;
+
+namespace merged
+{
+	/// <summary>
+	/// App context holding the application and a static dispatcher used to run work on the
+	/// interface thread.
+	/// </summary>
+	public sealed class NetworkToken:
+		ProjectInvoker
+	{
+		LineSite variableHandle;
+		readonly Action checkPageCallback;
+		readonly Action uriList;
+		NSApplication application;
+		ActivatorStream activatorStream;
+		AssemblyService assemblyService;
+		/// <summary>
+		/// The default dispatcher runs the action at once on the calling thread, until a
+		/// constructor replaces it.
+		/// </summary>
+		static ConditionScope<LineLayout> dispatcher = new ConditionScope<LineLayout>(invoker => invoker());
+
+		public NetworkToken (ConditionScope<LineLayout> invoker, NSApplication app, Action checkPage, Action connectLine)
+		{
+			Application = app;
+			// Replaces the dispatcher for every caller, because the field is static.
+			NetworkToken.dispatcher = invoker;
+			updateView = new DriveSettings();
+			activationView = new PageConverter();
+			checkPageCallback = checkPage;
+			uriList = connectLine;
+		}
+
+		public LineSite platform
+		{
+			get { return variableHandle; }
+			private set { variableHandle = value; }
+		}
+
+		public static void ExtractPlugin (LineLayout action)
+		{
+			NetworkToken.dispatcher(action);
+		}
+
+		public static NSApplication get_ExtractPlugin()
+		{
+			// Throws if the current object there is not a NetworkToken.
+			return (AssistantType.eig.ekk as NetworkToken).Application;
+		}
+
+		public bool FormatMenuItem ()
+		{
+			return true;
+		}
+
+		public NSApplication Application
+		{
+			get { return application; }
+			private set { application = value; }
+		}
+
+		public ActivatorStream updateView
+		{
+			get { return activatorStream; }
+			private set { activatorStream = value; }
+		}
+
+		public AssemblyService activationView
+		{
+			get { return assemblyService; }
+			private set { assemblyService = value; }
+		}
+
+		public void ConnectLine ()
+		{
+			uriList();
+		}
+
+		public void CheckPage ()
+		{
+			checkPageCallback();
+		}
+	}
+}

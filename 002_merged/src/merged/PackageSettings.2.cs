@@ -1,0 +1,575 @@
+using System;
+
+using Foundation;
+using AppKit;
+
+namespace merged
+{
+    /// <summary>
+    /// Exported to Objective-C as SDKActivationViewController. The nib refers to that name, so
+    /// renaming it stops the XIB from binding to this class.
+    /// </summary>
+    [Register("SDKActivationViewController")]
+    public sealed class PackageSettings : AddinTable, NetworkDictionary
+    {
+        #region Constructors
+
+        // Called when created from unmanaged code
+        public PackageSettings(IntPtr handle) : base(handle)
+        {
+        }
+        // Called when created directly from a XIB file
+        [Export("initWithCoder:")]
+        public PackageSettings(NSCoder coder) : base(coder)
+        {
+        }
+        // Call to load from the XIB/NIB file
+        public PackageSettings() : base("initSDKActivate")
+        {
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Raised with true from RemoveDomain and with false from EditMenuItem, in both cases
+        /// before the base implementation runs.
+        /// </summary>
+        public event Action<bool> BuildDisk;
+
+        public override void AwakeFromNib()
+        {
+            base.AwakeFromNib();
+
+            linkCopy.ToggleRegistry += delegate {
+                PublishURL();
+            };
+
+            linkPurchase.ToggleRegistry += delegate {
+                PurchaseURL();
+            };
+
+            linkHelp.ToggleRegistry += delegate {
+                HelpURL();
+            };
+
+            linkLicense.ToggleRegistry += delegate {
+                TrialURL();
+            };
+
+            linkResetPassword.ToggleRegistry += delegate {
+                ResetPasswordURL();
+            };
+
+            // Clicks inside the online-activation view reach ActivationOnlineClicked along with
+            // the clicked url.
+            var url = NetworkCollection.BuildDisk(false, false, true, "register") + "mac-osx/index.php";
+            linkyActivate.ToggleRegistry( url, true, null );
+            linkyActivate.RemoveDomain( ActivationOnlineClicked );
+
+            tabControl.ToggleRegistry += delegate {
+                TabSelectChanged();
+            };
+
+            txtEmail.Changed += delegate {
+                EmailChanged();
+            };
+
+            // Password text field key up handler
+            var pwField = txtPassword as NSTextField;
+            // NSSecureTextField derives from NSTextField, so this cast keeps the secure field, and
+            // each edit is reported to the host like the email field.
+            pwField.Changed += delegate {
+                PasswordChanged();
+            };
+        }
+
+        /// <summary>
+        /// The host receives BuildDisk(true) before the base implementation runs.
+        /// </summary>
+        public override void RemoveDomain()
+        {
+            BuildDisk(true);
+            base.RemoveDomain();
+        }
+
+        /// <summary>
+        /// The host receives BuildDisk(false) before the base implementation runs, including after
+        /// a successful activation.
+        /// </summary>
+        public override void EditMenuItem()
+        {
+            BuildDisk(false);
+            base.EditMenuItem();
+        }
+
+        #region Computed Properties
+
+        //strongly typed window accessor
+        public FunctionCollection DisconnectFunction
+        {
+            get
+            {
+                return (FunctionCollection)base.Window;
+            }
+        }
+
+        /// <summary>
+        /// Each accessor works on its field inside ResourceType.EditMenuItem. Getters copy the
+        /// value out through a captured local, which is still empty if the delegate has not run by
+        /// the time it is returned.
+        /// </summary>
+        public string RemoveOptions
+        {
+            get
+            {
+                string email = "";
+                ResourceType.EditMenuItem(delegate {
+                    email = txtEmail.StringValue;
+                });
+                return email;
+            }
+
+            set
+            {
+                ResourceType.EditMenuItem(delegate {
+                    txtEmail.StringValue = value;
+                });
+            }
+        }
+
+        /// <summary>
+        /// Reads the password field, which ActivateClicked passes as the second argument to
+        /// activateOnline.
+        /// </summary>
+        public string EnableStore
+        {
+            get
+            {
+                string serial = "";
+                ResourceType.EditMenuItem(delegate {
+                    serial = txtPassword.StringValue;
+                });
+                return serial;
+            }
+
+            set
+            {
+                ResourceType.EditMenuItem(delegate {
+                    txtPassword.StringValue = value;
+                });
+            }
+        }
+
+        public string BatchBuildPackage
+        {
+            get
+            {
+                string name = "";
+                ResourceType.EditMenuItem(delegate {
+                    name = txtName.StringValue;
+                });
+                return name;
+            }
+
+            set
+            {
+                ResourceType.EditMenuItem(delegate {
+                    txtName.StringValue = value;
+                });
+            }
+        }
+
+        /// <summary>
+        /// The key comes from a text view, so it is read and written through Value rather than
+        /// StringValue.
+        /// </summary>
+        public string SaveAction
+        {
+            get
+            {
+                string key = "";
+                ResourceType.EditMenuItem(delegate {
+                    key = txtKey.Value;
+                });
+                return key;
+            }
+
+            set
+            {
+                ResourceType.EditMenuItem(delegate {
+                    txtKey.Value = value;
+                });
+            }
+        }
+
+        /// <summary>
+        /// This is write-only, and nothing in this class reads the uid field back.
+        /// </summary>
+        public string EditForm
+        {
+            set
+            {
+                ResourceType.EditMenuItem(delegate {
+                    txtUid.StringValue = value;
+                });
+            }
+        }
+
+        /// <summary>
+        /// The host supplies these callbacks, and the private getters leave invoking them to this
+        /// view. activateOffline and activateOnline return whether activation succeeded.
+        /// </summary>
+        public ResourceSet message { private get; set; }
+
+        public ContextEventArgs resetByEmail { private get; set; }
+
+        public IconConverter createAccount { private get; set; }
+
+        public NetworkContext activateOffline { private get; set; }
+
+        public ToolbarContext activateOnline { private get; set; }
+
+        public Action<DatabaseLayout> action { private get; set; }
+
+        public Action<StreamScope> change { private get; set; }
+
+        public Action<ProjectTable> mode { private get; set; }
+
+        #endregion
+
+        #region Outlets
+
+        [Outlet]
+        NSButton btnActivate { get; set; }
+
+        [Outlet]
+        NSButton btnActivateOnline { get; set; }
+
+        [Outlet]
+        OptionsStream linkCopy { get; set; }
+
+        [Outlet]
+        OptionsStream linkHelp { get; set; }
+
+        [Outlet]
+        OptionsStream linkLicense { get; set; }
+
+        [Outlet]
+        OptionsStream linkPurchase { get; set; }
+
+        [Outlet]
+        OptionsStream linkResetPassword { get; set; }
+
+        [Outlet]
+        NetworkCollection linkyActivate { get; set; }
+
+        [Outlet]
+        SymbolSettings tabControl { get; set; }
+
+        [Outlet]
+        NSTextField txtEmail { get; set; }
+
+        [Outlet]
+        NSTextView txtKey { get; set; }
+
+        [Outlet]
+        NSTextField txtName { get; set; }
+
+        [Outlet]
+        NSSecureTextField txtPassword { get; set; }
+
+        [Outlet]
+        NSTextField txtUid { get; set; }
+
+        #endregion
+
+        /// <summary>
+        /// Works on whichever tab is showing. The web tab sends email and password online, and the
+        /// other tab sends name and key offline. The dialog closes only when the callback returns
+        /// true.
+        /// </summary>
+        [Action("ActivateClicked:")]
+        void ActivateClicked(NSObject sender)
+        {
+            bool completed = false;
+
+            if (IsWebSelect)
+            {
+                // Enter in the password field also arrives here, so a disabled online button must
+                // still block activation.
+                if (!btnActivateOnline.Enabled)
+                {
+                    return;
+                }
+                // The title is put back after the synchronous call whether or not activation
+                // succeeded.
+                btnActivateOnline.Title = "thinking";
+                completed = activateOnline(RemoveOptions, EnableStore);
+                btnActivateOnline.Title = "registerSDKnow";
+            }
+            else
+            {
+                completed = activateOffline(BatchBuildPackage, SaveAction);
+            }
+
+            if (completed)
+            {
+                EditMenuItem();
+            }
+        }
+
+        [Action("CancelClicked:")]
+        void CancelClicked(NSObject sender)
+        {
+            EditMenuItem();
+        }
+
+        [Action("PasswordEnterPressed:")]
+        void PasswordEnterPressed(NSObject sender)
+        {
+            // The host is told before activation starts.
+            change(StreamScope.cancelHandle);
+            ActivateClicked(null);
+        }
+
+        #region UI Event Handlers
+
+        private void PublishURL() 
+        {
+            action(DatabaseLayout.previousMessage);
+        }
+
+        private void PurchaseURL() 
+        {
+            action(DatabaseLayout.userDataList);
+        }
+
+        private void HelpURL() 
+        {
+            action(DatabaseLayout.activeColor);
+        }
+
+        private void TrialURL() 
+        {
+            action(DatabaseLayout.lockCollection);
+        }
+
+        private void ResetPasswordURL() 
+        {
+            // The reset dialog gets the host's resetByEmail callback. Closing it reports
+            // nextWrapper through action.
+            var resetDialog = new ComponentList();
+            resetDialog.DisconnectFunction += delegate {
+                ResetPasswordDone();
+            };
+            resetDialog.ResetEmail = resetByEmail;
+            resetDialog.AttachConnection(null);
+        }
+
+        private void ResetPasswordDone()
+        {
+            action(DatabaseLayout.nextWrapper);
+        }
+
+        private void ShowCreateAccount()
+        {
+            var accountDialog = new DeviceDictionary();
+            accountDialog.GoTerms = delegate {
+                action(DatabaseLayout.addressLength);
+            };
+            accountDialog.CreateAccount = createAccount;
+            // There are two close handlers of different delegate types. The first always reports
+            // nextLog, and the second copies the new account's ClosePath into the email field only
+            // when an account was created.
+            accountDialog.DisconnectFunction += new AssemblyToken(delegate {
+                action(DatabaseLayout.nextLog);
+            });
+            accountDialog.DisconnectFunction += new Action<bool>(delegate (bool created) {
+                if (created)
+                {
+                    RemoveOptions = accountDialog.ClosePath;
+                }
+            });
+            accountDialog.AttachConnection(null);
+        }
+
+        private void ActivationOnlineClicked(string url)
+        {
+            // This one link goes to the purchase action, the same as linkPurchase. Every other
+            // link opens the create-account dialog.
+            if( url == "akmacregistersw" )
+            {
+                action(DatabaseLayout.userDataList);
+                return;
+            }
+            ShowCreateAccount();
+        }
+
+        private void TabSelectChanged() 
+        {
+            var visible = IsWebSelect;
+            // The offline button is shown only when the web tab is not selected.
+            btnActivate.Hidden = visible;
+        }
+
+        private void EmailChanged() 
+        {
+            change(StreamScope.lockCollection);
+        }
+
+        private void PasswordChanged() 
+        {
+            change(StreamScope.userDataList);
+        }
+
+        #endregion
+
+        #region Utility Methods
+
+        // Gets flag from the current tab view item: indicates if the item is for
+        // activation from the web site: Reg. Code/Email/Password
+        private bool IsWebSelect { get { return tabControl.Selected.Label == "webRegister"; } }
+
+        /// <summary>
+        /// Resets the dialog for a new activation. It clears every field, returns to the first tab,
+        /// and disables both buttons until the host reports valid input through GenerateConfig or
+        /// ExitDockingPane.
+        /// </summary>
+        public void ToggleRegistry(string windowTitle, ContextList initTabState, bool allowOnline, bool allowOffline, bool showPurchase = true, bool showTrial = false, bool showHelp = true)
+        {
+            ResourceType.EditMenuItem(delegate {
+                // Set the window title
+                DisconnectFunction.Title = "Activation - " + windowTitle;
+
+                // Set the initial state of the activation fields
+                txtKey.Value = "";
+                txtEmail.StringValue = "";
+                txtName.StringValue = "";
+                txtPassword.StringValue = "";
+                txtUid.StringValue = "";
+                txtKey.TextColor = NSColor.DisabledControlText;
+
+                // Set the start tab to the activate web page view item
+                btnActivate.Hidden = true;
+                // Tab 0 is taken as the web tab, so btnActivate is hidden above to match it.
+                tabControl.SelectAt(0);
+
+                btnActivateOnline.Enabled = false;
+                btnActivate.Enabled = false;
+
+                // Called last so that the host's BuildDisk(true) sees the cleared fields.
+                RemoveDomain();
+            });
+        }
+
+        public void RemoveSelection(string windowTitle)
+        {
+            ResourceType.EditMenuItem(delegate {
+                DisconnectFunction.Title = "Activation - " + windowTitle;
+                ShowCreateAccount();
+            });
+        }
+
+        /// <summary>
+        /// This is ignored while the web tab is showing, and a later tab switch does not reapply
+        /// it.
+        /// </summary>
+        public void ExitDockingPane(bool enabled, bool unused)
+        {
+            ResourceType.EditMenuItem(delegate {
+                if (!IsWebSelect)
+                {
+                    btnActivate.Enabled = enabled;
+                }
+            });
+        }
+
+        public void GenerateConfig(bool dynamicChecks, bool staticChecks)
+        {
+            ResourceType.EditMenuItem(delegate {
+                // Both checks must pass. For example, (true, false) leaves the online button
+                // disabled.
+                btnActivateOnline.Enabled = dynamicChecks && staticChecks;
+            });
+        }
+
+        private void ReleaseDesignerOutlets()
+        {
+            // The null checks let this run more than once, and each outlet is disposed and then
+            // cleared.
+            if ( btnActivate != null )
+            {
+                btnActivate.Dispose();
+                btnActivate = null;
+            }
+
+            if ( btnActivateOnline != null )
+            {
+                btnActivateOnline.Dispose();
+                btnActivateOnline = null;
+            }
+            if ( linkyActivate != null )
+            {
+                linkyActivate.Dispose();
+                linkyActivate = null;
+            }
+            if ( linkCopy != null )
+            {
+                linkCopy.Dispose();
+                linkCopy = null;
+            }
+            if ( linkHelp != null )
+            {
+                linkHelp.Dispose();
+                linkHelp = null;
+            }
+            if ( linkLicense != null )
+            {
+                linkLicense.Dispose();
+                linkLicense = null;
+            }
+            if ( linkPurchase != null )
+            {
+                linkPurchase.Dispose();
+                linkPurchase = null;
+            }
+            if ( linkResetPassword != null )
+            {
+                linkResetPassword.Dispose();
+                linkResetPassword = null;
+            }
+            if ( tabControl != null )
+            {
+                tabControl.Dispose();
+                tabControl = null;
+            }
+            if ( txtEmail != null )
+            {
+                txtEmail.Dispose();
+                txtEmail = null;
+            }
+            if ( txtKey != null )
+            {
+                txtKey.Dispose();
+                txtKey = null;
+            }
+            if ( txtName != null )
+            {
+                txtName.Dispose();
+                txtName = null;
+            }
+            if ( txtPassword != null )
+            {
+                txtPassword.Dispose();
+                txtPassword = null;
+            }
+            if ( txtUid != null )
+            {
+                txtUid.Dispose();
+                txtUid = null;
+            }
+        }
+
+        #endregion
+    }
+}

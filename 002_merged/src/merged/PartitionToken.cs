@@ -1,0 +1,17 @@
+namespace merged
+{
+	/// <summary>
+	/// Publishes the three core services at startup so later reads through
+	/// ActivityService.JoinCommand succeed.
+	/// </summary>
+	public static class PartitionToken
+	{
+		public static void IncreaseFile(SolutionCollection solutions, EmulatorScope emulatorScope, DiskOptions diskOptions)
+		{
+			// Each service type has its own registry, so the order of these calls does not matter.
+			ActivityService<SolutionCollection>.PublishResource(solutions);
+			ActivityService<EmulatorScope>.PublishResource(emulatorScope);
+			ActivityService<DiskOptions>.PublishResource(diskOptions);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace merged
+{
+    /// <summary>
+    /// Single no-argument operation.
+    /// </summary>
+    internal interface ProcessOptions
+    {
+        void FormatMenuItem();
+    }
+}

@@ -1,0 +1,7 @@
+namespace merged
+{
+    /// <summary>
+    /// Parameterless factory returning A.
+    /// </summary>
+    public delegate A QueueLoader<A>();
+}

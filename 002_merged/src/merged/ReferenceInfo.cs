@@ -1,0 +1,48 @@
+using System;
+
+#pragma warning disable 1591
+
+namespace merged {
+	/// <summary>
+	/// Starts the producer asynchronously at construction and caches its result on first read.
+	/// </summary>
+	public sealed class ReferenceInfo<A>{
+		readonly ToolbarEventArgs<A> producer;
+		readonly IAsyncResult pendingResult;
+		A result;
+		bool hasResult;
+		Object syncRoot;
+
+		ReferenceInfo(ToolbarEventArgs<A> a){
+			syncRoot = new Object();
+			producer = a;
+			pendingResult = a.BeginInvoke (null, null);
+		}
+
+		public static ReferenceInfo<A> CopyAddin(ToolbarEventArgs<A> expression){
+			return new ReferenceInfo<A>(expression);
+		}
+
+		/// <summary>
+		/// The lock makes EndInvoke run only once; later calls return the cached result.
+		/// </summary>
+		public A CopyAddin(){
+			lock(syncRoot)
+			{
+				if (!hasResult) {
+					result = producer.EndInvoke (pendingResult);
+					hasResult = true;
+				}
+			}
+
+			return result;
+		}
+
+		/// <summary>
+		/// Waits for the result on a separate asynchronous call before running the action.
+		/// </summary>
+		public void CopyAddin(Action<A> action){
+			IAsyncResult asyncResult = new BuilderInfo (delegate { action (CopyAddin()); }).BeginInvoke (null, null);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace merged
+{
+    /// <summary>
+    /// Callback taking BuilderOptions.
+    /// </summary>
+    public delegate void ServerDesigner(BuilderOptions args);
+}

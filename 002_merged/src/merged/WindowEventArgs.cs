@@ -1,0 +1,8 @@
+namespace merged {
+	/// <summary>
+	/// Has no fields, so every instance is interchangeable.
+	/// </summary>
+	public sealed class WindowEventArgs {
+		public WindowEventArgs () {}
+	}
+}

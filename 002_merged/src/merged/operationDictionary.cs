@@ -1,0 +1,40 @@
+namespace merged
+{
+    /// <summary>
+    /// Специальный объект, в котором собирается вся информация о запросе
+    /// </summary>
+    public sealed class NetworkContext
+    {
+        /// <summary>
+        /// Вид запроса
+        /// </summary>
+        public CommandType urlInitialized;
+
+        /// <summary>
+        /// Тип запроса
+        /// </summary>
+        public MenuTree userDataHandle;
+
+        /// <summary>
+        /// Данные приложения, переданные в качестве входного параметра для запроса
+        /// </summary>
+        public norbera.presenter.DataViewModels.AppData childOutput;
+    }
+
+    /// <summary>
+    /// Вспомогательный класс, в котором собирается основная информация о запросах на загрузку и обновление
+    /// </summary>
+    public class SolutionInfo
+    {
+        /// <summary>
+        /// Same type as userDataHandle but with no stated role. SolutionInfo is not sealed, and
+        /// both public fields stay null until a caller assigns them.
+        /// </summary>
+        public norbera.presenter.BackupItemVM urlInitialized;
+
+        /// <summary>
+        /// Загружаемый или обновляемый элемент
+        /// </summary>
+        public norbera.presenter.BackupItemVM userDataHandle;
+    }
+}

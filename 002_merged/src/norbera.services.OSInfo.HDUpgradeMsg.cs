@@ -1,0 +1,364 @@
+using AppKit; using BreakpadClient; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using norbera.services.BackupReader; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; namespace norbera.services {
+	internal interface StoreSerializer {
+        void SplitCommand(IconService p0);
+    }
+	public interface ReferenceStack {
+        void ChangeProcess(norbera.services.Activity p0);
+        void EnableAssistant(bool p0, string p1);
+        System.Action<norbera.services.FileTable> ColumnAction {
+            set;
+        }
+        norbera.services.PcitureType<string> LinkAction {
+            set;
+        }
+        void Close();
+    }
+
+	public interface SymbolStream<A> {
+        void LoadActivity(System.Collections.Generic.IEnumerable<Builder<A>> p0);
+        void UncheckQueue(AppKit.NSTableView p0);
+    }
+	internal enum PcitureDictionary : int {
+        urlInitialized = 0,
+        userDataHandle = 1,
+    }
+	public interface TemplateCollection {
+        bool canModify {
+            get;
+        }
+        /// <summary>
+        /// Each member reports success as a bool and the result through an out string. The longer
+        /// JoinSelection and CloseConfig overloads only add a trailing pair of bools.
+        /// </summary>
+        bool JoinSelection(string p0, out string p1);
+        bool JoinSelection(string p0, out string p1, bool p2, bool p3);
+        bool CloseConfig(System.Collections.Generic.IEnumerable<string> p0, System.Collections.Generic.IEnumerable<string> p1, out string p2);
+        bool CloseConfig(System.Collections.Generic.IEnumerable<string> p0, System.Collections.Generic.IEnumerable<string> p1, out string p2, bool p3, bool p4);
+        bool CloneToolbox(string p0, string p1, norbera.services.DialogType p2, out string p3);
+        bool UpdateFunction(string[] p0, string p1, norbera.services.DialogType p2, out string p3);
+        bool SelectFile(string p0, string p1, out string p2);
+    }
+	public delegate T3 ProjectType<A, T1, T2, T3>(A a1, T1 a2, T2 a3);
+	public enum PcitureLoader : int {
+        urlInitialized = 0,
+        userDataHandle = 1,
+        childOutput = 2,
+    }
+	public interface QueueType {
+        string PublishXmlFile(bool p0 = false);
+        string ProcessOutline(string[] p0);
+        bool cancelled {
+            get;
+        }
+    }
+
+	/// <summary>
+	/// Member names match those in the other enums here, but each enum is its own type. Moving a
+	/// value between them needs an int cast and only keeps its meaning while the numbering stays
+	/// equal.
+	/// </summary>
+	internal enum StoreLoader : int {
+        urlInitialized = 0,
+        userDataHandle = 1,
+        childOutput = 2,
+        idHandle = 3,
+        managerAvailable = 4,
+        outputEnabled = 5,
+        rootAddress = 6,
+        userDataLength = 7,
+        parentReason = 8,
+        queryHandle = 9,
+        idToken = 10,
+        optionsInitialized = 11,
+        logInstance = 12,
+        dataList = 13,
+        fontAvailable = 14,
+        /// <summary>
+        /// valuesLength is 15, the highest member, not the count of 16 members numbered 0 to 15.
+        /// </summary>
+        valuesLength = 15,
+    }
+	public delegate void ResourceDesigner<A, T1, T2>(A a1, T1 a2, T2 a3);
+	public interface SelectionResolver {
+        void SearchTextFile(norbera.services.FormResolver p0, string p1, string p2, string p3, string p4);
+    }
+	public interface ResourceOptions {
+        /// <summary>
+        /// Takes a pending Task&lt;Stream&gt; instead of an opened stream, so callers can chain on
+        /// a stream that is not ready yet.
+        /// </summary>
+        System.Threading.Tasks.Task<System.IO.Stream> IncreaseFile(System.Threading.Tasks.Task<System.IO.Stream> p0, int p1);
+    }
+	/// <summary>
+	/// Joins DiskService and ProjectResolver and adds BuildActivator.
+	/// </summary>
+	public interface ProcessProvider : norbera.services.DiskService, norbera.services.ProjectResolver {
+        string BuildActivator {
+            get;
+        }
+    }
+	public interface ProjectFactory {
+        string emailSupport {
+            get;
+        }
+        string appLongName {
+            get;
+        }
+        norbera.services.FormResolver appIcon {
+            get;
+        }
+        DialogTable injectedUI {
+            get;
+        }
+    }
+	/// <summary>
+	/// Most members take a string first and end in an optional bool and string. Omitting them
+	/// passes false and null.
+	/// </summary>
+	public interface StoreStack {
+        string AddDomain(string p0, bool p1 = false, string p2 = null);
+        bool UncheckEditor(string p0, string p1, bool p2 = false, string p3 = null);
+        bool LoadActivity(string p0, string p1 = null);
+        byte[] CloneToolbox(string p0, bool p1 = false, string p2 = null);
+        bool UpdateFunction(string p0, byte[] p1, bool p2 = false, string p3 = null);
+        bool UncheckQueue(string p0, float p1, bool p2 = false, string p3 = null);
+        /// <summary>
+        /// Nullable returns here and in AttachClient let a caller tell a missing value apart from a
+        /// stored zero or false.
+        /// </summary>
+        System.Nullable<float> UpdateMethod(string p0, bool p1 = false, string p2 = null);
+        System.Collections.Generic.List<string> NavigateDisk(string p0, bool p1 = false, string p2 = null);
+        bool FreeDevice(string p0, System.Collections.Generic.List<string> p1, bool p2 = false, string p3 = null);
+        System.Nullable<bool> AttachClient(string p0, bool p1 = false, string p2 = null);
+        bool FreeBitmap(string p0, bool p1, bool p2 = false, string p3 = null);
+        bool TestBuilder(string p0, ActivitySettings p1, bool p2 = false, string p3 = null);
+        ActivitySettings DisposePackage(string p0, bool p1 = false, string p2 = null);
+        /// <summary>
+        /// The SecureString overload carries a value beside the string, and DisposeOutline hands a
+        /// SecureString back.
+        /// </summary>
+        norbera.services.MenuItemHelper PublishResource(string p0, System.Security.SecureString p1);
+        norbera.services.MenuItemHelper QuoteBookmark(string p0);
+        norbera.services.MenuItemHelper JoinCommand(string p0);
+        System.Security.SecureString DisposeOutline(string p0);
+        string[] DeleteBitmap();
+    }
+
+	public enum StreamResolver : int {
+        urlInitialized = 0,
+        userDataHandle = 1,
+    }
+	/// <summary>
+	/// Every handler has to assign shouldSelect before returning, as C# requires for out
+	/// parameters.
+	/// </summary>
+	public delegate void RegistryFactory(norbera.services.BitmapConverter willSelect, out bool shouldSelect);
+	public interface TemplateDictionary {
+        string EditOutline {
+            get;
+        }
+        bool OpenContext(norbera.presenter.DVMTagAttribute p0);
+    }
+	public delegate void StubEditor<A, T1>(A a1, T1 a2);
+	public enum QueueAttribute : int {
+        urlInitialized = 0,
+        userDataHandle = 1,
+        childOutput = 2,
+        idHandle = 3,
+        managerAvailable = 4,
+        outputEnabled = 5,
+        rootAddress = 6,
+        userDataLength = 7,
+        parentReason = 8,
+    }
+	public interface ProjectResolver {
+        string Udid {
+            get;
+        }
+        System.Collections.Generic.List<string> DeleteBuilder {
+            get;
+        }
+        void RebuildBuilder(System.IO.TextWriter p0, string p1);
+    }
+	/// <summary>
+	/// callbackFiles defaults to null, so callers may omit it and invokers have to allow for no
+	/// callback.
+	/// </summary>
+	public delegate void PcitureList(string source, System.Action<System.Collections.Generic.IEnumerable<string>> callbackFiles = null);
+	public interface QueueSite<A> {
+        CommandType DisposeOutline {
+            get;
+        }
+        A info {
+            get;
+        }
+    }
+	public interface SolutionCollection {
+        /// <summary>
+        /// IncreaseFile goes from bytes to a string-keyed dictionary, and PublishResource goes the
+        /// other way.
+        /// </summary>
+        System.Collections.Generic.IDictionary<string, object> IncreaseFile(byte[] p0);
+        byte[] PublishResource(System.Collections.Generic.IDictionary<string, object> p0);
+    }
+	public interface SymbolToken {
+        DirectoryAttribute IncreaseFile {
+            get;
+        }
+        norbera.services.AddinInfo PublishResource {
+            get;
+        }
+    }
+	[Flags]
+	internal enum ResourceTree : int {
+        urlInitialized = 0,
+        userDataHandle = 1,
+        childOutput = 2,
+        idHandle = 4,
+        managerAvailable = 8,
+        outputEnabled = 16,
+        rootAddress = 32,
+        /// <summary>
+        /// userDataLength is 63, which is 1+2+4+8+16+32, so it is every other flag set at once.
+        /// urlInitialized is 0, so HasFlag(urlInitialized) is true for any value.
+        /// </summary>
+        userDataLength = 63,
+    }
+	public interface ServerSerializer : DeploymentStream {
+        void FreeBitmap();
+        System.ValueTuple<BuilderQueue, string> AttachClient();
+        bool CloneToolbox(System.ComponentModel.Win32Exception p0);
+        MenuItemLoader nativeIO {
+            get;
+        }
+        norbera.services.TextFileEventArgs[] systemFonts {
+            get;
+        }
+        ResourceOptions image_processing {
+            get;
+        }
+        norbera.services.OutlineList resources {
+            get;
+        }
+        string UpdateFunction {
+            get;
+        }
+        bool JoinSelection {
+            get;
+        }
+        bool CloseConfig {
+            get;
+        }
+        bool SelectFile {
+            get;
+        }
+        bool SearchToolbar {
+            get;
+        }
+    }
+
+	public interface PluginOptions {
+        void DeployProcess(System.Action p0);
+        void DeleteBuilder(System.Action p0);
+        /// <summary>
+        /// These two accessors form the managerAvailable event of type DeviceEditor. SpecialName
+        /// marks them as accessors rather than ordinary methods.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        void add_managerAvailable(DeviceEditor p0);
+        [System.Runtime.CompilerServices.SpecialName]
+        void remove_managerAvailable(DeviceEditor p0);
+        norbera.services.BuilderDesigner uiFactory {
+            get;
+        }
+        TextFileFactory threadHandler {
+            get;
+        }
+        void BuildActivator();
+        void RebuildPath();
+        TemplateSerializer mainView {
+            get;
+        }
+        norbera.services.DockingPaneList appView {
+            get;
+        }
+        ReferenceStack nagView {
+            get;
+        }
+        norbera.services.BookmarkList message {
+            get;
+        }
+        DatabaseLoader messageSheetView {
+            get;
+        }
+        norbera.services.FunctionOptions pathRenameView {
+            get;
+        }
+        /// <summary>
+        /// dataViews and staticDataViews share one element type, held in two separate arrays.
+        /// </summary>
+        norbera.services.XmlFileSet[] dataViews {
+            get;
+        }
+        norbera.services.XmlFileSet[] staticDataViews {
+            get;
+        }
+        norbera.services.AddinOptions recoverRestrictionsPinView {
+            get;
+        }
+        norbera.services.XmlFileEditor usbBackupView {
+            get;
+        }
+        norbera.services.ActivityStream usbPasswordView {
+            get;
+        }
+        norbera.services.SymbolScope backupPermissionsView {
+            get;
+        }
+        norbera.services.LineInfo plistEditorView {
+            get;
+        }
+        norbera.services.ServerTable preferencesView {
+            get;
+        }
+        SelectionResolver aboutView {
+            get;
+        }
+        norbera.services.BitmapToken viewLicenseView {
+            get;
+        }
+        norbera.services.ConfigTable contactSupportView {
+            get;
+        }
+        DriveDictionary backupExistsView {
+            get;
+        }
+        norbera.services.MemoryProvider selectBackupVMView {
+            get;
+        }
+        norbera.services.CommandSite deviceBackupPasswordView {
+            get;
+        }
+        norbera.services.ServerSerializer platform {
+            get;
+        }
+    }
+	public delegate int SelectionHelper(norbera.services.ActivityQueue mp);
+	public delegate void PcitureType<A>(A a1);
+	/// <summary>
+	/// Target shape for a DLR CallSite. The site comes first, then the IronPython CodeContext, then
+	/// eighteen untyped operands (p2 to p19). A site bound to another arity needs a different
+	/// delegate.
+	/// </summary>
+	internal delegate object StreamEditor(System.Runtime.CompilerServices.CallSite p0, IronPython.Runtime.CodeContext p1, object p2, object p3, object p4, object p5, object p6, object p7, object p8, object p9, object p10, object p11, object p12, object p13, object p14, object p15, object p16, object p17, object p18, object p19);
+	/// <summary>
+	/// Pairs a bool call with a Current value, the same shape as IEnumerator without implementing
+	/// it.
+	/// </summary>
+	internal interface QueueOptions {
+        bool QuoteBookmark();
+        byte[] Current {
+            get;
+        }
+    }
+}

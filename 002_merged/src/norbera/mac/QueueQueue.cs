@@ -1,0 +1,69 @@
+namespace norbera.mac
+{
+	using System.IO;
+	using presenter;
+	using presenter.Common;
+	using norbera.presenter.DataViewModels;
+
+	[SymbolContext(1, false, false, 2)]
+	sealed class QueueQueue<A> : MethodService where A : norbera.presenter.DataViewModel, ComponentTree
+	{
+		private readonly string reader;
+		private readonly string archiveName;
+
+		public QueueQueue()
+		{
+			var a = AspectSite.ResolveTextFile(typeof(A));
+			// For the Sms view model the prefix is empty, so the plain-text file is named just
+			// "_Plain_Text.zip".
+			var n = a == AspectSite.ResolveTextFile(typeof(Sms)) ? "" : a.Named;
+			// The Sms archive gets a fixed name; every other type's archive name is built from its
+			// Named value.
+			archiveName = a == AspectSite.ResolveTextFile(typeof(Sms))
+				? "iMessages and SMS.zip"
+				: n + MenuScope.ResolveTextFile(45791);
+			reader = n + "_Plain_Text.zip";
+		}
+
+		#region Common Imports Operations
+
+		public override string FormatView {
+			get {
+				return archiveName;
+			}
+		}
+
+		public override string CheckOutline {
+			get {
+				return ResolveTextFile;
+			}
+		}
+
+		public override string ResolveTextFile {
+			get { return MenuScope.ResolveTextFile(45217); }
+		}
+
+		protected override DVMTagAttribute[] SaveDisk { get { return new[] { AspectSite.ResolveTextFile(typeof(A)) }; } }
+
+		public override void ExtractDirectory(norbera.presenter.DataViewModel[] fileVMs)
+		{
+			var models = DriveCollection.ResolveTextFile<ComponentTree, norbera.presenter.DataViewModel>(fileVMs, vm => vm as ComponentTree);
+			// Creates the output folder on first use so the file open below cannot fail on a
+			// missing directory.
+			if (!Directory.Exists(CloneResource)) {
+				var dir = Directory.CreateDirectory (CloneResource);
+			}
+
+			// FileMode.Create truncates any existing file of the same name, so a repeated export
+			// replaces the earlier file.
+			using (var fileStream = File.Open(Path.Combine(CloneResource, reader), FileMode.Create, FileAccess.ReadWrite))
+			{
+				using (var textStreamWriter = new StreamWriter(fileStream, System.Text.Encoding.UTF8))
+				{
+					DriveLoader.ResolveTextFile (models, textStreamWriter);
+				}
+			}
+		}
+		#endregion
+	}
+}

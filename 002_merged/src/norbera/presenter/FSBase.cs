@@ -1,0 +1,17 @@
+namespace norbera.presenter
+{
+    /// <summary>
+    /// Base of the file-system item view models; subclasses set the name, path and domain only in
+    /// their constructors.
+    /// </summary>
+    public class FSBase : DataViewModel
+    {
+        protected FSBase()
+        {
+
+        }
+        public string name { get; protected set; }
+        public string itemPath { get; protected set; }
+        public string domain { get; protected set; }
+    }
+}

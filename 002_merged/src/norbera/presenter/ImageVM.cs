@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using merged;
+using ExifLib;
+
+namespace norbera.presenter
+{
+    [DVMTag("photo", "photos", "photos")]
+    public class ImageVM : FileVM
+    {
+        uint imageWidth;
+        uint imageHeight;
+        DateTime digitized;
+        string cameraModel;
+        string lensModel;
+        List<string> albums;
+
+        public enum ImageType
+        {
+            Normal,
+            Mutations,
+            Metadata,
+            Thumbnails,
+            SMS
+        }
+
+        /// <summary>
+        /// The path checks run in order and the first match wins, so a path that matches more than
+        /// one marker takes the earliest type.
+        /// </summary>
+        public ImageVM(PartitionService b) : base(b)
+        {
+            if (itemPath.Contains(SelectionScope.CopyAddin(58538)))
+            {
+                Type = ImageType.Thumbnails;
+            }
+            else if (itemPath.Contains(SelectionScope.CopyAddin(58559)))
+            {
+                Type = ImageType.Metadata;
+            }
+            else if (itemPath.Contains(SelectionScope.CopyAddin(58576)))
+            {
+                Type = ImageType.Mutations;
+            }
+            else if (itemPath.Contains(SelectionScope.CopyAddin(58595)))
+            {
+                Type = ImageType.SMS;
+            }
+            else
+            {
+                Type = ImageType.Normal;
+            }
+        }
+
+        #region Getters of Exif data
+
+        public uint ImageWidth
+        {
+            get
+            {
+                EnsureEXIF();
+                return imageWidth;
+            }
+        }
+
+        public uint ImageHeight
+        {
+            get
+            {
+                EnsureEXIF();
+                return imageHeight;
+            }
+        }
+
+        public DateTime Digitized
+        {
+            get
+            {
+                EnsureEXIF();
+                return digitized;
+            }
+        }
+
+        public string CameraModel
+        {
+            get
+            {
+                EnsureEXIF();
+                return cameraModel;
+            }
+        }
+
+        public string LensModel
+        {
+            get
+            {
+                EnsureEXIF();
+                return lensModel;
+            }
+        }
+
+        public ImageType Type { get; set; }
+
+        public delegate List<string> ProcessImageAlbums(ImageVM image);
+
+        public ProcessImageAlbums ProcessAlbums { get; set; }
+
+        /// <summary>
+        /// Albums are computed once on first call and then cached; ProcessAlbums must be set
+        /// beforehand or the call throws.
+        /// </summary>
+        public List<string> GetAlbums()
+        {
+            if (albums == null)
+                albums = ProcessAlbums(this);
+            return albums;
+        }
+        #endregion
+
+        private bool loadedEXIF;
+        private object loadEXIFlock = new object();
+
+        /// <summary>
+        /// Loads EXIF once. The flag is read without the lock, so two threads can both enter, but
+        /// they only load the same values again.
+        /// </summary>
+        public void EnsureEXIF()
+        {
+            if (loadedEXIF)
+                return;
+            lock (loadEXIFlock)
+            {
+                // Any read failure is swallowed, leaving zero sizes, a default date and empty
+                // model strings.
+                try
+                {
+                    using (var exif = new ExifReader(file.dfk()))
+                    {
+                        var b1 = exif.GetTagValue<uint>(ExifTags.PixelXDimension, out imageWidth);
+                        var b2 = exif.GetTagValue<uint>(ExifTags.PixelYDimension, out imageHeight);
+                        var b3 = exif.GetTagValue<DateTime>(ExifTags.DateTimeDigitized, out digitized);
+                        var b4 = exif.GetTagValue<string>(ExifTags.Model, out cameraModel);
+                        var b5 = exif.GetTagValue<string>(ExifTags.LensModel, out lensModel);
+                    }
+                }
+                catch
+                {
+                }
+
+                // Tags that are absent leave the strings null; they are normalised so the getters
+                // never return null.
+                if (cameraModel == null)
+                    cameraModel = string.Empty;
+                if (lensModel == null)
+                    lensModel = string.Empty;
+                // The flag is set even after a failed read, so a broken image is not parsed again.
+                loadedEXIF = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using merged;
+using System;
+using System.Collections.Generic;
+
+namespace norbera.presenter.PYTHON
+{
+	/// <summary>
+	/// The tag supplies the singular, plural and source names that the exporters use for display
+	/// text and file names.
+	/// </summary>
+	[DVMTag("message", "messages", "Facebook")]
+	public class FacebookMessage : DataViewModel, PackageStack
+	{
+		public string Id { get; set; }
+		public string Actor { get; set; }
+		public DateTime Date { get; set; }
+		public string Message { get; set; }
+		public string State { get; set; }
+		public string Group { get; set; }
+		public bool IsFromMe { get; set; }
+		public List<AssemblyConverter> Attachments { get; set; }
+		/// <summary>
+		/// The type label is taken from the same entry as HikeMessage and LineMessage, so all three
+		/// share one label.
+		/// </summary>
+		public string MessageType { get { return SelectionScope.CopyAddin(9882); } }
+	}
+}

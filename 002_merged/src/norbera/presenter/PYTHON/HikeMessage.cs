@@ -1,0 +1,24 @@
+using merged;
+using System;
+using System.Collections.Generic;
+
+namespace norbera.presenter.PYTHON
+{
+	[DVMTag("message", "messages", "Hike")]
+	public class HikeMessage : DataViewModel, PackageStack
+	{
+		public string Id { get; set; }
+		public string Actor { get; set; }
+		public DateTime Date { get; set; }
+		public string Message { get; set; }
+		/// <summary>
+		/// State always reads as empty for Hike messages, and assigned values are ignored, unlike
+		/// Facebook and Line.
+		/// </summary>
+		public string State { get { return string.Empty; } set { } }
+		public string Group { get; set; }
+		public bool IsFromMe { get; set; }
+		public List<AssemblyConverter> Attachments { get; set; }
+		public string MessageType { get { return SelectionScope.CopyAddin(9882); } }
+	}
+}

@@ -1,0 +1,23 @@
+using merged;
+using System;
+using System.Collections.Generic;
+
+namespace norbera.presenter.PYTHON
+{
+	[DVMTag("message", "messages", "Line")]
+	public class LineMessage : DataViewModel, PackageStack
+	{
+		public string Id { get; set; }
+		public string Actor { get; set; }
+		public DateTime Date { get; set; }
+		public string Message { get; set; }
+		/// <summary>
+		/// Unlike Hike, Line messages keep whatever State value is assigned.
+		/// </summary>
+		public string State { get; set; }
+		public string Group { get; set; }
+		public bool IsFromMe { get; set; }
+		public List<AssemblyConverter> Attachments { get; set; }
+		public string MessageType { get { return SelectionScope.CopyAddin(9882); } }
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+namespace norbera.presenter.PYTHON
+{
+    [DVMTag ("message", "messages", "Tinder")]
+    public class TinderMessage:DataViewModel, IChatMessage
+    {
+        public TinderMessage ()
+        {
+        }
+
+        public string Id { get; set; }
+        public string Actor { get; set; }
+        public DateTime Date { get; set; }
+        public string Message { get; set; }
+        /// <summary>
+        /// State always reads as empty and any value assigned to it is discarded.
+        /// </summary>
+        public string State { get{ return string.Empty; }set{ } }
+        public string Group { get; set; }
+        public bool IsFromMe { get; set; }
+        public List<MessageAttachment> Attachments { get; set; }
+        /// <summary>
+        /// Every message of this type reports itself as "SMS".
+        /// </summary>
+        public string MessageType {get{ return "SMS"; }}
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+
+namespace norbera.presenter.SQL
+{
+    /// <summary>
+    /// A user-requested calendar item
+    /// </summary>
+    [DVMTag("appointment", "appointments", "calendar")]
+    public class Appointment : DataViewModel
+    {
+        public string Description;
+        public string Location;
+        public string Summary;
+        public DateTime? Start;
+        public DateTime? End;
+        public string timezone;
+        public bool AllDay;
+        public merged.ImageSite frequency;
+        public int Count;
+        public int Interval;
+        public DateTime? Until;
+        public List<DateTime> ExDates;
+        public string Uid;
+
+        /// <summary>
+        /// The deleted flag is set first; every other argument is copied straight into a field, and
+        /// exdates is kept as the same list the caller passed, not a copy.
+        /// </summary>
+        public Appointment(string description, string location,
+            string summary, DateTime? start, DateTime? end,
+            string tz, long allDay, merged.ImageSite freq, int count, int interval,
+            DateTime? until, List<DateTime> exdates, string uid, bool deleted)
+        {
+            this.deleted = deleted;
+            this.Description = description;
+            this.Location = location;
+            this.Summary = summary;
+            this.Start = start;
+            this.End = end;
+
+            // Only a value containing a slash is kept, so any other zone text is stored as an
+            // empty string; a null tz throws here before any check.
+            if (tz.IndexOf('/') >= 0)
+                this.timezone = tz;
+            else
+                this.timezone = string.Empty;
+
+            // The stored flag is numeric, so any nonzero value, including negatives, counts as
+            // all-day.
+            this.AllDay = allDay != 0;
+            this.frequency = freq;
+            this.Count = count;
+            this.Interval = interval;
+            this.Until = until;
+            this.ExDates = exdates;
+            this.Uid = uid;
+        }
+
+        /// <summary>
+        /// Maps the stored number 1 to 4 onto the four recurring frequencies; zero, negatives and
+        /// anything above 4 all fall back to activeQuery.
+        /// </summary>
+        public static merged.ImageSite GetFrequency(int number)
+        {
+            switch (number)
+            {
+                case 1: return merged.ImageSite.lineAvailable;
+                case 2: return merged.ImageSite.lockList;
+                case 3: return merged.ImageSite.optionsID;
+                case 4: return merged.ImageSite.nextCancel;
+                default: return merged.ImageSite.activeQuery;
+            }
+        }
+
+        /// <summary>
+        /// Compares the text exactly, with case and spacing counting, against four fixed strings;
+        /// null or unknown text gives activeQuery, the same fallback as GetFrequency.
+        /// </summary>
+        public static merged.ImageSite ParseFrequency(string freq)
+        {
+            if (freq == merged.SelectionScope.CopyAddin(83041)) return merged.ImageSite.lineAvailable;
+            if (freq == merged.SelectionScope.CopyAddin(83052)) return merged.ImageSite.lockList;
+            if (freq == merged.SelectionScope.CopyAddin(83065)) return merged.ImageSite.optionsID;
+            if (freq == merged.SelectionScope.CopyAddin(83080)) return merged.ImageSite.nextCancel;
+            return merged.ImageSite.activeQuery;
+        }
+
+        /// <summary>
+        /// Turns a frequency back into text; activeQuery or any value not listed gives an empty
+        /// string, so a non-recurring item writes nothing.
+        /// </summary>
+        public static string GetFrequencyString(merged.ImageSite freq)
+        {
+            switch (freq)
+            {
+                // The strings written here come from different lookup keys than the ones
+                // ParseFrequency compares against, so a round trip only holds if both keys give
+                // equal text.
+                case merged.ImageSite.lineAvailable: return merged.SelectionScope.CopyAddin(83093);
+                case merged.ImageSite.lockList: return merged.SelectionScope.CopyAddin(83104);
+                case merged.ImageSite.optionsID: return merged.SelectionScope.CopyAddin(83117);
+                case merged.ImageSite.nextCancel: return merged.SelectionScope.CopyAddin(83132);
+                default: return string.Empty;
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+
+namespace norbera.presenter.SQL
+{
+    /// <summary>
+    /// Start may be null when the record has no timestamp.
+    /// </summary>
+    [DVMTag("call", "calls", "call history")]
+    public class Call : DataViewModel
+    {
+        public string Actor;
+        public DateTime? Start;
+        public TimeSpan Duration;
+        public bool Incoming;
+        public bool Connected;
+
+        public Call(string actor, DateTime? start, TimeSpan duration, bool incoming, bool connected)
+        {
+            Actor = actor;
+            Start = start;
+            Duration = duration;
+            Incoming = incoming;
+            Connected = connected;
+        }
+    }
+
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace norbera.presenter.SQL
+{
+    /// <summary>
+    /// The tag gives the singular and plural display nouns and the source app for this model.
+    /// </summary>
+    [DVMTag("message", "messages", "Kik")]
+    public class KikMessage : DataViewModel, PackageStack
+    {
+        public KikMessage()
+        { }
+        public string Id { get; set; }
+        public string Actor { get; set; }
+        public DateTime Date { get; set; }
+        public string Message { get; set; }
+        public string State { get; set; }
+        public string Group { get; set; }
+        public bool IsFromMe { get; set; }
+
+        public List<AssemblyConverter> Attachments { get; set; }
+
+        /// <summary>
+        /// The label is fixed at "Message" for every Kik message, whatever its content or
+        /// attachments.
+        /// </summary>
+        public string MessageType
+        {
+            get
+            {
+                return "Message";
+            }
+        }
+    }
+}

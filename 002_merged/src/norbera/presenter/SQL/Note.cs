@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using merged;
+
+namespace norbera.presenter.SQL
+{
+    [DVMTag("note", "notes", "notes")]
+    public class Note : DataViewModel
+    {
+        /// <summary>
+        /// Only this constructor creates the Attachments list; the parameterless one leaves it
+        /// null.
+        /// </summary>
+        public Note(string title, DateTime? modified, string summary, string body, string folder="")
+        {
+            Title = title;
+            Modified = modified;
+            Summary = summary;
+            Body = body;
+            Attachments = new List<AssemblyConverter>();
+            Folder = folder;
+        }
+
+        public Note()
+        {
+        }
+
+        public string Title;
+        public DateTime? Modified;
+        public string Summary;
+        public string Body;
+        public List<AssemblyConverter> Attachments { get; set; }
+        public string Folder;
+    }
+}

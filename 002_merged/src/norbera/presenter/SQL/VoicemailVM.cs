@@ -1,0 +1,25 @@
+using merged;
+using System;
+
+namespace norbera.presenter.SQL
+{
+    [DVMTag("voicemail","voicemails", "voicemail")]
+    public class VoicemailVM : SoundVM
+    {
+        public long id;
+        public DateTime? date;
+        public string sender;
+        public string callback;
+        public long duration;
+        public DateTime? expiresOn;
+        public DateTime? trashedOn;
+        public long flags;
+
+        /// <summary>
+        /// The voicemail metadata fields are left at defaults here and filled by the caller.
+        /// </summary>
+        public VoicemailVM(PartitionService bf) : base(bf)
+        {
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+namespace norbera.presenter.SQL
+{
+    [DVMTag("message", "messages", "WeChat")]
+    public class WeChatMessage : DataViewModel, PackageStack
+    {
+
+        public WeChatMessage()
+        {
+        }
+
+        public string Id { get; set; }
+        public string Actor { get; set; }
+        public DateTime Date { get; set; }
+        public string Message { get; set; }
+        public string State { get; set; }
+        public bool IsFromMe { get; set; }
+
+        public string Group { get; set; }
+        public List<AssemblyConverter> Attachments { get; set; }
+
+        public string MessageType
+        {
+            get
+            {
+                // Only an Unknown type gives "Untrack"; every other WeChatMessageType value gives
+                // "Message".
+                return Type == WeChatMessageType.Unknown ? "Untrack" : "Message";
+            }
+        }
+
+        /// <summary>
+        /// Drives MessageType above, so set it before the label is read.
+        /// </summary>
+        public WeChatMessageType Type { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using merged;
+
+namespace norbera.presenter
+{
+    [DVMTag("sound", "sounds", "sounds")]
+    public class SoundVM : FileVM
+    {
+        /// <summary>
+        /// Adds no behaviour; the subtype only selects the sound tag.
+        /// </summary>
+        public SoundVM(PartitionService b) : base(b)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using merged;
+
+namespace norbera.presenter
+{
+    [DVMTag("database","databases","databases")]
+    public class SqliteDatabaseVM : FileVM
+    {
+        /// <summary>
+        /// Adds no behaviour; the subtype only selects the database tag.
+        /// </summary>
+        public SqliteDatabaseVM(PartitionService b) : base(b)
+        {
+        }
+    }
+}

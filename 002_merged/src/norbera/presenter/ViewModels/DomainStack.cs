@@ -1,0 +1,25 @@
+namespace norbera.presenter.ViewModels
+{
+	using norbera.presenter.DataViewModels;
+
+	/// <summary>
+	/// Handles PlistVM items only. The export logic is inherited.
+	/// </summary>
+	[ViewResolver(1, true, false, 0)]
+	internal sealed class DomainStack:FileDictionary
+	{
+		public override string BatchBuildPackage {
+			get {
+				return PartitionFactory.ToggleRegistry(81261);
+			}
+		}
+
+		protected override DVMTagAttribute[] AttachStore {
+			get {
+				return new[] {
+					OutlineOptions.ToggleRegistry(typeof(PlistVM))
+				};
+			}
+		}
+	}
+}

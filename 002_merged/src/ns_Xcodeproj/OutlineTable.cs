@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+
+namespace ns_Xcodeproj
+{
+    public abstract class OutlineTable : IDisposable
+    {
+        protected OutlineTable()
+        {
+        }
+
+        protected abstract string QuoteBookmark { get; }
+
+        protected abstract FileInfo info { get; set; }
+
+        public abstract void Dispose();
+
+        /// <summary>
+        /// A null OutlineTable converts to null instead of throwing.
+        /// </summary>
+        public static implicit operator string(OutlineTable img)
+        {
+            return img != null ? img.QuoteBookmark : null;
+        }
+
+        public static implicit operator FileInfo(OutlineTable img)
+        {
+            return img != null ? img.info : null;
+        }
+    }
+}

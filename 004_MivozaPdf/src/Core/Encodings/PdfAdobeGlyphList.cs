@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+namespace Mivoza.Pdf.Core.Encodings
+{
+    /// <summary>
+    /// Represents the Adobe Glyph List that is a list of recommended names for glyphs in Type 1 fonts.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public partial class PdfAdobeGlyphList
+    {
+		/// <summary>
+		/// Keys compare case-sensitively; presizing to 5000 avoids rehashing while entries are
+		/// added.
+		/// </summary>
+		private static Dictionary<string, char> handler = new Dictionary<string, char>(5000);
+    }
+}

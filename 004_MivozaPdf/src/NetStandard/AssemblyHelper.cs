@@ -1,0 +1,12 @@
+namespace Mivoza.Pdf.NetStandard
+{
+  /// <summary>
+  /// Implicit values 0 to 2.
+  /// </summary>
+  internal enum AssemblyHelper
+  {
+    currentAddress,
+    nextLine,
+    userDataSet,
+  };
+}

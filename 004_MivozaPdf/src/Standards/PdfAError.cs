@@ -1,0 +1,60 @@
+namespace Mivoza.Pdf.Standards
+{
+	/// <summary>
+	/// Values are implicit 0 to 48 in declaration order; inserting a member changes the numeric
+	/// value of every later error.
+	/// </summary>
+	public enum PdfAError
+	{
+		InvalidPdfADocument,
+		DocumentAttachmentsAreNotAllowed,
+		OptionalContentIsNotAllowed,
+		DocumentAdditionalActionsAreNotAllowed,
+		DocumentOpenActionTypeIsNotAllowed,
+		DocumentMetadataIsMissing,
+		DocumentAcroFormNeedAppearancesKeyIsNotAllowed,
+		FieldWidgetActionIsNotAllowed,
+		FieldWidgetAdditionalActionsAreNotAllowed,
+		FieldWidgetAppearanceIsMissing,
+		FieldAdditionalActionsAreNotAllowed,
+		AnnotationTypeIsNotAllowed,
+		AnnotationAdditionalActionsAreNotAllowed,
+		AnnotationOpacityIsNotAllowed,
+		AnnotationFKeyIsMissing,
+		AnnotationIsNotVisible,
+		AnnotationIsHidden,
+		AnnotationIsNotPrintable,
+		TextAnnotationCanBeZoomed,
+		TextAnnotationCanBeRotated,
+		AnnotationColorIsNotRgb,
+		AnnotationInteriorColorIsNotRgb,
+		AnnotationNormalAppearanceIsMissing,
+		AnnotationAppearancesAreNotAllowed,
+		AnnotationAppearanceIsInvalid,
+		AnnotationActionTypeIsNotAllowed,
+		XObjectSoftMaskIsNotAllowed,
+		XObjectTransparencyGroupIsNotAllowed,
+		ExtendedGraphicStateSoftMaskIsNotAllowed,
+		ExtendedGraphicStateBlendModeIsNotAllowed,
+		ExtendedGraphicStateAlphaChannelIsNotAllowed,
+		ExtendedGraphicStateTRKeyIsNotAllowed,
+		ExtendedGraphicStateTR2KeyIsNotAllowed,
+		ExtendedGraphicStateRenderingIntentIsNotAllowed,
+		ImageAlternatesKeyIsNotAllowed,
+		ImageOPIKeyIsNotAllowed,
+		ImageInterpolateKeyIsNotAllowed,
+		ImageRenderingIntentIsNotAllowed,
+		XObjectOPIKeyIsNotAllowed,
+		XObjectSubtype2KeyIsNotAllowed,
+		XObjectPSKeyIsNotAllowed,
+		XObjectRefKeyIsNotAllowed,
+		PostScriptFormXObjectIsNotAllowed,
+		StandardPdfFontIsNotAllowed,
+		Type1FontIsNotEmbedded,
+		TrueTypeFontIsNotEmbedded,
+		Type0FontIsNotEmbedded,
+		RgbCmykMixIsNotAllowed,
+		RgbOutputProfileDoesNotMatchDocumentContent,
+		CmykOutputProfileDoesNotMatchDocumentContent
+	}
+}
