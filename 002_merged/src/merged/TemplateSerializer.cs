@@ -1,0 +1,57 @@
+using System;
+
+namespace merged
+{
+	/// <summary>
+	/// The main window as the start-up code wires it: its menu and view parts, the labels it sets
+	/// and the events its buttons raise.
+	/// </summary>
+	public interface TemplateSerializer
+	{
+		event FunctionAttribute childOutput;
+
+		event FunctionAttribute idHandle;
+
+		event FunctionAttribute managerAvailable;
+
+		event FunctionAttribute outputEnabled;
+
+		event FunctionAttribute rootAddress;
+
+		event FunctionAttribute userDataLength;
+
+		event FunctionAttribute parentReason;
+
+		event FunctionAttribute queryHandle;
+
+		event FunctionAttribute idToken;
+
+		ConnectionAttribute FormatNode { get; }
+
+		TemplateSettings ListIcon { get; }
+
+		SymbolScope backupPermissionsView { get; set; }
+
+		PluginInvoker expertMode { get; }
+
+		TextFile backupMenu { get; }
+
+		NodeHelper deviceTextView { get; }
+
+		DeviceStack SplitStore { get; set; }
+
+		string ToggleVector { set; }
+
+		bool CloneAssistant { set; }
+
+		string SaveDisk { set; }
+
+		string ResolveImage { set; }
+
+		bool showPurchase { get; set; }
+
+		void PrintAssembly (Action action, ConditionEventArgs stage);
+
+		void QuoteVector (TextFileList level, string backupName, string testString);
+	}
+}
