@@ -3,7 +3,7 @@ using System.Linq;
 using Foundation;
 using AppKit;
 using CoreGraphics;
-using BreakpadClientSharpMacOS;
+using BreakpadClientSharp;
 
 namespace merged
 {

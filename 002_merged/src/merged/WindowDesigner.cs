@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using AppKit;
-using BreakpadClientSharpMacOS;
+using BreakpadClientSharp;
 using Foundation;
 
 
