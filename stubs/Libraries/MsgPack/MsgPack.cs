@@ -254,6 +254,17 @@ namespace MsgPack
 			return ToDictionary (dict);
 		}
 
+		/// <summary>Reads the header of a raw (bin or str) item and gives its bytes as a stream.</summary>
+		public static Stream UnpackByteStream (Stream source)
+		{
+			var value = Unpacker.Create (source).ReadObject ().ToObject ();
+			switch (value) {
+			case byte [] bytes: return new MemoryStream (bytes, false);
+			case string text: return new MemoryStream (Encoding.UTF8.GetBytes (text), false);
+			}
+			throw new UnpackException ("Not a raw item.");
+		}
+
 		static MessagePackObjectDictionary ToDictionary (Dictionary<object, object> dict)
 		{
 			var result = new MessagePackObjectDictionary ();
