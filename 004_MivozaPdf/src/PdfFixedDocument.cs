@@ -1691,7 +1691,7 @@ namespace Mivoza.Pdf
 				PdfCosStream stream = cosObject as PdfCosStream;
 				// A cached stream is fetched again when its content is not loaded and the caller
 				// asked for content.
-				bool reloadStreamContent = stream != null && stream.ReplaceTemplate && loadStreamContent;
+				bool reloadStreamContent = stream != null && stream.StreamDataDeferred && loadStreamContent;
 				if (cosObject == null || reloadStreamContent)
 				{
 					cosObject = this.pdfFile.GetCosObjectByNumber(objectNumber, loadStreamContent);

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Actions
                     // stay raw because compression would gain little.
                     if (bytes.Length > 64)
                     {
-                        stream.InternalStream = DirectoryHelper.SelectReference(new MemoryStream(bytes));
+                        stream.InternalStream = FileTree.ShowControl(new MemoryStream(bytes));
                         stream[PdfNames.Filter] = PdfNames.FlateDecode;
                     }
                     else
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Actions
 
                 if (bytes.Length > 64)
                 {
-                    stream.InternalStream = DirectoryHelper.SelectReference(new MemoryStream(bytes));
+                    stream.InternalStream = FileTree.ShowControl(new MemoryStream(bytes));
                     stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 }
                 else

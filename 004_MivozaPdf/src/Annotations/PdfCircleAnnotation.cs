@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Annotations
 
 			// The content is compressed here, which is why /Filter is set to FlateDecode only
 			// after this step.
-			stream.InternalStream = DirectoryHelper.SelectReference(stream.InternalStream);
+			stream.InternalStream = FileTree.ShowControl(stream.InternalStream);
 			stream[PdfNames.Filter] = PdfNames.FlateDecode;
 
 			var appearances = new PdfCosDictionary();

@@ -469,7 +469,7 @@ namespace Mivoza.Pdf.Annotations
 
 			// The content is compressed here, so /FlateDecode must be set together with this
 			// replacement.
-			ap.InternalStream = DirectoryHelper.SelectReference((Stream)ap.InternalStream);
+			ap.InternalStream = FileTree.ShowControl((Stream)ap.InternalStream);
 			ap[PdfNames.Filter] = PdfNames.FlateDecode;
 
 			// set /AP

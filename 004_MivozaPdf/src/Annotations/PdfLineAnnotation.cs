@@ -575,7 +575,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The content is replaced by the stream SelectReference returns, and the filter is
             // then set to FlateDecode, so that returned stream must hold data in that encoding.
-            appearanceStream.InternalStream = DirectoryHelper.SelectReference(appearanceStream.InternalStream);
+            appearanceStream.InternalStream = FileTree.ShowControl(appearanceStream.InternalStream);
             appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
             PdfCosDictionary appearanceDictionary = new PdfCosDictionary();
             appearanceDictionary[PdfNames.N] = appearanceStream;

@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Annotations
 				StreamSite.CheckActivator(stream.InternalStream, "re S\n");
 			}
 
-			stream.InternalStream = DirectoryHelper.SelectReference(stream.InternalStream);
+			stream.InternalStream = FileTree.ShowControl(stream.InternalStream);
 
 			// /Filter is set after the stream content has been passed through SelectReference.
 			stream[PdfNames.Filter] = PdfNames.FlateDecode;

@@ -461,7 +461,7 @@ namespace Mivoza.Pdf.Annotations
             }
             // The content is compressed before the filter entry is set, so the entry matches the
             // stored bytes.
-            pdfCosStream.InternalStream = DirectoryHelper.SelectReference(pdfCosStream.InternalStream);
+            pdfCosStream.InternalStream = FileTree.ShowControl(pdfCosStream.InternalStream);
             pdfCosStream[PdfNames.Filter] = PdfNames.FlateDecode;
             PdfCosDictionary pdfCosDictionary3 = new PdfCosDictionary();
             pdfCosDictionary3[PdfNames.N] = pdfCosStream;

@@ -353,7 +353,7 @@ namespace Mivoza.Pdf.Annotations
 			StreamSite.CheckActivator(ar.InternalStream, oper[operIndex] + "\n");
 
 			//Set processed - compressed data.
-			ar.InternalStream = DirectoryHelper.SelectReference(ar.InternalStream);
+			ar.InternalStream = FileTree.ShowControl(ar.InternalStream);
 			// The filter entry must match the compression applied just above or readers cannot
 			// decode the stream.
 			ar[PdfNames.Filter] = PdfNames.FlateDecode;
@@ -467,7 +467,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 
 			//Set processed - compressed data.
-			ar.InternalStream = DirectoryHelper.SelectReference(ar.InternalStream);
+			ar.InternalStream = FileTree.ShowControl(ar.InternalStream);
 			ar[PdfNames.Filter] = PdfNames.FlateDecode;
 
 			return ar;

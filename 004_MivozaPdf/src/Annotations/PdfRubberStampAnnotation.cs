@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Annotations
                 // units each side); for a 100-wide box and a 50-wide text form the x scale is
                 // 92/50 = 1.84.
                 Mivoza.Pdf.NetStandard.FunctionEditor.RegisterGroup(appearanceStream.InternalStream, "/StampText", 4d, 0d, textForm.Width, textForm.Height, 0d, (boundingBox[2] - 8d) / textForm.Width, boundingBox[3] / textForm.Height, 1, 1);
-                appearanceStream.InternalStream = Mivoza.Pdf.NetStandard.DirectoryHelper.SelectReference((System.IO.Stream)appearanceStream.InternalStream);
+                appearanceStream.InternalStream = Mivoza.Pdf.NetStandard.FileTree.ShowControl((System.IO.Stream)appearanceStream.InternalStream);
                 // The Filter entry is set only on this branch, together with the compressed data,
                 // so an uncompressed stream is never marked FlateDecode.
                 appearanceStream[Mivoza.Pdf.Core.PdfNames.Filter] = (Mivoza.Pdf.Core.Cos.PdfCosObject)Mivoza.Pdf.Core.PdfNames.FlateDecode;

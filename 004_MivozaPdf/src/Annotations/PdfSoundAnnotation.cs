@@ -257,7 +257,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // Returns 0 when the R entry is missing.
-                return soundStream.ExtractNumerical("/R", 0);
+                return soundStream.OpenMemory("/R", 0);
             }
             set
             {
@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // Returns 0 when the entry is missing, a value the setter would not accept.
-                return soundStream.ExtractInt32("/C", 0);
+                return soundStream.AttachControl("/C", 0);
             }
             set
             {
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return soundStream.ExtractInt32("/B", 0);
+                return soundStream.AttachControl("/B", 0);
             }
             set
             {

@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosDictionary borderStyle = m_annotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
-                    result = borderStyle.ExtractNumerical("/W", 1);
+                    result = borderStyle.OpenMemory("/W", 1);
                 }
                 return result;
             }

@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Annotations
 
 			// The stream is transformed before the Filter entry is set, so the dictionary declares
 			// FlateDecode only for the processed content.
-			streamObject.InternalStream = DirectoryHelper.SelectReference(streamObject.InternalStream);
+			streamObject.InternalStream = FileTree.ShowControl(streamObject.InternalStream);
 			streamObject[PdfNames.Filter] = PdfNames.FlateDecode;
 			var apDictionary = new PdfCosDictionary();
 			apDictionary[PdfNames.N] = streamObject;

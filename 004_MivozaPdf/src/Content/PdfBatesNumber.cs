@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Content
 
                                 cosStreamContent = new PdfCosStream();
                                 cosStreamContent[PdfNames.Filter] = PdfNames.FlateDecode;
-                                cosStreamContent.InternalStream = DirectoryHelper.SelectReference(contentAnalyzer.AddControl);
+                                cosStreamContent.InternalStream = FileTree.ShowControl(contentAnalyzer.AddControl);
 
                                 // Each RemoveAt at the same index shifts the next stream down. For
                                 // example, a run at indices 2, 3 and 4 takes three RemoveAt(2)
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Content
                                 // Filter. Otherwise it is stored raw so that it matches the stream
                                 // dictionary.
                                 if (cosStreamContent[PdfNames.Filter] != null)
-                                    cosStreamContent.InternalStream = DirectoryHelper.SelectReference(contentAnalyzer.AddControl);
+                                    cosStreamContent.InternalStream = FileTree.ShowControl(contentAnalyzer.AddControl);
                                 else
                                     cosStreamContent.InternalStream = contentAnalyzer.AddControl;
                             }

@@ -331,7 +331,7 @@ namespace Mivoza.Pdf.Content
                     // positioned at the end.
                     sp.FindDrive.Position = 0;
                     PdfCosStream pcs = new PdfCosStream();
-                    pcs.InternalStream = DirectoryHelper.SelectReference(sp.FindDrive);
+                    pcs.InternalStream = FileTree.ShowControl(sp.FindDrive);
                     // Marks the new stream as FlateDecode, which assumes SelectReference returns
                     // data in that encoding.
                     pcs[PdfNames.Filter] = PdfNames.FlateDecode;

@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Forms
 			this.CopyResource[PdfNames.BS] = borderStyle;
 
 			var normalStates = new PdfCosDictionary();
-			normalStates[PdfNames.Yes] = PdfCosNull.ReplaceComponent;
+			normalStates[PdfNames.Yes] = PdfCosNull.Instance;
 			var appearance = new PdfCosDictionary();
 			appearance[PdfNames.N] = normalStates;
 			this.CopyResource[PdfNames.AP] = appearance;

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Forms
 			PdfCosDictionary checkedState = new PdfCosDictionary();
 			// The checked state is registered under Yes with a placeholder stream that is replaced
 			// later.
-			checkedState[PdfNames.Yes] = PdfCosNull.ReplaceComponent;
+			checkedState[PdfNames.Yes] = PdfCosNull.Instance;
 
 			PdfCosDictionary c = new PdfCosDictionary();
 			c[PdfNames.N] = checkedState;

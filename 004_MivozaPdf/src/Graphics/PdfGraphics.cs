@@ -2787,7 +2787,7 @@ namespace Mivoza.Pdf.Graphics
             // would append plain operators to compressed data, so this is meant to be the last
             // step.
             handler[PdfNames.Filter] = PdfNames.FlateDecode; // setup flate compression
-            handler.InternalStream = DirectoryHelper.SelectReference(handler.InternalStream);
+            handler.InternalStream = FileTree.ShowControl(handler.InternalStream);
         }
 
         /// <summary>

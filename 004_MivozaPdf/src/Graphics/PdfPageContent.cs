@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Graphics
                     cosXForm.InternalStream.WriteByte((byte)' ');
                 }
                 // The joined stream is re-encoded, so Filter is set to FlateDecode to match.
-                cosXForm.InternalStream = DirectoryHelper.SelectReference((Stream)cosXForm.InternalStream);
+                cosXForm.InternalStream = FileTree.ShowControl((Stream)cosXForm.InternalStream);
                 cosXForm[PdfNames.Filter] = PdfNames.FlateDecode;
             }
             else

@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Graphics
 			// Seals the current stream with Flate compression, then inserts a new uncompressed
 			// stream right after it for further drawing.
 			RemoveIcon[PdfNames.Filter] = PdfNames.FlateDecode;
-			RemoveIcon.InternalStream = DirectoryHelper.SelectReference(RemoveIcon.InternalStream);
+			RemoveIcon.InternalStream = FileTree.ShowControl(RemoveIcon.InternalStream);
 
 			PdfCosArray content = this.graphicsContainer.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 

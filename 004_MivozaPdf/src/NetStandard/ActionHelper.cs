@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.NetStandard
                 var image = FindXObjectInResources(context.ExtractPciture, nameObject);
                 if (image != null)
                 {
-                    var type = image.DeployToolbox("/Subtype", "");
+                    var type = image.ExtractRegistry("/Subtype", "");
                     // Subtype decides between an image, which becomes one item, and a form, whose
                     // content is parsed into its own items.
                     if (type == "/Image")
@@ -223,8 +223,8 @@ namespace Mivoza.Pdf.NetStandard
                         currentElement.CTM.TransformPoints(corners);
                         visualImage.ImageCorners = corners;
 
-                        visualImage.Width = image.UncheckAssistant(PdfNames.Width, 0);
-                        visualImage.Height = image.UncheckAssistant(PdfNames.Height, 0);
+                        visualImage.Width = image.AttachControl(PdfNames.Width, 0);
+                        visualImage.Height = image.AttachControl(PdfNames.Height, 0);
                         if (visualImage.DisplayWidth != 0)
                         {
                             // DPI is pixels per inch of displayed size at 72 points per inch. For
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.NetStandard
                             visualImage.DpiY = visualImage.Height * 72 / visualImage.DisplayHeight;
                         }
 
-                        visualImage.BitsPerComponent = image.UncheckAssistant(PdfNames.BitsPerComponent, 0);
+                        visualImage.BitsPerComponent = image.AttachControl(PdfNames.BitsPerComponent, 0);
 
                         if (image[PdfNames.ColorSpace] != null)
                             visualImage.ColorSpace = PdfColorSpace.CreateFromCosColorSpace(image[PdfNames.ColorSpace]);
@@ -369,12 +369,12 @@ namespace Mivoza.Pdf.NetStandard
 
                 // Inline images may use the abbreviated keys W and H; the full names are tried
                 // first and a zero result falls back to the short name.
-                image.Width = dict.UncheckAssistant("/Width", 0);
+                image.Width = dict.AttachControl("/Width", 0);
                 if (image.Width == 0)
-                    image.Width = dict.UncheckAssistant("/W", 0);
-                image.Height = dict.UncheckAssistant("/Height", 0);
+                    image.Width = dict.AttachControl("/W", 0);
+                image.Height = dict.AttachControl("/Height", 0);
                 if (image.Height == 0)
-                    image.Height = dict.UncheckAssistant("/H", 0);
+                    image.Height = dict.AttachControl("/H", 0);
 
                 if (image.DisplayWidth != 0)
                 {

@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NetStandard
                 softMask[PdfNames.Filter] = PdfNames.FlateDecode;
                 softMask[PdfNames.Subtype] = PdfNames.Image;
                 softMask[PdfNames.ColorSpace] = PdfNames.DeviceGray;                
-                softMask.InternalStream = DirectoryHelper.SelectReference(maskData);
+                softMask.InternalStream = FileTree.ShowControl(maskData);
                 // Length is set after InternalStream is assigned because it reads the length of
                 // the stored stream.
                 softMask[PdfNames.Length] = new PdfCosNumber(softMask.Stream.Length);
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.NetStandard
                     position++;
                 }
 
-                softMask.InternalStream = DirectoryHelper.SelectReference(maskStream);
+                softMask.InternalStream = FileTree.ShowControl(maskStream);
                 softMask[PdfNames.Length] = new PdfCosNumber(softMask.Stream.Length);
             }
         }

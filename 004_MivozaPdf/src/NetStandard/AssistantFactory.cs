@@ -47,10 +47,10 @@ namespace Mivoza.Pdf.NetStandard
             {
                 // /UF is preferred and /F is the fallback. The result is empty when neither is
                 // present.
-                string text = dictionary.DeployToolbox("/UF", null);
+                string text = dictionary.ExtractRegistry("/UF", null);
                 if (text == null)
                 {
-                    text = dictionary.DeployToolbox("/F", "");
+                    text = dictionary.ExtractRegistry("/F", "");
                 }
                 return text;
             }
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             get
             {
-                return dictionary.DeployToolbox("/Desc", "");
+                return dictionary.ExtractRegistry("/Desc", "");
             }
             set
             {

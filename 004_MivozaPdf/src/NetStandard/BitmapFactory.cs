@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.NetStandard
             get
             {
                 // A missing /N reads back as an empty string, never null.
-                return container.DeployToolbox("/N", "");
+                return container.ExtractRegistry("/N", "");
             }
             set
             {
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             get 
             {
-                return container.DeployToolbox("/CT", "");
+                return container.ExtractRegistry("/CT", "");
             }
             set
             {

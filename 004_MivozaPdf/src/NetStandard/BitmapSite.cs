@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.NetStandard
             if (node["/Visited"] != null) // catch circular references
                 return;
 
-            node["/Visited"] = PdfCosNull.ReplaceComponent;
+            node["/Visited"] = PdfCosNull.Instance;
 
             // get kids
             PdfCosArray kidsArray = node[PdfNames.Kids] as PdfCosArray;
@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.NetStandard
             if (node["/Visited"] != null) // catch circular references
                 return;
 
-            node["/Visited"] = PdfCosNull.ReplaceComponent;
+            node["/Visited"] = PdfCosNull.Instance;
 
             //resolve kids array
             PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.NetStandard
             if (node["/Visited"] != null) // catch circular references
                 return;
 
-            node["/Visited"] = PdfCosNull.ReplaceComponent;
+            node["/Visited"] = PdfCosNull.Instance;
 
             //get kids
             PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
@@ -607,7 +607,7 @@ namespace Mivoza.Pdf.NetStandard
                                 this.fileStream.Seek(this.xref_table[i].Offset, SeekOrigin.Begin);
                                 this.xref_table[i].ReferencedObject = this.parser.SplitPackage(this.readBuffer, true, "");
                                 if (this.xref_table[i].ReferencedObject is PdfCosStream &&
-                                    (this.xref_table[i].ReferencedObject as PdfCosStream).NavigateConfig > 0 &&
+                                    (this.xref_table[i].ReferencedObject as PdfCosStream).StreamDataPosition > 0 &&
                                     (this.xref_table[i].ReferencedObject as PdfCosStream).InternalStream == null &&
                                     (this.xref_table[i].ReferencedObject as PdfCosStream)[PdfNames.Length] is PdfCosIndirectReference)
                                 {
@@ -621,7 +621,7 @@ namespace Mivoza.Pdf.NetStandard
                                         length = new PdfCosNumber(width * height * 3);
                                     }
 
-                                    long position = this.fileStream.Seek((this.xref_table[i].ReferencedObject as PdfCosStream).NavigateConfig, SeekOrigin.Begin);
+                                    long position = this.fileStream.Seek((this.xref_table[i].ReferencedObject as PdfCosStream).StreamDataPosition, SeekOrigin.Begin);
                                     (this.xref_table[i].ReferencedObject as PdfCosStream).InternalStream = this.parser.SplitProject((int)length.Value, (int)(this.xref_table[i].ReferencedObject as PdfCosStream).OpenSelection, (int)(this.xref_table[i].ReferencedObject as PdfCosStream).CopyPciture, this.userSecurityHandler, this.readBuffer);
                                 }
                             }
@@ -637,7 +637,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                             break;
                         case 'f': // free
-                            this.xref_table[i].ReferencedObject = PdfCosNull.ReplaceComponent;
+                            this.xref_table[i].ReferencedObject = PdfCosNull.Instance;
                             break;
                     }
                 }
@@ -658,7 +658,7 @@ namespace Mivoza.Pdf.NetStandard
                             this.xref_table[i].ReferencedObject = this.parser.SplitPackage(this.readBuffer, true, "");
 
                             if (this.xref_table[i].ReferencedObject is PdfCosStream &&
-                                (this.xref_table[i].ReferencedObject as PdfCosStream).NavigateConfig > 0 &&
+                                (this.xref_table[i].ReferencedObject as PdfCosStream).StreamDataPosition > 0 &&
                                 ((this.xref_table[i].ReferencedObject as PdfCosStream).InternalStream == null ||
                                  (this.xref_table[i].ReferencedObject as PdfCosStream).InternalStream.Length == 0))
                             {
@@ -680,7 +680,7 @@ namespace Mivoza.Pdf.NetStandard
                                     continue;
                                 }
 
-                                long position1 = this.fileStream.Seek((this.xref_table[i].ReferencedObject as PdfCosStream).NavigateConfig, SeekOrigin.Begin);
+                                long position1 = this.fileStream.Seek((this.xref_table[i].ReferencedObject as PdfCosStream).StreamDataPosition, SeekOrigin.Begin);
                                 (this.xref_table[i].ReferencedObject as PdfCosStream).InternalStream = this.parser.SplitProject((int)length.Value, (int)(this.xref_table[i].ReferencedObject as PdfCosStream).OpenSelection, (int)(this.xref_table[i].ReferencedObject as PdfCosStream).CopyPciture, this.userSecurityHandler, this.readBuffer);
                             }
                             break;
@@ -693,7 +693,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                             break;
                         case 'f': // free
-                            this.xref_table[i].ReferencedObject = PdfCosNull.ReplaceComponent;
+                            this.xref_table[i].ReferencedObject = PdfCosNull.Instance;
                             break;
                     }
                 }
@@ -1996,7 +1996,7 @@ namespace Mivoza.Pdf.NetStandard
                     if (entry != null)
                     {
                         result = entry.ReferencedObject;
-                        bool force_resolve = result is PdfCosStream && (result as PdfCosStream).ReplaceTemplate && fill_stream;
+                        bool force_resolve = result is PdfCosStream && (result as PdfCosStream).StreamDataDeferred && fill_stream;
 
                         if (result == null || force_resolve)
                         {
@@ -2006,7 +2006,7 @@ namespace Mivoza.Pdf.NetStandard
                                     {
                                         long position = this.fileStream.Seek(entry.Offset, SeekOrigin.Begin);
                                         result = this.parser.SplitPackage(this.readBuffer, fill_stream, field);
-                                        if (result is PdfCosStream && (result as PdfCosStream).NavigateConfig > 0 && (result as PdfCosStream).InternalStream == null && fill_stream)
+                                        if (result is PdfCosStream && (result as PdfCosStream).StreamDataPosition > 0 && (result as PdfCosStream).InternalStream == null && fill_stream)
                                         {
                                             PdfCosIndirectReference lengthReference = (result as PdfCosStream)[PdfNames.Length] as PdfCosIndirectReference;
 
@@ -2016,7 +2016,7 @@ namespace Mivoza.Pdf.NetStandard
 
                                                 if (length != null)
                                                 {
-                                                    long position1 = this.fileStream.Seek((result as PdfCosStream).NavigateConfig, SeekOrigin.Begin);
+                                                    long position1 = this.fileStream.Seek((result as PdfCosStream).StreamDataPosition, SeekOrigin.Begin);
 
                                                     (result as PdfCosStream).InternalStream = this.parser.SplitProject((int)length.Value, (int)(result as PdfCosStream).OpenSelection, (int)(result as PdfCosStream).CopyPciture, decryptor, this.readBuffer);
                                                 }
@@ -2049,7 +2049,7 @@ namespace Mivoza.Pdf.NetStandard
                                     }
                                     break;
                                 case 'f':
-                                    result = PdfCosNull.ReplaceComponent;
+                                    result = PdfCosNull.Instance;
                                     break;
                             }
 
@@ -2142,7 +2142,7 @@ namespace Mivoza.Pdf.NetStandard
                         PdfCosObject child = this.ExtractCommand(childDictionary[key] as PdfCosIndirectReference, this.userSecurityHandler);
                         if (child == null)
                         {
-                            child = PdfCosNull.ReplaceComponent;
+                            child = PdfCosNull.Instance;
                         }
                         childDictionary[key] = child;
                         break;
@@ -2166,7 +2166,7 @@ namespace Mivoza.Pdf.NetStandard
                         PdfCosObject child = this.ExtractCommand(childArray[i] as PdfCosIndirectReference, this.userSecurityHandler);
                         if (child == null)
                         {
-                            child = PdfCosNull.ReplaceComponent;
+                            child = PdfCosNull.Instance;
                         }
                         childArray[i] = child;
                         break;

@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 // The subtype is stored as a name with a leading slash, which is stripped here. It
                 // is empty when absent.
-                string result = stream.DeployToolbox("/Subtype", "");
+                string result = stream.ExtractRegistry("/Subtype", "");
                 if (result.Length > 0)
                 {
                     result = IconSettings.ExtractDomain(result.Substring(1));
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.NetStandard
                 PdfCosDictionary parameters = (stream[PdfNames.Params] as PdfCosDictionary);
                 if (parameters != null)
                 {
-                    string text = parameters.DeployToolbox("/CreationDate", "");
+                    string text = parameters.ExtractRegistry("/CreationDate", "");
                     if (text != "")
                     {
                         result = DatabaseHelper.DeployContext(text);
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.NetStandard
                 PdfCosDictionary parameters = (stream[PdfNames.Params] as PdfCosDictionary);
                 if (parameters != null)
                 {
-                    string text = parameters.DeployToolbox("/ModDate", "");
+                    string text = parameters.ExtractRegistry("/ModDate", "");
                     if (text != "")
                     {
                         result = DatabaseHelper.DeployContext(text);

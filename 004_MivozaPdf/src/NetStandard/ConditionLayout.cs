@@ -16,9 +16,9 @@ namespace Mivoza.Pdf.NetStandard
 
 			if (this.imageDictionary != null)
 			{
-				this.imageDictionary.DeployToolbox("/ColorSpace", "");
+				this.imageDictionary.ExtractRegistry("/ColorSpace", "");
 				isCmyk = IsCmykColorSpace(this.imageDictionary);
-				height = this.imageDictionary.UncheckAssistant(PdfNames.Height, -1);
+				height = this.imageDictionary.AttachControl(PdfNames.Height, -1);
 			}
 		}
 
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.NetStandard
 
 								if (iccStream != null)
 								{
-									result = iccStream.UncheckAssistant(PdfNames.N, 0) == 4;
+									result = iccStream.AttachControl(PdfNames.N, 0) == 4;
 								}
 							}
 						}

@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.NetStandard
                 PdfCosStream xobject = container.GetXObjectResource(name);
                 if (xobject != null)
                 {
-                    subtype = xobject.DeployToolbox("/Subtype", null);
+                    subtype = xobject.ExtractRegistry("/Subtype", null);
                 }
                 if (subtype == "/Image")
                 {

@@ -16,8 +16,8 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         internal static void SaveReference(PdfCosStream image, double opacity)
         {
-            int width = image.UncheckAssistant("/Width", 0);
-            int height = image.UncheckAssistant("/Height", 0);
+            int width = image.AttachControl("/Width", 0);
+            int height = image.AttachControl("/Height", 0);
             PdfCosStream softMask = image[PdfNames.SMask] as PdfCosStream;
             if (softMask == null)
             {

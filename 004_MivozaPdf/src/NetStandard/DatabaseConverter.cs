@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     case AspectQueue.wrapperAvailable:
                         {
-                            array.Add(Mivoza.Pdf.Core.Cos.PdfCosNull.OrderCondition);
+                            array.Add(Mivoza.Pdf.Core.Cos.PdfCosNull.Instance);
                             break;
                         }
                     default:
@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                         case AspectQueue.wrapperAvailable:
                             {
-                                value = Mivoza.Pdf.Core.Cos.PdfCosNull.OrderCondition;
+                                value = Mivoza.Pdf.Core.Cos.PdfCosNull.Instance;
                                 break;
                             }
                         // An integer value might be "n g R", so one token of lookahead is read.
@@ -517,7 +517,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                         else
                         {
-                            result = Mivoza.Pdf.Core.Cos.PdfCosNull.OrderCondition;
+                            result = Mivoza.Pdf.Core.Cos.PdfCosNull.Instance;
                         }
                         break;
                     }
@@ -533,7 +533,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                 case AspectQueue.wrapperAvailable:
                     {
-                        result = Mivoza.Pdf.Core.Cos.PdfCosNull.OrderCondition;
+                        result = Mivoza.Pdf.Core.Cos.PdfCosNull.Instance;
                         break;
                     }
                 case AspectQueue.currentAddress:
@@ -575,7 +575,7 @@ namespace Mivoza.Pdf.NetStandard
                 // null.
                 case AspectQueue.filterEnabled:
                     {
-                        result = Mivoza.Pdf.Core.Cos.PdfCosNull.OrderCondition;
+                        result = Mivoza.Pdf.Core.Cos.PdfCosNull.Instance;
                         tokenConsumed = true;
                         break;
                     }
@@ -611,7 +611,7 @@ namespace Mivoza.Pdf.NetStandard
                 // The stream length is read as a direct integer from the dictionary. When it is
                 // missing (-1), no data is read and InternalStream stays null, but the offset is
                 // still recorded.
-                int streamLength = ((Mivoza.Pdf.Core.Cos.PdfCosDictionary)result).UncheckAssistant("/Length", -1);
+                int streamLength = ((Mivoza.Pdf.Core.Cos.PdfCosDictionary)result).AttachControl("/Length", -1);
                 if (streamLength >= 0)
                 {
                     streamData = this.DeleteSolution(streamLength, (int)objectNumber, generation, this.securityHandler, buffer);

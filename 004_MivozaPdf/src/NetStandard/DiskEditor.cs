@@ -271,10 +271,10 @@ namespace Mivoza.Pdf.NetStandard
                 // bytes. In any other case length stays 0 and the scan below starts straight away.
                 long length = 0;
 
-                int width = a2.UncheckAssistant(PdfNames.W, 0);
-                int height = a2.UncheckAssistant(PdfNames.H, 0);
-                int bits = a2.UncheckAssistant("/BPC", 0);
-                string colorSpace = a2.DeployToolbox("/CS", "/Mask");
+                int width = a2.AttachControl(PdfNames.W, 0);
+                int height = a2.AttachControl(PdfNames.H, 0);
+                int bits = a2.AttachControl("/BPC", 0);
+                string colorSpace = a2.ExtractRegistry("/CS", "/Mask");
                 if (width != 0 && height != 0 && bits != 0)
                 {
                     if (bits == 8)
@@ -447,7 +447,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     // A missing /Name reads as an empty string, so it can match only when
                     // FormatMemory holds that same value.
-                    if (oc.DeployToolbox("/Name", string.Empty) == this.nameHandle)
+                    if (oc.ExtractRegistry("/Name", string.Empty) == this.nameHandle)
                     {
                         writePressedKeys = true;
 

@@ -455,10 +455,10 @@ namespace Mivoza.Pdf.NetStandard
 
 		internal static void RemoveAddin(Stream input, PdfCosDictionary decodeParameters, PdfBlockStream output)
 		{
-			int predictor = decodeParameters.UncheckAssistant("/Predictor", 0);
-			int bitsPerComponent = decodeParameters.UncheckAssistant("/BitsPerComponent", 8);
-			int colors = decodeParameters.UncheckAssistant("/Colors", 1);
-			int columns = decodeParameters.UncheckAssistant("/Columns", 1);
+			int predictor = decodeParameters.AttachControl("/Predictor", 0);
+			int bitsPerComponent = decodeParameters.AttachControl("/BitsPerComponent", 8);
+			int colors = decodeParameters.AttachControl("/Colors", 1);
+			int columns = decodeParameters.AttachControl("/Columns", 1);
 
 			if (predictor >= 2)
 			{

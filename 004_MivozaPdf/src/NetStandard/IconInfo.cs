@@ -251,7 +251,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 
 			imageDict [PdfNames.Filter] = PdfNames.FlateDecode;
-			imageDict.InternalStream = DirectoryHelper.SelectReference (pdfBlockStream);
+			imageDict.InternalStream = FileTree.ShowControl (pdfBlockStream);
 
 			// Only 32-bit input creates an alpha stream. That stream becomes a DeviceGray soft
 			// mask with the same size as the image.
@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.NetStandard
 				maskDict [PdfNames.Subtype] = PdfNames.Image;
 				maskDict [PdfNames.ColorSpace] = PdfNames.DeviceGray;
 				maskDict [PdfNames.Filter] = PdfNames.FlateDecode;
-				maskDict.InternalStream = DirectoryHelper.SelectReference (alphaChanelStream);
+				maskDict.InternalStream = FileTree.ShowControl (alphaChanelStream);
 
 				imageDict [PdfNames.SMask] = maskDict;
 			}

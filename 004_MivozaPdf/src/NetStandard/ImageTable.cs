@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.NetStandard
 
                             // Missing /Type gives an empty string, which is walked like any other
                             // object.
-                            string typeName = cos.DeployToolbox("/Type", "");
+                            string typeName = cos.ExtractRegistry("/Type", "");
 
                             if ( typeName != "/Page" && typeName != "/Pages" )
                             {

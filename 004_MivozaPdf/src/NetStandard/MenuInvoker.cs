@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.NetStandard
                                 {
                                     descriptor[PdfNames.FontName] = new PdfCosName(baseFont);
                                     var fontFile = new PdfCosStream();
-                                    fontFile.InternalStream = DirectoryHelper.SelectReference(fontStream);
+                                    fontFile.InternalStream = FileTree.ShowControl(fontStream);
                                     fontFile[PdfNames.Filter] = PdfNames.FlateDecode;
                                     // Length1 records the size of the uncompressed font program,
                                     // as the font file stream needs.
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.NetStandard
                                     if (cidSetStream.Length > 0)
                                     {
                                         var cidSet = new PdfCosStream();
-                                        cidSet.InternalStream = DirectoryHelper.SelectReference(cidSetStream);
+                                        cidSet.InternalStream = FileTree.ShowControl(cidSetStream);
                                         cidSet[PdfNames.Filter] = PdfNames.FlateDecode;
                                         descriptor[PdfNames.CIDSet] = cidSet;
                                     }

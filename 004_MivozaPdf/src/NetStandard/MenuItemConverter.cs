@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.NetStandard
 			dict[PdfNames.Height] = new PdfCosNumber(this.SplitProject);
 			dict[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
 
-			dict.InternalStream = DirectoryHelper.SelectReference(DecodeImageData());
+			dict.InternalStream = FileTree.ShowControl(DecodeImageData());
 
 			if (this.transparentIndex != -1)
 			{
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			PdfCosStream paletteStream = new PdfCosStream();
 			paletteStream[PdfNames.Filter] = PdfNames.FlateDecode;
-			paletteStream.InternalStream = DirectoryHelper.SelectReference(new MemoryStream(this.colorTable));
+			paletteStream.InternalStream = FileTree.ShowControl(new MemoryStream(this.colorTable));
 
 			PdfCosArray colorSpaceArr = new PdfCosArray();
 			colorSpaceArr.Add(PdfNames.Indexed);

@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.NetStandard
                 PdfCosStream cosForm = FindXObjectInResources(context as PdfCosDictionary, name);
                 if (cosForm != null && !openForms.Contains(cosForm))
                 {
-                    if (cosForm.DeployToolbox("/Subtype", "") == "/Form")
+                    if (cosForm.ExtractRegistry("/Subtype", "") == "/Form")
                     {
                         MenuItemList formCollector = new MenuItemList();
                         formCollector.openForms = openForms;

@@ -16,8 +16,8 @@ namespace Mivoza.Pdf.NetStandard
 
         internal static PdfCosDictionary SaveReference(PdfCosDictionary currentAddress)
         {
-            string st = currentAddress.DeployToolbox("/Subtype", "");
-            string ft = currentAddress.DeployToolbox("/FT", "");
+            string st = currentAddress.ExtractRegistry("/Subtype", "");
+            string ft = currentAddress.ExtractRegistry("/FT", "");
 
             PdfCosDictionaryContainer widget = null;
 
@@ -84,11 +84,11 @@ namespace Mivoza.Pdf.NetStandard
             // A field's /DA may be inherited, so when the field itself has none the search climbs
             // /Parent links until an ancestor supplies one; the result is an empty string if no
             // ancestor has it.
-            string da = currentAddress.DeployToolbox("/DA", "");
+            string da = currentAddress.ExtractRegistry("/DA", "");
 
             while (da == "" && parent != null)
             {
-                da = parent.DeployToolbox("/DA", "");
+                da = parent.ExtractRegistry("/DA", "");
 
                 parent = parent[PdfNames.Parent] as PdfCosDictionary;
             }
@@ -203,8 +203,8 @@ namespace Mivoza.Pdf.NetStandard
 
             clone[PdfNames.Parent] = null;
 
-            string fieldName = currentAddress.DeployToolbox("/T", "");
-            string fieldType = currentAddress.DeployToolbox("/FT", "");
+            string fieldName = currentAddress.ExtractRegistry("/T", "");
+            string fieldType = currentAddress.ExtractRegistry("/FT", "");
 
             PdfCosDictionary parent = currentAddress[PdfNames.Parent] as PdfCosDictionary;
 
@@ -212,10 +212,10 @@ namespace Mivoza.Pdf.NetStandard
             {
                 if (fieldType == "")
                 {
-                    fieldType = parent.DeployToolbox("/FT", "");
+                    fieldType = parent.ExtractRegistry("/FT", "");
                 }
 
-                string partName = parent.DeployToolbox("/T", "");
+                string partName = parent.ExtractRegistry("/T", "");
 
                 // Name building stops at the first ancestor without /T, so its own attributes are
                 // not merged and nothing above it contributes either.
@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 if (fieldType == "")
                 {
-                    fieldType = parent.DeployToolbox("/FT", "");
+                    fieldType = parent.ExtractRegistry("/FT", "");
                 }
 
                 // The full name is assembled leaf first, prefixing each ancestor's partial name:
@@ -303,8 +303,8 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         PdfCosDictionary kid = kids[0] as PdfCosDictionary;
 
-                        string subtype = kid.DeployToolbox("/Subtype", "");
-                        string name = kid.DeployToolbox("/T", "");
+                        string subtype = kid.ExtractRegistry("/Subtype", "");
+                        string name = kid.ExtractRegistry("/T", "");
 
                         if (subtype == "/Widget" && name.Length == 0)
                         {
@@ -331,7 +331,7 @@ namespace Mivoza.Pdf.NetStandard
             // Splits a dotted name into a chain of new parent dictionaries: "a.b.c" leaves "c" on
             // the given field, under new parents "b" then "a", and returns the "a" root. A name
             // without dots returns the field unchanged except for /T.
-            string[] names = currentAddress.DeployToolbox("/T", "").Split(new char[] { '.' });
+            string[] names = currentAddress.ExtractRegistry("/T", "").Split(new char[] { '.' });
 
             PdfCosDictionary current = currentAddress;
             currentAddress[PdfNames.T] = new PdfCosString(names[names.Length - 1]);
@@ -358,14 +358,14 @@ namespace Mivoza.Pdf.NetStandard
 
         internal static PdfField ShowControl(PdfCosDictionary currentAddress, bool nextLine)
         {
-            string ft = currentAddress.DeployToolbox("/FT", "");
+            string ft = currentAddress.ExtractRegistry("/FT", "");
             // /Ff defaults to 0 when absent, so a button without flags is a check box and a choice
             // field without flags is a list box.
-            int ff = currentAddress.UncheckAssistant("/Ff", 0);
+            int ff = currentAddress.AttachControl("/Ff", 0);
 
             PdfFieldType fieldType = RemoveAddin(ft, ff);
 
-            string name = currentAddress.DeployToolbox("/T", "");
+            string name = currentAddress.ExtractRegistry("/T", "");
 
             PdfField field = null;
 

@@ -163,14 +163,14 @@ namespace Mivoza.Pdf.NetStandard
                             PackageLoader fontProgram = fontData.DeploySymbol as PackageLoader;
                             // An Identity-H font needs a /ToUnicode map so that text can still be
                             // extracted after subsetting.
-                            if (font.DeployToolbox("/Encoding", "") == "/Identity-H")
+                            if (font.ExtractRegistry("/Encoding", "") == "/Identity-H")
                             {
                                 font["/ToUnicode"] = fontProgram.ReplaceActivity();
                             }
                             PdfBlockStream fontFile = fontProgram.FreeDisk();
                             bool keepSubsetTag = fontProgram.ListForm;
                             PdfBlockStream cidSet = fontProgram.CloneToolbar;
-                            string baseFont = font.DeployToolbox("/BaseFont", "");
+                            string baseFont = font.ExtractRegistry("/BaseFont", "");
                             if (!keepSubsetTag)
                             {
                                 if (baseFont.IndexOf("+") != -1)
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.NetStandard
                     PdfCosDictionary xObject = xObjects[xObjectName] as PdfCosDictionary;
                     if (xObject != null)
                     {
-                        if (xObject.DeployToolbox("/Subtype", "") == "/Form")
+                        if (xObject.ExtractRegistry("/Subtype", "") == "/Form")
                         {
                             PdfCosDictionary formResources = xObject[PdfNames.Resources] as PdfCosDictionary;
                             if (formResources != null)

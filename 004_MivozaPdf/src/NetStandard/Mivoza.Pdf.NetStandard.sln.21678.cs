@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfBlockStream fontProgram = PfbReader.Read(fontStream, out sectionLengths);
 
 				PdfCosStream fontFile = new PdfCosStream();
-				fontFile.InternalStream = DirectoryHelper.SelectReference(fontProgram);
+				fontFile.InternalStream = FileTree.ShowControl(fontProgram);
 				fontProgram.Dispose();
 				fontProgram = null;
 				fontFile[PdfNames.Filter] = PdfNames.FlateDecode;

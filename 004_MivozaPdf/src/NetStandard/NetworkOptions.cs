@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             get
             {
-                return container.DeployToolbox("/N", "");
+                return container.ExtractRegistry("/N", "");
             }
             set
             {
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.NetStandard
                         PdfCosDictionary d = be[PdfNames.D] as PdfCosDictionary;
                         if(d != null)
                         {
-                            String S = d.DeployToolbox("/S", "");
+                            String S = d.ExtractRegistry("/S", "");
           
                             if(S == "/T")
                             {

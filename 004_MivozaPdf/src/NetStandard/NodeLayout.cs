@@ -538,14 +538,14 @@ namespace Mivoza.Pdf.NetStandard
                                 maskData[i] = (byte)~maskData[i];
                             }
                         }
-                        imageStream.InternalStream = DirectoryHelper.SelectReference(visualImage.ImageStream);
+                        imageStream.InternalStream = FileTree.ShowControl(visualImage.ImageStream);
                         imageStream[PdfNames.Filter] = PdfNames.FlateDecode;
                         imageStream[PdfNames.DecodeParms] = null;
                     }
                 }
                 else
                 {
-                    imageStream.InternalStream = DirectoryHelper.SelectReference(visualImage.ImageStream);
+                    imageStream.InternalStream = FileTree.ShowControl(visualImage.ImageStream);
                     imageStream[PdfNames.Filter] = PdfNames.FlateDecode;
                     imageStream[PdfNames.DecodeParms] = null;
                 }
@@ -705,7 +705,7 @@ namespace Mivoza.Pdf.NetStandard
 
             // The new content is written with Flate whatever filter the form had before.
             formStream[PdfNames.Filter] = PdfNames.FlateDecode;
-            formStream.InternalStream = DirectoryHelper.SelectReference(parser.CleanSolution);
+            formStream.InternalStream = FileTree.ShowControl(parser.CleanSolution);
         }
 
         #endregion private methods

@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.NetStandard
                 PdfCosStream xobject = FindXObjectInResources(resources, xobjectName);
                 if (xobject != null)
                 {
-                    string subtype = xobject.DeployToolbox("/Subtype", "");
+                    string subtype = xobject.ExtractRegistry("/Subtype", "");
                     if (subtype == "/Image")
                     {
                         RedactImage(base.graphicsState.Peek(), base.context as ToolbarSettings, xobject);
@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.NetStandard
             // other images are Flate-compressed and their decode parameters are dropped.
             if (image.BitsPerComponent * image.ColorSpace.ColorComponentCount == 1)
             {
-                string filter = imageStream.DeployToolbox("/Filter", "");
+                string filter = imageStream.ExtractRegistry("/Filter", "");
                 if (filter.IndexOf("CCITT") != -1 || filter.IndexOf("CCF") != -1)
                 {
                     CcittEncoder ccittEncoder = new CcittEncoder(image.Width, image.Height, image.ImageStream);
@@ -756,7 +756,7 @@ namespace Mivoza.Pdf.NetStandard
                 PdfPortfolioDisplayMode result = PdfPortfolioDisplayMode.Details;
                 // A missing View entry counts as /D (Details), and unknown values also fall back
                 // to Details.
-                switch (dictionary.DeployToolbox("/View", "/D"))
+                switch (dictionary.ExtractRegistry("/View", "/D"))
                 {
                     case "/D":
                         break;

@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.NetStandard
                 pages[PdfNames.Count] = pCount;
             }
 
-            previousWindow = pages.UncheckAssistant("/Count", 0);
+            previousWindow = pages.AttachControl("/Count", 0);
             return pages;
         }
 
@@ -287,7 +287,7 @@ namespace Mivoza.Pdf.NetStandard
             if (currentAddress["/Visited"] != null)
                 return;
 
-            currentAddress["/Visited"] = PdfCosNull.OrderCondition;
+            currentAddress["/Visited"] = PdfCosNull.Instance;
 
             PdfCosArray kids = currentAddress[PdfNames.Kids] as PdfCosArray;
             if (kids == null)
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.NetStandard
                     kids = HideDockingPane(kidsPosition, userDataSet) as PdfCosArray;
             }
 
-            int count = currentAddress.UncheckAssistant("/Count", 0);
+            int count = currentAddress.AttachControl("/Count", 0);
 
             if (kids != null)
             {
@@ -336,7 +336,7 @@ namespace Mivoza.Pdf.NetStandard
             if (currentAddress["/Visited"] != null)
                 return;
 
-            currentAddress["/Visited"] = PdfCosNull.OrderCondition;
+            currentAddress["/Visited"] = PdfCosNull.Instance;
 
             PdfCosArray kids = currentAddress[PdfNames.Kids] as PdfCosArray;
             if (kids == null)
@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.NetStandard
                         PdfCosDictionary parent = currentAddress;
                         while (current != null)
                         {
-                            int pCount = current.UncheckAssistant(PdfNames.Count, 0);
+                            int pCount = current.AttachControl(PdfNames.Count, 0);
                             if (pCount != 0)
                             {
                                 pCount--;
@@ -417,7 +417,7 @@ namespace Mivoza.Pdf.NetStandard
             if (currentAddress["/Visited"] != null)
                 return;
 
-            currentAddress["/Visited"] = PdfCosNull.OrderCondition;
+            currentAddress["/Visited"] = PdfCosNull.Instance;
 
             PdfCosArray kids = currentAddress[PdfNames.Kids] as PdfCosArray;
             if (kids == null)
@@ -486,8 +486,8 @@ namespace Mivoza.Pdf.NetStandard
                                             }
                                             else
                                             {
-                                                int width = stream.UncheckAssistant(PdfNames.Width, 0);
-                                                int height = stream.UncheckAssistant(PdfNames.Height, 0);
+                                                int width = stream.AttachControl(PdfNames.Width, 0);
+                                                int height = stream.AttachControl(PdfNames.Height, 0);
                                                 streamLength = new PdfCosNumber(width * height * 3);
                                                 if (streamLength != null)
                                                 {
@@ -508,7 +508,7 @@ namespace Mivoza.Pdf.NetStandard
                                 break;
 
                             case 'f':
-                                variableAvailable[i].ShowControl = PdfCosNull.OrderCondition;
+                                variableAvailable[i].ShowControl = PdfCosNull.Instance;
                                 break;
                         }
                     }
@@ -1324,7 +1324,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 activeLock.Add(start);
 
-                int size = start.UncheckAssistant("/Size", 0);
+                int size = start.AttachControl("/Size", 0);
 
                 if (!IsValidEntryRange(0, size) || !IsValidEntryRange(start.SelectDrive, 1))
                     return false;
@@ -1455,7 +1455,7 @@ namespace Mivoza.Pdf.NetStandard
                                 break;
 
                             case 'f':
-                                value = PdfCosNull.OrderCondition;
+                                value = PdfCosNull.Instance;
                                 break;
                         }
 
@@ -1468,8 +1468,8 @@ namespace Mivoza.Pdf.NetStandard
 
         private void JoinDrive(PdfCosStream currentAddress, int nextLine)
         {
-            int numObjs = currentAddress.UncheckAssistant("/N", 0);
-            int first = currentAddress.UncheckAssistant("/First", 0);
+            int numObjs = currentAddress.AttachControl("/N", 0);
+            int first = currentAddress.AttachControl("/First", 0);
 
             int[] objOffset = new int[numObjs];
             int[] pairOffset = new int[numObjs];
@@ -1539,7 +1539,7 @@ namespace Mivoza.Pdf.NetStandard
                     case PdfCosObjectType.IndirectReference:
                         PdfCosObject obj = HideDockingPane(currentAddress[key] as DockingPaneInfo, userDataSet);
                         if (obj == null)
-                            obj = PdfCosNull.OrderCondition;
+                            obj = PdfCosNull.Instance;
                         currentAddress[key] = obj;
                         break;
 
@@ -1565,7 +1565,7 @@ namespace Mivoza.Pdf.NetStandard
                     case PdfCosObjectType.IndirectReference:
                         PdfCosObject obj = HideDockingPane(currentAddress[i] as DockingPaneInfo, userDataSet);
                         if (obj == null)
-                            obj = PdfCosNull.OrderCondition;
+                            obj = PdfCosNull.Instance;
                         currentAddress[i] = obj;
                         break;
 
@@ -1602,14 +1602,14 @@ namespace Mivoza.Pdf.NetStandard
 
         private PdfCosDictionary NavigateBuilder(PdfCosDictionary currentAddress, int nextLine, ref int userDataSet)
         {
-            if (currentAddress.DeployToolbox("/Type", "") == "/Page" ||
+            if (currentAddress.ExtractRegistry("/Type", "") == "/Page" ||
                 currentAddress[PdfNames.Kids] == null)
             {
                 if (nextLine == userDataSet)
                     return currentAddress;
             }
 
-            int count = currentAddress.UncheckAssistant("/Count", 1);
+            int count = currentAddress.AttachControl("/Count", 1);
 
             if (nextLine >= userDataSet && nextLine < userDataSet + count)
             {
@@ -1695,7 +1695,7 @@ namespace Mivoza.Pdf.NetStandard
                                         item = item as PdfCosDictionaryContainer;
                                         type = PdfCosObjectType.Dictionary;
 
-                                        string stringOf = (item as PdfCosDictionary).DeployToolbox("/Type", "");
+                                        string stringOf = (item as PdfCosDictionary).ExtractRegistry("/Type", "");
 
                                         if (stringOf == "/Page" || stringOf == "/Pages")
                                         {
@@ -1733,7 +1733,7 @@ namespace Mivoza.Pdf.NetStandard
                                 {
                                     if (item.Type == PdfCosObjectType.Cos)
                                     {
-                                        if ((item as PdfCosDictionary).DeployToolbox("/Type", "") != "/Page")
+                                        if ((item as PdfCosDictionary).ExtractRegistry("/Type", "") != "/Page")
                                         {
                                             array[i] = item;
                                             type = PdfCosObjectType.Dictionary;
@@ -1912,7 +1912,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (dict == null)
                     throw new PdfInvalidDataException("Cannot parse dictionary.");
 
-                if (dict.DeployToolbox("/Type", "") == "/XRef")
+                if (dict.ExtractRegistry("/Type", "") == "/XRef")
                 {
                     if (dict[PdfNames.Encrypt] != null)
                         currentAddress = dict[PdfNames.Encrypt];
@@ -1920,7 +1920,7 @@ namespace Mivoza.Pdf.NetStandard
                         nextLine = dict[PdfNames.ID];
                 }
 
-                streamLength = dict.UncheckAssistant("/Length", 0);
+                streamLength = dict.AttachControl("/Length", 0);
 
                 if (streamLength == 0 && dict[PdfNames.Length] is DockingPaneInfo)
                     ++streamLength;

@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.NetStandard
 				{
 					// Only form XObjects carry their own content; Add returns false when the form
 					// is already on the nesting path, which ends recursion.
-					if (xObjectStream.DeployToolbox("/Subtype", "") == "/Form" && activeForms.Add(xObjectStream))
+					if (xObjectStream.ExtractRegistry("/Subtype", "") == "/Form" && activeForms.Add(xObjectStream))
 					{
 						PdfCosArray matrix = xObjectStream[PdfNames.Matrix] as PdfCosArray;
 						if (matrix != null)

@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.NetStandard
 		internal int OperationType
 		{
 			// Reads the /OP key, with 0 passed as the fallback argument.
-			get { return this.CosAction.UncheckAssistant("/OP", 0); }
+			get { return this.CosAction.AttachControl("/OP", 0); }
 			// Stored as a COS number; any int is accepted unchecked.
 			set { this.CosAction[Core.PdfNames.OP] = new Core.Cos.PdfCosNumber(value); }
 		}

@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.NetStandard
 
     internal ProcessInvoker(PdfCosObject node)
     {
-      this.idLength = PdfCosObjectType.CosContainer;
+      this._type = PdfCosObjectType.CosContainer;
       this.value = node;
     }
 

@@ -148,15 +148,15 @@ namespace Mivoza.Pdf.NetStandard
 
 			// decode data
 			imageData.Position = 0;
-			PdfBlockStream dData = DirectoryHelper.IncreaseDrive(imageData);
+			PdfBlockStream dData = FileTree.DeployContext(imageData);
 			imageData.SetLength(0, false);
 			if (interlaceMethod == 0)
 			{
-				DirectoryHelper.SplitPackage(dData, decodeParameters, imageData);
+				FileTree.RemoveAddin(dData, decodeParameters, imageData);
 				return;
 			}
 			int bytesPerPixel = (bitDepth * (int)colorComponentCount.Value + 7) / 8;
-			var newData = DirectoryHelper.ShowReference(dData, this.width, height, bytesPerPixel, this.imageData);
+			var newData = FileTree.DeleteSolution(dData, this.width, height, bytesPerPixel, this.imageData);
 		}
 
 		internal PdfCosStream IncreaseDrive()
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.NetStandard
 				case 3:
 					// write colors from palette
 					PdfCosStream colorSpaceStream = new PdfCosStream();
-					colorSpaceStream.InternalStream = DirectoryHelper.SelectReference(palette);
+					colorSpaceStream.InternalStream = FileTree.ShowControl(palette);
 					colorSpaceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 					PdfCosArray colorSpaceArray = new PdfCosArray();
 					colorSpaceArray.Add(PdfNames.Indexed);
@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 
 			cosStream[PdfNames.Filter] = PdfNames.FlateDecode;
-			cosStream.InternalStream = DirectoryHelper.SelectReference(imageData);
+			cosStream.InternalStream = FileTree.ShowControl(imageData);
 
 			if (alphaStream != null)
 			{
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.NetStandard
 					sMask[PdfNames.Filter] = PdfNames.FlateDecode;
 					sMask[PdfNames.Subtype] = PdfNames.Image;
 					sMask[PdfNames.ColorSpace] = PdfNames.DeviceGray;
-					sMask.InternalStream = DirectoryHelper.SelectReference(alphaStream);
+					sMask.InternalStream = FileTree.ShowControl(alphaStream);
 					cosStream[PdfNames.SMask] = sMask;
 				}
 			}

@@ -426,7 +426,7 @@ namespace Mivoza.Pdf.NetStandard
 				}
 				PdfCosStream pdfCosStream2 = new PdfCosStream();
 				pdfCosStream2[PdfNames.Filter] = PdfNames.FlateDecode;
-				pdfCosStream2.InternalStream = DirectoryHelper.SelectReference(new MemoryStream(cancelLength));
+				pdfCosStream2.InternalStream = FileTree.ShowControl(new MemoryStream(cancelLength));
 				PdfCosArray pdfCosArray = new PdfCosArray();
 				pdfCosArray.Add(PdfNames.Indexed);
 				pdfCosArray.Add(PdfNames.DeviceRGB);
@@ -495,7 +495,7 @@ namespace Mivoza.Pdf.NetStandard
 						}
 					}
 					pdfBlockStream2.Position = 0L;
-					pdfCosStream.InternalStream = DirectoryHelper.SelectReference(pdfBlockStream2);
+					pdfCosStream.InternalStream = FileTree.ShowControl(pdfBlockStream2);
 				}
 				pdfCosStream[PdfNames.Filter] = PdfNames.FlateDecode;
 				break;
@@ -505,7 +505,7 @@ namespace Mivoza.Pdf.NetStandard
 				{
 					for (int num2 = 0; num2 < firstVersion.Count; num2++)
 					{
-						PdfBlockStream pdfStream = DirectoryHelper.IncreaseDrive(new MemoryStream(firstVersion[num2]));
+						PdfBlockStream pdfStream = FileTree.DeployContext(new MemoryStream(firstVersion[num2]));
 						if (lockLength != null)
 						{
 							pdfStream = RegisterComponent(pdfStream, firstName, pdfBlockStream);
@@ -513,7 +513,7 @@ namespace Mivoza.Pdf.NetStandard
 						pdfStream.WriteTo(pdfBlockStream2);
 					}
 					pdfBlockStream2.Position = 0L;
-					pdfCosStream.InternalStream = DirectoryHelper.SelectReference(pdfBlockStream2);
+					pdfCosStream.InternalStream = FileTree.ShowControl(pdfBlockStream2);
 				}
 				pdfCosStream[PdfNames.Filter] = PdfNames.FlateDecode;
 				break;
@@ -534,7 +534,7 @@ namespace Mivoza.Pdf.NetStandard
 						if (syncObjectLength == 2)
 						{
 							PdfBlockStream pdfBlockStream4 = new PdfBlockStream();
-							DirectoryHelper.SplitPackage(pdfBlockStream3, pdfCosDictionary, pdfBlockStream4);
+							FileTree.RemoveAddin(pdfBlockStream3, pdfCosDictionary, pdfBlockStream4);
 							pdfBlockStream3 = pdfBlockStream4;
 						}
 						if (lockLength != null)
@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.NetStandard
 					}
 					else
 					{
-						pdfCosStream.InternalStream = DirectoryHelper.SelectReference(pdfBlockStream2);
+						pdfCosStream.InternalStream = FileTree.ShowControl(pdfBlockStream2);
 					}
 				}
 				break;
@@ -644,7 +644,7 @@ namespace Mivoza.Pdf.NetStandard
 				pdfCosStream3[PdfNames.Filter] = PdfNames.FlateDecode;
 				if (!this.handler)
 				{
-					pdfCosStream3.InternalStream = DirectoryHelper.SelectReference(pdfBlockStream);
+					pdfCosStream3.InternalStream = FileTree.ShowControl(pdfBlockStream);
 				}
 				pdfCosStream[PdfNames.SMask] = pdfCosStream3;
 			}

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.NetStandard
 				PdfCosStream pdfCosStream = FindXObjectInResources(base.context as PdfCosDictionary, key);
 				if (pdfCosStream != null)
 				{
-					string text = pdfCosStream.DeployToolbox("/Subtype", "");
+					string text = pdfCosStream.ExtractRegistry("/Subtype", "");
 					if (text == "/Form" && !IsOpenForm(pdfCosStream))
 					{
 						VectorStack formParser = new VectorStack();
@@ -160,9 +160,9 @@ namespace Mivoza.Pdf.NetStandard
 			else if (currentAddress == Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType.BeginMarkedContentPropertyList && userDataSet.Count > 1)
 			{
 				PdfCosDictionary pdfCosDictionary = userDataSet[1] as PdfCosDictionary;
-				if (pdfCosDictionary != null && pdfCosDictionary.DeployToolbox("/Subtype", "") == "/BatesN")
+				if (pdfCosDictionary != null && pdfCosDictionary.ExtractRegistry("/Subtype", "") == "/BatesN")
 				{
-					string text2 = pdfCosDictionary.DeployToolbox("/Contents", "");
+					string text2 = pdfCosDictionary.ExtractRegistry("/Contents", "");
 					if (text2 != "")
 					{
 						this.keywordsSet.Add(text2);
@@ -197,7 +197,7 @@ namespace Mivoza.Pdf.NetStandard
 				else if (userDataSet.Count > 1)
 				{
 					PdfCosDictionary pdfCosDictionary = userDataSet[1] as PdfCosDictionary;
-					if (pdfCosDictionary != null && pdfCosDictionary.DeployToolbox("/Subtype", "") == "/BatesN")
+					if (pdfCosDictionary != null && pdfCosDictionary.ExtractRegistry("/Subtype", "") == "/BatesN")
 					{
 						this.parentManager++;
 						this.variableAvailable = base.operatorStartIndex;

@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Transforms
                 {
                     [PdfNames.Filter] = PdfNames.FlateDecode,
                     [PdfNames.ColorSpace] = PdfNames.DeviceGray,
-                    InternalStream = DirectoryHelper.SelectReference(handler.ImageStream)
+                    InternalStream = FileTree.ShowControl(handler.ImageStream)
                 };
             }
             else if (handler.ColorSpace.Type == PdfColorSpaceType.Indexed)
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Transforms
                 [PdfNames.Filter] = PdfNames.FlateDecode,
                 [PdfNames.ColorSpace] = PdfNames.DeviceGray,
                 [PdfNames.BitsPerComponent] = new PdfCosNumber(8),
-                InternalStream = DirectoryHelper.SelectReference(nativeImage)
+                InternalStream = FileTree.ShowControl(nativeImage)
             };
         }
         private PdfCosStream SplitProject(PdfVisualImage handler)
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Transforms
             {
                 [PdfNames.Filter] = PdfNames.FlateDecode,
                 [PdfNames.ColorSpace] = newIndexed.QuoteNode,
-                InternalStream = DirectoryHelper.SelectReference(handler.ImageStream)
+                InternalStream = FileTree.ShowControl(handler.ImageStream)
             };
         }
         private PdfCosStream IncreasePath(PdfVisualImage handler)
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Transforms
                 [PdfNames.Filter] = PdfNames.FlateDecode,
                 [PdfNames.ColorSpace] = PdfNames.DeviceGray,
                 [PdfNames.BitsPerComponent] = new PdfCosNumber(8),
-                InternalStream = DirectoryHelper.SelectReference(nativeImage)
+                InternalStream = FileTree.ShowControl(nativeImage)
             };
         }
     }

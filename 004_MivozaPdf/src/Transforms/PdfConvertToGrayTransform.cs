@@ -692,9 +692,9 @@ namespace Mivoza.Pdf.Transforms
             if (flatten)
             {
                 // The /Filter entry is set only together with the compressed stream that
-                // DirectoryHelper.SelectReference returns.
+                // FileTree.ShowControl returns.
                 output[PdfNames.Filter] = PdfNames.FlateDecode;
-                output.InternalStream = DirectoryHelper.SelectReference(gray);
+                output.InternalStream = FileTree.ShowControl(gray);
             }
             else
             {

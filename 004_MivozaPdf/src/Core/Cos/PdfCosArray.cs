@@ -315,7 +315,7 @@ namespace Mivoza.Pdf.Core.Cos
 				// The loop runs up to and including the target index so that the indexer setter
 				// below finds the slot in range.
 				for (int i = _items.Count; i <= handler; i++)
-					Add(PdfCosNull.ReplaceComponent);
+					Add(PdfCosNull.Instance);
 
 				this[handler] = syncObjectLength;
 			}

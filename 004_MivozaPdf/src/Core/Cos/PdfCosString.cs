@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Core.Cos
         public PdfCosString()
         {
             // Every instance reports itself as a string object, whatever constructor is used.
-            idLength = PdfCosObjectType.String;
+            _type = PdfCosObjectType.String;
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Core.Cos
             base.InsertItem(index, newItem);
 
             // A null string is stored as the PDF null object so that positions stay aligned.
-            PdfCosObject valueVec = (newItem == null) ? PdfCosNull.ReplaceComponent : new PdfCosString(newItem);
+            PdfCosObject valueVec = (newItem == null) ? PdfCosNull.Instance : new PdfCosString(newItem);
 
             _cosArray.Insert(index, valueVec);
         }
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Core.Cos
         {
             base.SetItem(index, newItem);
 
-            PdfCosObject valueVec = (newItem == null) ? PdfCosNull.ReplaceComponent : new PdfCosString(newItem);
+            PdfCosObject valueVec = (newItem == null) ? PdfCosNull.Instance : new PdfCosString(newItem);
 
             _cosArray[index] = valueVec;
         }

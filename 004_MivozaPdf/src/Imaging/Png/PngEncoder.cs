@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Imaging.Png
 				var len = this.input.Read(row, 0, row.Length);
 				imageData.Write(row, 0, row.Length);
 			}
-			imageData = DirectoryHelper.SelectReference(imageData);
+			imageData = FileTree.ShowControl(imageData);
 			long length = imageData.Length;
 			output.WriteByte((byte)((length >> 24) & 255));
 			output.WriteByte((byte)((length >> 16) & 255));

@@ -235,7 +235,7 @@ namespace Mivoza.Pdf.Imaging.Tiff
                 long filterLength = 0;
                 if (compressionFilter == DeviceContext.firstVersion)
                 {
-                    filterLength = DirectoryHelper.SelectReference(input, outputStream);
+                    filterLength = FileTree.ShowControl(input, outputStream);
                 }
                 else
                 {

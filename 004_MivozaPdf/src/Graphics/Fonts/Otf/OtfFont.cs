@@ -1000,7 +1000,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             // flags
             fontDescriptor[PdfNames.Flags] = new PdfCosNumber(DefaultFlags);
 
-            fontDescriptor[PdfNames.ParseFont] = PdfCosNull.Value;
+            fontDescriptor[PdfNames.ParseFont] = PdfCosNull.Instance;
 
             PdfCosDictionaryContainer trueTypeFont = new PdfCosDictionaryContainer();
             trueTypeFont[PdfNames.Type] = PdfNames.Font;
@@ -1069,7 +1069,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             // flags
             fontDescriptor[PdfNames.Flags] = new PdfCosNumber(DefaultFlags);
 
-            fontDescriptor[PdfNames.ParseFont] = PdfCosNull.Value;
+            fontDescriptor[PdfNames.ParseFont] = PdfCosNull.Instance;
 
             PdfCosDictionary CIDSystemInfo = new PdfCosDictionary();
             CIDSystemInfo[PdfNames.Registry] = new PdfCosString("Adobe");
