@@ -10,10 +10,10 @@ using norbera.presenter.DataViewModels;
 namespace merged
 {
     /// <summary>
-    /// Registers this layout through ActivatorTable; the meaning of the four arguments is set by
+    /// Registers this layout through ComponentStream; the meaning of the four arguments is set by
     /// that attribute, so change them only together with it.
     /// </summary>
-    [ActivatorTable(1, true, false, 0)]
+    [ComponentStream(1, true, false, 0)]
     sealed class ActivatorType : FileLayout
     {
         public ActivatorType()

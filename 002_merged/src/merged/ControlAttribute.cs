@@ -9,7 +9,7 @@ namespace merged
 	/// </summary>
 	public sealed partial class ControlAttribute : PackageOptions
 	{
-	    private ConditionStack createAccount;
+	    private XmlFileTree createAccount;
 	    private ContextEventArgs goTerms;
 
 	    public ControlAttribute(IntPtr handle)
@@ -95,7 +95,7 @@ namespace merged
         /// <summary>
         /// Both callbacks are invoked unguarded, so both must be assigned before use.
         /// </summary>
-        public ConditionStack CreateAccount { private get { return this.createAccount; } set { this.createAccount = value; } }
+        public XmlFileTree CreateAccount { private get { return this.createAccount; } set { this.createAccount = value; } }
         public ContextEventArgs GoTerms { private get { return this.goTerms; } set { this.goTerms = value; } }
         #endregion
     }

@@ -409,7 +409,7 @@ namespace merged
 	//
 	// Represents a device-context pair for a specific backup operation
 	//
-	public sealed class DockingPaneContext {
+	public sealed class ActivatorStack {
 		
 		public readonly USB.BackupFailure variableHandle;
 		
@@ -417,7 +417,7 @@ namespace merged
 
 		private String detail;
 
-		public DockingPaneContext(USB.BackupFailure failure, String message = null, String details = null) {
+		public ActivatorStack(USB.BackupFailure failure, String message = null, String details = null) {
 			variableHandle = failure;
 
 			dyg = message;
@@ -428,5 +428,9 @@ namespace merged
 		/// Returns the detail text when there is one, and otherwise the short message.
 		/// </summary>
 		public String FormatMenuItem { get { return detail != null ? detail : dyg; } private set { detail = value;} }
+
+		public USB.BackupFailure urlInitialized { get { return variableHandle; } }
+
+		public String userDataHandle { get { return FormatMenuItem; } }
 	}
 }

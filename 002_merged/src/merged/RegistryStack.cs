@@ -6,7 +6,7 @@ namespace merged
     /// Data model for the upgrade prompt. Every property only stores and returns its field, with no
     /// checks, so any of them may be null.
     /// </summary>
-    public sealed class RegistryStack
+    public sealed class Activity
     {
         Uri lockCollection;
         int? nagCount;

@@ -899,7 +899,7 @@ namespace merged {
 			}
 			for (int i = 0; i < items.Count; i++)
 			{
-				ActivatorTable activatorTable = SymbolType.FormatMenuItem(items[i]);
+				ComponentStream activatorTable = SymbolType.FormatMenuItem(items[i]);
 				if (activatorTable.Precedence < num && activatorTable.AlwaysOverride)
 				{
 					items.RemoveAt(i--);
@@ -928,7 +928,7 @@ namespace merged {
 			int num = 0;
 			List<A> list = new List<A>();
 			foreach (A item in items) {
-				ActivatorTable activatorTable = SymbolType.FormatMenuItem(item);
+				ComponentStream activatorTable = SymbolType.FormatMenuItem(item);
 				if (activatorTable.Precedence >= num) {
 					if (activatorTable.Precedence > num) {
 						num = activatorTable.Precedence;
@@ -943,14 +943,14 @@ namespace merged {
 		/// <summary>
 		/// A type without the attribute counts as precedence 0, never overriding and combining.
 		/// </summary>
-		public static ActivatorTable FormatMenuItem(ProjectQueue item)
+		public static ComponentStream FormatMenuItem(ProjectQueue item)
 		{
-			object[] customAttributes = item.GetType().GetCustomAttributes(typeof(ActivatorTable), true);
+			object[] customAttributes = item.GetType().GetCustomAttributes(typeof(ComponentStream), true);
 			if (customAttributes.Length == 0)
 			{
-				return new ActivatorTable(0, false, false, 0);
+				return new ComponentStream(0, false, false, 0);
 			}
-			return customAttributes[0] as ActivatorTable;
+			return customAttributes[0] as ComponentStream;
 		}
 
 		/// <summary>

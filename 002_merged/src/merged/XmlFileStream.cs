@@ -15,7 +15,7 @@ namespace merged
 	{
 		private RegistryEditor rootAddress;
 		private LineType userDataLength;
-		private ConditionStack parentReason;
+		private XmlFileTree parentReason;
 		private VectorHelper queryHandle;
 		private PluginInfo idToken;
 		private Action < OptionsStream > optionsInitialized;
@@ -113,7 +113,7 @@ namespace merged
 			}
 		}
 		
-		public ConditionStack createAccount
+		public XmlFileTree createAccount
 		{
 			private get
 			{

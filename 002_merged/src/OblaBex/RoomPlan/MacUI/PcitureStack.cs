@@ -18,7 +18,7 @@ namespace OblaBex.RoomPlan.MacUI
 		/// Both delegates are handed to CurrentNag again before the config is passed on, so it uses
 		/// the latest handlers.
 		/// </summary>
-		public void ReplaceConfig(RegistryStack updateInfo)
+		public void ReplaceConfig(Activity updateInfo)
 		{
 		    CurrentNag.ColumnAction = Controller;
             CurrentNag.LinkAction = Link;
