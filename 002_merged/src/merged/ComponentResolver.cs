@@ -72,9 +72,9 @@ namespace merged
 
         private object syncRoot = new object();    
 
-        private norbera.presenter.DVMTagAttribute directoryTag = OutlineOptions.ToggleRegistry(typeof(norbera.presenter.DataViewModels.DirectoryVM));
+        private norbera.presenter.DVMTagAttribute directoryTag = ActionLoader.JoinCommand(typeof(norbera.presenter.DataViewModels.DirectoryVM));
 
-        private norbera.presenter.DVMTagAttribute fileTag = OutlineOptions.ToggleRegistry(typeof(norbera.presenter.DataViewModels.FileVM));
+        private norbera.presenter.DVMTagAttribute fileTag = ActionLoader.JoinCommand(typeof(norbera.presenter.DataViewModels.FileVM));
 
         private object rebuildLock = new object();
 
@@ -354,9 +354,9 @@ namespace merged
         public bool BuildDisk(norbera.presenter.DVMTagAttribute tag)
         {
             // Only file and directory tags are accepted. Any other tag gives false.
-            if (!(tag == OutlineOptions.ToggleRegistry(typeof(norbera.presenter.DataViewModels.FileVM))))
+            if (!(tag == ActionLoader.JoinCommand(typeof(norbera.presenter.DataViewModels.FileVM))))
             {
-                return tag == OutlineOptions.ToggleRegistry(typeof(norbera.presenter.DataViewModels.DirectoryVM));
+                return tag == ActionLoader.JoinCommand(typeof(norbera.presenter.DataViewModels.DirectoryVM));
             }
             return true;
         }

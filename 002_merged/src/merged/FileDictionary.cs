@@ -40,7 +40,7 @@ namespace merged
         public override string SaveAction => null;
         public override string ToggleRegistry => null;
 		
-        protected override DVMTagAttribute[] AttachStore => new DVMTagAttribute[] {OutlineOptions.ToggleRegistry(typeof(FileVM)), OutlineOptions.ToggleRegistry(typeof(DirectoryVM)), OutlineOptions.ToggleRegistry(typeof(RootVM))};
+        protected override DVMTagAttribute[] AttachStore => new DVMTagAttribute[] {ActionLoader.JoinCommand(typeof(FileVM)), ActionLoader.JoinCommand(typeof(DirectoryVM)), ActionLoader.JoinCommand(typeof(RootVM))};
 
         /// <summary>
         /// Only files are extracted; roots only shape the target paths.

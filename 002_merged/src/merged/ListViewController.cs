@@ -153,7 +153,7 @@ namespace merged
         NSTextField lblCount { get; set; }
 
 		[Outlet]
-        OptionsStream lblTitle {get;set;}
+        StoreContext lblTitle {get;set;}
 
 
 		[Outlet]
@@ -204,7 +204,7 @@ namespace merged
                 buttonImage.Image = Image;
                 lblTitle.Alignment = NSTextAlignment.Center;
                 // Clicks on the title reach the model through the same call as the button.
-                lblTitle.ToggleRegistry += new AssemblyToken(ViewModel.RemoveDomain);
+                lblTitle.urlInitialized += new ContextEventArgs(ViewModel.RemoveDomain);
 
             }
 

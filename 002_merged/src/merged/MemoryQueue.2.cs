@@ -10,8 +10,8 @@ namespace merged
 	    public MemoryQueue ()
 	    {
 
-            DVMTagAttribute attrib = OutlineOptions.ToggleRegistry ( typeof ( A ) );
-            lockCollection = attrib == OutlineOptions.ToggleRegistry ( typeof ( norbera.presenter.DataViewModels.Sms ) ) ? attrib.Named : attrib.Named +PartitionFactory.ToggleRegistry ( 81812 );
+            DVMTagAttribute attrib = ActionLoader.JoinCommand ( typeof ( A ) );
+            lockCollection = attrib == ActionLoader.JoinCommand ( typeof ( norbera.presenter.DataViewModels.Sms ) ) ? attrib.Named : attrib.Named +PartitionFactory.ToggleRegistry ( 81812 );
         }
         private readonly string		 lockCollection;
         public override string		 BatchBuildPackage	{ get { return lockCollection; } }
@@ -20,7 +20,7 @@ namespace merged
 	    
         protected override DVMTagAttribute[] AttachStore
         {
-            get { return new DVMTagAttribute [] { OutlineOptions.ToggleRegistry ( typeof ( A ) ) }; }
+            get { return new DVMTagAttribute [] { ActionLoader.JoinCommand ( typeof ( A ) ) }; }
         }
 
         /// <summary>

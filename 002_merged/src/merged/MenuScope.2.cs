@@ -149,9 +149,17 @@ namespace merged
             }
         }
 
-        public static Assembly ToggleRegistry()
+        public static System.Reflection.Assembly ToggleRegistry()
         {
-            return Assembly.GetEntryAssembly();
+            return System.Reflection.Assembly.GetEntryAssembly();
+        }
+
+        /// <summary>
+        /// Hidden-string accessor: its table is not in the repository, so the key comes back as text.
+        /// </summary>
+        public static string ResolveTextFile(int key)
+        {
+            return key.ToString();
         }
 
         public enum AssistantService

@@ -246,19 +246,19 @@ namespace merged
         NSButton btnActivateOnline { get; set; }
 
         [Outlet]
-        OptionsStream linkCopy { get; set; }
+        StoreContext linkCopy { get; set; }
 
         [Outlet]
-        OptionsStream linkHelp { get; set; }
+        StoreContext linkHelp { get; set; }
 
         [Outlet]
-        OptionsStream linkLicense { get; set; }
+        StoreContext linkLicense { get; set; }
 
         [Outlet]
-        OptionsStream linkPurchase { get; set; }
+        StoreContext linkPurchase { get; set; }
 
         [Outlet]
-        OptionsStream linkResetPassword { get; set; }
+        StoreContext linkResetPassword { get; set; }
 
         [Outlet]
         NetworkCollection linkyActivate { get; set; }

@@ -17,8 +17,8 @@ namespace merged
 			lockCollection = LogStorage.ToggleRegistry,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(ImageVM)),
-				OutlineOptions.ToggleRegistry(typeof(VideoVM))
+				ActionLoader.JoinCommand(typeof(ImageVM)),
+				ActionLoader.JoinCommand(typeof(VideoVM))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			cancelHandle = false,
@@ -35,9 +35,9 @@ namespace merged
 			lockCollection = LogStorage.BuildDisk,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(PhotoLibraryItemVM)),
-				OutlineOptions.ToggleRegistry(typeof(PhotoStreamItemVM)),
-				OutlineOptions.ToggleRegistry(typeof(Contact))
+				ActionLoader.JoinCommand(typeof(PhotoLibraryItemVM)),
+				ActionLoader.JoinCommand(typeof(PhotoStreamItemVM)),
+				ActionLoader.JoinCommand(typeof(Contact))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			aah = ClientAttribute.cancelHandle | ClientAttribute.activeColor | ClientAttribute.previousMessage | ClientAttribute.addressHeader | ClientAttribute.addressLength,
@@ -52,7 +52,7 @@ namespace merged
 		{
 			aac = PartitionFactory.ToggleRegistry(37871),
 			lockCollection = LogStorage.RemoveDomain,
-			aae = new List<DVMTagAttribute> { OutlineOptions.ToggleRegistry(typeof(Contact)) },
+			aae = new List<DVMTagAttribute> { ActionLoader.JoinCommand(typeof(Contact)) },
 			cancelHandle = false,
 			aah = ClientAttribute.cancelHandle | ClientAttribute.activeColor | ClientAttribute.previousMessage | ClientAttribute.addressLength,
 			aai = name
@@ -68,18 +68,18 @@ namespace merged
 			lockCollection = LogStorage.EditMenuItem,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(ImageVM)),
-				OutlineOptions.ToggleRegistry(typeof(Contact)),
-				OutlineOptions.ToggleRegistry(typeof(Appointment)),
-				OutlineOptions.ToggleRegistry(typeof(Sms)),
-				OutlineOptions.ToggleRegistry(typeof(RecordingVM)),
-				OutlineOptions.ToggleRegistry(typeof(WhatsAppMessage)),
-				OutlineOptions.ToggleRegistry(typeof(VideoVM)),
-				OutlineOptions.ToggleRegistry(typeof(VoicemailVM)),
-				OutlineOptions.ToggleRegistry(typeof(Note)),
-				OutlineOptions.ToggleRegistry(typeof(Call)),
-				OutlineOptions.ToggleRegistry(typeof(Location)),
-				OutlineOptions.ToggleRegistry(typeof(BrowserHistory))
+				ActionLoader.JoinCommand(typeof(ImageVM)),
+				ActionLoader.JoinCommand(typeof(Contact)),
+				ActionLoader.JoinCommand(typeof(Appointment)),
+				ActionLoader.JoinCommand(typeof(Sms)),
+				ActionLoader.JoinCommand(typeof(RecordingVM)),
+				ActionLoader.JoinCommand(typeof(WhatsAppMessage)),
+				ActionLoader.JoinCommand(typeof(VideoVM)),
+				ActionLoader.JoinCommand(typeof(VoicemailVM)),
+				ActionLoader.JoinCommand(typeof(Note)),
+				ActionLoader.JoinCommand(typeof(Call)),
+				ActionLoader.JoinCommand(typeof(Location)),
+				ActionLoader.JoinCommand(typeof(BrowserHistory))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			cancelHandle = false,
@@ -92,23 +92,23 @@ namespace merged
 			lockCollection = LogStorage.RemoveSelection,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(Sms)),
-				OutlineOptions.ToggleRegistry(typeof(WhatsAppMessage)),
-				OutlineOptions.ToggleRegistry(typeof(SnapchatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(ViberMessage)),
-				OutlineOptions.ToggleRegistry(typeof(WeChatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(KikMessage)),
-				OutlineOptions.ToggleRegistry(typeof(LineMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikeMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikePost)),
-				OutlineOptions.ToggleRegistry(typeof(TinderMessage)),
-				OutlineOptions.ToggleRegistry(typeof(Contact)),
-				OutlineOptions.ToggleRegistry(typeof(Call)),
-				OutlineOptions.ToggleRegistry(typeof(VoicemailVM)),
-				OutlineOptions.ToggleRegistry(typeof(Note)),
-				OutlineOptions.ToggleRegistry(typeof(RecordingVM)),
-				OutlineOptions.ToggleRegistry(typeof(Appointment)),
-				OutlineOptions.ToggleRegistry(typeof(BrowserHistory))
+				ActionLoader.JoinCommand(typeof(Sms)),
+				ActionLoader.JoinCommand(typeof(WhatsAppMessage)),
+				ActionLoader.JoinCommand(typeof(SnapchatMessage)),
+				ActionLoader.JoinCommand(typeof(ViberMessage)),
+				ActionLoader.JoinCommand(typeof(WeChatMessage)),
+				ActionLoader.JoinCommand(typeof(KikMessage)),
+				ActionLoader.JoinCommand(typeof(LineMessage)),
+				ActionLoader.JoinCommand(typeof(HikeMessage)),
+				ActionLoader.JoinCommand(typeof(HikePost)),
+				ActionLoader.JoinCommand(typeof(TinderMessage)),
+				ActionLoader.JoinCommand(typeof(Contact)),
+				ActionLoader.JoinCommand(typeof(Call)),
+				ActionLoader.JoinCommand(typeof(VoicemailVM)),
+				ActionLoader.JoinCommand(typeof(Note)),
+				ActionLoader.JoinCommand(typeof(RecordingVM)),
+				ActionLoader.JoinCommand(typeof(Appointment)),
+				ActionLoader.JoinCommand(typeof(BrowserHistory))
 			},
 			cancelHandle = false,
 			aah = ClientAttribute.cancelHandle | ClientAttribute.activeColor | ClientAttribute.previousMessage
@@ -120,18 +120,18 @@ namespace merged
 			lockCollection = LogStorage.ExitDockingPane,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(ImageVM)),
-				OutlineOptions.ToggleRegistry(typeof(Contact)),
-				OutlineOptions.ToggleRegistry(typeof(Appointment)),
-				OutlineOptions.ToggleRegistry(typeof(Sms)),
-				OutlineOptions.ToggleRegistry(typeof(RecordingVM)),
-				OutlineOptions.ToggleRegistry(typeof(WhatsAppMessage)),
-				OutlineOptions.ToggleRegistry(typeof(VideoVM)),
-				OutlineOptions.ToggleRegistry(typeof(VoicemailVM)),
-				OutlineOptions.ToggleRegistry(typeof(Note)),
-				OutlineOptions.ToggleRegistry(typeof(Call)),
-				OutlineOptions.ToggleRegistry(typeof(Location)),
-				OutlineOptions.ToggleRegistry(typeof(BrowserHistory))
+				ActionLoader.JoinCommand(typeof(ImageVM)),
+				ActionLoader.JoinCommand(typeof(Contact)),
+				ActionLoader.JoinCommand(typeof(Appointment)),
+				ActionLoader.JoinCommand(typeof(Sms)),
+				ActionLoader.JoinCommand(typeof(RecordingVM)),
+				ActionLoader.JoinCommand(typeof(WhatsAppMessage)),
+				ActionLoader.JoinCommand(typeof(VideoVM)),
+				ActionLoader.JoinCommand(typeof(VoicemailVM)),
+				ActionLoader.JoinCommand(typeof(Note)),
+				ActionLoader.JoinCommand(typeof(Call)),
+				ActionLoader.JoinCommand(typeof(Location)),
+				ActionLoader.JoinCommand(typeof(BrowserHistory))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			cancelHandle = false,
@@ -147,24 +147,24 @@ namespace merged
 			lockCollection = LogStorage.GenerateConfig,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(ImageVM)),
-				OutlineOptions.ToggleRegistry(typeof(Sms)),
-				OutlineOptions.ToggleRegistry(typeof(WhatsAppMessage)),
-				OutlineOptions.ToggleRegistry(typeof(SnapchatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(ViberMessage)),
-				OutlineOptions.ToggleRegistry(typeof(WeChatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(KikMessage)),
-				OutlineOptions.ToggleRegistry(typeof(LineMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikeMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikePost)),
-				OutlineOptions.ToggleRegistry(typeof(TinderMessage)),
-				OutlineOptions.ToggleRegistry(typeof(Contact)),
-				OutlineOptions.ToggleRegistry(typeof(Call)),
-				OutlineOptions.ToggleRegistry(typeof(VoicemailVM)),
-				OutlineOptions.ToggleRegistry(typeof(Note)),
-				OutlineOptions.ToggleRegistry(typeof(RecordingVM)),
-				OutlineOptions.ToggleRegistry(typeof(Appointment)),
-				OutlineOptions.ToggleRegistry(typeof(BrowserHistory))
+				ActionLoader.JoinCommand(typeof(ImageVM)),
+				ActionLoader.JoinCommand(typeof(Sms)),
+				ActionLoader.JoinCommand(typeof(WhatsAppMessage)),
+				ActionLoader.JoinCommand(typeof(SnapchatMessage)),
+				ActionLoader.JoinCommand(typeof(ViberMessage)),
+				ActionLoader.JoinCommand(typeof(WeChatMessage)),
+				ActionLoader.JoinCommand(typeof(KikMessage)),
+				ActionLoader.JoinCommand(typeof(LineMessage)),
+				ActionLoader.JoinCommand(typeof(HikeMessage)),
+				ActionLoader.JoinCommand(typeof(HikePost)),
+				ActionLoader.JoinCommand(typeof(TinderMessage)),
+				ActionLoader.JoinCommand(typeof(Contact)),
+				ActionLoader.JoinCommand(typeof(Call)),
+				ActionLoader.JoinCommand(typeof(VoicemailVM)),
+				ActionLoader.JoinCommand(typeof(Note)),
+				ActionLoader.JoinCommand(typeof(RecordingVM)),
+				ActionLoader.JoinCommand(typeof(Appointment)),
+				ActionLoader.JoinCommand(typeof(BrowserHistory))
 			},
 			cancelHandle = false,
 			aah = ClientAttribute.cancelHandle | ClientAttribute.activeColor | ClientAttribute.previousMessage
@@ -181,27 +181,27 @@ namespace merged
 			lockCollection = LogStorage.RemoveOptions,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(Contact)),
-				OutlineOptions.ToggleRegistry(typeof(Appointment)),
-				OutlineOptions.ToggleRegistry(typeof(Sms)),
-				OutlineOptions.ToggleRegistry(typeof(Note)),
-				OutlineOptions.ToggleRegistry(typeof(Call)),
-				OutlineOptions.ToggleRegistry(typeof(Location)),
-				OutlineOptions.ToggleRegistry(typeof(ImageVM)),
-				OutlineOptions.ToggleRegistry(typeof(VideoVM)),
-				OutlineOptions.ToggleRegistry(typeof(RecordingVM)),
-				OutlineOptions.ToggleRegistry(typeof(VoicemailVM)),
-				OutlineOptions.ToggleRegistry(typeof(BrowserHistory)),
-				OutlineOptions.ToggleRegistry(typeof(WhatsAppMessage)),
-				OutlineOptions.ToggleRegistry(typeof(SnapchatStory)),
-				OutlineOptions.ToggleRegistry(typeof(SnapchatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(ViberMessage)),
-				OutlineOptions.ToggleRegistry(typeof(KikMessage)),
-				OutlineOptions.ToggleRegistry(typeof(WeChatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(LineMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikeMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikePost)),
-				OutlineOptions.ToggleRegistry(typeof(TinderMessage))
+				ActionLoader.JoinCommand(typeof(Contact)),
+				ActionLoader.JoinCommand(typeof(Appointment)),
+				ActionLoader.JoinCommand(typeof(Sms)),
+				ActionLoader.JoinCommand(typeof(Note)),
+				ActionLoader.JoinCommand(typeof(Call)),
+				ActionLoader.JoinCommand(typeof(Location)),
+				ActionLoader.JoinCommand(typeof(ImageVM)),
+				ActionLoader.JoinCommand(typeof(VideoVM)),
+				ActionLoader.JoinCommand(typeof(RecordingVM)),
+				ActionLoader.JoinCommand(typeof(VoicemailVM)),
+				ActionLoader.JoinCommand(typeof(BrowserHistory)),
+				ActionLoader.JoinCommand(typeof(WhatsAppMessage)),
+				ActionLoader.JoinCommand(typeof(SnapchatStory)),
+				ActionLoader.JoinCommand(typeof(SnapchatMessage)),
+				ActionLoader.JoinCommand(typeof(ViberMessage)),
+				ActionLoader.JoinCommand(typeof(KikMessage)),
+				ActionLoader.JoinCommand(typeof(WeChatMessage)),
+				ActionLoader.JoinCommand(typeof(LineMessage)),
+				ActionLoader.JoinCommand(typeof(HikeMessage)),
+				ActionLoader.JoinCommand(typeof(HikePost)),
+				ActionLoader.JoinCommand(typeof(TinderMessage))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			cancelHandle = false,
@@ -220,23 +220,23 @@ namespace merged
 			lockCollection = LogStorage.EnableStore,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(Contact)),
-				OutlineOptions.ToggleRegistry(typeof(Appointment)),
-				OutlineOptions.ToggleRegistry(typeof(Sms)),
-				OutlineOptions.ToggleRegistry(typeof(Note)),
-				OutlineOptions.ToggleRegistry(typeof(Call)),
-				OutlineOptions.ToggleRegistry(typeof(BrowserHistory)),
-				OutlineOptions.ToggleRegistry(typeof(Location)),
-				OutlineOptions.ToggleRegistry(typeof(WhatsAppMessage)),
-				OutlineOptions.ToggleRegistry(typeof(SnapchatStory)),
-				OutlineOptions.ToggleRegistry(typeof(SnapchatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(ViberMessage)),
-				OutlineOptions.ToggleRegistry(typeof(KikMessage)),
-				OutlineOptions.ToggleRegistry(typeof(WeChatMessage)),
-				OutlineOptions.ToggleRegistry(typeof(LineMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikeMessage)),
-				OutlineOptions.ToggleRegistry(typeof(HikePost)),
-				OutlineOptions.ToggleRegistry(typeof(TinderMessage))
+				ActionLoader.JoinCommand(typeof(Contact)),
+				ActionLoader.JoinCommand(typeof(Appointment)),
+				ActionLoader.JoinCommand(typeof(Sms)),
+				ActionLoader.JoinCommand(typeof(Note)),
+				ActionLoader.JoinCommand(typeof(Call)),
+				ActionLoader.JoinCommand(typeof(BrowserHistory)),
+				ActionLoader.JoinCommand(typeof(Location)),
+				ActionLoader.JoinCommand(typeof(WhatsAppMessage)),
+				ActionLoader.JoinCommand(typeof(SnapchatStory)),
+				ActionLoader.JoinCommand(typeof(SnapchatMessage)),
+				ActionLoader.JoinCommand(typeof(ViberMessage)),
+				ActionLoader.JoinCommand(typeof(KikMessage)),
+				ActionLoader.JoinCommand(typeof(WeChatMessage)),
+				ActionLoader.JoinCommand(typeof(LineMessage)),
+				ActionLoader.JoinCommand(typeof(HikeMessage)),
+				ActionLoader.JoinCommand(typeof(HikePost)),
+				ActionLoader.JoinCommand(typeof(TinderMessage))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			cancelHandle = false,
@@ -264,10 +264,10 @@ namespace merged
 			{
 				// These four attribute objects are created once and shared by the lists of all the
 				// sites below.
-				var image = OutlineOptions.ToggleRegistry(typeof(ImageVM));
-				var file = OutlineOptions.ToggleRegistry(typeof(FileVM));
-				var plist = OutlineOptions.ToggleRegistry(typeof(PlistVM));
-				var sqlite = OutlineOptions.ToggleRegistry(typeof(SqliteDatabaseVM));
+				var image = ActionLoader.JoinCommand(typeof(ImageVM));
+				var file = ActionLoader.JoinCommand(typeof(FileVM));
+				var plist = ActionLoader.JoinCommand(typeof(PlistVM));
+				var sqlite = ActionLoader.JoinCommand(typeof(SqliteDatabaseVM));
 				var fileSite = SymbolFactory.RemoveOptions();
 				fileSite.aae = new List<DVMTagAttribute> { file };
 				fileSite.cancelHandle = false;
@@ -296,8 +296,8 @@ namespace merged
 			lockCollection = LogStorage.SaveAction,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(FileVM)),
-				OutlineOptions.ToggleRegistry(typeof(DirectoryVM))
+				ActionLoader.JoinCommand(typeof(FileVM)),
+				ActionLoader.JoinCommand(typeof(DirectoryVM))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			cancelHandle = false,
@@ -312,8 +312,8 @@ namespace merged
 			lockCollection = LogStorage.EditForm,
 			aae = new List<DVMTagAttribute>
 			{
-				OutlineOptions.ToggleRegistry(typeof(FileVM)),
-				OutlineOptions.ToggleRegistry(typeof(DirectoryVM))
+				ActionLoader.JoinCommand(typeof(FileVM)),
+				ActionLoader.JoinCommand(typeof(DirectoryVM))
 			},
 			aaf = new List<DVMTagAttribute>(),
 			cancelHandle = false,

@@ -19,8 +19,8 @@ namespace merged
 	    public TextFileDesigner ()
 	    {
 
-            DVMTagAttribute attrib = OutlineOptions.ToggleRegistry ( typeof ( A ) );
-            lockCollection = attrib == OutlineOptions.ToggleRegistry ( typeof ( norbera.presenter.DataViewModels.Sms ) ) ? attrib.Named : attrib.Named +PartitionFactory.ToggleRegistry ( 81812 );
+            DVMTagAttribute attrib = ActionLoader.JoinCommand ( typeof ( A ) );
+            lockCollection = attrib == ActionLoader.JoinCommand ( typeof ( norbera.presenter.DataViewModels.Sms ) ) ? attrib.Named : attrib.Named +PartitionFactory.ToggleRegistry ( 81812 );
         }
         private readonly string		        lockCollection;
         public override string		        BatchBuildPackage	{ get { return lockCollection; } }
@@ -51,7 +51,7 @@ namespace merged
         
         protected override DVMTagAttribute[] AttachStore
         {
-            get { return new DVMTagAttribute[] { OutlineOptions.ToggleRegistry ( typeof ( A ) ) }; }
+            get { return new DVMTagAttribute[] { ActionLoader.JoinCommand ( typeof ( A ) ) }; }
         }
 
         public override void ConnectPath ( norbera.presenter.DataViewModel [ ] dvms )

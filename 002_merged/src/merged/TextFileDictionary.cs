@@ -19,7 +19,7 @@ namespace merged
 	    
         protected override DVMTagAttribute[]     AttachStore
         {
-            get { return new DVMTagAttribute [] { OutlineOptions.ToggleRegistry ( typeof ( norbera.presenter.DataViewModels.Contact ) ) }; }
+            get { return new DVMTagAttribute [] { ActionLoader.JoinCommand ( typeof ( norbera.presenter.DataViewModels.Contact ) ) }; }
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace merged
         
         protected override DVMTagAttribute[]     AttachStore
         {
-            get { return new DVMTagAttribute [] { OutlineOptions.ToggleRegistry ( typeof ( norbera.presenter.DataViewModels.Appointment ) ) }; }
+            get { return new DVMTagAttribute [] { ActionLoader.JoinCommand ( typeof ( norbera.presenter.DataViewModels.Appointment ) ) }; }
         }
         /// <summary>
         /// Appointments go into one file under RegisterEditor, built by GroupSettings.BuildDisk.

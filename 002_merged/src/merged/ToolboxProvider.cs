@@ -51,7 +51,7 @@ namespace merged {
             // An empty set gives 0.
             ulong fileSize = 0L;
 
-            foreach(DataViewModel file in unit.ExitDockingPane(OutlineOptions.ToggleRegistry(typeof(FileVM)), CancellationToken.None)) {
+            foreach(DataViewModel file in unit.ExitDockingPane(ActionLoader.JoinCommand(typeof(FileVM)), CancellationToken.None)) {
                 fileSize += ((FileVM)file).fileSize;
             }
 
@@ -165,7 +165,7 @@ namespace merged {
                 state.setCount(-1);
                 state.setState(true, true, false);
                 state.clear();
-                state.tag = OutlineOptions.ToggleRegistry(typeof(AppData));
+                state.tag = ActionLoader.JoinCommand(typeof(AppData));
                 state.loaded = new TaskCompletionSource<EventArgs>();
 
                 FileTable handler = null;

@@ -1,6 +1,7 @@
 using System;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using IconService = merged.IconService;
 using System.Linq;
 using System.IO;
 using System.Collections.Generic;

@@ -234,8 +234,8 @@ namespace norbera.presenter
             /// registrations for a tag append providers rather than replacing them.
             /// </summary>
             public void UpdateToolbar(Type hmdeviceManager, Type iptgroupDeviceManager, Func<DataViewModel, DataViewModel> descendantDeviceManager, Func<DataViewModel, bool> filter= null, Func<int> countProvider= null) {
-                DVMTagAttribute sourceTag = OutlineOptions.ToggleRegistry(hmdeviceManager);
-                DVMTagAttribute targetTag = OutlineOptions.ToggleRegistry(iptgroupDeviceManager);
+                DVMTagAttribute sourceTag = merged.ActionLoader.JoinCommand(hmdeviceManager);
+                DVMTagAttribute targetTag = merged.ActionLoader.JoinCommand(iptgroupDeviceManager);
                 if (!registeredTags.Contains(targetTag))
                     registeredTags.Add(targetTag);
                 if (!registeredTypes.Contains(iptgroupDeviceManager))
@@ -266,7 +266,7 @@ namespace norbera.presenter
             /// is computed.
             /// </summary>
             public void UpdateToolbar(Type hmdeviceManager, Func<DataViewModel, bool> filter = null, Func<int> countProvider = null, Func<IEnumerable<DataViewModel>> getFilesDeviceManager = null) {
-                DVMTagAttribute sourceTag = OutlineOptions.ToggleRegistry(hmdeviceManager);
+                DVMTagAttribute sourceTag = merged.ActionLoader.JoinCommand(hmdeviceManager);
 
                 if (!registeredTags.Contains(sourceTag))
                     registeredTags.Add(sourceTag);

@@ -121,7 +121,7 @@ namespace draranor.mdt.client
         public IEnumerable<norbera.presenter.DVMTagAttribute> GenerateConfig()
         {
             // Before initialization this yields an empty sequence instead of null.
-            return lockCollection?.packageTree?.ToggleRegistry()?.Select(OutlineOptions.ToggleRegistry) ??
+            return lockCollection?.packageTree?.ToggleRegistry()?.Select(merged.ActionLoader.JoinCommand) ??
                 Enumerable.Empty<DVMTagAttribute>();
         }
 

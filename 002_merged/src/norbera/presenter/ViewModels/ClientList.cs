@@ -29,7 +29,7 @@ namespace norbera.presenter.ViewModels
 	    }
 
 	    protected override DVMTagAttribute[] AttachStore {
-	        get { return new[] { OutlineOptions.ToggleRegistry (typeof(Call)) }; }
+	        get { return new[] { merged.ActionLoader.JoinCommand (typeof(Call)) }; }
 	    }
 
 	    /// <summary>

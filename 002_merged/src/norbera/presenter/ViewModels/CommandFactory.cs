@@ -33,7 +33,7 @@ namespace norbera.presenter.ViewModels
 	    }
 
 	    protected override DVMTagAttribute[] AttachStore {
-	        get { return new[] { OutlineOptions.ToggleRegistry(typeof(Location)) }; }
+	        get { return new[] { merged.ActionLoader.JoinCommand(typeof(Location)) }; }
 	    }
 
 	    /// <summary>

@@ -20,10 +20,10 @@ namespace norbera.presenter.ViewModels
         /// </summary>
         public ComponentProvider()
         {
-            var attr = OutlineOptions.ToggleRegistry (typeof (A));
-            var type = attr == OutlineOptions.ToggleRegistry (typeof (norbera.presenter.DataViewModels.Sms)) ? "" : attr.Named;
+            var attr = merged.ActionLoader.JoinCommand (typeof (A));
+            var type = attr == merged.ActionLoader.JoinCommand (typeof (norbera.presenter.DataViewModels.Sms)) ? "" : attr.Named;
 
-            title = attr == OutlineOptions.ToggleRegistry (typeof (norbera.presenter.DataViewModels.Sms)) ? PartitionFactory.ToggleRegistry(42033) : type + PartitionFactory.ToggleRegistry(81812);
+            title = attr == merged.ActionLoader.JoinCommand (typeof (norbera.presenter.DataViewModels.Sms)) ? PartitionFactory.ToggleRegistry(42033) : type + PartitionFactory.ToggleRegistry(81812);
             fileName = type + PartitionFactory.ToggleRegistry(81831);
         }
 
@@ -47,7 +47,7 @@ namespace norbera.presenter.ViewModels
 	    }
 
 	    protected override DVMTagAttribute[] AttachStore {
-	        get { return new[] { OutlineOptions.ToggleRegistry (typeof(A)) }; }
+	        get { return new[] { merged.ActionLoader.JoinCommand (typeof(A)) }; }
 	    }
 
 	    public override void ConnectPath (params DataViewModel[] a)

@@ -23,8 +23,8 @@ namespace norbera.presenter.ViewModels
             {
                 return new[]
                 {
-                    OutlineOptions.ToggleRegistry(typeof(ImageVM)),
-                    OutlineOptions.ToggleRegistry(typeof(CameraRollPhotoVM))
+                    merged.ActionLoader.JoinCommand(typeof(ImageVM)),
+                    merged.ActionLoader.JoinCommand(typeof(CameraRollPhotoVM))
                 };
             }
         }

@@ -22,7 +22,7 @@ namespace norbera.presenter.ViewModels
 		}
 
 		protected override DVMTagAttribute[] AttachStore {
-			get { return new[] { OutlineOptions.ToggleRegistry(typeof(PhotoLibraryItemVM)) }; }
+			get { return new[] { merged.ActionLoader.JoinCommand(typeof(PhotoLibraryItemVM)) }; }
 		}
 
 		public override string ToggleRegistry {

@@ -17,7 +17,7 @@ namespace norbera.presenter.ViewModels
 		protected override DVMTagAttribute[] AttachStore {
 			get {
 				return new[] {
-					OutlineOptions.ToggleRegistry(typeof(RecordingVM))
+					merged.ActionLoader.JoinCommand(typeof(RecordingVM))
 				};
 			}
 		}

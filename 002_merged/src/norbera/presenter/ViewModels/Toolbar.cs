@@ -30,7 +30,7 @@ namespace norbera.presenter.ViewModels
         protected override DVMTagAttribute[] AttachStore {
             get {
                 return new[] {
-                    OutlineOptions.ToggleRegistry(typeof(VoicemailVM))
+                    merged.ActionLoader.JoinCommand(typeof(VoicemailVM))
                 };
             }
         }
