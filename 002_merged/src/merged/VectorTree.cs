@@ -7,24 +7,25 @@ using norbera.presenter;
 namespace merged
 {
 	/// <summary>
-	/// Small helpers that the exports, the request builders and the backup readers share.
+	/// A model that the paged PDF exports lay out. It also holds small helpers that the exports,
+	/// the request builders and the backup readers share.
 	/// </summary>
-	public static class VectorTree
+	public interface VectorTree
 	{
 		/// <summary>
 		/// Turns one item into another, as Array.ConvertAll takes it.
 		/// </summary>
-		public delegate TOutput DockingPaneInfo<TOutput, TInput> (TInput input);
+		delegate TOutput DockingPaneInfo<TOutput, TInput> (TInput input);
 
 		/// <summary>
 		/// The data tag declared on a view model's type.
 		/// </summary>
-		public static DVMTagAttribute CopyAddin (Type type)
+		static DVMTagAttribute CopyAddin (Type type)
 		{
 			return ActionLoader.JoinCommand (type);
 		}
 
-		public static TOutput[] CopyAddin<TOutput, TInput> (TInput[] items, DockingPaneInfo<TOutput, TInput> converter)
+		static TOutput[] CopyAddin<TOutput, TInput> (TInput[] items, DockingPaneInfo<TOutput, TInput> converter)
 		{
 			return Array.ConvertAll (items, new Converter<TInput, TOutput> (converter));
 		}
@@ -32,7 +33,7 @@ namespace merged
 		/// <summary>
 		/// Loads the items, keeps those that pass the filter and casts each one.
 		/// </summary>
-		public static IEnumerable<TOutput> CopyAddin<TOutput, TInput> (Func<IEnumerable<TInput>> load, Func<TInput, TOutput> cast, Func<TInput, bool> filter)
+		static IEnumerable<TOutput> CopyAddin<TOutput, TInput> (Func<IEnumerable<TInput>> load, Func<TInput, TOutput> cast, Func<TInput, bool> filter)
 		{
 			return load ().Where (filter).Select (cast);
 		}
@@ -40,7 +41,7 @@ namespace merged
 		/// <summary>
 		/// A request body from its fields, as a JSON object.
 		/// </summary>
-		public static string CopyAddin (Dictionary<string, string> fields)
+		static string CopyAddin (Dictionary<string, string> fields)
 		{
 			return JsonConvert.SerializeObject (fields);
 		}
@@ -49,7 +50,7 @@ namespace merged
 		/// Splits a backup path ("a/b/name.ext") into its folder, its base name and its extension
 		/// without the dot; a part that is missing comes back empty.
 		/// </summary>
-		public static void CopyAddin (string path, out string folder, out string baseName, out string extension)
+		static void CopyAddin (string path, out string folder, out string baseName, out string extension)
 		{
 			int slash = path.LastIndexOf ('/');
 			folder = slash < 0 ? string.Empty : path.Substring (0, slash);
@@ -64,7 +65,7 @@ namespace merged
 			}
 		}
 
-		public static class TreeNodeFactory
+		static class TreeNodeFactory
 		{
 			/// <summary>
 			/// A database column's value as T: null and DBNull give T's default, a value of another
