@@ -6,10 +6,10 @@ namespace merged
 	/// </summary>
 	public static class PartitionToken
 	{
-		public static void IncreaseFile(SolutionCollection solutions, EmulatorScope emulatorScope, DiskOptions diskOptions)
+		public static void IncreaseFile(norbera.services.SolutionCollection solutions, EmulatorScope emulatorScope, DiskOptions diskOptions)
 		{
 			// Each service type has its own registry, so the order of these calls does not matter.
-			ActivityService<SolutionCollection>.PublishResource(solutions);
+			ActivityService<norbera.services.SolutionCollection>.PublishResource(solutions);
 			ActivityService<EmulatorScope>.PublishResource(emulatorScope);
 			ActivityService<DiskOptions>.PublishResource(diskOptions);
 		}

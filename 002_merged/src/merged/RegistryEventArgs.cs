@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace merged
 {
-    public sealed class RegistryEventArgs : SolutionCollection
+    public sealed class RegistryEventArgs : norbera.services.SolutionCollection
     {
         public RegistryEventArgs()
         {

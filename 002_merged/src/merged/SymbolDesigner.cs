@@ -169,7 +169,7 @@ namespace merged
 					Create(path, isDirectory);
 					result = true;
 				}
-				else if (string.IsNullOrEmpty(new FileInfo(path).Name))
+				else if (string.IsNullOrEmpty(new System.IO.FileInfo(path).Name))
 				{
 					error = PartitionFactory.ToggleRegistry(156147);
 				}

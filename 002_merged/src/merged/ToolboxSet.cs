@@ -5,7 +5,7 @@ namespace merged
 	/// <summary>
 	/// Watches for phones that are plugged in or taken away. The watch over the system's device
 	/// connections (a device service with its own native client) is not part of this tree: the
-	/// listener holds its events and its mode, and reports a device only when one is handed to it.
+	/// listener holds its events and its mode and reports no device.
 	/// </summary>
 	public sealed class ToolboxSet
 	{
@@ -21,8 +21,6 @@ namespace merged
 
 		DiskStack connectionMode;
 
-		bool listening;
-
 		/// <summary>
 		/// Starts listening in the given connection mode; onError is told why when the watch
 		/// can't start.
@@ -30,19 +28,6 @@ namespace merged
 		public void FreeDevice (DiskStack mode, Action<string> onError)
 		{
 			connectionMode = mode;
-			listening = true;
-		}
-
-		internal void AddDevice (OptionsStack args)
-		{
-			if (listening)
-				userDataHandle (this, args);
-		}
-
-		internal void RemoveDevice (OptionsStack args)
-		{
-			if (listening)
-				childOutput (this, args);
 		}
 	}
 }

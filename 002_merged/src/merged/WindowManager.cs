@@ -7,7 +7,7 @@ namespace merged {
 	/// </summary>
 	public sealed class WindowManager {
 		private byte[] data;
-		private SolutionStack dataSource;
+		private WindowStack dataSource;
 		private string svg;
 
 		public WindowManager (string a)
@@ -20,7 +20,7 @@ namespace merged {
 			data = a;
 		}
 
-		public WindowManager (SolutionStack a)
+		public WindowManager (WindowStack a)
 		{
 			dataSource = a;
 		}
