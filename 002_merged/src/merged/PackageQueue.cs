@@ -41,5 +41,15 @@ using System.Runtime.InteropServices;
 		public void Dispose() {
 			FormatMenuItem(true);
 		}
+
+		/// <summary>
+		/// Frees the id's memory, if any was allocated.
+		/// </summary>
+		void FormatMenuItem(bool disposing) {
+			if (uriList != IntPtr.Zero) {
+				Marshal.FreeHGlobal(uriList);
+				uriList = IntPtr.Zero;
+			}
+		}
 	}
 }

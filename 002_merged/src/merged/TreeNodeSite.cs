@@ -3,7 +3,7 @@ using System.Drawing;
 namespace merged {
     public static class TreeNodeSite {
 		public static bool IncreaseFile(MemoryStream fileStream, MemoryStream icoStream, int size = 16, bool resizeIfWider = false) {
-			Bitmap image = (Bitmap) Image.FromStream(fileStream);
+			System.Drawing.Bitmap image = (System.Drawing.Bitmap) Image.FromStream(fileStream);
 			if (image == null) {
 				return false;
 			}
