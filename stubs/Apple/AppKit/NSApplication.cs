@@ -63,6 +63,51 @@ namespace AppKit
 
 		public NSObject Delegate { get; set; }
 
+		public virtual NSWindow KeyWindow { get { lock (NSWindow.Open) return NSWindow.Open.FindLast (w => w.IsKeyWindow); } }
+		public virtual NSWindow MainWindow => KeyWindow;
+		public virtual NSWindow [] Windows { get { lock (NSWindow.Open) return NSWindow.Open.ToArray (); } }
+		public virtual NSMenu MainMenu { get; set; }
+		public virtual NSMenu WindowsMenu { get; set; }
+		public virtual NSMenu HelpMenu { get; set; }
+		public virtual NSImage ApplicationIconImage { get; set; }
+		public virtual bool Active => true;
+		public virtual NSWindow ModalWindow { get; private set; }
+		nint modalResponse;
+
+		public virtual void ActivateIgnoringOtherApps (bool flag) { }
+		public virtual void Hide (NSObject sender) { }
+		public virtual void Unhide (NSObject sender) { }
+		public virtual void ArrangeInFront (NSObject sender) { }
+		public virtual void RequestUserAttention (long requestType) { }
+
+		/// <summary>Shows the window as a modal one ("[modal] Title"); nobody is there to end it, so it answers at once: Stop, or what StopModal set.</summary>
+		public virtual nint RunModalForWindow (NSWindow theWindow)
+		{
+			ModalWindow = theWindow;
+			modalResponse = (nint) (long) NSModalResponse.Stop;
+			StandIn.Show ("modal", theWindow?.Title);
+			theWindow?.MakeKeyAndOrderFront (this);
+			ModalWindow = null;
+			return modalResponse;
+		}
+
+		public virtual void StopModal () { }
+		public virtual void StopModalWithCode (nint returnCode) => modalResponse = returnCode;
+		public virtual void AbortModal () { }
+
+		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow) => docWindow?.BeginSheet (sheet, null);
+		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow, NSObject modalDelegate, Selector didEndSelector, IntPtr contextInfo) => BeginSheet (sheet, docWindow);
+		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow, Action onEnded)
+		{
+			if (docWindow == null)
+				return;
+			docWindow.BeginSheet (sheet, _ => onEnded?.Invoke ());
+		}
+		public virtual void EndSheet (NSWindow sheetWindow) => sheetWindow?.SheetParent?.EndSheet (sheetWindow);
+		public virtual void EndSheet (NSWindow sheetWindow, nint returnCode) => sheetWindow?.SheetParent?.EndSheet (sheetWindow, returnCode);
+
+		public virtual void SendEvent (NSEvent theEvent) => (theEvent.Window ?? KeyWindow)?.SendEvent (theEvent);
+
 		public static readonly NSString DidFinishLaunchingNotification = new NSString ("NSApplicationDidFinishLaunchingNotification");
 
 		/// <summary>Runs the action on the main loop; waits for it when wait is true. Inline when already on the main thread or no loop runs.</summary>

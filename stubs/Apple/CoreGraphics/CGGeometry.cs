@@ -10,7 +10,6 @@ namespace CoreGraphics
 		public nfloat X { get; set; }
 		public nfloat Y { get; set; }
 		public CGPoint (nfloat x, nfloat y) { X = x; Y = y; }
-		public CGPoint (double x, double y) { X = x; Y = y; }
 		public bool IsEmpty => X == 0 && Y == 0;
 		public bool Equals (CGPoint other) => X == other.X && Y == other.Y;
 		public override bool Equals (object obj) => obj is CGPoint p && Equals (p);
@@ -29,7 +28,6 @@ namespace CoreGraphics
 		public nfloat Width { get; set; }
 		public nfloat Height { get; set; }
 		public CGSize (nfloat width, nfloat height) { Width = width; Height = height; }
-		public CGSize (double width, double height) { Width = width; Height = height; }
 		public bool IsEmpty => Width == 0 && Height == 0;
 		public bool Equals (CGSize other) => Width == other.Width && Height == other.Height;
 		public override bool Equals (object obj) => obj is CGSize s && Equals (s);
@@ -47,7 +45,6 @@ namespace CoreGraphics
 		public static readonly CGRect Infinite = new CGRect (-double.MaxValue / 2, -double.MaxValue / 2, double.MaxValue, double.MaxValue);
 
 		public CGRect (nfloat x, nfloat y, nfloat width, nfloat height) { Location = new CGPoint (x, y); Size = new CGSize (width, height); }
-		public CGRect (double x, double y, double width, double height) { Location = new CGPoint (x, y); Size = new CGSize (width, height); }
 		public CGRect (CGPoint location, CGSize size) { Location = location; Size = size; }
 
 		public CGPoint Location { get; set; }

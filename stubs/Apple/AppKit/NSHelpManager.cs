@@ -1,0 +1,68 @@
+// Stand-in for AppKit.NSHelpManager (context help shown as tooltips: printed as "[help] text") and
+// NSGraphics (drawing functions: nothing is drawn here).
+using System;
+using System.Collections.Generic;
+using CoreGraphics;
+using Foundation;
+
+namespace AppKit
+{
+	[Register ("NSHelpManager", true)]
+	public partial class NSHelpManager : NSObject
+	{
+		static readonly NSHelpManager shared = new NSHelpManager ();
+		readonly Dictionary<NSObject, NSAttributedString> contexts = new Dictionary<NSObject, NSAttributedString> ();
+
+		protected internal NSHelpManager (IntPtr handle) : base (handle) { }
+		NSHelpManager () { }
+
+		public static NSHelpManager SharedHelpManager () => shared;
+		public static bool ContextHelpModeActive { get; set; }
+
+		public virtual void SetContext (NSAttributedString attrString, NSObject theObject) => contexts [theObject] = attrString;
+		public virtual NSAttributedString Context (NSObject theObject) => contexts.TryGetValue (theObject, out var s) ? s : null;
+		public virtual void RemoveContext (NSObject theObject) => contexts.Remove (theObject);
+
+		public virtual bool ShowContext (NSObject theObject, CGPoint point)
+		{
+			var text = Context (theObject);
+			if (text == null)
+				return false;
+			StandIn.Show ("help", text.Value);
+			return true;
+		}
+
+		public virtual void OpenHelpAnchor (string anchor, string book) => StandIn.Show ("help", anchor);
+	}
+
+	public static partial class NSGraphics
+	{
+		public static void RectFill (CGRect aRect) { }
+		public static void RectFill (CGRect aRect, NSCompositingOperation op) { }
+		public static void FrameRect (CGRect aRect) { }
+		public static void FrameRect (CGRect aRect, nfloat frameWidth, NSCompositingOperation op) { }
+		public static void DrawWindowBackground (CGRect aRect) { }
+		public static void Beep () { }
+	}
+
+	public partial struct NSEdgeInsets
+	{
+		public nfloat Top, Left, Bottom, Right;
+		public NSEdgeInsets (nfloat top, nfloat left, nfloat bottom, nfloat right) { Top = top; Left = left; Bottom = bottom; Right = right; }
+	}
+
+	[Register ("NSNib", true)]
+	public partial class NSNib : NSObject
+	{
+		protected internal NSNib (IntPtr handle) : base (handle) { }
+		public NSNib (string nibName, NSBundle bundle) { Name = nibName; }
+		public string Name { get; }
+
+		/// <summary>No nib files can be loaded here: answers false.</summary>
+		public virtual bool InstantiateNibWithOwner (NSObject owner, out NSArray topLevelObjects)
+		{
+			topLevelObjects = null;
+			return false;
+		}
+	}
+}

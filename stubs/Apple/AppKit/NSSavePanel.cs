@@ -1,0 +1,77 @@
+// Stand-in for AppKit.NSSavePanel and NSOpenPanel: nobody picks a file here. Run, a panel prints
+// "[panel] Title: message" and answers Cancel, choosing nothing.
+using System;
+using Foundation;
+
+namespace AppKit
+{
+	[Register ("NSSavePanel", true)]
+	public partial class NSSavePanel : NSPanel
+	{
+		public NSSavePanel () { }
+		protected NSSavePanel (NSObjectFlag t) : base (t) { }
+		protected internal NSSavePanel (IntPtr handle) : base (handle) { }
+
+		public static NSSavePanel SavePanel => new NSSavePanel ();
+
+		public virtual string Message { get; set; }
+		public virtual string Prompt { get; set; }
+		public virtual string NameFieldLabel { get; set; }
+		public virtual string NameFieldStringValue { get; set; } = string.Empty;
+		public virtual NSUrl DirectoryUrl { get; set; }
+		public virtual string [] AllowedFileTypes { get; set; }
+		public virtual bool AllowsOtherFileTypes { get; set; }
+		public virtual bool CanCreateDirectories { get; set; } = true;
+		public virtual bool CanSelectHiddenExtension { get; set; }
+		public virtual bool ExtensionHidden { get; set; }
+		public virtual bool ShowsHiddenFiles { get; set; }
+		public virtual bool TreatsFilePackagesAsDirectories { get; set; }
+		public virtual NSView AccessoryView { get; set; }
+		public virtual NSUrl Url { get; protected set; }
+		public virtual string Filename => Url?.Path;
+
+		internal virtual string Kind => "save panel";
+
+		protected void Print ()
+		{
+			var text = string.IsNullOrEmpty (Title) ? Kind : Title;
+			if (!string.IsNullOrEmpty (Message))
+				text += ": " + Message;
+			StandIn.Show ("panel", text);
+		}
+
+		/// <summary>Prints the panel; answers Cancel (0).</summary>
+		public virtual nint RunModal ()
+		{
+			Print ();
+			return (nint) (long) NSModalResponse.Cancel;
+		}
+
+		public virtual nint RunModal (string directory, string fileName) => RunModal ();
+
+		public virtual void Begin (Action<nint> onComplete) => onComplete?.Invoke (RunModal ());
+
+		public virtual void BeginSheet (NSWindow window, Action<nint> onComplete) => onComplete?.Invoke (RunModal ());
+
+		public virtual void Cancel (NSObject sender) { }
+	}
+
+	[Register ("NSOpenPanel", true)]
+	public partial class NSOpenPanel : NSSavePanel
+	{
+		public NSOpenPanel () { }
+		protected NSOpenPanel (NSObjectFlag t) : base (t) { }
+		protected internal NSOpenPanel (IntPtr handle) : base (handle) { }
+
+		public static NSOpenPanel OpenPanel => new NSOpenPanel ();
+
+		public virtual bool CanChooseFiles { get; set; } = true;
+		public virtual bool CanChooseDirectories { get; set; }
+		public virtual bool AllowsMultipleSelection { get; set; }
+		public virtual bool ResolvesAliases { get; set; } = true;
+		public virtual NSUrl [] Urls { get; protected set; } = Array.Empty<NSUrl> ();
+		public virtual string [] Filenames => Array.ConvertAll (Urls, u => u.Path);
+
+		internal override string Kind => "open panel";
+	}
+}

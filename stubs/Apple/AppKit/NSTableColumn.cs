@@ -1,0 +1,41 @@
+// Stand-in for AppKit.NSTableColumn: a table's column with its identifier, title and width.
+using System;
+using Foundation;
+
+namespace AppKit
+{
+	[Register ("NSTableColumn", true)]
+	public partial class NSTableColumn : NSObject
+	{
+		public NSTableColumn () { }
+		public NSTableColumn (NSCoder coder) : base (NSObjectFlag.Empty) { }
+		protected NSTableColumn (NSObjectFlag t) : base (t) { }
+		protected internal NSTableColumn (IntPtr handle) : base (handle) { }
+		public NSTableColumn (string identifier) { Identifier = identifier; }
+
+		public virtual string Identifier { get; set; }
+		public virtual string Title { get => HeaderCell.StringValue; set => HeaderCell.StringValue = value; }
+		public virtual NSTableHeaderCell HeaderCell { get; set; } = new NSTableHeaderCell ();
+		public virtual NSCell DataCell { get; set; } = new NSTextFieldCell ();
+		public virtual string HeaderToolTip { get; set; }
+		public virtual nfloat Width { get; set; } = 100;
+		public virtual nfloat MinWidth { get; set; } = 10;
+		public virtual nfloat MaxWidth { get; set; } = 1000;
+		public virtual bool Hidden { get; set; }
+		public virtual bool Editable { get; set; }
+		public virtual NSSortDescriptor SortDescriptorPrototype { get; set; }
+		public virtual NSTableColumnResizing ResizingMask { get; set; } = NSTableColumnResizing.Autoresizing | NSTableColumnResizing.UserResizingMask;
+		public virtual NSTableView TableView { get; set; }
+		public virtual void SizeToFit () { }
+	}
+
+	[Flags]
+	public enum NSTableColumnResizing : ulong { None = 0, Autoresizing = 1, UserResizingMask = 2 }
+
+	[Register ("NSTableHeaderCell", true)]
+	public partial class NSTableHeaderCell : NSTextFieldCell
+	{
+		public NSTableHeaderCell () { }
+		protected internal NSTableHeaderCell (IntPtr handle) : base (handle) { }
+	}
+}

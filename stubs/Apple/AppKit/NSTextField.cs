@@ -1,0 +1,137 @@
+// Stand-in for AppKit.NSTextField, NSSecureTextField and NSSearchField: a text control that keeps its text,
+// colors and editing flags. Editing notifications (DidBeginEditing, DidChange, DidEndEditing) raise the
+// events and reach the delegate; setting the value in code raises none, as in AppKit.
+using System;
+using CoreGraphics;
+using Foundation;
+
+namespace AppKit
+{
+	[Register ("NSTextField", true)]
+	public partial class NSTextField : NSControl
+	{
+		public NSTextField () { Editable = true; Selectable = true; }
+		public NSTextField (NSCoder coder) : base (coder) { }
+		protected NSTextField (NSObjectFlag t) : base (t) { }
+		protected internal NSTextField (IntPtr handle) : base (handle) { }
+		public NSTextField (CGRect frameRect) : base (frameRect) { Editable = true; Selectable = true; }
+
+		internal override NSCell CreateCell () => new NSTextFieldCell ();
+
+		NSTextFieldCell TextCell => Cell as NSTextFieldCell;
+
+		public static NSTextField CreateLabel (string stringValue) => new NSTextField { StringValue = stringValue, Editable = false, Selectable = false, Bezeled = false, DrawsBackground = false };
+		public static NSTextField CreateTextField (string stringValue) => new NSTextField { StringValue = stringValue };
+		public static NSTextField CreateWrappingLabel (string stringValue) => CreateLabel (stringValue);
+
+		public virtual bool Editable { get => Cell.Editable; set => Cell.Editable = value; }
+		public virtual bool Selectable { get => Cell.Selectable; set => Cell.Selectable = value; }
+		public virtual bool Bordered { get => Cell.Bordered; set => Cell.Bordered = value; }
+		public virtual bool Bezeled { get => Cell.Bezeled; set => Cell.Bezeled = value; }
+		public virtual NSTextFieldBezelStyle BezelStyle { get => TextCell?.BezelStyle ?? default; set { if (TextCell != null) TextCell.BezelStyle = value; } }
+		public virtual bool DrawsBackground { get => TextCell?.DrawsBackground ?? false; set { if (TextCell != null) TextCell.DrawsBackground = value; } }
+		public virtual NSColor BackgroundColor { get => TextCell?.BackgroundColor; set { if (TextCell != null) TextCell.BackgroundColor = value; } }
+		public virtual NSColor TextColor { get => TextCell?.TextColor; set { if (TextCell != null) TextCell.TextColor = value; } }
+		public virtual string PlaceholderString { get => TextCell?.PlaceholderString; set { if (TextCell != null) TextCell.PlaceholderString = value; } }
+		public virtual NSAttributedString PlaceholderAttributedString { get => TextCell?.PlaceholderAttributedString; set { if (TextCell != null) TextCell.PlaceholderAttributedString = value; } }
+		public virtual bool AllowsEditingTextAttributes { get; set; }
+		public virtual bool ImportsGraphics { get; set; }
+		public virtual nint MaximumNumberOfLines { get; set; }
+		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
+		public virtual NSFocusRingType FocusRingType { get; set; }
+
+		public NSObject WeakDelegate { get; set; }
+		public virtual NSTextFieldDelegate Delegate { get => WeakDelegate as NSTextFieldDelegate; set => WeakDelegate = value; }
+
+		public event EventHandler Changed;
+		public event EventHandler EditingBegan;
+		public event EventHandler EditingEnded;
+
+		public static readonly NSString TextDidChangeNotification = new NSString ("NSControlTextDidChangeNotification");
+		public static readonly NSString TextDidBeginEditingNotification = new NSString ("NSControlTextDidBeginEditingNotification");
+		public static readonly NSString TextDidEndEditingNotification = new NSString ("NSControlTextDidEndEditingNotification");
+
+		[Export ("textDidChange:")]
+		public virtual void DidChange (NSNotification notification) => Notify (notification, TextDidChangeNotification, "controlTextDidChange:", Changed);
+
+		[Export ("textDidBeginEditing:")]
+		public virtual void DidBeginEditing (NSNotification notification) => Notify (notification, TextDidBeginEditingNotification, "controlTextDidBeginEditing:", EditingBegan);
+
+		[Export ("textDidEndEditing:")]
+		public virtual void DidEndEditing (NSNotification notification)
+		{
+			Notify (notification, TextDidEndEditingNotification, "controlTextDidEndEditing:", EditingEnded);
+			if (!(this is NSSearchField))
+				StandIn.SendAction (Action, Target, this);
+		}
+
+		void Notify (NSNotification notification, NSString name, string selector, EventHandler handler)
+		{
+			var n = new NSNotification (name, this);
+			handler?.Invoke (this, new NSNotificationEventArgs (n));
+			StandIn.Tell (WeakDelegate, selector, n);
+			NSNotificationCenter.DefaultCenter.PostNotification (n);
+		}
+
+		/// <summary>Text typed in: sets the value and sends the change notification.</summary>
+		public void Type (string text)
+		{
+			StringValue = text;
+			DidChange (new NSNotification (TextDidChangeNotification, this));
+		}
+
+		public virtual void SelectText (NSObject sender) { }
+		public override bool AcceptsFirstResponder () => Editable || Selectable;
+	}
+
+	[Register ("NSSecureTextField", true)]
+	public partial class NSSecureTextField : NSTextField
+	{
+		public NSSecureTextField () { }
+		public NSSecureTextField (NSCoder coder) : base (coder) { }
+		protected NSSecureTextField (NSObjectFlag t) : base (t) { }
+		protected internal NSSecureTextField (IntPtr handle) : base (handle) { }
+		public NSSecureTextField (CGRect frameRect) : base (frameRect) { }
+	}
+
+	[Register ("NSSearchField", true)]
+	public partial class NSSearchField : NSTextField
+	{
+		public NSSearchField () { }
+		public NSSearchField (NSCoder coder) : base (coder) { }
+		protected NSSearchField (NSObjectFlag t) : base (t) { }
+		protected internal NSSearchField (IntPtr handle) : base (handle) { }
+		public NSSearchField (CGRect frameRect) : base (frameRect) { }
+
+		public virtual bool SendsSearchStringImmediately { get; set; }
+		public virtual bool SendsWholeSearchString { get; set; }
+		public virtual string [] RecentSearches { get; set; } = Array.Empty<string> ();
+		public event EventHandler SearchingStarted;
+		public event EventHandler SearchingEnded;
+
+		public override void DidChange (NSNotification notification)
+		{
+			base.DidChange (notification);
+			if (StringValue.Length == 0)
+				SearchingEnded?.Invoke (this, EventArgs.Empty);
+			else
+				SearchingStarted?.Invoke (this, EventArgs.Empty);
+			StandIn.SendAction (Action, Target, this);
+		}
+	}
+
+	[Register ("NSTextFieldDelegate", true)]
+	[Model]
+	public partial class NSTextFieldDelegate : NSObject
+	{
+		public NSTextFieldDelegate () { }
+		protected internal NSTextFieldDelegate (IntPtr handle) : base (handle) { }
+
+		[Export ("controlTextDidChange:")]
+		public virtual void Changed (NSNotification obj) { }
+		[Export ("controlTextDidBeginEditing:")]
+		public virtual void EditingBegan (NSNotification notification) { }
+		[Export ("controlTextDidEndEditing:")]
+		public virtual void EditingEnded (NSNotification notification) { }
+	}
+}

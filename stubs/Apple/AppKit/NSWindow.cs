@@ -1,0 +1,319 @@
+// Stand-in for AppKit.NSWindow: keeps its title, frame, content view and controllers; showing it prints
+// "[window] Title", a sheet prints "[sheet] Title"; key, resize, close and sheet events go to the events
+// and the delegate.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreGraphics;
+using Foundation;
+
+namespace AppKit
+{
+	[Register ("NSWindow", true)]
+	public partial class NSWindow : NSResponder
+	{
+		internal static readonly List<NSWindow> Open = new List<NSWindow> ();
+
+		CGRect frame = new CGRect (0, 0, 480, 360);
+		NSView contentView;
+		NSViewController contentViewController;
+		Action<nint> sheetHandler;
+		readonly List<NSTitlebarAccessoryViewController> accessories = new List<NSTitlebarAccessoryViewController> ();
+
+		public NSWindow () { }
+		public NSWindow (NSCoder coder) : base (coder) { }
+		protected NSWindow (NSObjectFlag t) : base (t) { }
+		protected internal NSWindow (IntPtr handle) : base (handle) { }
+		public NSWindow (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
+		{
+			frame = contentRect;
+			StyleMask = aStyle;
+		}
+
+		public static readonly NSString DidBecomeKeyNotification = new NSString ("NSWindowDidBecomeKeyNotification");
+		public static readonly NSString DidResignKeyNotification = new NSString ("NSWindowDidResignKeyNotification");
+		public static readonly NSString DidResizeNotification = new NSString ("NSWindowDidResizeNotification");
+		public static readonly NSString WillCloseNotification = new NSString ("NSWindowWillCloseNotification");
+		public static readonly NSString DidEndSheetNotification = new NSString ("NSWindowDidEndSheetNotification");
+
+		public virtual string Title { get; set; } = string.Empty;
+		public virtual string Subtitle { get; set; }
+		public virtual NSWindowStyle StyleMask { get; set; } = NSWindowStyle.Titled | NSWindowStyle.Closable | NSWindowStyle.Resizable | NSWindowStyle.Miniaturizable;
+		public virtual NSWindowTitleVisibility TitleVisibility { get; set; }
+		public virtual bool TitlebarAppearsTransparent { get; set; }
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual bool IsOpaque { get; set; } = true;
+		public virtual bool HasShadow { get; set; } = true;
+		public virtual nfloat AlphaValue { get; set; } = 1;
+		public virtual bool ReleasedWhenClosed { get; set; }
+		public virtual bool MovableByWindowBackground { get; set; }
+		public virtual bool HidesOnDeactivate { get; set; }
+		public virtual nint Level { get; set; }
+		public virtual string Identifier { get; set; }
+		public virtual CGSize MinSize { get; set; }
+		public virtual CGSize MaxSize { get; set; } = new CGSize (float.MaxValue, float.MaxValue);
+		public virtual CGSize ContentMinSize { get; set; }
+		public virtual CGSize ContentMaxSize { get; set; }
+		public virtual NSToolbar Toolbar { get; set; }
+		public virtual NSWindowController WindowController { get; set; }
+		public virtual bool IsVisible { get; private set; }
+		public virtual bool IsKeyWindow { get; private set; }
+		public virtual bool IsMainWindow => IsKeyWindow;
+		public virtual bool IsSheet => SheetParent != null;
+		public virtual NSWindow AttachedSheet { get; private set; }
+		public virtual NSWindow SheetParent { get; private set; }
+		public virtual NSWindow ParentWindow { get; set; }
+		public virtual NSResponder FirstResponder { get; private set; }
+		public virtual NSButtonCell DefaultButtonCell { get; set; }
+		public virtual bool IsDocumentEdited { get; set; }
+		public virtual bool IsMiniaturized { get; private set; }
+		public virtual bool IsZoomed { get; private set; }
+		public virtual nfloat BackingScaleFactor => 2;
+
+		public NSObject WeakDelegate { get; set; }
+		public virtual NSWindowDelegate Delegate { get => WeakDelegate as NSWindowDelegate; set => WeakDelegate = value; }
+
+		public event EventHandler DidBecomeKey;
+		public event EventHandler DidResignKey;
+		public event EventHandler DidResize;
+		public event EventHandler DidMove;
+		public event EventHandler WillClose;
+		public event EventHandler DidEndSheet;
+		public event EventHandler WillBeginSheet;
+
+		public virtual CGRect Frame => frame;
+
+		public virtual void SetFrame (CGRect frameRect, bool display)
+		{
+			var old = frame;
+			frame = frameRect;
+			if (contentView != null)
+				contentView.Frame = new CGRect (CGPoint.Empty, frameRect.Size);
+			if (old.Size != frameRect.Size)
+				Post (DidResizeNotification, "windowDidResize:", DidResize);
+			else if (old.Location != frameRect.Location)
+				DidMove?.Invoke (this, EventArgs.Empty);
+		}
+
+		public virtual void SetFrame (CGRect frameRect, bool display, bool animate) => SetFrame (frameRect, display);
+		public virtual void SetFrameOrigin (CGPoint aPoint) => SetFrame (new CGRect (aPoint, frame.Size), true);
+		public virtual void SetFrameTopLeftPoint (CGPoint aPoint) => SetFrame (new CGRect (aPoint.X, aPoint.Y - frame.Height, frame.Width, frame.Height), true);
+		public virtual void SetContentSize (CGSize aSize) => SetFrame (new CGRect (frame.Location, aSize), true);
+		public virtual CGRect ContentRectFor (CGRect frameRect) => frameRect;
+		public virtual CGRect FrameRectFor (CGRect contentRect) => contentRect;
+		public virtual bool SetFrameUsingName (string name) => false;
+		public virtual void SaveFrameUsingName (string name) { }
+		public virtual string FrameAutosaveName { get; set; }
+		public virtual void Center () { }
+		public virtual void Zoom (NSObject sender) => IsZoomed = !IsZoomed;
+		public virtual void Miniaturize (NSObject sender) => IsMiniaturized = true;
+		public virtual void Deminiaturize (NSObject sender) => IsMiniaturized = false;
+
+		public virtual NSView ContentView {
+			get {
+				if (contentView == null)
+					ContentView = new NSView (new CGRect (CGPoint.Empty, frame.Size));
+				return contentView;
+			}
+			set {
+				if (contentView != null)
+					contentView.window = null;
+				contentView = value;
+				if (value != null) {
+					value.window = this;
+					value.NextResponder = this;
+					value.MovedToWindow ();
+				}
+			}
+		}
+
+		public virtual NSViewController ContentViewController {
+			get => contentViewController;
+			set {
+				contentViewController = value;
+				if (value != null)
+					ContentView = value.View;
+			}
+		}
+
+		public virtual void AddTitlebarAccessoryViewController (NSTitlebarAccessoryViewController childViewController) => accessories.Add (childViewController);
+		public virtual void RemoveTitlebarAccessoryViewControllerAtIndex (nint index) => accessories.RemoveAt ((int) index);
+		public virtual NSTitlebarAccessoryViewController [] TitlebarAccessoryViewControllers => accessories.ToArray ();
+
+		void Post (NSString name, string selector, EventHandler handler)
+		{
+			var n = new NSNotification (name, this);
+			handler?.Invoke (this, new NSNotificationEventArgs (n));
+			StandIn.Tell (WeakDelegate, selector, n);
+			NSNotificationCenter.DefaultCenter.PostNotification (n);
+		}
+
+		void Show ()
+		{
+			if (!IsVisible) {
+				IsVisible = true;
+				lock (Open)
+					Open.Add (this);
+				StandIn.Show ("window", Title);
+			}
+		}
+
+		public virtual void MakeKeyAndOrderFront (NSObject sender)
+		{
+			Show ();
+			MakeKeyWindow ();
+		}
+
+		public virtual void MakeKeyWindow ()
+		{
+			if (IsKeyWindow)
+				return;
+			NSWindow previous;
+			lock (Open)
+				previous = Open.FirstOrDefault (w => w.IsKeyWindow && w != this);
+			if (previous != null) {
+				previous.IsKeyWindow = false;
+				previous.Post (DidResignKeyNotification, "windowDidResignKey:", previous.DidResignKey);
+			}
+			IsKeyWindow = true;
+			Post (DidBecomeKeyNotification, "windowDidBecomeKey:", DidBecomeKey);
+		}
+
+		public virtual void MakeMainWindow () => MakeKeyWindow ();
+		public virtual void OrderFront (NSObject sender) => Show ();
+		public virtual void OrderFrontRegardless () => Show ();
+		public virtual void OrderBack (NSObject sender) => Show ();
+
+		public virtual void OrderOut (NSObject sender)
+		{
+			IsVisible = false;
+			lock (Open)
+				Open.Remove (this);
+			if (IsKeyWindow) {
+				IsKeyWindow = false;
+				Post (DidResignKeyNotification, "windowDidResignKey:", DidResignKey);
+			}
+		}
+
+		public virtual void Close ()
+		{
+			Post (WillCloseNotification, "windowWillClose:", WillClose);
+			OrderOut (this);
+		}
+
+		public virtual void PerformClose (NSObject sender)
+		{
+			if (StandIn.Ask (WeakDelegate, "windowShouldClose:", true, (NSObject) this))
+				Close ();
+		}
+
+		public virtual bool MakeFirstResponder (NSResponder aResponder)
+		{
+			if (FirstResponder != null && FirstResponder != aResponder && !FirstResponder.ResignFirstResponder ())
+				return false;
+			if (aResponder != null && !aResponder.AcceptsFirstResponder ())
+				return false;
+			if (aResponder != null && !aResponder.BecomeFirstResponder ())
+				return false;
+			FirstResponder = aResponder;
+			return true;
+		}
+
+		/// <summary>Shows sheet on this window ("[sheet] Title"); EndSheet calls completionHandler.</summary>
+		public virtual void BeginSheet (NSWindow sheetWindow, Action<nint> completionHandler)
+		{
+			AttachedSheet = sheetWindow;
+			sheetWindow.SheetParent = this;
+			sheetWindow.sheetHandler = completionHandler;
+			WillBeginSheet?.Invoke (this, EventArgs.Empty);
+			sheetWindow.IsVisible = true;
+			StandIn.Show ("sheet", sheetWindow.Title);
+		}
+
+		public virtual void BeginCriticalSheet (NSWindow sheetWindow, Action<nint> completionHandler) => BeginSheet (sheetWindow, completionHandler);
+
+		public virtual void EndSheet (NSWindow sheetWindow) => EndSheet (sheetWindow, (nint) (long) NSModalResponse.Stop);
+
+		public virtual void EndSheet (NSWindow sheetWindow, nint returnCode)
+		{
+			if (sheetWindow == null || sheetWindow.SheetParent != this)
+				return;
+			AttachedSheet = null;
+			sheetWindow.SheetParent = null;
+			sheetWindow.IsVisible = false;
+			var handler = sheetWindow.sheetHandler;
+			sheetWindow.sheetHandler = null;
+			handler?.Invoke (returnCode);
+			Post (DidEndSheetNotification, "windowDidEndSheet:", DidEndSheet);
+		}
+
+		public virtual void AddChildWindow (NSWindow childWin, NSWindowOrderingMode place)
+		{
+			childWin.ParentWindow = this;
+			childWin.OrderFront (this);
+		}
+
+		public virtual void RemoveChildWindow (NSWindow childWin) => childWin.ParentWindow = null;
+		public virtual void InvalidateCursorRectsForView (NSView aView) { }
+		public virtual void DisableCursorRects () { }
+		public virtual void EnableCursorRects () { }
+		public virtual void Display () { }
+		public virtual void Update () { }
+		public virtual void LayoutIfNeeded () => contentView?.LayoutSubtreeIfNeeded ();
+		public virtual void RecalculateKeyViewLoop () { }
+		public virtual CGPoint MouseLocationOutsideOfEventStream => CGPoint.Empty;
+		public virtual CGPoint ConvertScreenToBase (CGPoint aPoint) => new CGPoint (aPoint.X - frame.X, aPoint.Y - frame.Y);
+		public virtual CGPoint ConvertBaseToScreen (CGPoint aPoint) => new CGPoint (aPoint.X + frame.X, aPoint.Y + frame.Y);
+		public virtual CGRect ConvertRectToScreen (CGRect aRect) => new CGRect (ConvertBaseToScreen (aRect.Location), aRect.Size);
+		public virtual CGRect ConvertRectFromScreen (CGRect aRect) => new CGRect (ConvertScreenToBase (aRect.Location), aRect.Size);
+
+		public virtual void SendEvent (NSEvent theEvent)
+		{
+			var target = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp ? FirstResponder ?? (NSResponder) contentView
+				: (NSResponder) contentView?.HitTest (theEvent.LocationInWindow) ?? this;
+			switch (theEvent.Type) {
+			case NSEventType.LeftMouseDown: target?.MouseDown (theEvent); break;
+			case NSEventType.LeftMouseUp: target?.MouseUp (theEvent); break;
+			case NSEventType.RightMouseDown: target?.RightMouseDown (theEvent); break;
+			case NSEventType.KeyDown: target?.KeyDown (theEvent); break;
+			case NSEventType.KeyUp: target?.KeyUp (theEvent); break;
+			case NSEventType.ScrollWheel: target?.ScrollWheel (theEvent); break;
+			case NSEventType.MouseMoved: target?.MouseMoved (theEvent); break;
+			}
+		}
+	}
+
+	[Register ("NSPanel", true)]
+	public partial class NSPanel : NSWindow
+	{
+		public NSPanel () { }
+		public NSPanel (NSCoder coder) : base (coder) { }
+		protected NSPanel (NSObjectFlag t) : base (t) { }
+		protected internal NSPanel (IntPtr handle) : base (handle) { }
+		public NSPanel (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) : base (contentRect, aStyle, bufferingType, deferCreation) { }
+
+		public virtual bool FloatingPanel { get; set; }
+		public virtual bool BecomesKeyOnlyIfNeeded { get; set; }
+	}
+
+	[Register ("NSWindowDelegate", true)]
+	[Model]
+	public partial class NSWindowDelegate : NSObject
+	{
+		public NSWindowDelegate () { }
+		protected internal NSWindowDelegate (IntPtr handle) : base (handle) { }
+
+		[Export ("windowShouldClose:")]
+		public virtual bool WindowShouldClose (NSObject sender) => true;
+		[Export ("windowWillClose:")]
+		public virtual void WillClose (NSNotification notification) { }
+		[Export ("windowDidBecomeKey:")]
+		public virtual void DidBecomeKey (NSNotification notification) { }
+		[Export ("windowDidResignKey:")]
+		public virtual void DidResignKey (NSNotification notification) { }
+		[Export ("windowDidResize:")]
+		public virtual void DidResize (NSNotification notification) { }
+		[Export ("windowDidEndSheet:")]
+		public virtual void DidEndSheet (NSNotification notification) { }
+	}
+}

@@ -1,0 +1,59 @@
+// Stand-in for AppKit.NSWindowController: owns a window; with a nib name (no nibs load here) it makes an
+// empty window titled with that name. ShowWindow shows it ("[window] Title").
+using System;
+using Foundation;
+
+namespace AppKit
+{
+	[Register ("NSWindowController", true)]
+	public partial class NSWindowController : NSResponder
+	{
+		NSWindow window;
+		bool loading;
+
+		public NSWindowController () { }
+		public NSWindowController (NSCoder coder) : base (coder) { }
+		protected NSWindowController (NSObjectFlag t) : base (t) { }
+		protected internal NSWindowController (IntPtr handle) : base (handle) { }
+		public NSWindowController (NSWindow window) { Window = window; }
+		public NSWindowController (string windowNibName) { WindowNibName = windowNibName; }
+		public NSWindowController (string windowNibName, NSObject owner) { WindowNibName = windowNibName; Owner = owner; }
+
+		public virtual string WindowNibName { get; }
+		public virtual NSObject Owner { get; }
+		public virtual NSObject Document { get; set; }
+		public virtual bool ShouldCascadeWindows { get; set; }
+		public virtual string WindowFrameAutosaveName { get; set; }
+		public virtual NSViewController ContentViewController { get => Window?.ContentViewController; set { if (Window != null) Window.ContentViewController = value; } }
+		public virtual bool IsWindowLoaded => window != null;
+
+		public virtual NSWindow Window {
+			get {
+				if (window == null && !loading && WindowNibName != null) {
+					loading = true;
+					WindowWillLoad ();
+					LoadWindow ();
+					if (window != null)
+						WindowDidLoad ();
+					loading = false;
+				}
+				return window;
+			}
+			set {
+				window = value;
+				if (value != null) {
+					value.WindowController = this;
+					value.NextResponder = this;
+				}
+			}
+		}
+
+		public virtual void LoadWindow () => Window = new NSWindow { Title = WindowNibName ?? string.Empty };
+		public virtual void WindowWillLoad () { }
+		public virtual void WindowDidLoad () { }
+		public virtual void ShowWindow (NSObject sender) => Window?.MakeKeyAndOrderFront (sender);
+		public virtual void Close () => window?.Close ();
+		public virtual void SynchronizeWindowTitleWithDocumentName () { }
+		public virtual string WindowTitleForDocumentDisplayName (string displayName) => displayName;
+	}
+}

@@ -1,0 +1,45 @@
+// Stand-in for Foundation.NSProcessInfo: facts about this process and the system it runs on.
+using System;
+using System.Linq;
+
+namespace Foundation
+{
+	public partial struct NSOperatingSystemVersion
+	{
+		public nint Major, Minor, PatchVersion;
+		public NSOperatingSystemVersion (nint major, nint minor, nint patchVersion) { Major = major; Minor = minor; PatchVersion = patchVersion; }
+		public override string ToString () => $"{Major}.{Minor}.{PatchVersion}";
+	}
+
+	[Register ("NSProcessInfo", true)]
+	public partial class NSProcessInfo : NSObject
+	{
+		protected internal NSProcessInfo (IntPtr handle) : base (handle) { }
+		NSProcessInfo () { }
+
+		public static NSProcessInfo ProcessInfo { get; } = new NSProcessInfo ();
+
+		public NSOperatingSystemVersion OperatingSystemVersion {
+			get {
+				var v = Environment.OSVersion.Version;
+				return new NSOperatingSystemVersion (v.Major, Math.Max (v.Minor, 0), Math.Max (v.Build, 0));
+			}
+		}
+
+		public bool IsOperatingSystemAtLeastVersion (NSOperatingSystemVersion version)
+		{
+			var v = OperatingSystemVersion;
+			return v.Major != version.Major ? v.Major > version.Major : v.Minor != version.Minor ? v.Minor > version.Minor : v.PatchVersion >= version.PatchVersion;
+		}
+
+		public string OperatingSystemVersionString => Environment.OSVersion.VersionString;
+		public string ProcessName => System.Diagnostics.Process.GetCurrentProcess ().ProcessName;
+		public int ProcessIdentifier => Environment.ProcessId;
+		public string HostName => Environment.MachineName;
+		public string [] Arguments => Environment.GetCommandLineArgs ();
+		public nint ProcessorCount => Environment.ProcessorCount;
+		public ulong PhysicalMemory => (ulong) GC.GetGCMemoryInfo ().TotalAvailableMemoryBytes;
+		public double SystemUptime => Environment.TickCount64 / 1000.0;
+		public string GloballyUniqueString => Guid.NewGuid ().ToString ().ToUpperInvariant ();
+	}
+}
