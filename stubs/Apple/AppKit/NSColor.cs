@@ -93,6 +93,8 @@ namespace AppKit
 			red = r; green = g; blue = b; alpha = a;
 		}
 
+		public virtual void GetComponents (out nfloat [] components) => components = new [] { r, g, b, a };
+
 		public virtual void GetRgba (out nfloat red, out nfloat green, out nfloat blue, out nfloat alpha) => GetComponents (out red, out green, out blue, out alpha);
 
 		public virtual NSColor UsingColorSpace (NSColorSpace space) => this;
@@ -129,6 +131,7 @@ namespace AppKit
 		public static NSString Named { get; } = new NSString ("NSNamedColorSpace");
 		public static NSString CalibratedRGBName { get; } = new NSString ("NSCalibratedRGBColorSpace");
 		public virtual string LocalizedName { get; }
+		public virtual CGColorSpace ColorSpace => CGColorSpace.CreateSrgb ();
 		public virtual nint ColorSpaceModel => 1;
 	}
 }

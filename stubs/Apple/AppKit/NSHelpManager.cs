@@ -1,5 +1,5 @@
-// Stand-in for AppKit.NSHelpManager (context help shown as tooltips: printed as "[help] text") and
-// NSGraphics (drawing functions: nothing is drawn here).
+// Stand-in for AppKit.NSHelpManager (context help shown as tooltips: printed as "[help] text"),
+// NSGraphics (drawing functions: nothing is drawn here) and NSNib (no nib files load here).
 using System;
 using System.Collections.Generic;
 using CoreGraphics;
@@ -43,12 +43,6 @@ namespace AppKit
 		public static void FrameRect (CGRect aRect, nfloat frameWidth, NSCompositingOperation op) { }
 		public static void DrawWindowBackground (CGRect aRect) { }
 		public static void Beep () { }
-	}
-
-	public partial struct NSEdgeInsets
-	{
-		public nfloat Top, Left, Bottom, Right;
-		public NSEdgeInsets (nfloat top, nfloat left, nfloat bottom, nfloat right) { Top = top; Left = left; Bottom = bottom; Right = right; }
 	}
 
 	[Register ("NSNib", true)]

@@ -95,6 +95,15 @@ namespace AppKit
 
 		public virtual NSObject Copy () => new NSImage { data = data, size = size, CGImage = CGImage, Template = Template, Name = Name };
 
+		public virtual void AddRepresentation (NSImageRep imageRep)
+		{
+			if (imageRep == null)
+				return;
+			if (size.IsEmpty)
+				size = imageRep.Size;
+			CGImage = CGImage ?? imageRep.CGImage;
+		}
+
 		public virtual void LockFocus () { }
 		public virtual void UnlockFocus () { }
 		public virtual void Draw (CGRect rect) { }

@@ -19,6 +19,7 @@ namespace AppKit
 		public virtual string NameFieldLabel { get; set; }
 		public virtual string NameFieldStringValue { get; set; } = string.Empty;
 		public virtual NSUrl DirectoryUrl { get; set; }
+		public virtual string Directory { get => DirectoryUrl?.Path; set => DirectoryUrl = value == null ? null : NSUrl.FromFilename (value); }
 		public virtual string [] AllowedFileTypes { get; set; }
 		public virtual bool AllowsOtherFileTypes { get; set; }
 		public virtual bool CanCreateDirectories { get; set; } = true;

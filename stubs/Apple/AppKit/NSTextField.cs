@@ -4,6 +4,7 @@
 using System;
 using CoreGraphics;
 using Foundation;
+using ObjCRuntime;
 
 namespace AppKit
 {
@@ -74,10 +75,34 @@ namespace AppKit
 		}
 
 		/// <summary>Text typed in: sets the value and sends the change notification.</summary>
-		public void Type (string text)
+		public void TypeText (string text)
 		{
 			StringValue = text;
 			DidChange (new NSNotification (TextDidChangeNotification, this));
+		}
+
+		/// <summary>Asked for the commands of the field's editor (Return: insertNewline:, Esc: cancelOperation:, Tab: insertTab:); true when handled.</summary>
+		public NSControlCommand DoCommandBySelector { get; set; }
+
+		public override void KeyDown (NSEvent theEvent)
+		{
+			string command = null;
+			switch (theEvent.KeyCode) {
+			case 36: case 76: command = "insertNewline:"; break;
+			case 53: command = "cancelOperation:"; break;
+			case 48: command = "insertTab:"; break;
+			}
+			if (command != null && DoCommandBySelector != null && DoCommandBySelector (this, null, new Selector (command)))
+				return;
+			if (command == "insertNewline:") {
+				OnActivated ();
+				return;
+			}
+			if (command == null && Editable && !string.IsNullOrEmpty (theEvent.Characters)) {
+				TypeText (StringValue + theEvent.Characters);
+				return;
+			}
+			base.KeyDown (theEvent);
 		}
 
 		public virtual void SelectText (NSObject sender) { }
@@ -119,6 +144,8 @@ namespace AppKit
 			StandIn.SendAction (Action, Target, this);
 		}
 	}
+
+	public delegate bool NSControlCommand (NSControl control, NSTextView textView, Selector commandSelector);
 
 	[Register ("NSTextFieldDelegate", true)]
 	[Model]

@@ -33,6 +33,6 @@ namespace Foundation
 	[Flags]
 	public enum NSKeyValueObservingOptions : ulong { New = 1, Old = 2, OldNew = 3, Initial = 4, Prior = 8 }
 
-	public delegate void NSAttributedStringCallback (NSDictionary attrs, NSRange range, ref bool stop);
-	public delegate void NSAttributedRangeCallback (NSObject value, NSRange range, ref bool stop);
+	public delegate void NSAttributedRangeCallback (NSDictionary attrs, NSRange range, ref bool stop);
+	public delegate void NSAttributedStringCallback (NSObject value, NSRange range, ref bool stop);
 }

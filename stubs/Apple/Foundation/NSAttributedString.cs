@@ -22,10 +22,24 @@ namespace Foundation
 		public NSAttributedString (string str, NSStringAttributes attributes) : this (str, attributes?.Dictionary) { }
 		public NSAttributedString (NSAttributedString other) { text = other.text; attrs = other.attrs.ToList (); }
 
+		/// <summary>Reads an HTML document (its markup dropped) into text; baseUrl resolves nothing here.</summary>
+		public NSAttributedString (NSData data, NSUrl baseUrl, out NSDictionary resultDocumentAttributes)
+			: this (data, new NSAttributedStringDocumentAttributes { DocumentType = NSDocumentType.HTML, StringEncoding = GuessEncoding (data) }, out resultDocumentAttributes) { }
+
+		static NSStringEncoding GuessEncoding (NSData data)
+		{
+			var b = data.bytes;
+			if (b.Length >= 2 && ((b [0] == 0xFF && b [1] == 0xFE) || (b [0] != 0 && b [1] == 0)))
+				return NSStringEncoding.Unicode;
+			if (b.Length >= 2 && ((b [0] == 0xFE && b [1] == 0xFF) || (b [0] == 0 && b [1] != 0)))
+				return NSStringEncoding.UTF16BigEndian;
+			return NSStringEncoding.UTF8;
+		}
+
 		/// <summary>Reads a document (plain text, or HTML whose markup is dropped) into text.</summary>
 		public NSAttributedString (NSData data, NSAttributedStringDocumentAttributes options, out NSDictionary resultDocumentAttributes)
 		{
-			var str = data.ToString (options?.StringEncoding ?? NSStringEncoding.UTF8);
+			var str = data.ToString (options?.StringEncoding ?? NSStringEncoding.UTF8).TrimStart ('\uFEFF');
 			if (options?.DocumentType == NSDocumentType.HTML) {
 				str = System.Text.RegularExpressions.Regex.Replace (str, @"<(head|style|script)[^>]*>.*?</\1>", "", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 				str = System.Text.RegularExpressions.Regex.Replace (str, @"<br\s*/?>|</p>|</div>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
@@ -80,7 +94,7 @@ namespace Foundation
 		public NSAttributedString Substring (nint start, nint len)
 			=> new NSAttributedString { text = text.Substring ((int) start, (int) len), attrs = attrs.GetRange ((int) start, (int) len) };
 
-		public void EnumerateAttributes (NSRange range, NSAttributedStringEnumeration options, NSAttributedStringCallback callback)
+		public void EnumerateAttributes (NSRange range, NSAttributedStringEnumeration options, NSAttributedRangeCallback callback)
 		{
 			var stop = false;
 			for (var i = range.Location; i < range.Location + range.Length && !stop;) {
@@ -91,7 +105,7 @@ namespace Foundation
 			}
 		}
 
-		public void EnumerateAttribute (NSString attributeName, NSRange inRange, NSAttributedStringEnumeration options, NSAttributedRangeCallback callback)
+		public void EnumerateAttribute (NSString attributeName, NSRange inRange, NSAttributedStringEnumeration options, NSAttributedStringCallback callback)
 		{
 			var stop = false;
 			for (var i = inRange.Location; i < inRange.Location + inRange.Length && !stop;) {

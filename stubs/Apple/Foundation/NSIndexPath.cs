@@ -13,6 +13,7 @@ namespace Foundation
 		protected NSIndexPath (NSObjectFlag t) : base (t) { }
 		protected internal NSIndexPath (IntPtr handle) : base (handle) { }
 
+		public static NSIndexPath FromIndexes (nuint [] indexes) => new NSIndexPath { indexes = (nuint []) indexes.Clone () };
 		public static NSIndexPath FromIndex (nuint index) => new NSIndexPath { indexes = new [] { index } };
 		public static NSIndexPath Create (params nint [] indexes) => new NSIndexPath { indexes = indexes.Select (i => (nuint) i).ToArray () };
 		public static NSIndexPath Create (params int [] indexes) => new NSIndexPath { indexes = indexes.Select (i => (nuint) i).ToArray () };
