@@ -28,7 +28,7 @@ namespace EVDANOR
 		/// object, for example at the end.
 		/// </summary>
 		[Export("indexPathForNextSelectableItemAfterIndexPath:")]
-		public static NSIndexPath IndexPathForNextSelectableItemAfterIndexPath(this ValleLio This, NSIndexPath indexPath)
+		public static NSIndexPath IndexPathForNextSelectableItemAfterIndexPath(this EVDANORCollectionView This, NSIndexPath indexPath)
 		{
 			// A null index path would reach native code as a nil argument, so it is rejected
 			// first.
@@ -41,7 +41,7 @@ namespace EVDANOR
 		/// Mirror of the forward search, going backwards from indexPath.
 		/// </summary>
 		[Export("indexPathForNextSelectableItemBeforeIndexPath:")]
-		public static NSIndexPath IndexPathForNextSelectableItemBeforeIndexPath(this ValleLio This, NSIndexPath indexPath)
+		public static NSIndexPath IndexPathForNextSelectableItemBeforeIndexPath(this EVDANORCollectionView This, NSIndexPath indexPath)
 		{
 			if (indexPath == null)
 				throw new ArgumentNullException("indexPath");
@@ -52,7 +52,7 @@ namespace EVDANOR
 		/// Checks whether indexPath refers to an existing item position.
 		/// </summary>
 		[Export("validateIndexPath:")]
-		public static bool ValidateIndexPath(this ValleLio This, NSIndexPath indexPath)
+		public static bool ValidateIndexPath(this EVDANORCollectionView This, NSIndexPath indexPath)
 		{
 			if (indexPath == null)
 				throw new ArgumentNullException("indexPath");

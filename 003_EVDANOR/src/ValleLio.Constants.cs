@@ -19,7 +19,7 @@ namespace EVDANOR
 		/// </summary>
 		static NSString _ValleLioGridLayoutFooterKind;
 		[Field("ValleLioGridLayoutFooterKind", "__Internal")]
-		public static NSString ValleLioGridLayoutFooterKind
+		public static NSString EVDANORCollectionViewGridLayoutFooterKind
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace EVDANOR
 		/// </summary>
 		static NSString _ValleLioGridLayoutHeaderKind;
 		[Field("ValleLioGridLayoutHeaderKind", "__Internal")]
-		public static NSString ValleLioGridLayoutHeaderKind
+		public static NSString EVDANORCollectionViewGridLayoutHeaderKind
 		{
 			get
 			{
@@ -50,7 +50,7 @@ namespace EVDANOR
 		/// </summary>
 		static NSString _ValleLioListLayoutFooterKind;
 		[Field("ValleLioListLayoutFooterKind", "__Internal")]
-		public static NSString ValleLioListLayoutFooterKind
+		public static NSString EVDANORCollectionViewListLayoutFooterKind
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace EVDANOR
 		/// </summary>
 		static NSString _ValleLioListLayoutHeaderKind;
 		[Field("ValleLioListLayoutHeaderKind", "__Internal")]
-		public static NSString ValleLioListLayoutHeaderKind
+		public static NSString EVDANORCollectionViewListLayoutHeaderKind
 		{
 			get
 			{

@@ -13,7 +13,7 @@ namespace EVDANOR {
 	/// Objective-C selector, either directly or through super for subclasses from other assemblies.
 	/// </summary>
 	[Register("ValleLio", true)]
-	public class ValleLio : EVDANORScrollView {
+	public class EVDANORCollectionView : EVDANORScrollView {
 		/// <summary>
 		/// These constants repeat the selector names used in the Export attributes. The handles
 		/// that are actually sent are in the static fields at the end of the class.
@@ -63,7 +63,7 @@ namespace EVDANOR {
 
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
 		[Export ("init")]
-		public ValleLio () : base (Foundation.NSObjectFlag.Empty)
+		public EVDANORCollectionView () : base (Foundation.NSObjectFlag.Empty)
 		{
 			// IsDirectBinding is true only when the runtime type comes from this assembly; a
 			// subclass from another assembly takes the objc_msgSendSuper path so that its own
@@ -81,7 +81,7 @@ namespace EVDANOR {
 
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
 		[Export ("initWithCoder:")]
-		public ValleLio (NSCoder coder) : base (Foundation.NSObjectFlag.Empty)
+		public EVDANORCollectionView (NSCoder coder) : base (Foundation.NSObjectFlag.Empty)
 		{
 			// Same dispatch rule as the parameterless constructor. A null coder fails when its
 			// Handle is read, before any native call is made.
@@ -94,13 +94,13 @@ namespace EVDANOR {
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		protected ValleLio (Foundation.NSObjectFlag t) : base (t)
+		protected EVDANORCollectionView (Foundation.NSObjectFlag t) : base (t)
 		{
 			IsDirectBinding = GetType ().Assembly == System.Reflection.Assembly.GetExecutingAssembly ();
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		protected internal ValleLio (IntPtr handle) : base (handle)
+		protected internal EVDANORCollectionView (IntPtr handle) : base (handle)
 		{
 			IsDirectBinding = GetType ().Assembly == System.Reflection.Assembly.GetExecutingAssembly ();
 		}
@@ -113,7 +113,7 @@ namespace EVDANOR {
 		static readonly IntPtr class_ptr = Class.GetHandle ("ValleLio");
 
 		[Export("cellForItemAtIndexPath:")]
-		public virtual ValleLioCell CellForItemAtIndexPath(NSIndexPath indexPath) {
+		public virtual EVDANORCollectionViewCell CellForItemAtIndexPath(NSIndexPath indexPath) {
 			// Null is rejected in managed code because reading Handle on a null index path would
 			// throw a NullReferenceException instead.
 			if (indexPath == null)
@@ -121,25 +121,25 @@ namespace EVDANOR {
 			if (IsDirectBinding) {
 				// Runtime.GetNSObject returns an existing wrapper for the handle if there is one,
 				// otherwise it makes a new one; a nil result gives null.
-				return Runtime.GetNSObject<ValleLioCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr (this.Handle, selCellForItemAtIndexPath_Handle, indexPath.Handle));
+				return Runtime.GetNSObject<EVDANORCollectionViewCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr (this.Handle, selCellForItemAtIndexPath_Handle, indexPath.Handle));
 			} else {
-				return Runtime.GetNSObject<ValleLioCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr (this.SuperHandle, selCellForItemAtIndexPath_Handle, indexPath.Handle));
+				return Runtime.GetNSObject<EVDANORCollectionViewCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr (this.SuperHandle, selCellForItemAtIndexPath_Handle, indexPath.Handle));
 			}
 		}
 
 		[Export("dequeueReusableCellWithIdentifier:")]
-		public virtual ValleLioCell DequeueReusableCellWithIdentifier(string identifier) {
+		public virtual EVDANORCollectionViewCell DequeueReusableCellWithIdentifier(string identifier) {
 			if (identifier == null)
 				throw new ArgumentNullException ("identifier");
 			// The native string is created before the call and released only after it returns. The
 			// same pairing is used in every method that passes strings, so the native side never
 			// sees a freed string during the call.
 			var identifierNS = NSString.CreateNative (identifier);
-			ValleLioCell ret;
+			EVDANORCollectionViewCell ret;
 			if (IsDirectBinding) {
-				ret = Runtime.GetNSObject<ValleLioCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr (this.Handle, selDequeueReusableCellWithIdentifier_Handle, identifierNS));
+				ret = Runtime.GetNSObject<EVDANORCollectionViewCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr (this.Handle, selDequeueReusableCellWithIdentifier_Handle, identifierNS));
 			} else {
-				ret = Runtime.GetNSObject<ValleLioCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr (this.SuperHandle, selDequeueReusableCellWithIdentifier_Handle, identifierNS));
+				ret = Runtime.GetNSObject<EVDANORCollectionViewCell> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr (this.SuperHandle, selDequeueReusableCellWithIdentifier_Handle, identifierNS));
 			}
 			// Released whether or not a cell came back, since the return value is already wrapped
 			// by this point.
@@ -152,18 +152,18 @@ namespace EVDANOR {
 		/// character, or the message will not be found at run time.
 		/// </summary>
 		[Export("dequeueReusableSupplementaryViewOfKind:withReuseIdentifer:")]
-		public virtual ValleLioReusableView DequeueReusableSupplementaryViewOfKind(string kind, string identifier) {
+		public virtual EVDANORCollectionViewReusableView DequeueReusableSupplementaryViewOfKind(string kind, string identifier) {
 			if (kind == null)
 				throw new ArgumentNullException ("kind");
 			if (identifier == null)
 				throw new ArgumentNullException ("identifier");
 			var kindNS = NSString.CreateNative (kind);
 			var identifierNS = NSString.CreateNative (identifier);
-			ValleLioReusableView ret;
+			EVDANORCollectionViewReusableView ret;
 			if (IsDirectBinding) {
-				ret = Runtime.GetNSObject<ValleLioReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr (this.Handle, selDequeueReusableSupplementaryViewOfKindWithReuseIdentifer_Handle, kindNS, identifierNS));
+				ret = Runtime.GetNSObject<EVDANORCollectionViewReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr (this.Handle, selDequeueReusableSupplementaryViewOfKindWithReuseIdentifer_Handle, kindNS, identifierNS));
 			} else {
-				ret = Runtime.GetNSObject<ValleLioReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr_IntPtr (this.SuperHandle, selDequeueReusableSupplementaryViewOfKindWithReuseIdentifer_Handle, kindNS, identifierNS));
+				ret = Runtime.GetNSObject<EVDANORCollectionViewReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr_IntPtr (this.SuperHandle, selDequeueReusableSupplementaryViewOfKindWithReuseIdentifer_Handle, kindNS, identifierNS));
 			}
 			// Both native strings are released after the wrapper is built; the order of release
 			// does not matter.
@@ -191,7 +191,7 @@ namespace EVDANOR {
 		}
 
 		[Export("indexPathForCell:")]
-		public virtual NSIndexPath IndexPathForCell(ValleLioCell cell) {
+		public virtual NSIndexPath IndexPathForCell(EVDANORCollectionViewCell cell) {
 			if (cell == null)
 				throw new ArgumentNullException ("cell");
 			if (IsDirectBinding) {
@@ -375,7 +375,7 @@ namespace EVDANOR {
 		}
 
 		[Export("scrollToItemAtIndexPath:atScrollPosition:animated:")]
-		public virtual void ScrollToItemAtIndexPath(NSIndexPath indexPath, ValleLioScrollPosition scrollPosition, bool animated) {
+		public virtual void ScrollToItemAtIndexPath(NSIndexPath indexPath, EVDANORCollectionViewScrollPosition scrollPosition, bool animated) {
 			if (indexPath == null)
 				throw new ArgumentNullException ("indexPath");
 			if (IsDirectBinding) {
@@ -404,7 +404,7 @@ namespace EVDANOR {
 		}
 
 		[Export("selectItemAtIndexPath:atScrollPosition:animated:")]
-		public virtual void SelectItemAtIndexPath(NSIndexPath indexPath, ValleLioScrollPosition scrollPosition, bool animated) {
+		public virtual void SelectItemAtIndexPath(NSIndexPath indexPath, EVDANORCollectionViewScrollPosition scrollPosition, bool animated) {
 			if (indexPath == null)
 				throw new ArgumentNullException ("indexPath");
 			if (IsDirectBinding) {
@@ -423,19 +423,19 @@ namespace EVDANOR {
 		}
 
 		[Export("supplementaryViewForKind:reuseIdentifier:inSection:")]
-		public virtual ValleLioReusableView SupplementaryViewForKind(string kind, string reuseIdentifier, nint section) {
+		public virtual EVDANORCollectionViewReusableView SupplementaryViewForKind(string kind, string reuseIdentifier, nint section) {
 			if (kind == null)
 				throw new ArgumentNullException ("kind");
 			if (reuseIdentifier == null)
 				throw new ArgumentNullException ("reuseIdentifier");
 			var kindNS = NSString.CreateNative (kind);
 			var reuseIdentifierNS = NSString.CreateNative (reuseIdentifier);
-			ValleLioReusableView ret;
+			EVDANORCollectionViewReusableView ret;
 			if (IsDirectBinding) {
 				// The section goes as nint, so its width follows the process pointer size.
-				ret = Runtime.GetNSObject<ValleLioReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr_nint (this.Handle, selSupplementaryViewForKindReuseIdentifierInSection_Handle, kindNS, reuseIdentifierNS, section));
+				ret = Runtime.GetNSObject<EVDANORCollectionViewReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr_nint (this.Handle, selSupplementaryViewForKindReuseIdentifierInSection_Handle, kindNS, reuseIdentifierNS, section));
 			} else {
-				ret = Runtime.GetNSObject<ValleLioReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr_IntPtr_nint (this.SuperHandle, selSupplementaryViewForKindReuseIdentifierInSection_Handle, kindNS, reuseIdentifierNS, section));
+				ret = Runtime.GetNSObject<EVDANORCollectionViewReusableView> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper_IntPtr_IntPtr_nint (this.SuperHandle, selSupplementaryViewForKindReuseIdentifierInSection_Handle, kindNS, reuseIdentifierNS, section));
 			}
 			NSString.ReleaseNative (kindNS);
 			NSString.ReleaseNative (reuseIdentifierNS);
@@ -535,14 +535,14 @@ namespace EVDANOR {
 		}
 		object __mt_BackgroundColor_var;
 
-		public virtual ValleLioLayout CollectionViewLayout {
+		public virtual EVDANORCollectionViewLayout CollectionViewLayout {
 			[Export("collectionViewLayout", ArgumentSemantic.Copy)]
 			get {
-				ValleLioLayout ret;
+				EVDANORCollectionViewLayout ret;
 				if (IsDirectBinding) {
-					ret = Runtime.GetNSObject<ValleLioLayout> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend (this.Handle, selCollectionViewLayoutHandle));
+					ret = Runtime.GetNSObject<EVDANORCollectionViewLayout> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend (this.Handle, selCollectionViewLayoutHandle));
 				} else {
-					ret = Runtime.GetNSObject<ValleLioLayout> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper (this.SuperHandle, selCollectionViewLayoutHandle));
+					ret = Runtime.GetNSObject<EVDANORCollectionViewLayout> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper (this.SuperHandle, selCollectionViewLayoutHandle));
 				}
 				if (!NSObject.IsNewRefcountEnabled ()) __mt_CollectionViewLayout_var = ret; return ret;
 			}
@@ -562,14 +562,14 @@ namespace EVDANOR {
 		}
 		object __mt_CollectionViewLayout_var;
 
-		public virtual ValleLioDataSource DataSource {
+		public virtual EVDANORCollectionViewDataSource DataSource {
 			[Export("dataSource", ArgumentSemantic.Assign)]
 			get {
-				ValleLioDataSource ret;
+				EVDANORCollectionViewDataSource ret;
 				if (IsDirectBinding) {
-					ret = Runtime.GetNSObject<ValleLioDataSource> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend (this.Handle, selDataSourceHandle));
+					ret = Runtime.GetNSObject<EVDANORCollectionViewDataSource> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSend (this.Handle, selDataSourceHandle));
 				} else {
-					ret = Runtime.GetNSObject<ValleLioDataSource> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper (this.SuperHandle, selDataSourceHandle));
+					ret = Runtime.GetNSObject<EVDANORCollectionViewDataSource> (global::ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper (this.SuperHandle, selDataSourceHandle));
 				}
 				// The data source property uses Assign semantics, so the native side does not keep
 				// it alive; MarkDirty and the managed field are what keep the managed data source
@@ -592,10 +592,10 @@ namespace EVDANOR {
 		}
 		object __mt_DataSource_var;
 
-		public ValleLioDelegate Delegate {
+		public EVDANORCollectionViewDelegate Delegate {
 			// This is a typed view of WeakDelegate. If the native delegate is not an
 			// ValleLioDelegate, this returns null even though a delegate is set.
-			get { return WeakDelegate as ValleLioDelegate; }
+			get { return WeakDelegate as EVDANORCollectionViewDelegate; }
 			set { WeakDelegate = value; }
 		}
 

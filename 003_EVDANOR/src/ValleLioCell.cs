@@ -40,7 +40,7 @@ namespace EVDANOR
 
 		// @property (readonly, weak) ValleLio *collectionView;
 		[Export ("collectionView", ArgumentSemantic.Weak)]
-		ValleLio CollectionView { get; }
+		EVDANORCollectionView CollectionView { get; }
 		
 		// -(id)initWithFrame:(CGRect)frameRect;
 		[Export ("initWithFrame:")]

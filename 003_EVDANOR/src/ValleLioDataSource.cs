@@ -7,7 +7,7 @@ using ObjCRuntime;
 
 namespace EVDANOR
 {
-	#region ValleLioDataSource
+	#region EVDANORCollectionViewDataSource
 	
 	/// <summary>
 	/// Model for the data source protocol. Subclasses must implement the item count and the cell
@@ -16,11 +16,11 @@ namespace EVDANOR
 	[Protocol]
 	[Register ("ValleLioDataSource", false)]
 	[Model]
-	public abstract class ValleLioDataSource : NSObject, IValleLioDataSource
+	public abstract class EVDANORCollectionViewDataSource : NSObject, IJNWCollectionViewDataSource
 	{
 		[EditorBrowsable (EditorBrowsableState.Advanced)]
 		[Export ("init")]
-		protected ValleLioDataSource () : base (NSObjectFlag.Empty)
+		protected EVDANORCollectionViewDataSource () : base (NSObjectFlag.Empty)
 		{
 			IsDirectBinding = GetType ().Assembly == Messaging.this_assembly;
 			if (IsDirectBinding) {
@@ -31,22 +31,22 @@ namespace EVDANOR
 		}
 
 		[EditorBrowsable (EditorBrowsableState.Advanced)]
-		protected ValleLioDataSource (NSObjectFlag t) : base (t)
+		protected EVDANORCollectionViewDataSource (NSObjectFlag t) : base (t)
 		{
 			IsDirectBinding = GetType ().Assembly == Messaging.this_assembly;
 		}
 
 		[EditorBrowsable (EditorBrowsableState.Advanced)]
-		protected internal ValleLioDataSource (IntPtr handle) : base (handle)
+		protected internal EVDANORCollectionViewDataSource (IntPtr handle) : base (handle)
 		{
 			IsDirectBinding = GetType ().Assembly == Messaging.this_assembly;
 		}
 
 		[Export("collectionView:numberOfItemsInSection:")]
-		public abstract nuint numberOfItemsInSection (ValleLio collectionView, nint section);
+		public abstract nuint numberOfItemsInSection (EVDANORCollectionView collectionView, nint section);
 		
 		[Export("collectionView:cellForItemAtIndexPath:")]
-		public abstract ValleLioCell cellForItemAtIndexPath (ValleLio collectionView, NSIndexPath indexPath);
+		public abstract EVDANORCollectionViewCell cellForItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath);
 
 		/// <summary>
 		/// The method is optional. The base body throws, so overrides must not call base. Callers
@@ -54,25 +54,25 @@ namespace EVDANOR
 		/// to the native object.
 		/// </summary>
 		[Export("numberOfSectionsInCollectionView:")]
-		public virtual nint NumberOfSectionsInCollectionView (ValleLio collectionView)
+		public virtual nint NumberOfSectionsInCollectionView (EVDANORCollectionView collectionView)
 		{
 			throw new You_Should_Not_Call_base_In_This_Method ();
 		}
 
 		[Export ("collectionView:viewForSupplementaryViewOfKind:inSection:")]
-		public virtual ValleLioReusableView viewForSupplementaryViewOfKind (ValleLio collectionView, string kind, nint section)
+		public virtual EVDANORCollectionViewReusableView viewForSupplementaryViewOfKind (EVDANORCollectionView collectionView, string kind, nint section)
 		{
 			throw new You_Should_Not_Call_base_In_This_Method ();
 		}
 	}
 
 	// Need to suppor the iOS "convention" of protocol INTERFACE + EXTENSIONS (same name, with _Extensions on the end)
-	public static class ValleLioDataSource_Extensions {
+	public static class EVDANORCollectionViewDataSource_Extensions {
 		/// <summary>
 		/// Sends the optional selector directly to the native object. This throws for a null
 		/// collection view before any message is sent.
 		/// </summary>
-		public static nint NumberOfSectionsInCollectionView (this IValleLioDataSource This, ValleLio collectionView)
+		public static nint NumberOfSectionsInCollectionView (this IJNWCollectionViewDataSource This, EVDANORCollectionView collectionView)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -80,7 +80,7 @@ namespace EVDANOR
 			return __ret;
 		}
 
-		public static ValleLioReusableView viewForSupplementaryViewOfKind (this IValleLioDataSource This, ValleLio collectionView, string kind, nint section)
+		public static EVDANORCollectionViewReusableView viewForSupplementaryViewOfKind (this IJNWCollectionViewDataSource This, EVDANORCollectionView collectionView, string kind, nint section)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -89,7 +89,7 @@ namespace EVDANOR
 			// The native string is created before the call and released right after it. A null
 			// kind is rejected first, so the release never sees an unallocated string.
 			var q_kind = NSString.CreateNative (kind);
-			var __ret = Runtime.GetNSObject<ValleLioReusableView> (Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr_nint (This.Handle, Selector.GetHandle ("collectionView:viewForSupplementaryViewOfKind:inSection:"), collectionView.Handle, q_kind, section));
+			var __ret = Runtime.GetNSObject<EVDANORCollectionViewReusableView> (Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr_nint (This.Handle, Selector.GetHandle ("collectionView:viewForSupplementaryViewOfKind:inSection:"), collectionView.Handle, q_kind, section));
 			NSString.ReleaseNative (q_kind);
 			return __ret;
 		}
@@ -97,23 +97,23 @@ namespace EVDANOR
 
 	#endregion
 
-	#region ValleLioDataSourceWrapper
+	#region EVDANORCollectionViewDataSourceWrapper
 	
 	/// <summary>
 	/// Wraps a native object that conforms to the protocol but has no managed subclass. The
 	/// one-argument constructor does not take ownership of the handle.
 	/// </summary>
-	sealed class ValleLioDataSourceWrapper : BaseWrapper, IValleLioDataSource {
-		public ValleLioDataSourceWrapper (IntPtr handle) : base (handle, false) {}
+	sealed class EVDANORCollectionViewDataSourceWrapper : BaseWrapper, IJNWCollectionViewDataSource {
+		public EVDANORCollectionViewDataSourceWrapper (IntPtr handle) : base (handle, false) {}
 		/// <summary>
 		/// Conditional preserve keeps this constructor through linking whenever the type is kept,
 		/// so the runtime can still create the wrapper.
 		/// </summary>
 		[Preserve (Conditional=true)]
-		public ValleLioDataSourceWrapper (IntPtr handle, bool owns) : base (handle, owns) {}
+		public EVDANORCollectionViewDataSourceWrapper (IntPtr handle, bool owns) : base (handle, owns) {}
 
 		[Export("collectionView:numberOfItemsInSection:")]
-		public nuint numberOfItemsInSection (ValleLio collectionView, nint section)
+		public nuint numberOfItemsInSection (EVDANORCollectionView collectionView, nint section)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -124,13 +124,13 @@ namespace EVDANOR
 		}
 
 		[Export("collectionView:cellForItemAtIndexPath:")]
-		public ValleLioCell cellForItemAtIndexPath (ValleLio collectionView, NSIndexPath indexPath)
+		public EVDANORCollectionViewCell cellForItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
 			if (indexPath == null)
 				throw new ArgumentNullException ("indexPath");
-			return Runtime.GetNSObject<ValleLioCell> (Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr (Handle, Selector.GetHandle ("collectionView:cellForItemAtIndexPath:"), collectionView.Handle, indexPath.Handle));
+			return Runtime.GetNSObject<EVDANORCollectionViewCell> (Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr (Handle, Selector.GetHandle ("collectionView:cellForItemAtIndexPath:"), collectionView.Handle, indexPath.Handle));
 		}
 	}
 	#endregion

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using ApiDefinitions;
 using AppKit;
 using Foundation;
@@ -6,16 +7,116 @@ using ObjCRuntime;
 
 namespace EVDANOR
 {
-	#region ValleLioDelegate
+	#region EVDANORCollectionViewDelegate
+
+	/// <summary>
+	/// Model for the delegate protocol. Every method is optional: a subclass overrides the ones it
+	/// answers, and the base bodies throw, so overrides must not call base.
+	/// </summary>
+	[Protocol]
+	[Register ("ValleLioDelegate", false)]
+	[Model]
+	public class EVDANORCollectionViewDelegate : NSObject, IJNWCollectionViewDelegate
+	{
+		[EditorBrowsable (EditorBrowsableState.Advanced)]
+		[Export ("init")]
+		public EVDANORCollectionViewDelegate () : base (NSObjectFlag.Empty)
+		{
+			IsDirectBinding = GetType ().Assembly == Messaging.this_assembly;
+			if (IsDirectBinding) {
+				InitializeHandle (Messaging.IntPtr_objc_msgSend (this.Handle, Selector.GetHandle ("init")), "init");
+			} else {
+				InitializeHandle (Messaging.IntPtr_objc_msgSendSuper (this.SuperHandle, Selector.GetHandle ("init")), "init");
+			}
+		}
+
+		[EditorBrowsable (EditorBrowsableState.Advanced)]
+		protected EVDANORCollectionViewDelegate (NSObjectFlag t) : base (t)
+		{
+			IsDirectBinding = GetType ().Assembly == Messaging.this_assembly;
+		}
+
+		[EditorBrowsable (EditorBrowsableState.Advanced)]
+		protected internal EVDANORCollectionViewDelegate (IntPtr handle) : base (handle)
+		{
+			IsDirectBinding = GetType ().Assembly == Messaging.this_assembly;
+		}
+
+		[Export ("collectionView:didDeselectItemAtIndexPath:")]
+		public virtual void didDeselectItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:didDoubleClickItemAtIndexPath:")]
+		public virtual void didDoubleClickItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:didEndDisplayingCell:forItemAtIndexPath:")]
+		public virtual void didEndDisplayingCell (EVDANORCollectionView collectionView, EVDANORCollectionViewCell cell, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:didRightClickItemAtIndexPath:")]
+		public virtual void didRightClickItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:didScrollToItemAtIndexPath:")]
+		public virtual void didScrollToItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:didSelectItemAtIndexPath:")]
+		public virtual void didSelectItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:mouseDownInItemAtIndexPath:")]
+		public virtual void mouseDownInItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:mouseUpInItemAtIndexPath:")]
+		public virtual void mouseUpInItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:shouldDeselectItemAtIndexPath:")]
+		public virtual bool shouldDeselectItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:shouldScrollToItemAtIndexPath:")]
+		public virtual bool shouldScrollToItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+
+		[Export ("collectionView:shouldSelectItemAtIndexPath:")]
+		public virtual bool shouldSelectItemAtIndexPath (EVDANORCollectionView collectionView, NSIndexPath indexPath)
+		{
+			throw new You_Should_Not_Call_base_In_This_Method ();
+		}
+	}
 
 	// Need to suppor the iOS "convention" of protocol INTERFACE + EXTENSIONS (same name, with _Extensions on the end)
-	public static class ValleLioDelegate_Extensions {
+	public static class EVDANORCollectionViewDelegate_Extensions {
 		/// <summary>
 		/// Every extension here sends its selector to the native delegate without checking whether
 		/// the delegate responds to it. Callers are expected to check this first, because an
 		/// optional method that is not implemented fails at runtime.
 		/// </summary>
-		public static void mouseDownInItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static void mouseDownInItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -24,7 +125,7 @@ namespace EVDANOR
 			Messaging.void_objc_msgSend_IntPtr_IntPtr (This.Handle, Selector.GetHandle ("collectionView:mouseDownInItemAtIndexPath:"), collectionView.Handle, indexPath.Handle);
 		}
 
-		public static void mouseUpInItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static void mouseUpInItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -37,7 +138,7 @@ namespace EVDANOR
 		/// Returns the native BOOL as it stands. No default applies when the delegate leaves the
 		/// method out.
 		/// </summary>
-		public static bool shouldSelectItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static bool shouldSelectItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -47,7 +148,7 @@ namespace EVDANOR
 			return __ret;
 		}
 
-		public static void didSelectItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static void didSelectItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -56,7 +157,7 @@ namespace EVDANOR
 			Messaging.void_objc_msgSend_IntPtr_IntPtr (This.Handle, Selector.GetHandle ("collectionView:didSelectItemAtIndexPath:"), collectionView.Handle, indexPath.Handle);
 		}
 
-		public static bool shouldDeselectItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static bool shouldDeselectItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -66,7 +167,7 @@ namespace EVDANOR
 			return __ret;
 		}
 
-		public static void didDeselectItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static void didDeselectItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -75,7 +176,7 @@ namespace EVDANOR
 			Messaging.void_objc_msgSend_IntPtr_IntPtr (This.Handle, Selector.GetHandle ("collectionView:didDeselectItemAtIndexPath:"), collectionView.Handle, indexPath.Handle);
 		}
 
-		public static void didDoubleClickItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static void didDoubleClickItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -84,7 +185,7 @@ namespace EVDANOR
 			Messaging.void_objc_msgSend_IntPtr_IntPtr (This.Handle, Selector.GetHandle ("collectionView:didDoubleClickItemAtIndexPath:"), collectionView.Handle, indexPath.Handle);
 		}
 
-		public static void didRightClickItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static void didRightClickItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -93,7 +194,7 @@ namespace EVDANOR
 			Messaging.void_objc_msgSend_IntPtr_IntPtr (This.Handle, Selector.GetHandle ("collectionView:didRightClickItemAtIndexPath:"), collectionView.Handle, indexPath.Handle);
 		}
 
-		public static bool shouldScrollToItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static bool shouldScrollToItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -103,7 +204,7 @@ namespace EVDANOR
 			return __ret;
 		}
 
-		public static void didScrollToItemAtIndexPath (this IValleLioDelegate This, ValleLio collectionView, NSIndexPath indexPath)
+		public static void didScrollToItemAtIndexPath (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -116,7 +217,7 @@ namespace EVDANOR
 		/// The cell is checked as well, because all three handles are passed through to the native
 		/// method.
 		/// </summary>
-		public static void didEndDisplayingCell (this IValleLioDelegate This, ValleLio collectionView, ValleLioCell cell, NSIndexPath indexPath)
+		public static void didEndDisplayingCell (this IJNWCollectionViewDelegate This, EVDANORCollectionView collectionView, EVDANORCollectionViewCell cell, NSIndexPath indexPath)
 		{
 			if (collectionView == null)
 				throw new ArgumentNullException ("collectionView");
@@ -132,16 +233,16 @@ namespace EVDANOR
 
 	#endregion
 	
-	#region ValleLioDelegateWrapper
+	#region EVDANORCollectionViewDelegateWrapper
 	
 	/// <summary>
 	/// Holds no members of its own. The optional delegate calls are all reached through the
 	/// extension methods.
 	/// </summary>
-	sealed class ValleLioDelegateWrapper : BaseWrapper, IValleLioDelegate {
-		public ValleLioDelegateWrapper (IntPtr handle) : base (handle, false) {}
+	sealed class EVDANORCollectionViewDelegateWrapper : BaseWrapper, IJNWCollectionViewDelegate {
+		public EVDANORCollectionViewDelegateWrapper (IntPtr handle) : base (handle, false) {}
 		[Preserve (Conditional=true)]
-		public ValleLioDelegateWrapper (IntPtr handle, bool owns) : base (handle, owns) {}
+		public EVDANORCollectionViewDelegateWrapper (IntPtr handle, bool owns) : base (handle, owns) {}
 	}
 	#endregion
 }

@@ -16,7 +16,7 @@ namespace EVDANOR
 	/// calls from managed subclasses go to the native superclass.
 	/// </summary>
 	[Register("ValleLioLayout", true)]
-	public class ValleLioLayout : NSObject
+	public class EVDANORCollectionViewLayout : NSObject
 	{
 		/// <summary>
 		/// Holds a managed reference to the last collection view read, keeping the wrapper alive
@@ -40,7 +40,7 @@ namespace EVDANOR
 
 		[Export("init")]
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		public ValleLioLayout() : base(NSObjectFlag.Empty)
+		public EVDANORCollectionViewLayout() : base(NSObjectFlag.Empty)
 		{
 			// Same direct-binding rule as the attributes class: only the exact binding type
 			// messages Handle.
@@ -60,7 +60,7 @@ namespace EVDANOR
 		/// For subclasses that allocate the native object themselves; no init is sent.
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		protected ValleLioLayout (NSObjectFlag t) : base(t)
+		protected EVDANORCollectionViewLayout (NSObjectFlag t) : base(t)
 		{
 			IsDirectBinding = GetType().Assembly == ApiDefinitions.Messaging.this_assembly;
 		}
@@ -69,7 +69,7 @@ namespace EVDANOR
 		/// Wraps an existing native layout without sending init.
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		protected internal ValleLioLayout(IntPtr handle) : base(handle)
+		protected internal EVDANORCollectionViewLayout(IntPtr handle) : base(handle)
 		{
 			IsDirectBinding = GetType().Assembly == ApiDefinitions.Messaging.this_assembly;
 		}
@@ -86,7 +86,7 @@ namespace EVDANOR
 		/// native side returns no object.
 		/// </summary>
 		[Export("indexPathForNextItemInDirection:currentIndexPath:")]
-		public virtual NSIndexPath IndexPathForNextItemInDirection(ValleLioDirection direction, NSIndexPath currentIndexPath)
+		public virtual NSIndexPath IndexPathForNextItemInDirection(EVDANORCollectionViewDirection direction, NSIndexPath currentIndexPath)
 		{
 			// The native call dereferences the index path, so null is rejected before any message
 			// is sent.
@@ -262,18 +262,18 @@ namespace EVDANOR
 		/// <summary>
 		/// The native property is weak, so the layout does not own the collection view.
 		/// </summary>
-		public virtual ValleLio CollectionView
+		public virtual EVDANORCollectionView CollectionView
 		{
 			[Export("collectionView", ArgumentSemantic.Weak)]
 			get {
-				ValleLio ret;
+				EVDANORCollectionView ret;
 				if (IsDirectBinding)
 				{
-					ret = Runtime.GetNSObject<ValleLio>(ApiDefinitions.Messaging.IntPtr_objc_msgSend(this.Handle, selCollectionView));
+					ret = Runtime.GetNSObject<EVDANORCollectionView>(ApiDefinitions.Messaging.IntPtr_objc_msgSend(this.Handle, selCollectionView));
 				}
 				else
 				{
-					ret = Runtime.GetNSObject<ValleLio>(ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper(this.SuperHandle, selCollectionView));
+					ret = Runtime.GetNSObject<EVDANORCollectionView>(ApiDefinitions.Messaging.IntPtr_objc_msgSendSuper(this.SuperHandle, selCollectionView));
 				}
 				// MarkDirty and the cached field keep the managed wrapper reachable for as long as
 				// this layout lives.
@@ -318,30 +318,30 @@ namespace EVDANOR
 		/// The native NSInteger is read at its own width, then widened to long before the enum
 		/// cast. A 32-bit value of 1 becomes 1L, for example.
 		/// </summary>
-		public virtual ValleLioScrollDirection ScrollDirection {
+		public virtual EVDANORCollectionViewScrollDirection ScrollDirection {
 			[Export("scrollDirection")]
 			get {
-				ValleLioScrollDirection ret;
+				EVDANORCollectionViewScrollDirection ret;
 				if (IsDirectBinding)
 				{
 					if (IntPtr.Size == 8)
 					{
-						ret = (ValleLioScrollDirection)ApiDefinitions.Messaging.Int64_objc_msgSend(this.Handle, selScrollDirection);
+						ret = (EVDANORCollectionViewScrollDirection)ApiDefinitions.Messaging.Int64_objc_msgSend(this.Handle, selScrollDirection);
 					}
 					else
 					{
-						ret = (ValleLioScrollDirection)(long)ApiDefinitions.Messaging.int_objc_msgSend(this.Handle, selScrollDirection);
+						ret = (EVDANORCollectionViewScrollDirection)(long)ApiDefinitions.Messaging.int_objc_msgSend(this.Handle, selScrollDirection);
 					}
 				}
 				else
 				{
 					if (IntPtr.Size == 8)
 					{
-						ret = (ValleLioScrollDirection)ApiDefinitions.Messaging.Int64_objc_msgSendSuper(this.SuperHandle, selScrollDirection);
+						ret = (EVDANORCollectionViewScrollDirection)ApiDefinitions.Messaging.Int64_objc_msgSendSuper(this.SuperHandle, selScrollDirection);
 					}
 					else
 					{
-						ret = (ValleLioScrollDirection)(long)ApiDefinitions.Messaging.int_objc_msgSendSuper(this.SuperHandle, selScrollDirection);
+						ret = (EVDANORCollectionViewScrollDirection)(long)ApiDefinitions.Messaging.int_objc_msgSendSuper(this.SuperHandle, selScrollDirection);
 					}
 				}
 				return ret;

@@ -4,8 +4,7 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using Newtonsoft.Json;
-using EVDANORCollectionView;
-using EVDANORCollectionView.Mac;
+using EVDANOR;
 
 namespace merged
 {

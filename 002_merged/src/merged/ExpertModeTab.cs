@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using Mono.Data.Sqlite;
 using Mivoza.Pdf.FormFilling;
 
-using EVDANORCollectionView;
+using EVDANOR;
 using Newtonsoft.Json;
 
 using ICSharpCode.SharpZipLib.Zip;

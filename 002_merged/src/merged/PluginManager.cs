@@ -2,7 +2,7 @@ using System;
 using Foundation;
 using AppKit;
 using CoreGraphics;
-using EVDANORCollectionView.Mac;
+using EVDANOR;
 
 namespace merged
 {

@@ -86,7 +86,7 @@ namespace Foundation
 		public ArgumentSemantic ArgumentSemantic { get; set; }
 	}
 
-	[AttributeUsage (AttributeTargets.Field)]
+	[AttributeUsage (AttributeTargets.Field | AttributeTargets.Property)]
 	public sealed class FieldAttribute : Attribute
 	{
 		public FieldAttribute (string symbolName) { SymbolName = symbolName; }

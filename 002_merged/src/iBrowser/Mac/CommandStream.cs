@@ -2,8 +2,7 @@ using System;
 using Foundation;
 using AppKit;
 using CoreGraphics;
-using EVDANORCollectionView;
-using EVDANORCollectionView.macOS;
+using EVDANOR;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography.X509Certificates;
 

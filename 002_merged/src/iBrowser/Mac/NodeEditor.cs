@@ -2,7 +2,7 @@ using System;
 using Foundation;
 using AppKit;
 using System.Linq;
-using EVDANORCollectionView.macOS;
+using EVDANOR;
 using System.Threading;
 
 namespace iBrowser.Mac
