@@ -82,7 +82,7 @@ namespace EVDANOR.Native
 			if (name == null)
 				return null;
 			return AppDomain.CurrentDomain.GetAssemblies ()
-				.Where (a => !a.IsDynamic)
+				.Where (a => !a.IsDynamic && !a.GetName ().Name.StartsWith ("System", StringComparison.Ordinal) && !a.GetName ().Name.StartsWith ("Microsoft", StringComparison.Ordinal))
 				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); } })
 				.Where (t => !t.IsAbstract && typeof (NSObject).IsAssignableFrom (t) && RegisteredName (t) == name)
 				.OrderByDescending (t => DerivesFrom (t, nativeClass))

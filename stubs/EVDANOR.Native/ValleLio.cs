@@ -1,6 +1,7 @@
 // Stand-in for the native collection view ValleLio (an EVDANORScrollView): it asks its data source for
 // sections, items, cells and header and footer views, places them where its layout says, keeps the
-// ones in view, reuses the ones that leave it, and keeps the selection, telling its delegate.
+// ones in view, reuses the ones that leave it, and keeps the selection, telling its delegate of
+// selection changes, scrolls and clicks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -425,6 +426,58 @@ namespace EVDANOR.Native
 			LayoutIfNeeded ();
 			if (Native.Implements (Delegate, "collectionView:didScrollToItemAtIndexPath:"))
 				Native.Send (Delegate, "collectionView:didScrollToItemAtIndexPath:", Self, indexPath);
+		}
+
+		#endregion
+
+		#region Clicks
+
+		/// <summary>
+		/// The item under a click: the event's point in the window, taken as the view's (set in its
+		/// window's content view), turned into the flipped coordinates of the document.
+		/// </summary>
+		NSIndexPath ItemAt (NSEvent theEvent)
+		{
+			var frame = (Runtime.GetNSObject (Self) as NSView)?.Frame ?? CGRect.Empty;
+			var location = theEvent.LocationInWindow;
+			var point = new CGPoint (location.X - frame.X + Clip.Origin.X, frame.GetMaxY () - location.Y + Clip.Origin.Y);
+			return IndexPathForItemAtPoint (point);
+		}
+
+		/// <summary>
+		/// A click selects the item under it alone and tells the delegate, a double click too; a click
+		/// beside the items clears the selection when an empty one is allowed.
+		/// </summary>
+		[Export ("mouseDown:")]
+		public void MouseDown (NSEvent theEvent)
+		{
+			var indexPath = ItemAt (theEvent);
+			if (indexPath == null) {
+				if (AllowsEmptySelection)
+					DeselectAllItems ();
+				return;
+			}
+			if (Native.Implements (Delegate, "collectionView:mouseDownInItemAtIndexPath:"))
+				Native.Send (Delegate, "collectionView:mouseDownInItemAtIndexPath:", Self, indexPath);
+			SelectItem (indexPath, 0, AnimatesSelection);
+			if (theEvent.ClickCount == 2 && Native.Implements (Delegate, "collectionView:didDoubleClickItemAtIndexPath:"))
+				Native.Send (Delegate, "collectionView:didDoubleClickItemAtIndexPath:", Self, indexPath);
+		}
+
+		[Export ("mouseUp:")]
+		public void MouseUp (NSEvent theEvent)
+		{
+			var indexPath = ItemAt (theEvent);
+			if (indexPath != null && Native.Implements (Delegate, "collectionView:mouseUpInItemAtIndexPath:"))
+				Native.Send (Delegate, "collectionView:mouseUpInItemAtIndexPath:", Self, indexPath);
+		}
+
+		[Export ("rightMouseDown:")]
+		public void RightMouseDown (NSEvent theEvent)
+		{
+			var indexPath = ItemAt (theEvent);
+			if (indexPath != null && Native.Implements (Delegate, "collectionView:didRightClickItemAtIndexPath:"))
+				Native.Send (Delegate, "collectionView:didRightClickItemAtIndexPath:", Self, indexPath);
 		}
 
 		#endregion
