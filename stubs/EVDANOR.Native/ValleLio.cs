@@ -54,7 +54,7 @@ namespace EVDANOR.Native
 		public void SetDataSource (IntPtr value)
 		{
 			dataSource = value;
-			counts = null;
+			Forget ();
 			needsLayout = true;
 		}
 
@@ -123,15 +123,21 @@ namespace EVDANOR.Native
 		[Export ("reloadData")]
 		public void ReloadData ()
 		{
+			Forget ();
+			selected.RemoveWhere (key => !Valid (key));
+			Native.Send (layout, "invalidateLayout");
+			needsLayout = true;
+			LayoutIfNeeded ();
+		}
+
+		/// <summary>Drops the counts and puts the cells and views in view up for reuse.</summary>
+		void Forget ()
+		{
 			counts = null;
 			foreach (var key in cells.Keys.ToList ())
 				Recycle (key);
 			foreach (var key in views.Keys.ToList ())
 				RecycleView (key);
-			selected.RemoveWhere (key => !Valid (key));
-			Native.Send (layout, "invalidateLayout");
-			needsLayout = true;
-			LayoutIfNeeded ();
 		}
 
 		#endregion
@@ -216,10 +222,13 @@ namespace EVDANOR.Native
 				RecycleView (key);
 		}
 
+		/// <summary>Gives a cell or view its frame; a cell's content view fills it.</summary>
 		static void Place (IntPtr view, CGRect frame)
 		{
 			if (Runtime.GetNSObject (view) is NSView v)
 				v.Frame = frame;
+			if (Runtime.GetPeer (view) is ValleLioCell cell && cell.ContentView is NSView content)
+				content.Frame = new CGRect (CGPoint.Empty, frame.Size);
 		}
 
 		static List<(long, long)> IndexPaths (object array)
