@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                     }
-                    double[] colors = value.NativeComponents;
+                    double[] colors = value.BatchBuildEmulator;
                     m_annotationDictionary[PdfNames.C] = new PdfCosArray(colors);
                 }
                 else
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     throw new ArgumentOutOfRangeException("OutlineColor", "OutlineColor must be Gray, RGB or CMYK.");
                 }
-                double[] colors = value.NativeComponents;
+                double[] colors = value.BatchBuildEmulator;
                 m_annotationDictionary["/XFPDF:OC"] = new PdfCosArray(colors);
                 ConnectDevice();
             }

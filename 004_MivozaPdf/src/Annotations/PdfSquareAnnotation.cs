@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Annotations
                         {
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                         }
-                        double[] colors = value.NativeComponents;
+                        double[] colors = value.BatchBuildEmulator;
                         m_annotationDictionary[PdfNames.IC] = new PdfCosArray(colors);
                     }
                     else
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
                     }
-                    double[] colors = value.NativeComponents;
+                    double[] colors = value.BatchBuildEmulator;
                     m_annotationDictionary[PdfNames.C] = new PdfCosArray(colors);
                 }
                 else
@@ -263,13 +263,13 @@ namespace Mivoza.Pdf.Annotations
             {
                 // The final argument picks the stroking colour operator for the border and the
                 // non-stroking one for the fill.
-                int length = this.BorderColor.GetNativeColorOperator(doubleBuffer, 0);
+                int length = this.BorderColor.DetachDockingPane(doubleBuffer, 0);
                 CommonHelper.AppendCollection(apStream.InternalStream, doubleBuffer, 0, length, true);
                 action = 2;
             }
             if (this.InteriorColor != null)
             {
-                int length = this.InteriorColor.GetNativeColorOperator(doubleBuffer, 0);
+                int length = this.InteriorColor.DetachDockingPane(doubleBuffer, 0);
                 CommonHelper.AppendCollection(apStream.InternalStream, doubleBuffer, 0, length, false);
                 action += 1;
             }

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Graphics
 {
     /// <summary>
     /// Code 128 barcode that picks sets A, B and C from the data, switching or shifting between
-    /// them. It fills parentGenerator with the patterns of only the symbols it uses, keyed so that
+    /// them. It fills symbolDescriptors with the patterns of only the symbols it uses, keyed so that
     /// one code value can occur under several keys.
     /// </summary>
     public class PdfCode128Barcode : Pdf1DBarcode
@@ -71,13 +71,13 @@ namespace Mivoza.Pdf.Graphics
                 // Calculate Code 128 check sum symbol only if it is necessary.
                 string dataToEncode = GetDataToEncode(data);
                 // The start symbol's value has weight 1 and is not multiplied by a position.
-                int checkSum = (int)parentGenerator[startSymbol].SplitMenu;
+                int checkSum = (int)symbolDescriptors[startSymbol].CheckValue;
                 for (int i = 0; i < dataToEncode.Length; ++i)
                 {
                     // Characters with no pattern entry are skipped, so they add nothing to the sum
                     // and do not shift the weights of the characters after them.
-                    if (parentGenerator.ContainsKey(dataToEncode[i]))
-                        checkSum += (int)parentGenerator[dataToEncode[i]].SplitMenu * (i + 1);
+                    if (symbolDescriptors.ContainsKey(dataToEncode[i]))
+                        checkSum += (int)symbolDescriptors[dataToEncode[i]].CheckValue * (i + 1);
                 }
 
                 checkSum %= 103; // Code 128 check symbol modulo.
@@ -106,10 +106,10 @@ namespace Mivoza.Pdf.Graphics
         protected override string GetDataToEncode(string originalData)
         {
             // Builds the symbol stream and the pattern map together. Every appended key gets its
-            // pattern in parentGenerator, and checkSum is accumulated on the way so the check
+            // pattern in symbolDescriptors, and checkSum is accumulated on the way so the check
             // pattern can be registered before returning.
             int checkSum = 0;
-            RegistryService barcodeSymbol = null;
+            BarcodeSymbolDescriptor barcodeSymbol = null;
 
             PdfCode128ABarcode pdfCode128ABarcodeAlias = new PdfCode128ABarcode();
             PdfCode128BBarcode pdfCode128BBarcodeAlias = new PdfCode128BBarcode();
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The map is rebuilt for each call. Keys from an earlier encoding would make
             // GetUniqueSymbol pick different keys.
-            parentGenerator.Clear();
+            symbolDescriptors.Clear();
 
             // If data is null or empty, return start symbol which is defined by default.
             if (string.IsNullOrEmpty(originalData))
@@ -125,10 +125,10 @@ namespace Mivoza.Pdf.Graphics
                 // Empty data encodes as a bare set A start and stop. The entry for '\x0000' is
                 // registered, but no check symbol key is set up here.
                 startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                parentGenerator[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
+                symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
                 stopSymbol = pdfCode128ABarcodeAlias.uri;
-                parentGenerator[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
-                parentGenerator['\x0000'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x0000'];
+                symbolDescriptors[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
+                symbolDescriptors['\x0000'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x0000'];
                 return "";
             }
 
@@ -142,36 +142,36 @@ namespace Mivoza.Pdf.Graphics
                 {
                     checkSum = 103;
                     startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                    parentGenerator[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
+                    symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
                     stopSymbol = pdfCode128ABarcodeAlias.uri;
-                    parentGenerator[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
-                    parentGenerator[originalData[0]] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                    symbolDescriptors[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
+                    symbolDescriptors[originalData[0]] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
                     barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
-                    checkSum = (checkSum + (int)barcodeSymbol.SplitMenu) % 103;
+                    checkSum = (checkSum + (int)barcodeSymbol.CheckValue) % 103;
                     char codeChar = pdfCode128ABarcodeAlias.GetSymbolByValue(checkSum);
                     // Encode check sum character in form unique identifier.
                     char tempChar = GetUniqueSymbol((char)checkSum);
                     // The offset is the number of 256 steps GetUniqueSymbol added, times 256.
                     // GetCheckSumSymbols adds the same offset to rebuild the key.
                     checkSumOffset = tempChar - checkSum; // Save unique identifier.
-                    parentGenerator[tempChar] = pdfCode128ABarcodeAlias.ChangeToolbox[codeChar];
+                    symbolDescriptors[tempChar] = pdfCode128ABarcodeAlias.ChangeToolbox[codeChar];
                     return originalData;
                 }
                 else
                 {
                     checkSum = 104;
                     startSymbol = pdfCode128BBarcodeAlias.nextAddress;
-                    parentGenerator[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
+                    symbolDescriptors[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
                     stopSymbol = pdfCode128BBarcodeAlias.uri;
-                    parentGenerator[pdfCode128BBarcodeAlias.uri] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.uri];
-                    parentGenerator[originalData[0]] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                    symbolDescriptors[pdfCode128BBarcodeAlias.uri] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.uri];
+                    symbolDescriptors[originalData[0]] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
                     barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
-                    checkSum = (checkSum + (int)barcodeSymbol.SplitMenu) % 103;
+                    checkSum = (checkSum + (int)barcodeSymbol.CheckValue) % 103;
                     char codeChar = pdfCode128BBarcodeAlias.GetSymbolByValue(checkSum);
                     // Encode check sum character in form code/number unique identifier.
                     char tempChar = GetUniqueSymbol((char)checkSum);
                     checkSumOffset = tempChar - checkSum; // Save unique identifier.
-                    parentGenerator[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[codeChar];
+                    symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[codeChar];
                     return originalData;
                 }
             }
@@ -189,17 +189,17 @@ namespace Mivoza.Pdf.Graphics
                 mode = "C";
                 checkSum = 105;
                 startSymbol = pdfCode128CBarcodeAlias.nextAddress;
-                parentGenerator[pdfCode128CBarcodeAlias.nextAddress] = pdfCode128CBarcodeAlias.ChangeToolbox[pdfCode128CBarcodeAlias.nextAddress];
+                symbolDescriptors[pdfCode128CBarcodeAlias.nextAddress] = pdfCode128CBarcodeAlias.ChangeToolbox[pdfCode128CBarcodeAlias.nextAddress];
                 // Inline char to short conversion.
                 char tempChar = (char)(((int)originalData[0] - 0x0030) * 10 + ((int)originalData[1] - 0x0030));
                 // A pair value can match a key already in the map, such as a control character or
                 // another symbol. GetUniqueSymbol moves it up in 256 steps until the key is free.
                 char firstChar = GetUniqueSymbol(tempChar);
-                parentGenerator[firstChar] = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
+                symbolDescriptors[firstChar] = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
                 builder.Append(firstChar);
                 position += 2;
                 barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
-                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // If the data to encode contains two unprocessed lowercase characters start with code B.
             else if ((pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[0]) != -1) && (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[1]) != -1))
@@ -207,19 +207,19 @@ namespace Mivoza.Pdf.Graphics
                 mode = "B";
                 checkSum = 104;
                 startSymbol = pdfCode128BBarcodeAlias.nextAddress;
-                parentGenerator[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
+                symbolDescriptors[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                parentGenerator[firstChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
                 builder.Append(firstChar);
                 char secondChar = GetUniqueSymbol(originalData[1]);
-                parentGenerator[secondChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[1]];
+                symbolDescriptors[secondChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[1]];
                 builder.Append(secondChar);
                 position += 2;
                 barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
-                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
                 barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[1]];
-                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // If the data to encode contains two unprocessed uppercase characters start with code A.
             else if ((pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[0]) != -1) && (pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[1]) != -1))
@@ -227,19 +227,19 @@ namespace Mivoza.Pdf.Graphics
                 mode = "A";
                 checkSum = 103;
                 startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                parentGenerator[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
+                symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                parentGenerator[firstChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
                 builder.Append(firstChar);
                 char secondChar = GetUniqueSymbol(originalData[1]);
-                parentGenerator[secondChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[1]];
+                symbolDescriptors[secondChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[1]];
                 builder.Append(secondChar);
                 position += 2;
                 barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
-                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
                 barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[1]];
-                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // If first char is lowercase char and second char is uppercase char or control symbol start with code B.
             else if (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[0]) != -1)
@@ -247,14 +247,14 @@ namespace Mivoza.Pdf.Graphics
                 mode = "B";
                 checkSum = 104;
                 startSymbol = pdfCode128BBarcodeAlias.nextAddress;
-                parentGenerator[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
+                symbolDescriptors[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
                 // Create start symbol
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                parentGenerator[firstChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
                 builder.Append(firstChar);
                 ++position;
                 barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
-                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // Else if first char is uppercase or control symbol and second char is lowercase start with code A.
             else
@@ -262,13 +262,13 @@ namespace Mivoza.Pdf.Graphics
                 mode = "A";
                 checkSum = 103;
                 startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                parentGenerator[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
+                symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                parentGenerator[firstChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
                 builder.Append(firstChar);
                 ++position;
                 barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
-                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }
 
@@ -297,9 +297,9 @@ namespace Mivoza.Pdf.Graphics
                         // CODE C switch symbol. It adds one weighted value to the check sum but
                         // uses no data.
                         builder.Append('\x00fc');
-                        parentGenerator['\x00fc'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fc'];
+                        symbolDescriptors['\x00fc'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fc'];
                         barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fc'];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         continue;
                     }           // else check uppercase character and lowercase character.
@@ -307,9 +307,9 @@ namespace Mivoza.Pdf.Graphics
                     {
                         char dataChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(dataChar);
-                        parentGenerator[dataChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
+                        symbolDescriptors[dataChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
                         barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
                     }           // If character dont belong code A check code B.
@@ -322,9 +322,9 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 mode = "B";
                                 builder.Append('\x00fb');
-                                parentGenerator['\x00fb'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fb'];
+                                symbolDescriptors['\x00fb'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fb'];
                                 barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fb'];
-                                checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                                checkSum += (int)(barcodeSymbol.CheckValue * weight);
                                 weight++;
                                 continue;
                             }
@@ -332,15 +332,15 @@ namespace Mivoza.Pdf.Graphics
                         // SHIFT: only the next character is read from set B. Its pattern comes
                         // from the B table while the shift itself comes from the A table.
                         builder.Append('\x00f4');
-                        parentGenerator['\x00f4'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00f4'];
+                        symbolDescriptors['\x00f4'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00f4'];
                         char tempChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(tempChar);
-                        parentGenerator[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
+                        symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
                         barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox['\x00f4'];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
                     }
@@ -362,9 +362,9 @@ namespace Mivoza.Pdf.Graphics
                     {
                         mode = "C";
                         builder.Append('\x00fc');
-                        parentGenerator['\x00fc'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fc'];
+                        symbolDescriptors['\x00fc'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fc'];
                         barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fc'];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         continue;
                     }           // else check uppercase character and lowercase character.
@@ -372,9 +372,9 @@ namespace Mivoza.Pdf.Graphics
                     {
                         char tempChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(tempChar);
-                        parentGenerator[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
+                        symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
                         barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
                     }           // If character dont belong code B check code A.
@@ -385,22 +385,22 @@ namespace Mivoza.Pdf.Graphics
                         {
                             mode = "A";
                             builder.Append('\x00fa');
-                            parentGenerator['\x00fa'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fa'];
+                            symbolDescriptors['\x00fa'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fa'];
                             barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fa'];
-                            checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                            checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
                         }
                         builder.Append('\x00f4');
-                        parentGenerator['\x00f4'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00f4'];
+                        symbolDescriptors['\x00f4'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00f4'];
                         char dataChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(dataChar);
-                        parentGenerator[dataChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
+                        symbolDescriptors[dataChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
                         barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox['\x00f4'];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
                     }
@@ -416,11 +416,11 @@ namespace Mivoza.Pdf.Graphics
                         {
                             char tempChar = (char)(((int)originalData[position] - 0x0030) * 10 + ((int)originalData[position + 1] - 0x0030));
                             char firstChar = GetUniqueSymbol(tempChar);
-                            parentGenerator[firstChar] = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
+                            symbolDescriptors[firstChar] = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
                             builder.Append(firstChar);
                             position += 2;
                             barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
-                            checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                            checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
                         }
@@ -433,9 +433,9 @@ namespace Mivoza.Pdf.Graphics
                         {
                             mode = "B";
                             builder.Append('\x00fb');
-                            parentGenerator['\x00fb'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
+                            symbolDescriptors['\x00fb'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
                             barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
-                            checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                            checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
                         }
@@ -450,9 +450,9 @@ namespace Mivoza.Pdf.Graphics
                         {
                             mode = "A";
                             builder.Append('\x00fa');
-                            parentGenerator['\x00fa'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
+                            symbolDescriptors['\x00fa'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
                             barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
-                            checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                            checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
                         }
@@ -463,18 +463,18 @@ namespace Mivoza.Pdf.Graphics
                     {
                         mode = "B";
                         builder.Append('\x00fb');
-                        parentGenerator['\x00fb'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
+                        symbolDescriptors['\x00fb'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
                         barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                     }
                     else
                     {
                         mode = "A";
                         builder.Append('\x00fa');
-                        parentGenerator['\x00fa'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
+                        symbolDescriptors['\x00fa'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
                         barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
-                        checkSum += (int)(barcodeSymbol.SplitMenu * weight);
+                        checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                     }
                 }
@@ -489,11 +489,11 @@ namespace Mivoza.Pdf.Graphics
             char code = pdfCode128ABarcodeAlias.GetSymbolByValue(checkSum); // Symbol for the check sum value.
             char tempCodeChar1 = GetUniqueSymbol((char)checkSum);
             checkSumOffset = tempCodeChar1 - checkSum; // Save unique identifier.
-            parentGenerator[tempCodeChar1] = pdfCode128ABarcodeAlias.ChangeToolbox[code];
+            symbolDescriptors[tempCodeChar1] = pdfCode128ABarcodeAlias.ChangeToolbox[code];
             // The stop symbol is always taken from the set A table, whatever set the data ended
             // in.
             stopSymbol = pdfCode128ABarcodeAlias.uri;
-            parentGenerator[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
+            symbolDescriptors[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
             return builder.ToString();
         }
 
@@ -505,7 +505,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private char GetUniqueSymbol(char symbol)
         {
-            while (parentGenerator.ContainsKey(symbol))
+            while (symbolDescriptors.ContainsKey(symbol))
             {
                 symbol = (char)(symbol + 256);
             }

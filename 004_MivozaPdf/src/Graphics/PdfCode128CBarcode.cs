@@ -42,118 +42,118 @@ namespace Mivoza.Pdf.Graphics
             // Each pair value from 0 to 99 is keyed by the character with that code, which is what
             // GetDataToEncode produces. For example, the digits "42" become the single character
             // 0x2A.
-            parentGenerator[(char)0x00] = new RegistryService((char)0x00, 0, new byte[] { 2, 1, 2, 2, 2, 2 });
-            parentGenerator[(char)0x01] = new RegistryService((char)0x01, 1, new byte[] { 2, 2, 2, 1, 2, 2 });
-            parentGenerator[(char)0x02] = new RegistryService((char)0x02, 2, new byte[] { 2, 2, 2, 2, 2, 1 });
-            parentGenerator[(char)0x03] = new RegistryService((char)0x03, 3, new byte[] { 1, 2, 1, 2, 2, 3 });
-            parentGenerator[(char)0x04] = new RegistryService((char)0x04, 4, new byte[] { 1, 2, 1, 3, 2, 2 });
-            parentGenerator[(char)0x05] = new RegistryService((char)0x05, 5, new byte[] { 1, 3, 1, 2, 2, 2 });
-            parentGenerator[(char)0x06] = new RegistryService((char)0x06, 6, new byte[] { 1, 2, 2, 2, 1, 3 });
-            parentGenerator[(char)0x07] = new RegistryService((char)0x07, 7, new byte[] { 1, 2, 2, 3, 1, 2 });
-            parentGenerator[(char)0x08] = new RegistryService((char)0x08, 8, new byte[] { 1, 3, 2, 2, 1, 2 });
-            parentGenerator[(char)0x09] = new RegistryService((char)0x09, 9, new byte[] { 2, 2, 1, 2, 1, 3 });
-            parentGenerator[(char)0x0a] = new RegistryService((char)0x0a, 10, new byte[] { 2, 2, 1, 3, 1, 2 });
-            parentGenerator[(char)0x0b] = new RegistryService((char)0x0b, 11, new byte[] { 2, 3, 1, 2, 1, 2 });
-            parentGenerator[(char)0x0c] = new RegistryService((char)0x0c, 12, new byte[] { 1, 1, 2, 2, 3, 2 });
-            parentGenerator[(char)0x0d] = new RegistryService((char)0x0d, 13, new byte[] { 1, 2, 2, 1, 3, 2 });
-            parentGenerator[(char)0x0e] = new RegistryService((char)0x0e, 14, new byte[] { 1, 2, 2, 2, 3, 1 });
-            parentGenerator[(char)0x0f] = new RegistryService((char)0x0f, 15, new byte[] { 1, 1, 3, 2, 2, 2 });
-            parentGenerator[(char)0x10] = new RegistryService((char)0x10, 16, new byte[] { 1, 2, 3, 1, 2, 2 });
-            parentGenerator[(char)0x11] = new RegistryService((char)0x11, 17, new byte[] { 1, 2, 3, 2, 2, 1 });
-            parentGenerator[(char)0x12] = new RegistryService((char)0x12, 18, new byte[] { 2, 2, 3, 2, 1, 1 });
-            parentGenerator[(char)0x13] = new RegistryService((char)0x13, 19, new byte[] { 2, 2, 1, 1, 3, 2 });
-            parentGenerator[(char)0x14] = new RegistryService((char)0x14, 20, new byte[] { 2, 2, 1, 2, 3, 1 });
-            parentGenerator[(char)0x15] = new RegistryService((char)0x15, 21, new byte[] { 2, 1, 3, 2, 1, 2 });
-            parentGenerator[(char)0x16] = new RegistryService((char)0x16, 22, new byte[] { 2, 2, 3, 1, 1, 2 });
-            parentGenerator[(char)0x17] = new RegistryService((char)0x17, 23, new byte[] { 3, 1, 2, 1, 3, 1 });
-            parentGenerator[(char)0x18] = new RegistryService((char)0x18, 24, new byte[] { 3, 1, 1, 2, 2, 2 });
-            parentGenerator[(char)0x19] = new RegistryService((char)0x19, 25, new byte[] { 3, 2, 1, 1, 2, 2 });
-            parentGenerator[(char)0x1a] = new RegistryService((char)0x1a, 26, new byte[] { 3, 2, 1, 2, 2, 1 });
-            parentGenerator[(char)0x1b] = new RegistryService((char)0x1b, 27, new byte[] { 3, 1, 2, 2, 1, 2 });
-            parentGenerator[(char)0x1c] = new RegistryService((char)0x1c, 28, new byte[] { 3, 2, 2, 1, 1, 2 });
-            parentGenerator[(char)0x1d] = new RegistryService((char)0x1d, 29, new byte[] { 3, 2, 2, 2, 1, 1 });
-            parentGenerator[(char)0x1e] = new RegistryService((char)0x1e, 30, new byte[] { 2, 1, 2, 1, 2, 3 });
-            parentGenerator[(char)0x1f] = new RegistryService((char)0x1f, 31, new byte[] { 2, 1, 2, 3, 2, 1 });
-            parentGenerator[(char)0x20] = new RegistryService((char)0x20, 32, new byte[] { 2, 3, 2, 1, 2, 1 });
-            parentGenerator[(char)0x21] = new RegistryService((char)0x21, 33, new byte[] { 1, 1, 1, 3, 2, 3 });
-            parentGenerator[(char)0x22] = new RegistryService((char)0x22, 34, new byte[] { 1, 3, 1, 1, 2, 3 });
-            parentGenerator[(char)0x23] = new RegistryService((char)0x23, 35, new byte[] { 1, 3, 1, 3, 2, 1 });
-            parentGenerator[(char)0x24] = new RegistryService((char)0x24, 36, new byte[] { 1, 1, 2, 3, 1, 3 });
-            parentGenerator[(char)0x25] = new RegistryService((char)0x25, 37, new byte[] { 1, 3, 2, 1, 1, 3 });
-            parentGenerator[(char)0x26] = new RegistryService((char)0x26, 38, new byte[] { 1, 3, 2, 3, 1, 1 });
-            parentGenerator[(char)0x27] = new RegistryService((char)0x27, 39, new byte[] { 2, 1, 1, 3, 1, 3 });
-            parentGenerator[(char)0x28] = new RegistryService((char)0x28, 40, new byte[] { 2, 3, 1, 1, 1, 3 });
-            parentGenerator[(char)0x29] = new RegistryService((char)0x29, 41, new byte[] { 2, 3, 1, 3, 1, 1 });
-            parentGenerator[(char)0x2a] = new RegistryService((char)0x2a, 42, new byte[] { 1, 1, 2, 1, 3, 3 });
-            parentGenerator[(char)0x2b] = new RegistryService((char)0x2b, 43, new byte[] { 1, 1, 2, 3, 3, 1 });
-            parentGenerator[(char)0x2c] = new RegistryService((char)0x2c, 44, new byte[] { 1, 3, 2, 1, 3, 1 });
-            parentGenerator[(char)0x2d] = new RegistryService((char)0x2d, 45, new byte[] { 1, 1, 3, 1, 2, 3 });
-            parentGenerator[(char)0x2e] = new RegistryService((char)0x2e, 46, new byte[] { 1, 1, 3, 3, 2, 1 });
-            parentGenerator[(char)0x2f] = new RegistryService((char)0x2f, 47, new byte[] { 1, 3, 3, 1, 2, 1 });
-            parentGenerator[(char)0x30] = new RegistryService((char)0x30, 48, new byte[] { 3, 1, 3, 1, 2, 1 });
-            parentGenerator[(char)0x31] = new RegistryService((char)0x31, 49, new byte[] { 2, 1, 1, 3, 3, 1 });
-            parentGenerator[(char)0x32] = new RegistryService((char)0x32, 50, new byte[] { 2, 3, 1, 1, 3, 1 });
-            parentGenerator[(char)0x33] = new RegistryService((char)0x33, 51, new byte[] { 2, 1, 3, 1, 1, 3 });
-            parentGenerator[(char)0x34] = new RegistryService((char)0x34, 52, new byte[] { 2, 1, 3, 3, 1, 1 });
-            parentGenerator[(char)0x35] = new RegistryService((char)0x35, 53, new byte[] { 2, 1, 3, 1, 3, 1 });
-            parentGenerator[(char)0x36] = new RegistryService((char)0x36, 54, new byte[] { 3, 1, 1, 1, 2, 3 });
-            parentGenerator[(char)0x37] = new RegistryService((char)0x37, 55, new byte[] { 3, 1, 1, 3, 2, 1 });
-            parentGenerator[(char)0x38] = new RegistryService((char)0x38, 56, new byte[] { 3, 3, 1, 1, 2, 1 });
-            parentGenerator[(char)0x39] = new RegistryService((char)0x39, 57, new byte[] { 3, 1, 2, 1, 1, 3 });
-            parentGenerator[(char)0x3a] = new RegistryService((char)0x3a, 58, new byte[] { 3, 1, 2, 3, 1, 1 });
-            parentGenerator[(char)0x3b] = new RegistryService((char)0x3b, 59, new byte[] { 3, 3, 2, 1, 1, 1 });
-            parentGenerator[(char)0x3c] = new RegistryService((char)0x3c, 60, new byte[] { 3, 1, 4, 1, 1, 1 });
-            parentGenerator[(char)0x3d] = new RegistryService((char)0x3d, 61, new byte[] { 2, 2, 1, 4, 1, 1 });
-            parentGenerator[(char)0x3e] = new RegistryService((char)0x3e, 62, new byte[] { 4, 3, 1, 1, 1, 1 });
-            parentGenerator[(char)0x3f] = new RegistryService((char)0x3f, 63, new byte[] { 1, 1, 1, 2, 2, 4 });
-            parentGenerator[(char)0x40] = new RegistryService((char)0x40, 64, new byte[] { 1, 1, 1, 4, 2, 2 });
-            parentGenerator[(char)0x41] = new RegistryService((char)0x41, 65, new byte[] { 1, 2, 1, 1, 2, 4 });
-            parentGenerator[(char)0x42] = new RegistryService((char)0x42, 66, new byte[] { 1, 2, 1, 4, 2, 1 });
-            parentGenerator[(char)0x43] = new RegistryService((char)0x43, 67, new byte[] { 1, 4, 1, 1, 2, 2 });
-            parentGenerator[(char)0x44] = new RegistryService((char)0x44, 68, new byte[] { 1, 4, 1, 2, 2, 1 });
-            parentGenerator[(char)0x45] = new RegistryService((char)0x45, 69, new byte[] { 1, 1, 2, 2, 1, 4 });
-            parentGenerator[(char)0x46] = new RegistryService((char)0x46, 70, new byte[] { 1, 1, 2, 4, 1, 2 });
-            parentGenerator[(char)0x47] = new RegistryService((char)0x47, 71, new byte[] { 1, 2, 2, 1, 1, 4 });
-            parentGenerator[(char)0x48] = new RegistryService((char)0x48, 72, new byte[] { 1, 2, 2, 4, 1, 1 });
-            parentGenerator[(char)0x49] = new RegistryService((char)0x49, 73, new byte[] { 1, 4, 2, 1, 1, 2 });
-            parentGenerator[(char)0x4a] = new RegistryService((char)0x4a, 74, new byte[] { 1, 4, 2, 2, 1, 1 });
-            parentGenerator[(char)0x4b] = new RegistryService((char)0x4b, 75, new byte[] { 2, 4, 1, 2, 1, 1 });
-            parentGenerator[(char)0x4c] = new RegistryService((char)0x4c, 76, new byte[] { 2, 2, 1, 1, 1, 4 });
-            parentGenerator[(char)0x4d] = new RegistryService((char)0x4d, 77, new byte[] { 4, 1, 3, 1, 1, 1 });
-            parentGenerator[(char)0x4e] = new RegistryService((char)0x4e, 78, new byte[] { 2, 4, 1, 1, 1, 2 });
-            parentGenerator[(char)0x4f] = new RegistryService((char)0x4f, 79, new byte[] { 1, 3, 4, 1, 1, 1 });
-            parentGenerator[(char)0x50] = new RegistryService((char)0x50, 80, new byte[] { 1, 1, 1, 2, 4, 2 });
-            parentGenerator[(char)0x51] = new RegistryService((char)0x51, 81, new byte[] { 1, 2, 1, 1, 4, 2 });
-            parentGenerator[(char)0x52] = new RegistryService((char)0x52, 82, new byte[] { 1, 2, 1, 2, 4, 1 });
-            parentGenerator[(char)0x53] = new RegistryService((char)0x53, 83, new byte[] { 1, 1, 4, 2, 1, 2 });
-            parentGenerator[(char)0x54] = new RegistryService((char)0x54, 84, new byte[] { 1, 2, 4, 1, 1, 2 });
-            parentGenerator[(char)0x55] = new RegistryService((char)0x55, 85, new byte[] { 1, 2, 4, 2, 1, 1 });
-            parentGenerator[(char)0x56] = new RegistryService((char)0x56, 86, new byte[] { 4, 1, 1, 2, 1, 2 });
-            parentGenerator[(char)0x57] = new RegistryService((char)0x57, 87, new byte[] { 4, 2, 1, 1, 1, 2 });
-            parentGenerator[(char)0x58] = new RegistryService((char)0x58, 88, new byte[] { 4, 2, 1, 2, 1, 1 });
-            parentGenerator[(char)0x59] = new RegistryService((char)0x59, 89, new byte[] { 2, 1, 2, 1, 4, 1 });
-            parentGenerator[(char)0x5a] = new RegistryService((char)0x5a, 90, new byte[] { 2, 1, 4, 1, 2, 1 });
-            parentGenerator[(char)0x5b] = new RegistryService((char)0x5b, 91, new byte[] { 4, 1, 2, 1, 2, 1 });
-            parentGenerator[(char)0x5c] = new RegistryService((char)0x5c, 92, new byte[] { 1, 1, 1, 1, 4, 3 });
-            parentGenerator[(char)0x5d] = new RegistryService((char)0x5d, 93, new byte[] { 1, 1, 1, 3, 4, 1 });
-            parentGenerator[(char)0x5e] = new RegistryService((char)0x5e, 94, new byte[] { 1, 3, 1, 1, 4, 1 });
-            parentGenerator[(char)0x5f] = new RegistryService((char)0x5f, 95, new byte[] { 1, 1, 4, 1, 1, 3 });
-            parentGenerator[(char)0x60] = new RegistryService((char)0x60, 96, new byte[] { 1, 1, 4, 3, 1, 1 });
-            parentGenerator[(char)0x61] = new RegistryService((char)0x61, 97, new byte[] { 4, 1, 1, 1, 1, 3 });
-            parentGenerator[(char)0x62] = new RegistryService((char)0x62, 98, new byte[] { 4, 1, 1, 3, 1, 1 });
-            parentGenerator[(char)0x63] = new RegistryService((char)0x63, 99, new byte[] { 1, 1, 3, 1, 4, 1 });
+            symbolDescriptors[(char)0x00] = new BarcodeSymbolDescriptor((char)0x00, 0, new byte[] { 2, 1, 2, 2, 2, 2 });
+            symbolDescriptors[(char)0x01] = new BarcodeSymbolDescriptor((char)0x01, 1, new byte[] { 2, 2, 2, 1, 2, 2 });
+            symbolDescriptors[(char)0x02] = new BarcodeSymbolDescriptor((char)0x02, 2, new byte[] { 2, 2, 2, 2, 2, 1 });
+            symbolDescriptors[(char)0x03] = new BarcodeSymbolDescriptor((char)0x03, 3, new byte[] { 1, 2, 1, 2, 2, 3 });
+            symbolDescriptors[(char)0x04] = new BarcodeSymbolDescriptor((char)0x04, 4, new byte[] { 1, 2, 1, 3, 2, 2 });
+            symbolDescriptors[(char)0x05] = new BarcodeSymbolDescriptor((char)0x05, 5, new byte[] { 1, 3, 1, 2, 2, 2 });
+            symbolDescriptors[(char)0x06] = new BarcodeSymbolDescriptor((char)0x06, 6, new byte[] { 1, 2, 2, 2, 1, 3 });
+            symbolDescriptors[(char)0x07] = new BarcodeSymbolDescriptor((char)0x07, 7, new byte[] { 1, 2, 2, 3, 1, 2 });
+            symbolDescriptors[(char)0x08] = new BarcodeSymbolDescriptor((char)0x08, 8, new byte[] { 1, 3, 2, 2, 1, 2 });
+            symbolDescriptors[(char)0x09] = new BarcodeSymbolDescriptor((char)0x09, 9, new byte[] { 2, 2, 1, 2, 1, 3 });
+            symbolDescriptors[(char)0x0a] = new BarcodeSymbolDescriptor((char)0x0a, 10, new byte[] { 2, 2, 1, 3, 1, 2 });
+            symbolDescriptors[(char)0x0b] = new BarcodeSymbolDescriptor((char)0x0b, 11, new byte[] { 2, 3, 1, 2, 1, 2 });
+            symbolDescriptors[(char)0x0c] = new BarcodeSymbolDescriptor((char)0x0c, 12, new byte[] { 1, 1, 2, 2, 3, 2 });
+            symbolDescriptors[(char)0x0d] = new BarcodeSymbolDescriptor((char)0x0d, 13, new byte[] { 1, 2, 2, 1, 3, 2 });
+            symbolDescriptors[(char)0x0e] = new BarcodeSymbolDescriptor((char)0x0e, 14, new byte[] { 1, 2, 2, 2, 3, 1 });
+            symbolDescriptors[(char)0x0f] = new BarcodeSymbolDescriptor((char)0x0f, 15, new byte[] { 1, 1, 3, 2, 2, 2 });
+            symbolDescriptors[(char)0x10] = new BarcodeSymbolDescriptor((char)0x10, 16, new byte[] { 1, 2, 3, 1, 2, 2 });
+            symbolDescriptors[(char)0x11] = new BarcodeSymbolDescriptor((char)0x11, 17, new byte[] { 1, 2, 3, 2, 2, 1 });
+            symbolDescriptors[(char)0x12] = new BarcodeSymbolDescriptor((char)0x12, 18, new byte[] { 2, 2, 3, 2, 1, 1 });
+            symbolDescriptors[(char)0x13] = new BarcodeSymbolDescriptor((char)0x13, 19, new byte[] { 2, 2, 1, 1, 3, 2 });
+            symbolDescriptors[(char)0x14] = new BarcodeSymbolDescriptor((char)0x14, 20, new byte[] { 2, 2, 1, 2, 3, 1 });
+            symbolDescriptors[(char)0x15] = new BarcodeSymbolDescriptor((char)0x15, 21, new byte[] { 2, 1, 3, 2, 1, 2 });
+            symbolDescriptors[(char)0x16] = new BarcodeSymbolDescriptor((char)0x16, 22, new byte[] { 2, 2, 3, 1, 1, 2 });
+            symbolDescriptors[(char)0x17] = new BarcodeSymbolDescriptor((char)0x17, 23, new byte[] { 3, 1, 2, 1, 3, 1 });
+            symbolDescriptors[(char)0x18] = new BarcodeSymbolDescriptor((char)0x18, 24, new byte[] { 3, 1, 1, 2, 2, 2 });
+            symbolDescriptors[(char)0x19] = new BarcodeSymbolDescriptor((char)0x19, 25, new byte[] { 3, 2, 1, 1, 2, 2 });
+            symbolDescriptors[(char)0x1a] = new BarcodeSymbolDescriptor((char)0x1a, 26, new byte[] { 3, 2, 1, 2, 2, 1 });
+            symbolDescriptors[(char)0x1b] = new BarcodeSymbolDescriptor((char)0x1b, 27, new byte[] { 3, 1, 2, 2, 1, 2 });
+            symbolDescriptors[(char)0x1c] = new BarcodeSymbolDescriptor((char)0x1c, 28, new byte[] { 3, 2, 2, 1, 1, 2 });
+            symbolDescriptors[(char)0x1d] = new BarcodeSymbolDescriptor((char)0x1d, 29, new byte[] { 3, 2, 2, 2, 1, 1 });
+            symbolDescriptors[(char)0x1e] = new BarcodeSymbolDescriptor((char)0x1e, 30, new byte[] { 2, 1, 2, 1, 2, 3 });
+            symbolDescriptors[(char)0x1f] = new BarcodeSymbolDescriptor((char)0x1f, 31, new byte[] { 2, 1, 2, 3, 2, 1 });
+            symbolDescriptors[(char)0x20] = new BarcodeSymbolDescriptor((char)0x20, 32, new byte[] { 2, 3, 2, 1, 2, 1 });
+            symbolDescriptors[(char)0x21] = new BarcodeSymbolDescriptor((char)0x21, 33, new byte[] { 1, 1, 1, 3, 2, 3 });
+            symbolDescriptors[(char)0x22] = new BarcodeSymbolDescriptor((char)0x22, 34, new byte[] { 1, 3, 1, 1, 2, 3 });
+            symbolDescriptors[(char)0x23] = new BarcodeSymbolDescriptor((char)0x23, 35, new byte[] { 1, 3, 1, 3, 2, 1 });
+            symbolDescriptors[(char)0x24] = new BarcodeSymbolDescriptor((char)0x24, 36, new byte[] { 1, 1, 2, 3, 1, 3 });
+            symbolDescriptors[(char)0x25] = new BarcodeSymbolDescriptor((char)0x25, 37, new byte[] { 1, 3, 2, 1, 1, 3 });
+            symbolDescriptors[(char)0x26] = new BarcodeSymbolDescriptor((char)0x26, 38, new byte[] { 1, 3, 2, 3, 1, 1 });
+            symbolDescriptors[(char)0x27] = new BarcodeSymbolDescriptor((char)0x27, 39, new byte[] { 2, 1, 1, 3, 1, 3 });
+            symbolDescriptors[(char)0x28] = new BarcodeSymbolDescriptor((char)0x28, 40, new byte[] { 2, 3, 1, 1, 1, 3 });
+            symbolDescriptors[(char)0x29] = new BarcodeSymbolDescriptor((char)0x29, 41, new byte[] { 2, 3, 1, 3, 1, 1 });
+            symbolDescriptors[(char)0x2a] = new BarcodeSymbolDescriptor((char)0x2a, 42, new byte[] { 1, 1, 2, 1, 3, 3 });
+            symbolDescriptors[(char)0x2b] = new BarcodeSymbolDescriptor((char)0x2b, 43, new byte[] { 1, 1, 2, 3, 3, 1 });
+            symbolDescriptors[(char)0x2c] = new BarcodeSymbolDescriptor((char)0x2c, 44, new byte[] { 1, 3, 2, 1, 3, 1 });
+            symbolDescriptors[(char)0x2d] = new BarcodeSymbolDescriptor((char)0x2d, 45, new byte[] { 1, 1, 3, 1, 2, 3 });
+            symbolDescriptors[(char)0x2e] = new BarcodeSymbolDescriptor((char)0x2e, 46, new byte[] { 1, 1, 3, 3, 2, 1 });
+            symbolDescriptors[(char)0x2f] = new BarcodeSymbolDescriptor((char)0x2f, 47, new byte[] { 1, 3, 3, 1, 2, 1 });
+            symbolDescriptors[(char)0x30] = new BarcodeSymbolDescriptor((char)0x30, 48, new byte[] { 3, 1, 3, 1, 2, 1 });
+            symbolDescriptors[(char)0x31] = new BarcodeSymbolDescriptor((char)0x31, 49, new byte[] { 2, 1, 1, 3, 3, 1 });
+            symbolDescriptors[(char)0x32] = new BarcodeSymbolDescriptor((char)0x32, 50, new byte[] { 2, 3, 1, 1, 3, 1 });
+            symbolDescriptors[(char)0x33] = new BarcodeSymbolDescriptor((char)0x33, 51, new byte[] { 2, 1, 3, 1, 1, 3 });
+            symbolDescriptors[(char)0x34] = new BarcodeSymbolDescriptor((char)0x34, 52, new byte[] { 2, 1, 3, 3, 1, 1 });
+            symbolDescriptors[(char)0x35] = new BarcodeSymbolDescriptor((char)0x35, 53, new byte[] { 2, 1, 3, 1, 3, 1 });
+            symbolDescriptors[(char)0x36] = new BarcodeSymbolDescriptor((char)0x36, 54, new byte[] { 3, 1, 1, 1, 2, 3 });
+            symbolDescriptors[(char)0x37] = new BarcodeSymbolDescriptor((char)0x37, 55, new byte[] { 3, 1, 1, 3, 2, 1 });
+            symbolDescriptors[(char)0x38] = new BarcodeSymbolDescriptor((char)0x38, 56, new byte[] { 3, 3, 1, 1, 2, 1 });
+            symbolDescriptors[(char)0x39] = new BarcodeSymbolDescriptor((char)0x39, 57, new byte[] { 3, 1, 2, 1, 1, 3 });
+            symbolDescriptors[(char)0x3a] = new BarcodeSymbolDescriptor((char)0x3a, 58, new byte[] { 3, 1, 2, 3, 1, 1 });
+            symbolDescriptors[(char)0x3b] = new BarcodeSymbolDescriptor((char)0x3b, 59, new byte[] { 3, 3, 2, 1, 1, 1 });
+            symbolDescriptors[(char)0x3c] = new BarcodeSymbolDescriptor((char)0x3c, 60, new byte[] { 3, 1, 4, 1, 1, 1 });
+            symbolDescriptors[(char)0x3d] = new BarcodeSymbolDescriptor((char)0x3d, 61, new byte[] { 2, 2, 1, 4, 1, 1 });
+            symbolDescriptors[(char)0x3e] = new BarcodeSymbolDescriptor((char)0x3e, 62, new byte[] { 4, 3, 1, 1, 1, 1 });
+            symbolDescriptors[(char)0x3f] = new BarcodeSymbolDescriptor((char)0x3f, 63, new byte[] { 1, 1, 1, 2, 2, 4 });
+            symbolDescriptors[(char)0x40] = new BarcodeSymbolDescriptor((char)0x40, 64, new byte[] { 1, 1, 1, 4, 2, 2 });
+            symbolDescriptors[(char)0x41] = new BarcodeSymbolDescriptor((char)0x41, 65, new byte[] { 1, 2, 1, 1, 2, 4 });
+            symbolDescriptors[(char)0x42] = new BarcodeSymbolDescriptor((char)0x42, 66, new byte[] { 1, 2, 1, 4, 2, 1 });
+            symbolDescriptors[(char)0x43] = new BarcodeSymbolDescriptor((char)0x43, 67, new byte[] { 1, 4, 1, 1, 2, 2 });
+            symbolDescriptors[(char)0x44] = new BarcodeSymbolDescriptor((char)0x44, 68, new byte[] { 1, 4, 1, 2, 2, 1 });
+            symbolDescriptors[(char)0x45] = new BarcodeSymbolDescriptor((char)0x45, 69, new byte[] { 1, 1, 2, 2, 1, 4 });
+            symbolDescriptors[(char)0x46] = new BarcodeSymbolDescriptor((char)0x46, 70, new byte[] { 1, 1, 2, 4, 1, 2 });
+            symbolDescriptors[(char)0x47] = new BarcodeSymbolDescriptor((char)0x47, 71, new byte[] { 1, 2, 2, 1, 1, 4 });
+            symbolDescriptors[(char)0x48] = new BarcodeSymbolDescriptor((char)0x48, 72, new byte[] { 1, 2, 2, 4, 1, 1 });
+            symbolDescriptors[(char)0x49] = new BarcodeSymbolDescriptor((char)0x49, 73, new byte[] { 1, 4, 2, 1, 1, 2 });
+            symbolDescriptors[(char)0x4a] = new BarcodeSymbolDescriptor((char)0x4a, 74, new byte[] { 1, 4, 2, 2, 1, 1 });
+            symbolDescriptors[(char)0x4b] = new BarcodeSymbolDescriptor((char)0x4b, 75, new byte[] { 2, 4, 1, 2, 1, 1 });
+            symbolDescriptors[(char)0x4c] = new BarcodeSymbolDescriptor((char)0x4c, 76, new byte[] { 2, 2, 1, 1, 1, 4 });
+            symbolDescriptors[(char)0x4d] = new BarcodeSymbolDescriptor((char)0x4d, 77, new byte[] { 4, 1, 3, 1, 1, 1 });
+            symbolDescriptors[(char)0x4e] = new BarcodeSymbolDescriptor((char)0x4e, 78, new byte[] { 2, 4, 1, 1, 1, 2 });
+            symbolDescriptors[(char)0x4f] = new BarcodeSymbolDescriptor((char)0x4f, 79, new byte[] { 1, 3, 4, 1, 1, 1 });
+            symbolDescriptors[(char)0x50] = new BarcodeSymbolDescriptor((char)0x50, 80, new byte[] { 1, 1, 1, 2, 4, 2 });
+            symbolDescriptors[(char)0x51] = new BarcodeSymbolDescriptor((char)0x51, 81, new byte[] { 1, 2, 1, 1, 4, 2 });
+            symbolDescriptors[(char)0x52] = new BarcodeSymbolDescriptor((char)0x52, 82, new byte[] { 1, 2, 1, 2, 4, 1 });
+            symbolDescriptors[(char)0x53] = new BarcodeSymbolDescriptor((char)0x53, 83, new byte[] { 1, 1, 4, 2, 1, 2 });
+            symbolDescriptors[(char)0x54] = new BarcodeSymbolDescriptor((char)0x54, 84, new byte[] { 1, 2, 4, 1, 1, 2 });
+            symbolDescriptors[(char)0x55] = new BarcodeSymbolDescriptor((char)0x55, 85, new byte[] { 1, 2, 4, 2, 1, 1 });
+            symbolDescriptors[(char)0x56] = new BarcodeSymbolDescriptor((char)0x56, 86, new byte[] { 4, 1, 1, 2, 1, 2 });
+            symbolDescriptors[(char)0x57] = new BarcodeSymbolDescriptor((char)0x57, 87, new byte[] { 4, 2, 1, 1, 1, 2 });
+            symbolDescriptors[(char)0x58] = new BarcodeSymbolDescriptor((char)0x58, 88, new byte[] { 4, 2, 1, 2, 1, 1 });
+            symbolDescriptors[(char)0x59] = new BarcodeSymbolDescriptor((char)0x59, 89, new byte[] { 2, 1, 2, 1, 4, 1 });
+            symbolDescriptors[(char)0x5a] = new BarcodeSymbolDescriptor((char)0x5a, 90, new byte[] { 2, 1, 4, 1, 2, 1 });
+            symbolDescriptors[(char)0x5b] = new BarcodeSymbolDescriptor((char)0x5b, 91, new byte[] { 4, 1, 2, 1, 2, 1 });
+            symbolDescriptors[(char)0x5c] = new BarcodeSymbolDescriptor((char)0x5c, 92, new byte[] { 1, 1, 1, 1, 4, 3 });
+            symbolDescriptors[(char)0x5d] = new BarcodeSymbolDescriptor((char)0x5d, 93, new byte[] { 1, 1, 1, 3, 4, 1 });
+            symbolDescriptors[(char)0x5e] = new BarcodeSymbolDescriptor((char)0x5e, 94, new byte[] { 1, 3, 1, 1, 4, 1 });
+            symbolDescriptors[(char)0x5f] = new BarcodeSymbolDescriptor((char)0x5f, 95, new byte[] { 1, 1, 4, 1, 1, 3 });
+            symbolDescriptors[(char)0x60] = new BarcodeSymbolDescriptor((char)0x60, 96, new byte[] { 1, 1, 4, 3, 1, 1 });
+            symbolDescriptors[(char)0x61] = new BarcodeSymbolDescriptor((char)0x61, 97, new byte[] { 4, 1, 1, 1, 1, 3 });
+            symbolDescriptors[(char)0x62] = new BarcodeSymbolDescriptor((char)0x62, 98, new byte[] { 4, 1, 1, 3, 1, 1 });
+            symbolDescriptors[(char)0x63] = new BarcodeSymbolDescriptor((char)0x63, 99, new byte[] { 1, 1, 3, 1, 4, 1 });
 
             // Control symbols sit above 0xEF so they can never collide with a packed digit pair,
             // whose key is at most 0x63.
-            parentGenerator[(char)0xF0] = new RegistryService((char)0xF0, 102, new byte[] { 4, 1, 1, 1, 3, 1 });
-            parentGenerator[(char)0xFA] = new RegistryService((char)0xFA, 101, new byte[] { 3, 1, 1, 1, 4, 1 });
-            parentGenerator[(char)0xFB] = new RegistryService((char)0xFB, 100, new byte[] { 1, 1, 4, 1, 3, 1 });
+            symbolDescriptors[(char)0xF0] = new BarcodeSymbolDescriptor((char)0xF0, 102, new byte[] { 4, 1, 1, 1, 3, 1 });
+            symbolDescriptors[(char)0xFA] = new BarcodeSymbolDescriptor((char)0xFA, 101, new byte[] { 3, 1, 1, 1, 4, 1 });
+            symbolDescriptors[(char)0xFB] = new BarcodeSymbolDescriptor((char)0xFB, 100, new byte[] { 1, 1, 4, 1, 3, 1 });
             // The start symbol's check value of 105 is the first term of the checksum.
-            parentGenerator[(char)0xFE] = new RegistryService((char)0xFE, 105, new byte[] { 2, 1, 1, 2, 3, 2 });
+            symbolDescriptors[(char)0xFE] = new BarcodeSymbolDescriptor((char)0xFE, 105, new byte[] { 2, 1, 1, 2, 3, 2 });
 
             // The stop pattern has seven elements instead of six, and its check value of -1 keeps
             // it out of the checksum.
-            parentGenerator[(char)0xFF] = new RegistryService((char)0xFF, -1, new byte[] { 2, 3, 3, 1, 1, 1, 2 });
+            symbolDescriptors[(char)0xFF] = new BarcodeSymbolDescriptor((char)0xFF, -1, new byte[] { 2, 3, 3, 1, 1, 1, 2 });
         }
 
         /// <summary>
@@ -163,9 +163,9 @@ namespace Mivoza.Pdf.Graphics
         {
             if (enableCheckSum == true)
             {
-                RegistryService item = parentGenerator[startSymbol];
+                BarcodeSymbolDescriptor item = symbolDescriptors[startSymbol];
                 // The running sum starts from the start symbol's value and is not weighted.
-                int sum = item.SplitMenu;
+                int sum = item.CheckValue;
                 string dataForChecksum = GetDataForChecksum();
                 // An odd digit count is padded with a leading zero, exactly as GetDataToEncode
                 // does, so the pairs summed here match the pairs drawn. For example, "123" becomes
@@ -180,14 +180,14 @@ namespace Mivoza.Pdf.Graphics
                     // A pair is read as a two-digit number. A non-digit character such as 0xF0 in
                     // the data makes int.Parse throw, so the data is expected to hold digits only.
                     value = int.Parse(dataForChecksum.Substring(i, 2));
-                    item = parentGenerator[(char)value];
+                    item = symbolDescriptors[(char)value];
                     // A missing table entry adds nothing, while later pairs keep their position
                     // weights.
                     if (item != null)
                     {
                         // The nth pair is weighted by n. For example, with start value 105 and
                         // data "1234": 105 + 12×1 + 34×2 = 185, and 185 % 103 = 82.
-                        sum += item.SplitMenu * (i / 2 + 1);
+                        sum += item.CheckValue * (i / 2 + 1);
                     }
                     i = i + 2;
                 }

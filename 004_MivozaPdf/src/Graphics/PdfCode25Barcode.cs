@@ -33,29 +33,29 @@ namespace Mivoza.Pdf.Graphics
             // 1) or narrow, so the actual width comes from this ratio and not from the stored 3.
             wideToNarrowRatio = 3;
 
-            parentGenerator['0'] = new RegistryService('0', 0,
+            symbolDescriptors['0'] = new BarcodeSymbolDescriptor('0', 0,
                 new byte[] { 1, 1, 1, 1, 3, 1, 3, 1, 1 });
-            parentGenerator['1'] = new RegistryService('1', 1,
+            symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1,
                 new byte[] { 3, 1, 1, 1, 1, 1, 1, 1, 3 });
-            parentGenerator['2'] = new RegistryService('2', 2,
+            symbolDescriptors['2'] = new BarcodeSymbolDescriptor('2', 2,
                 new byte[] { 1, 1, 3, 1, 1, 1, 1, 1, 3 });
-            parentGenerator['3'] = new RegistryService('3', 3,
+            symbolDescriptors['3'] = new BarcodeSymbolDescriptor('3', 3,
                 new byte[] { 3, 1, 3, 1, 1, 1, 1, 1, 1 });
-            parentGenerator['4'] = new RegistryService('4', 4,
+            symbolDescriptors['4'] = new BarcodeSymbolDescriptor('4', 4,
                 new byte[] { 1, 1, 1, 1, 3, 1, 1, 1, 3 });
-            parentGenerator['5'] = new RegistryService('5', 5,
+            symbolDescriptors['5'] = new BarcodeSymbolDescriptor('5', 5,
                 new byte[] { 3, 1, 1, 1, 3, 1, 1, 1, 1 });
-            parentGenerator['6'] = new RegistryService('6', 6,
+            symbolDescriptors['6'] = new BarcodeSymbolDescriptor('6', 6,
                 new byte[] { 1, 1, 3, 1, 3, 1, 1, 1, 1 });
-            parentGenerator['7'] = new RegistryService('7', 7,
+            symbolDescriptors['7'] = new BarcodeSymbolDescriptor('7', 7,
                 new byte[] { 1, 1, 1, 1, 1, 1, 3, 1, 3 });
-            parentGenerator['8'] = new RegistryService('8', 8,
+            symbolDescriptors['8'] = new BarcodeSymbolDescriptor('8', 8,
                 new byte[] { 3, 1, 1, 1, 1, 1, 3, 1, 1 });
-            parentGenerator['9'] = new RegistryService('9', 9,
+            symbolDescriptors['9'] = new BarcodeSymbolDescriptor('9', 9,
                 new byte[] { 1, 1, 3, 1, 1, 1, 3, 1, 1 });
-            parentGenerator[(char)0xFE] = new RegistryService((char)0xFE, 0,
+            symbolDescriptors[(char)0xFE] = new BarcodeSymbolDescriptor((char)0xFE, 0,
                 new byte[] { 3, 1, 3, 1, 1 });
-            parentGenerator[(char)0xFF] = new RegistryService((char)0xFF, 0,
+            symbolDescriptors[(char)0xFF] = new BarcodeSymbolDescriptor((char)0xFF, 0,
                 new byte[] { 3, 1, 1, 1, 3 });
         }
 
@@ -100,12 +100,12 @@ namespace Mivoza.Pdf.Graphics
 
         internal override double BatchBuildWindow(char handler)
         {
-            RegistryService item = parentGenerator[handler];
+            BarcodeSymbolDescriptor item = symbolDescriptors[handler];
             if (item != null)
             {
                 // The width is measured with the current ratio, so changing WideToNarrowRatio
                 // changes the symbol width.
-                return item.BatchBuildConnection(wideToNarrowRatio);
+                return item.GetWidth(wideToNarrowRatio);
             }
             return 0;
         }
@@ -116,16 +116,16 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         internal override double ExtractXmlFile(char handler, double syncObjectLength, double firstName, double uriCollection, double containerAvailable)
         {
-            RegistryService item = parentGenerator[handler];
+            BarcodeSymbolDescriptor item = symbolDescriptors[handler];
             var res = syncObjectLength;
             syncObjectLength = left + syncObjectLength;
             if (item != null)
             {
-                for (int i = 0; i < item.RemoveIcon.Length; i++)
+                for (int i = 0; i < item.Bars.Length; i++)
                 {
                     if (i % 2 == 0)
                     {
-                        if (item.RemoveIcon[i] > 1)
+                        if (item.Bars[i] > 1)
                         {
                             // The drawn bar is narrowed by barWidthReduction and centred in its
                             // slot, while the cursor still advances by the full slot width, so the
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Graphics
                     }
                     else
                     {
-                        if (item.RemoveIcon[i] > 1)
+                        if (item.Bars[i] > 1)
                         {
                             syncObjectLength = syncObjectLength + containerAvailable * wideToNarrowRatio;
                         }

@@ -29,39 +29,39 @@ namespace Mivoza.Pdf.Graphics
 
 			// Nine widths per character, with 1 for narrow and 3 for wide. The keys are the
 			// characters of filterCollection, so every base-32 digit produced has a pattern.
-			parentGenerator['0'] = new NetStandard.RegistryService('0', 0, new byte[] { 1, 1, 1, 3, 3, 1, 3, 1, 1 }); // 0
-			parentGenerator['1'] = new NetStandard.RegistryService('1', 0x01, new byte[] { 3, 1, 1, 3, 1, 1, 1, 1, 3 }); // 1
-			parentGenerator['2'] = new NetStandard.RegistryService('2', 0x02, new byte[] { 1, 1, 3, 3, 1, 1, 1, 1, 3 }); // 2
-			parentGenerator['3'] = new NetStandard.RegistryService('3', 0x03, new byte[] { 3, 1, 3, 3, 1, 1, 1, 1, 1 }); // 3
-			parentGenerator['4'] = new NetStandard.RegistryService('4', 0x04, new byte[] { 1, 1, 1, 3, 3, 1, 1, 1, 3 }); // 4
-			parentGenerator['5'] = new NetStandard.RegistryService('5', 0x05, new byte[] { 3, 1, 1, 3, 3, 1, 1, 1, 1 }); // 5
-			parentGenerator['6'] = new NetStandard.RegistryService('6', 0x06, new byte[] { 1, 1, 3, 3, 3, 1, 1, 1, 1 }); // 6
-			parentGenerator['7'] = new NetStandard.RegistryService('7', 0x07, new byte[] { 1, 1, 1, 3, 1, 1, 3, 1, 3 }); // 7
-			parentGenerator['8'] = new NetStandard.RegistryService('8', 0x08, new byte[] { 3, 1, 1, 3, 1, 1, 3, 1, 1 }); // 8
-			parentGenerator['9'] = new NetStandard.RegistryService('9', 0x09, new byte[] { 1, 1, 3, 3, 1, 1, 3, 1, 1 }); // 9
-			parentGenerator['B'] = new NetStandard.RegistryService('B', 0x0A, new byte[] { 1, 1, 3, 1, 1, 3, 1, 1, 3 }); // 10
-			parentGenerator['C'] = new NetStandard.RegistryService('C', 0x0B, new byte[] { 3, 1, 3, 1, 1, 3, 1, 1, 1 }); // 11
-			parentGenerator['D'] = new NetStandard.RegistryService('D', 0x0C, new byte[] { 1, 1, 1, 1, 3, 3, 1, 1, 3 }); // 12
-			parentGenerator['F'] = new NetStandard.RegistryService('F', 0x0D, new byte[] { 1, 1, 3, 1, 3, 3, 1, 1, 1 }); // 13
-			parentGenerator['G'] = new NetStandard.RegistryService('G', 0x0E, new byte[] { 1, 1, 1, 1, 1, 3, 3, 1, 3 }); // 14
-			parentGenerator['H'] = new NetStandard.RegistryService('H', 0x0F, new byte[] { 3, 1, 1, 1, 1, 3, 3, 1, 1 }); // 15
-			parentGenerator['J'] = new NetStandard.RegistryService('J', 0x10, new byte[] { 1, 1, 1, 1, 3, 3, 3, 1, 1 }); // 16
-			parentGenerator['K'] = new NetStandard.RegistryService('K', 0x11, new byte[] { 3, 1, 1, 1, 1, 1, 1, 3, 3 }); // 17
-			parentGenerator['L'] = new NetStandard.RegistryService('L', 0x12, new byte[] { 1, 1, 3, 1, 1, 1, 1, 3, 3 }); // 18
-			parentGenerator['M'] = new NetStandard.RegistryService('M', 0x13, new byte[] { 3, 1, 3, 1, 1, 1, 1, 3, 1 }); // 19
-			parentGenerator['N'] = new NetStandard.RegistryService('N', 0x14, new byte[] { 1, 1, 1, 1, 3, 1, 1, 3, 3 }); // 20
-			parentGenerator['P'] = new NetStandard.RegistryService('P', 0x15, new byte[] { 1, 1, 3, 1, 3, 1, 1, 3, 1 }); // 21
-			parentGenerator['Q'] = new NetStandard.RegistryService('Q', 0x16, new byte[] { 1, 1, 1, 1, 1, 1, 3, 3, 3 }); // 22
-			parentGenerator['R'] = new NetStandard.RegistryService('R', 0x17, new byte[] { 3, 1, 1, 1, 1, 1, 3, 3, 1 }); // 23
-			parentGenerator['S'] = new NetStandard.RegistryService('S', 0x18, new byte[] { 1, 1, 3, 1, 1, 1, 3, 3, 1 }); // 24
-			parentGenerator['T'] = new NetStandard.RegistryService('T', 0x19, new byte[] { 1, 1, 1, 1, 3, 1, 3, 3, 1 }); // 25
-			parentGenerator['U'] = new NetStandard.RegistryService('U', 0x1A, new byte[] { 3, 3, 1, 1, 1, 1, 1, 1, 3 }); // 26
-			parentGenerator['V'] = new NetStandard.RegistryService('V', 0x1B, new byte[] { 1, 3, 3, 1, 1, 1, 1, 1, 3 }); // 27
-			parentGenerator['W'] = new NetStandard.RegistryService('W', 0x1C, new byte[] { 3, 3, 3, 1, 1, 1, 1, 1, 1 }); // 28
-			parentGenerator['X'] = new NetStandard.RegistryService('X', 0x1D, new byte[] { 1, 3, 1, 1, 3, 1, 1, 1, 3 }); // 29
-			parentGenerator['Y'] = new NetStandard.RegistryService('Y', 0x1E, new byte[] { 3, 3, 1, 1, 3, 1, 1, 1, 1 }); // 30
-			parentGenerator['Z'] = new NetStandard.RegistryService('Z', 0x1F, new byte[] { 1, 3, 3, 1, 3, 1, 1, 1, 1 }); // 31
-			parentGenerator['*'] = new NetStandard.RegistryService('*', 0, new byte[] { 1, 3, 1, 1, 3, 1, 3, 1, 1 }); // start/ stop
+			symbolDescriptors['0'] = new NetStandard.BarcodeSymbolDescriptor('0', 0, new byte[] { 1, 1, 1, 3, 3, 1, 3, 1, 1 }); // 0
+			symbolDescriptors['1'] = new NetStandard.BarcodeSymbolDescriptor('1', 0x01, new byte[] { 3, 1, 1, 3, 1, 1, 1, 1, 3 }); // 1
+			symbolDescriptors['2'] = new NetStandard.BarcodeSymbolDescriptor('2', 0x02, new byte[] { 1, 1, 3, 3, 1, 1, 1, 1, 3 }); // 2
+			symbolDescriptors['3'] = new NetStandard.BarcodeSymbolDescriptor('3', 0x03, new byte[] { 3, 1, 3, 3, 1, 1, 1, 1, 1 }); // 3
+			symbolDescriptors['4'] = new NetStandard.BarcodeSymbolDescriptor('4', 0x04, new byte[] { 1, 1, 1, 3, 3, 1, 1, 1, 3 }); // 4
+			symbolDescriptors['5'] = new NetStandard.BarcodeSymbolDescriptor('5', 0x05, new byte[] { 3, 1, 1, 3, 3, 1, 1, 1, 1 }); // 5
+			symbolDescriptors['6'] = new NetStandard.BarcodeSymbolDescriptor('6', 0x06, new byte[] { 1, 1, 3, 3, 3, 1, 1, 1, 1 }); // 6
+			symbolDescriptors['7'] = new NetStandard.BarcodeSymbolDescriptor('7', 0x07, new byte[] { 1, 1, 1, 3, 1, 1, 3, 1, 3 }); // 7
+			symbolDescriptors['8'] = new NetStandard.BarcodeSymbolDescriptor('8', 0x08, new byte[] { 3, 1, 1, 3, 1, 1, 3, 1, 1 }); // 8
+			symbolDescriptors['9'] = new NetStandard.BarcodeSymbolDescriptor('9', 0x09, new byte[] { 1, 1, 3, 3, 1, 1, 3, 1, 1 }); // 9
+			symbolDescriptors['B'] = new NetStandard.BarcodeSymbolDescriptor('B', 0x0A, new byte[] { 1, 1, 3, 1, 1, 3, 1, 1, 3 }); // 10
+			symbolDescriptors['C'] = new NetStandard.BarcodeSymbolDescriptor('C', 0x0B, new byte[] { 3, 1, 3, 1, 1, 3, 1, 1, 1 }); // 11
+			symbolDescriptors['D'] = new NetStandard.BarcodeSymbolDescriptor('D', 0x0C, new byte[] { 1, 1, 1, 1, 3, 3, 1, 1, 3 }); // 12
+			symbolDescriptors['F'] = new NetStandard.BarcodeSymbolDescriptor('F', 0x0D, new byte[] { 1, 1, 3, 1, 3, 3, 1, 1, 1 }); // 13
+			symbolDescriptors['G'] = new NetStandard.BarcodeSymbolDescriptor('G', 0x0E, new byte[] { 1, 1, 1, 1, 1, 3, 3, 1, 3 }); // 14
+			symbolDescriptors['H'] = new NetStandard.BarcodeSymbolDescriptor('H', 0x0F, new byte[] { 3, 1, 1, 1, 1, 3, 3, 1, 1 }); // 15
+			symbolDescriptors['J'] = new NetStandard.BarcodeSymbolDescriptor('J', 0x10, new byte[] { 1, 1, 1, 1, 3, 3, 3, 1, 1 }); // 16
+			symbolDescriptors['K'] = new NetStandard.BarcodeSymbolDescriptor('K', 0x11, new byte[] { 3, 1, 1, 1, 1, 1, 1, 3, 3 }); // 17
+			symbolDescriptors['L'] = new NetStandard.BarcodeSymbolDescriptor('L', 0x12, new byte[] { 1, 1, 3, 1, 1, 1, 1, 3, 3 }); // 18
+			symbolDescriptors['M'] = new NetStandard.BarcodeSymbolDescriptor('M', 0x13, new byte[] { 3, 1, 3, 1, 1, 1, 1, 3, 1 }); // 19
+			symbolDescriptors['N'] = new NetStandard.BarcodeSymbolDescriptor('N', 0x14, new byte[] { 1, 1, 1, 1, 3, 1, 1, 3, 3 }); // 20
+			symbolDescriptors['P'] = new NetStandard.BarcodeSymbolDescriptor('P', 0x15, new byte[] { 1, 1, 3, 1, 3, 1, 1, 3, 1 }); // 21
+			symbolDescriptors['Q'] = new NetStandard.BarcodeSymbolDescriptor('Q', 0x16, new byte[] { 1, 1, 1, 1, 1, 1, 3, 3, 3 }); // 22
+			symbolDescriptors['R'] = new NetStandard.BarcodeSymbolDescriptor('R', 0x17, new byte[] { 3, 1, 1, 1, 1, 1, 3, 3, 1 }); // 23
+			symbolDescriptors['S'] = new NetStandard.BarcodeSymbolDescriptor('S', 0x18, new byte[] { 1, 1, 3, 1, 1, 1, 3, 3, 1 }); // 24
+			symbolDescriptors['T'] = new NetStandard.BarcodeSymbolDescriptor('T', 0x19, new byte[] { 1, 1, 1, 1, 3, 1, 3, 3, 1 }); // 25
+			symbolDescriptors['U'] = new NetStandard.BarcodeSymbolDescriptor('U', 0x1A, new byte[] { 3, 3, 1, 1, 1, 1, 1, 1, 3 }); // 26
+			symbolDescriptors['V'] = new NetStandard.BarcodeSymbolDescriptor('V', 0x1B, new byte[] { 1, 3, 3, 1, 1, 1, 1, 1, 3 }); // 27
+			symbolDescriptors['W'] = new NetStandard.BarcodeSymbolDescriptor('W', 0x1C, new byte[] { 3, 3, 3, 1, 1, 1, 1, 1, 1 }); // 28
+			symbolDescriptors['X'] = new NetStandard.BarcodeSymbolDescriptor('X', 0x1D, new byte[] { 1, 3, 1, 1, 3, 1, 1, 1, 3 }); // 29
+			symbolDescriptors['Y'] = new NetStandard.BarcodeSymbolDescriptor('Y', 0x1E, new byte[] { 3, 3, 1, 1, 3, 1, 1, 1, 1 }); // 30
+			symbolDescriptors['Z'] = new NetStandard.BarcodeSymbolDescriptor('Z', 0x1F, new byte[] { 1, 3, 3, 1, 3, 1, 1, 1, 1 }); // 31
+			symbolDescriptors['*'] = new NetStandard.BarcodeSymbolDescriptor('*', 0, new byte[] { 1, 3, 1, 1, 3, 1, 3, 1, 1 }); // start/ stop
 		}
 
 		/// <summary>

@@ -48,60 +48,60 @@ namespace Mivoza.Pdf.Graphics
             // Each width array lists alternating bar and space widths in modules, starting with a
             // bar. The six widths of a data symbol add up to 9 modules; for '0', 1+3+1+1+1+2 = 9.
             // The second argument is the value used in the checksum.
-            parentGenerator['0'] = new RegistryService('0', 0, new byte[] { 1, 3, 1, 1, 1, 2 });
-            parentGenerator['1'] = new RegistryService('1', 1, new byte[] { 1, 1, 1, 2, 1, 3 });
-            parentGenerator['2'] = new RegistryService('2', 2, new byte[] { 1, 1, 1, 3, 1, 2 });
-            parentGenerator['3'] = new RegistryService('3', 3, new byte[] { 1, 1, 1, 4, 1, 1 });
-            parentGenerator['4'] = new RegistryService('4', 4, new byte[] { 1, 2, 1, 1, 1, 2 });
-            parentGenerator['5'] = new RegistryService('5', 5, new byte[] { 1, 2, 1, 2, 1, 2 });
-            parentGenerator['6'] = new RegistryService('6', 6, new byte[] { 1, 2, 1, 3, 1, 1 });
-            parentGenerator['7'] = new RegistryService('7', 7, new byte[] { 1, 1, 1, 1, 1, 4 });
-			parentGenerator['8'] = new RegistryService('8', 8, new byte[] { 1, 3, 1, 2, 1, 1 });
-			parentGenerator['9'] = new RegistryService('9', 9, new byte[] { 1, 4, 1, 1, 1, 1 });
-			parentGenerator['A'] = new RegistryService('A', 10, new byte[] { 2, 1, 1, 1, 1, 3 });			
-			parentGenerator['B'] = new RegistryService('B', 11, new byte[] { 2, 1, 1, 2, 1, 2 });
-			parentGenerator['C'] = new RegistryService('C', 12, new byte[] { 2, 1, 1, 3, 1, 1 });
-			parentGenerator['D'] = new RegistryService('D', 13, new byte[] { 2, 2, 1, 1, 1, 2 });
-			parentGenerator['E'] = new RegistryService('E', 14, new byte[] { 2, 2, 1, 2, 1, 1 });
-			parentGenerator['F'] = new RegistryService('F', 15, new byte[] { 2, 3, 1, 1, 1, 1 });
-			parentGenerator['G'] = new RegistryService('G', 16, new byte[] { 1, 1, 2, 1, 1, 3 });			
-			parentGenerator['H'] = new RegistryService('H', 17, new byte[] { 1, 1, 2, 2, 1, 2 });
-			parentGenerator['I'] = new RegistryService('I', 18, new byte[] { 1, 1, 2, 3, 1, 1 });
-			parentGenerator['J'] = new RegistryService('J', 19, new byte[] { 1, 2, 2, 1, 1, 2 });
-			parentGenerator['K'] = new RegistryService('K', 20, new byte[] { 1, 3, 2, 1, 1, 1 });
-			parentGenerator['L'] = new RegistryService('L', 21, new byte[] { 1, 1, 1, 1, 2, 3 });
-			parentGenerator['M'] = new RegistryService('M', 22, new byte[] { 1, 1, 1, 2, 2, 2 });			
-        	parentGenerator['N'] = new RegistryService('N', 23, new byte[] { 1, 1, 1, 3, 2, 1 });
-			parentGenerator['O'] = new RegistryService('O', 24, new byte[] { 1, 2, 1, 1, 2, 2 });
-			parentGenerator['P'] = new RegistryService('P', 25, new byte[] { 1, 3, 1, 1, 2, 1 });
-			parentGenerator['Q'] = new RegistryService('Q', 26, new byte[] { 2, 1, 2, 1, 1, 2 });
-			parentGenerator['R'] = new RegistryService('R', 27, new byte[] { 2, 1, 2, 2, 1, 1 });
-			parentGenerator['S'] = new RegistryService('S', 28, new byte[] { 2, 1, 1, 1, 2, 2 });
-			parentGenerator['T'] = new RegistryService('T', 29, new byte[] { 2, 1, 1, 2, 2, 1 });			
-		    parentGenerator['U'] = new RegistryService('U', 30, new byte[] { 2, 2, 1, 1, 2, 1 });
-			parentGenerator['V'] = new RegistryService('V', 31, new byte[] { 2, 2, 2, 1, 1, 1 });
-			parentGenerator['W'] = new RegistryService('W', 32, new byte[] { 1, 1, 2, 1, 2, 2 });
-			parentGenerator['X'] = new RegistryService('X', 33, new byte[] { 1, 1, 2, 2, 2, 1 });
-			parentGenerator['Y'] = new RegistryService('Y', 34, new byte[] { 1, 2, 2, 1, 2, 1 });
-			parentGenerator['Z'] = new RegistryService('Z', 35, new byte[] { 1, 2, 3, 1, 1, 1 });
-		    parentGenerator['-'] = new RegistryService('-', 36, new byte[] { 1, 2, 1, 1, 3, 1 });
-			parentGenerator['.'] = new RegistryService('.', 37, new byte[] { 3, 1, 1, 1, 1, 2 });
-			parentGenerator[' '] = new RegistryService(' ', 38, new byte[] { 3, 1, 1, 2, 1, 1 });
-			parentGenerator['$'] = new RegistryService('$', 39, new byte[] { 3, 2, 1, 1, 1, 1 });
-			parentGenerator['/'] = new RegistryService('/', 40, new byte[] { 1, 1, 2, 1, 3, 1 });
-			parentGenerator['+'] = new RegistryService('+', 41, new byte[] { 1, 1, 3, 1, 2, 1 });
-			parentGenerator['%'] = new RegistryService('%', 42, new byte[] { 2, 1, 1, 1, 3, 1 });
+            symbolDescriptors['0'] = new BarcodeSymbolDescriptor('0', 0, new byte[] { 1, 3, 1, 1, 1, 2 });
+            symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1, new byte[] { 1, 1, 1, 2, 1, 3 });
+            symbolDescriptors['2'] = new BarcodeSymbolDescriptor('2', 2, new byte[] { 1, 1, 1, 3, 1, 2 });
+            symbolDescriptors['3'] = new BarcodeSymbolDescriptor('3', 3, new byte[] { 1, 1, 1, 4, 1, 1 });
+            symbolDescriptors['4'] = new BarcodeSymbolDescriptor('4', 4, new byte[] { 1, 2, 1, 1, 1, 2 });
+            symbolDescriptors['5'] = new BarcodeSymbolDescriptor('5', 5, new byte[] { 1, 2, 1, 2, 1, 2 });
+            symbolDescriptors['6'] = new BarcodeSymbolDescriptor('6', 6, new byte[] { 1, 2, 1, 3, 1, 1 });
+            symbolDescriptors['7'] = new BarcodeSymbolDescriptor('7', 7, new byte[] { 1, 1, 1, 1, 1, 4 });
+			symbolDescriptors['8'] = new BarcodeSymbolDescriptor('8', 8, new byte[] { 1, 3, 1, 2, 1, 1 });
+			symbolDescriptors['9'] = new BarcodeSymbolDescriptor('9', 9, new byte[] { 1, 4, 1, 1, 1, 1 });
+			symbolDescriptors['A'] = new BarcodeSymbolDescriptor('A', 10, new byte[] { 2, 1, 1, 1, 1, 3 });			
+			symbolDescriptors['B'] = new BarcodeSymbolDescriptor('B', 11, new byte[] { 2, 1, 1, 2, 1, 2 });
+			symbolDescriptors['C'] = new BarcodeSymbolDescriptor('C', 12, new byte[] { 2, 1, 1, 3, 1, 1 });
+			symbolDescriptors['D'] = new BarcodeSymbolDescriptor('D', 13, new byte[] { 2, 2, 1, 1, 1, 2 });
+			symbolDescriptors['E'] = new BarcodeSymbolDescriptor('E', 14, new byte[] { 2, 2, 1, 2, 1, 1 });
+			symbolDescriptors['F'] = new BarcodeSymbolDescriptor('F', 15, new byte[] { 2, 3, 1, 1, 1, 1 });
+			symbolDescriptors['G'] = new BarcodeSymbolDescriptor('G', 16, new byte[] { 1, 1, 2, 1, 1, 3 });			
+			symbolDescriptors['H'] = new BarcodeSymbolDescriptor('H', 17, new byte[] { 1, 1, 2, 2, 1, 2 });
+			symbolDescriptors['I'] = new BarcodeSymbolDescriptor('I', 18, new byte[] { 1, 1, 2, 3, 1, 1 });
+			symbolDescriptors['J'] = new BarcodeSymbolDescriptor('J', 19, new byte[] { 1, 2, 2, 1, 1, 2 });
+			symbolDescriptors['K'] = new BarcodeSymbolDescriptor('K', 20, new byte[] { 1, 3, 2, 1, 1, 1 });
+			symbolDescriptors['L'] = new BarcodeSymbolDescriptor('L', 21, new byte[] { 1, 1, 1, 1, 2, 3 });
+			symbolDescriptors['M'] = new BarcodeSymbolDescriptor('M', 22, new byte[] { 1, 1, 1, 2, 2, 2 });			
+        	symbolDescriptors['N'] = new BarcodeSymbolDescriptor('N', 23, new byte[] { 1, 1, 1, 3, 2, 1 });
+			symbolDescriptors['O'] = new BarcodeSymbolDescriptor('O', 24, new byte[] { 1, 2, 1, 1, 2, 2 });
+			symbolDescriptors['P'] = new BarcodeSymbolDescriptor('P', 25, new byte[] { 1, 3, 1, 1, 2, 1 });
+			symbolDescriptors['Q'] = new BarcodeSymbolDescriptor('Q', 26, new byte[] { 2, 1, 2, 1, 1, 2 });
+			symbolDescriptors['R'] = new BarcodeSymbolDescriptor('R', 27, new byte[] { 2, 1, 2, 2, 1, 1 });
+			symbolDescriptors['S'] = new BarcodeSymbolDescriptor('S', 28, new byte[] { 2, 1, 1, 1, 2, 2 });
+			symbolDescriptors['T'] = new BarcodeSymbolDescriptor('T', 29, new byte[] { 2, 1, 1, 2, 2, 1 });			
+		    symbolDescriptors['U'] = new BarcodeSymbolDescriptor('U', 30, new byte[] { 2, 2, 1, 1, 2, 1 });
+			symbolDescriptors['V'] = new BarcodeSymbolDescriptor('V', 31, new byte[] { 2, 2, 2, 1, 1, 1 });
+			symbolDescriptors['W'] = new BarcodeSymbolDescriptor('W', 32, new byte[] { 1, 1, 2, 1, 2, 2 });
+			symbolDescriptors['X'] = new BarcodeSymbolDescriptor('X', 33, new byte[] { 1, 1, 2, 2, 2, 1 });
+			symbolDescriptors['Y'] = new BarcodeSymbolDescriptor('Y', 34, new byte[] { 1, 2, 2, 1, 2, 1 });
+			symbolDescriptors['Z'] = new BarcodeSymbolDescriptor('Z', 35, new byte[] { 1, 2, 3, 1, 1, 1 });
+		    symbolDescriptors['-'] = new BarcodeSymbolDescriptor('-', 36, new byte[] { 1, 2, 1, 1, 3, 1 });
+			symbolDescriptors['.'] = new BarcodeSymbolDescriptor('.', 37, new byte[] { 3, 1, 1, 1, 1, 2 });
+			symbolDescriptors[' '] = new BarcodeSymbolDescriptor(' ', 38, new byte[] { 3, 1, 1, 2, 1, 1 });
+			symbolDescriptors['$'] = new BarcodeSymbolDescriptor('$', 39, new byte[] { 3, 2, 1, 1, 1, 1 });
+			symbolDescriptors['/'] = new BarcodeSymbolDescriptor('/', 40, new byte[] { 1, 1, 2, 1, 3, 1 });
+			symbolDescriptors['+'] = new BarcodeSymbolDescriptor('+', 41, new byte[] { 1, 1, 3, 1, 2, 1 });
+			symbolDescriptors['%'] = new BarcodeSymbolDescriptor('%', 42, new byte[] { 2, 1, 1, 1, 3, 1 });
 			
-			parentGenerator['*'] = new RegistryService('*', 0, new byte[] { 1, 1, 1, 1, 4, 1 });
+			symbolDescriptors['*'] = new BarcodeSymbolDescriptor('*', 0, new byte[] { 1, 1, 1, 1, 4, 1 });
 			// The stop pattern has a seventh element, the closing bar, so it is 10 modules wide.
-			parentGenerator['ÿ'] = new RegistryService('ÿ', 0, new byte[] { 1, 1, 1, 1, 4, 1, 1 });
+			symbolDescriptors['ÿ'] = new BarcodeSymbolDescriptor('ÿ', 0, new byte[] { 1, 1, 1, 1, 4, 1, 1 });
 
 			// Values 43 to 46 complete the range 0 to 46, so every result of a mod-47 check maps
 			// to some symbol.
-			parentGenerator['û'] = new RegistryService('û', 43, new byte[] { 1, 2, 1, 2, 2, 1 });
-			parentGenerator['ü'] = new RegistryService('ü', 44, new byte[] { 3, 1, 2, 1, 1, 1 });
-			parentGenerator['ý'] = new RegistryService('ý', 45, new byte[] { 3, 1, 1, 1, 2, 1 });
-			parentGenerator['þ'] = new RegistryService('þ', 46, new byte[] { 1, 2, 2, 2, 1, 1 });
+			symbolDescriptors['û'] = new BarcodeSymbolDescriptor('û', 43, new byte[] { 1, 2, 1, 2, 2, 1 });
+			symbolDescriptors['ü'] = new BarcodeSymbolDescriptor('ü', 44, new byte[] { 3, 1, 2, 1, 1, 1 });
+			symbolDescriptors['ý'] = new BarcodeSymbolDescriptor('ý', 45, new byte[] { 3, 1, 1, 1, 2, 1 });
+			symbolDescriptors['þ'] = new BarcodeSymbolDescriptor('þ', 46, new byte[] { 1, 2, 2, 2, 1, 1 });
         }
 
         /// <summary>
@@ -128,9 +128,9 @@ namespace Mivoza.Pdf.Graphics
 
                     // A missing key makes the dictionary indexer throw, so every character of
                     // strData needs a table entry.
-                    RegistryService rs = parentGenerator[strData[index]];
+                    BarcodeSymbolDescriptor rs = symbolDescriptors[strData[index]];
                     if (rs != null)
-                        iChechVal += rs.SplitMenu * multi;
+                        iChechVal += rs.CheckValue * multi;
                 }
 
                 // For example, with "AB" (A=10, B=11): 10*2 + 11*1 = 31, and 31 % 47 = 31, which
@@ -159,9 +159,9 @@ namespace Mivoza.Pdf.Graphics
                     if (multi == 0)
                         multi = 15;
 
-                    RegistryService rs = parentGenerator[strData[index]];
+                    BarcodeSymbolDescriptor rs = symbolDescriptors[strData[index]];
                     if (rs != null)
-                        iChechVal += rs.SplitMenu * multi;
+                        iChechVal += rs.CheckValue * multi;
                 }
 
                 iChechVal = iChechVal % 47;

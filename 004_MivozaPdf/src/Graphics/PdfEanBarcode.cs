@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Graphics
 			supplementGap = 10;
 
 			font.Size = 8;
-			// These three chars are only keys into parentGenerator; their patterns are registered
+			// These three chars are only keys into symbolDescriptors; their patterns are registered
 			// further down, so they must match those keys.
 			startSymbol = 'ý';
 			middleSymbol = 'þ';
@@ -144,51 +144,51 @@ namespace Mivoza.Pdf.Graphics
 
 			//setup symbol map;
 			//'0' encoding for barcode generation
-			parentGenerator['\0'] = new RegistryService('\0', 0, new byte[] { 0, 3, 2, 1, 1 });
-			parentGenerator['\u0001'] = new RegistryService('\u0001', 1, new byte[] { 0, 2, 2, 2, 1 });
-			parentGenerator['\u0002'] = new RegistryService('\u0002', 2, new byte[] { 0, 2, 1, 2, 2 });
-			parentGenerator['\u0003'] = new RegistryService('\u0003', 3, new byte[] { 0, 1, 4, 1, 1 });
-			parentGenerator['\u0004'] = new RegistryService('\u0004', 4, new byte[] { 0, 1, 1, 3, 2 });
-			parentGenerator['\u0005'] = new RegistryService('\u0005', 5, new byte[] { 0, 1, 2, 3, 1 });
-			parentGenerator['\u0006'] = new RegistryService('\u0006', 6, new byte[] { 0, 1, 1, 1, 4 });
-			parentGenerator['\u0007'] = new RegistryService('\u0007', 7, new byte[] { 0, 1, 3, 1, 2 });
-			parentGenerator['\u0008'] = new RegistryService('\u0008', 8, new byte[] { 0, 1, 2, 1, 3 });
-			parentGenerator['\u0009'] = new RegistryService('\u0009', 9, new byte[] { 0, 3, 1, 1, 2 });
+			symbolDescriptors['\0'] = new BarcodeSymbolDescriptor('\0', 0, new byte[] { 0, 3, 2, 1, 1 });
+			symbolDescriptors['\u0001'] = new BarcodeSymbolDescriptor('\u0001', 1, new byte[] { 0, 2, 2, 2, 1 });
+			symbolDescriptors['\u0002'] = new BarcodeSymbolDescriptor('\u0002', 2, new byte[] { 0, 2, 1, 2, 2 });
+			symbolDescriptors['\u0003'] = new BarcodeSymbolDescriptor('\u0003', 3, new byte[] { 0, 1, 4, 1, 1 });
+			symbolDescriptors['\u0004'] = new BarcodeSymbolDescriptor('\u0004', 4, new byte[] { 0, 1, 1, 3, 2 });
+			symbolDescriptors['\u0005'] = new BarcodeSymbolDescriptor('\u0005', 5, new byte[] { 0, 1, 2, 3, 1 });
+			symbolDescriptors['\u0006'] = new BarcodeSymbolDescriptor('\u0006', 6, new byte[] { 0, 1, 1, 1, 4 });
+			symbolDescriptors['\u0007'] = new BarcodeSymbolDescriptor('\u0007', 7, new byte[] { 0, 1, 3, 1, 2 });
+			symbolDescriptors['\u0008'] = new BarcodeSymbolDescriptor('\u0008', 8, new byte[] { 0, 1, 2, 1, 3 });
+			symbolDescriptors['\u0009'] = new BarcodeSymbolDescriptor('\u0009', 9, new byte[] { 0, 3, 1, 1, 2 });
 
 			//'1' encoding for barcode generation
-			parentGenerator['\u0010'] = new RegistryService('\u0010', 0, new byte[] { 0, 1, 1, 2, 3 });
-			parentGenerator['\u0011'] = new RegistryService('\u0011', 1, new byte[] { 0, 1, 2, 2, 2 });
-			parentGenerator['\u0012'] = new RegistryService('\u0012', 2, new byte[] { 0, 2, 2, 1, 2 });
-			parentGenerator['\u0013'] = new RegistryService('\u0013', 3, new byte[] { 0, 1, 1, 4, 1 });
-			parentGenerator['\u0014'] = new RegistryService('\u0014', 4, new byte[] { 0, 2, 3, 1, 1 });
-			parentGenerator['\u0015'] = new RegistryService('\u0015', 5, new byte[] { 0, 1, 3, 2, 1 });
-			parentGenerator['\u0016'] = new RegistryService('\u0016', 6, new byte[] { 0, 4, 1, 1, 1 });
-			parentGenerator['\u0017'] = new RegistryService('\u0017', 7, new byte[] { 0, 2, 1, 3, 1 });
-			parentGenerator['\u0018'] = new RegistryService('\u0018', 8, new byte[] { 0, 3, 1, 2, 1 });
-			parentGenerator['\u0019'] = new RegistryService('\u0019', 9, new byte[] { 0, 2, 1, 1, 3 });
+			symbolDescriptors['\u0010'] = new BarcodeSymbolDescriptor('\u0010', 0, new byte[] { 0, 1, 1, 2, 3 });
+			symbolDescriptors['\u0011'] = new BarcodeSymbolDescriptor('\u0011', 1, new byte[] { 0, 1, 2, 2, 2 });
+			symbolDescriptors['\u0012'] = new BarcodeSymbolDescriptor('\u0012', 2, new byte[] { 0, 2, 2, 1, 2 });
+			symbolDescriptors['\u0013'] = new BarcodeSymbolDescriptor('\u0013', 3, new byte[] { 0, 1, 1, 4, 1 });
+			symbolDescriptors['\u0014'] = new BarcodeSymbolDescriptor('\u0014', 4, new byte[] { 0, 2, 3, 1, 1 });
+			symbolDescriptors['\u0015'] = new BarcodeSymbolDescriptor('\u0015', 5, new byte[] { 0, 1, 3, 2, 1 });
+			symbolDescriptors['\u0016'] = new BarcodeSymbolDescriptor('\u0016', 6, new byte[] { 0, 4, 1, 1, 1 });
+			symbolDescriptors['\u0017'] = new BarcodeSymbolDescriptor('\u0017', 7, new byte[] { 0, 2, 1, 3, 1 });
+			symbolDescriptors['\u0018'] = new BarcodeSymbolDescriptor('\u0018', 8, new byte[] { 0, 3, 1, 2, 1 });
+			symbolDescriptors['\u0019'] = new BarcodeSymbolDescriptor('\u0019', 9, new byte[] { 0, 2, 1, 1, 3 });
 
 			//right-hand encoding for barcode generation
-			parentGenerator['0'] = new RegistryService('0', 0, new byte[] { 3, 2, 1, 1 });
-			parentGenerator['1'] = new RegistryService('1', 1, new byte[] { 2, 2, 2, 1 });
-			parentGenerator['2'] = new RegistryService('2', 2, new byte[] { 2, 1, 2, 2 });
-			parentGenerator['3'] = new RegistryService('3', 3, new byte[] { 1, 4, 1, 1 });
-			parentGenerator['4'] = new RegistryService('4', 4, new byte[] { 1, 1, 3, 2 });
-			parentGenerator['5'] = new RegistryService('5', 5, new byte[] { 1, 2, 3, 1 });
-			parentGenerator['6'] = new RegistryService('6', 6, new byte[] { 1, 1, 1, 4 });
-			parentGenerator['7'] = new RegistryService('7', 7, new byte[] { 1, 3, 1, 2 });
-			parentGenerator['8'] = new RegistryService('8', 8, new byte[] { 1, 2, 1, 3 });
-			parentGenerator['9'] = new RegistryService('9', 9, new byte[] { 3, 1, 1, 2 });
+			symbolDescriptors['0'] = new BarcodeSymbolDescriptor('0', 0, new byte[] { 3, 2, 1, 1 });
+			symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1, new byte[] { 2, 2, 2, 1 });
+			symbolDescriptors['2'] = new BarcodeSymbolDescriptor('2', 2, new byte[] { 2, 1, 2, 2 });
+			symbolDescriptors['3'] = new BarcodeSymbolDescriptor('3', 3, new byte[] { 1, 4, 1, 1 });
+			symbolDescriptors['4'] = new BarcodeSymbolDescriptor('4', 4, new byte[] { 1, 1, 3, 2 });
+			symbolDescriptors['5'] = new BarcodeSymbolDescriptor('5', 5, new byte[] { 1, 2, 3, 1 });
+			symbolDescriptors['6'] = new BarcodeSymbolDescriptor('6', 6, new byte[] { 1, 1, 1, 4 });
+			symbolDescriptors['7'] = new BarcodeSymbolDescriptor('7', 7, new byte[] { 1, 3, 1, 2 });
+			symbolDescriptors['8'] = new BarcodeSymbolDescriptor('8', 8, new byte[] { 1, 2, 1, 3 });
+			symbolDescriptors['9'] = new BarcodeSymbolDescriptor('9', 9, new byte[] { 3, 1, 1, 2 });
 
 			//supplement start
-			parentGenerator['ð'] = new RegistryService('ð', 0, new byte[] { 1, 1, 2 });
+			symbolDescriptors['ð'] = new BarcodeSymbolDescriptor('ð', 0, new byte[] { 1, 1, 2 });
 
 			//supplement separator
-			parentGenerator['ñ'] = new RegistryService('ñ', 1, new byte[] { 0, 1, 1 });
+			symbolDescriptors['ñ'] = new BarcodeSymbolDescriptor('ñ', 1, new byte[] { 0, 1, 1 });
 
 			//start, middle and end encoding for barcode generation
-			parentGenerator['ý'] = new RegistryService('ý', 0, new byte[] { 1, 1, 1 });//start
-			parentGenerator['þ'] = new RegistryService('þ', 0, new byte[] { 0, 1, 1, 1, 1, 1 });//middle
-			parentGenerator['ÿ'] = new RegistryService('ÿ', 0, new byte[] { 1, 1, 1 });//end
+			symbolDescriptors['ý'] = new BarcodeSymbolDescriptor('ý', 0, new byte[] { 1, 1, 1 });//start
+			symbolDescriptors['þ'] = new BarcodeSymbolDescriptor('þ', 0, new byte[] { 0, 1, 1, 1, 1, 1 });//middle
+			symbolDescriptors['ÿ'] = new BarcodeSymbolDescriptor('ÿ', 0, new byte[] { 1, 1, 1 });//end
 
 		}
 
@@ -394,8 +394,8 @@ namespace Mivoza.Pdf.Graphics
 				string sdata = GetSupplementBarcodeText();
 				for (int i = 0; i < sdata.Length; i++)
 				{
-					RegistryService ch = parentGenerator[sdata[i]];
-					s += ch.BatchBuildConnection(1) * xDimension;
+					BarcodeSymbolDescriptor ch = symbolDescriptors[sdata[i]];
+					s += ch.GetWidth(1) * xDimension;
 				}
 
 				// Beyond the add-on bars, this adds the gap before the add-on and a right quiet
@@ -595,7 +595,7 @@ namespace Mivoza.Pdf.Graphics
 				alt = 1;
 			}
 
-			RegistryService symHandler = parentGenerator[value];
+			BarcodeSymbolDescriptor symHandler = symbolDescriptors[value];
 			//save current start position
 			double lineWidthStarted = currentStart;
 
@@ -606,26 +606,26 @@ namespace Mivoza.Pdf.Graphics
 			{
 				//add width scaling code
 				double adjusted = modulesWidth * adjModWidth;
-				for (int i = 0; i < symHandler.RemoveIcon.Length; i++)
+				for (int i = 0; i < symHandler.Bars.Length; i++)
 				{
 					//draw top black bar, skip white area:
 					if (i % 2 == 0)
 					{
 						// Bars that would vanish after the width reduction are skipped, but the
 						// position still advances.
-						if ((symHandler.RemoveIcon[i] * modulesWidth) - barWidthReduction > 0)
+						if ((symHandler.Bars[i] * modulesWidth) - barWidthReduction > 0)
 						{
 							stream.BatchBuildConnection(currentStart + (barWidthReduction / 2), top,
-								(symHandler.RemoveIcon[i] * modulesWidth) - barWidthReduction - adjusted,
+								(symHandler.Bars[i] * modulesWidth) - barWidthReduction - adjusted,
 								span,
 								barColor);
 						}
 					}
 					// Zero-width entries do not flip the alternation, so the leading 0 in the left
 					// sets keeps bar/space parity.
-					if (symHandler.RemoveIcon[i] > 0)
+					if (symHandler.Bars[i] > 0)
 					{
-						currentStart += (symHandler.RemoveIcon[i] * modulesWidth) + (alt * adjusted);
+						currentStart += (symHandler.Bars[i] * modulesWidth) + (alt * adjusted);
 						alt = -alt;
 					}
 				}

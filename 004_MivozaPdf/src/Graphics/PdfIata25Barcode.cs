@@ -28,21 +28,21 @@ namespace Mivoza.Pdf.Graphics
 			wideToNarrowRatio = 2;
 
 			//setup symbol generator
-			parentGenerator['0'] = new RegistryService('0', 0, new byte[] { 1, 1, 1, 1, 2, 1, 2, 1, 1 });
-			parentGenerator['1'] = new RegistryService('1', 1, new byte[] { 2, 1, 1, 1, 1, 1, 1, 1, 2 });
-			parentGenerator['2'] = new RegistryService('2', 2, new byte[] { 1, 1, 2, 1, 1, 1, 1, 1, 2 });
-			parentGenerator['3'] = new RegistryService('3', 3, new byte[] { 2, 1, 2, 1, 1, 1, 1, 1, 1 });
-			parentGenerator['4'] = new RegistryService('4', 4, new byte[] { 1, 1, 1, 1, 2, 1, 1, 1, 2 });
-			parentGenerator['5'] = new RegistryService('5', 5, new byte[] { 2, 1, 1, 1, 2, 1, 1, 1, 1 });
-			parentGenerator['6'] = new RegistryService('6', 6, new byte[] { 1, 1, 2, 1, 2, 1, 1, 1, 1 });
-			parentGenerator['7'] = new RegistryService('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 2, 1, 2 });
-			parentGenerator['8'] = new RegistryService('8', 8, new byte[] { 2, 1, 1, 1, 1, 1, 2, 1, 1 });
-			parentGenerator['9'] = new RegistryService('9', 9, new byte[] { 1, 1, 2, 1, 1, 1, 2, 1, 1 });
+			symbolDescriptors['0'] = new BarcodeSymbolDescriptor('0', 0, new byte[] { 1, 1, 1, 1, 2, 1, 2, 1, 1 });
+			symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1, new byte[] { 2, 1, 1, 1, 1, 1, 1, 1, 2 });
+			symbolDescriptors['2'] = new BarcodeSymbolDescriptor('2', 2, new byte[] { 1, 1, 2, 1, 1, 1, 1, 1, 2 });
+			symbolDescriptors['3'] = new BarcodeSymbolDescriptor('3', 3, new byte[] { 2, 1, 2, 1, 1, 1, 1, 1, 1 });
+			symbolDescriptors['4'] = new BarcodeSymbolDescriptor('4', 4, new byte[] { 1, 1, 1, 1, 2, 1, 1, 1, 2 });
+			symbolDescriptors['5'] = new BarcodeSymbolDescriptor('5', 5, new byte[] { 2, 1, 1, 1, 2, 1, 1, 1, 1 });
+			symbolDescriptors['6'] = new BarcodeSymbolDescriptor('6', 6, new byte[] { 1, 1, 2, 1, 2, 1, 1, 1, 1 });
+			symbolDescriptors['7'] = new BarcodeSymbolDescriptor('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 2, 1, 2 });
+			symbolDescriptors['8'] = new BarcodeSymbolDescriptor('8', 8, new byte[] { 2, 1, 1, 1, 1, 1, 2, 1, 1 });
+			symbolDescriptors['9'] = new BarcodeSymbolDescriptor('9', 9, new byte[] { 1, 1, 2, 1, 1, 1, 2, 1, 1 });
 
 
 			//setup for start and stop
-			parentGenerator['\u00fe'] = new RegistryService('\u00fe', 0, new byte[] { 1, 1, 1 });
-			parentGenerator['\u00ff'] = new RegistryService('\u00ff', 0, new byte[] { 2, 1, 1 });
+			symbolDescriptors['\u00fe'] = new BarcodeSymbolDescriptor('\u00fe', 0, new byte[] { 1, 1, 1 });
+			symbolDescriptors['\u00ff'] = new BarcodeSymbolDescriptor('\u00ff', 0, new byte[] { 2, 1, 1 });
 		}
 	}
 }

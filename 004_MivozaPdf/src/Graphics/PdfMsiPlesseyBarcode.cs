@@ -19,20 +19,20 @@ namespace Mivoza.Pdf.Graphics
             // No gap is left between characters; each digit's eight elements run straight into the
             // next.
             this.intercharacterGapSize = 0;
-            this.parentGenerator['0'] = new RegistryService('0', 0, new byte[] { 1, 2, 1, 2, 1, 2, 1, 2 });
-            this.parentGenerator['1'] = new RegistryService('1', 1, new byte[] { 1, 2, 1, 2, 1, 2, 2, 1 });
-            this.parentGenerator['2'] = new RegistryService('2', 2, new byte[] { 1, 2, 1, 2, 2, 1, 1, 2 });
-            this.parentGenerator['3'] = new RegistryService('3', 3, new byte[] { 1, 2, 1, 2, 2, 1, 2, 1 });
-            this.parentGenerator['4'] = new RegistryService('4', 4, new byte[] { 1, 2, 2, 1, 1, 2, 1, 2 });
-            this.parentGenerator['5'] = new RegistryService('5', 5, new byte[] { 1, 2, 2, 1, 1, 2, 2, 1 });
-            this.parentGenerator['6'] = new RegistryService('6', 6, new byte[] { 1, 2, 2, 1, 2, 1, 1, 2 });
-            this.parentGenerator['7'] = new RegistryService('7', 7, new byte[] { 1, 2, 2, 1, 2, 1, 2, 1 });
-            this.parentGenerator['8'] = new RegistryService('8', 8, new byte[] { 2, 1, 1, 2, 1, 2, 1, 2 });
-            this.parentGenerator['9'] = new RegistryService('9', 9, new byte[] { 2, 1, 1, 2, 1, 2, 2, 1 });
+            this.symbolDescriptors['0'] = new BarcodeSymbolDescriptor('0', 0, new byte[] { 1, 2, 1, 2, 1, 2, 1, 2 });
+            this.symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1, new byte[] { 1, 2, 1, 2, 1, 2, 2, 1 });
+            this.symbolDescriptors['2'] = new BarcodeSymbolDescriptor('2', 2, new byte[] { 1, 2, 1, 2, 2, 1, 1, 2 });
+            this.symbolDescriptors['3'] = new BarcodeSymbolDescriptor('3', 3, new byte[] { 1, 2, 1, 2, 2, 1, 2, 1 });
+            this.symbolDescriptors['4'] = new BarcodeSymbolDescriptor('4', 4, new byte[] { 1, 2, 2, 1, 1, 2, 1, 2 });
+            this.symbolDescriptors['5'] = new BarcodeSymbolDescriptor('5', 5, new byte[] { 1, 2, 2, 1, 1, 2, 2, 1 });
+            this.symbolDescriptors['6'] = new BarcodeSymbolDescriptor('6', 6, new byte[] { 1, 2, 2, 1, 2, 1, 1, 2 });
+            this.symbolDescriptors['7'] = new BarcodeSymbolDescriptor('7', 7, new byte[] { 1, 2, 2, 1, 2, 1, 2, 1 });
+            this.symbolDescriptors['8'] = new BarcodeSymbolDescriptor('8', 8, new byte[] { 2, 1, 1, 2, 1, 2, 1, 2 });
+            this.symbolDescriptors['9'] = new BarcodeSymbolDescriptor('9', 9, new byte[] { 2, 1, 1, 2, 1, 2, 2, 1 });
             // Start mark is two elements and stop mark three, so they differ from the
             // eight-element digits.
-            this.parentGenerator['þ'] = new RegistryService('þ', 0, new byte[] { 2, 1 });
-            this.parentGenerator['ÿ'] = new RegistryService('ÿ', 0, new byte[] { 1, 2, 1 });
+            this.symbolDescriptors['þ'] = new BarcodeSymbolDescriptor('þ', 0, new byte[] { 2, 1 });
+            this.symbolDescriptors['ÿ'] = new BarcodeSymbolDescriptor('ÿ', 0, new byte[] { 1, 2, 1 });
         }
         internal protected override char[] GetCheckSumSymbols()
         {

@@ -50,17 +50,17 @@ namespace Mivoza.Pdf.Graphics
             this.allowedSymbols = "0123456789";
             // The pattern holds the bar's width class rather than a bar/space sequence: 3 marks a
             // wide bar, 1 a narrow one.
-            this.parentGenerator['0'] = new RegistryService('0', 0, new byte[] { 3 });
-            this.parentGenerator['1'] = new RegistryService('1', 1, new byte[] { 1 });
+            this.symbolDescriptors['0'] = new BarcodeSymbolDescriptor('0', 0, new byte[] { 3 });
+            this.symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1, new byte[] { 1 });
         }
         internal override double DrawBarcodeSymbol(char symbol, double x, double y, double height, double shift)
         {
-            RegistryService table = this.parentGenerator[symbol];
+            BarcodeSymbolDescriptor table = this.symbolDescriptors[symbol];
             double result = x;
             // The x passed in is relative to the left edge; the returned width is likewise
             // relative, x minus left minus the starting x.
             x = left + x;
-            if (table.NarrowNodes[0] > 1)
+            if (table.Bars[0] > 1)
             {
                 // Bar width is shrunk by barWidthReduction and shifted by half of it so the
                 // narrowing is centred on the bar's slot.

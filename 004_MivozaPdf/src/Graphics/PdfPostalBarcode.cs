@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Graphics
 			double modulesWidth)
 		{
 			//locate the value in the symbol map
-			RegistryService symHandler = parentGenerator[value];
+			BarcodeSymbolDescriptor symHandler = symbolDescriptors[value];
 
 			double barcodewidth = currentStart;
 
@@ -101,10 +101,10 @@ namespace Mivoza.Pdf.Graphics
 
 			if (symHandler != null)
 			{
-				for (int i = 0; i < symHandler.RemoveIcon.Length; i++)
+				for (int i = 0; i < symHandler.Bars.Length; i++)
 				{
 					// 1 means the lower half only, starting at mid-span.
-					if (symHandler.RemoveIcon[i] == 1)
+					if (symHandler.Bars[i] == 1)
 					{
 
 						//draw bottom bar
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics
 							span / 2,
 							barColor);
 					}
-					if (symHandler.RemoveIcon[i] == 2)
+					if (symHandler.Bars[i] == 2)
 					{
 						//draw top and bottom bar
 						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Graphics
 							span,
 							barColor);
 					}
-					if (symHandler.RemoveIcon[i] == 3)
+					if (symHandler.Bars[i] == 3)
 					{
 						//draw bar from the top over 62.5% of the span
 						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Graphics
 					}
 					// 0 is not a space: it still draws a short middle bar, 0.375 to 0.625 of the
 					// span.
-					if (symHandler.RemoveIcon[i] == 0)
+					if (symHandler.Bars[i] == 0)
 					{
 						//draw short bar in the middle: 0.25*span
 						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Graphics
 							0.25 * span,
 							barColor);
 					}
-					if (symHandler.RemoveIcon[i] == 6)
+					if (symHandler.Bars[i] == 6)
 					{
 						//draw bar from the middle down: 0.625*span
 						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Graphics
 					// gets no trailing space. A 5-element symbol is therefore 9 modules wide.
 					currentStart += modulesWidth;
 
-					if (i != symHandler.RemoveIcon.Length - 1)
+					if (i != symHandler.Bars.Length - 1)
 						currentStart += modulesWidth;
 				}
 			}

@@ -31,8 +31,8 @@ namespace Mivoza.Pdf.Graphics
             string processedData = GetDataToEncode(data);
             for (int i = 0; i < processedData.Length; i++)
             {
-                RegistryService barData = this.parentGenerator[processedData[i]];
-                sum += barData.Positions * weight;
+                BarcodeSymbolDescriptor barData = this.symbolDescriptors[processedData[i]];
+                sum += barData.CheckValue * weight;
                 weight++;
             }
             sum %= 11;

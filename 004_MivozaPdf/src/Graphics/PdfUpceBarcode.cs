@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Character 255 is registered here with its own seven-element pattern; nothing else in
             // this class refers to it.
-            parentGenerator[((char)255)] = new RegistryService((char)255, 0, new byte[] { 0, 1, 1, 1, 1, 1, 1 });
+            symbolDescriptors[((char)255)] = new BarcodeSymbolDescriptor((char)255, 0, new byte[] { 0, 1, 1, 1, 1, 1, 1 });
         }
         protected override string GetBarcodeText()
         {

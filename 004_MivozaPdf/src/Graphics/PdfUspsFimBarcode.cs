@@ -22,10 +22,10 @@ namespace Mivoza.Pdf.Graphics
             requiredLength = new int[] { 1 };
             barcodeTextPosition = PdfBarcodeTextPosition.None;
 
-            parentGenerator['A'] = new RegistryService('A', 0, new byte[] { 1, 1, 1, 5, 1, 5, 1, 1, 1 });
-            parentGenerator['B'] = new RegistryService('B', 1, new byte[] { 1, 3, 1, 1, 1, 3, 1, 1, 1, 3, 1 });
-            parentGenerator['C'] = new RegistryService('C', 2, new byte[] { 1, 1, 1, 3, 1, 3, 1, 3, 1, 1, 1 });
-            parentGenerator['D'] = new RegistryService('D', 3, new byte[] { 1, 1, 1, 1, 1, 3, 1, 3, 1, 1, 1, 1, 1 });
+            symbolDescriptors['A'] = new BarcodeSymbolDescriptor('A', 0, new byte[] { 1, 1, 1, 5, 1, 5, 1, 1, 1 });
+            symbolDescriptors['B'] = new BarcodeSymbolDescriptor('B', 1, new byte[] { 1, 3, 1, 1, 1, 3, 1, 1, 1, 3, 1 });
+            symbolDescriptors['C'] = new BarcodeSymbolDescriptor('C', 2, new byte[] { 1, 1, 1, 3, 1, 3, 1, 3, 1, 1, 1 });
+            symbolDescriptors['D'] = new BarcodeSymbolDescriptor('D', 3, new byte[] { 1, 1, 1, 1, 1, 3, 1, 3, 1, 1, 1, 1, 1 });
         }
     }
 }

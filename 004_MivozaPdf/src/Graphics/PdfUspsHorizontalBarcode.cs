@@ -25,8 +25,8 @@ namespace Mivoza.Pdf.Graphics
 
             // Every '1' maps to a two-element pattern and the terminating 'E' to one element, so n
             // bars take 2n - 1 units.
-            parentGenerator['1'] = new RegistryService('1', 1, new byte[] { 1, 1 });
-            parentGenerator['E'] = new RegistryService('E', 1, new byte[] { 1 });
+            symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1, new byte[] { 1, 1 });
+            symbolDescriptors['E'] = new BarcodeSymbolDescriptor('E', 1, new byte[] { 1 });
         }
 
         protected override double GetActualWidth()

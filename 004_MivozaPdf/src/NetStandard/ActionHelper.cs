@@ -603,9 +603,9 @@ namespace Mivoza.Pdf.NetStandard
         private void ExtractAddin(PdfGraphicsState currentAddress, PdfPathVisualObject nextLine)
         {
             if (currentAddress.StrokeColorSpace.Type == PdfColorSpaceType.Pattern)
-                nextLine.Pen = new PdfPatternPen(currentAddress.StrokeColorSpace.AddDockingPane(currentAddress.StrokeColor) as PdfPatternColor, currentAddress.LineWidth);
+                nextLine.Pen = new PdfPatternPen(currentAddress.StrokeColorSpace.CopyResource(currentAddress.StrokeColor) as PdfPatternColor, currentAddress.LineWidth);
             else
-                nextLine.Pen = new PdfPen(currentAddress.StrokeColorSpace.AddDockingPane(currentAddress.StrokeColor), currentAddress.LineWidth);
+                nextLine.Pen = new PdfPen(currentAddress.StrokeColorSpace.CopyResource(currentAddress.StrokeColor), currentAddress.LineWidth);
 
             nextLine.Pen.LineCap = currentAddress.LineCap;
             nextLine.Pen.LineJoin = currentAddress.LineJoin;
@@ -672,9 +672,9 @@ namespace Mivoza.Pdf.NetStandard
             addinObject.PathItems = new PdfPathItemCollection(selectionToDeployment);
             addinObject.FillMode = nextLine == PdfContentStreamOperatorType.FillOddEven ? PdfFillMode.EvenOdd : PdfFillMode.Nonzero;
             if (currentAddress.FillColorSpace.Type == PdfColorSpaceType.Pattern)
-                addinObject.Brush = new PdfPatternBrush(currentAddress.FillColorSpace.AddDockingPane(currentAddress.FillColor) as PdfPatternColor);
+                addinObject.Brush = new PdfPatternBrush(currentAddress.FillColorSpace.CopyResource(currentAddress.FillColor) as PdfPatternColor);
             else
-                addinObject.Brush = new PdfBrush(currentAddress.FillColorSpace.AddDockingPane(currentAddress.FillColor));
+                addinObject.Brush = new PdfBrush(currentAddress.FillColorSpace.CopyResource(currentAddress.FillColor));
             addinObject.CTM = new PdfMatrix(currentAddress.CTM);
             addinObject.GraphicsState = new PdfVisualObjectGraphicsState();
             addinObject.GraphicsState.ClippingPath = currentAddress.CheckMenuItem;
@@ -698,9 +698,9 @@ namespace Mivoza.Pdf.NetStandard
 
             ExtractAddin(currentAddress, addinObject);
             if (currentAddress.FillColorSpace.Type == PdfColorSpaceType.Pattern)
-                addinObject.Brush = new PdfPatternBrush(currentAddress.FillColorSpace.AddDockingPane(currentAddress.FillColor) as PdfPatternColor);
+                addinObject.Brush = new PdfPatternBrush(currentAddress.FillColorSpace.CopyResource(currentAddress.FillColor) as PdfPatternColor);
             else
-                addinObject.Brush = new PdfBrush(currentAddress.FillColorSpace.AddDockingPane(currentAddress.FillColor));
+                addinObject.Brush = new PdfBrush(currentAddress.FillColorSpace.CopyResource(currentAddress.FillColor));
             addinObject.CTM = new PdfMatrix(currentAddress.CTM);
             addinObject.GraphicsState = new PdfVisualObjectGraphicsState();
             addinObject.GraphicsState.ClippingPath = currentAddress.CheckMenuItem;

@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.NetStandard
 					colorSpace.ColorCount = (1 << bitsPerPixel);
 					colorSpace.ColorTable = colorTable;
 
-					imageDict [PdfNames.ColorSpace] = colorSpace.CosObject;
+					imageDict [PdfNames.ColorSpace] = colorSpace.QuoteNode;
 				}
 				break;
 			case 16:

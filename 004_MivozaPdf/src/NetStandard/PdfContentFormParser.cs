@@ -129,11 +129,11 @@ namespace Mivoza.Pdf.NetStandard
 						{
 							// Pattern spaces need a pattern brush; the cast gives null when the
 							// colour is not a pattern colour.
-							fragment.Brush = new PdfPatternBrush(state.FillColorSpace.AddDockingPane(state.FillColor) as PdfPatternColor);
+							fragment.Brush = new PdfPatternBrush(state.FillColorSpace.CopyResource(state.FillColor) as PdfPatternColor);
 						}
 						else
 						{
-							fragment.Brush = new PdfBrush(state.FillColorSpace.AddDockingPane(state.FillColor));
+							fragment.Brush = new PdfBrush(state.FillColorSpace.CopyResource(state.FillColor));
 						}
 					}
 				}
@@ -150,11 +150,11 @@ namespace Mivoza.Pdf.NetStandard
 				{
 					if (state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern)
 					{
-						fragment.Pen = new PdfPatternPen(state.StrokeColorSpace.AddDockingPane(state.StrokeColor) as PdfPatternColor, state.LineWidth);
+						fragment.Pen = new PdfPatternPen(state.StrokeColorSpace.CopyResource(state.StrokeColor) as PdfPatternColor, state.LineWidth);
 					}
 					else
 					{
-						fragment.Pen = new PdfPen(state.StrokeColorSpace.AddDockingPane(state.StrokeColor), state.LineWidth);
+						fragment.Pen = new PdfPen(state.StrokeColorSpace.CopyResource(state.StrokeColor), state.LineWidth);
 					}
 
 					// Cap and join come from the current state when the text is shown.

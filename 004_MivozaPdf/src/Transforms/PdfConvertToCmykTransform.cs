@@ -103,11 +103,11 @@ namespace Mivoza.Pdf.Transforms
 				PdfSetStrokeColorSpaceOperator operStroke = input as PdfSetStrokeColorSpaceOperator;
 				if (operStroke != null)
 				{
-					colorSpaceID = operStroke.ColorSpaceID;
+					colorSpaceID = operStroke.ShowReference;
 				}
 				else
 				{
-					colorSpaceID = (input as PdfSetFillColorSpaceOperator).ColorSpaceID;
+					colorSpaceID = (input as PdfSetFillColorSpaceOperator).ShowReference;
 				}
 
 				// Context is used as the cache key, so each container resolves its named color
@@ -186,21 +186,21 @@ namespace Mivoza.Pdf.Transforms
 				// space is none of the three listed, the result is all zeros.
 				double[] resultColorComponent = new double[4];
 				PdfSetStrokeColorOperator operStroke = input as PdfSetStrokeColorOperator;
-				strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ConvertToDevice(operStroke.ColorComponents, 0, this.resultColorComponents, 0);
+				strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].SelectMenuItem(operStroke.ColorComponents, 0, this.resultColorComponents, 0);
 
-				if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Rgb)
+				if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 				{
 					PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 				}
 
-				else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Cmyk)
+				else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
 				{
 					for (int i = 0; i < resultColorComponent.Length; i++)
 					{
 						resultColorComponent[i] = this.resultColorComponents[i];
 					}
 				}
-				else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Gray)
+				else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Gray)
 				{
 					// Gray is mapped to black ink only. For example, gray 0.25 becomes K = 0.75.
 					resultColorComponent[3] = 1 - this.resultColorComponents[0];
@@ -212,21 +212,21 @@ namespace Mivoza.Pdf.Transforms
 			{
 				double[] resultColorComponent = new double[4];
 				PdfSetFillColorOperator operFill = input as PdfSetFillColorOperator;
-				fillColorSpaceStack[fillColorSpaceStack.Count - 1].ConvertToDevice(operFill.ColorComponents, 0, this.resultColorComponents, 0);
+				fillColorSpaceStack[fillColorSpaceStack.Count - 1].SelectMenuItem(operFill.ColorComponents, 0, this.resultColorComponents, 0);
 
-				if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Rgb)
+				if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 				{
 					PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 				}
 
-				else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Cmyk)
+				else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
 				{
 					for (int i = 0; i < resultColorComponent.Length; i++)
 					{
 						resultColorComponent[i] = this.resultColorComponents[i];
 					}
 				}
-				else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Gray)
+				else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Gray)
 				{
 					resultColorComponent[3] = 1 - this.resultColorComponents[0];
 				}
@@ -240,21 +240,21 @@ namespace Mivoza.Pdf.Transforms
 				// there are no valid color components in /Pattern color space
 				if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].Type != PdfColorSpaceType.Pattern)
 				{
-					strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ConvertToDevice(operStroke.ColorComponents, 0, this.resultColorComponents, 0);
+					strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].SelectMenuItem(operStroke.ColorComponents, 0, this.resultColorComponents, 0);
 
-					if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Rgb)
+					if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 					{
 						PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 					}
 
-					else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Cmyk)
+					else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
 					{
 						for (int i = 0; i < resultColorComponent.Length; i++)
 						{
 							resultColorComponent[i] = this.resultColorComponents[i];
 						}
 					}
-					else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Gray)
+					else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Gray)
 					{
 						resultColorComponent[3] = 1 - this.resultColorComponents[0];
 					}
@@ -270,21 +270,21 @@ namespace Mivoza.Pdf.Transforms
 				// there are no valid color components in /Pattern color space
 				if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].Type != PdfColorSpaceType.Pattern)
 				{
-					fillColorSpaceStack[fillColorSpaceStack.Count - 1].ConvertToDevice(operFill.ColorComponents, 0, this.resultColorComponents, 0);
+					fillColorSpaceStack[fillColorSpaceStack.Count - 1].SelectMenuItem(operFill.ColorComponents, 0, this.resultColorComponents, 0);
 
-					if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Rgb)
+					if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 					{
 						PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 					}
 
-					else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Cmyk)
+					else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
 					{
 						for (int i = 0; i < resultColorComponent.Length; i++)
 						{
 							resultColorComponent[i] = this.resultColorComponents[i];
 						}
 					}
-					else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ColorSpaceID == PdfColorSpaceType.Gray)
+					else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Gray)
 					{
 						resultColorComponent[3] = 1 - this.resultColorComponents[0];
 					}
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf.Transforms
 
 				// Palettes whose base is already Gray or CMYK are left as they are. Any other base
 				// is read as three components per entry.
-				if (indexedColorSpace.BaseColorSpace.ColorSpaceID != PdfColorSpaceType.Gray && indexedColorSpace.BaseColorSpace.ColorSpaceID != PdfColorSpaceType.Cmyk)
+				if (indexedColorSpace.BaseColorSpace.ShowReference != PdfColorSpaceType.Gray && indexedColorSpace.BaseColorSpace.ShowReference != PdfColorSpaceType.Cmyk)
 				{
 					indexedColorSpace.Init();
 
@@ -490,20 +490,20 @@ namespace Mivoza.Pdf.Transforms
 						componentValues[i] = buffer[i] / 255.0;
 					}
 
-					image.ColorSpace.ConvertToDevice(componentValues, 0, this.resultColorComponents, 0);
+					image.ColorSpace.SelectMenuItem(componentValues, 0, this.resultColorComponents, 0);
 
-					if (image.ColorSpace.ColorSpaceID == PdfColorSpaceType.Rgb)
+					if (image.ColorSpace.ShowReference == PdfColorSpaceType.Rgb)
 					{
 						PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out cmyk[0], out cmyk[1], out cmyk[2], out cmyk[3]);
 					}
-					else if (image.ColorSpace.ColorSpaceID == PdfColorSpaceType.Cmyk)
+					else if (image.ColorSpace.ShowReference == PdfColorSpaceType.Cmyk)
 					{
 						for (int i = 0; i < cmyk.Length; i++)
 						{
 							cmyk[i] = this.resultColorComponents[i];
 						}
 					}
-					else if (image.ColorSpace.ColorSpaceID == PdfColorSpaceType.Gray)
+					else if (image.ColorSpace.ShowReference == PdfColorSpaceType.Gray)
 					{
 						cmyk[0] = cmyk[1] = cmyk[2] = 0;
 						cmyk[3] = 1 - this.resultColorComponents[0];
@@ -550,20 +550,20 @@ namespace Mivoza.Pdf.Transforms
 			double[] resultColorComponents = new double[4];
 
 			double[] matteData = matte.ToDoubleArray();
-			colorSpaceOriginal.ConvertToDevice(matteData, 0, this.resultColorComponents, 0);
+			colorSpaceOriginal.SelectMenuItem(matteData, 0, this.resultColorComponents, 0);
 
-			if (colorSpaceOriginal.ColorSpaceID == PdfColorSpaceType.Rgb)
+			if (colorSpaceOriginal.ShowReference == PdfColorSpaceType.Rgb)
 			{
 				PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponents[0], out resultColorComponents[1], out resultColorComponents[2], out resultColorComponents[3]);
 			}
-			else if (colorSpaceOriginal.ColorSpaceID == PdfColorSpaceType.Cmyk)
+			else if (colorSpaceOriginal.ShowReference == PdfColorSpaceType.Cmyk)
 			{
 				for (int i = 0; i < resultColorComponents.Length; i++)
 				{
 					resultColorComponents[i] = this.resultColorComponents[i];
 				}
 			}
-			else if (colorSpaceOriginal.ColorSpaceID == PdfColorSpaceType.Gray)
+			else if (colorSpaceOriginal.ShowReference == PdfColorSpaceType.Gray)
 			{
 				resultColorComponents[0] = resultColorComponents[1] = resultColorComponents[2] = 0;
 				resultColorComponents[3] = (1 - this.resultColorComponents[0]);

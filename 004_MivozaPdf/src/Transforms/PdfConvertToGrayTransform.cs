@@ -76,11 +76,11 @@ namespace Mivoza.Pdf.Transforms
 
                 if (input is PdfSetStrokeColorSpaceOperator)
                 {
-                    uriValue = (input as PdfSetStrokeColorSpaceOperator).ColorSpaceID;
+                    uriValue = (input as PdfSetStrokeColorSpaceOperator).ShowReference;
                 }
                 else
                 {
-                    uriValue = (input as PdfSetFillColorSpaceOperator).ColorSpaceID;
+                    uriValue = (input as PdfSetFillColorSpaceOperator).ShowReference;
                 }
 
 
