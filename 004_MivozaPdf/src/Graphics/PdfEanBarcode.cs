@@ -205,20 +205,20 @@ namespace Mivoza.Pdf.Graphics
 				string firstDigit = GetFirstDigit();
 				if (firstDigit.Length > 0)
 				{
-					w += font.MeasureString(firstDigit);
+					w += font.RebuildPane(firstDigit);
 				}
 				// Room on the right is for either the separate check digit or one more
 				// digit-width, so embedded text never overhangs the bars.
 				if (separateCheckDigit)
 				{
 					char[] checkcode = GetCheckSumSymbols();
-					w += font.MeasureString(new string(checkcode));
+					w += font.RebuildPane(new string(checkcode));
 				}
 				else
 				{
 					if (firstDigit.Length > 0)
 					{
-						w += font.MeasureString(firstDigit);
+						w += font.RebuildPane(firstDigit);
 					}
 				}
 			}
@@ -415,7 +415,7 @@ namespace Mivoza.Pdf.Graphics
 			double preMaxTextWidth = 0;
 			double fontSize = 0;
 			string barcodetext = GetBarcodeText();
-			preMaxTextWidth = font.MeasureString(barcodetext);
+			preMaxTextWidth = font.RebuildPane(barcodetext);
 			fontSize = font.Size;
 
 			//handle embedded text at top or bottom
@@ -439,13 +439,13 @@ namespace Mivoza.Pdf.Graphics
 				actualHeight -= ((intercharacterGapHeight + barQuietReduction) * xDim);
 
 				//text is going to be split top and bottom
-				double numberWidth = font.MeasureString(GetFirstDigit());
+				double numberWidth = font.RebuildPane(GetFirstDigit());
 
 				double checkNumberWidth = 0;
 				if (separateCheckDigit)
 				{
 					char[] checksumChar = GetCheckSumSymbols();
-					checkNumberWidth = font.MeasureString(new string(checksumChar));
+					checkNumberWidth = font.RebuildPane(new string(checksumChar));
 				}
 
 				//encode each coded bar one by one , drawing only on top of every other bar
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Graphics
 					// When the first digit is shown outside the bars it is skipped, so the left
 					// group starts at index 1.
 					string leftBarSpan = barcodetext.Substring(shiftValue, groupDisplayCount);
-					preMaxTextWidth = font.MeasureString(leftBarSpan);
+					preMaxTextWidth = font.RebuildPane(leftBarSpan);
 					stream.SearchBuilder(leftBarSpan,
 						font,
 						left + (leftQuietZone * xDim) + numberWidth + threeX,
@@ -514,7 +514,7 @@ namespace Mivoza.Pdf.Graphics
 
 					string rightBarSpan = barcodetext.Substring(groupDisplayCount + shiftValue);
 					if (separateCheckDigit) rightBarSpan = rightBarSpan.Substring(0, rightBarSpan.Length - 1);
-					preMaxTextWidth = font.MeasureString(rightBarSpan);
+					preMaxTextWidth = font.RebuildPane(rightBarSpan);
 					stream.SearchBuilder(rightBarSpan,
 						font,
 						left + (leftQuietZone * xDim) + numberWidth + threeX + split1Width + threeX + (xDim),
@@ -670,7 +670,7 @@ namespace Mivoza.Pdf.Graphics
 					PdfStringVerticalAlign alignment = (supplementTextPosition == PdfBarcodeTextPosition.TopEmbedded ||
 						supplementTextPosition == PdfBarcodeTextPosition.Top) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
 
-					preMaxTextWidth = font.MeasureString(supplement);
+					preMaxTextWidth = font.RebuildPane(supplement);
 					stream.SearchBuilder(supplement,
 						font,
 						left + Width - supplementWidth,

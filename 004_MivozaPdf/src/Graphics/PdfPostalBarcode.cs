@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Graphics
 			string barcodetext = GetBarcodeText();
 			if (barcodeTextPosition != PdfBarcodeTextPosition.None)
 			{
-				lineStartsAt = font.MeasureString(barcodetext);
+				lineStartsAt = font.RebuildPane(barcodetext);
 				fontSize = font.Size;
 				// The extra 1 unit is a gap between the bars and the text.
 				actualHeight = actualHeight - fontSize - 1;

@@ -78,9 +78,9 @@ namespace Mivoza.Pdf.NetStandard
             double offsetX = 0d;
             double offsetY = 0d;
             if (verticalAlign == PdfStringVerticalAlign.Top)
-                offsetY = font.NavigateAction;
+                offsetY = font.BatchBuildTemplate;
             if (verticalAlign == PdfStringVerticalAlign.Middle)
-                offsetY = font.NavigateAction / 2;
+                offsetY = font.BatchBuildTemplate / 2;
             if (verticalAlign == PdfStringVerticalAlign.Bottom)
                 offsetY = 0;
             if (horizontalAlign == PdfStringHorizontalAlign.Left)
@@ -142,12 +142,12 @@ namespace Mivoza.Pdf.NetStandard
         internal static List<string> ExtractDomain(List<string> lines, PdfStringAppearanceOptions appearance, PdfStringLayoutOptions layout, out double firstLineY)
         {
             firstLineY = double.NaN;
-            double lineHeight = appearance.Font.OrderEmulator;
+            double lineHeight = appearance.Font.EnableToolbox;
             bool unlimitedHeight = layout.Height <= 0d;
             List<string> visibleLines = new List<string>();
             if (layout.VerticalAlign == PdfStringVerticalAlign.Top)
             {
-                firstLineY = appearance.Font.NavigateAction;
+                firstLineY = appearance.Font.BatchBuildTemplate;
                 double usedHeight = 0d;
                 for (int i = 0; i < lines.Count; i++)
                 {
@@ -168,14 +168,14 @@ namespace Mivoza.Pdf.NetStandard
                             visibleLines.Add(lines[i]);
                             usedHeight += lineHeight;
                             if (i > 0)
-                                lineHeight = appearance.Font.OrderEmulator + layout.LineSpacingAdjustment;
+                                lineHeight = appearance.Font.EnableToolbox + layout.LineSpacingAdjustment;
                         }
                     }
                 }
             }
             if (layout.VerticalAlign == PdfStringVerticalAlign.Middle)
             {
-                double textHeight = appearance.Font.NavigateAction + (lines.Count - 1) * (lineHeight + layout.LineSpacingAdjustment);
+                double textHeight = appearance.Font.BatchBuildTemplate + (lines.Count - 1) * (lineHeight + layout.LineSpacingAdjustment);
                 // Centres the whole block: the ascent of the first line plus the full advances of
                 // the remaining lines.
                 double offset = (layout.Height - textHeight) / 2;
@@ -183,21 +183,21 @@ namespace Mivoza.Pdf.NetStandard
                 for (int i = 0; i < lines.Count; i++)
                 {
                     if (i == 0)
-                        advance = appearance.Font.NavigateAction;
+                        advance = appearance.Font.BatchBuildTemplate;
                     else
                         advance = lineHeight;
                     if (unlimitedHeight)
                     {
                         if (double.IsNaN(firstLineY))
-                            firstLineY = offset + appearance.Font.NavigateAction;
+                            firstLineY = offset + appearance.Font.BatchBuildTemplate;
                         visibleLines.Add(lines[i]);
                     }
                     else
                     {
-                        if (offset + lineHeight > appearance.Font.NavigateAction)
+                        if (offset + lineHeight > appearance.Font.BatchBuildTemplate)
                         {
                             if (double.IsNaN(firstLineY))
-                                firstLineY = offset + appearance.Font.NavigateAction;
+                                firstLineY = offset + appearance.Font.BatchBuildTemplate;
                             if (offset + advance > layout.Height)
                             {
                                 i = lines.Count;
@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                         offset += advance;
                         if (i > 0)
-                            lineHeight = appearance.Font.OrderEmulator + layout.LineSpacingAdjustment;
+                            lineHeight = appearance.Font.EnableToolbox + layout.LineSpacingAdjustment;
                     }
                 }
             }
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                     else
                     {
-                        if (bottom - appearance.Font.NavigateAction > 0)
+                        if (bottom - appearance.Font.BatchBuildTemplate > 0)
                         {
                             visibleLines.Insert(0, lines[i]);
                             bottom = bottom - lineHeight;
@@ -241,7 +241,7 @@ namespace Mivoza.Pdf.NetStandard
                             continue;
                         }
                         if (i > 0)
-                            lineHeight = appearance.Font.OrderEmulator + layout.LineSpacingAdjustment;
+                            lineHeight = appearance.Font.EnableToolbox + layout.LineSpacingAdjustment;
                     }
                 }
             }

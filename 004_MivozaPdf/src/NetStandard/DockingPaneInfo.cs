@@ -8,21 +8,21 @@ namespace Mivoza.Pdf.NetStandard
     /// <summary>
     /// Indirect reference written as "number generation R".
     /// </summary>
-    internal class DockingPaneInfo : PdfCosObject
+    internal class PdfCosIndirectReference : PdfCosObject
     {
         private long valuesInstance;
         private int syncObjectToken;
 
         #region Public Constructors
 
-        public DockingPaneInfo()
+        public PdfCosIndirectReference()
         {
             // The parameterless constructor sets the type, so the other constructor chains to it.
-            containerPosition = PdfCosObjectType.IndirectReference;
+            _type = PdfCosObjectType.IndirectReference;
 
         }
 
-        public DockingPaneInfo(int currentAddress, int nextLine) : this()
+        public PdfCosIndirectReference(int currentAddress, int nextLine) : this()
         {
             valuesInstance = currentAddress;
             syncObjectToken = nextLine;
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.NetStandard
         #endregion Public Constructors
 
         #region Public Properties
-        public long ConnectAssembly
+        public long ObjectNumber
         {
             get
             {
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public int SplitQueue
+        public int GenerationNumber
         {
             get
             {
@@ -70,11 +70,11 @@ namespace Mivoza.Pdf.NetStandard
 
         #region Internal Methods
 
-        internal override void Save(BookmarkCollection saveContext, long objectNumber)
+        internal override void Save(MenuContext saveContext, long objectNumber)
         {
             // Writes the object and generation numbers; "R" completes the reference.
-            RegistryDictionary.ShowControl(saveContext.AddMethod, valuesInstance, this.syncObjectToken);
-            RegistryDictionary.HideStream(saveContext.AddMethod, "R");
+            StreamSite.SearchBuilder(saveContext.SelectReference, new long[] { valuesInstance, this.syncObjectToken });
+            StreamSite.CheckActivator(saveContext.SelectReference, "R");
         }
 
         #endregion Internal Methods
@@ -86,13 +86,13 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)
         {
-            DockingPaneInfo otherDockingPaneInfo = objectToMatch as DockingPaneInfo;
-            if (otherDockingPaneInfo == null)
+            PdfCosIndirectReference otherReference = objectToMatch as PdfCosIndirectReference;
+            if (otherReference == null)
             {
                 return false;
             }
 
-            return otherDockingPaneInfo.ConnectAssembly == this.ConnectAssembly && otherDockingPaneInfo.SplitQueue == this.SplitQueue;
+            return otherReference.ObjectNumber == this.ObjectNumber && otherReference.GenerationNumber == this.GenerationNumber;
         }
 
         #endregion Protected Methods
