@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera
 {
     /// <summary>
@@ -54,22 +56,22 @@ namespace norbera
             System.Collections.Generic.Dictionary<System.Type, DirectoryScope> readers =
                 new System.Collections.Generic.Dictionary<System.Type, DirectoryScope>
             {
-                { typeof (norbera.presenter.SQL.Contact), new DirectoryScope (() => BitmapTable.CopyAddin (filterEnabled)) },
-                { typeof (norbera.presenter.SQL.Appointment), new DirectoryScope (() => DeviceCollection.dfg (filterEnabled)) },
-                { typeof (norbera.presenter.PYTHON.Sms), new DirectoryScope (() => RegistryTree.activeQuery.dcq (new AddinManager (filterEnabled))) },
-                { typeof (norbera.presenter.SQL.SnapchatStory), new DirectoryScope (() => StubTable.CopyAddin (filterEnabled, false)) },
-                { typeof (norbera.presenter.SQL.SnapchatMessage), new DirectoryScope (() => StubTable.CopyAddin (filterEnabled)) },
-                { typeof (norbera.presenter.SQL.ViberMessage), new DirectoryScope (() => ViewEventArgs.CopyAddin (filterEnabled)) },
-                { typeof (norbera.presenter.SQL.KikMessage), new DirectoryScope (() => EditorFactory.diy (filterEnabled)) },
-                { typeof (norbera.presenter.SQL.WeChatMessage), new DirectoryScope (() => ClientToken.CopyAddin (filterEnabled, (StoreSettings) null)) },
-                { typeof (norbera.presenter.SQL.WhatsAppMessage), new DirectoryScope (() => AssemblyHelper.dfc (filterEnabled, true)) },
-                { typeof (norbera.presenter.SQL.Note), new DirectoryScope (() => NetworkOptions.CopyAddin (filterEnabled, new AddinManager (filterEnabled))) },
-                { typeof (norbera.presenter.SQL.Call), new DirectoryScope (() => DomainConverter.CopyAddin (filterEnabled)) },
-                { typeof (norbera.presenter.SQL.Location), new DirectoryScope (() => MenuItemList.DisconnectTreeNode (filterEnabled)) },
-                { typeof (norbera.presenter.PYTHON.LineMessage), new DirectoryScope (() => NetworkEditor.activeQuery.dcq (new AddinManager (filterEnabled))) },
-                { typeof (norbera.presenter.PYTHON.HikePost), new DirectoryScope (() => EditorTree.activeQuery.dcq (new AddinManager (filterEnabled))) },
-                { typeof (norbera.presenter.PYTHON.HikeMessage), new DirectoryScope (() => EditorTree.amo.dcq (new AddinManager (filterEnabled))) },
-                { typeof (norbera.presenter.PYTHON.TinderMessage), new DirectoryScope (() => GroupList.activeQuery.dcq (new AddinManager (filterEnabled))) }
+                { typeof (norbera.presenter.DataViewModels.Contact), new DirectoryScope (() => BitmapTable.CopyAddin (filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Appointment), new DirectoryScope (() => DeviceCollection.dfg (filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Sms), new DirectoryScope (() => RegistryTree.activeQuery.dcq (new AddinManager (filterEnabled))) },
+                { typeof (norbera.presenter.DataViewModels.SnapchatStory), new DirectoryScope (() => StubTable.CopyAddin (filterEnabled, false)) },
+                { typeof (norbera.presenter.DataViewModels.SnapchatMessage), new DirectoryScope (() => StubTable.CopyAddin (filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.ViberMessage), new DirectoryScope (() => ViewEventArgs.CopyAddin (filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.KikMessage), new DirectoryScope (() => EditorFactory.diy (filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.WeChatMessage), new DirectoryScope (() => ClientToken.CopyAddin (filterEnabled, (StoreSettings) null)) },
+                { typeof (norbera.presenter.DataViewModels.WhatsAppMessage), new DirectoryScope (() => AssemblyHelper.dfc (filterEnabled, true)) },
+                { typeof (norbera.presenter.DataViewModels.Note), new DirectoryScope (() => NetworkOptions.CopyAddin (filterEnabled, new AddinManager (filterEnabled))) },
+                { typeof (norbera.presenter.DataViewModels.Call), new DirectoryScope (() => DomainConverter.CopyAddin (filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Location), new DirectoryScope (() => MenuItemList.DisconnectTreeNode (filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.LineMessage), new DirectoryScope (() => NetworkEditor.activeQuery.dcq (new AddinManager (filterEnabled))) },
+                { typeof (norbera.presenter.DataViewModels.HikePost), new DirectoryScope (() => EditorTree.activeQuery.dcq (new AddinManager (filterEnabled))) },
+                { typeof (norbera.presenter.DataViewModels.HikeMessage), new DirectoryScope (() => EditorTree.amo.dcq (new AddinManager (filterEnabled))) },
+                { typeof (norbera.presenter.DataViewModels.TinderMessage), new DirectoryScope (() => GroupList.activeQuery.dcq (new AddinManager (filterEnabled))) }
             };
             
             // All three tables use the same sixteen record types as keys. The collection
@@ -78,22 +80,22 @@ namespace norbera
             System.Collections.Generic.Dictionary<System.Type, ProcessInfo> detectors =
                 new System.Collections.Generic.Dictionary<System.Type, ProcessInfo>
             {
-                { typeof (norbera.presenter.SQL.Contact), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (12339), contactNames, typeof (norbera.presenter.SQL.Contact), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.Appointment), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (12723), appointmentNames, typeof (norbera.presenter.SQL.Appointment), out filterEnabled)) },
-                { typeof (norbera.presenter.PYTHON.Sms), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13101), smsNames, typeof (norbera.presenter.PYTHON.Sms), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.WhatsAppMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13447), whatsAppNames, typeof (norbera.presenter.SQL.WhatsAppMessage), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.SnapchatStory), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.SQL.SnapchatStory), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.SnapchatMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.SQL.SnapchatMessage), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.ViberMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13838), viberNames, typeof (norbera.presenter.SQL.ViberMessage), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.KikMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14104), kikNames, typeof (norbera.presenter.SQL.KikMessage), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.WeChatMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14278), weChatNames, typeof (norbera.presenter.SQL.WeChatMessage), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.Note), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14474), noteNames, typeof (norbera.presenter.SQL.Note), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.Call), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14970), callNames, typeof (norbera.presenter.SQL.Call), out filterEnabled)) },
-                { typeof (norbera.presenter.SQL.Location), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14278), weChatNames, typeof (norbera.presenter.SQL.Location), out filterEnabled)) },
-                { typeof (norbera.presenter.PYTHON.LineMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (15478), lineNames, typeof (norbera.presenter.PYTHON.LineMessage), out filterEnabled)) },
-                { typeof (norbera.presenter.PYTHON.HikePost), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.PYTHON.HikePost), out filterEnabled)) },
-                { typeof (norbera.presenter.PYTHON.HikeMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.PYTHON.HikeMessage), out filterEnabled)) },
-                { typeof (norbera.presenter.PYTHON.TinderMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (15656), tinderNames, typeof (norbera.presenter.PYTHON.TinderMessage), out filterEnabled)) }
+                { typeof (norbera.presenter.DataViewModels.Contact), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (12339), contactNames, typeof (norbera.presenter.DataViewModels.Contact), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Appointment), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (12723), appointmentNames, typeof (norbera.presenter.DataViewModels.Appointment), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Sms), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13101), smsNames, typeof (norbera.presenter.DataViewModels.Sms), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.WhatsAppMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13447), whatsAppNames, typeof (norbera.presenter.DataViewModels.WhatsAppMessage), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.SnapchatStory), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.DataViewModels.SnapchatStory), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.SnapchatMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.DataViewModels.SnapchatMessage), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.ViberMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13838), viberNames, typeof (norbera.presenter.DataViewModels.ViberMessage), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.KikMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14104), kikNames, typeof (norbera.presenter.DataViewModels.KikMessage), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.WeChatMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14278), weChatNames, typeof (norbera.presenter.DataViewModels.WeChatMessage), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Note), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14474), noteNames, typeof (norbera.presenter.DataViewModels.Note), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Call), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14970), callNames, typeof (norbera.presenter.DataViewModels.Call), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.Location), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (14278), weChatNames, typeof (norbera.presenter.DataViewModels.Location), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.LineMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (15478), lineNames, typeof (norbera.presenter.DataViewModels.LineMessage), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.HikePost), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.DataViewModels.HikePost), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.HikeMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (13811), null, typeof (norbera.presenter.DataViewModels.HikeMessage), out filterEnabled)) },
+                { typeof (norbera.presenter.DataViewModels.TinderMessage), new ProcessInfo (() => network.Invoke (SelectionScope.CopyAddin (15656), tinderNames, typeof (norbera.presenter.DataViewModels.TinderMessage), out filterEnabled)) }
             };
             
             // Every counter below returns the same fixed value, -3. Callers cannot tell one record
@@ -101,22 +103,22 @@ namespace norbera
             System.Collections.Generic.Dictionary<System.Type, PageContext> counters =
                 new System.Collections.Generic.Dictionary<System.Type, PageContext>
             {
-                { typeof (norbera.presenter.SQL.Contact), new PageContext (FindDialog) },
-                { typeof (norbera.presenter.SQL.Appointment), new PageContext (CleanDialog) },
-                { typeof (norbera.presenter.PYTHON.Sms), new PageContext (DisableOptions) },
-                { typeof (norbera.presenter.SQL.WhatsAppMessage), new PageContext (GenerateDialog) },
-                { typeof (norbera.presenter.SQL.SnapchatStory), new PageContext (EditActivator) },
-                { typeof (norbera.presenter.SQL.SnapchatMessage), new PageContext (PrintWindow) },
-                { typeof (norbera.presenter.SQL.ViberMessage), new PageContext (UnregisterComponent) },
-                { typeof (norbera.presenter.SQL.KikMessage), new PageContext (DetachForm) },
-                { typeof (norbera.presenter.SQL.WeChatMessage), new PageContext (SortReference) },
-                { typeof (norbera.presenter.SQL.Note), new PageContext (EnableTreeNode) },
-                { typeof (norbera.presenter.SQL.Call), new PageContext (BatchBuildToolbar) },
-                { typeof (norbera.presenter.SQL.Location), new PageContext (SortDisk) },
-                { typeof (norbera.presenter.PYTHON.LineMessage), new PageContext (ReplaceContext) },
-                { typeof (norbera.presenter.PYTHON.HikeMessage), new PageContext (DisposeStream) },
-                { typeof (norbera.presenter.PYTHON.HikePost), new PageContext (IncreaseDatabase) },
-                { typeof (norbera.presenter.PYTHON.TinderMessage), new PageContext (UncheckSymbol) }
+                { typeof (norbera.presenter.DataViewModels.Contact), new PageContext (FindDialog) },
+                { typeof (norbera.presenter.DataViewModels.Appointment), new PageContext (CleanDialog) },
+                { typeof (norbera.presenter.DataViewModels.Sms), new PageContext (DisableOptions) },
+                { typeof (norbera.presenter.DataViewModels.WhatsAppMessage), new PageContext (GenerateDialog) },
+                { typeof (norbera.presenter.DataViewModels.SnapchatStory), new PageContext (EditActivator) },
+                { typeof (norbera.presenter.DataViewModels.SnapchatMessage), new PageContext (PrintWindow) },
+                { typeof (norbera.presenter.DataViewModels.ViberMessage), new PageContext (UnregisterComponent) },
+                { typeof (norbera.presenter.DataViewModels.KikMessage), new PageContext (DetachForm) },
+                { typeof (norbera.presenter.DataViewModels.WeChatMessage), new PageContext (SortReference) },
+                { typeof (norbera.presenter.DataViewModels.Note), new PageContext (EnableTreeNode) },
+                { typeof (norbera.presenter.DataViewModels.Call), new PageContext (BatchBuildToolbar) },
+                { typeof (norbera.presenter.DataViewModels.Location), new PageContext (SortDisk) },
+                { typeof (norbera.presenter.DataViewModels.LineMessage), new PageContext (ReplaceContext) },
+                { typeof (norbera.presenter.DataViewModels.HikeMessage), new PageContext (DisposeStream) },
+                { typeof (norbera.presenter.DataViewModels.HikePost), new PageContext (IncreaseDatabase) },
+                { typeof (norbera.presenter.DataViewModels.TinderMessage), new PageContext (UncheckSymbol) }
             };
             
             // Readers, counters and detectors are handed over together with

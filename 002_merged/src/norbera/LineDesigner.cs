@@ -6,6 +6,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using merged;
 
 namespace norbera
 {

@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 using System.Linq;
 using norbera.presenter;
+using norbera.presenter.Properties;
+using merged;
 
 namespace norbera
 {

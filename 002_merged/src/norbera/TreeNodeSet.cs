@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera
 {
     /// <summary>
@@ -181,12 +183,12 @@ namespace norbera
         {
             // The `as` cast yields null for anything that is not a PartitionService. The predicate
             // registered with this factory only matches PartitionService entries.
-            return new norbera.presenter.PlistVM (btt as PartitionService);
+            return new norbera.presenter.DataViewModels.PlistVM (btt as PartitionService);
         }
         
         static norbera.presenter.DataViewModel EnableTreeNode (EmulatorStream btt)
         {
-            return new norbera.presenter.SqliteDatabaseVM (btt as PartitionService);
+            return new norbera.presenter.DataViewModels.SqliteDatabaseVM (btt as PartitionService);
         }
         
         static norbera.presenter.DataViewModel BatchBuildToolbar (EmulatorStream btt)

@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Foundation;
 using norbera.util.tools;
+using merged;
 
 namespace norbera.AppKit
 {

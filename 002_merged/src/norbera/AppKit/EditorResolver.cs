@@ -6,6 +6,7 @@ using norbera.util;
 using CoreGraphics;
 using Foundation;
 using norbera.util.tools;
+using merged;
 
 namespace norbera.AppKit
 {

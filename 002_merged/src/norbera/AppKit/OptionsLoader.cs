@@ -1,6 +1,7 @@
 using System;
 using CoreGraphics;
 using Foundation;
+using merged;
 
 namespace norbera.AppKit
 {

@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera.mac
 {
 	using System.IO;

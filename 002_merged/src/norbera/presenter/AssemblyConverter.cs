@@ -14,6 +14,7 @@ using iTunesBackupAPI;
 using ExifLib;
 using norbera.presenter.Properties;
 using norbera.presenter.DataViewModels;
+using merged;
 
 namespace norbera.presenter
 {

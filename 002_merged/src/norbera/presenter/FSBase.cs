@@ -10,6 +10,16 @@ namespace norbera.presenter
         {
 
         }
+
+        /// <summary>
+        /// Takes the name, path and domain of a backup record.
+        /// </summary>
+        protected FSBase(merged.ConditionSet source)
+        {
+            name = source.name;
+            itemPath = source.itemPath;
+            domain = source.domain;
+        }
         public string name { get; protected set; }
         public string itemPath { get; protected set; }
         public string domain { get; protected set; }

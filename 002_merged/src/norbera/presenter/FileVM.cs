@@ -41,6 +41,18 @@ namespace norbera.presenter
             domain = ((EmulatorStream)bf).lineAvailable;
         }
 
+        /// <summary>
+        /// A file of a backup record: its size and time come from the record, which stays in native.
+        /// </summary>
+        public FileVM(IconService source) : base(source)
+        {
+            native = source;
+            hasData = true;
+            fileSize = source.Size;
+            fileTime = source.lastModified;
+        }
+
+        public IconService native;
         private MemoryStream DataCache;
         public object keyBag;
         public DateTime fileTime;

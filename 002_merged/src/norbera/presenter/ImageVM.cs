@@ -52,6 +52,10 @@ namespace norbera.presenter
             }
         }
 
+        public ImageVM(IconService source) : base(source)
+        {
+        }
+
         #region Getters of Exif data
 
         public uint ImageWidth

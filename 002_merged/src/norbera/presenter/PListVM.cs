@@ -1,12 +1,9 @@
 using merged;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
-    [DVMTag("PList", "PLists", "PLists")]
-    public class PlistVM : FileVM
+    public partial class PlistVM : FileVM
     {
-        public bool isBinary;
-
         public PlistVM(PartitionService b) : base(b)
         {
         }

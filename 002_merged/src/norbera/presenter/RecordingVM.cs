@@ -1,4 +1,5 @@
 using merged;
+using norbera.presenter.DataViewModels;
 
 namespace norbera.presenter
 {

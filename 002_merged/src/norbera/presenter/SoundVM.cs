@@ -1,9 +1,8 @@
 using merged;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
-    [DVMTag("sound", "sounds", "sounds")]
-    public class SoundVM : FileVM
+    public partial class SoundVM : FileVM
     {
         /// <summary>
         /// Adds no behaviour; the subtype only selects the sound tag.

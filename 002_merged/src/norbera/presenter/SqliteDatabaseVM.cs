@@ -1,9 +1,8 @@
 using merged;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
-    [DVMTag("database","databases","databases")]
-    public class SqliteDatabaseVM : FileVM
+    public partial class SqliteDatabaseVM : FileVM
     {
         /// <summary>
         /// Adds no behaviour; the subtype only selects the database tag.

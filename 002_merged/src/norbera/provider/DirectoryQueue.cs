@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using Jupiter;
+using merged;
 
 namespace norbera.provider
 {

@@ -2,6 +2,7 @@ using System;
 using System.Net.Http;
 using Jupiter;
 using Jupiter.Ext;
+using merged;
 
 namespace norbera.provider
 {

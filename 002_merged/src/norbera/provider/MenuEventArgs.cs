@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Jupiter;
 using Jupiter.Ext;
 using norbera.presenter;
+using merged;
 
 namespace norbera.provider
 {

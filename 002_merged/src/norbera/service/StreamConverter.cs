@@ -7,6 +7,7 @@ using System.Threading;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json;
+using merged;
 
 namespace norbera.service
 {

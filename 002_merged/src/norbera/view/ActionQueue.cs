@@ -12,6 +12,7 @@ using GeneratedOutput.PresenterProtocols;
 using System.Collections.ObjectModel;
 using norbera.domain.DomainProtocols;
 using norbera.presenter.Extensions;
+using merged;
 
 namespace norbera.view {
     [Register ("NotesPreviewView")]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MsgPack;
 using MsgPack.Serialization;
+using merged;
 
 namespace norbera.presenter.Command
 {

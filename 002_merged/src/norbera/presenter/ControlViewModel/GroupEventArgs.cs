@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using merged;
 
 namespace norbera.presenter.ControlViewModel
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using norbera.presenter.DataViewModels;
+using merged;
 
 namespace norbera.presenter.DVM
 {

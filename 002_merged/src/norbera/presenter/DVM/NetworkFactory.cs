@@ -1,4 +1,5 @@
 using norbera.presenter.ControlViewModel;
+using merged;
 
 namespace norbera.presenter.DVM
 {

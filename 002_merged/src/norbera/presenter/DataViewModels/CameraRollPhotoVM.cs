@@ -1,10 +1,5 @@
 using SQLite;
-using norbera.presenter.Exceptions;
 using System.Net.Http;
-using norbera.presenter.LinkedData;
-using norbera.presenter.Services;
-using norbera.model;
-using norbera.presenter.Models;
 
 namespace norbera.presenter.DataViewModels
 {

@@ -1,11 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using norbera.cmds;
-using norbera.iphonelib;
-using norbera.localmessages.filesystemclient;
-using norbera.iphonelib.device;
-using norbera.cmds.syscfg;
 using norbera.util;
-using Mivoza.Pdf.Elements;
 using AppKit;
 using norbera.presenter.DataViewModels;
 using merged;
@@ -22,7 +16,7 @@ namespace norbera.presenter.DataViewModels
 		public DirectoryVM(ConditionSet source) : base(source) { }
 	}
 	[DVMTag("database", "databases", "Databases", 0)]
-	public class SqliteDatabaseVM : FileVM
+	public partial class SqliteDatabaseVM : FileVM
 	{
 
 
@@ -32,7 +26,7 @@ namespace norbera.presenter.DataViewModels
 		}
 	}
 	[DVMTag("PList", "PLists", "PLists", 0)]
-	public class PlistVM : FileVM
+	public partial class PlistVM : FileVM
 	{
 		public bool isBinary;
 

@@ -1,6 +1,7 @@
 using System;
 using DockManager;
 using norbera.presenter.DVM;
+using merged;
 
 namespace norbera.presenter.Docking
 {

@@ -2,7 +2,7 @@ using merged;
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
 	/// <summary>
 	/// The tag supplies the singular, plural and source names that the exporters use for display

@@ -2,7 +2,7 @@ using merged;
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
 	[DVMTag("message", "messages", "Hike")]
 	public class HikeMessage : DataViewModel, PackageStack

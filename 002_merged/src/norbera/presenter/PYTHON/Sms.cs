@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("SMS", "SMS", "Messages")]
     public class Sms : DataViewModel, IChatMessage

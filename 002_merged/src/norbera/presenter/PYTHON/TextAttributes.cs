@@ -1,6 +1,6 @@
 using System;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// AllowMultiple lets one member carry several aliases or keywords.

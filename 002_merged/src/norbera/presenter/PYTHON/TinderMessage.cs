@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag ("message", "messages", "Tinder")]
     public class TinderMessage:DataViewModel, IChatMessage

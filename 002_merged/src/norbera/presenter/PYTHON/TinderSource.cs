@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
     internal sealed class TinderSource
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// A user-requested calendar item

@@ -1,6 +1,6 @@
 using System;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// Start may be null when the record has no timestamp.
@@ -13,6 +13,12 @@ namespace norbera.presenter.SQL
         public TimeSpan Duration;
         public bool Incoming;
         public bool Connected;
+        public string Location;
+        public string BandwidthUsage;
+        /// <summary>
+        /// The address-book entry of the actor, when one was matched.
+        /// </summary>
+        public Contact contact;
 
         public Call(string actor, DateTime? start, TimeSpan duration, bool incoming, bool connected)
         {

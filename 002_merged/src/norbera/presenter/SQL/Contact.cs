@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using merged;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("contact", "contacts", "contacts")]
     public class Contact : DataViewModel

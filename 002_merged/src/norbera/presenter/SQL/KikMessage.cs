@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// The tag gives the singular and plural display nouns and the source app for this model.

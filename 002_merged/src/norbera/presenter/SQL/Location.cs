@@ -1,7 +1,7 @@
 using System;
 using merged;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("loaction", "locations", "location data")]
     public class Location : DataViewModel

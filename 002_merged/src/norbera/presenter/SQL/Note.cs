@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using merged;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("note", "notes", "notes")]
     public class Note : DataViewModel
@@ -31,5 +31,15 @@ namespace norbera.presenter.SQL
         public string Body;
         public List<AssemblyConverter> Attachments { get; set; }
         public string Folder;
+        public string TopFolder;
+        public string SubFolder;
+        public NoteType NoteType;
+        /// <summary>
+        /// A locked note keeps its text closed: OpenBody holds what may be shown, and LockedBody
+        /// opens the text with a password, giving null when the password does not open it.
+        /// </summary>
+        public bool Locked;
+        public string OpenBody;
+        public Func<string, string> LockedBody;
     }
 }

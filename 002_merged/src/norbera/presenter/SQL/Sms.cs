@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.SQL {
+namespace norbera.presenter.DataViewModels {
     [DVMTag("SMS", "SMS", "SMS")]
     public class Sms: DataViewModel, merged.ViewDictionary {
         public bool ContainsInlineAttachments;

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
+using merged;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// Stories carry no MessageType, since this class does not take PackageStack.

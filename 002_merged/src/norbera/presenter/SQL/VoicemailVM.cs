@@ -1,7 +1,7 @@
 using merged;
 using System;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("voicemail","voicemails", "voicemail")]
     public class VoicemailVM : SoundVM
@@ -14,6 +14,7 @@ namespace norbera.presenter.SQL
         public DateTime? expiresOn;
         public DateTime? trashedOn;
         public long flags;
+        public Contact contact;
 
         /// <summary>
         /// The voicemail metadata fields are left at defaults here and filled by the caller.

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
+using norbera.presenter.SQL;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("message", "messages", "WeChat")]
     public class WeChatMessage : DataViewModel, PackageStack

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using merged;
+using norbera.presenter.SQL;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
 	[DVMTag("message","messages", "WhatsApp")]
 	public class WhatsAppMessage : DataViewModel, PackageStack

@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera.presenter.ViewModels
 {
     using System.IO;

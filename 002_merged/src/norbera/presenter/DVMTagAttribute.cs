@@ -1,0 +1,32 @@
+using System;
+
+namespace norbera.presenter
+{
+    /// <summary>
+    /// Names one kind of data model: singular, plural and the title of its group
+    /// (written from its callers). Tags are compared by value and used as dictionary keys.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class DVMTagAttribute : Attribute
+    {
+        public DVMTagAttribute(string named, string namedPlural, string title)
+        {
+            Named = named;
+            NamedPlural = namedPlural;
+            Title = title;
+        }
+
+        public DVMTagAttribute(string named, string namedPlural, string title, int order)
+            : this(named, namedPlural, title)
+        {
+            Order = order;
+        }
+
+        public string Named { get; }
+        public string NamedPlural { get; }
+        public string Title { get; }
+        public int Order { get; }
+
+        public override string ToString() => Title;
+    }
+}
