@@ -52,22 +52,22 @@ namespace norbera
             
             instance.zt = new System.Collections.Generic.Dictionary<System.Type, PackageProvider>
             {
-                { typeof (norbera.presenter.ImageVM), 
+                { typeof (norbera.presenter.DataViewModels.ImageVM), 
                     new PackageProvider{activeQuery = textAvailable, ze = new IconDictionary(
 
                         SortReference)}
                 },
-                { typeof (norbera.presenter.PlistVM),
+                { typeof (norbera.presenter.DataViewModels.PlistVM),
                     new PackageProvider{activeQuery = emulatorAvailable,
                         
                         zc = new MenuItemLayout (CreatePlistViewModel)}
                 },
-                { typeof (norbera.presenter.SqliteDatabaseVM),
+                { typeof (norbera.presenter.DataViewModels.SqliteDatabaseVM),
                     new PackageProvider{activeQuery = rangeList,
                         
                         zc = new MenuItemLayout (EnableTreeNode)}
                 },
-                { typeof (norbera.presenter.FileVM),
+                { typeof (norbera.presenter.DataViewModels.FileVM),
                     new PackageProvider{activeQuery = new BookmarkContext (new System.Collections.Generic.List<StoreContext<EmulatorStream>>{
                         textAvailable, emulatorAvailable, rangeList
                     }), zc =
@@ -193,7 +193,7 @@ namespace norbera
         
         static norbera.presenter.DataViewModel BatchBuildToolbar (EmulatorStream btt)
         {
-            return new norbera.presenter.FileVM (
+            return new norbera.presenter.DataViewModels.FileVM (
                 btt as PartitionService);
         }
     }

@@ -1,4 +1,4 @@
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// Base of the file-system item view models; subclasses set the name, path and domain only in

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using merged;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("file", "files", "files")]
     public class FileVM : FSBase

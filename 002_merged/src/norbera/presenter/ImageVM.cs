@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using merged;
 using ExifLib;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("photo", "photos", "photos")]
     public class ImageVM : FileVM

@@ -1,7 +1,6 @@
 using merged;
-using norbera.presenter.DataViewModels;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("recording", "recordings", "recordings")]
     public class RecordingVM : SoundVM

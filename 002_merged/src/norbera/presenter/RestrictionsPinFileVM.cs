@@ -1,6 +1,6 @@
 using merged;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("rpin", "rpin", "rpin")]
     public class RestrictionsPinFileVM : FileVM

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag ("message", "messages", "Tinder")]
-    public class TinderMessage:DataViewModel, IChatMessage
+    public class TinderMessage:DataViewModel, merged.PackageStack
     {
         public TinderMessage ()
         {
@@ -19,7 +19,7 @@ namespace norbera.presenter.DataViewModels
         public string State { get{ return string.Empty; }set{ } }
         public string Group { get; set; }
         public bool IsFromMe { get; set; }
-        public List<MessageAttachment> Attachments { get; set; }
+        public List<merged.AssemblyConverter> Attachments { get; set; }
         /// <summary>
         /// Every message of this type reports itself as "SMS".
         /// </summary>
