@@ -15,6 +15,7 @@ using ExifLib;
 using norbera.presenter.Properties;
 using norbera.presenter.DataViewModels;
 using merged;
+using IconService = merged.IconService;
 
 namespace norbera.presenter
 {

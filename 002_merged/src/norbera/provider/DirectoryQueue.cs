@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using Jupiter;
 using merged;
+using IconService = merged.IconService;
 
 namespace norbera.provider
 {
