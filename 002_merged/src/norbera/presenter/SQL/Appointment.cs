@@ -16,7 +16,7 @@ namespace norbera.presenter.DataViewModels
         public DateTime? End;
         public string timezone;
         public bool AllDay;
-        public merged.ImageSite frequency;
+        public Frequency frequency;
         public int Count;
         public int Interval;
         public DateTime? Until;
@@ -29,7 +29,7 @@ namespace norbera.presenter.DataViewModels
         /// </summary>
         public Appointment(string description, string location,
             string summary, DateTime? start, DateTime? end,
-            string tz, long allDay, merged.ImageSite freq, int count, int interval,
+            string tz, long allDay, Frequency freq, int count, int interval,
             DateTime? until, List<DateTime> exdates, string uid, bool deleted)
         {
             this.deleted = deleted;
@@ -59,48 +59,48 @@ namespace norbera.presenter.DataViewModels
 
         /// <summary>
         /// Maps the stored number 1 to 4 onto the four recurring frequencies; zero, negatives and
-        /// anything above 4 all fall back to activeQuery.
+        /// anything above 4 all fall back to OneTime.
         /// </summary>
-        public static merged.ImageSite GetFrequency(int number)
+        public static Frequency GetFrequency(int number)
         {
             switch (number)
             {
-                case 1: return merged.ImageSite.lineAvailable;
-                case 2: return merged.ImageSite.lockList;
-                case 3: return merged.ImageSite.optionsID;
-                case 4: return merged.ImageSite.nextCancel;
-                default: return merged.ImageSite.activeQuery;
+                case 1: return Frequency.Daily;
+                case 2: return Frequency.Weekly;
+                case 3: return Frequency.Monthly;
+                case 4: return Frequency.Yearly;
+                default: return Frequency.OneTime;
             }
         }
 
         /// <summary>
         /// Compares the text exactly, with case and spacing counting, against four fixed strings;
-        /// null or unknown text gives activeQuery, the same fallback as GetFrequency.
+        /// null or unknown text gives OneTime, the same fallback as GetFrequency.
         /// </summary>
-        public static merged.ImageSite ParseFrequency(string freq)
+        public static Frequency ParseFrequency(string freq)
         {
-            if (freq == merged.SelectionScope.CopyAddin(83041)) return merged.ImageSite.lineAvailable;
-            if (freq == merged.SelectionScope.CopyAddin(83052)) return merged.ImageSite.lockList;
-            if (freq == merged.SelectionScope.CopyAddin(83065)) return merged.ImageSite.optionsID;
-            if (freq == merged.SelectionScope.CopyAddin(83080)) return merged.ImageSite.nextCancel;
-            return merged.ImageSite.activeQuery;
+            if (freq == merged.SelectionScope.CopyAddin(83041)) return Frequency.Daily;
+            if (freq == merged.SelectionScope.CopyAddin(83052)) return Frequency.Weekly;
+            if (freq == merged.SelectionScope.CopyAddin(83065)) return Frequency.Monthly;
+            if (freq == merged.SelectionScope.CopyAddin(83080)) return Frequency.Yearly;
+            return Frequency.OneTime;
         }
 
         /// <summary>
-        /// Turns a frequency back into text; activeQuery or any value not listed gives an empty
+        /// Turns a frequency back into text; OneTime or any value not listed gives an empty
         /// string, so a non-recurring item writes nothing.
         /// </summary>
-        public static string GetFrequencyString(merged.ImageSite freq)
+        public static string GetFrequencyString(Frequency freq)
         {
             switch (freq)
             {
                 // The strings written here come from different lookup keys than the ones
                 // ParseFrequency compares against, so a round trip only holds if both keys give
                 // equal text.
-                case merged.ImageSite.lineAvailable: return merged.SelectionScope.CopyAddin(83093);
-                case merged.ImageSite.lockList: return merged.SelectionScope.CopyAddin(83104);
-                case merged.ImageSite.optionsID: return merged.SelectionScope.CopyAddin(83117);
-                case merged.ImageSite.nextCancel: return merged.SelectionScope.CopyAddin(83132);
+                case Frequency.Daily: return merged.SelectionScope.CopyAddin(83093);
+                case Frequency.Weekly: return merged.SelectionScope.CopyAddin(83104);
+                case Frequency.Monthly: return merged.SelectionScope.CopyAddin(83117);
+                case Frequency.Yearly: return merged.SelectionScope.CopyAddin(83132);
                 default: return string.Empty;
             }
         }
