@@ -105,6 +105,11 @@ namespace norbera.presenter.DataViewModels
 
         public ImageType Type { get; set; }
 
+        /// <summary>
+        /// The image is a video's still, not a photo of its own.
+        /// </summary>
+        public bool fake;
+
         public delegate List<string> ProcessImageAlbums(ImageVM image);
 
         public ProcessImageAlbums ProcessAlbums { get; set; }

@@ -15,12 +15,17 @@ namespace norbera.presenter.DataViewModels
         public DateTime? trashedOn;
         public long flags;
         public Contact contact;
+        /// <summary>
+        /// The voicemail's sound: read from backup files, the voicemail is its own recording.
+        /// </summary>
+        public SoundVM recording;
 
         /// <summary>
         /// The voicemail metadata fields are left at defaults here and filled by the caller.
         /// </summary>
         public VoicemailVM(PartitionService bf) : base(bf)
         {
+            recording = this;
         }
     }
 }

@@ -10,7 +10,7 @@ namespace norbera.presenter.ViewModels
 
     using Newtonsoft.Json;
 
-    internal sealed class ClientList : CommandQueue
+    internal sealed class ClientList : ContextOptions
     {
         
         public override string BatchBuildPackage {

@@ -11,7 +11,7 @@ namespace norbera.presenter.ViewModels
     using Newtonsoft.Json;
 
     [ViewResolver(1, false, false, 0)]
-    internal sealed class CommandFactory : CommandQueue
+    internal sealed class CommandFactory : ContextOptions
     {
         public override string BatchBuildPackage {
 	        get {

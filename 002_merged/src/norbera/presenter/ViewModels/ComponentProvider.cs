@@ -9,7 +9,7 @@ namespace norbera.presenter.ViewModels
     using norbera.presenter.DataViewModels;
 
     [ViewResolver(1, false, false, 2)]
-    internal sealed class ComponentProvider<A> : CommandQueue where A : DataViewModel, PartitionCollection
+    internal sealed class ComponentProvider<A> : ContextOptions where A : DataViewModel, PartitionCollection
     {
 
         private readonly string fileName;
