@@ -1,4 +1,4 @@
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// Base of the file-system item view models; subclasses set the name, path and domain only in
@@ -9,6 +9,16 @@ namespace norbera.presenter
         protected FSBase()
         {
 
+        }
+
+        /// <summary>
+        /// Takes the name, path and domain of a backup record.
+        /// </summary>
+        protected FSBase(merged.ConditionSet source)
+        {
+            name = source.name;
+            itemPath = source.itemPath;
+            domain = source.domain;
         }
         public string name { get; protected set; }
         public string itemPath { get; protected set; }

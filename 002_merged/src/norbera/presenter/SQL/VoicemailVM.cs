@@ -1,7 +1,7 @@
 using merged;
 using System;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("voicemail","voicemails", "voicemail")]
     public class VoicemailVM : SoundVM
@@ -14,12 +14,18 @@ namespace norbera.presenter.SQL
         public DateTime? expiresOn;
         public DateTime? trashedOn;
         public long flags;
+        public Contact contact;
+        /// <summary>
+        /// The voicemail's sound: read from backup files, the voicemail is its own recording.
+        /// </summary>
+        public SoundVM recording;
 
         /// <summary>
         /// The voicemail metadata fields are left at defaults here and filled by the caller.
         /// </summary>
         public VoicemailVM(PartitionService bf) : base(bf)
         {
+            recording = this;
         }
     }
 }

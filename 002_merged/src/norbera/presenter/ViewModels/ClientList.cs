@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera.presenter.ViewModels
 {
     using System.IO;
@@ -8,7 +10,7 @@ namespace norbera.presenter.ViewModels
 
     using Newtonsoft.Json;
 
-    internal sealed class ClientList : CommandQueue
+    internal sealed class ClientList : ContextOptions
     {
         
         public override string BatchBuildPackage {
