@@ -40,7 +40,7 @@ namespace merged
         static ActionHelper()
         {
             // Read once per closed generic type and used in every footer.
-            platformText = DockingPaneSettings.userDataHandle.platform.DisposePackage;
+            platformText = DeviceToken.aku.platform.DisposePackage;
         }
 
         public virtual void DisableGroup(IEnumerable<A> items, string target, Action<string> onFileCreated)

@@ -26,7 +26,7 @@ namespace merged
 		{
 			// Stored first because NavigateDisk, subscribed below, writes through rootAddress.
 			rootAddress = thumbView;
-			rootAddress.ToggleVector = DockingPaneSettings.userDataHandle.platform.DisposePackage;
+			rootAddress.ToggleVector = DeviceToken.aku.platform.DisposePackage;
 
 			formView.activeLog += NavigateDisk;
 
@@ -107,7 +107,7 @@ namespace merged
 		}
 		void DisposePackage()
 		{
-			DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(FreeBitmap);
+			DeviceToken.aku.threadHandler.DisposeOutline(FreeBitmap);
 		}
 
 		void NavigateDisk(string timeout, int misses, bool reloading)
@@ -137,7 +137,7 @@ namespace merged
 		{
 			CommandDesigner.managerAvailable.CloseConfig = true;
 			CommandDesigner.urlInitialized.CloseConfig = true;
-			CommandDesigner.idHandle.CloseConfig = DockingPaneSettings.userDataHandle.platform.JoinSelection;
+			CommandDesigner.idHandle.CloseConfig = DeviceToken.aku.platform.JoinSelection;
 
 			// Enabled only when count is at least 1 and the flag is set.
 			ResourceDesigner<string, int, bool> handler = (text, count, enabled) => CommandDesigner.userDataHandle.CloseConfig = count >= 1 && enabled;

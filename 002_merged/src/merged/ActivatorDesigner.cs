@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

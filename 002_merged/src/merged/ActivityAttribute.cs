@@ -267,7 +267,7 @@ namespace merged
                     return new StubDesigner(MemoryDesigner.PublishResource(16091), MemoryDesigner.PublishResource(16106)
                     , b == null ? null : (Action)delegate
                     {
-                        TextFileFactory tf = DockingPaneSettings.userDataHandle.threadHandler;
+                        TextFileFactory tf = DeviceToken.aku.threadHandler;
                         ContextEventArgs ct;
 
                         ct = keyEvent ?? (keyEvent = () =>
@@ -280,7 +280,7 @@ namespace merged
                 case PageLoader.idHandle:
                     return new StubDesigner(MemoryDesigner.PublishResource(16121), MemoryDesigner.PublishResource(16138), b == null ? null : (Action)delegate
                     {
-                        TextFileFactory tf = DockingPaneSettings.userDataHandle.threadHandler;
+                        TextFileFactory tf = DeviceToken.aku.threadHandler;
                         ContextEventArgs ct;
 
                         ct = noMoreStrings ?? (noMoreStrings = () =>
@@ -326,7 +326,7 @@ namespace merged
             private static readonly Dictionary<TextFileList, (string svgName, string lineName, string state)> svgStateMappings = new Dictionary<TextFileList, (string svgName, string lineName, string state)>()
             {
                 [TextFileList.managerAvailable] = (MemoryDesigner.PublishResource(16309), MemoryDesigner.PublishResource(16328), MemoryDesigner.PublishResource(16349)),
-                [TextFileList.idHandle] = (MemoryDesigner.PublishResource(16374), DockingPaneSettings.SearchToolbar.FreeDevice(MemoryDesigner.PublishResource(16385)), MemoryDesigner.PublishResource(16406)),
+                [TextFileList.idHandle] = (MemoryDesigner.PublishResource(16374), DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(16385)), MemoryDesigner.PublishResource(16406)),
                 [TextFileList.outputEnabled] = (MemoryDesigner.PublishResource(16429), MemoryDesigner.PublishResource(16438), MemoryDesigner.PublishResource(16461)),
                 [TextFileList.userDataHandle] = (MemoryDesigner.PublishResource(16494), MemoryDesigner.PublishResource(16511), MemoryDesigner.PublishResource(16528)),
                 [TextFileList.childOutput] = (MemoryDesigner.PublishResource(16555), MemoryDesigner.PublishResource(16568), MemoryDesigner.PublishResource(16583))

@@ -164,30 +164,30 @@ public static class AspectEventArgs
 
 		managerAvailable = new Dictionary<string, WindowStack>
 		{
-			{ MemoryDesigner.PublishResource(27581), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.QuoteBookmark) },
-			{ MemoryDesigner.PublishResource(121068), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.DeleteBitmap) },
-			{ MemoryDesigner.PublishResource(27835), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.AddDomain) },
-			{ MemoryDesigner.PublishResource(121109), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.UncheckEditor) },
-			{ MemoryDesigner.PublishResource(27382), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.LoadActivity) },
-			{ MemoryDesigner.PublishResource(121174), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.UncheckQueue) },
-			{ MemoryDesigner.PublishResource(27255), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.UpdateMethod) },
-			{ MemoryDesigner.PublishResource(121225), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.TestBuilder) },
-			{ MemoryDesigner.PublishResource(121260), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.DisposePackage) },
-			{ MemoryDesigner.PublishResource(121293), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.NavigateDisk) },
-			{ MemoryDesigner.PublishResource(121322), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.FreeDevice) },
-			{ MemoryDesigner.PublishResource(121357), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.FreeBitmap) },
-			{ MemoryDesigner.PublishResource(121400), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.AttachClient) },
-			{ MemoryDesigner.PublishResource(121441), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.CloneToolbox) },
-			{ MemoryDesigner.PublishResource(27497), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.UpdateFunction) },
-			{ MemoryDesigner.PublishResource(121476), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.JoinSelection) },
-			{ MemoryDesigner.PublishResource(121519), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.CloseConfig) },
-			{ MemoryDesigner.PublishResource(121556), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.SelectFile) },
-			{ MemoryDesigner.PublishResource(121597), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.SearchToolbar) },
-			{ MemoryDesigner.PublishResource(27288), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.CloseEditor) },
-			{ MemoryDesigner.PublishResource(27538), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.UncheckSelection) },
-			{ MemoryDesigner.PublishResource(121640), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.JoinWindow) },
-			{ MemoryDesigner.PublishResource(121671), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.ReplacePartition) },
-			{ MemoryDesigner.PublishResource(27464), new WindowStack(() => DockingPaneSettings.userDataHandle.platform.resources.OpenPlugin) },
+			{ MemoryDesigner.PublishResource(27581), new WindowStack(() => DeviceToken.aku.platform.resources.QuoteBookmark) },
+			{ MemoryDesigner.PublishResource(121068), new WindowStack(() => DeviceToken.aku.platform.resources.DeleteBitmap) },
+			{ MemoryDesigner.PublishResource(27835), new WindowStack(() => DeviceToken.aku.platform.resources.AddDomain) },
+			{ MemoryDesigner.PublishResource(121109), new WindowStack(() => DeviceToken.aku.platform.resources.UncheckEditor) },
+			{ MemoryDesigner.PublishResource(27382), new WindowStack(() => DeviceToken.aku.platform.resources.LoadActivity) },
+			{ MemoryDesigner.PublishResource(121174), new WindowStack(() => DeviceToken.aku.platform.resources.UncheckQueue) },
+			{ MemoryDesigner.PublishResource(27255), new WindowStack(() => DeviceToken.aku.platform.resources.UpdateMethod) },
+			{ MemoryDesigner.PublishResource(121225), new WindowStack(() => DeviceToken.aku.platform.resources.TestBuilder) },
+			{ MemoryDesigner.PublishResource(121260), new WindowStack(() => DeviceToken.aku.platform.resources.DisposePackage) },
+			{ MemoryDesigner.PublishResource(121293), new WindowStack(() => DeviceToken.aku.platform.resources.NavigateDisk) },
+			{ MemoryDesigner.PublishResource(121322), new WindowStack(() => DeviceToken.aku.platform.resources.FreeDevice) },
+			{ MemoryDesigner.PublishResource(121357), new WindowStack(() => DeviceToken.aku.platform.resources.FreeBitmap) },
+			{ MemoryDesigner.PublishResource(121400), new WindowStack(() => DeviceToken.aku.platform.resources.AttachClient) },
+			{ MemoryDesigner.PublishResource(121441), new WindowStack(() => DeviceToken.aku.platform.resources.CloneToolbox) },
+			{ MemoryDesigner.PublishResource(27497), new WindowStack(() => DeviceToken.aku.platform.resources.UpdateFunction) },
+			{ MemoryDesigner.PublishResource(121476), new WindowStack(() => DeviceToken.aku.platform.resources.JoinSelection) },
+			{ MemoryDesigner.PublishResource(121519), new WindowStack(() => DeviceToken.aku.platform.resources.CloseConfig) },
+			{ MemoryDesigner.PublishResource(121556), new WindowStack(() => DeviceToken.aku.platform.resources.SelectFile) },
+			{ MemoryDesigner.PublishResource(121597), new WindowStack(() => DeviceToken.aku.platform.resources.SearchToolbar) },
+			{ MemoryDesigner.PublishResource(27288), new WindowStack(() => DeviceToken.aku.platform.resources.CloseEditor) },
+			{ MemoryDesigner.PublishResource(27538), new WindowStack(() => DeviceToken.aku.platform.resources.UncheckSelection) },
+			{ MemoryDesigner.PublishResource(121640), new WindowStack(() => DeviceToken.aku.platform.resources.JoinWindow) },
+			{ MemoryDesigner.PublishResource(121671), new WindowStack(() => DeviceToken.aku.platform.resources.ReplacePartition) },
+			{ MemoryDesigner.PublishResource(27464), new WindowStack(() => DeviceToken.aku.platform.resources.OpenPlugin) },
 		};
 
 		outputEnabled = new Dictionary<DVMTagAttribute, BuilderSite>
@@ -356,7 +356,7 @@ public static class AspectEventArgs
 					else
 					{
 						appData.AppIcon = new LineQueue(new WindowStack(new DialogOptions(
-							ExitGroup(json, MemoryDesigner.PublishResource(122386)), DockingPaneSettings.userDataHandle.platform.resources.DisableGroup).AddDomain));
+							ExitGroup(json, MemoryDesigner.PublishResource(122386)), DeviceToken.aku.platform.resources.DisableGroup).AddDomain));
 					}
 				}
 
@@ -1534,9 +1534,9 @@ public static class AspectEventArgs
 					// loaded.
 					fso = new OptionsEditor(Encoding.Default.GetBytes($"{MemoryDesigner.PublishResource(120373)}{Environment.NewLine}{MemoryDesigner.PublishResource(120410) }{dataList}"), src);
 
-					if (DockingPaneSettings.SearchToolbar != null)
+					if (DeviceToken.Platform != null)
 					{
-						fsu = new OptionsEditor(DockingPaneSettings.SearchToolbar.resources.ToggleActivator, MemoryDesigner.PublishResource(120419) );
+						fsu = new OptionsEditor(DeviceToken.Platform.resources.ToggleActivator, MemoryDesigner.PublishResource(120419) );
 					}
 				}
 				catch (FileNotFoundException) {}
@@ -1551,9 +1551,9 @@ public static class AspectEventArgs
 				{
 					fso = TextFileScope.IncreaseFile(getFile(dataString));
 
-					if (DockingPaneSettings.SearchToolbar != null)
+					if (DeviceToken.Platform != null)
 					{
-						fsu = new OptionsEditor(DockingPaneSettings.SearchToolbar.resources.DeployProcess, MemoryDesigner.PublishResource(120448) );
+						fsu = new OptionsEditor(DeviceToken.Platform.resources.DeployProcess, MemoryDesigner.PublishResource(120448) );
 					}
 				}
 				catch (FileNotFoundException) { }
@@ -1653,9 +1653,9 @@ public static class AspectEventArgs
 				{
 					fso = TextFileScope.IncreaseFile(getFile(dataString));
 
-					if (DockingPaneSettings.SearchToolbar != null)
+					if (DeviceToken.Platform != null)
 					{
-						fsu = new OptionsEditor(DockingPaneSettings.SearchToolbar.resources.RebuildPath, MemoryDesigner.PublishResource(120568) );
+						fsu = new OptionsEditor(DeviceToken.Platform.resources.RebuildPath, MemoryDesigner.PublishResource(120568) );
 					}
 				}
 				catch (FileNotFoundException) { }

@@ -3,6 +3,7 @@ namespace merged {
 	using System.IO;
 	using System.Text;
 	using norbera.presenter.DataViewModels;
+	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	
 	/// <summary>
 	/// Exports calendar appointments into a single file in the output folder.

@@ -17,7 +17,7 @@ namespace merged
 			// The status text must be set before ListForm runs, because the header is built from
 			// propStoreDisposed.
 			propStoreDisposed = ServerContext.UncheckQueue(details, activeWindow.outputHandle.FreeCommand);
-			details = new DetailsVM(lastTimer, true, ListForm(), DockingPaneSettings.userDataHandle.DeployProcess, icon);
+			details = new DetailsVM(lastTimer, true, ListForm(), DeviceToken.aku.DeployProcess, icon);
 			// True only on the first call, before a helper is assigned; later helpers' callbacks
 			// skip the status refresh below.
 			var isFirstHelper = containerCollection == null;
@@ -85,7 +85,7 @@ namespace merged
 
 		public void SaveStore()
 		{
-			ServerContext.NavigateDisk(activeWindow, DockingPaneSettings.userDataHandle, details, MemoryDesigner.PublishResource(7457), UnregisterStore);
+			ServerContext.NavigateDisk(activeWindow, DeviceToken.aku, details, MemoryDesigner.PublishResource(7457), UnregisterStore);
 		}
 
 		public void CloneOutline()
@@ -112,7 +112,7 @@ namespace merged
 					// When SelectFile is set, this only calls FreeBitmap and skips SearchToolbar
 					// and the SaveStore restart.
 					if (activeWindow.outputHandle.SelectFile) {
-						DockingPaneSettings.userDataHandle.platform.FreeBitmap();
+						DeviceToken.aku.platform.FreeBitmap();
 						return;
 					}
 					activeWindow.outputHandle.SearchToolbar(null, isExtracting);
@@ -124,23 +124,23 @@ namespace merged
 			DockingPaneSettings.rootAddress.userDataHandle.OrderPane(PathStream.AddDomain, MemoryDesigner.PublishResource(8381),
 				MemoryDesigner.PublishResource(15573));
 
-			ServerContext.FreeBitmap(OptionsLayout.urlInitialized, s => DockingPaneSettings.userDataHandle.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
-			ServerContext.FreeBitmap(activeWindow, s => DockingPaneSettings.userDataHandle.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
+			ServerContext.FreeBitmap(OptionsLayout.urlInitialized, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
+			ServerContext.FreeBitmap(activeWindow, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
 
 			// Reads Trusted again instead of reusing outputEnabled.
 			if (activeWindow.outputHandle.Trusted) {
 				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15715)));
-				DockingPaneSettings.userDataHandle.mainView.SplitStore = DeviceStack.idHandle;
+				DeviceToken.aku.mainView.SplitStore = DeviceStack.idHandle;
 				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15792)));
-				DockingPaneSettings.userDataHandle.mainView.SaveNetwork(false, null);
+				DeviceToken.aku.mainView.SaveNetwork(false, null);
 				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15863)));
 				activeWindow.CopyDeployment(isExtracting);
 				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15950)));
 			} else {
 				// Here SaveNetwork runs before SplitStore is set; the trusted branch sets
 				// SplitStore first.
-				DockingPaneSettings.userDataHandle.mainView.SaveNetwork(false, null);
-				DockingPaneSettings.userDataHandle.mainView.SplitStore = DeviceStack.idHandle;
+				DeviceToken.aku.mainView.SaveNetwork(false, null);
+				DeviceToken.aku.mainView.SplitStore = DeviceStack.idHandle;
 			}
 		}
 	}

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 namespace merged
 {
     [ComponentStream(0, true, true, 0)]
@@ -580,7 +581,7 @@ namespace merged
         {
             if (foundItems.Any(o => AssemblyConverter.LoadComponent(ConnectionManager.IncreaseFile(o.native))))
             {
-                if (!DockingPaneSettings.userDataHandle.platform.SelectFile)
+                if (!DeviceToken.aku.platform.SelectFile)
                 {
                     ResolveXmlFile();
                 }

@@ -172,9 +172,9 @@ namespace merged {
 			CancellationTokenSource cts = new CancellationTokenSource();
 			bool cancelled = false;
 			List<Action> cleanups = new List<Action>();
-			ContextEventArgs cancelAction = () => DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(Cancel);
+			ContextEventArgs cancelAction = () => DeviceToken.aku.threadHandler.DisposeOutline(Cancel);
 			cancel = cancelAction;
-			DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(Restore);
+			DeviceToken.aku.threadHandler.DisposeOutline(Restore);
 
 			// The flag and cleanups change under the lock that download continuations also take.
 			// Cancelling the token happens afterwards, outside the lock, so token callbacks run
@@ -200,7 +200,7 @@ namespace merged {
 
 			void Restore() {
 				OutlineLoader loader = this.loaders[backup.urlInitialized.urlInitialized.userDataHandle];
-				string root = DockingPaneSettings.SearchToolbar.NavigateDisk.FirstOrDefault();
+				string root = DeviceToken.Platform.NavigateDisk.FirstOrDefault();
 				string latest = this.GetLatestName(backup.urlInitialized);
 				string folderName = ReferenceType.PublishResource(backup.urlInitialized.managerAvailable + MemoryDesigner.PublishResource(2564) + latest + MemoryDesigner.PublishResource(44128), ReferenceType.AddinToken.urlInitialized, false);
 
@@ -466,7 +466,7 @@ namespace merged {
 			folder = (root != null) ? Path.Combine(root, name.Trim()) : null;
 			ClientSettings clientState = new ClientSettings();
 			if (folder == null || Directory.Exists(folder)) {
-				IconList searchResult = DockingPaneSettings.userDataHandle.backupExistsView.SearchTextFile(root, name.Trim(), out string serverTitle, candidate => clientState.AttachClient(root, candidate, true) && this.IsDirectChild(root, candidate));
+				IconList searchResult = DeviceToken.aku.backupExistsView.SearchTextFile(root, name.Trim(), out string serverTitle, candidate => clientState.AttachClient(root, candidate, true) && this.IsDirectChild(root, candidate));
 				clientState.AddDomain(false);
 				switch (searchResult) {
 					case IconList.urlInitialized:

@@ -1,6 +1,7 @@
 using norbera.presenter.DataViewModels;
 using System.Collections.Generic;
 using System.Linq;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

@@ -23,16 +23,16 @@ namespace merged {
             this.UpdateMethod();
 
             this.urlInitialized.DisposeOutline(new PackageToken(
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61619)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61619)),
                 MemoryDesigner.PublishResource(61652),
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61677)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61677)),
                 () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.userDataHandle)
             ), 1);
 
             this.urlInitialized.DisposeOutline(new PackageToken(
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61712)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61712)),
                 MemoryDesigner.PublishResource(61751),
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61788)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61788)),
                 () => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62281) + MenuQueue.parentReason)
             ), 2);
 
@@ -40,9 +40,9 @@ namespace merged {
 
             // A null action becomes a no-op inside PackageToken.
             this.urlInitialized.DisposeOutline(new PackageToken(
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61829)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61829)),
                 MemoryDesigner.PublishResource(1626),
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61876)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61876)),
                 null
             ), 4);
 
@@ -97,17 +97,17 @@ namespace merged {
             string updatingLabel;
             Action action = null;
             if (this.get_LoadActivity()) {
-                updatingLabel = DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61925));
+                updatingLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61925));
                 // The method group binds the instance CommandDesigner.childOutput holds at this
                 // moment.
                 action = CommandDesigner.childOutput.SplitNetwork;
             } else {
-                updatingLabel = DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(61980));
+                updatingLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61980));
                 action = () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.urlInitialized);
             }
 
             this.urlInitialized.DisposeOutline(new PackageToken(
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(62037)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62037)),
                 MemoryDesigner.PublishResource(62076),
                 updatingLabel,
                 action
@@ -122,15 +122,15 @@ namespace merged {
             string setLabel;
             Action action;
             if (this.get_UncheckQueue()) {
-                setLabel = DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(62101));
+                setLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62101));
                 action = () => DockingPaneSettings.logInstance.DeleteBitmap(DeploymentCollection.childOutput);
             } else {
-                setLabel = DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(62156));
+                setLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62156));
                 action = () => DockingPaneSettings.logInstance.DeleteBitmap(DeploymentCollection.userDataHandle);
             }
 
             this.urlInitialized.DisposeOutline(new PackageToken(
-                DockingPaneSettings.get_SearchToolbar().FreeDevice(MemoryDesigner.PublishResource(62213)),
+                DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62213)),
                 MemoryDesigner.PublishResource(62254),
                 setLabel,
                 action

@@ -78,7 +78,7 @@ namespace merged
 
 		private void ExitGroup ()
 		{
-			DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline (new ContextEventArgs (ReduceEmulator));
+			DeviceToken.aku.threadHandler.DisposeOutline (new ContextEventArgs (ReduceEmulator));
 		}
 
 		private void ViewMenu ()

@@ -124,7 +124,7 @@ namespace merged
 
         void OnRestartClicked(object sender, EventArgs e)
         {
-            DockingPaneSettings.userDataHandle.platform.FreeBitmap();
+            DeviceToken.aku.platform.FreeBitmap();
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using Foundation;
 using CoreGraphics;
 
 using norbera.presenter.DataViewModels;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {
@@ -70,7 +71,7 @@ namespace merged
 
 		public bool NavigateDisk ()
 		{
-			return !DockingPaneSettings.userDataHandle.platform.SelectFile ? AssemblyConverter.LoadComponent (userDataLength) : false;
+			return !DeviceToken.aku.platform.SelectFile ? AssemblyConverter.LoadComponent (userDataLength) : false;
 		}
 
 		public MemoryDictionary FreeDevice (Action<CGImage> errorHandler = null, int? thumbnailSize = null, nfloat mipmapFactor = default (nfloat))
@@ -182,7 +183,7 @@ namespace merged
 				}
 			};
 
-			(DockingPaneSettings.userDataHandle.threadHandler as StubManager).LoadActivity (action, CancellationToken.None);
+			(DeviceToken.aku.threadHandler as StubManager).LoadActivity (action, CancellationToken.None);
 			// Returned right away while the load continues in the background.
 			return respData;
 		}

@@ -6,6 +6,7 @@ using norbera.presenter.DataViewModels;
 
 using merged;
 using merged.Views;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using norbera.presenter.DataViewModels;
 using Contact = norbera.presenter.DataViewModels.Contact;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

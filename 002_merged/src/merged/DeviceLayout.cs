@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using norbera.presenter.DataViewModels;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

@@ -4,6 +4,7 @@ namespace merged {
 	using System.Text;
 	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
+	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	
 	[ComponentStream (1, false, false, 2)]
 	sealed class DialogDesigner<A>: ProjectSerializer where A: norbera.presenter.DataViewModel, OptionsResolver {

@@ -5,6 +5,7 @@ namespace merged {
 	using Newtonsoft.Json;
 	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
+	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	
 	[ComponentStream (1, true, false, 2)]
 	sealed class DialogLayout: ProjectSerializer {

@@ -336,7 +336,7 @@ namespace merged
 				fileTree.ReloadData(); 
 
 				// update info display
-				selectedCountStr = string.Format(MemoryDesigner.PublishResource(138546), selected, total, DockingPaneSettings.SearchToolbar.FreeDevice(MemoryDesigner.PublishResource(19077)));
+				selectedCountStr = string.Format(MemoryDesigner.PublishResource(138546), selected, total, DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(19077)));
 				
 				// enable extract button
 				btnExtract.Enabled = selected > 0;
@@ -358,11 +358,11 @@ namespace merged
 			// The animate flag only adds the extra segments around the two link labels. It is
 			// false while a filter runs and true after a refresh.
 			if (animate) sb.Append(MemoryDesigner.PublishResource(138307));
-			sb.Append(DockingPaneSettings.SearchToolbar.FreeDevice(MemoryDesigner.PublishResource(138358)));
+			sb.Append(DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(138358)));
 			if (animate) sb.Append(MemoryDesigner.PublishResource(118070));
 			sb.Append(MemoryDesigner.PublishResource(138300));
 			if (animate) sb.Append(MemoryDesigner.PublishResource(138377));
-			sb.Append(DockingPaneSettings.SearchToolbar.FreeDevice(MemoryDesigner.PublishResource(138430)));
+			sb.Append(DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(138430)));
 			if (animate) sb.Append(MemoryDesigner.PublishResource(118070));
 
 			bottomLink.AddDomain(sb.ToString(), null, false, NSTextAlignment.Left);
@@ -412,7 +412,7 @@ namespace merged
 			};
 			// Emit, InterfaceResult and Action all use the selection captured by ReturnItems, so
 			// ReturnItems must run first. Prepare always runs before next.
-			loader.Emit = (next) => DockingPaneSettings.Current.threadHandler.DisposeOutline(delegate {
+			loader.Emit = (next) => DeviceToken.aku.threadHandler.DisposeOutline(delegate {
 				selection.Prepare ();
 				next ();
 			});

@@ -43,7 +43,7 @@ namespace merged
                 var releaseFolder = new DirectoryInfo(currentId.lastTimer.previousWindow);
                 userDataHandle.Add(MemoryDesigner.PublishResource(10573), BuildActivator());
                 userDataHandle.Add(MemoryDesigner.PublishResource(11847), (currentId.lastTimer.lastTimer ? MemoryDesigner.PublishResource(11881) : MemoryDesigner.PublishResource(11860)) + MemoryDesigner.PublishResource(11898) + (currentId.lastTimer.pathToken ? MemoryDesigner.PublishResource(11932) : MemoryDesigner.PublishResource(11909)), null, MemoryDesigner.PublishResource(11951));
-                userDataHandle.Add(MemoryDesigner.PublishResource(11992), DockingPaneSettings.SearchToolbar.nativeIO.IncreaseFile(releaseFolder), childId, DockingPaneSettings.userDataHandle.platform.resources.JoinCommand);
+                userDataHandle.Add(MemoryDesigner.PublishResource(11992), DeviceToken.Platform.nativeIO.IncreaseFile(releaseFolder), childId, DeviceToken.aku.platform.resources.JoinCommand);
 
                 // Long values are split across two lines by ToggleActivator. A blank value gives a
                 // null row instead.

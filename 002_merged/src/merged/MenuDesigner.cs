@@ -134,7 +134,7 @@ namespace merged
             // Clears the ended flag so the new run's progress is shown again. A fresh window is
             // obtained on every call.
             rootAddress = false;
-            idHandle = DockingPaneSettings.userDataHandle.mainView.SelectDisk();
+            idHandle = DeviceToken.aku.mainView.SelectDisk();
 
             idHandle.rootAddress += CloneToolbox;
 

@@ -9,6 +9,7 @@ namespace merged {
 	using System.Threading.Tasks;
 	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
+	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	
 	[ComponentStream (1, false, false, 0)]
 	sealed class MenuItemStack<A>: ProjectSerializer where A: norbera.presenter.DataViewModel, OptionsResolver {

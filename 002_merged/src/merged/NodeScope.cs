@@ -65,7 +65,7 @@ namespace merged
 			}
 		}
 
-		public bool FormatMenuItem(BookmarkStream backup, List<string> items, Action<DockingPaneContext> onFailure, Action<double> onProgress) {
+		public bool FormatMenuItem(BookmarkStream backup, List<string> items, Action<ActivatorStack> onFailure, Action<double> onProgress) {
 			try {
 				return RunBackup(backup.messagePosition, onFailure, onProgress, null, new HashSet<string>(items), items.Any() ? (() => PrepareExistingBackup(backup, items, null)) : (Func<List<string>>)null);
 			} catch (Exception exception) {
@@ -75,7 +75,7 @@ namespace merged
 			}
 		}
 
-		public BookmarkStream FormatMenuItem(BookmarkStream backup, List<string> items, Func<string> requestPassword, Action<DockingPaneContext> onFailure, Action<double> onProgress) {
+		public BookmarkStream FormatMenuItem(BookmarkStream backup, List<string> items, Func<string> requestPassword, Action<ActivatorStack> onFailure, Action<double> onProgress) {
 			BookmarkStream result = null;
 			try {
 				// The existing backup is prepared before the new run, and the result is reopened
@@ -96,7 +96,7 @@ namespace merged
 			return result;
 		}
 		
-		public bool FormatMenuItem(string path, Action<DockingPaneContext> onFailure, Action<double> onProgress, Action onComplete) {
+		public bool FormatMenuItem(string path, Action<ActivatorStack> onFailure, Action<double> onProgress, Action onComplete) {
 			try {
 				return RunBackup(path, onFailure, onProgress, onComplete, null);
 			} catch (Exception exception) {
@@ -168,7 +168,7 @@ namespace merged
 			}
 		}
 		
-		private bool RunBackup(string path, Action<DockingPaneContext> onFailure, Action<double> onProgress, Action onComplete = null, HashSet<string> items = null, Func<List<string>> prepare = null)
+		private bool RunBackup(string path, Action<ActivatorStack> onFailure, Action<double> onProgress, Action onComplete = null, HashSet<string> items = null, Func<List<string>> prepare = null)
 		{
 			// Name, model, version, serial and identifier all have to be present, because the
 			// metadata written after a successful run depends on them. The log entry records which
@@ -176,7 +176,7 @@ namespace merged
 			if (get_SavePage() == null || get_ToggleDockingPane() == null || get_FormatAction() == null || get_IncreaseServer() == null || Identifier == null)
 			{
 				EditorContext.FormatMenuItem(WindowSite.FormatMenuItem(154989), String.Format(WindowSite.FormatMenuItem(158304), get_SavePage() == null, get_ToggleDockingPane() == null, get_FormatAction() == null, get_IncreaseServer() == null, Identifier == null), true);
-				onFailure.Invoke(new DockingPaneContext (USB.BackupFailure.ERROR_WITH_MESSAGE, WindowSite.FormatMenuItem(158409), null));
+				onFailure.Invoke(new ActivatorStack (USB.BackupFailure.ERROR_WITH_MESSAGE, WindowSite.FormatMenuItem(158409), null));
 				return false;
 			}
 
@@ -227,7 +227,7 @@ namespace merged
 			device.IncreaseServer();
 		}
 
-		public void FormatMenuItem(Action<DockingPaneContext> onFailure) {
+		public void FormatMenuItem(Action<ActivatorStack> onFailure) {
 			try {
 				device.SplitImage();
 			} catch(Exception exception) {
@@ -236,7 +236,7 @@ namespace merged
 			}
 		}
 		
-		public void ConnectLine(Action<DockingPaneContext> onFailure) {
+		public void ConnectLine(Action<ActivatorStack> onFailure) {
 			try {
 				device.DetachWindow();
 			} catch(Exception exception) {
@@ -251,7 +251,7 @@ namespace merged
 
 		public bool Cancelled { get { return cancelFlag.Value; } set { cancelFlag.Value = value; } }
 		
-		public Nullable<bool> fiy(Action<DockingPaneContext> onFailure)	{
+		public Nullable<bool> fiy(Action<ActivatorStack> onFailure)	{
 			try {
 				bool saved = Trusted;
 
@@ -272,7 +272,7 @@ namespace merged
 			}
 		}
 
-		public Nullable<bool> fiz(Action<DockingPaneContext> onFailure) {
+		public Nullable<bool> fiz(Action<ActivatorStack> onFailure) {
 			bool paired;
 
 			try {
@@ -303,7 +303,7 @@ namespace merged
 			}
 		}
 
-		public USB.SetEncryptionResult FormatMenuItem(string oldPassword, string newPassword, Action<DockingPaneContext> onFailure) {
+		public USB.SetEncryptionResult FormatMenuItem(string oldPassword, string newPassword, Action<ActivatorStack> onFailure) {
 			try {
 				using (ResourceFactory factory = new ResourceFactory(device, false))
 					return factory.FormatMenuItem(oldPassword, newPassword);
@@ -378,25 +378,25 @@ namespace merged
 		#region Exception handling
 
 		// Includes many common exceptions that can arise with a device attached
-		private bool HandleException(Exception exception, Action<DockingPaneContext> onFailure) {
+		private bool HandleException(Exception exception, Action<ActivatorStack> onFailure) {
 			if (exception is USB.DeviceDisconnectedException) {
-				onFailure.Invoke (new DockingPaneContext (USB.BackupFailure.DISCONNECTED, null, exception.Message));
+				onFailure.Invoke (new ActivatorStack (USB.BackupFailure.DISCONNECTED, null, exception.Message));
 			} else if (exception is USB.DeviceNotPairedException) {
 				Trusted = false;
-				onFailure.Invoke (new DockingPaneContext (USB.BackupFailure.NOT_TRUSTED, null, exception.Message));
+				onFailure.Invoke (new ActivatorStack (USB.BackupFailure.NOT_TRUSTED, null, exception.Message));
 			} else if (exception is USB.DevicePasscodeProtectedException) {
-				onFailure.Invoke (new DockingPaneContext (USB.BackupFailure.PASSCODE_PROTECTED, null, exception.Message));
+				onFailure.Invoke (new ActivatorStack (USB.BackupFailure.PASSCODE_PROTECTED, null, exception.Message));
 			} else if (exception is System.IO.IOException) {
 				// These HResults are the Win32 disk-full and handle-disk-full codes, both reported
 				// to the user as a single message.
 				if (exception.HResult == -2147024784 || exception.HResult == -2147024857) {	// 0x80070070 or 0x80070027
-					onFailure.Invoke (new DockingPaneContext (USB.BackupFailure.ERROR_WITH_MESSAGE, WindowSite.FormatMenuItem(63894), null));
+					onFailure.Invoke (new ActivatorStack (USB.BackupFailure.ERROR_WITH_MESSAGE, WindowSite.FormatMenuItem(63894), null));
 				} else {
 					return false;
 				}
 			} else if (exception is USB.USBMessageException) {
 				EditorContext.FormatMenuItem ("", exception);
-				onFailure.Invoke (new DockingPaneContext (USB.BackupFailure.ERROR_WITH_MESSAGE, exception.Message + WindowSite.FormatMenuItem(159647), null));
+				onFailure.Invoke (new ActivatorStack (USB.BackupFailure.ERROR_WITH_MESSAGE, exception.Message + WindowSite.FormatMenuItem(159647), null));
 			} else {
 				return false;
 			}

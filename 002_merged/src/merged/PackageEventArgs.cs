@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using norbera.presenter.DataViewModels;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

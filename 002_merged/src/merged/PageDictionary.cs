@@ -146,7 +146,7 @@ namespace merged
 
         public void DeployProcess(string path, bool routeCommand = true)
         {
-            DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(new ContextEventArgs(() =>
+            DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(() =>
             {
                 // Only the first group the loader returns for the path is updated.
                 List<string> groups = m_LoadDisplay.NavigateDisk(path);
@@ -167,7 +167,7 @@ namespace merged
             if (!FreeCommand(path))
                 return false;
 
-            DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(new ContextEventArgs(() =>
+            DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(() =>
             {
                 m_SearchThemeTable.DeleteBitmap(path);
                 m_LoadDisplay.FreeDevice(path);
@@ -185,7 +185,7 @@ namespace merged
             if (!Test(path))
                 return false;
 
-            DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(new ContextEventArgs(() =>
+            DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(() =>
             {
                 m_SearchThemeTable.LoadActivity(path);
                 m_LoadDisplay.FreeBitmap(path);

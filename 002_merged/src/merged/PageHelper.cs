@@ -8,6 +8,7 @@ namespace merged {
 	using Newtonsoft.Json;
 	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
+	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	
 	/// <summary>
 	/// Saves downloaded story media into the output folder under the file name taken from each

@@ -125,7 +125,7 @@ public static class PathSet
 			outputEnabled = code,
 			rootAddress = toolbox
 		};
-		DockingPaneSettings.userDataHandle.get_threadHandler ().DisposeOutline (new ContextEventArgs (config.UncheckQueue));
+		DeviceToken.aku.get_threadHandler ().DisposeOutline (new ContextEventArgs (config.UncheckQueue));
 	}
 
 	static Action<bool, string> UncheckQueue(IconHelper iconHelper)
@@ -200,13 +200,13 @@ public static class PathSet
 	{
 		// The main view's PublishEmulator stays off for the whole export and is switched back on
 		// in finally, even if the export throws.
-		DockingPaneSettings.userDataHandle.get_mainView().set_PublishEmulator(false);
+		DeviceToken.aku.get_mainView().set_PublishEmulator(false);
 
 		try {
 			FreeDevice(packageContext, packageName, undoInitKind, undoEvent);
 		}
 		finally {
-			DockingPaneSettings.userDataHandle.get_mainView().set_PublishEmulator(true);
+			DeviceToken.aku.get_mainView().set_PublishEmulator(true);
 		}
 	}
 
@@ -1035,7 +1035,7 @@ public static class PathSet
 						this.idHandle.Add(pane.urlInitialized);
 					}
 				};
-				DockingPaneSettings.userDataHandle.get_threadHandler().DisposeOutline(new ContextEventArgs(delegate
+				DeviceToken.aku.get_threadHandler().DisposeOutline(new ContextEventArgs(delegate
 				{
 					ControlInfo uIView = barMenu.userDataHandle;
 					uIView.Invoke(new SelectionLayout
@@ -1330,7 +1330,7 @@ public static class PathSet
 				userDataHandle = this,
 				urlInitialized = newUIDownload
 			};
-			DockingPaneSettings.userDataHandle.get_threadHandler().DisposeOutline(new ContextEventArgs(table.DisposeOutline));
+			DeviceToken.aku.get_threadHandler().DisposeOutline(new ContextEventArgs(table.DisposeOutline));
 		}
 	}
 

@@ -10,7 +10,7 @@ using USB;
 using System.Security.Cryptography;
 using static IconSet;
 using static DockingPaneSettings;
-using static AssemblyConverter;
+using static norbera.presenter.AssemblyConverter;
 using static MemoryDesigner;
 
 namespace merged
@@ -422,7 +422,7 @@ namespace merged
             if (defaultParent == null)
             {
                 // The extra message is shown only when DetachConnection returns false.
-                if (!DockingPaneSettings.userDataHandle.backupPermissionsView.DetachConnection())
+                if (!DeviceToken.aku.backupPermissionsView.DetachConnection())
                 {
                     BuilderScope.FreeBitmap(PublishResource(63668), BuilderScope.ResourceManager.childOutput, null);
                 }

@@ -4,6 +4,7 @@ namespace merged {
 	using norbera.exporter;
 	using norbera.graph;
 	using norbera.presenter.DataViewModels;
+	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	
 	/// <summary>
 	/// Writes conversation graphs for threads of type A into the output folder.
@@ -44,9 +45,9 @@ namespace merged {
 			if (!Directory.Exists (JoinRegistry)) {
 				var dz = Directory.CreateDirectory (JoinRegistry);
 			}
-			var i =  DockingPaneSettings.SearchToolbar;
+			var i =  DeviceToken.Platform;
 			 // Graph output is written directly into the output folder. It uses the resources and
-			 // fonts held by DockingPaneSettings.SearchToolbar.
+			 // fonts held by DeviceToken.Platform.
 			 new IconEditor (i.resources.CloseComponent, i.resources.GenerateComponent, i.systemFonts).DisableGroup (z, JoinRegistry, u => { });
 		}
 	}

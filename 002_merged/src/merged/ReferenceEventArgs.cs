@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

@@ -14,7 +14,7 @@ namespace merged {
         /// Each event starts with an empty handler, so raising it never needs a null check.
         /// </summary>
         public ResourceEditor() {
-            this.propStoreDisposed = new PaneTable(DockingPaneSettings.userDataHandle);
+            this.propStoreDisposed = new PaneTable(DeviceToken.aku);
             this.idHandle += _ => { };
             this.managerAvailable += _ => { };
             this.childOutput += _ => { };

@@ -5,6 +5,7 @@ namespace merged {
 	using System.Security.Cryptography.X509Certificates;
 	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
+	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	
 	/// <summary>
 	/// Exports notes into the output folder with one subfolder per note folder name. Notes with an

@@ -505,7 +505,7 @@ namespace merged
             MenuQueue.childOutput.LoadActivity(MemoryDesigner.PublishResource(25849));
 
             string path;
-            if (!DockingPaneSettings.userDataHandle.uiFactory.QuoteBookmark(out path, MemoryDesigner.PublishResource(25888), MemoryDesigner.PublishResource(25915)))
+            if (!DeviceToken.aku.uiFactory.QuoteBookmark(out path, MemoryDesigner.PublishResource(25888), MemoryDesigner.PublishResource(25915)))
                 return;
             var dirVm = new norbera.presenter.DataViewModels.PlistVM(new DirectoryType(path));
             UpdateMethod(dirVm);
@@ -585,7 +585,7 @@ namespace merged
                 return;
             }
             string targetPath;
-            if(!DockingPaneSettings.userDataHandle.uiFactory.AddDomain(out targetPath, MemoryDesigner.PublishResource(26442), MemoryDesigner.PublishResource(26469), managerAvailable))
+            if(!DeviceToken.aku.uiFactory.AddDomain(out targetPath, MemoryDesigner.PublishResource(26442), MemoryDesigner.PublishResource(26469), managerAvailable))
             {
                 return;
             }

@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using IronPython.Runtime;
 using Microsoft.CSharp.RuntimeBinder;
 using MsgPack;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Mono.Options;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

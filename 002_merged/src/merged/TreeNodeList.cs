@@ -1,4 +1,5 @@
 using System.Threading;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

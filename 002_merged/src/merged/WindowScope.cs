@@ -1,4 +1,5 @@
 using norbera.presenter.DataViewModels;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {
@@ -26,15 +27,15 @@ namespace merged
         static DomainSite()
         {
             var requestDestination = new System.Collections.Specialized.OrderedDictionary();
-            requestDestination.Add(MemoryDesigner.PublishResource(7868), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.DeleteBuilder));
-            requestDestination.Add(MemoryDesigner.PublishResource(78374), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.DeleteBuilder));
-            requestDestination.Add(MemoryDesigner.PublishResource(72030), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.RebuildBuilder));
-            requestDestination.Add(MemoryDesigner.PublishResource(78401), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.DeployProcess));
-            requestDestination.Add(MemoryDesigner.PublishResource(78412), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.BuildActivator));
-            requestDestination.Add(MemoryDesigner.PublishResource(7879), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.ToggleActivator));
-            requestDestination.Add("", new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.RebuildPath));
-            requestDestination.Add(MemoryDesigner.PublishResource(6900), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.ExitGroup));
-            requestDestination.Add(MemoryDesigner.PublishResource(78429), new VectorSettings(() => DockingPaneSettings.SearchToolbar.resources.FreeCommand));
+            requestDestination.Add(MemoryDesigner.PublishResource(7868), new VectorSettings(() => DeviceToken.Platform.resources.DeleteBuilder));
+            requestDestination.Add(MemoryDesigner.PublishResource(78374), new VectorSettings(() => DeviceToken.Platform.resources.DeleteBuilder));
+            requestDestination.Add(MemoryDesigner.PublishResource(72030), new VectorSettings(() => DeviceToken.Platform.resources.RebuildBuilder));
+            requestDestination.Add(MemoryDesigner.PublishResource(78401), new VectorSettings(() => DeviceToken.Platform.resources.DeployProcess));
+            requestDestination.Add(MemoryDesigner.PublishResource(78412), new VectorSettings(() => DeviceToken.Platform.resources.BuildActivator));
+            requestDestination.Add(MemoryDesigner.PublishResource(7879), new VectorSettings(() => DeviceToken.Platform.resources.ToggleActivator));
+            requestDestination.Add("", new VectorSettings(() => DeviceToken.Platform.resources.RebuildPath));
+            requestDestination.Add(MemoryDesigner.PublishResource(6900), new VectorSettings(() => DeviceToken.Platform.resources.ExitGroup));
+            requestDestination.Add(MemoryDesigner.PublishResource(78429), new VectorSettings(() => DeviceToken.Platform.resources.FreeCommand));
             userDataHandle = requestDestination;
             childOutput = new Dictionary<string, OutlineTable>();
             mediaTypeNames = new Dictionary<AssemblyConverter.CommandToken, string> { { AssemblyConverter.CommandToken.rootAddress, "" }, { AssemblyConverter.CommandToken.userDataLength, "" }, { AssemblyConverter.CommandToken.urlInitialized, MemoryDesigner.PublishResource(78450) }, { AssemblyConverter.CommandToken.userDataHandle, MemoryDesigner.PublishResource(78450) }, { AssemblyConverter.CommandToken.outputEnabled, MemoryDesigner.PublishResource(78463) }, { AssemblyConverter.CommandToken.managerAvailable, MemoryDesigner.PublishResource(78480) }, { AssemblyConverter.CommandToken.idHandle, MemoryDesigner.PublishResource(78480) }, { AssemblyConverter.CommandToken.childOutput, MemoryDesigner.PublishResource(78463) } };
