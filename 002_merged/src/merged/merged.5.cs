@@ -79,9 +79,9 @@ namespace merged
 		}
 	}
 
-	public enum DriveTree : int
+	public enum AssemblyDesigner : int
 	{
-		activeQuery = 0, lineAvailable = 1,
+		activeQuery = 0, lineAvailable = 1, keywordsID = 2,
 	}
 
 }

@@ -226,7 +226,7 @@ namespace merged
 		}
 	}
 
-	[AspectInvoker(1, false, false, 2)]
+	[ComponentStream(1, false, false, 2)]
 	internal sealed class AssistantConverter<A> : DialogSettings
 	where A : global::norbera.presenter.DataViewModel, merged.PackageStack
 	{
@@ -313,7 +313,7 @@ namespace merged
 		private static VectorTree.DockingPaneInfo<merged.PackageStack, global::norbera.presenter.DataViewModel> packageStackConverter;
 	}
 
-	[AspectInvoker(1, false, false, 0)]
+	[ComponentStream(1, false, false, 0)]
 	internal sealed class AssemblyResolver<A> : DialogSettings
 	where A : global::norbera.presenter.DataViewModel, merged.PackageStack
 	{
@@ -387,7 +387,7 @@ namespace merged
 		private static VectorTree.DockingPaneInfo<merged.PackageStack, global::norbera.presenter.DataViewModel> packageStackConverter;
 	}
 
-	[AspectInvoker(1, false, false, 1)]
+	[ComponentStream(1, false, false, 1)]
 	internal sealed class FunctionService<A> : DialogSettings
 	where A : global::norbera.presenter.DataViewModel, merged.PackageStack
 	{

@@ -8,7 +8,7 @@ namespace norbera.presenter
         public BackupVM()
         {
             deviceType = FunctionHelper.activeQuery;
-            deviceColour = DriveTree.activeQuery;
+            deviceColour = AssemblyDesigner.activeQuery;
             var temp = string.Empty;
             serial = temp;
             name = temp;
@@ -28,7 +28,7 @@ namespace norbera.presenter
         public string imei { get; set; }
         public string firmware { get; set; }
         public string status { get; set; }
-        public DriveTree deviceColour { get; set; }
+        public AssemblyDesigner deviceColour { get; set; }
         public FunctionHelper deviceType { get; set; }
         public DateTime date { get; set; }
         public ulong? backupSize { get; set; }
