@@ -75,7 +75,7 @@ namespace merged
             childId = items.Count();
             string path;
             path = ListTextFile();
-            using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write))
+            using (var stream = new System.IO.FileStream(path, FileMode.Create, FileAccess.Write))
             {
                 // Pages are saved as each one finishes, so all drawing and PublishGroup calls must
                 // run between BeginSave and EndSave.

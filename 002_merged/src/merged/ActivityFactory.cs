@@ -1181,7 +1181,7 @@ namespace merged
 
         private static DateTime GetLastWriteTime(string path)
         {
-            return new FileInfo(path).LastWriteTimeUtc;
+            return new System.IO.FileInfo(path).LastWriteTimeUtc;
         }
 
         public static void CloseDisk(Exception error, string details = "")
@@ -1787,7 +1787,7 @@ namespace merged
 
         private static void InstallUpdate(string path)
         {
-            if (!File.Exists(path) || new FileInfo(path).Length < 102400)
+            if (!File.Exists(path) || new System.IO.FileInfo(path).Length < 102400)
             {
                 throw new Exception(DriveTree.CloseDisk(273982));
             }

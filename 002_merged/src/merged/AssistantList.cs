@@ -473,7 +473,7 @@ internal sealed class AssistantList
                     Stream result2 = resourceHelper.FormatMenuItem().Result;
                     // OpenWrite doesn't truncate, so an existing longer file keeps its old
                     // trailing bytes.
-                    using (FileStream fileStream = File.OpenWrite(a))
+                    using (System.IO.FileStream fileStream = File.OpenWrite(a))
                     {
                         result2.CopyTo(fileStream);
                     }

@@ -872,7 +872,7 @@ namespace merged {
 		}
 
 		private static DateTime GetLastWriteTime(string path) {
-			var fileInfo = new FileInfo(path);
+			var fileInfo = new System.IO.FileInfo(path);
 			return fileInfo.LastWriteTimeUtc;
 		}
 
@@ -1345,7 +1345,7 @@ namespace merged {
 		}
 
 		private static void InstallUpdate(string path) {
-			if (!File.Exists(path) || new FileInfo(path).Length < 100 * 1024) {
+			if (!File.Exists(path) || new System.IO.FileInfo(path).Length < 100 * 1024) {
 				throw new Exception(WindowSite.FormatMenuItem (173049));
 			}
 			var ext = Path.GetExtension(path);

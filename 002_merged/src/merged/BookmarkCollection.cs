@@ -28,7 +28,7 @@ namespace merged
 		}
 		public static PackageContext PublishResource(string path)
 		{
-			using (FileStream stream = new FileStream(path, FileMode.Open))
+			using (System.IO.FileStream stream = new System.IO.FileStream(path, FileMode.Open))
 			{
 				return PublishResource(stream);
 			}

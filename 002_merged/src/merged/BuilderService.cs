@@ -62,12 +62,12 @@ namespace merged
                 // because folders are created on demand from each file's path below.
                 foreach (ZipArchiveEntry entry in ((IEnumerable<ZipArchiveEntry>)zipArchive.Entries).Where<ZipArchiveEntry>((Func<ZipArchiveEntry, bool>)(a => a.Name != string.Empty)))
                 {
-                    FileInfo fileInfo = new FileInfo(Path.Combine(str, entry.FullName));
+                    System.IO.FileInfo fileInfo = new System.IO.FileInfo(Path.Combine(str, entry.FullName));
                     // Zip entries can name nested paths whose folders have no entry of their own,
                     // so the parent is created before the file is opened.
                     if (!fileInfo.Directory.Exists)
                         fileInfo.Directory.Create();
-                    using (FileStream destination = fileInfo.Create())
+                    using (System.IO.FileStream destination = fileInfo.Create())
                     {
                         using (Stream stream = entry.Open())
                             await stream.CopyToAsync((Stream)destination);

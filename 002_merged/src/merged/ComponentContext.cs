@@ -100,7 +100,7 @@ namespace merged
         {
             ComponentContext dd = this;
             Stream d = await dd.FormatAction(b).ConfigureAwait(false);
-            using (FileStream i = File.Open(a, FileMode.Create))
+            using (System.IO.FileStream i = File.Open(a, FileMode.Create))
             {
                 // 81920 bytes is the default CopyToAsync buffer size; the token can stop the copy
                 // between reads.

@@ -56,13 +56,13 @@ namespace merged
                 if (dataFolder.Parent.Exists)
                 {
                     // INFO: APP HAS PERMISSION TO READ IMAGES
-                    FileInfo[] files = dataFolder.Parent.GetFiles();
+                    System.IO.FileInfo[] files = dataFolder.Parent.GetFiles();
                 }
                 if (!dataFolder.Exists)
                 {
                     // A file already sits at the folder path, so nothing is created and no access
                     // problem is reported.
-                    if (new FileInfo(BookmarkConverter.idHandle).Exists)
+                    if (new System.IO.FileInfo(BookmarkConverter.idHandle).Exists)
                     {
                         return false;
                     }
@@ -71,7 +71,7 @@ namespace merged
 
                 // Listing the folder itself is the final read check. Reaching the return means
                 // access works.
-                FileInfo[] files2 = dataFolder.GetFiles();
+                System.IO.FileInfo[] files2 = dataFolder.GetFiles();
                 return false;
             }
             catch (UnauthorizedAccessException)

@@ -70,7 +70,7 @@ namespace merged
 		// ===========================================================
 		private static void WriteAsPNGFile(OutlineTable fileUri, string dataOfBase64)
 		{
-			using (var _writer = new BinaryWriter(new FileStream(OutlineTable.DeleteBitmap(fileUri), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))) {
+			using (var _writer = new BinaryWriter(new System.IO.FileStream(OutlineTable.DeleteBitmap(fileUri), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))) {
 				// Data that is not valid base64 throws FormatException out of LoadActivity.
 				_writer.Write(System.Convert.FromBase64String(dataOfBase64));
 			}
@@ -83,7 +83,7 @@ namespace merged
 				return;
 			}
 			try {
-				_image = AssemblyConverter.SaveDeployment(new FileStream(OutlineTable.DeleteBitmap(_imageVM), FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read));
+				_image = AssemblyConverter.SaveDeployment(new System.IO.FileStream(OutlineTable.DeleteBitmap(_imageVM), FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read));
 			} catch {
 				_image = AssemblyConverter.CommandToken.rootAddress;
 			}

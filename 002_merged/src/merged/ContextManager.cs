@@ -329,11 +329,11 @@ namespace merged
         public static void ToggleRegistry(string source, string destination, bool move = false)
         {
             string targetPath = destination;
-            FileInfo targetFile;
+            System.IO.FileInfo targetFile;
 
             try
             {
-                targetFile = new FileInfo(targetPath);
+                targetFile = new System.IO.FileInfo(targetPath);
             }
             catch (PathTooLongException ptle)
             {
