@@ -21,7 +21,7 @@ namespace merged
         /// Lists the tags that the two methods above accept.
         /// </summary>
         IEnumerable<DVMTagAttribute> GenerateConfig();
-        event FileTable BuildDisk;
+        event System.Action<bool, DVMTagAttribute> BuildDisk;
         ComponentTable attributes { get; }
         MenuItemInfo config { get; set; }
         StubEditor ToggleRegistry { get; }

@@ -91,7 +91,7 @@ namespace merged
 					DirectoryInfo createdDirectory = Directory.CreateDirectory(Path.GetDirectoryName(target));
 					// An existing target is overwritten. Each attachment is disposed after copying
 					// and reported by its full target path.
-					FileInfo copiedFile = OutlineTable.DeleteBitmap(entry.Value).CopyTo(target, true);
+					FileInfo copiedFile = ((FileInfo)entry.Value).CopyTo(target, true);
 					entry.Value.Dispose();
 					state.userDataHandle(target);
 				}

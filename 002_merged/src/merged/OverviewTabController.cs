@@ -12,7 +12,7 @@ namespace merged
 	[Register("OverviewTabController")]
 	public sealed class OverviewTabController : NSViewController, PcitureDictionary
 	{
-		public event OptionsEventArgs CloseRequested;
+		public event Action CloseRequested;
 
 		public static string GroupLayout;
 

@@ -19,7 +19,7 @@ namespace merged
 			// The handler is subscribed before the first check, so a change raised during that
 			// check still reaches it. It is then invoked once directly, in case the step has
 			// already finished.
-			packageManager.handler =new FileTable (packageManager.OnChanged);
+			packageManager.handler =new Action<bool, DVMTagAttribute> (packageManager.OnChanged);
 			packageManager.emulatorSet.BuildDisk += packageManager.handler;
 			packageManager.handler (false, null);
 			return packageManager.completion.Task;
@@ -30,7 +30,7 @@ namespace merged
 			public DVMTagAttribute tag;
 			public EmulatorSet emulatorSet;
 			public CancellationToken cancellationToken;
-			public FileTable handler;
+			public Action<bool, DVMTagAttribute> handler;
 			public TaskCompletionSource<int> completion;
 			public void OnChanged(bool changed, DVMTagAttribute changedTag)
 			{

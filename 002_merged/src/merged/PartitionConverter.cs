@@ -10,12 +10,12 @@ namespace merged
         string FormatMenuItem { set; }
         event MenuItemCollection ConnectLine;
         event Action<BackupItemVM> CheckPage;
-        event OptionsEventArgs ExtractPlugin;
-        event OptionsEventArgs SelectXmlFile;
-        event OptionsEventArgs ReduceGroup;
-        event OptionsEventArgs GenerateDockingPane;
-        event OptionsEventArgs BuildControl;
-        event OptionsEventArgs ExtractDeployment;
+        event Action ExtractPlugin;
+        event Action SelectXmlFile;
+        event Action ReduceGroup;
+        event Action GenerateDockingPane;
+        event Action BuildControl;
+        event Action ExtractDeployment;
         /// <summary>
         /// Receives an array of strings.
         /// </summary>

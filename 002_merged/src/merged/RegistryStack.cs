@@ -15,8 +15,8 @@ namespace merged
         string cancelHandle;
         string activeColor;
         string previousMessage;
-        DiskTree continueHandler;
-        DiskTree buyHandler;
+        FileTable continueHandler;
+        FileTable buyHandler;
         string addressHeader;
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace merged
         /// <summary>
         /// Handler for the continue choice; it may be null, and this class never invokes it.
         /// </summary>
-        public DiskTree continueAction
+        public FileTable continueAction
         {
             get
             {
@@ -127,7 +127,7 @@ namespace merged
         /// <summary>
         /// Handler for the buy choice; like continueAction it may be null and is only stored here.
         /// </summary>
-        public DiskTree buyAction
+        public FileTable buyAction
         {
             get
             {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace ns_Xcodeproj
+namespace merged
 {
     public abstract class OutlineTable : IDisposable
     {
@@ -26,6 +26,14 @@ namespace ns_Xcodeproj
         public static implicit operator FileInfo(OutlineTable img)
         {
             return img != null ? img.info : null;
+        }
+
+        /// <summary>
+        /// The path, as the conversion to string gives it.
+        /// </summary>
+        public static string DeleteBitmap(OutlineTable img)
+        {
+            return img;
         }
     }
 }

@@ -12,6 +12,7 @@ using System.Threading;
 using System.Collections;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
+using FileTable = System.Action<bool, norbera.presenter.DVMTagAttribute>;
 
 namespace norbera.presenter
 {
