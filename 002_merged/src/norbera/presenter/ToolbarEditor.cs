@@ -13,6 +13,7 @@ using System.Collections;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using merged;
+using FileTable = System.Action<bool, norbera.presenter.DVMTagAttribute>;
 
 namespace norbera.presenter
 {
