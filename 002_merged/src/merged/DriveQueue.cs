@@ -115,9 +115,9 @@ namespace merged
                 return serverResolver.Run(arguments);
             }
 
-            var crashReporter = new PaneFactory("com.reincubate.logmate");
-            crashReporter.FormatMenuItem += HandleCrashReport;
-            crashReporter.ConnectLine += IgnoreCrashReport;
+            var crashReporter = new SolutionList("com.reincubate.logmate");
+            crashReporter.queryHandle += HandleCrashReport;
+            crashReporter.idToken += IgnoreCrashReport;
             // In the watcher process this call blocks in the watcher; if it throws, the error is
             // uploaded using the reporter's context as the server info. The watcher always exits
             // with 1.
@@ -125,7 +125,7 @@ namespace merged
             {
                 try
                 {
-                    crashReporter.FormatMenuItem();
+                    crashReporter.FreeBitmap();
                 }
                 catch (Exception exception)
                 {
@@ -139,12 +139,12 @@ namespace merged
             var registry = new MethodStream();
             ToolbarAttribute toolbarAttribute = new ToolbarAttribute();
             // StartApplication is passed as a callback, so the native libraries and NSApplication
-            // are set up only when ActivatorResolver calls it.
-            ActivatorResolver.FormatMenuItem(registry, toolbarAttribute.FormatMenuItem, exceptionHandler => StartApplication(registry, crashReporter), () => variableHandle.cat, () => variableHandle.cau);
+            // are set up only when DeviceToken calls it.
+            DeviceToken.ToggleRegistry(registry, toolbarAttribute.FormatMenuItem, exceptionHandler => StartApplication(registry, crashReporter), () => variableHandle.cat, () => variableHandle.cau);
             return 0;
         }
 
-        static StreamSet StartApplication(MethodStream registry, PaneFactory crashReporter)
+        static AddinLayout StartApplication(MethodStream registry, SolutionList crashReporter)
         {
             // Loaded before NSApplication.Init, so a missing library fails before any UI exists.
             LoadNativeLibraries();
@@ -153,23 +153,23 @@ namespace merged
 
             variableHandle = new DialogContext(registry);
 
-            variableHandle.mainView.IncreaseServer(() => crashReporter.FormatMenuItem(AssistantType.FormatAction() + "-" + AssistantType.IncreaseServer()), FunctionOptions.uriList);
+            variableHandle.mainView.IncreaseServer(() => crashReporter.AttachClient(AssistantType.FormatAction() + "-" + AssistantType.IncreaseServer()), FunctionOptions.uriList);
             variableHandle.mainView.IncreaseServer(() => variableHandle.backupPermissionsView.GenerateAspect(), FunctionOptions.variableHandle);
 
             // On this event the reporter's ConnectLine runs first; a failure there is passed to
-            // DialogQueue rather than thrown, so ActivatorResolver.FormatMenuItem still runs.
+            // DialogQueue rather than thrown, so DeviceToken.ToggleRegistry still runs.
             variableHandle.ReduceGroup += () =>
             {
                 try
                 {
-                    crashReporter.ConnectLine();
+                    crashReporter.CloneToolbox();
                 }
                 catch (Exception exception)
                 {
                     DialogQueue.FormatMenuItem(exception, DialogQueue.MenuItemList.versionInstance);
                 }
 
-                ActivatorResolver.FormatMenuItem();
+                DeviceToken.ToggleRegistry();
             };
 
             return variableHandle;

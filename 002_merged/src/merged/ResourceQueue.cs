@@ -20,5 +20,15 @@ namespace merged
         System.Action<AspectCollection> action {
             set;
         }
+
+        /// <summary>
+        /// Opens the SQLite database at the given path, for the crash reporter's injected UI.
+        /// </summary>
+        static System.Data.IDbConnection FormatMenuItem(string path)
+        {
+            var connection = new Microsoft.Data.Sqlite.SqliteConnection(new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder { DataSource = path }.ToString());
+            connection.Open();
+            return connection;
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace merged
 
         readonly string commonFolder;
         readonly AssistantToken resourceProvider;
-        readonly WindowEditor setup;
+        readonly FunctionDesigner setup;
 
         #endregion
 
@@ -24,7 +24,7 @@ namespace merged
         /// <summary>
         /// Class constructor.
         /// </summary>
-        public ServerResolver(string commonFolder, Func<string, IDbConnection> openSqliteDatabase, AssistantToken folder, WindowEditor setup = null)
+        public ServerResolver(string commonFolder, Func<string, IDbConnection> openSqliteDatabase, AssistantToken folder, FunctionDesigner setup = null)
         {
             this.commonFolder = commonFolder;
             this.resourceProvider = folder;
@@ -64,24 +64,24 @@ namespace merged
         {
             // The same setup instance is handed to both the tree and the loader, so both write to
             // one pair of writers.
-            return new StubLoader(new AddinTree(setup, commonFolder, new ActivatorCollection(setup, resourceProvider)), setup).FormatMenuItem(arguments);
+            return new DiskList(new MethodEditor(setup, commonFolder, new TemplateResolver(setup, resourceProvider)), setup).DisposeOutline(arguments);
         }
 
         #endregion
 
         #region Nested types
-        sealed class DeviceService : WindowEditor
+        sealed class DeviceService : FunctionDesigner
         {
             public DeviceService()
             {
             }
 
-            public TextWriter FormatMenuItem
+            public TextWriter IncreaseFile
             {
                 get { return Console.Out; }
             }
 
-            public TextWriter ConnectLine
+            public TextWriter PublishResource
             {
                 get { return Console.Error; }
             }

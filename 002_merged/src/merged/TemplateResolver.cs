@@ -20,7 +20,7 @@ namespace merged
         /// <summary>
         /// Provides the configured backup locations.
         /// </summary>
-        private readonly DeploymentStream urlInitialized;
+        private readonly AssistantToken urlInitialized;
 
         /// <summary>
         /// True once the setup done by <see cref="M:merged.TemplateResolver.NavigateDisk" /> has run.
@@ -41,7 +41,7 @@ namespace merged
         /// <param name="locations">
         /// Provides the configured backup locations.
         /// </param>
-        public TemplateResolver(FunctionDesigner output, DeploymentStream locations)
+        public TemplateResolver(FunctionDesigner output, AssistantToken locations)
         {
             userDataHandle = output;
             urlInitialized = locations;
