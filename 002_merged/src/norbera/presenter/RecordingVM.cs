@@ -1,6 +1,6 @@
 using merged;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("recording", "recordings", "recordings")]
     public class RecordingVM : SoundVM

@@ -2,7 +2,7 @@ using merged;
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
 	[DVMTag("post", "posts", "Hike Timeline")]
 	public class HikePost : DataViewModel, PackageStack
@@ -18,7 +18,7 @@ namespace norbera.presenter.PYTHON
 		public string State { get { return string.Empty; } set { } }
 		public string Group { get; set; }
 		public bool IsFromMe { get; set; }
-		public List<AssemblyConverter> Attachments { get; set; }
+		public List<merged.AssemblyConverter> Attachments { get; set; }
 		/// <summary>
 		/// Uses a different label entry from HikeMessage, so timeline posts are labelled apart from
 		/// messages.

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
+using norbera.presenter.SQL;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("message", "messages", "WeChat")]
     public class WeChatMessage : DataViewModel, PackageStack
@@ -19,7 +20,7 @@ namespace norbera.presenter.SQL
         public bool IsFromMe { get; set; }
 
         public string Group { get; set; }
-        public List<AssemblyConverter> Attachments { get; set; }
+        public List<merged.AssemblyConverter> Attachments { get; set; }
 
         public string MessageType
         {
