@@ -1,0 +1,7 @@
+namespace merged
+{
+	/// <summary>
+	/// The value of one hexadecimal digit.
+	/// </summary>
+	public delegate int PcitureTable (char digit);
+}
