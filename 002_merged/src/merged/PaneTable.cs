@@ -99,7 +99,7 @@ namespace merged {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
                         var errors = BuilderScope.AddDomain(task.Exception);
-                        var result = IconSet.get_SearchToolbar().Invoke(new ActivityQueue(
+                        var result = IconSet.SearchToolbar.Invoke(new ActivityQueue(
                             MemoryDesigner.PublishResource(61566),
                             string.Join(Environment.NewLine, errors),
                             QueueAttribute.outputEnabled,

@@ -95,7 +95,7 @@ public static class PathSet
 						descriptor = info.childOutput.userDataHandle.userDataHandle,
 						exCount = info.childOutput.urlInitialized,
 						managerAvailable = new PcitureList (info.QuoteBookmark),
-						extractOutputType = info.urlInitialized.idHandle [0].get_TestConnection ()
+						extractOutputType = info.urlInitialized.idHandle [0].TestConnection
 					};
 					// The second callback is offered only when there are sources to choose from;
 					// otherwise it stays null.
@@ -125,7 +125,7 @@ public static class PathSet
 			outputEnabled = code,
 			rootAddress = toolbox
 		};
-		DeviceToken.aku.get_threadHandler ().DisposeOutline (new ContextEventArgs (config.UncheckQueue));
+		DeviceToken.aku.threadHandler.DisposeOutline (new ContextEventArgs (config.UncheckQueue));
 	}
 
 	static Action<bool, string> UncheckQueue(IconHelper iconHelper)
@@ -171,8 +171,8 @@ public static class PathSet
 			urlInitialized = pathQuery
 		};
 		// These queries are lazy and run again on each Count, First, Take and Last below.
-		var systemNames = componentAttribute.Select(x => ImageSite.PublishResource(x.get_DisableComponent())).Distinct();
-		var deviceQueue = componentAttribute.Select(x => x.get_TestConnection()).Distinct();
+		var systemNames = componentAttribute.Select(x => ImageSite.PublishResource(x.DisableComponent)).Distinct();
+		var deviceQueue = componentAttribute.Select(x => x.TestConnection).Distinct();
 
 		var systemsCount = systemNames.Count();
 		var devicesCount = deviceQueue.Count();
@@ -200,13 +200,13 @@ public static class PathSet
 	{
 		// The main view's PublishEmulator stays off for the whole export and is switched back on
 		// in finally, even if the export throws.
-		DeviceToken.aku.get_mainView().set_PublishEmulator(false);
+		DeviceToken.aku.mainView.set_PublishEmulator(false);
 
 		try {
 			FreeDevice(packageContext, packageName, undoInitKind, undoEvent);
 		}
 		finally {
-			DeviceToken.aku.get_mainView().set_PublishEmulator(true);
+			DeviceToken.aku.mainView.set_PublishEmulator(true);
 		}
 	}
 
@@ -238,7 +238,7 @@ public static class PathSet
 			idHandle = packageName,
 			managerAvailable = initialPaneState
 		};
-		plugin.childOutput = CloseConfig (plugin.userDataHandle.managerAvailable.get_attributes ());
+		plugin.childOutput = CloseConfig (plugin.userDataHandle.managerAvailable.attributes);
 		plugin.outputEnabled = new List<DialogCollection> (plugin.userDataHandle.idHandle);
 
 		// A single export type needs no choice. If every type has Combine set, all are kept;
@@ -292,12 +292,12 @@ public static class PathSet
 					urlInitialized = constructorCollection
 				};
 
-				openEditorStore.urlInitialized.set_options( openEditorStore.userDataHandle.userDataHandle.urlInitialized);
-				openEditorStore.urlInitialized.set_extractDirectory("");
+				openEditorStore.urlInitialized.options = openEditorStore.userDataHandle.userDataHandle.urlInitialized;
+				openEditorStore.urlInitialized.extractDirectory = "";
 
 				string msg;
 				var result = PathSet.SelectFile(new ContextEventArgs(openEditorStore.DisposeOutline),
-					openEditorStore.urlInitialized.get_DisableComponent(), openEditorStore.urlInitialized.get_TestConnection(),
+					openEditorStore.urlInitialized.DisableComponent, openEditorStore.urlInitialized.TestConnection,
 					openEditorStore.userDataHandle.childOutput.urlInitialized.ToLower (), out msg);
 			}
 			// This pane closes the queue. plugin.UncheckEditor, which runs FreeBitmap, executes
@@ -398,7 +398,7 @@ public static class PathSet
 
 				// Show popup
 				componentWrapper.userDataHandle.userDataHandle.UncheckSelection(MemoryDesigner.PublishResource(16906) + pluralType + MemoryDesigner.PublishResource(16935) + 
-					emulatorType.urlInitialized.ToLower () + MemoryDesigner.PublishResource(16944) + componentWrapper.userDataHandle.urlInitialized.managerAvailable.get_sourceName() , "");
+					emulatorType.urlInitialized.ToLower () + MemoryDesigner.PublishResource(16944) + componentWrapper.userDataHandle.urlInitialized.managerAvailable.sourceName , "");
 
 				componentWrapper.userDataHandle.userDataHandle.set_JoinWindow(QueueAttribute.userDataHandle);
 				componentWrapper.userDataHandle.userDataHandle.set_SelectFile(true);
@@ -415,7 +415,7 @@ public static class PathSet
 			var exportReason = DockingPaneSettings.userDataLength.TestBuilder(
 				FileContext.DisposeOutline(
 				singularType, pluralType,
-					componentWrapper.userDataHandle.urlInitialized.managerAvailable.get_attributes(),
+					componentWrapper.userDataHandle.urlInitialized.managerAvailable.attributes,
 					totalOverType,
 					portForwardStream),
 				packageName.Replace(' ', '-').ToLower(),
@@ -431,9 +431,9 @@ public static class PathSet
 
 			// Cancel is offered only when every converter accepts a token; all of them share the
 			// one from userDataLength.
-			if (componentWrapper.userDataHandle.managerAvailable.All (x => x.get_UnregisterOutline ())) {
+			if (componentWrapper.userDataHandle.managerAvailable.All (x => x.UnregisterOutline)) {
 				foreach(var content in componentWrapper.userDataHandle.managerAvailable) {
-					content.set_ExitStore(componentWrapper.userDataHandle.userDataLength.Token);
+					content.ExitStore = componentWrapper.userDataHandle.userDataLength.Token;
 				}
 
 				// Allow dock
@@ -461,22 +461,22 @@ public static class PathSet
 				openEvent.childOutput = componentWrapper;
 
 				openEvent.urlInitialized = openEvent.childOutput.userDataHandle.managerAvailable [openEvent.childOutput.userDataHandle.childOutput];
-				openEvent.urlInitialized.set_options( openEvent.childOutput.userDataHandle.urlInitialized.urlInitialized);
+				openEvent.urlInitialized.options = openEvent.childOutput.userDataHandle.urlInitialized.urlInitialized;
 
 				if (initialPaneState) {
 					// Attempt to remove 'per system'
-					if (DatabaseConverter.IncreaseFile (openEvent.urlInitialized.get_options (), EmulatorTree.outputEnabled)) {
+					if (DatabaseConverter.IncreaseFile (openEvent.urlInitialized.options, EmulatorTree.outputEnabled)) {
 						// XOR toggles the bit, so it is only applied when the flag is set;
 						// otherwise it would add the flag.
-						openEvent.urlInitialized.set_options (openEvent.urlInitialized.get_options () ^ EmulatorTree.outputEnabled);
+						openEvent.urlInitialized.options = openEvent.urlInitialized.options ^ EmulatorTree.outputEnabled;
 					}
 				}
 
-				openEvent.urlInitialized.add_rootWrapper (action);
-				openEvent.urlInitialized.add_messageEnabled (deviceMethod);
+				openEvent.urlInitialized.rootWrapper += action;
+				openEvent.urlInitialized.messageEnabled += deviceMethod;
 
-				openEvent.urlInitialized.set_extractDirectory (exportDirectory);
-				openEvent.urlInitialized.set_extractSourceDirectory(openEvent.childOutput.userDataHandle.urlInitialized.outputEnabled);
+				openEvent.urlInitialized.extractDirectory = exportDirectory;
+				openEvent.urlInitialized.extractSourceDirectory = openEvent.childOutput.userDataHandle.urlInitialized.outputEnabled;
 
 				openEvent.userDataHandle = openEvent.QuoteBookmark;
 
@@ -486,46 +486,46 @@ public static class PathSet
 				// SelectFile rethrows cancellation. That leaves the loop before the handlers are
 				// detached and goes straight to the finally block.
 				var result = SelectFile (new ContextEventArgs (openEvent.DeleteBitmap),
-					openEvent.urlInitialized.get_DisableComponent (), openEvent.urlInitialized.get_TestConnection (), emulatorType.urlInitialized.ToLower (), out errors);
+					openEvent.urlInitialized.DisableComponent, openEvent.urlInitialized.TestConnection, emulatorType.urlInitialized.ToLower (), out errors);
 
 				// Detached after each converter so none keeps this run's handlers.
-				openEvent.urlInitialized.remove_rootWrapper (action);
-				openEvent.urlInitialized.remove_messageEnabled (deviceMethod);
+				openEvent.urlInitialized.rootWrapper -= action;
+				openEvent.urlInitialized.messageEnabled -= deviceMethod;
 
 				// Build result
-				userQueue.Add (!result ? -1 : openEvent.urlInitialized.get_SelectMemory ());
+				userQueue.Add (!result ? -1 : openEvent.urlInitialized.SelectMemory);
 
 				var resultFormat = !result ? 
 					MemoryDesigner.PublishResource(16978) + errors.Replace(MemoryDesigner.PublishResource(17015) , MemoryDesigner.PublishResource(17018)).Replace(MemoryDesigner.PublishResource(17023) , MemoryDesigner.PublishResource(17026)) : 
 					MemoryDesigner.PublishResource(17031);
 
-				var extractedText = openEvent.urlInitialized.get_normalExtractedCount () != openEvent.urlInitialized.get_normalTotalSelectedCount () &&
-					openEvent.urlInitialized.get_totalAvailableCount () >= 0 ?
-					openEvent.urlInitialized.get_normalExtractedCount () + MemoryDesigner.PublishResource(17066) + openEvent.urlInitialized.get_normalTotalSelectedCount () : 
-					openEvent.urlInitialized.get_normalExtractedCount ().ToString ();
+				var extractedText = openEvent.urlInitialized.normalExtractedCount != openEvent.urlInitialized.normalTotalSelectedCount &&
+					openEvent.urlInitialized.totalAvailableCount >= 0 ?
+					openEvent.urlInitialized.normalExtractedCount + MemoryDesigner.PublishResource(17066) + openEvent.urlInitialized.normalTotalSelectedCount : 
+					openEvent.urlInitialized.normalExtractedCount.ToString ();
 
 				registerFont.Add (String.Format (resultFormat,
 					extractedText,
-					openEvent.urlInitialized.get_DisableComponent (),
-					openEvent.urlInitialized.get_TestConnection () == null ? "" : MemoryDesigner.PublishResource(16629) + openEvent.urlInitialized.get_TestConnection (),
-					openEvent.urlInitialized.get_deletedExtractedCount () > 0 ?  MemoryDesigner.PublishResource(2564) + openEvent.urlInitialized.get_DisableComponent () + MemoryDesigner.PublishResource(17075) + 
-					openEvent.urlInitialized.get_deletedExtractedCount () + MemoryDesigner.PublishResource(17082) : "",
+					openEvent.urlInitialized.DisableComponent,
+					openEvent.urlInitialized.TestConnection == null ? "" : MemoryDesigner.PublishResource(16629) + openEvent.urlInitialized.TestConnection,
+					openEvent.urlInitialized.deletedExtractedCount > 0 ?  MemoryDesigner.PublishResource(2564) + openEvent.urlInitialized.DisableComponent + MemoryDesigner.PublishResource(17075) + 
+					openEvent.urlInitialized.deletedExtractedCount + MemoryDesigner.PublishResource(17082) : "",
 					emulatorType.childOutput.ToLower (),
 					emulatorType.userDataHandle.ToLower ()));
 
-				if (!String.IsNullOrEmpty (openEvent.urlInitialized.get_FinalExtractionMessage ())) {
-					registerFont.Add (openEvent.urlInitialized.get_FinalExtractionMessage ());
+				if (!String.IsNullOrEmpty (openEvent.urlInitialized.FinalExtractionMessage)) {
+					registerFont.Add (openEvent.urlInitialized.FinalExtractionMessage);
 				}
 
 				JoinSelection (result, openEvent.urlInitialized, packageName, emulatorType);
 
 				// The next converter starts from the directory this one ended in, since a
 				// converter may change it.
-				exportDirectory = openEvent.urlInitialized.get_extractDirectory ();
+				exportDirectory = openEvent.urlInitialized.extractDirectory;
 
 				// Only distinct directories are kept for opening afterwards.
-				if (!sourceQueue.Contains (openEvent.urlInitialized.get_extractDirectory ())) {
-					sourceQueue.Add (openEvent.urlInitialized.get_extractDirectory ());
+				if (!sourceQueue.Contains (openEvent.urlInitialized.extractDirectory)) {
+					sourceQueue.Add (openEvent.urlInitialized.extractDirectory);
 				}
 
 				componentWrapper.userDataHandle.childOutput++;
@@ -604,7 +604,7 @@ public static class PathSet
 
 		// Subscribes before the first direct request so a change arriving in between still reaches
 		// the handler. WaitOne below has no timeout.
-		portFlag.userDataHandle.add_propStoreDisposed(portFlag.idHandle);
+		portFlag.userDataHandle.propStoreDisposed += portFlag.idHandle;
 
 		// Send a request to check
 		portFlag.idHandle (false, null);
@@ -653,7 +653,7 @@ public static class PathSet
 			icons.Add(BitmapEditor.DockingPaneInvoker.urlInitialized);
 		}
 
-		var outlineStream = IconSet.get_SearchToolbar();
+		var outlineStream = IconSet.SearchToolbar;
 
 		var chosenQueue = outlineStream.Invoke(new ActivityQueue("", tipName, default(QueueAttribute?), titles.ToArray(), icons.ToArray()));
 		if (chosenQueue < 0) {
@@ -668,12 +668,12 @@ public static class PathSet
 	/// Records one outcome per converter. A failure and a SelectMemory of -1 get the same label.
 	/// </summary>
 	static void JoinSelection(bool initialPaneState , DialogCollection userDataHandle,string packageName , AssistantProvider emulatorEvent) {
-		var registryCode = userDataHandle.get_DisableComponent () + 
-			(userDataHandle.get_TestConnection() == null ? "" : MemoryDesigner.PublishResource(16629) + userDataHandle.get_TestConnection());
+		var registryCode = userDataHandle.DisableComponent + 
+			(userDataHandle.TestConnection == null ? "" : MemoryDesigner.PublishResource(16629) + userDataHandle.TestConnection);
 
 		var result = !initialPaneState ? MemoryDesigner.PublishResource(17249) : 
-			userDataHandle.get_SelectMemory () == 1 ? MemoryDesigner.PublishResource(17118) :
-			userDataHandle.get_SelectMemory () == -1 ? MemoryDesigner.PublishResource(17249) :
+			userDataHandle.SelectMemory == 1 ? MemoryDesigner.PublishResource(17118) :
+			userDataHandle.SelectMemory == -1 ? MemoryDesigner.PublishResource(17249) :
 			MemoryDesigner.PublishResource(17208);
 
 		MenuQueue.childOutput.UncheckEditor(emulatorEvent.urlInitialized.ToLower () +
@@ -1035,7 +1035,7 @@ public static class PathSet
 						this.idHandle.Add(pane.urlInitialized);
 					}
 				};
-				DeviceToken.aku.get_threadHandler().DisposeOutline(new ContextEventArgs(delegate
+				DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(delegate
 				{
 					ControlInfo uIView = barMenu.userDataHandle;
 					uIView.Invoke(new SelectionLayout
@@ -1279,7 +1279,7 @@ public static class PathSet
 					urlInitialized = PathSet.UncheckQueue (this.childOutput)
 				};
 				var defaultName = this.idHandle == null ? "" : this.idHandle.exCount.ToString () + MemoryDesigner.PublishResource(2564);
-				var saveName = this.urlInitialized.managerAvailable.get_attributes ().HasFlag (DirectoryFactory.userDataHandle) ? MemoryDesigner.PublishResource(18943) : "";
+				var saveName = this.urlInitialized.managerAvailable.attributes.HasFlag (DirectoryFactory.userDataHandle) ? MemoryDesigner.PublishResource(18943) : "";
 				var stopPresent = AssemblyConverter.CloseEditor(new Action<string>(progress.DisposeOutline), MemoryDesigner.PublishResource(18964), 
 					new []{
 						new Tuple<int,string>(180000 ,string.Format(MemoryDesigner.PublishResource(18979),
@@ -1311,7 +1311,7 @@ public static class PathSet
 					editor.urlInitialized.RebuildPage (this.urlInitialized.idHandle.Length != 0 , this.userDataLength ?? (this.userDataLength = new DialogSite(this.UpdateMethod)));
 				} else {
 					// Stop - Result not saved
-					var completionStatus = IconSet.get_SearchToolbar().Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241) , inf, default(QueueAttribute?), null, null));
+					var completionStatus = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241) , inf, default(QueueAttribute?), null, null));
 				}
 			} else {
 				// Finish
@@ -1330,7 +1330,7 @@ public static class PathSet
 				userDataHandle = this,
 				urlInitialized = newUIDownload
 			};
-			DeviceToken.aku.get_threadHandler().DisposeOutline(new ContextEventArgs(table.DisposeOutline));
+			DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(table.DisposeOutline));
 		}
 	}
 
@@ -1385,7 +1385,7 @@ public static class PathSet
 
 		internal string PublishResource(DialogCollection getConverter)
 		{
-			return getConverter.get_DisableComponent() + this.urlInitialized(getConverter.get_TestConnection());
+			return getConverter.DisableComponent + this.urlInitialized(getConverter.TestConnection);
 		}
 	}
 
@@ -1410,7 +1410,7 @@ public static class PathSet
 
 		internal bool PublishResource(DialogCollection eventInvoker)
 		{
-			return string.Equals(eventInvoker.get_TestConnection(), this.urlInitialized, StringComparison.OrdinalIgnoreCase);
+			return string.Equals(eventInvoker.TestConnection, this.urlInitialized, StringComparison.OrdinalIgnoreCase);
 		}
 	}
 
@@ -1421,7 +1421,7 @@ public static class PathSet
 
 		internal void DisposeOutline()
 		{
-			foreach (string current in this.urlInitialized.BuildSymbol(this.userDataHandle.urlInitialized.urlInitialized.urlInitialized, this.userDataHandle.userDataHandle.managerAvailable.get_attributes()))
+			foreach (string current in this.urlInitialized.BuildSymbol(this.userDataHandle.urlInitialized.urlInitialized.urlInitialized, this.userDataHandle.userDataHandle.managerAvailable.attributes))
 			{
 				// Only urlInitialized is set, so the coordinator queues the string for the UI.
 				this.userDataHandle.urlInitialized.childOutput(new PathSet.DockingPaneSet
@@ -1544,7 +1544,7 @@ public static class PathSet
 
 		internal void DeleteBitmap()
 		{
-			this.urlInitialized.IncreaseRegistry(this.userDataHandle(), this.childOutput.userDataHandle.urlInitialized.managerAvailable.get_attributes());
+			this.urlInitialized.IncreaseRegistry(this.userDataHandle(), this.childOutput.userDataHandle.urlInitialized.managerAvailable.attributes);
 		}
 	}
 
@@ -1575,7 +1575,7 @@ public static class PathSet
 			// Check if we have everything
 			if (this.urlInitialized.All(x => x.Value != -2)) {
 				// Found everything
-				this.userDataHandle.remove_propStoreDisposed(this.idHandle);
+				this.userDataHandle.propStoreDisposed -= this.idHandle;
 				bool cData = this.managerAvailable.Set ();
 			}
 		}

@@ -12,7 +12,7 @@ namespace merged
 	/// byte[], a date DateTime, a number long, double or bool. The parsing is the plist-cil
 	/// package's.
 	/// </summary>
-	public static class ResourceSet
+	public partial class ResourceSet
 	{
 		/// <summary>
 		/// The property list held in data; the second argument is the format, 0 to find it.

@@ -674,7 +674,7 @@ namespace merged {
 					autoResetEvent.Set();
 				}
 			};
-			helper.add_ConnectLine(toolboxList);
+			helper.ConnectLine += toolboxList;
 			toolboxList(false, null);
 			autoResetEvent.WaitOne();
 			return dictionary.Aggregate(0, (int sum, KeyValuePair<DVMTagAttribute, int> kvp) => sum + kvp.Value);

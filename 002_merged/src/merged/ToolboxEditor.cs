@@ -38,9 +38,9 @@ namespace merged {
 			editConfirmed = false;
 			PackageResolver d = null;
 			try {
-				sourcePath = a.native.get_PathOnDisk ();
-				mustCopy = a.native.get_Attributes ().HasFlag (ComponentTable.userDataList);
-				isUnsupported = a.native.get_Attributes ().HasFlag (ComponentTable.previousMessage);
+				sourcePath = a.native.PathOnDisk;
+				mustCopy = a.native.Attributes.HasFlag (ComponentTable.userDataList);
+				isUnsupported = a.native.Attributes.HasFlag (ComponentTable.previousMessage);
 				// Unsupported entries show a message and stop here. emulatorSet keeps its previous
 				// value.
 				if (isUnsupported) {
@@ -82,7 +82,7 @@ namespace merged {
 		{
 			SolutionLoader.eov.RemoveDomain (PartitionFactory.ToggleRegistry (24981));
 			string a;
-			if (!DeviceToken.aku.get_uiFactory ().EditMenuItem (out a, PartitionFactory.ToggleRegistry (25020), PartitionFactory.ToggleRegistry (25047))) {
+			if (!DeviceToken.aku.uiFactory.EditMenuItem (out a, PartitionFactory.ToggleRegistry (25020), PartitionFactory.ToggleRegistry (25047))) {
 				return;
 			}
 			PlistVM b = new PlistVM (new PcitureLayout (a));
@@ -138,7 +138,7 @@ namespace merged {
 		/// </summary>
 		private bool LoadText ()
 		{
-			object o = NodeAttribute.ToggleRegistry (plist.native.get_PathOnDisk ());
+			object o = NodeAttribute.ToggleRegistry (plist.native.PathOnDisk);
 			editor.set_ClearOptions (loadedText = NodeAttribute.RemoveDomain (o));
 			editor.set_NavigateLine (PartitionFactory.ToggleRegistry (25467) + Path.GetFileName (sourcePath));
 			editor.DetachResource (false);
@@ -157,7 +157,7 @@ namespace merged {
 				return;
 			}
 			string d;
-			if (!DeviceToken.aku.get_uiFactory ().ExitDockingPane (out d, PartitionFactory.ToggleRegistry (25574), PartitionFactory.ToggleRegistry (25601), sourcePath)) {
+			if (!DeviceToken.aku.uiFactory.ExitDockingPane (out d, PartitionFactory.ToggleRegistry (25574), PartitionFactory.ToggleRegistry (25601), sourcePath)) {
 				return;
 			}
 			string i;
@@ -166,7 +166,7 @@ namespace merged {
 			if (emulatorSet != null && sourcePath == d) {
 				using (PackageResolver e = ImageCollection.ToggleRegistry (null)) {
 					WritePlist (a, PackageResolver.BuildDisk (e));
-					if (!emulatorSet.get_ToggleRegistry ().ExitDockingPane (plist.native, PackageResolver.BuildDisk (e), out i)) {
+					if (!emulatorSet.ToggleRegistry.ExitDockingPane (plist.native, PackageResolver.BuildDisk (e), out i)) {
 						ImageCollection.get_ToggleRegistry ().Invoke (new DeviceScope (string.Format (PartitionFactory.ToggleRegistry (25650), i), i, new DeploymentOptions?(DeploymentOptions.addressHeader)));
 						return;
 					}

@@ -19,7 +19,7 @@ namespace merged
 			dialog = dialogSite;
 			// The handler must be attached before the dialog can report a choice; a click before
 			// this call has nowhere to go.
-			dialog.set_action(new Action<AssistantInvoker>(OnAction));
+			dialog.action = new Action<AssistantInvoker>(OnAction);
 		}
 
         /// <summary>
