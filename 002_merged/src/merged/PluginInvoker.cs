@@ -1,0 +1,9 @@
+namespace merged
+{
+	/// <summary>
+	/// The main window's expert-mode view (the backup's file browser), as the window hands it on.
+	/// </summary>
+	public interface PluginInvoker
+	{
+	}
+}
