@@ -24,7 +24,7 @@ namespace merged
         {
             readonly DockingPaneList nextLine;
 
-            ToolboxSettings splitCommandHandlers;
+            SolutionQueue splitCommandHandlers;
 
             public readonly HashSet<Type> registeredTypes = new HashSet<Type>();
             HashSet<norbera.presenter.DVMTagAttribute> tags;
@@ -56,20 +56,20 @@ namespace merged
 
             public string sourceName { get { return sourceNameValue; } set { sourceNameValue = value; } }
 
-            public event ToolboxSettings SplitCommand
+            public event SolutionQueue SplitCommand
             {
                 add {
-                    ToolboxSettings _cb, newCb;
+                    SolutionQueue _cb, newCb;
                     // Lock-free add: the combined delegate is stored only if no other thread
                     // changed the handler list in the meantime, and the loop retries until it
                     // wins.
-                    do { _cb = splitCommandHandlers; newCb = (ToolboxSettings)Delegate.Combine(_cb, value); } while (_cb != Interlocked.CompareExchange(ref splitCommandHandlers, newCb, _cb));
+                    do { _cb = splitCommandHandlers; newCb = (SolutionQueue)Delegate.Combine(_cb, value); } while (_cb != Interlocked.CompareExchange(ref splitCommandHandlers, newCb, _cb));
                 }
 
                 remove {
-                    ToolboxSettings _cb, newCb;
+                    SolutionQueue _cb, newCb;
                     // Same retry loop as add, so concurrent removes and adds never lose a handler.
-                    do { _cb = splitCommandHandlers; newCb = (ToolboxSettings)Delegate.Remove(_cb, value); } while (_cb != Interlocked.CompareExchange(ref splitCommandHandlers, newCb, _cb));
+                    do { _cb = splitCommandHandlers; newCb = (SolutionQueue)Delegate.Remove(_cb, value); } while (_cb != Interlocked.CompareExchange(ref splitCommandHandlers, newCb, _cb));
                 }
             }
 

@@ -232,7 +232,7 @@ namespace merged {
                 helper.onReset();
                 helper.appTag = AspectSite.ResolveTextFile(typeof(AppData));
                 helper.ready = new TaskCompletionSource<EventArgs>();
-                ToolboxSettings handler = new ToolboxSettings(helper.ResolveTextFile);
+                SolutionQueue handler = new SolutionQueue(helper.ResolveTextFile);
                 this.pane.SplitCommand += handler;
                 // Invoked once directly so the wait ends immediately when the data is already
                 // available and no change event will come.
