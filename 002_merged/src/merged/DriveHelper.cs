@@ -23,9 +23,9 @@ namespace merged
         /// </summary>
         IEnumerable<DVMTagAttribute> ReduceGroup();
         /// <summary>
-        /// Raised through a ToolboxList delegate.
+        /// Raised through a SolutionQueue delegate.
         /// </summary>
-        event ToolboxList ConnectLine;
+        event SolutionQueue ConnectLine;
         StubList attributes { get; }
         /// <summary>
         /// The only read-write property here.

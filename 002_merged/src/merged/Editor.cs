@@ -26,7 +26,7 @@ namespace merged
 			/// <summary>
 			/// The empty default handler lets ConnectLine be raised without a null check.
 			/// </summary>
-			public event ToolboxList ConnectLine = delegate { };
+			public event SolutionQueue ConnectLine = delegate { };
 
 			public ActionCollection (DriveHelper inner)
 			{

@@ -14,9 +14,9 @@ namespace merged
         {
             var locker = new Object();
             norbera.presenter.DVMTagAttribute filter = itemDVM;
-            ToolboxList tempHandler = null;
+            SolutionQueue tempHandler = null;
             var tcs = new TaskCompletionSource<int>();
-            tempHandler = new ToolboxList(Handler);
+            tempHandler = new SolutionQueue(Handler);
             source.ConnectLine += tempHandler;
 
             // Run once immediately so an already available position completes the task without

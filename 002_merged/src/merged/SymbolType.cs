@@ -652,7 +652,7 @@ namespace merged {
 		private static int CountAvailable(DriveHelper helper, params DVMTagAttribute[] tags) {
 			Dictionary<DVMTagAttribute, int> dictionary = new Dictionary<DVMTagAttribute, int>();
 			AutoResetEvent autoResetEvent = new AutoResetEvent(false);
-			ToolboxList toolboxList = null;
+			SolutionQueue toolboxList = null;
 			toolboxList = delegate(bool changed, DVMTagAttribute tag)
 			{
 				if (tag != null)

@@ -225,7 +225,7 @@ public sealed class PluginService : NSViewController, DeviceCollection, ProjectQ
 			// built fresh each time, and removing it relies on delegate equality (same target and
 			// method), not on it being the same instance.
 			if (drive != this.currentDrive) {
-				var handler = new ToolboxList(this.OnDriveChanged);
+				var handler = new SolutionQueue(this.OnDriveChanged);
 				if (this.currentDrive != null) {
 					this.currentDrive.ConnectLine -= handler;
 				}
