@@ -25,6 +25,15 @@ namespace merged
 		}
 
 		/// <summary>
+		/// The window's close button goes through CloseDevice, so the modal session ends too.
+		/// </summary>
+		public override void AwakeFromNib ()
+		{
+			base.AwakeFromNib ();
+			Window.Delegate = new AssemblyToken (this);
+		}
+
+		/// <summary>
 		/// Shows the window modally; returns once CloseDevice ends the session, so a result that a
 		/// button stored can be read right after.
 		/// </summary>

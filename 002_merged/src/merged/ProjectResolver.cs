@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 
 namespace merged
 {
@@ -11,5 +12,10 @@ namespace merged
 		string Udid { get; }
 
 		List<string> DeleteBuilder { get; }
+
+		/// <summary>
+		/// Writes the command's usage for the option group to writer.
+		/// </summary>
+		void RebuildBuilder (TextWriter writer, string group);
 	}
 }
