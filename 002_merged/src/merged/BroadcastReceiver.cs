@@ -237,7 +237,8 @@ namespace merged
 				var data = Convert.FromBase64String (name);
 				name = Encoding.UTF8.GetString (data, 0, data.Length);
 				var resourceStream = Assembly.GetExecutingAssembly ().GetManifestResourceStream (name);
-				stringTable = FormHelper.ToggleRegistry (97L, resourceStream);
+				if (resourceStream != null)
+					stringTable = FormHelper.ToggleRegistry (97L, resourceStream);
 			}
 		}
 
@@ -247,6 +248,10 @@ namespace merged
 		/// </summary>
 		internal static string ToggleRegistry (int a)
 		{
+			// Without the string table (its resource is not in the repository) the key comes back
+			// as text.
+			if (stringTable == null)
+				return a.ToString ();
 			var length = 0;
 
 			// High bit clear means a one-byte length of 0 to 127.
