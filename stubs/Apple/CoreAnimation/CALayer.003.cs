@@ -1,7 +1,0 @@
-// Stand-in for CoreAnimation.CALayer: 003_EVDANOR's files import CoreAnimation and use none of it.
-namespace CoreAnimation
-{
-	public partial class CALayer
-	{
-	}
-}
