@@ -442,15 +442,14 @@ namespace EVDANOR.Native
 		#region Clicks
 
 		/// <summary>
-		/// The item under a click: the event's point in the window, taken as the view's (set in its
-		/// window's content view), turned into the flipped coordinates of the document.
+		/// The item under a click: the event's point in the window, in the view's coordinates, moved
+		/// by the scroll position into the document's.
 		/// </summary>
 		NSIndexPath ItemAt (NSEvent theEvent)
 		{
-			var frame = (Runtime.GetNSObject (Self) as NSView)?.Frame ?? CGRect.Empty;
 			var location = theEvent.LocationInWindow;
-			var point = new CGPoint (location.X - frame.X + Clip.Origin.X, frame.GetMaxY () - location.Y + Clip.Origin.Y);
-			return IndexPathForItemAtPoint (point);
+			var point = (Runtime.GetNSObject (Self) as NSView)?.ConvertPointFromView (location, null) ?? location;
+			return IndexPathForItemAtPoint (new CGPoint (point.X + Clip.Origin.X, point.Y + Clip.Origin.Y));
 		}
 
 		/// <summary>
