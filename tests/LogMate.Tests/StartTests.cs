@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using merged;
+using Xunit;
+
+namespace LogMate.Tests
+{
+	public class StartTests
+	{
+		// The bundle folder of the built program: Main reads Settings.plist two levels above MonoBundle.
+		static string BundleContents ()
+		{
+			var root = AppContext.BaseDirectory;
+			while (!File.Exists (Path.Combine (root, "LogMate.sln")))
+				root = Path.GetDirectoryName (root.TrimEnd (Path.DirectorySeparatorChar));
+			return Path.Combine (root, "002_merged", "bin", "LogMate.app", "Contents");
+		}
+
+		[Fact]
+		public void SettingsShippedInTheBuildOutputHoldEveryKeyTheSettingsTokenReads ()
+		{
+			var settings = SolutionDesigner.FormatMenuItem (Path.Combine (BundleContents (), "Resources/Library/LogMate.app/Contents/Settings.plist")) as Dictionary<string, object>;
+			// The same lookup Main hands to DialogInvoker: a key missing from the file throws.
+			var token = new DialogInvoker (resource => settings [resource].ToString ());
+
+			Assert.False (string.IsNullOrEmpty (token.FormatMenuItem));
+			Assert.False (string.IsNullOrEmpty (token.ConnectLine));
+			Assert.Single (token.NavigateDisk);
+			Assert.True (File.Exists (Path.Combine (BundleContents (), "Resources/libc.dylib")));
+			Assert.True (File.Exists (Path.Combine (BundleContents (), "Resources/LibReincubateCore.dylib")));
+		}
+
+		[Fact]
+		public void BinaryPlistReadsIntoPlainValues ()
+		{
+			var root = new Claunia.PropertyList.NSDictionary ();
+			root.Add ("name", new Claunia.PropertyList.NSString ("LogMate"));
+			root.Add ("count", new Claunia.PropertyList.NSNumber (3));
+			root.Add ("enabled", new Claunia.PropertyList.NSNumber (true));
+			root.Add ("paths", new Claunia.PropertyList.NSArray (new Claunia.PropertyList.NSString ("a"), new Claunia.PropertyList.NSString ("b")));
+			var path = Path.Combine (Path.GetTempPath (), "start-" + Guid.NewGuid () + ".plist");
+			Claunia.PropertyList.BinaryPropertyListWriter.Write (new System.IO.FileInfo (path), root);
+			try {
+				var settings = (Dictionary<string, object>)SolutionDesigner.FormatMenuItem (path);
+
+				Assert.Equal ("LogMate", settings ["name"]);
+				Assert.Equal (3L, settings ["count"]);
+				Assert.Equal (true, settings ["enabled"]);
+				Assert.Equal (new List<object> { "a", "b" }, settings ["paths"]);
+			} finally {
+				File.Delete (path);
+			}
+		}
+
+		[Fact]
+		public void SqliteOpenerHandsBackAnOpenConnection ()
+		{
+			var path = Path.Combine (Path.GetTempPath (), "start-" + Guid.NewGuid () + ".db");
+			using (var connection = ResourceQueue.FormatMenuItem (path)) {
+				using (var command = connection.CreateCommand ()) {
+					command.CommandText = "CREATE TABLE t (v TEXT); INSERT INTO t VALUES ('x'); SELECT v FROM t";
+					Assert.Equal ("x", command.ExecuteScalar ());
+				}
+			}
+			Assert.True (File.Exists (path));
+		}
+	}
+}
