@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera
 {
     /// <summary>
@@ -50,22 +52,22 @@ namespace norbera
             
             instance.zt = new System.Collections.Generic.Dictionary<System.Type, PackageProvider>
             {
-                { typeof (norbera.presenter.ImageVM), 
+                { typeof (norbera.presenter.DataViewModels.ImageVM), 
                     new PackageProvider{activeQuery = textAvailable, ze = new IconDictionary(
 
                         SortReference)}
                 },
-                { typeof (norbera.presenter.PlistVM),
+                { typeof (norbera.presenter.DataViewModels.PlistVM),
                     new PackageProvider{activeQuery = emulatorAvailable,
                         
                         zc = new MenuItemLayout (CreatePlistViewModel)}
                 },
-                { typeof (norbera.presenter.SqliteDatabaseVM),
+                { typeof (norbera.presenter.DataViewModels.SqliteDatabaseVM),
                     new PackageProvider{activeQuery = rangeList,
                         
                         zc = new MenuItemLayout (EnableTreeNode)}
                 },
-                { typeof (norbera.presenter.FileVM),
+                { typeof (norbera.presenter.DataViewModels.FileVM),
                     new PackageProvider{activeQuery = new BookmarkContext (new System.Collections.Generic.List<StoreContext<EmulatorStream>>{
                         textAvailable, emulatorAvailable, rangeList
                     }), zc =
@@ -181,17 +183,17 @@ namespace norbera
         {
             // The `as` cast yields null for anything that is not a PartitionService. The predicate
             // registered with this factory only matches PartitionService entries.
-            return new norbera.presenter.PlistVM (btt as PartitionService);
+            return new norbera.presenter.DataViewModels.PlistVM (btt as PartitionService);
         }
         
         static norbera.presenter.DataViewModel EnableTreeNode (EmulatorStream btt)
         {
-            return new norbera.presenter.SqliteDatabaseVM (btt as PartitionService);
+            return new norbera.presenter.DataViewModels.SqliteDatabaseVM (btt as PartitionService);
         }
         
         static norbera.presenter.DataViewModel BatchBuildToolbar (EmulatorStream btt)
         {
-            return new norbera.presenter.FileVM (
+            return new norbera.presenter.DataViewModels.FileVM (
                 btt as PartitionService);
         }
     }

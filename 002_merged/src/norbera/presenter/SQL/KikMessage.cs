@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// The tag gives the singular and plural display nouns and the source app for this model.
@@ -20,7 +20,7 @@ namespace norbera.presenter.SQL
         public string Group { get; set; }
         public bool IsFromMe { get; set; }
 
-        public List<AssemblyConverter> Attachments { get; set; }
+        public List<merged.AssemblyConverter> Attachments { get; set; }
 
         /// <summary>
         /// The label is fixed at "Message" for every Kik message, whatever its content or
