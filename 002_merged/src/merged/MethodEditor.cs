@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json;
+using XamarinComponentManager;
 
 namespace merged
 {

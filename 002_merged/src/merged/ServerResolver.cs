@@ -110,12 +110,12 @@ namespace merged
             /// </summary>
             public Func<string> errorUrl
             {
-                get { return () => { return AssistantType.JoinMemory; }; }
+                get { return () => { return AssistantType.get_JoinMemory(); }; }
             }
 
             public Func<string> dumpUrl
             {
-                get { return () => { return AssistantType.CloseProcess; }; }
+                get { return () => { return AssistantType.get_CloseProcess(); }; }
             }
 
             public Func<string> userAgent
