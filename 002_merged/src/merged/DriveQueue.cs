@@ -136,7 +136,7 @@ namespace merged
                 return 1;
             }
 
-            var registry = new MethodStream();
+            var registry = new StubManager();
             ToolbarAttribute toolbarAttribute = new ToolbarAttribute();
             // StartApplication is passed as a callback, so the native libraries and NSApplication
             // are set up only when DeviceToken calls it.
@@ -144,7 +144,7 @@ namespace merged
             return 0;
         }
 
-        static AddinLayout StartApplication(MethodStream registry, SolutionList crashReporter)
+        static AddinLayout StartApplication(StubManager registry, SolutionList crashReporter)
         {
             // Loaded before NSApplication.Init, so a missing library fails before any UI exists.
             LoadNativeLibraries();
