@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using norbera.services;
 
 namespace merged
 {

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using norbera.services;
 using Newtonsoft.Json;
 using XamarinComponentManager;
 
@@ -471,7 +472,7 @@ namespace merged
 				// checked for repeats.
 				while (destinationPaths.Contains(file.Destination))
 				{
-					if (new FileInfo(file.Destination).Name.Contains(MemoryDesigner.PublishResource(2222)))
+					if (new System.IO.FileInfo(file.Destination).Name.Contains(MemoryDesigner.PublishResource(2222)))
 					{
 						file.Destination = Regex.Replace(file.Destination, MemoryDesigner.PublishResource(127673), MemoryDesigner.PublishResource(127696));
 					}
