@@ -156,7 +156,7 @@ namespace merged
 				
 				DeviceToken.alb = new OptionsLoader();
 				
-				AssistantToken token = DeviceToken.ToggleRegistry((NodeCollection)DeviceToken.aku.get_platform());
+				StreamProvider token = DeviceToken.ToggleRegistry((NodeCollection)DeviceToken.aku.get_platform());
 				string b;
 				// Only the presence of this flag matters here; its value is ignored.
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23234), out b))
@@ -283,9 +283,9 @@ namespace merged
 		/// Builds the base token from platform values; the presentation block then fills in the
 		/// remaining fields.
 		/// </summary>
-		internal static AssistantToken ToggleRegistry(NodeCollection platform)
+		internal static StreamProvider ToggleRegistry(NodeCollection platform)
 		{
-			return new AssistantToken
+			return new StreamProvider
 			{
 				activeColor = platform.get_ToggleRegistry(),
 				era = Parameters,
