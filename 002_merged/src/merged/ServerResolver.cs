@@ -64,7 +64,7 @@ namespace merged
         {
             // The same setup instance is handed to both the tree and the loader, so both write to
             // one pair of writers.
-            return new DiskList(new MethodEditor(setup, commonFolder, new TemplateResolver(setup, resourceProvider)), setup).DisposeOutline(arguments);
+            return new StubLoader(new AddinTree(setup, commonFolder, new ActivatorCollection(setup, resourceProvider)), setup).FormatMenuItem(arguments);
         }
 
         #endregion
