@@ -40,7 +40,7 @@ namespace merged
         static ActionHelper()
         {
             // Read once per closed generic type and used in every footer.
-            platformText = DockingPaneSettings.userDataHandle.platform.DisposePackage;
+            platformText = DeviceToken.aku.platform.DisposePackage;
         }
 
         public virtual void DisableGroup(IEnumerable<A> items, string target, Action<string> onFileCreated)
@@ -75,7 +75,7 @@ namespace merged
             childId = items.Count();
             string path;
             path = ListTextFile();
-            using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write))
+            using (var stream = new System.IO.FileStream(path, FileMode.Create, FileAccess.Write))
             {
                 // Pages are saved as each one finishes, so all drawing and PublishGroup calls must
                 // run between BeginSave and EndSave.

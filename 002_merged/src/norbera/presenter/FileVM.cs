@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using merged;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("file", "files", "files")]
     public class FileVM : FSBase
@@ -41,6 +41,18 @@ namespace norbera.presenter
             domain = ((EmulatorStream)bf).lineAvailable;
         }
 
+        /// <summary>
+        /// A file of a backup record: its size and time come from the record, which stays in native.
+        /// </summary>
+        public FileVM(IconService source) : base(source)
+        {
+            native = source;
+            hasData = true;
+            fileSize = source.Size;
+            fileTime = source.lastModified;
+        }
+
+        public IconService native;
         private MemoryStream DataCache;
         public object keyBag;
         public DateTime fileTime;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using merged;
 using ExifLib;
 
-namespace norbera.presenter
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("photo", "photos", "photos")]
     public class ImageVM : FileVM
@@ -50,6 +50,10 @@ namespace norbera.presenter
             {
                 Type = ImageType.Normal;
             }
+        }
+
+        public ImageVM(IconService source) : base(source)
+        {
         }
 
         #region Getters of Exif data
@@ -100,6 +104,11 @@ namespace norbera.presenter
         }
 
         public ImageType Type { get; set; }
+
+        /// <summary>
+        /// The image is a video's still, not a photo of its own.
+        /// </summary>
+        public bool fake;
 
         public delegate List<string> ProcessImageAlbums(ImageVM image);
 

@@ -2,7 +2,7 @@ using merged;
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
 	/// <summary>
 	/// The tag supplies the singular, plural and source names that the exporters use for display
@@ -18,7 +18,7 @@ namespace norbera.presenter.PYTHON
 		public string State { get; set; }
 		public string Group { get; set; }
 		public bool IsFromMe { get; set; }
-		public List<AssemblyConverter> Attachments { get; set; }
+		public List<merged.AssemblyConverter> Attachments { get; set; }
 		/// <summary>
 		/// The type label is taken from the same entry as HikeMessage and LineMessage, so all three
 		/// share one label.

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using merged;
+using norbera.presenter.SQL;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
 	[DVMTag("message","messages", "WhatsApp")]
 	public class WhatsAppMessage : DataViewModel, PackageStack
@@ -41,7 +42,7 @@ namespace norbera.presenter.SQL
 		public string Actor { get; set; }
 		public bool IsFromMe { get; set; }
 		public string Group { get; set; }
-        public List<AssemblyConverter> Attachments { get; set; }
+        public List<merged.AssemblyConverter> Attachments { get; set; }
 	    public int GroupEventType { get; set; }
 
         public string MessageType
