@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using Foundation;
-using CoreImage;
 using CoreAnimation;
 using CoreGraphics;
 using Newtonsoft.Json;

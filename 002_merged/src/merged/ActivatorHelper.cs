@@ -2,11 +2,8 @@ using System;
 using AppKit;
 using CoreAnimation;
 using CoreGraphics;
-using CoreImage;
-using CoreVideo;
 using ImageIO;
 using Foundation;
-using MobileCoreServices;
 using SceneKit;
 using System.CodeDom.Compiler;
 

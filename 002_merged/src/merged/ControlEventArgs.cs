@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using CoreGraphics;
 using Foundation;
-using MobileCoreServices;
 using norbera.presenter.DataViewModels;
 
 namespace merged

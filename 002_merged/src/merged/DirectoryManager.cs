@@ -1,8 +1,6 @@
-using Contacts;
 using Foundation;
 using CoreFoundation;
 using AppKit;
-using Security;
 using Accounts;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

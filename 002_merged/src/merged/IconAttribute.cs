@@ -382,7 +382,7 @@ public sealed partial class IconAttribute : TextFileSet, DiskInvoker
         lblFooterHeightConstraint.Constant = lblFooter.fhh();
     }
 
-    private void QuoteConfig(System.nint currentColumn)
+    private void QuoteConfig(nint currentColumn)
     {
 
         // Only one highlight exists at a time, and the old one is removed before a new one is

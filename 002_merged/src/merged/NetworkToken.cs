@@ -1,7 +1,6 @@
 using System;
 
 using AppKit;
-using WebKit;
 using Foundation;
 using CoreGraphics;
 using SDK;

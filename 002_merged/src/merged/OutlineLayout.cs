@@ -21,12 +21,12 @@ namespace merged
 
         protected OutlineLayout() { }
 
-        public override NSView GetViewForItem(NSTableView tableView, NSTableColumn tableColumn, System.nint row)
+        public override NSView GetViewForItem(NSTableView tableView, NSTableColumn tableColumn, nint row)
         {
             return ResolveTextFile( tableView, tableColumn,  row, cuu.ElementAt((int)row));
         }
 
-        protected abstract NSView ResolveTextFile(NSTableView tableView, NSTableColumn tableColumn, System.nint row,A item);
+        protected abstract NSView ResolveTextFile(NSTableView tableView, NSTableColumn tableColumn, nint row,A item);
 
         public void SplitCommand(IEnumerable<A> items)
         {

@@ -5,8 +5,6 @@ using CoreGraphics;
 using ExifLib;
 using Foundation;
 using norbera.presenter;
-using Photos;
-using PhotosUI;
 using Shared;
 using TDiscovery.Core;
 using TDiscovery.Core.Interaction;

@@ -1,6 +1,5 @@
 using AppKit;
 using Foundation;
-using CoreImage;
 using CoreAnimation;
 using CoreGraphics;
 using System.Collections.Generic;

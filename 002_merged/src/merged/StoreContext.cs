@@ -27,7 +27,7 @@ namespace merged
 		    do {
 		        assumed = handler;
 		        // Add value to the head of the handler delegate chain
-		        var newHandler = (ContextEventArgs)Delegate.Combine (assumed, value);
+		        var newHandler = (ContextEventArgs)System.Delegate.Combine (assumed, value);
 		        // Atomically replace the current handler with the latest version, but 
 		        // only if it hasn't been modified by another thread
 		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitialized, newHandler, assumed);
@@ -43,7 +43,7 @@ namespace merged
 		    // between the read and the swap.
 		    do {
 		        assumed = handler;
-		        var newHandler = (ContextEventArgs)Delegate.Remove (assumed, value);
+		        var newHandler = (ContextEventArgs)System.Delegate.Remove (assumed, value);
 		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitialized, newHandler, assumed);
 		    } while (handler != assumed);
 		}

@@ -7,7 +7,6 @@ using CoreGraphics;
 using ExifLib;
 using Foundation;
 using norbera.presenter;
-using Photos;
 using Shared;
 
 namespace merged
@@ -135,7 +134,7 @@ namespace merged
 				return item;
 			}
 
-			public override System.nint GetNumberofItems(NSCollectionView collectionView, System.nint section)
+			public override nint GetNumberofItems(NSCollectionView collectionView, nint section)
 			{
 				return Enumerable.Count<DetailsCategory>(categories);
 			}

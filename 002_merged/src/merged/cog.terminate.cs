@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using CoreAnimation;
 using CoreGraphics;
-using CoreMedia;
 using Foundation;
 
 

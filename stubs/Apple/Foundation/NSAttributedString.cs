@@ -26,6 +26,8 @@ namespace Foundation
 		public NSAttributedString (NSData data, NSUrl baseUrl, out NSDictionary resultDocumentAttributes)
 			: this (data, new NSAttributedStringDocumentAttributes { DocumentType = NSDocumentType.HTML, StringEncoding = GuessEncoding (data) }, out resultDocumentAttributes) { }
 
+		public static NSAttributedString CreateWithHTML (NSData data, out NSDictionary docAttributes) => new NSAttributedString (data, (NSUrl) null, out docAttributes);
+
 		static NSStringEncoding GuessEncoding (NSData data)
 		{
 			var b = data.bytes;

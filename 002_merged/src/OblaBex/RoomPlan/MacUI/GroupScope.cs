@@ -3,7 +3,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using System.Threading;
-using CoreImage;
 using System.Linq;
 
 namespace OblaBex.RoomPlan.MacUI
