@@ -382,7 +382,7 @@ namespace AppKit
 		public virtual NSIndexSet SelectedColumns => new NSIndexSet ();
 		public virtual bool IsRowSelected (nint row) => selection.Contains ((nuint) row);
 
-		public virtual void SelectRow (nint row, bool byExtendingSelection) => SelectRows (new NSIndexSet (row), byExtendingSelection);
+		public virtual void SelectRow (nint row, bool byExtendingSelection) => SelectRows (new NSIndexSet ((nuint) row), byExtendingSelection);
 
 		public virtual void SelectRows (NSIndexSet indexes, bool byExtendingSelection)
 		{

@@ -16,6 +16,7 @@ namespace Foundation
 		protected internal NSIndexSet (IntPtr handle) : base (handle) { }
 		public NSIndexSet (nuint value) { set.Add (value); }
 		public NSIndexSet (int value) { set.Add ((nuint) value); }
+		public NSIndexSet (long value) { set.Add ((nuint) value); }
 		public NSIndexSet (NSIndexSet other) { set.UnionWith (other.set); }
 
 		public static NSIndexSet FromIndex (nint index) => new NSIndexSet ((nuint) index);
@@ -64,6 +65,7 @@ namespace Foundation
 		protected internal NSMutableIndexSet (IntPtr handle) : base (handle) { }
 		public NSMutableIndexSet (nuint index) : base (index) { }
 		public NSMutableIndexSet (int index) : base (index) { }
+		public NSMutableIndexSet (long index) : base (index) { }
 		public NSMutableIndexSet (NSIndexSet other) : base (other) { }
 
 		public void Add (nuint index) => set.Add (index);
