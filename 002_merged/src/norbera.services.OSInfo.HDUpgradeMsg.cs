@@ -16,7 +16,7 @@ using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; u
 
 	public interface SymbolStream<A> {
         void LoadActivity(System.Collections.Generic.IEnumerable<Builder<A>> p0);
-        void UncheckQueue(AppKit.NSTableView p0);
+        void UncheckQueue(global::AppKit.NSTableView p0);
     }
 	internal enum PcitureDictionary : int {
         urlInitialized = 0,
