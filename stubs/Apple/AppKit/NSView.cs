@@ -381,6 +381,9 @@ namespace AppKit
 		public virtual void UnregisterDraggedTypes () => draggedTypes.Clear ();
 		public virtual string [] RegisteredDraggedTypes => draggedTypes.ToArray ();
 
+		/// <summary>Promised files can't be dragged anywhere here: no drag starts (false).</summary>
+		public virtual bool DragPromisedFilesOfTypes (string [] typeArray, CGRect aRect, NSObject sourceObject, bool slideBack, NSEvent theEvent) => false;
+
 		/// <summary>The animator proxy: here the view itself, so changes apply at once.</summary>
 		public virtual NSObject Animator => this;
 

@@ -1,5 +1,5 @@
-// Stand-in for AppKit.NSViewController and NSTitlebarAccessoryViewController: owns a view (an empty one when
-// it comes from a nib, as no nibs load here), calls ViewDidLoad once, keeps child controllers, and shows
+// Stand-in for AppKit.NSViewController and NSTitlebarAccessoryViewController: owns a view (made as its nib
+// would be, see StandIn.LoadNib: there are no nib files here), calls ViewDidLoad once, keeps child controllers, and shows
 // presented controllers as sheets ("[sheet] Title") or windows.
 using System;
 using System.Collections.Generic;
@@ -51,7 +51,14 @@ namespace AppKit
 			}
 		}
 
-		public virtual void LoadView () => View = new NSView ();
+		/// <summary>Loads the view "from its nib": a view of the class the controller declares, the outlets filled (see StandIn.LoadNib).</summary>
+		public virtual void LoadView ()
+		{
+			View = StandIn.MakeView (this);
+			if (!StandIn.LoadNib (view, view, 1))
+				view.AwakeFromNib ();
+			StandIn.LoadNib (this, view);
+		}
 		public virtual void LoadViewIfNeeded () => _ = View;
 		public virtual void ViewDidLoad () { }
 		public virtual void ViewWillAppear () { }

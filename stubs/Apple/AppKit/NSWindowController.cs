@@ -1,5 +1,5 @@
-// Stand-in for AppKit.NSWindowController: owns a window; with a nib name (no nibs load here) it makes an
-// empty window titled with that name. ShowWindow shows it ("[window] Title").
+// Stand-in for AppKit.NSWindowController: owns a window; with a nib name (no nib files here) it makes an
+// empty window titled with that name and fills the outlets. ShowWindow shows it ("[window] Title").
 using System;
 using Foundation;
 
@@ -48,7 +48,12 @@ namespace AppKit
 			}
 		}
 
-		public virtual void LoadWindow () => Window = new NSWindow { Title = WindowNibName ?? string.Empty };
+		/// <summary>Loads the window "from its nib": an empty window titled with the nib's name, the outlets filled (see StandIn.LoadNib).</summary>
+		public virtual void LoadWindow ()
+		{
+			Window = new NSWindow { Title = WindowNibName ?? string.Empty };
+			StandIn.LoadNib (Owner ?? this, window.ContentView);
+		}
 		public virtual void WindowWillLoad () { }
 		public virtual void WindowDidLoad () { }
 		public virtual void ShowWindow (NSObject sender) => Window?.MakeKeyAndOrderFront (sender);
