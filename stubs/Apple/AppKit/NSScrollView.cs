@@ -76,6 +76,23 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>A table shown through the clip view makes the rows that come into view.</summary>
+		public override CGRect Bounds {
+			get => base.Bounds;
+			set {
+				base.Bounds = value;
+				(documentView as NSTableView)?.ShowVisibleRows ();
+			}
+		}
+
+		public override CGRect Frame {
+			get => base.Frame;
+			set {
+				base.Frame = value;
+				(documentView as NSTableView)?.ShowVisibleRows ();
+			}
+		}
+
 		public virtual CGRect DocumentRect => documentView?.Frame ?? Bounds;
 		public virtual CGRect DocumentVisibleRect => documentView == null ? CGRect.Empty : CGRect.Intersect (Bounds, documentView.Frame);
 		public virtual bool DrawsBackground { get; set; }

@@ -249,7 +249,7 @@ namespace AppKit
 
 		public override CGRect VisibleRect () => VisibleArea ();
 
-		void ShowVisibleRows ()
+		internal void ShowVisibleRows ()
 		{
 			var range = RowsInRect (VisibleArea ());
 			foreach (var row in rowViews.Keys.Where (r => r < range.Location || r >= range.Location + range.Length).ToArray ())
