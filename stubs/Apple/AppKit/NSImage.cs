@@ -65,7 +65,13 @@ namespace AppKit
 			lock (named)
 				if (named.TryGetValue (name, out var image))
 					return image;
-			return NSBundle.MainBundle.ImageForResource (name);
+			var found = NSBundle.MainBundle.ImageForResource (name);
+			if (found == null && name.StartsWith ("NS", StringComparison.Ordinal)) {
+				// One of AppKit's own images (NSActionTemplate, NSStopProgressTemplate, ...): a holder of its name and size, no pixels.
+				found = new NSImage (new CGSize (16, 16)) { Template = name.EndsWith ("Template", StringComparison.Ordinal) };
+				found.SetName (name);
+			}
+			return found;
 		}
 
 		public virtual string Name { get; private set; }
