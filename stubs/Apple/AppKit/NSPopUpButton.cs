@@ -92,7 +92,5 @@ namespace AppKit
 
 		public virtual void SelectItem (NSMenuItem item) => selected = item == null ? -1 : Menu.IndexOf (item);
 		public virtual void SelectItem (nint index) => selected = index >= 0 && index < Menu.Count ? index : -1;
-
-		public new event EventHandler Activated;
 	}
 }
