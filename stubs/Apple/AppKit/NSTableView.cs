@@ -249,7 +249,7 @@ namespace AppKit
 
 		public override CGRect VisibleRect () => VisibleArea ();
 
-		void ShowVisibleRows ()
+		internal void ShowVisibleRows ()
 		{
 			var range = RowsInRect (VisibleArea ());
 			foreach (var row in rowViews.Keys.Where (r => r < range.Location || r >= range.Location + range.Length).ToArray ())
@@ -382,7 +382,7 @@ namespace AppKit
 		public virtual NSIndexSet SelectedColumns => new NSIndexSet ();
 		public virtual bool IsRowSelected (nint row) => selection.Contains ((nuint) row);
 
-		public virtual void SelectRow (nint row, bool byExtendingSelection) => SelectRows (new NSIndexSet (row), byExtendingSelection);
+		public virtual void SelectRow (nint row, bool byExtendingSelection) => SelectRows (new NSIndexSet ((nuint) row), byExtendingSelection);
 
 		public virtual void SelectRows (NSIndexSet indexes, bool byExtendingSelection)
 		{
