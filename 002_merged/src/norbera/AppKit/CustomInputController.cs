@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using Foundation;
-using norbera.util.tools;
 using merged;
 
 namespace norbera.AppKit

@@ -5,7 +5,6 @@ using System.Linq;
 using norbera.util;
 using CoreGraphics;
 using Foundation;
-using norbera.util.tools;
 using merged;
 
 namespace norbera.AppKit

@@ -4,7 +4,6 @@ namespace norbera.mac
 {
 	using System.IO;
 	using presenter;
-	using presenter.Common;
 	using norbera.presenter.DataViewModels;
 	using Exif;
 

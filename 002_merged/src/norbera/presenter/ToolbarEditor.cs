@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using norbera.parser.Task.Concrete;
-using norbera.parser.Task.Environment;
 using norbera.presenter.DataViewModels;
-using norbera.crossplatform.Services;
-using norbera.crossplatform.Plugins;
-using static norbera.parser.Task.Environment.Eventarguments;
 using System.Linq;
 using Newtonsoft.Json;
 using System.Threading;

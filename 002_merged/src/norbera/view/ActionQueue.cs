@@ -6,12 +6,9 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using norbera.presenter.DataViewModels;
-using norbera.presenter.PresenterProtocols;
 using GeneratedOutput.DataModels;
 using GeneratedOutput.PresenterProtocols;
 using System.Collections.ObjectModel;
-using norbera.domain.DomainProtocols;
-using norbera.presenter.Extensions;
 using merged;
 
 namespace norbera.view {

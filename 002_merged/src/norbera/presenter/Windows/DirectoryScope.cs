@@ -1,9 +1,6 @@
 using norbera.presenter;
-using norbera.presenter.Common;
 using norbera.presenter.Data;
 using norbera.presenter.DataViewModels;
-using norbera.presenter.Messaging;
-using norbera.presenter.Tasks;
 using Weldebex.Entity.Shopify.Types;
 using System;
 using System.Collections.Concurrent;
