@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using merged;
+using FileInfo = System.IO.FileInfo;
+using FileStream = System.IO.FileStream;
 
 namespace norbera
 {

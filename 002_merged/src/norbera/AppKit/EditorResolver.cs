@@ -12,7 +12,7 @@ namespace norbera.AppKit
     /// <summary>
     /// 履歴リストビューのウィンドウのテーブルビューのデリゲートです。
     /// </summary>
-    public sealed class EditorResolver: VectorEventArgs<SelectionScope>
+    public sealed class EditorResolver: VectorEventArgs<MethodContext>
     {
         /// <summary>
         /// Starts with an empty handler, so raising dataList never throws even when nothing has
@@ -48,10 +48,10 @@ namespace norbera.AppKit
         /// <summary>
         /// 列内のセルを設定する。
         /// </summary>
-        protected override NSView AttachClient(NSTableView tableView, NSTableColumn column, nint row, SelectionScope value)
+        protected override NSView AttachClient(NSTableView tableView, NSTableColumn column, nint row, MethodContext value)
         {
             string text = string.Empty;
-            SelectionScope data = value;
+            MethodContext data = value;
 
             string id = string.Empty;
             bool isProgress = false;

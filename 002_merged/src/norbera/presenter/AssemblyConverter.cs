@@ -15,6 +15,9 @@ using ExifLib;
 using norbera.presenter.Properties;
 using norbera.presenter.DataViewModels;
 using merged;
+using FileInfo = System.IO.FileInfo;
+using FileStream = System.IO.FileStream;
+using Bitmap = System.Drawing.Bitmap;
 using IconService = merged.IconService;
 
 namespace norbera.presenter

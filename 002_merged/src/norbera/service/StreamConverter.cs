@@ -8,6 +8,7 @@ using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json;
 using merged;
+using FileInfo = System.IO.FileInfo;
 
 namespace norbera.service
 {

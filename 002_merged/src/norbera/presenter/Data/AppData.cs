@@ -81,6 +81,14 @@ namespace norbera.presenter.Data
 			}
         }
 
+        /// <summary>
+        /// The app's id is its bundle ID.
+        /// </summary>
+        public string Id {
+            get { return BundleID; }
+            set { BundleID = value; }
+        }
+
         public string SellerUrl {
             get { return sellerUrl; }
             set { 
