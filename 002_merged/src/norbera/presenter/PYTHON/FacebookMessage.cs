@@ -18,7 +18,7 @@ namespace norbera.presenter.DataViewModels
 		public string State { get; set; }
 		public string Group { get; set; }
 		public bool IsFromMe { get; set; }
-		public List<merged.AssemblyConverter> Attachments { get; set; }
+		public List<merged.OptionsTable> Attachments { get; set; }
 		/// <summary>
 		/// The type label is taken from the same entry as HikeMessage and LineMessage, so all three
 		/// share one label.

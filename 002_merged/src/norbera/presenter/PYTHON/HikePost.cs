@@ -18,7 +18,7 @@ namespace norbera.presenter.DataViewModels
 		public string State { get { return string.Empty; } set { } }
 		public string Group { get; set; }
 		public bool IsFromMe { get; set; }
-		public List<merged.AssemblyConverter> Attachments { get; set; }
+		public List<merged.OptionsTable> Attachments { get; set; }
 		/// <summary>
 		/// Uses a different label entry from HikeMessage, so timeline posts are labelled apart from
 		/// messages.

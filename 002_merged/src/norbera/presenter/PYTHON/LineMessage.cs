@@ -17,7 +17,7 @@ namespace norbera.presenter.DataViewModels
 		public string State { get; set; }
 		public string Group { get; set; }
 		public bool IsFromMe { get; set; }
-		public List<merged.AssemblyConverter> Attachments { get; set; }
+		public List<merged.OptionsTable> Attachments { get; set; }
 		public string MessageType { get { return SelectionScope.CopyAddin(9882); } }
 	}
 }

@@ -19,7 +19,7 @@ namespace norbera.presenter.DataViewModels
         public string State { get{ return string.Empty; }set{ } }
         public string Group { get; set; }
         public bool IsFromMe { get; set; }
-        public List<merged.AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
         /// <summary>
         /// Every message of this type reports itself as "SMS".
         /// </summary>

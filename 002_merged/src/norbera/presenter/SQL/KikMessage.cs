@@ -20,7 +20,7 @@ namespace norbera.presenter.DataViewModels
         public string Group { get; set; }
         public bool IsFromMe { get; set; }
 
-        public List<merged.AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
 
         /// <summary>
         /// The label is fixed at "Message" for every Kik message, whatever its content or

@@ -17,7 +17,7 @@ namespace norbera.presenter.DataViewModels
             Modified = modified;
             Summary = summary;
             Body = body;
-            Attachments = new List<merged.AssemblyConverter>();
+            Attachments = new List<merged.OptionsTable>();
             Folder = folder;
         }
 
@@ -29,7 +29,7 @@ namespace norbera.presenter.DataViewModels
         public DateTime? Modified;
         public string Summary;
         public string Body;
-        public List<merged.AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
         public string Folder;
         public string TopFolder;
         public string SubFolder;

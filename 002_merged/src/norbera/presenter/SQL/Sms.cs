@@ -36,7 +36,7 @@ namespace norbera.presenter.DataViewModels {
             set;
         }
 
-        public List<merged.DirectoryAttribute> Attachments {
+        public List<merged.OptionsTable> Attachments {
             get;
             set;
         }

@@ -43,7 +43,7 @@ namespace norbera.presenter.DataViewModels
         public string Group { get; set; }
         public bool IsFromMe { get; set; }
 
-        public List<merged.AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
 
         /// <summary>
         /// Always "Message"; unlike WeChat, no message here is labelled "Untrack".

@@ -18,7 +18,7 @@ namespace norbera.presenter.DataViewModels
 		public string State { get; set; }
 		public bool IsFromMe { get; set; }
 		public string Group { get; set; }
-		public List<merged.AssemblyConverter> Attachments { get; set; }
+		public List<merged.OptionsTable> Attachments { get; set; }
 		/// <summary>
 		/// Every instance reports the same fixed type string.
 		/// </summary>

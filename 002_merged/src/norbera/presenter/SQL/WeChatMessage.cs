@@ -20,7 +20,7 @@ namespace norbera.presenter.DataViewModels
         public bool IsFromMe { get; set; }
 
         public string Group { get; set; }
-        public List<merged.AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
 
         public string MessageType
         {

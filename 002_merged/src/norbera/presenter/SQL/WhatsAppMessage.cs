@@ -42,7 +42,7 @@ namespace norbera.presenter.DataViewModels
 		public string Actor { get; set; }
 		public bool IsFromMe { get; set; }
 		public string Group { get; set; }
-        public List<merged.AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
 	    public int GroupEventType { get; set; }
 
         public string MessageType
