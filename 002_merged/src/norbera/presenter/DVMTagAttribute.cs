@@ -4,7 +4,8 @@ namespace norbera.presenter
 {
     /// <summary>
     /// Names one kind of data model: singular, plural and the title of its group
-    /// (written from its callers). Tags are compared by value and used as dictionary keys.
+    /// (written from its callers). Tags are compared by value (Attribute.Equals) and used as
+    /// dictionary keys.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
     public sealed class DVMTagAttribute : Attribute
@@ -28,5 +29,12 @@ namespace norbera.presenter
         public int Order { get; }
 
         public override string ToString() => Title;
+
+        /// <summary>
+        /// Tags read from a type at different times are separate instances: the callers compare
+        /// them as values (a tag is the same tag when all its names and its order match).
+        /// </summary>
+        public static bool operator ==(DVMTagAttribute a, DVMTagAttribute b) => Equals(a, b);
+        public static bool operator !=(DVMTagAttribute a, DVMTagAttribute b) => !Equals(a, b);
     }
 }
