@@ -49,7 +49,7 @@ namespace merged
             {
                 // activeLog exists only during a batch. SaveStore logs to it only while it is set.
                 // The finally block clears the field after it is disposed.
-                using (activeLog = BuilderScope.DisposePackage(MemoryDesigner.PublishResource(71635)))
+                using (activeLog = DialogQueue.FormatMenuItem(MemoryDesigner.PublishResource(71635)))
                 {
                     foreach (var group in DisposeMemory(items))
                     {
@@ -109,7 +109,7 @@ namespace merged
             var error = new Exception(MemoryDesigner.PublishResource(71664));
             if (activeLog != null)
             {
-                activeLog.DisposeOutline(error, BuilderScope.ResourceManager.childOutput);
+                activeLog.FormatMenuItem(error, DialogQueue.MenuItemList.versionInstance);
             }
             return true;
         }
@@ -334,7 +334,7 @@ namespace merged
         protected PdfUnicodeTrueTypeFont propStoreDisposed;
         protected int currentId;
         protected int childId;
-        protected BuilderScope.ImageTable activeLog;
+        protected DialogQueue.DriveDesigner activeLog;
         protected bool lockMap;
         protected string firstHandler;
         private sealed class DeletionState

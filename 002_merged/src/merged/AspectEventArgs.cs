@@ -766,7 +766,7 @@ public static class AspectEventArgs
 		{
 			if (!urlInitialized.Contains(e))
 			{
-				BuilderScope.FreeBitmap(e, BuilderScope.ResourceManager.childOutput, null);
+				DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance, null);
 				var sgp = urlInitialized.Add(e);
 			}
 		}

@@ -264,7 +264,7 @@ namespace merged
             bool errorShown = false;
             object lockObject = new object();
             var exceptionsQueue = new ConcurrentQueue<Exception>();
-            using (var logScope = BuilderScope.DisposePackage(MemoryDesigner.PublishResource(72652)))
+            using (var logScope = DialogQueue.FormatMenuItem(MemoryDesigner.PublishResource(72652)))
             {
                 try
                 {
@@ -380,7 +380,7 @@ namespace merged
                                                 ++generatorList;
                                             else
                                                 ++containerCount;
-                                        logScope.DisposeOutline(b.InnerException, BuilderScope.ResourceManager.childOutput);
+                                        logScope.FormatMenuItem(b.InnerException, DialogQueue.MenuItemList.versionInstance);
                                     }
                                     catch
                                     {
@@ -397,7 +397,7 @@ namespace merged
                                         {
                                             var ignorable = new IgnorableFileExtractionException(extractWords, b);
                                             ignoredExceptions[file] = ignorable;
-                                            logScope.DisposeOutline(ignorable, BuilderScope.ResourceManager.childOutput);
+                                            logScope.FormatMenuItem(ignorable, DialogQueue.MenuItemList.versionInstance);
                                             if (!errorShown)
                                             {
                                                 // errorShown becomes true only when the dialog
@@ -509,7 +509,7 @@ namespace merged
                             {
                                 if (!HideComponent.IsCancellationRequested)
                                 {
-                                    logScope.DisposeOutline(new IgnorableFileExtractionException(extractWords, e), BuilderScope.ResourceManager.childOutput);
+                                    logScope.FormatMenuItem(new IgnorableFileExtractionException(extractWords, e), DialogQueue.MenuItemList.versionInstance);
                                     if (!errorShown)
                                     {
                                         errorShown = PrintDevice(e, file);
@@ -614,7 +614,7 @@ namespace merged
             {
                 userDataHandle = MemoryDesigner.PublishResource(14720),
                 idHandle = MemoryDesigner.PublishResource(72845) + extractWords.userDataHandle + MemoryDesigner.PublishResource(72876) + file.native.itemPath + Environment.NewLine + MemoryDesigner.PublishResource(72897),
-                urlInitialized = BuilderScope.UpdateMethod(error).childOutput,
+                urlInitialized = DialogQueue.fhd(error).versionInstance,
                 managerAvailable = new BitmapEditor[]
                 {
                     new BitmapEditor(MemoryDesigner.PublishResource(45409), BitmapEditor.DockingPaneInvoker.urlInitialized),

@@ -88,7 +88,7 @@ namespace merged {
 					ServerStack failure = ex.InnerException as ServerStack ?? ex as ServerStack;
 					StoreInfo info = failure?.urlInitialized;
 					if (info == null) {
-						BuilderScope.NavigateDisk(ex, BuilderScope.ResourceManager.childOutput);
+						DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.versionInstance);
 					}
 					if (this.DescribeError(info, MemoryDesigner.PublishResource(42774), out string title, out string message)) {
 						await onMessage(title, message, failure?.urlInitialized?.urlInitialized == StoreInfo.codes.MFA_CANCELLED);
@@ -144,7 +144,7 @@ namespace merged {
 				byte[] encrypted = cipher.AddDomain(plain);
 				AssemblyConverter.DeleteBuilder(toolbox.urlInitialized, encrypted);
 			} catch (Exception ex) {
-				BuilderScope.NavigateDisk(ex, BuilderScope.ResourceManager.childOutput);
+				DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.versionInstance);
 			}
 		}
 		private SecureString LoadSecret(ToolboxAttribute toolbox) {
@@ -161,7 +161,7 @@ namespace merged {
 						return OutlineLoader.AttachClient(text.Split(new string[] { MemoryDesigner.PublishResource(42822) }, StringSplitOptions.RemoveEmptyEntries)[1]);
 					}
 				} catch (Exception ex) {
-					BuilderScope.NavigateDisk(ex, BuilderScope.ResourceManager.childOutput);
+					DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.versionInstance);
 				}
 			}
 			return null;
@@ -347,10 +347,10 @@ namespace merged {
 					if (ex.GetBaseException() is ServerStack) {
 						error = (ex.GetBaseException() as ServerStack).urlInitialized;
 					} else {
-						error = StoreInfo.UncheckQueue(StoreInfo.codes.UNKNOWN, string.Join(Environment.NewLine, BuilderScope.AddDomain(ex)));
-						BuilderScope.SymbolInvoker symbolInvoker = BuilderScope.UpdateMethod(ex);
-						PluginProvider.PublishResource.DeleteBitmap(symbolInvoker.childOutput, new object[0]);
-						BuilderScope.NavigateDisk(new CommandQueue.PluginSite(ex), BuilderScope.ResourceManager.userDataHandle);
+						error = StoreInfo.UncheckQueue(StoreInfo.codes.UNKNOWN, string.Join(Environment.NewLine, DialogQueue.fgz(ex)));
+						DialogQueue.PathSettings symbolInvoker = DialogQueue.fhd(ex);
+						PluginProvider.PublishResource.DeleteBitmap(symbolInvoker.versionInstance, new object[0]);
+						DialogQueue.FormatMenuItem(new CommandQueue.PluginSite(ex), DialogQueue.MenuItemList.uriList);
 					}
 				}
 				progress.UncheckQueue(succeeded);

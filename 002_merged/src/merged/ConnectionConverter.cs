@@ -117,9 +117,9 @@ namespace merged
 				{
 				});
 			} catch(TextFileProvider ex) {
-				// A TextFileProvider failure goes to BuilderScope.NavigateDisk instead of leaving
+				// A TextFileProvider failure goes to DialogQueue.FormatMenuItem instead of leaving
 				// ReduceEmulator.
-				BuilderScope.NavigateDisk (ex, BuilderScope.ResourceManager.childOutput);
+				DialogQueue.FormatMenuItem (ex, DialogQueue.MenuItemList.versionInstance);
 			}
 		}
 	}

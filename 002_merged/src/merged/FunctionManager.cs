@@ -70,8 +70,8 @@ namespace merged
 
 		private void ShowError(Exception error)
 		{
-			var symbols = BuilderScope.DeleteBitmap(error);
-			IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(146677), string.Join(Environment.NewLine, symbols.Select(symbol => symbol.urlInitialized + MemoryDesigner.PublishResource(2567) + symbol.userDataHandle)), null, null, null));
+			var symbols = DialogQueue.FormatMenuItem(error);
+			IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(146677), string.Join(Environment.NewLine, symbols.Select(symbol => symbol.variableHandle + MemoryDesigner.PublishResource(2567) + symbol.uriList)), null, null, null));
 		}
 
 		private void StartPlaying(ActivatorInvoker item)

@@ -42,9 +42,9 @@ namespace merged
             // Each call with b true adds the handlers again. ThreadHandler must be non-null here.
             if (b)
             {
-                AppDomain.CurrentDomain.UnhandledException += BuilderScope.UncheckQueue;
-                ThreadHandler.urlInitialized += BuilderScope.UncheckQueue;
-                ThreadHandler.userDataHandle += BuilderScope.UncheckQueue;
+                AppDomain.CurrentDomain.UnhandledException += DialogQueue.FormatMenuItem;
+                ThreadHandler.urlInitialized += DialogQueue.fhc;
+                ThreadHandler.userDataHandle += DialogQueue.fhc;
             }
         }
 

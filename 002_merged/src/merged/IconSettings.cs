@@ -178,7 +178,7 @@ namespace merged
         public static ulong RebuildPath(TextFileTree pathSet)
         {
             ulong size = 0;
-            using (var formatPath = BuilderScope.DisposePackage(MemoryDesigner.PublishResource(11529)))
+            using (var formatPath = DialogQueue.FormatMenuItem(MemoryDesigner.PublishResource(11529)))
             {
                 foreach (var fileInfo in new DirectoryInfo(pathSet.previousWindow).EnumerateFiles(MemoryDesigner.PublishResource(11562), SearchOption.AllDirectories))
                 {
@@ -188,7 +188,7 @@ namespace merged
                     }
                     catch (IOException exception)
                     {
-                        formatPath.DisposeOutline(exception, BuilderScope.ResourceManager.childOutput);
+                        formatPath.FormatMenuItem(exception, DialogQueue.MenuItemList.versionInstance);
                     }
                 }
             }

@@ -921,7 +921,7 @@ namespace merged
 				{
 					// A start failure is reported, but the wait below still runs to the timeout.
 					output.PublishResource.WriteLine(MemoryDesigner.PublishResource(129471));
-					BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.childOutput);
+					DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance);
 				}
 
 				var stopwatch = new Stopwatch();

@@ -98,7 +98,7 @@ namespace merged {
             firstOutput.ContinueWith((task) => {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
-                        var errors = BuilderScope.AddDomain(task.Exception);
+                        var errors = DialogQueue.fgz(task.Exception);
                         var result = IconSet.get_SearchToolbar().Invoke(new ActivityQueue(
                             MemoryDesigner.PublishResource(61566),
                             string.Join(Environment.NewLine, errors),
@@ -106,7 +106,7 @@ namespace merged {
                             null,
                             null
                         ));
-                        BuilderScope.NavigateDisk(task.Exception, BuilderScope.ResourceManager.userDataHandle);
+                        DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.uriList);
 
                         // Clearing the failed task lets the next call start a new extraction
                         // instead of reusing the fault.

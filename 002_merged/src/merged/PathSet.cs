@@ -721,7 +721,7 @@ public static class PathSet
 		var messages = new List<string>();
 
 		// Each group gets one message, from the first type in this order that it contains.
-		foreach (var current in BuilderScope.UncheckEditor(ex)){
+		foreach (var current in DialogQueue.fha(ex)){
 			// Checked first in every group, so any cancellation is rethrown rather than reported,
 			// including TaskCanceledException, which is an OperationCanceledException.
 			var inner = current.FirstOrDefault (x => x is OperationCanceledException);
@@ -731,14 +731,14 @@ public static class PathSet
 
 			inner = current.FirstOrDefault (x => x is ReferenceCollection);
 			if (inner != null) {
-				BuilderScope.NavigateDisk (inner , BuilderScope.ResourceManager.childOutput);
+				DialogQueue.FormatMenuItem (inner , DialogQueue.MenuItemList.versionInstance);
                 messages.Add(MemoryDesigner.PublishResource(17363) + calculationDevice.urlInitialized + MemoryDesigner.PublishResource(17478));
 				continue;
 			}
 
 			inner = current.FirstOrDefault (x => x is SqliteException);
 			if (inner != null) {
-				BuilderScope.NavigateDisk (inner , BuilderScope.ResourceManager.childOutput);
+				DialogQueue.FormatMenuItem (inner , DialogQueue.MenuItemList.versionInstance);
                 messages.Add(MemoryDesigner.PublishResource(17363) + calculationDevice.urlInitialized + MemoryDesigner.PublishResource(17478));
 				continue;
 			}
@@ -819,7 +819,7 @@ public static class PathSet
 		}
 
 		if (rethrow) {
-			BuilderScope.NavigateDisk (ex, BuilderScope.ResourceManager.userDataHandle);
+			DialogQueue.FormatMenuItem (ex, DialogQueue.MenuItemList.uriList);
 		}
 
         // Return error

@@ -189,7 +189,7 @@ namespace merged
                 if ((e.InnerException).ToString().Contains(PublishResource(19379)))
                 {
                     var display = IconSet.SearchToolbar(new ActivityQueue(PublishResource(62561), PublishResource(62612) + e.Message));
-                    BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.userDataHandle);
+                    DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
                 }
                 else
                 {
@@ -212,12 +212,12 @@ namespace merged
                 {
                     var display = IconSet.SearchToolbar(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.IncreaseFile(outputHandle)));
                 }
-                BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.userDataHandle);
+                DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
             }
             catch (Exception e)
             {
                 var display = IconSet.SearchToolbar(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.Message));
-                BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.userDataHandle);
+                DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
             }
         }
 
@@ -424,7 +424,7 @@ namespace merged
                 // The extra message is shown only when DetachConnection returns false.
                 if (!DeviceToken.aku.backupPermissionsView.DetachConnection())
                 {
-                    BuilderScope.FreeBitmap(PublishResource(63668), BuilderScope.ResourceManager.childOutput, null);
+                    DialogQueue.FormatMenuItem(PublishResource(63668), DialogQueue.MenuItemList.versionInstance, null);
                 }
                 connected(BackupFailure.ERROR_WITH_MESSAGE, PublishResource(63808));
                 return null;

@@ -487,7 +487,7 @@ namespace merged
             {
                 var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25800), e.Message, QueueAttribute.outputEnabled));
 
-                BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.childOutput);
+                DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance);
                 return;
             }
             finally

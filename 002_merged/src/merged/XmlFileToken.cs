@@ -346,7 +346,7 @@ namespace merged
 					{
 						if (ex != null)
 						{
-							BuilderScope.FreeBitmap(ex.ToString(), BuilderScope.ResourceManager.childOutput, null);
+							DialogQueue.FormatMenuItem(ex.ToString(), DialogQueue.MenuItemList.versionInstance, null);
 						}
 
 						this.managerAvailable.Invoke(a);
