@@ -144,7 +144,7 @@ namespace merged
             }
             catch (Exception error)
             {
-                CloseDisk(error, Command.idMap);
+                CloseDisk(error, DialogQueue.MenuItemList.uriList);
                 CloseDisk(error, string.Empty);
                 return false;
             }
@@ -397,13 +397,13 @@ namespace merged
         private static WaitCallback refreshCallback;
         private static WaitCallback retryRefreshCallback;
 
-        public static readonly IDictionary<Command, string> chk = new Dictionary<Command, string>()
+        public static readonly IDictionary<DialogQueue.MenuItemList, string> chk = new Dictionary<DialogQueue.MenuItemList, string>()
         {
-            {Command.keywordsID, DriveTree.CloseDisk(277032)},
-            {Command.idMap, DriveTree.CloseDisk(59263)},
-            {Command.propStoreDisposed, DriveTree.CloseDisk(200899)},
-            {Command.nameID, DriveTree.CloseDisk(184420)},
-            {Command.urlHandle, DriveTree.CloseDisk(269816)}
+            {DialogQueue.MenuItemList.variableHandle, DriveTree.CloseDisk(277032)},
+            {DialogQueue.MenuItemList.uriList, DriveTree.CloseDisk(59263)},
+            {DialogQueue.MenuItemList.versionInstance, DriveTree.CloseDisk(200899)},
+            {DialogQueue.MenuItemList.fontAvailable, DriveTree.CloseDisk(184420)},
+            {DialogQueue.MenuItemList.idAvailable, DriveTree.CloseDisk(269816)}
         };
 
         private static string assemblyPath = TreeNode.dbv().Location;
@@ -639,7 +639,7 @@ namespace merged
                     {
                         SearchClient();
                         var error = new Exception(DriveTree.CloseDisk(271194));
-                        CloseDisk(error, Command.idMap);
+                        CloseDisk(error, DialogQueue.MenuItemList.uriList);
                         CloseDisk(error, string.Empty);
                         Environment.Exit(-11);
                     }
@@ -665,7 +665,7 @@ namespace merged
                         string.Empty, -1);
                 }
 
-                CloseDisk(error, Command.idMap);
+                CloseDisk(error, DialogQueue.MenuItemList.uriList);
                 CloseDisk(error, string.Empty);
             }
         }
@@ -681,14 +681,14 @@ namespace merged
                         string.Empty, -1);
                 }
 
-                CloseDisk(error, Command.idMap);
+                CloseDisk(error, DialogQueue.MenuItemList.uriList);
                 CloseDisk(error, string.Empty);
             }
 
             Environment.Exit(-77);
         }
 
-        public static void CloseDisk(Exception error, Command kind = Command.idMap)
+        public static void CloseDisk(Exception error, DialogQueue.MenuItemList kind = DialogQueue.MenuItemList.uriList)
         {
             string code = error is ExternalException external
                 ? Environment.NewLine + DriveTree.CloseDisk(271353) + external.ErrorCode.ToString()
@@ -696,7 +696,7 @@ namespace merged
             CloseDisk(error.ToString() + code, kind);
         }
 
-        public static void CloseDisk(string text, Command kind)
+        public static void CloseDisk(string text, DialogQueue.MenuItemList kind)
         {
             try
             {
@@ -715,7 +715,7 @@ namespace merged
 
         public static void daw(string text)
         {
-            CloseDisk(text, Command.idMap);
+            CloseDisk(text, DialogQueue.MenuItemList.uriList);
         }
 
         public static string CheckFile(string text)
@@ -886,7 +886,7 @@ namespace merged
                 }
                 catch (Exception error)
                 {
-                    CloseDisk(error, Command.idMap);
+                    CloseDisk(error, DialogQueue.MenuItemList.uriList);
                 }
             }
 
@@ -1475,7 +1475,7 @@ namespace merged
                 HttpWebResponse response = (HttpWebResponse) error.Response;
                 if (showErrors)
                 {
-                    CloseDisk(error, Command.propStoreDisposed);
+                    CloseDisk(error, DialogQueue.MenuItemList.versionInstance);
                     int answer = cgu.cim.get_messageView().CloseDisk(new TextFileDesigner()
                     {
                         keywordsID = DriveTree.CloseDisk(271701),
@@ -1487,7 +1487,7 @@ namespace merged
                 {
                     string report = string.Format(DriveTree.CloseDisk(272835), response.StatusCode.ToString(),
                         error.Message.TrimEnd('.'), url);
-                    CloseDisk(new Exception(report), Command.propStoreDisposed);
+                    CloseDisk(new Exception(report), DialogQueue.MenuItemList.versionInstance);
                 }
 
                 return null;
@@ -1512,7 +1512,7 @@ namespace merged
                     report = string.Concat(DriveTree.CloseDisk(272947), report);
                 }
 
-                CloseDisk(report, Command.propStoreDisposed);
+                CloseDisk(report, DialogQueue.MenuItemList.versionInstance);
                 int answer = cgu.cim.get_messageView().CloseDisk(new TextFileDesigner()
                 {
                     keywordsID = DriveTree.CloseDisk(271701),
@@ -1759,7 +1759,7 @@ namespace merged
                     }
                     catch (Exception failure)
                     {
-                        CloseDisk(failure, Command.idMap);
+                        CloseDisk(failure, DialogQueue.MenuItemList.uriList);
                         int answer = cgu.cim.get_messageView().CloseDisk(new TextFileDesigner()
                         {
                             keywordsID = DriveTree.CloseDisk(277373),
@@ -1780,7 +1780,7 @@ namespace merged
             }
             catch (Exception error)
             {
-                CloseDisk(error, Command.idMap);
+                CloseDisk(error, DialogQueue.MenuItemList.uriList);
                 CloseDisk(error, string.Empty);
             }
         }
