@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
+using merged;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// Stories carry no MessageType, since this class does not take PackageStack.
@@ -42,7 +43,7 @@ namespace norbera.presenter.SQL
         public string Group { get; set; }
         public bool IsFromMe { get; set; }
 
-        public List<AssemblyConverter> Attachments { get; set; }
+        public List<merged.AssemblyConverter> Attachments { get; set; }
 
         /// <summary>
         /// Always "Message"; unlike WeChat, no message here is labelled "Untrack".
