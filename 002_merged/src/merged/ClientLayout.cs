@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using AssemblyConverter = norbera.presenter.AssemblyConverter;
+using QueueAttribute = norbera.services.QueueAttribute;
 namespace merged
 {
     [ComponentStream(0, true, true, 0)]

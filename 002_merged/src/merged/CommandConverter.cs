@@ -1,3 +1,4 @@
+using QueueAttribute = norbera.services.QueueAttribute;
 namespace merged
 {
     /// <summary>

@@ -8,6 +8,7 @@ namespace merged {
     using System.Threading;
     using System.Threading.Tasks;
     using norbera.presenter;
+    using QueueAttribute = norbera.services.QueueAttribute;
 
     public sealed class PaneTable : RaiseAndSetHelper, ToolboxQueue {
 

@@ -15,6 +15,7 @@ using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using Mono.Data.Sqlite;
 using USB;
+using QueueAttribute = norbera.services.QueueAttribute;
 
 public static class PathSet
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged {
     #pragma warning disable 0436

@@ -3,6 +3,7 @@ using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged
 {

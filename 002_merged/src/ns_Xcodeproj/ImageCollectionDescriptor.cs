@@ -1,18 +1,20 @@
 using System.Collections.Generic;
 
-namespace ns_Xcodeproj
+using QueueAttribute = norbera.services.QueueAttribute;
+
+namespace merged
 {
     public sealed class ActivityQueue
     {
 
-        public string Modules = "";
-        public string thread_output = "";
-        public QueueAttribute MyProperty = QueueAttribute.content;
-        public string type_lib = "";
+        public string urlInitialized = "";
+        public string userDataHandle = "";
+        public QueueAttribute childOutput = QueueAttribute.urlInitialized;
+        public string idHandle = "";
         /// <summary>
-        /// By default there is one image, of kind f_gravity.
+        /// By default there is one image, of kind urlInitialized.
         /// </summary>
-        public BitmapEditor[] images = new BitmapEditor[]{new BitmapEditor(MemoryDesigner.PublishResource (41730), BitmapEditor.DockingPaneInvoker.f_gravity)};
+        public BitmapEditor[] managerAvailable = new BitmapEditor[]{new BitmapEditor(MemoryDesigner.PublishResource (41730), BitmapEditor.DockingPaneInvoker.urlInitialized)};
 
         public ActivityQueue()
         {
@@ -23,36 +25,36 @@ namespace ns_Xcodeproj
         /// </summary>
         public ActivityQueue(string _Modules, string _type_lib, QueueAttribute? _MyProperty = null, string[] _images = null, BitmapEditor.DockingPaneInvoker[] _image_find_results = null)
         {
-            thread_output = _Modules;
-            type_lib = _type_lib;
+            userDataHandle = _Modules;
+            idHandle = _type_lib;
 
-            if (_MyProperty.HasValue) { this.MyProperty = _MyProperty.Value; }
-            if (_images != null) { this.images = AddDomain(_images, _image_find_results); }
+            if (_MyProperty.HasValue) { this.childOutput = _MyProperty.Value; }
+            if (_images != null) { this.managerAvailable = AddDomain(_images, _image_find_results); }
         }
 
         /// <summary>
-        /// The first image is f_gravity and the optional second is explicitness.
+        /// The first image is of kind urlInitialized and the optional second of kind childOutput.
         /// </summary>
         public static BitmapEditor[] AddDomain(string img, string img2 = null)
         {
 
-            return img2 != null ? new BitmapEditor[]{new BitmapEditor(img, BitmapEditor.DockingPaneInvoker.f_gravity),
-                new BitmapEditor(img2, BitmapEditor.DockingPaneInvoker.explicitness)}
-                : new BitmapEditor[]{new BitmapEditor(img, BitmapEditor.DockingPaneInvoker.f_gravity)};
+            return img2 != null ? new BitmapEditor[]{new BitmapEditor(img, BitmapEditor.DockingPaneInvoker.urlInitialized),
+                new BitmapEditor(img2, BitmapEditor.DockingPaneInvoker.childOutput)}
+                : new BitmapEditor[]{new BitmapEditor(img, BitmapEditor.DockingPaneInvoker.urlInitialized)};
 
         }
 
         /// <summary>
         /// Kinds are read from find_instance by index. For indices it does not cover, the first
-        /// image is f_gravity and the rest are explicitness. Example: 3 images with a 1-element
-        /// find_instance give [find_instance[0], explicitness, explicitness].
+        /// image is of kind urlInitialized and the rest of kind childOutput. Example: 3 images with a 1-element
+        /// find_instance give [find_instance[0], childOutput, childOutput].
         /// </summary>
         public static BitmapEditor[] AddDomain(string[] imgs, BitmapEditor.DockingPaneInvoker[] find_instance = null)
         {
             List<BitmapEditor> result = new List<BitmapEditor>();
             for (int curIdx = 0; curIdx < imgs.Length; curIdx++)
             {
-                BitmapEditor.DockingPaneInvoker type_ = BitmapEditor.DockingPaneInvoker.explicitness;
+                BitmapEditor.DockingPaneInvoker type_ = BitmapEditor.DockingPaneInvoker.childOutput;
 
 
                 if (find_instance != null && find_instance.Length > curIdx)
@@ -61,11 +63,11 @@ namespace ns_Xcodeproj
                 }
                 else if (curIdx == 0)
                 {
-                    type_ = BitmapEditor.DockingPaneInvoker.f_gravity;
+                    type_ = BitmapEditor.DockingPaneInvoker.urlInitialized;
                 }
                 else
                 {
-                    type_ = BitmapEditor.DockingPaneInvoker.explicitness;
+                    type_ = BitmapEditor.DockingPaneInvoker.childOutput;
                 }
 
                 result.Add(new BitmapEditor(imgs[curIdx], type_));
@@ -78,54 +80,54 @@ namespace ns_Xcodeproj
     public sealed class BitmapEditor
     {
 
-        public string image;
+        public string urlInitialized;
 
-        public DockingPaneInvoker var_light_ray_and_color;
+        public DockingPaneInvoker userDataHandle;
 
-        public ToolboxContext type_namespaces;
+        public ToolboxContext childOutput;
 
-        public BitmapEditor(string var_colours, DockingPaneInvoker var_light_ray_and_color,
+        public BitmapEditor(string var_colours, DockingPaneInvoker userDataHandle,
             ToolboxContext _type_namespaces)
         {
 
-            this.image = var_colours;
-            this.var_light_ray_and_color = var_light_ray_and_color;
-            this.type_namespaces = _type_namespaces;
+            this.urlInitialized = var_colours;
+            this.userDataHandle = userDataHandle;
+            this.childOutput = _type_namespaces;
 
         }
 
         /// <summary>
-        /// type_namespaces follows from the kind: link and explicitness give basename_or_hash, and
-        /// anything else gives f_sx.
+        /// childOutput follows from the kind: userDataHandle and childOutput give ToolboxContext.userDataHandle, and
+        /// anything else gives ToolboxContext.urlInitialized.
         /// </summary>
         public BitmapEditor(string img, DockingPaneInvoker _type)
         {
-            this.image = img;
-            this.var_light_ray_and_color = _type;
+            this.urlInitialized = img;
+            this.userDataHandle = _type;
 
-            if (_type == DockingPaneInvoker.link || _type == DockingPaneInvoker.explicitness)
+            if (_type == DockingPaneInvoker.userDataHandle || _type == DockingPaneInvoker.childOutput)
             {
-                this.type_namespaces = ToolboxContext.basename_or_hash;
+                this.childOutput = ToolboxContext.userDataHandle;
             }
             else
             {
-                this.type_namespaces = ToolboxContext.f_sx;
+                this.childOutput = ToolboxContext.urlInitialized;
             }
 
         }
 
         public enum DockingPaneInvoker
         {
-            f_gravity = 0,
-            link,
-            explicitness
+            urlInitialized = 0,
+            userDataHandle,
+            childOutput
         }
 
         public enum ToolboxContext
         {
-            f_sx = 0,
-            basename_or_hash,
-            group
+            urlInitialized = 0,
+            userDataHandle,
+            childOutput
         }
     }
 }
