@@ -45,7 +45,7 @@ namespace merged
 		public void UncheckEditor (string html, bool selectable, NSFont font = null)
 		{
 			NSDictionary attributes;
-			var text = NSAttributedString.CreateWithHTML (NSData.FromString (html ?? string.Empty, NSStringEncoding.UTF8), out attributes);
+			var text = new NSAttributedString (NSData.FromString (html ?? string.Empty, NSStringEncoding.UTF8), new NSAttributedStringDocumentAttributes { DocumentType = NSDocumentType.HTML }, out attributes);
 			Editable = false;
 			Selectable = selectable;
 			TextStorage.SetString (text);
