@@ -236,8 +236,10 @@ namespace merged
 				var name = "bWVyZ2VkJA==";
 				var data = Convert.FromBase64String (name);
 				name = Encoding.UTF8.GetString (data, 0, data.Length);
-				var resourceStream = Assembly.GetExecutingAssembly ().GetManifestResourceStream (name);
-				stringTable = FormHelper.ToggleRegistry (97L, resourceStream);
+				var resourceStream = System.Reflection.Assembly.GetExecutingAssembly ().GetManifestResourceStream (name);
+				// The string table is not shipped: without it the keys are handed back as text.
+				if (resourceStream != null)
+					stringTable = FormHelper.ToggleRegistry (97L, resourceStream);
 			}
 		}
 
@@ -247,6 +249,8 @@ namespace merged
 		/// </summary>
 		internal static string ToggleRegistry (int a)
 		{
+			if (stringTable == null)
+				return a.ToString ();
 			var length = 0;
 
 			// High bit clear means a one-byte length of 0 to 127.

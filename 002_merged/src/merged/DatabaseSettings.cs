@@ -24,21 +24,21 @@ namespace merged
                 update = loopMessages,
             };
 
-            AddinFactory.dwb.ToggleRegistry(stack.ToggleRegistry);
+            BitmapTree.drz.FormatMenuItem(stack.ToggleRegistry);
 
             // Checked before the lock, so a cancelled request never creates a pending entry.
             stack.cancelToken.ThrowIfCancellationRequested();
 
             lock (lockCollection) {
 
-                AddinFactory.dwb.ToggleRegistry(stack.BuildDisk);
+                BitmapTree.drz.FormatMenuItem(stack.BuildDisk);
 
                 int num;
                 var exists = lockCollection.TryGetValue(stack.m_roots, out num);
 
                 if (!exists)
                 {
-                    AddinFactory.dwb.ToggleRegistry(stack.RemoveDomain);
+                    BitmapTree.drz.FormatMenuItem(stack.RemoveDomain);
                     // -2 marks a pending entry, so concurrent callers for the same key see it and
                     // start no second computation.
                     lockCollection[stack.m_roots] = -2;
@@ -46,7 +46,7 @@ namespace merged
                 }
                 else
                 {
-                    AddinFactory.dwb.ToggleRegistry(stack.RemoveOptions);
+                    BitmapTree.drz.FormatMenuItem(stack.RemoveOptions);
                 }
 
                 // Returns -2 until the background computation stores its result, and the computed
@@ -80,20 +80,20 @@ namespace merged
             public Func<DVMTagAttribute, CancellationToken, int> func;
             public DatabaseSettings self;
             public Action<bool, DVMTagAttribute> update;
-            Action<ViewType> _context;
-            Action<ViewType> pathLinks; 
-            Action<ViewType> cancelHandle; 
-            Action<ViewType> activeColor; 
+            Action<ComponentCollection> _context;
+            Action<ComponentCollection> pathLinks; 
+            Action<ComponentCollection> cancelHandle; 
+            Action<ComponentCollection> activeColor; 
 
-            internal void ToggleRegistry(ViewType method)
+            internal void ToggleRegistry(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(131230), new object[] { m_roots.Named });
             }
-            internal void BuildDisk(ViewType method)
+            internal void BuildDisk(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(131319), new object[] { m_roots.Named });
             }
-            internal void RemoveDomain(ViewType method)
+            internal void RemoveDomain(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(131398), new object[] { m_roots.Named });
             }
@@ -101,7 +101,7 @@ namespace merged
             internal void ToggleRegistry()
             {
                 // Delegates are created once per instance and reused on later calls.
-                AddinFactory.dwb.ToggleRegistry(_context ?? (_context = EditMenuItem));
+                BitmapTree.drz.FormatMenuItem(_context ?? (_context = EditMenuItem));
 
                 int mdfPath;
                 try
@@ -115,7 +115,7 @@ namespace merged
                     // other failure propagates.
                     if (ex is OperationCanceledException || ex.GetBaseException() is OperationCanceledException)
                     {
-                        AddinFactory.dwb.ToggleRegistry(pathLinks ?? (pathLinks = RemoveSelection));
+                        BitmapTree.drz.FormatMenuItem(pathLinks ?? (pathLinks = RemoveSelection));
 
                         // Dropping the pending entry lets a later call start the computation again
                         // instead of returning -2 forever.
@@ -137,32 +137,32 @@ namespace merged
                     self.lockCollection[m_roots] = mdfPath;
                 }
 
-                AddinFactory.dwb.ToggleRegistry(cancelHandle ?? (cancelHandle = ExitDockingPane));
+                BitmapTree.drz.FormatMenuItem(cancelHandle ?? (cancelHandle = ExitDockingPane));
 
                 // Called outside the lock, so a callback that calls back into this cache cannot
                 // deadlock it.
                 update(true, m_roots);
 
-                AddinFactory.dwb.ToggleRegistry(activeColor ?? (activeColor = GenerateConfig));
+                BitmapTree.drz.FormatMenuItem(activeColor ?? (activeColor = GenerateConfig));
             }
 
-            internal void EditMenuItem(ViewType method)
+            internal void EditMenuItem(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(131584), new object[] { m_roots.Named });
             }
-            internal void RemoveSelection(ViewType method)
+            internal void RemoveSelection(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(131701), new object[] { m_roots.Named });
             }
-            internal void ExitDockingPane(ViewType method)
+            internal void ExitDockingPane(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(131790), new object[] { m_roots.Named });
             }
-            internal void GenerateConfig(ViewType method)
+            internal void GenerateConfig(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(132044), new object[] { m_roots.Named });
             }
-            internal void RemoveOptions(ViewType method)
+            internal void RemoveOptions(ComponentCollection method)
             {
                 method(PartitionFactory.ToggleRegistry(132190), new object[] { m_roots.Named });
             }
