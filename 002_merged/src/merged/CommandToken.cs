@@ -53,7 +53,7 @@ namespace merged
 			set { variableHandle = value; }
 		}
 
-        public void FormatMenuItem(string name, ConfigOptions options, string details)
+        public void FormatMenuItem(string name, ContextList options, string details)
         {
 			NetworkToken.ExtractPlugin(() =>
 			{

@@ -1,10 +1,10 @@
 namespace merged
 {
     /// <summary>
-    /// Takes ConfigOptions plus four strings.
+    /// Takes the ContextList icon plus four strings.
     /// </summary>
     public interface EmulatorConverter
     {
-        void FormatMenuItem(ConfigOptions options, string first, string second, string third, string fourth);
+        void FormatMenuItem(ContextList options, string first, string second, string third, string fourth);
     }
 }

@@ -658,7 +658,7 @@ namespace merged
             }
         }
 
-        public static ConfigOptions AppIcon
+        public static ContextList AppIcon
         {
             get
             {

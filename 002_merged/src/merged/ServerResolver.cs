@@ -132,7 +132,7 @@ namespace merged
             /// </summary>
             public string emailSupport { get { return null; } }
             public string appLongName { get; private set; }
-            public ConfigOptions appIcon { get { return null; } }
+            public ContextList appIcon { get { return null; } }
             public Assistant injectedUI { get; private set; }
 
             public NodeLoader(AssistantToken resourceProvider, Func<string, IDbConnection> openSqliteDatabase)
@@ -183,7 +183,7 @@ namespace merged
                         throw new NotSupportedException();
                     }
 
-                    public void CheckPage(ConfigOptions text)
+                    public void CheckPage(ContextList text)
                     {
                     }
 

@@ -171,7 +171,7 @@ public sealed class ToolbarAttribute : OptionsInvoker
     /// Loads the fallback alert icon from the given source on the UI thread.
     /// </summary>
     /// <param name="ad">Source of the icon data.</param>
-    public void CheckPage(ConfigOptions ad)
+    public void CheckPage(ContextList ad)
     {
         NetworkToken.ExtractPlugin(() => {
             // Replaces the icon that GetIcon falls back on. It stays null until this method has
