@@ -2,7 +2,7 @@ using merged;
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.PYTHON
+namespace norbera.presenter.DataViewModels
 {
 	[DVMTag("message", "messages", "Line")]
 	public class LineMessage : DataViewModel, PackageStack
@@ -17,7 +17,7 @@ namespace norbera.presenter.PYTHON
 		public string State { get; set; }
 		public string Group { get; set; }
 		public bool IsFromMe { get; set; }
-		public List<AssemblyConverter> Attachments { get; set; }
+		public List<merged.AssemblyConverter> Attachments { get; set; }
 		public string MessageType { get { return SelectionScope.CopyAddin(9882); } }
 	}
 }
