@@ -9,7 +9,7 @@ namespace merged
     /// Serves bundled images, icons and documents as bytes or streams. Each property reads the file
     /// again from the main bundle on every access, with no caching.
     /// </summary>
-    public sealed class IconStream : FormInfo
+    public sealed class IconStream
     {
         #region Public properties
 

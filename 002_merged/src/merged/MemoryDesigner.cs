@@ -3,7 +3,7 @@ namespace merged
     /// <summary>
     /// A grouped list entry whose group name is the first character of its title.
     /// </summary>
-    public abstract class MemoryDesigner<A> : IconType, WindowHelper
+    public abstract class MemoryDesigner<A> : IconType
     {
         #region Properties
         A source;

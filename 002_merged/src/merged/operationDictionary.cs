@@ -3,7 +3,9 @@ namespace merged
     /// <summary>
     /// Специальный объект, в котором собирается вся информация о запросе
     /// </summary>
-    public sealed class NetworkContext
+    /// <remarks>Named NetworkContext in the version it comes from; nothing uses it, and the program
+    /// uses that name for its parameterless callback.</remarks>
+    public sealed class NetworkRequest
     {
         /// <summary>
         /// Вид запроса
