@@ -1,6 +1,6 @@
 namespace merged
 {
-	public sealed class FormEventArgs : PartitionList
+	public sealed class FormEventArgs : IconType
 	{
 		private bool _isDefault;
 		private bool _isAll;

@@ -20,7 +20,7 @@ namespace merged
 	/// Row for one calendar appointment. Title comes from the appointment Summary and falls back to
 	/// its Description when the Summary is empty.
 	/// </summary>
-	public sealed class WindowInvoker : PartitionList
+	public sealed class WindowInvoker : IconType
 	{
 		public DataViewModels.Appointment idToken;
 		public WindowInvoker(int imageIndex, DataViewModels.Appointment source)
@@ -93,7 +93,7 @@ namespace merged
         private string summary;
 
         /// <summary>
-        /// Every setter passes its own property name to DisposeFile, even when the value has not
+        /// Every setter passes its own property name to ResolveTextFile, even when the value has not
         /// changed.
         /// </summary>
         public string Time
@@ -102,7 +102,7 @@ namespace merged
             set
             {
                 time = value;
-                DisposeFile(nameof(Time));
+                ResolveTextFile(nameof(Time));
             }
         }
 
@@ -112,7 +112,7 @@ namespace merged
             set
             {
                 duration = value;
-                DisposeFile(nameof(Duration));
+                ResolveTextFile(nameof(Duration));
             }
         }
 
@@ -122,7 +122,7 @@ namespace merged
             set
             {
                 date = value;
-                DisposeFile(nameof(Date));
+                ResolveTextFile(nameof(Date));
             }
         }
 
@@ -132,7 +132,7 @@ namespace merged
             set
             {
                 startDateTime = value;
-                DisposeFile(nameof(StartDateTime));
+                ResolveTextFile(nameof(StartDateTime));
             }
         }
 
@@ -142,7 +142,7 @@ namespace merged
             set
             {
                 isAllDay = value;
-                DisposeFile(nameof(IsAllDay));
+                ResolveTextFile(nameof(IsAllDay));
             }
         }
 
@@ -157,7 +157,7 @@ namespace merged
             set
             {
                 summary = value;
-                DisposeFile(nameof(Summary));
+                ResolveTextFile(nameof(Summary));
             }
         }
 
@@ -245,7 +245,7 @@ namespace merged
             }
         }
     }
-    public sealed class DockingPaneProvider : MenuFactory<MemorySite>
+    public sealed class DockingPaneProvider : MemoryDesigner<MemorySite>
     {
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace merged
             this.GroupName = string.IsNullOrEmpty(site.managerAvailable) ? "Backup" : site.managerAvailable;
         }
     }
-    public sealed class DomainProvider : PartitionList
+    public sealed class DomainProvider : IconType
     {
         public DomainProvider(int index, string title, string contact, string number, bool isMissed, TimeSpan duration, bool isVideo, string id)
             : base(index, title)
@@ -286,7 +286,7 @@ namespace merged
             set
             {
                 contact = value;
-                DisposeFile(nameof(Contact));
+                ResolveTextFile(nameof(Contact));
             }
         }
 
@@ -296,7 +296,7 @@ namespace merged
             set
             {
                 number = value;
-                DisposeFile(nameof(Number));
+                ResolveTextFile(nameof(Number));
             }
         }
 
@@ -306,7 +306,7 @@ namespace merged
             set
             {
                 isMissed = value;
-                DisposeFile(nameof(IsMissed));
+                ResolveTextFile(nameof(IsMissed));
             }
         }
 
@@ -316,7 +316,7 @@ namespace merged
             set
             {
                 duration = value;
-                DisposeFile(nameof(Duration));
+                ResolveTextFile(nameof(Duration));
             }
         }
 
@@ -326,7 +326,7 @@ namespace merged
             set
             {
                 isPhoneVisible = value;
-                DisposeFile(nameof(IsPhoneVisible));
+                ResolveTextFile(nameof(IsPhoneVisible));
             }
         }
 
@@ -336,11 +336,11 @@ namespace merged
             set
             {
                 faceTimeBandwidth = value;
-                DisposeFile(nameof(FaceTimeBandwidth));
+                ResolveTextFile(nameof(FaceTimeBandwidth));
             }
         }
     }
-    public sealed class DeploymentSite : MenuFactory<DataViewModels.Call[]>
+    public sealed class DeploymentSite : MemoryDesigner<DataViewModels.Call[]>
     {
 
         public DeploymentSite(int imageIndex, string title, DataViewModels.Call[] source)
@@ -360,7 +360,7 @@ namespace merged
                 };
         }
     }
-    public class ActivatorInvoker : PartitionList
+    public class ActivatorInvoker : IconType
     {
 
         public ActivatorInvoker(int imageIndex, string title, TimeSpan duration,
@@ -394,7 +394,7 @@ namespace merged
             set
             {
                 duration = value;
-                DisposeFile(nameof(Duration));
+                ResolveTextFile(nameof(Duration));
             }
         }
 
@@ -404,11 +404,11 @@ namespace merged
             set
             {
                 isPlaying = value;
-                DisposeFile(nameof(IsPlaying));
+                ResolveTextFile(nameof(IsPlaying));
             }
         }
     }
-    public sealed class BookmarkInvoker : MenuFactory<DataViewModels.Contact>
+    public sealed class BookmarkInvoker : MemoryDesigner<DataViewModels.Contact>
     {
 
         /// <summary>
@@ -450,7 +450,7 @@ namespace merged
             }
         }
     }
-    public sealed class ProjectToken : MenuFactory<DataViewModels.Note>
+    public sealed class ProjectToken : MemoryDesigner<DataViewModels.Note>
     {
         /// <summary>
         /// Group header row. It has no source note and an empty modified date.
@@ -494,9 +494,9 @@ namespace merged
         /// <summary>
         /// Selection is forwarded to the note here instead of through a PropertyChanged handler.
         /// </summary>
-        public override void DisposeFile(string propertyName)
+        public override void ResolveTextFile(string propertyName)
         {
-            base.DisposeFile(propertyName);
+            base.ResolveTextFile(propertyName);
 
             if (propertyName == "IsSelected")
             {
@@ -532,13 +532,13 @@ namespace merged
             set
             {
                 modifiedDate = value;
-                DisposeFile(nameof(ModifiedDate));
+                ResolveTextFile(nameof(ModifiedDate));
             }
         }
 
         public IconCollection Type { get; private set; }
     }
-    public sealed class ActionSettings : MenuFactory<DataViewModels.VoicemailVM[]>
+    public sealed class ActionSettings : MemoryDesigner<DataViewModels.VoicemailVM[]>
     {
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace merged
         /// <summary>
         /// Tells the bound view that the named property changed.
         /// </summary>
-        protected void ResolveTextFile(string propertyName)
+        public virtual void ResolveTextFile(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
