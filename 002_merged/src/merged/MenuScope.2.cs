@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 namespace merged
 {
-    public static class MenuScope
+    public static partial class MenuScope
     {
         static Dictionary<AssistantService, string> lockCollection = new Dictionary<AssistantService, string>()
     {
@@ -152,14 +152,6 @@ namespace merged
         public static System.Reflection.Assembly ToggleRegistry()
         {
             return System.Reflection.Assembly.GetEntryAssembly();
-        }
-
-        /// <summary>
-        /// Hidden-string accessor: its table is not in the repository, so the key comes back as text.
-        /// </summary>
-        public static string ResolveTextFile(int key)
-        {
-            return key.ToString();
         }
 
         public enum AssistantService
