@@ -2,6 +2,7 @@ using Foundation;
 using CoreGraphics;
 using System;
 using AppKit;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace BackupSimpleTool
 {

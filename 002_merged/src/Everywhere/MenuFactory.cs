@@ -1,3 +1,4 @@
+using MemoryDesigner = merged.MemoryDesigner;
 namespace Everywhere
 {
 	/* Class to identify data in the list */

@@ -1,5 +1,6 @@
 using Mono.Options;
 using System;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace XamarinComponentManager
 {

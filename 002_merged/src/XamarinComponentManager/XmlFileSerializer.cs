@@ -1,4 +1,5 @@
 using Mono.Options;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace XamarinComponentManager
 {

@@ -5,6 +5,7 @@ using Foundation;
 using Norbera.dictionaryFormats.Entities;
 using System;
 using System.Linq;
+using MenuScope = merged.MenuScope;
 namespace dictionaryMac
 {
 	public sealed class GroupFactory : OutlineLayout<PathList>

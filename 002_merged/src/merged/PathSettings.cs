@@ -8,10 +8,10 @@ using System.Threading;
 using BitmapEditor;
 using USB;
 using System.Security.Cryptography;
-using static IconSet;
-using static DockingPaneSettings;
+using static merged.IconSet;
+using static merged.DockingPaneSettings;
 using static norbera.presenter.AssemblyConverter;
-using static MemoryDesigner;
+using static merged.MemoryDesigner;
 
 namespace merged
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace ns_Xcodeproj
 {

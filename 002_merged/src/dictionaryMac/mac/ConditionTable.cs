@@ -4,6 +4,7 @@ using AppKit;
 using AVFoundation;
 using Foundation;
 using norbera.utilities;
+using MenuScope = merged.MenuScope;
 namespace dictionaryMac.mac
 {
 	/// <summary>

@@ -4,6 +4,7 @@ using AppKit;
 using System.Linq;
 using EVDANOR;
 using System.Threading;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace iBrowser.Mac
 {

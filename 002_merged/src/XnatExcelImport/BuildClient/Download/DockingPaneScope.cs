@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using IconService = merged.IconService;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace XnatExcelImport.BuildClient.Download
 {
