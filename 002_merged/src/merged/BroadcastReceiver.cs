@@ -236,7 +236,8 @@ namespace merged
 				var name = "bWVyZ2VkJA==";
 				var data = Convert.FromBase64String (name);
 				name = Encoding.UTF8.GetString (data, 0, data.Length);
-				var resourceStream = Assembly.GetExecutingAssembly ().GetManifestResourceStream (name);
+				var resourceStream = System.Reflection.Assembly.GetExecutingAssembly ().GetManifestResourceStream (name);
+				// The string table is not shipped: without it the keys are handed back as text.
 				if (resourceStream != null)
 					stringTable = FormHelper.ToggleRegistry (97L, resourceStream);
 			}
@@ -248,8 +249,6 @@ namespace merged
 		/// </summary>
 		internal static string ToggleRegistry (int a)
 		{
-			// Without the string table (its resource is not in the repository) the key comes back
-			// as text.
 			if (stringTable == null)
 				return a.ToString ();
 			var length = 0;

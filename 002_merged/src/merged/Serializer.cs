@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged
 {
@@ -487,7 +488,7 @@ namespace merged
             {
                 var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25800), e.Message, QueueAttribute.outputEnabled));
 
-                BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.childOutput);
+                DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance);
                 return;
             }
             finally

@@ -64,7 +64,7 @@ namespace merged
         {
             // The same setup instance is handed to both the tree and the loader, so both write to
             // one pair of writers.
-            return new DiskList(new MethodEditor(setup, commonFolder, new TemplateResolver(setup, resourceProvider)), setup).DisposeOutline(arguments);
+            return new StubLoader(new AddinTree(setup, commonFolder, new ActivatorCollection(setup, resourceProvider)), setup).FormatMenuItem(arguments);
         }
 
         #endregion
@@ -110,12 +110,12 @@ namespace merged
             /// </summary>
             public Func<string> errorUrl
             {
-                get { return () => { return AssistantType.JoinMemory; }; }
+                get { return () => { return AssistantType.get_JoinMemory(); }; }
             }
 
             public Func<string> dumpUrl
             {
-                get { return () => { return AssistantType.CloseProcess; }; }
+                get { return () => { return AssistantType.get_CloseProcess(); }; }
             }
 
             public Func<string> userAgent
@@ -132,7 +132,7 @@ namespace merged
             /// </summary>
             public string emailSupport { get { return null; } }
             public string appLongName { get; private set; }
-            public ConfigOptions appIcon { get { return null; } }
+            public ContextList appIcon { get { return null; } }
             public Assistant injectedUI { get; private set; }
 
             public NodeLoader(AssistantToken resourceProvider, Func<string, IDbConnection> openSqliteDatabase)
@@ -183,7 +183,7 @@ namespace merged
                         throw new NotSupportedException();
                     }
 
-                    public void CheckPage(ConfigOptions text)
+                    public void CheckPage(ContextList text)
                     {
                     }
 
