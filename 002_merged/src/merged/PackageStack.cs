@@ -22,7 +22,7 @@ namespace merged
 
 		bool IsFromMe { get; }
 
-		List<AssemblyConverter> Attachments { get; }
+		List<OptionsTable> Attachments { get; }
 
 		string MessageType { get; }
 	}

@@ -8,7 +8,7 @@ namespace norbera.presenter.DataViewModels
     /// The tag gives the singular and plural display nouns and the source app for this model.
     /// </summary>
     [DVMTag("message", "messages", "Kik")]
-    public class KikMessage : DataViewModel, PackageStack
+    public class KikMessage : DataViewModel, merged.PackageStack
     {
         public KikMessage()
         { }

@@ -5,7 +5,7 @@ using norbera.presenter.SQL;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("message", "messages", "WeChat")]
-    public class WeChatMessage : DataViewModel, PackageStack
+    public class WeChatMessage : DataViewModel, merged.PackageStack
     {
 
         public WeChatMessage()
