@@ -652,7 +652,7 @@ namespace merged {
 		private static int CountAvailable(DriveHelper helper, params DVMTagAttribute[] tags) {
 			Dictionary<DVMTagAttribute, int> dictionary = new Dictionary<DVMTagAttribute, int>();
 			AutoResetEvent autoResetEvent = new AutoResetEvent(false);
-			ToolboxList toolboxList = null;
+			SolutionQueue toolboxList = null;
 			toolboxList = delegate(bool changed, DVMTagAttribute tag)
 			{
 				if (tag != null)
@@ -674,7 +674,7 @@ namespace merged {
 					autoResetEvent.Set();
 				}
 			};
-			helper.add_ConnectLine(toolboxList);
+			helper.ConnectLine += toolboxList;
 			toolboxList(false, null);
 			autoResetEvent.WaitOne();
 			return dictionary.Aggregate(0, (int sum, KeyValuePair<DVMTagAttribute, int> kvp) => sum + kvp.Value);

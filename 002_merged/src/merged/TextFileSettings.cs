@@ -1,10 +1,9 @@
 namespace merged
 {
 	/// <summary>
-	/// The options of the backup info command as MethodEditor.UncheckEditor reads them: one
-	/// device or backup by Udid or paths, or All of them.
+	/// The options of the command-line command that lists backups: one device's, or all of them.
 	/// </summary>
-	internal interface TextFileSettings : norbera.services.ProjectResolver
+	public interface TextFileSettings : ProjectResolver
 	{
 		bool All { get; }
 	}
