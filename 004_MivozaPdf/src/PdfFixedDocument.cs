@@ -526,7 +526,7 @@ namespace Mivoza.Pdf
                 string version = this.pdfFile.Catalog.GetKeyValueAsString(PdfNames.Version, "");
                 if (version == "")
                 {
-                    version = "/" + this.pdfFile.PdfHeader.PdfVersion;
+                    version = "/" + this.pdfFile.PdfVersion;
                 }
                 
                 switch (version)
@@ -1960,20 +1960,20 @@ namespace Mivoza.Pdf
 			// number, so new objects do not collide with the ones already in the file.
 			if (this.m_documentFeatures != null)
 			{
-				m_firstCosObjectNumber = this.pdfFile.CrossReferenceTable.MaximumObjectNumber;
+				m_firstCosObjectNumber = this.pdfFile.SelectMenuItem.ExtractXmlFile;
 			}
 
-			if (this.pdfFile.CrossReferenceTable != null)
+			if (this.pdfFile.SelectMenuItem != null)
 			{
 				// Objects are cached by number from the cross reference table; entries that are
 				// missing in the table stay null and are loaded on request.
-				this.m_cosObjectCollection = new PdfCosObject[this.pdfFile.CrossReferenceTable.Length];
+				this.m_cosObjectCollection = new PdfCosObject[this.pdfFile.SelectMenuItem.ExtractXmlFile];
 
 				for (int i = 0; i < this.m_cosObjectCollection.Length; i++)
 				{
-					if (this.pdfFile.CrossReferenceTable[i] != null)
+					if (this.pdfFile.SelectMenuItem.ToggleMemory[i] != null)
 					{
-						this.m_cosObjectCollection[i] = this.pdfFile.CrossReferenceTable[i].ReferencedObject;
+						this.m_cosObjectCollection[i] = this.pdfFile.SelectMenuItem.ToggleMemory[i].ReferencedObject;
 					}
 				}
 			}
@@ -2337,7 +2337,7 @@ namespace Mivoza.Pdf
 						// The page index comes from the cross reference table; a negative value
 						// means the page dictionary is not found and the destination is left
 						// unbound.
-						int pageIndex = this.pdfFile.CrossReferenceTable.PrintStub(cosDictionaryContainer.OpenSelection);
+						int pageIndex = this.pdfFile.SelectMenuItem.PrintStub(cosDictionaryContainer.OpenSelection);
 						if (pageIndex >= 0)
 						{
 							directDestination.Page = this.Pages[pageIndex];

@@ -80,7 +80,7 @@ namespace Mivoza.Pdf
 			// Outlines dictionary instead, when that dictionary exists.
 			if (this.owner == null)
 			{
-				PdfCosDictionary outlineDictionary = this.document.CloseFile.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
+				PdfCosDictionary outlineDictionary = this.document.CloseFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 
 				if (outlineDictionary != null)
 					newItem.SplitMenu[PdfNames.Parent] = outlineDictionary;
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf
 			if (this.owner != null)
 				parentDictionary = this.owner.SplitMenu;
 			else
-				parentDictionary = this.document.CloseFile.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
+				parentDictionary = this.document.CloseFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 			
 			// Count sign records open state: a positive count grows away from zero, a non-positive
 			// one grows more negative, so -2 becomes -3 and 2 becomes 3. While SplitMenu is true
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf
 			if (this.owner != null)
 				parentDictionary = this.owner.SplitMenu;
 			else
-				parentDictionary = this.document.CloseFile.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
+				parentDictionary = this.document.CloseFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 			
 			if (index == 0)
 			{
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf
 			if (this.owner != null)
 				parentDictionary = this.owner.SplitMenu;
 			else
-				parentDictionary = this.document.CloseFile.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
+				parentDictionary = this.document.CloseFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 			
 			parentDictionary[PdfNames.First] = null;
 			parentDictionary[PdfNames.Last] = null;
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf
 				if (this.owner != null)
 					parentDictionary = this.owner.SplitMenu;
 				else
-					parentDictionary = this.document.CloseFile.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
+					parentDictionary = this.document.CloseFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 				
 				parentDictionary[PdfNames.First] = item.SplitMenu;
 			}
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf
 				if (this.owner != null)
 					parentDictionary = this.owner.SplitMenu;
 				else
-					parentDictionary = this.document.CloseFile.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
+					parentDictionary = this.document.CloseFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 				
 				parentDictionary[PdfNames.Last] = item.SplitMenu;
 			}

@@ -1197,7 +1197,7 @@ namespace Mivoza.Pdf
                 this._fileLabel.ViewMemory.DisposePane.DisposePane(this._fileLabel, false);
             }
 
-            var all = this._fileLabel.CloseFile.SplitProject.CopyMethod(this.contentStreamContainer);
+            var all = this._fileLabel.CloseFile.Catalog.CopyMethod(this.contentStreamContainer);
             long objectNumber = (long)this._fileLabel.ViewMemory.IncreasePath;
 
             // All objects are numbered before any is written, so references between them resolve
@@ -1277,7 +1277,7 @@ namespace Mivoza.Pdf
                         PdfCosStream stream = xObject[key] as PdfCosStream;
                         if (stream != null)
                         {
-                            var allStream = this._fileLabel.CloseFile.SplitProject.CopyMethod(stream);
+                            var allStream = this._fileLabel.CloseFile.Catalog.CopyMethod(stream);
                             foreach (var entry in allStream)
                             {
                                 all.Add(entry.Key);

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf
 		internal PdfPageCollection(PdfFixedDocument document, bool extendedLoading, bool pageFlag, bool pageOption)
 		{
 		    this.document = document;
-		    this.pagesDictionary = document.CloseFile.SplitProject[PdfNames.Pages] as PdfCosDictionaryContainer;
+		    this.pagesDictionary = document.CloseFile.Catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
 		    var num = this.pagesDictionary.AttachControl("/Count", 0);
 		    var pdfCosArray = this.pagesDictionary[PdfNames.Kids] as PdfCosArray;
 		    if (pdfCosArray == null)

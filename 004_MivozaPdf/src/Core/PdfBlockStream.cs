@@ -7,8 +7,10 @@ namespace Mivoza.Pdf.Core
 	/// <summary>
 	/// In-memory stream used for content, images and decoded data.
 	/// </summary>
-	public class PdfBlockStream : MemoryStream
+	public class PdfBlockStream : PdfStream
 	{
+		private MemoryStream data = new MemoryStream();
+
 		/// <summary>
 		/// Creates an empty stream.
 		/// </summary>
@@ -16,10 +18,66 @@ namespace Mivoza.Pdf.Core
 		{
 		}
 
-		internal PdfBlockStream(byte[] data) : this()
+		public override bool CanWrite
 		{
-			Write(data, 0, data.Length);
-			Position = 0;
+			get { return true; }
+		}
+
+		public override long Length
+		{
+			get { return data.Length; }
+		}
+
+		public override long Position
+		{
+			get { return data.Position; }
+			set { data.Position = value; }
+		}
+
+		public override int Read(byte[] buffer, int offset, int count)
+		{
+			return data.Read(buffer, offset, count);
+		}
+
+		public override int ReadByte()
+		{
+			return data.ReadByte();
+		}
+
+		public override long Seek(long offset, SeekOrigin origin)
+		{
+			return data.Seek(offset, origin);
+		}
+
+		public override void SetLength(long value)
+		{
+			data.SetLength(value);
+		}
+
+		public override void Write(byte[] buffer, int offset, int count)
+		{
+			data.Write(buffer, offset, count);
+		}
+
+		public override void WriteByte(byte value)
+		{
+			data.WriteByte(value);
+		}
+
+		/// <summary>
+		/// The content as a new array.
+		/// </summary>
+		public byte[] ToArray()
+		{
+			return data.ToArray();
+		}
+
+		/// <summary>
+		/// Writes the whole content to another stream.
+		/// </summary>
+		public void WriteTo(Stream stream)
+		{
+			data.WriteTo(stream);
 		}
 
 		/// <summary>
@@ -45,6 +103,13 @@ namespace Mivoza.Pdf.Core
 		internal void SetLength(long length, bool clear)
 		{
 			SetLength(length);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				data.Dispose();
+			base.Dispose(disposing);
 		}
 	}
 }

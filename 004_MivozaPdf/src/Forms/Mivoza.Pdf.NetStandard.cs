@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Forms
             this.fields.Clear();
             this.cosDictionary = new PdfCosDictionaryContainer();
             this.cosDictionary[PdfNames.Fields] = new PdfCosArray();
-            this.document.CloseFile.SplitProject[PdfNames.AcroForm] = this.cosDictionary;
+            this.document.CloseFile.Catalog[PdfNames.AcroForm] = this.cosDictionary;
         }
 
         /// <summary>

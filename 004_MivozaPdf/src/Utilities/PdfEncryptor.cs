@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Utilities
 			// The input is opened with its password, so an encrypted input can be read before it
 			// is written again.
 			var file = new PdfFile(input, inputPassword, null);
-			PdfCosObject pagesRef = file.SplitProject[PdfNames.Pages];
+			PdfCosObject pagesRef = file.Catalog[PdfNames.Pages];
 
 			// A new 16 byte file ID is made on each call, so two runs on the same input give
 			// different IDs.

@@ -2,6 +2,7 @@
 // the dictionary container it extends.
 using System.Collections.Generic;
 using System.IO;
+using Mivoza.Pdf.Core;
 using Mivoza.Pdf.NetStandard;
 
 namespace Mivoza.Pdf.Core.Cos
@@ -11,7 +12,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// </summary>
 	public class PdfCosStream : PdfCosDictionaryContainer
 	{
-		private Stream internalStream;
+		private PdfStream internalStream;
 		private bool contentModified;
 		private long streamDataPosition;
 		private bool streamDataDeferred;
@@ -30,7 +31,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// <summary>
 		/// The stream data as stored (encoded by the stream's filters).
 		/// </summary>
-		internal Stream InternalStream
+		internal PdfStream InternalStream
 		{
 			get { return internalStream; }
 			set
@@ -70,7 +71,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// <summary>
 		/// The data with the stream's filters undone.
 		/// </summary>
-		internal Stream DecodedStream
+		internal PdfStream DecodedStream
 		{
 			get
 			{
@@ -168,7 +169,7 @@ namespace Mivoza.Pdf.Core.Cos
 			if (internalStream != null)
 			{
 				long position = internalStream.Position;
-				MemoryStream buffer = internalStream as MemoryStream;
+				PdfBlockStream buffer = internalStream as PdfBlockStream;
 				if (buffer != null)
 				{
 					data = buffer.ToArray();
