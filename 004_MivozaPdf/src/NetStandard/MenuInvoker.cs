@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.NetStandard
                 cropBox = page.MediaBox;
             }
 
-            var transformed = new PdfPoint(point.handler, point.syncObjectLength);
+            var transformed = new PdfPoint(point.m_x, point.m_y);
 
             GenerateEmulator(transformed, cropBox.LLX, cropBox.LLY, cropBox.URX, cropBox.URY, page.Rotation);
             return transformed;
@@ -42,37 +42,37 @@ namespace Mivoza.Pdf.NetStandard
             switch (rotation)
             {
                 case 0:
-                    x = point.handler - left;
-                    y = top - point.syncObjectLength;
+                    x = point.m_x - left;
+                    y = top - point.m_y;
                     break;
                 case 90:
-                    x = point.syncObjectLength - bottom;
-                    y = point.handler - left;
+                    x = point.m_y - bottom;
+                    y = point.m_x - left;
                     break;
                 case 180:
-                    x = right - point.handler;
-                    y = point.syncObjectLength - bottom;
+                    x = right - point.m_x;
+                    y = point.m_y - bottom;
                     break;
                 case -270:
-                    x = point.syncObjectLength - bottom;
-                    y = point.handler - left;
+                    x = point.m_y - bottom;
+                    y = point.m_x - left;
                     break;
                 case 270:
-                    x = top - point.syncObjectLength;
-                    y = right - point.handler;
+                    x = top - point.m_y;
+                    y = right - point.m_x;
                     break;
                 case -180:
-                    x = right - point.handler;
-                    y = point.syncObjectLength - bottom;
+                    x = right - point.m_x;
+                    y = point.m_y - bottom;
                     break;
                 case -90:
-                    x = top - point.syncObjectLength;
-                    y = right - point.handler;
+                    x = top - point.m_y;
+                    y = right - point.m_x;
                     break;
             }
 
-            point.handler = x;
-            point.syncObjectLength = y;
+            point.m_x = x;
+            point.m_y = y;
         }
 
         internal static PdfPoint CheckActivator(PdfPoint point, PdfPage page)

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.NetStandard
             PdfStandardRectangle box = page.CropBox;
             if (box == null)
                 box = page.MediaBox;
-            PdfPoint result = new PdfPoint(point.currentAddress, point.nextLine);
+            PdfPoint result = new PdfPoint(point.m_x, point.m_y);
             SaveReference(result, box.LLX, box.LLY, box.URX, box.URY, page.Rotation);
             return result;
         }
@@ -39,29 +39,29 @@ namespace Mivoza.Pdf.NetStandard
             switch (rotation)
             {
                 case 0:
-                    x = point.currentAddress - left;
+                    x = point.m_x - left;
                     // Page y grows upward and screen y grows downward, so y is measured down from
                     // top. With a box of 0..792, page y 700 becomes screen y 92.
-                    y = top - point.nextLine;
+                    y = top - point.m_y;
                     break;
                 case 90:
                 case -270:
-                    x = point.nextLine - bottom;
-                    y = point.currentAddress - left;
+                    x = point.m_y - bottom;
+                    y = point.m_x - left;
                     break;
                 case 180:
                 case -180:
-                    x = right - point.currentAddress;
-                    y = point.nextLine - bottom;
+                    x = right - point.m_x;
+                    y = point.m_y - bottom;
                     break;
                 case 270:
                 case -90:
-                    x = top - point.nextLine;
-                    y = right - point.currentAddress;
+                    x = top - point.m_y;
+                    y = right - point.m_x;
                     break;
             }
-            point.currentAddress = x;
-            point.nextLine = y;
+            point.m_x = x;
+            point.m_y = y;
         }
         /// <summary>
         /// This is the inverse of SaveReference. It turns screen coordinates back into page space

@@ -415,22 +415,22 @@ namespace Mivoza.Pdf.NetStandard
 
 				// Each glyph stores a pair: its start in thousandths, less any array adjustment,
 				// and its advance.
-				vector[glyphIndex * 2] = x - corners[0].currentAddress;
+				vector[glyphIndex * 2] = x - corners[0].m_x;
 				vector[glyphIndex * 2 + 1] = adv;
 
 				// The corners start as a box in unscaled text space, then the matrix moves them
 				// onto the page.
-				corners[0].currentAddress = (x - corners[0].currentAddress) * m11 * state.HorizontalScaling;
-				corners[0].nextLine = 0;
+				corners[0].m_x = (x - corners[0].m_x) * m11 * state.HorizontalScaling;
+				corners[0].m_y = 0;
 		
-				corners[1].currentAddress = corners[0].currentAddress + adv * m11 * state.HorizontalScaling;
-				corners[1].nextLine = 0; 
+				corners[1].m_x = corners[0].m_x + adv * m11 * state.HorizontalScaling;
+				corners[1].m_y = 0; 
 				
-				corners[2].currentAddress = corners[1].currentAddress; 
-				corners[2].nextLine = vertOffset * m11;
+				corners[2].m_x = corners[1].m_x; 
+				corners[2].m_y = vertOffset * m11;
 				
-				corners[3].currentAddress = corners[0].currentAddress;
-				corners[3].nextLine = vertOffset * m11;
+				corners[3].m_x = corners[0].m_x;
+				corners[3].m_y = vertOffset * m11;
 				 
 				x += adv;
 

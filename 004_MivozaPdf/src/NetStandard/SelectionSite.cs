@@ -353,20 +353,20 @@ namespace Mivoza.Pdf.NetStandard
 				// The gap before this glyph, in thousandths of text space; TJ adjustments were
 				// stored in corner 0 X and are subtracted, so a positive number moves the glyph
 				// left.
-				px[2 * i] = baseX - corners[0].handler;
+				px[2 * i] = baseX - corners[0].m_x;
 				px[2 * i + 1] = displacement;
 
-				corners[0].handler = (baseX - corners[0].handler) * fontSizeRatio * state.HorizontalScaling;
-				corners[0].syncObjectLength = 0;
+				corners[0].m_x = (baseX - corners[0].m_x) * fontSizeRatio * state.HorizontalScaling;
+				corners[0].m_y = 0;
 
-				corners[1].handler = corners[0].handler + displacement * fontSizeRatio * state.HorizontalScaling;
-				corners[1].syncObjectLength = 0;
+				corners[1].m_x = corners[0].m_x + displacement * fontSizeRatio * state.HorizontalScaling;
+				corners[1].m_y = 0;
 
-				corners[2].handler = corners[1].handler;
-				corners[2].syncObjectLength = y1Value * fontSizeRatio;
+				corners[2].m_x = corners[1].m_x;
+				corners[2].m_y = y1Value * fontSizeRatio;
 
-				corners[3].handler = corners[0].handler;
-				corners[3].syncObjectLength = y1Value * fontSizeRatio;
+				corners[3].m_x = corners[0].m_x;
+				corners[3].m_y = y1Value * fontSizeRatio;
 
 				// set char spacing
 				baseX = baseX + displacement + state.CharacterSpacing * 1000.0 / state.FontSize;

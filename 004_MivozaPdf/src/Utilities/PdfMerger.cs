@@ -53,12 +53,12 @@ namespace Mivoza.Pdf.Utilities
                 // document.
                 if (_documentInformation != null)
                 {
-                    _handler.IncreasePath = _documentInformation.CheckActivator;
+                    _handler.DocumentInformation = _documentInformation.CosDictionary;
                 }
                 else
                 {
-                    _handler.IncreasePath = null;
-                    _handler.SplitProject[PdfNames.Metadata] = null;
+                    _handler.DocumentInformation = null;
+                    _handler.Catalog[PdfNames.Metadata] = null;
                 }
             }
         }
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Utilities
             // kept unchanged.
             if (dictionary.RebuildMenuItem.Count != 0)
             {
-                _handler.SplitProject[PdfNames.Names] = dictionary;
+                _handler.Catalog[PdfNames.Names] = dictionary;
             }
 
             // The security handler is configured with the identifier before ShowBitmap is called.
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Utilities
                 // The first document's page tree root is wrapped in a new Pages node. Later
                 // documents' roots are added to this new node's Kids, so the trees are not merged
                 // page by page. Count starts as the first root's Count, or 0 when it is absent.
-                PdfCosDictionary pages = _handler.SplitProject[PdfNames.Pages] as PdfCosDictionary;
+                PdfCosDictionary pages = _handler.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
                 PdfCosDictionaryContainer parent = new PdfCosDictionaryContainer();
                 parent[PdfNames.Type] = PdfNames.Pages;
@@ -152,9 +152,9 @@ namespace Mivoza.Pdf.Utilities
                 // the new Kids entry.
                 pages[PdfNames.Parent] = parent;
 
-                _handler.SplitProject[PdfNames.Pages] = parent;
+                _handler.Catalog[PdfNames.Pages] = parent;
 
-                PdfCosDictionary names = _handler.SplitProject[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = _handler.Catalog[PdfNames.Names] as PdfCosDictionary;
 
                 // Name trees are collected into the merger's own DriveSet instances rather than
                 // into the first document, and are written back once in Save. The first document's
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Utilities
                 MergeOutlines(_handler, mergedHandler);
                 MergeOCProperties(_handler, mergedHandler);
 
-                PdfCosDictionary names = mergedHandler.SplitProject[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = mergedHandler.Catalog[PdfNames.Names] as PdfCosDictionary;
 
                 MergeNames(_destsNames, names, PdfNames.Dests);
                 MergeNames(_javaScriptNames, names, PdfNames.JavaScript);
@@ -188,8 +188,8 @@ namespace Mivoza.Pdf.Utilities
         /// <param name="object1">The object1.</param>
         private void MergePages(PdfFile object0, PdfFile object1)
         {
-            PdfCosDictionary pages0 = object0.SplitProject[PdfNames.Pages] as PdfCosDictionary;
-            PdfCosDictionary pages1 = object1.SplitProject[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary pages0 = object0.Catalog[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary pages1 = object1.Catalog[PdfNames.Pages] as PdfCosDictionary;
             int count0 = pages0.AttachControl(PdfNames.Count, 0);
             int count1 = pages1.AttachControl(PdfNames.Count, 0);
 
@@ -215,14 +215,14 @@ namespace Mivoza.Pdf.Utilities
         /// <param name="object1">The object1.</param>
         private void MergeOutlines(PdfFile object0, PdfFile object1)
         {
-            PdfCosDictionary outlines0 = object0.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
-            PdfCosDictionary outlines1 = object1.SplitProject[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary outlines0 = object0.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary outlines1 = object1.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 
             if (outlines0 == null)
             {
                 // When the base has no outline, the appended one is adopted as is. This also
                 // assigns null when neither document has an outline.
-                object0.SplitProject[PdfNames.Outlines] = outlines1;
+                object0.Catalog[PdfNames.Outlines] = outlines1;
                 return;
             }
 
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Utilities
 
                 if (last0 == null)
                 {
-                    object0.SplitProject[PdfNames.Outlines] = outlines1;
+                    object0.Catalog[PdfNames.Outlines] = outlines1;
                 }
                 else
                 {
@@ -275,8 +275,8 @@ namespace Mivoza.Pdf.Utilities
         /// <param name="object1">The object1.</param>
         private void MergeOCProperties(PdfFile object0, PdfFile object1)
         {
-            PdfCosDictionary ocProperties0 = object0.SplitProject[PdfNames.OCProperties] as PdfCosDictionary;
-            PdfCosDictionary ocProperties1 = object1.SplitProject[PdfNames.OCProperties] as PdfCosDictionary;
+            PdfCosDictionary ocProperties0 = object0.Catalog[PdfNames.OCProperties] as PdfCosDictionary;
+            PdfCosDictionary ocProperties1 = object1.Catalog[PdfNames.OCProperties] as PdfCosDictionary;
 
             if (ocProperties1 != null)
             {
@@ -284,7 +284,7 @@ namespace Mivoza.Pdf.Utilities
                 if (ocProperties0 == null)
                 {
 
-                    object0.SplitProject[PdfNames.OCProperties] = ocProperties1;
+                    object0.Catalog[PdfNames.OCProperties] = ocProperties1;
                 }
                 else
                 {
@@ -476,8 +476,8 @@ namespace Mivoza.Pdf.Utilities
         /// <param name="object1">The object1.</param>
         private void MergeAcroForms(PdfFile object0, PdfFile object1)
         {
-            PdfCosDictionary acroForm0 = object0.SplitProject[PdfNames.AcroForm] as PdfCosDictionary;
-            PdfCosDictionary acroForm1 = object1.SplitProject[PdfNames.AcroForm] as PdfCosDictionary;
+            PdfCosDictionary acroForm0 = object0.Catalog[PdfNames.AcroForm] as PdfCosDictionary;
+            PdfCosDictionary acroForm1 = object1.Catalog[PdfNames.AcroForm] as PdfCosDictionary;
 
             if (acroForm1 != null)
             {
@@ -485,7 +485,7 @@ namespace Mivoza.Pdf.Utilities
                 // reference, including its form-level entries.
                 if (acroForm0 == null)
                 {
-                    object0.SplitProject[PdfNames.AcroForm] = acroForm1;
+                    object0.Catalog[PdfNames.AcroForm] = acroForm1;
                 }
                 else
                 {
