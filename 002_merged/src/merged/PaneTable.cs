@@ -8,7 +8,6 @@ namespace merged {
     using System.Threading;
     using System.Threading.Tasks;
     using norbera.presenter;
-    using QueueAttribute = norbera.services.QueueAttribute;
 
     public sealed class PaneTable : RaiseAndSetHelper, ToolboxQueue {
 
@@ -99,7 +98,7 @@ namespace merged {
             firstOutput.ContinueWith((task) => {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
-                        var errors = DialogQueue.fgz(task.Exception);
+                        var errors = BuilderScope.AddDomain(task.Exception);
                         var result = IconSet.SearchToolbar.Invoke(new ActivityQueue(
                             MemoryDesigner.PublishResource(61566),
                             string.Join(Environment.NewLine, errors),
@@ -107,7 +106,7 @@ namespace merged {
                             null,
                             null
                         ));
-                        DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.uriList);
+                        BuilderScope.NavigateDisk(task.Exception, BuilderScope.ResourceManager.userDataHandle);
 
                         // Clearing the failed task lets the next call start a new extraction
                         // instead of reusing the fault.
