@@ -24,15 +24,15 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfSoundAnnotation()
         {
-            m_annotationDictionary[PdfNames.Subtype] = PdfNames.Sound;
-            m_annotationDictionary[PdfNames.Name] = PdfNames.Note;
+            NavigateConfig[PdfNames.Subtype] = PdfNames.Sound;
+            NavigateConfig[PdfNames.Name] = PdfNames.Note;
             // Default 20 by 20 rectangle at the origin, which gives the icon a visible size before
             // the caller places it.
-            m_annotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 20, 20 });
+            NavigateConfig[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 20, 20 });
             // Three zero components, read back by InteriorColor as RGB black.
-            m_annotationDictionary[PdfNames.C] = new PdfCosArray(new double[3]);
+            NavigateConfig[PdfNames.C] = new PdfCosArray(new double[3]);
             soundStream = new PdfCosStream();
-            m_annotationDictionary[PdfNames.Sound] = soundStream;
+            NavigateConfig[PdfNames.Sound] = soundStream;
             // The Type entry is set after the stream is stored in the annotation dictionary; both
             // refer to the same object.
             soundStream[PdfNames.Type] = PdfNames.Sound;
@@ -51,11 +51,11 @@ namespace Mivoza.Pdf.Annotations
             : base(handler)
         {
             annotationType = PdfAnnotationType.Sound;
-            soundStream = m_annotationDictionary[PdfNames.Sound] as PdfCosStream;
+            soundStream = NavigateConfig[PdfNames.Sound] as PdfCosStream;
             if (soundStream == null)
             {
                 soundStream = new PdfCosStream();
-                m_annotationDictionary[PdfNames.Sound] = soundStream;
+                NavigateConfig[PdfNames.Sound] = soundStream;
             }
             soundStream[PdfNames.Type] = PdfNames.Sound;
         }
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // Reads the Name entry without its leading slash; the result then goes through
                 // OutlineResolver.SplitMenu.
-                return OutlineResolver.SplitMenu(m_annotationDictionary.ExtractRegistry("/Name", "/").Substring(1));
+                return OutlineResolver.SplitMenu(NavigateConfig.ExtractRegistry("/Name", "/").Substring(1));
             }
             set
             {
@@ -85,14 +85,14 @@ namespace Mivoza.Pdf.Annotations
                     // Only names that pass it rebuild the appearance.
                     if (PdfTextAnnotationName.IsValid(value))
                     {
-                        m_annotationDictionary[PdfNames.Name] = new PdfCosName("/" + value);
+                        NavigateConfig[PdfNames.Name] = new PdfCosName("/" + value);
                         ConnectDevice();
                     }
                     else
                     {
                         // Other names go through OutlineResolver.SearchBuilder before storage, and
                         // the appearance is left as it was.
-                        m_annotationDictionary[PdfNames.Name] = new PdfCosName("/" + OutlineResolver.SearchBuilder(value));
+                        NavigateConfig[PdfNames.Name] = new PdfCosName("/" + OutlineResolver.SearchBuilder(value));
                     }
                 }
             }
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfColor result = null;
                 // This reads the C entry, the same key the constructor fills with black. A missing
                 // or non-array entry returns null.
-                PdfCosArray colorArray = m_annotationDictionary[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = NavigateConfig[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] colors = colorArray.ToDoubleArray();
@@ -142,12 +142,12 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                     }
                     double[] colors = value.BatchBuildEmulator;
-                    m_annotationDictionary[PdfNames.C] = new PdfCosArray(colors);
+                    NavigateConfig[PdfNames.C] = new PdfCosArray(colors);
                 }
                 else
                 {
                     // A null value clears the C entry.
-                    m_annotationDictionary[PdfNames.C] = null;
+                    NavigateConfig[PdfNames.C] = null;
                 }
                 ConnectDevice();
             }
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfColor result = new PdfRgbColor(0, 0, 0);
                 // The outline colour sits under a custom key, not a standard annotation entry, so
                 // a missing key reads back as black.
-                PdfCosArray colorArray = m_annotationDictionary["/XFPDF:OC"] as PdfCosArray;
+                PdfCosArray colorArray = NavigateConfig["/XFPDF:OC"] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] colors = colorArray.ToDoubleArray();
@@ -195,7 +195,7 @@ namespace Mivoza.Pdf.Annotations
                     throw new ArgumentOutOfRangeException("OutlineColor", "OutlineColor must be Gray, RGB or CMYK.");
                 }
                 double[] colors = value.BatchBuildEmulator;
-                m_annotationDictionary["/XFPDF:OC"] = new PdfCosArray(colors);
+                NavigateConfig["/XFPDF:OC"] = new PdfCosArray(colors);
                 ConnectDevice();
             }
         }
@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.Annotations
                         PdfCosDictionary apDictionary = new PdfCosDictionary();
 
                         apDictionary[PdfNames.N] = appearance.ContentStreamContainer;
-                        m_annotationDictionary[PdfNames.AP] = apDictionary;
+                        NavigateConfig[PdfNames.AP] = apDictionary;
                         // This marks the appearance as supplied by the caller.
                         this.isStandardAppearance = false;
 
@@ -236,14 +236,14 @@ namespace Mivoza.Pdf.Annotations
                             if (this.page != null)
                             {
                                 PdfStandardRectangle originalBounds = Mivoza.Pdf.CommonHelper.GetAnnotationOriginalBounds(visualRectangle, this.page);
-                                this.m_annotationDictionary[PdfNames.Rect] = originalBounds.ToCosArray();
+                                this.NavigateConfig[PdfNames.Rect] = originalBounds.ToCosArray();
                             }
                         }
                     }
                     else
                     {
                         // A null appearance removes the AP entry.
-                        m_annotationDictionary[PdfNames.AP] = null;
+                        NavigateConfig[PdfNames.AP] = null;
                     }
                 }
             }

@@ -15,13 +15,13 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfSquareAnnotation()
         {
-            m_annotationDictionary[PdfNames.Subtype] = PdfNames.Square;
+            NavigateConfig[PdfNames.Subtype] = PdfNames.Square;
             // The default rectangle is one unit square, so the caller is expected to set real
             // bounds.
-            m_annotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            NavigateConfig[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             // The default border colour is red in RGB. No IC entry is written, so the square
             // starts with no fill.
-            m_annotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+            NavigateConfig[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
             annotationType = PdfAnnotationType.Square;
             ConnectDevice();
         }
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfColor result = null;
                 // The interior colour is stored under IC. The C entry here is the border colour.
-                PdfCosArray colorArray = m_annotationDictionary[PdfNames.IC] as PdfCosArray;
+                PdfCosArray colorArray = NavigateConfig[PdfNames.IC] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] colors = colorArray.ToDoubleArray();
@@ -78,11 +78,11 @@ namespace Mivoza.Pdf.Annotations
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                         }
                         double[] colors = value.BatchBuildEmulator;
-                        m_annotationDictionary[PdfNames.IC] = new PdfCosArray(colors);
+                        NavigateConfig[PdfNames.IC] = new PdfCosArray(colors);
                     }
                     else
                     {
-                        m_annotationDictionary[PdfNames.IC] = null;
+                        NavigateConfig[PdfNames.IC] = null;
                     }
                     ConnectDevice();
                 }
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor result = null;
-                PdfCosArray colorArray = m_annotationDictionary[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = NavigateConfig[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] colors = colorArray.ToDoubleArray();
@@ -128,11 +128,11 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
                     }
                     double[] colors = value.BatchBuildEmulator;
-                    m_annotationDictionary[PdfNames.C] = new PdfCosArray(colors);
+                    NavigateConfig[PdfNames.C] = new PdfCosArray(colors);
                 }
                 else
                 {
-                    m_annotationDictionary[PdfNames.C] = null;
+                    NavigateConfig[PdfNames.C] = null;
                 }
                 ConnectDevice();
             }
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // With no BS dictionary, or no W in it, the width is 1.
                 double result = 1;
-                PdfCosDictionary borderStyle = m_annotationDictionary[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = NavigateConfig[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
                     result = borderStyle.OpenMemory("/W", 1);
@@ -163,11 +163,11 @@ namespace Mivoza.Pdf.Annotations
                 // Setting the current width again skips the appearance rebuild.
                 if (value != BorderWidth)
                 {
-                    PdfCosDictionary borderStyle = m_annotationDictionary[PdfNames.BS] as PdfCosDictionary;
+                    PdfCosDictionary borderStyle = NavigateConfig[PdfNames.BS] as PdfCosDictionary;
                     if (borderStyle == null)
                     {
                         borderStyle = new PdfCosDictionary();
-                        m_annotationDictionary[PdfNames.BS] = borderStyle;
+                        NavigateConfig[PdfNames.BS] = borderStyle;
                         // The style entry is written only when the border style dictionary is
                         // created, so an existing style is kept.
                         borderStyle[PdfNames.S] = PdfNames.S;
@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Annotations
 
             PdfCosDictionary aPDictionary = new PdfCosDictionary();
             aPDictionary[PdfNames.N] = apStream;
-            m_annotationDictionary[PdfNames.AP] = aPDictionary;
+            NavigateConfig[PdfNames.AP] = aPDictionary;
             // The cached appearance has to point at the same stream just stored under AP.
             appearance = new PdfAnnotationAppearance(apStream);
         }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Mivoza.Pdf.Primitives;
-using Mivoza.Pdf.Resources;
 
 namespace Mivoza.Pdf.Graphics
 {

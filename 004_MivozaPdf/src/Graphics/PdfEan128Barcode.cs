@@ -1,6 +1,4 @@
 using Mivoza.Pdf.NetStandard;
-using Mivoza.Pdf.Primitives;
-using Mivoza.Pdf.Resources;
 
 namespace Mivoza.Pdf.Graphics
 {

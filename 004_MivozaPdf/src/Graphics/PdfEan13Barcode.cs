@@ -1,5 +1,3 @@
-using Mivoza.Pdf.Primitives;
-using Mivoza.Pdf.Resources;
 
 namespace Mivoza.Pdf.Graphics
 {

@@ -1,7 +1,5 @@
 using System.Linq;
 using System.Text;
-using Mivoza.Pdf.Primitives;
-using Mivoza.Pdf.Resources;
 
 namespace Mivoza.Pdf.Graphics
 {

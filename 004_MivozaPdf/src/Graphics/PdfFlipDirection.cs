@@ -2,12 +2,13 @@
 namespace Mivoza.Pdf.Graphics
 {
 	/// <summary>
-	/// Image flip direction.
+	/// Image flip direction (flags).
 	/// </summary>
+	[System.Flags]
 	public enum PdfFlipDirection
 	{
-		NoFlip,
-		HorizontalFlip,
-		VerticalFlip,
+		NoFlip = 0,
+		HorizontalFlip = 1,
+		VerticalFlip = 2,
 	}
 }

@@ -1,9 +1,7 @@
 using System;
 using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Graphics.FormattedText;
 using System.IO;
 using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Filters;
 
 namespace Mivoza.Pdf.NetStandard
 {

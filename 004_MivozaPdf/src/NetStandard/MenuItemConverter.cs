@@ -12,7 +12,6 @@ namespace Mivoza.Pdf.NetStandard
 	using global::Mivoza.Pdf;
 	using global::Mivoza.Pdf.Core;
 	using global::Mivoza.Pdf.Core.Cos;
-	using global::Mivoza.Pdf.Core.Objects;
 
 	/// <summary>
 	/// Represents GIF image.

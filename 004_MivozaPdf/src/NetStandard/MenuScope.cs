@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Cryptography;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Operators;
 using Mivoza.Pdf.Core;

@@ -10,18 +10,12 @@ namespace Mivoza.Pdf.NetStandard
 	using global::System.Linq;
 	using global::System.Text;
 	using global::Mivoza.Pdf;
-	using global::Mivoza.Pdf.ContentStream;
 	using global::Mivoza.Pdf.Core;
 	using global::Mivoza.Pdf.Core.Cos;
-	using global::Mivoza.Pdf.Core.File;
-	using global::Mivoza.Pdf.Core.Font;
-	using global::Mivoza.Pdf.Core.Objects;
 	using global::Mivoza.Pdf.Core.Security;
 	using global::Mivoza.Pdf.Forms;
 	using global::Mivoza.Pdf.Graphics;
-	using global::Mivoza.Pdf.Graphics.Colorspace;
 	using global::Mivoza.Pdf.Imaging.Gif;
-	using global::Mivoza.Pdf.Imaging.Jpeg;
 	using global::Mivoza.Pdf.Imaging.Png;
 	class RegistryStream
 	{

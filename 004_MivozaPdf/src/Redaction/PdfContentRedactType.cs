@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Mivoza.Pdf.Primitives;
 
 namespace Mivoza.Pdf.Redaction
 {

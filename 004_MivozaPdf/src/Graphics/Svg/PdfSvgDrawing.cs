@@ -142,10 +142,10 @@ namespace Mivoza.Pdf.Graphics.Svg
 		private void RenderRoot(XmlNode root, int renderMode)
 		{
 			bool widthIsPercentage;
-			double width = ClientSet.SelectMenuItem(root, xmlNameCache.GetName("width"), 0, out widthIsPercentage);
+			double width = SvgUtilities.ParseLengthAttribute(root, xmlNameCache.GetName("width"), 0, out widthIsPercentage);
 
 			bool heightIsPercentage;
-			double height = ClientSet.SelectMenuItem(root, xmlNameCache.GetName("height"), 0, out heightIsPercentage);
+			double height = SvgUtilities.ParseLengthAttribute(root, xmlNameCache.GetName("height"), 0, out heightIsPercentage);
 
 			string viewBox = "";
 
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			{
 				// A 'use' element is replaced by the node it references. If that lookup returns
 				// null, nothing is drawn for it.
-				node = ClientSet.GenerateEmulator(node, xmlNameCache.GetName("xlink:href"));
+				node = SvgUtilities.FindUseTarget(node, xmlNameCache.GetName("xlink:href"));
 			}
 
 			if(node != null)
@@ -427,14 +427,14 @@ namespace Mivoza.Pdf.Graphics.Svg
 		{
 			graphics.SaveGraphicsState();
 
-			PdfMatrix matrix = ClientSet.BatchBuildEmulator(node, xmlNameCache.GetName("transform"));
+			PdfMatrix matrix = SvgUtilities.ParseTransform(node, xmlNameCache.GetName("transform"));
 
 			if(matrix != null)
 			{
 				graphics.MultiplyTransform(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.TX, matrix.TY);
 			}
 	
-			XmlNode clipPathNode = ClientSet.ReduceTreeNode(node, xmlNameCache.GetName("clip-path"));
+			XmlNode clipPathNode = SvgUtilities.FindClipPath(node, xmlNameCache.GetName("clip-path"));
 
 			if(clipPathNode != null)
 			{
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 		{
 			graphics.SaveGraphicsState();
 
-			XmlNode clipPathNode = ClientSet.ReduceTreeNode(node, xmlNameCache.GetName("clip-path"));
+			XmlNode clipPathNode = SvgUtilities.FindClipPath(node, xmlNameCache.GetName("clip-path"));
 
 			if(clipPathNode != null)
 			{
@@ -466,8 +466,8 @@ namespace Mivoza.Pdf.Graphics.Svg
 		/// </summary>
 		private PdfSize RenderSvg(PdfGraphics graphics, XmlNode node)
 		{
-			double width = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("width"), 0.0);
-			double height = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("height"), 0.0);
+			double width = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("width"), 0.0);
+			double height = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("height"), 0.0);
 
 			PdfPath path = new PdfPath();
 			path.AddRectangle(0, 0, width, height);
@@ -694,42 +694,42 @@ namespace Mivoza.Pdf.Graphics.Svg
 		private void RenderRect(PdfGraphics graphics, XmlNode node, PdfSize viewportSize)
 		{
 			bool xIsPercentage = false;
-			double x = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("x"), 0, out xIsPercentage);
+			double x = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("x"), 0, out xIsPercentage);
 			if(xIsPercentage)
 			{
 				x = (x * viewportSize.Width)/100.0;
 			}
 
 			bool yIsPercentage = false;
-			double y = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("y"), 0, out yIsPercentage);
+			double y = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("y"), 0, out yIsPercentage);
 			if(yIsPercentage)
 			{
 				y = (y * viewportSize.Height)/100.0;
 			}
 
 			bool widthIsPercentage = false;
-			double width = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("width"), 0, out widthIsPercentage);
+			double width = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("width"), 0, out widthIsPercentage);
 			if(widthIsPercentage)
 			{
 				width = (width * viewportSize.Width)/100.0;
 			}
 
 			bool heightIsPercentage = false;
-			double height = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("height"), 0, out heightIsPercentage);
+			double height = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("height"), 0, out heightIsPercentage);
 			if(heightIsPercentage)
 			{
 				height = (height * viewportSize.Height)/100.0;
 			}
 
-			double radiusX = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("rx"), 0.0);
-			double radiusY = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("ry"), 0.0);
+			double radiusX = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("rx"), 0.0);
+			double radiusY = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("ry"), 0.0);
 
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
 			// The shape's bounds are passed when the pen and brush are built, even when the shape
 			// itself is not drawn.
-			ClientSet.SplitPackage(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(x, y, width, height), out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(x, y, width, height), out strokePen, out fillBrush);
 
 			if(width > 0 && height > 0)
 			{
@@ -779,14 +779,14 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 		private void RenderCircle(PdfGraphics graphics, XmlNode node)
 		{
-			double centerX = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("cx"), 0.0);
-			double centerY = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("cy"), 0.0);
-			double radius = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("r"), 0.0);
+			double centerX = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("cx"), 0.0);
+			double centerY = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("cy"), 0.0);
+			double radius = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("r"), 0.0);
 
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
-			ClientSet.SplitPackage(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(centerX - radius, centerY - radius, 2.0*radius, 2.0*radius), out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(centerX - radius, centerY - radius, 2.0*radius, 2.0*radius), out strokePen, out fillBrush);
 
 			if(radius > 0)
 			{
@@ -806,15 +806,15 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 		private void RenderEllipse(PdfGraphics graphics, XmlNode node)
 		{
-			double centerX = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("cx"), 0.0);
-			double centerY = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("cy"), 0.0);
-			double radiusX = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("rx"), 0.0);
-			double radiusY = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("ry"), 0.0);
+			double centerX = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("cx"), 0.0);
+			double centerY = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("cy"), 0.0);
+			double radiusX = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("rx"), 0.0);
+			double radiusY = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("ry"), 0.0);
 
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
-			ClientSet.SplitPackage(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(centerX - radiusX, centerY - radiusY, 2.0*radiusX, 2.0*radiusY), out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(centerX - radiusX, centerY - radiusY, 2.0*radiusX, 2.0*radiusY), out strokePen, out fillBrush);
 
 			// Only rx is tested, so an ellipse with a positive rx and a zero ry is still passed to
 			// DrawEllipse.
@@ -836,11 +836,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 		private void RenderLine(PdfGraphics graphics, XmlNode node)
 		{
-			double nodeX1 = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("x1"), 0.0);
-			double nodeY1 = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("y1"), 0.0);
+			double nodeX1 = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("x1"), 0.0);
+			double nodeY1 = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("y1"), 0.0);
 
-			double nodeX2 = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("x2"), 0.0);
-			double nodeY2 = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("y2"), 0.0);
+			double nodeX2 = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("x2"), 0.0);
+			double nodeY2 = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("y2"), 0.0);
 
 			double minX = Math.Min(nodeX1, nodeX2);
 			double maxX = Math.Max(nodeX1, nodeX2);
@@ -851,7 +851,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
-			ClientSet.SplitPackage(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(minX, minY, maxX - minX, maxY - minY), out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(minX, minY, maxX - minX, maxY - minY), out strokePen, out fillBrush);
 
 			graphics.DrawLine(strokePen, nodeX1, nodeY1, nodeX2, nodeY2);
 		}
@@ -915,7 +915,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
-			ClientSet.SplitPackage(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), polygonPath.SplitPackage, out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), polygonPath.SplitPackage, out strokePen, out fillBrush);
 
 			graphics.DrawPath(strokePen, fillBrush, polygonPath);
 		}
@@ -934,7 +934,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 		{
 			// Opacity may be a fraction or a percentage: "50%" becomes 0.5. A graphics-state
 			// resource is created only when either alpha is below 1.
-			string strokeOpacityData = ClientSet.ShowBitmap(node, xmlNameCache.GetName("stroke-opacity"));
+			string strokeOpacityData = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("stroke-opacity"));
 
 			double strokeAlpha = 1;
 			bool strokeIsPercentage;
@@ -942,14 +942,14 @@ namespace Mivoza.Pdf.Graphics.Svg
 			if(strokeOpacityData.Length > 0)
 			{
 				strokeIsPercentage = false;
-				strokeAlpha = ClientSet.ShowReference(strokeOpacityData, strokeAlpha, out strokeIsPercentage);
+				strokeAlpha = SvgUtilities.ParseLength(strokeOpacityData, strokeAlpha, out strokeIsPercentage);
 				if(strokeIsPercentage)
 				{
 					strokeAlpha /= 100.0;
 				}
 			}
 
-			string fillOpacityData = ClientSet.ShowBitmap(node, xmlNameCache.GetName("fill-opacity"));
+			string fillOpacityData = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("fill-opacity"));
 
 			double fillAlpha = 1;
 			bool fillIsPercentage;
@@ -957,7 +957,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			if(fillOpacityData.Length > 0)
 			{
 				fillIsPercentage = false;
-				fillAlpha = ClientSet.ShowReference(fillOpacityData, fillAlpha, out fillIsPercentage);
+				fillAlpha = SvgUtilities.ParseLength(fillOpacityData, fillAlpha, out fillIsPercentage);
 				if(fillIsPercentage)
 				{
 					fillAlpha /= 100.0;
@@ -992,7 +992,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
-			ClientSet.SplitPackage(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), resultPath.SplitPackage, out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), resultPath.SplitPackage, out strokePen, out fillBrush);
 
 			// The opacity state is saved and restored around this one draw call, so it does not
 			// leak into sibling elements.
@@ -1413,7 +1413,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 							lastPoint.Y = path.SelectReference.Y + lastPoint.Y;
 						}
 
-						double[] values = ClientSet.BatchBuildTemplate(path.SelectReference, lastPoint, radiusX, radiusY, xAxisRotationValue, largeArcFlag, sweepFlag);
+						double[] values = SvgUtilities.ComputeArc(path.SelectReference, lastPoint, radiusX, radiusY, xAxisRotationValue, largeArcFlag, sweepFlag);
 
 						double width = values[2] - values[0];
 						double height = values[3] - values[1];
@@ -1466,8 +1466,8 @@ namespace Mivoza.Pdf.Graphics.Svg
 		/// </summary>
 		private void RenderImage(PdfGraphics graphics, XmlNode node)
 		{
-			double width = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("width"), 1);
-			double height = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("height"), 1);
+			double width = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("width"), 1);
+			double height = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("height"), 1);
 
 			double imageWidth = width;
 			double imageHeight = height;
@@ -1478,7 +1478,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			clipPath.AddRectangle(0, 0, width, height);
 			graphics.SetClip(clipPath);
 
-			PdfImage image = ClientSet.BatchBuildConnection(node, xmlNameCache.GetName("xlink:href"), imageBasePath);
+			PdfImage image = SvgUtilities.LoadImage(node, xmlNameCache.GetName("xlink:href"), imageBasePath);
 
 			if(image != null)
 			{
@@ -1681,14 +1681,14 @@ namespace Mivoza.Pdf.Graphics.Svg
 		private void RenderText(PdfGraphics graphics, XmlNode node, PdfSize viewportSize)
 		{
 			bool xIsPercentage = false;
-			double x = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("x"), 0, out xIsPercentage);
+			double x = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("x"), 0, out xIsPercentage);
 			if(xIsPercentage)
 			{
 				x = (x * viewportSize.Width)/100.0;
 			}
 
 			bool yIsPercentage = false;
-			double y = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("y"), 0, out yIsPercentage);
+			double y = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("y"), 0, out yIsPercentage);
 			if(yIsPercentage)
 			{
 				y = (y * viewportSize.Height)/100.0;
@@ -1717,7 +1717,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 		/// </summary>
 		private PdfSize RenderTextSpan(PdfGraphics graphics, XmlNode node, double x, double y)
 		{
-			PdfMatrix matrix = ClientSet.BatchBuildEmulator(node, xmlNameCache.GetName("transform"));
+			PdfMatrix matrix = SvgUtilities.ParseTransform(node, xmlNameCache.GetName("transform"));
 
 			if(matrix != null)
 			{
@@ -1728,22 +1728,22 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfSize actualSize = new PdfSize(0, 0);
 
 			// The span's own x/y replace the inherited position, and dx/dy are added on top.
-			x = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("x"), x);
-			y = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("y"), y);
+			x = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("x"), x);
+			y = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("y"), y);
 
-			double deltaX = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("dx"), 0.0);
-			double deltaY = ClientSet.SelectMenuItem(node, xmlNameCache.GetName("dy"), 0.0);
+			double deltaX = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("dx"), 0.0);
+			double deltaY = SvgUtilities.ParseLengthAttribute(node, xmlNameCache.GetName("dy"), 0.0);
 
 			x += deltaX;
 			y += deltaY;
 
-			string source = ClientSet.ShowBitmap(node, xmlNameCache.GetName("font-size"));
+			string source = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("font-size"));
 
 			double fontSize = 0;
 
 			if(source.Length > 0)
 			{
-				fontSize = ClientSet.ShowReference(source, fontSize);
+				fontSize = SvgUtilities.ParseLength(source, fontSize);
 			}
 
 			if(fontSize > 0)
@@ -1752,7 +1752,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 				//text-anchor="start|middle|end" default="start"
 
-				string text_anchorInput = ClientSet.ShowBitmap(node, xmlNameCache.GetName("text-anchor"));
+				string text_anchorInput = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("text-anchor"));
 
 				switch(text_anchorInput)
 				{
@@ -1771,11 +1771,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 				PdfStringVerticalAlign strVertAlign = PdfStringVerticalAlign.Bottom;
 
-				string baselineInput = ClientSet.ShowBitmap(node, xmlNameCache.GetName("dominant-baseline"));
+				string baselineInput = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("dominant-baseline"));
 
 				if(baselineInput == "")
 				{
-					baselineInput = ClientSet.ShowBitmap(node, xmlNameCache.GetName("alignment-baseline"));
+					baselineInput = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("alignment-baseline"));
 				}
 
 				switch(baselineInput)
@@ -1796,11 +1796,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 				PdfFont workingFont = regularFont;
 
-				string fontInputStyle = ClientSet.ShowBitmap(node, xmlNameCache.GetName("font-style"));
+				string fontInputStyle = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("font-style"));
 
 				bool italic = fontInputStyle == "italic" || fontInputStyle == "oblique"; 
 
-				string fontInputWeight = ClientSet.ShowBitmap(node, xmlNameCache.GetName("font-weight"));
+				string fontInputWeight = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("font-weight"));
 
 				bool bold = fontInputWeight == "bold" || fontInputWeight == "bolder" ||
 					fontInputWeight == "600" || fontInputWeight == "700" || fontInputWeight == "800" || fontInputWeight == "900";
@@ -1824,7 +1824,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 				double fontSizeTemp = workingFont.Size;
 				workingFont.Size = fontSize;
 
-				string textDecorationInput = ClientSet.ShowBitmap(node, xmlNameCache.GetName("text-decoration"));
+				string textDecorationInput = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("text-decoration"));
 
 				switch(textDecorationInput)
 				{
@@ -1840,7 +1840,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 				PdfPen strokePen = null;
 				PdfBrush fillBrush = null;
 
-				ClientSet.SplitPackage(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(x, y, workingFont.RebuildPane(node.Content), fontSize), out strokePen, out fillBrush);
+				SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), new PdfVisualRectangle(x, y, workingFont.RebuildPane(node.Content), fontSize), out strokePen, out fillBrush);
 
 				PdfStringLayoutOptions layoutOptions = new PdfStringLayoutOptions();
 				layoutOptions.X = x;
@@ -1884,8 +1884,8 @@ namespace Mivoza.Pdf.Graphics.Svg
 		/// </summary>
 		private void SaveShapeState(PdfGraphics graphics, XmlNode node)
 		{
-			PdfMatrix matrix = ClientSet.BatchBuildEmulator(node, xmlNameCache.GetName("transform"));
-			XmlNode clipPathNode = ClientSet.ReduceTreeNode(node, xmlNameCache.GetName("clip-path"));
+			PdfMatrix matrix = SvgUtilities.ParseTransform(node, xmlNameCache.GetName("transform"));
+			XmlNode clipPathNode = SvgUtilities.FindClipPath(node, xmlNameCache.GetName("clip-path"));
 			if(matrix != null || clipPathNode != null)
 			{
 				graphics.SaveGraphicsState();
@@ -1941,14 +1941,14 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 				if(childNode.Name.Value == "rect")
 				{
-					double x = ClientSet.SelectMenuItem(childNode, xmlNameCache.GetName("x"), 0.0);
-					double y = ClientSet.SelectMenuItem(childNode, xmlNameCache.GetName("y"), 0.0);
+					double x = SvgUtilities.ParseLengthAttribute(childNode, xmlNameCache.GetName("x"), 0.0);
+					double y = SvgUtilities.ParseLengthAttribute(childNode, xmlNameCache.GetName("y"), 0.0);
 
-					double width = ClientSet.SelectMenuItem(childNode, xmlNameCache.GetName("width"), 0.0);
-					double height = ClientSet.SelectMenuItem(childNode, xmlNameCache.GetName("height"), 0.0);
+					double width = SvgUtilities.ParseLengthAttribute(childNode, xmlNameCache.GetName("width"), 0.0);
+					double height = SvgUtilities.ParseLengthAttribute(childNode, xmlNameCache.GetName("height"), 0.0);
 
-					double rx = ClientSet.SelectMenuItem(childNode, xmlNameCache.GetName("rx"), 0.0);
-					double ry = ClientSet.SelectMenuItem(childNode, xmlNameCache.GetName("ry"), 0.0);
+					double rx = SvgUtilities.ParseLengthAttribute(childNode, xmlNameCache.GetName("rx"), 0.0);
+					double ry = SvgUtilities.ParseLengthAttribute(childNode, xmlNameCache.GetName("ry"), 0.0);
 
 					if(width > 0 && height > 0)
 					{
@@ -1992,7 +1992,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 			if(clipRule == null)
 			{
-				clipRule = ClientSet.ShowBitmap(node, xmlNameCache.GetName("clip-rule"));
+				clipRule = SvgUtilities.GetStyleValue(node, xmlNameCache.GetName("clip-rule"));
 			}
 
 			graphics.SetClip(path, (clipRule == "evenodd")?PdfFillMode.EvenOdd : PdfFillMode.NonZero);

@@ -9,8 +9,6 @@ namespace Mivoza.Pdf.Imaging.Gif
 	using global::System.IO;
 	using global::System.Linq;
 	using global::System.Text;
-	using global::Mivoza.Pdf.Core.Objects;
-	using global::Mivoza.Pdf.Imaging.Jpeg;
 	using global::Mivoza.Pdf.NetStandard;
 	
 	public class GifDecodeException : PdfImageDecodeException
