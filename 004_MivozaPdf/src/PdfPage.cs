@@ -785,7 +785,7 @@ namespace Mivoza.Pdf
                 if (this._mediaBox != value)
                 {
                     this._mediaBox = value;
-                    this.ContentStreamContainer[PdfNames.MediaBox] = this._mediaBox.CheckActivator;
+                    this.ContentStreamContainer[PdfNames.MediaBox] = this._mediaBox.CosArray;
                 }
 
                 // Graphics are resized only when there is no CropBox, because a CropBox takes
@@ -823,7 +823,7 @@ namespace Mivoza.Pdf
                 else if (this._cropBox != value)
                 {
                     this._cropBox = value;
-                    this.ContentStreamContainer[PdfNames.CropBox] = this._cropBox.CheckActivator;
+                    this.ContentStreamContainer[PdfNames.CropBox] = this._cropBox.CosArray;
                 }
 
                 if (this._imageGraphics != null)
@@ -856,7 +856,7 @@ namespace Mivoza.Pdf
                     if (this._artBox != value)
                     {
                         this._artBox = value;
-                        this.ContentStreamContainer[PdfNames.ArtBox] = this._artBox.CheckActivator;
+                        this.ContentStreamContainer[PdfNames.ArtBox] = this._artBox.CosArray;
                     }
                 }
             }
@@ -880,7 +880,7 @@ namespace Mivoza.Pdf
                     if (this._trimBox != value)
                     {
                         this._trimBox = value;
-                        this.ContentStreamContainer[PdfNames.TrimBox] = this._trimBox.CheckActivator;
+                        this.ContentStreamContainer[PdfNames.TrimBox] = this._trimBox.CosArray;
                     }
                 }
             }
@@ -904,7 +904,7 @@ namespace Mivoza.Pdf
                     if (this._bleedBox != value)
                     {
                         this._bleedBox = value;
-                        this.ContentStreamContainer[PdfNames.BleedBox] = this._bleedBox.CheckActivator;
+                        this.ContentStreamContainer[PdfNames.BleedBox] = this._bleedBox.CosArray;
                     }
                 }
             }

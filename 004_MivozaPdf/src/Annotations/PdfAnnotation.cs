@@ -430,7 +430,7 @@ namespace Mivoza.Pdf.Annotations
 
 
                 // The caller's rectangle object is changed in place by the swaps above.
-                this.lastData[PdfNames.Rect] = value.CheckActivator;
+                this.lastData[PdfNames.Rect] = value.CosArray;
             }
             get
             {

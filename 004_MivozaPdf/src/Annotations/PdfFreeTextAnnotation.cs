@@ -482,7 +482,7 @@ namespace Mivoza.Pdf.Annotations
         {
             // When this flag is set on the rectangle, the appearance is left as it is and no
             // dictionary entry is rewritten.
-            if (CloneNode.BatchBuildConnection)
+            if (CloneNode.IsEmpty)
             {
                 return;
             }

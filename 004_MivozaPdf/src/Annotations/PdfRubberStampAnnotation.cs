@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Annotations
             // The gs operator is written first so the opacity applies to everything drawn after
             // it.
             Mivoza.Pdf.NetStandard.StreamSite.CheckActivator(appearanceStream.InternalStream, graphicsStateContent);
-            double[] rectangle = CloneNode.ReduceTreeNode();
+            double[] rectangle = CloneNode.ToArray();
             // The box is anchored at the origin and uses absolute extents, so a rectangle given
             // with reversed corners still yields a positive width and height.
             double[] boundingBox = new double[]{0d, 0d, System.Math.Abs(rectangle[2] - rectangle[0]), System.Math.Abs(rectangle[3] - rectangle[1])};

@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray colorArray = NavigateConfig[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] colors = colorArray.ToDoubleArray();
+                    double[] colors = colorArray.ExtractXmlFile();
                     // The component count picks the colour space: 1 is gray, 3 is RGB, 4 is CMYK.
                     // Any other count gives null.
                     switch (colors.Length)
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray colorArray = NavigateConfig["/XFPDF:OC"] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] colors = colorArray.ToDoubleArray();
+                    double[] colors = colorArray.ExtractXmlFile();
                     switch (colors.Length)
                     {
                         case 1:
@@ -235,8 +235,8 @@ namespace Mivoza.Pdf.Annotations
                             visualRectangle.Height = appearance.Height;
                             if (this.page != null)
                             {
-                                PdfStandardRectangle originalBounds = Mivoza.Pdf.CommonHelper.GetAnnotationOriginalBounds(visualRectangle, this.page);
-                                this.NavigateConfig[PdfNames.Rect] = originalBounds.ToCosArray();
+                                PdfStandardRectangle originalBounds = MenuInvoker.BatchBuildConnection(visualRectangle, this.page);
+                                this.NavigateConfig[PdfNames.Rect] = originalBounds.CosArray;
                             }
                         }
                     }
@@ -377,7 +377,7 @@ namespace Mivoza.Pdf.Annotations
                 MemoryStream source = new MemoryStream(value);
                 // The payload is compressed into a new block stream, and the Filter entry has to
                 // name FlateDecode to match.
-                soundStream.InternalStream = CommonHelper.CreateFilteredBlockStream(source);
+                soundStream.InternalStream = FileTree.ShowControl(source);
                 soundStream[PdfNames.Filter] = PdfNames.FlateDecode;
                 // The source is disposed only after the compressed copy has been made.
                 source.Dispose();

@@ -1,5 +1,6 @@
 using System;
 using Mivoza.Pdf.Core;
+using Mivoza.Pdf.NetStandard;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf;
@@ -47,7 +48,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray colorArray = NavigateConfig[PdfNames.IC] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] colors = colorArray.ToDoubleArray();
+                    double[] colors = colorArray.ExtractXmlFile();
                     switch (colors.Length)
                     {
                         case 1:
@@ -100,7 +101,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray colorArray = NavigateConfig[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] colors = colorArray.ToDoubleArray();
+                    double[] colors = colorArray.ExtractXmlFile();
                     switch (colors.Length)
                     {
                         case 1:
@@ -248,11 +249,11 @@ namespace Mivoza.Pdf.Annotations
                 height
             };
             apStream[PdfNames.BBox] = new PdfCosArray(formBB);
-            double[] formMatrix = CommonHelper.GetTransformation(formBB, rotation);
+            double[] formMatrix = FunctionEditor.ReduceTreeNode(formBB, rotation);
             apStream[PdfNames.Matrix] = new PdfCosArray(formMatrix);
             apStream.InternalStream = new PdfBlockStream();
 
-            CommonHelper.AppendString(apStream.InternalStream, opacityOperator); //opacity operator
+            StreamSite.CheckActivator(apStream.InternalStream, opacityOperator); //opacity operator
 
             double borderWidth = this.BorderWidth;
             // The index is built from flags: +2 if the border is stroked, +1 if the interior is
@@ -264,29 +265,29 @@ namespace Mivoza.Pdf.Annotations
                 // The final argument picks the stroking colour operator for the border and the
                 // non-stroking one for the fill.
                 int length = this.BorderColor.DetachDockingPane(doubleBuffer, 0);
-                CommonHelper.AppendCollection(apStream.InternalStream, doubleBuffer, 0, length, true);
+                StreamSite.GenerateEmulator(apStream.InternalStream, doubleBuffer, 0, length, true);
                 action = 2;
             }
             if (this.InteriorColor != null)
             {
                 int length = this.InteriorColor.DetachDockingPane(doubleBuffer, 0);
-                CommonHelper.AppendCollection(apStream.InternalStream, doubleBuffer, 0, length, false);
+                StreamSite.GenerateEmulator(apStream.InternalStream, doubleBuffer, 0, length, false);
                 action += 1;
             }
             if (borderWidth > 0)
             {
-                CommonHelper.AppendCollection(apStream.InternalStream, new double[] { borderWidth }); //border width
-                CommonHelper.AppendString(apStream.InternalStream, "w\n"); //border width operator
+                StreamSite.BatchBuildConnection(apStream.InternalStream, new double[] { borderWidth }); //border width
+                StreamSite.CheckActivator(apStream.InternalStream, "w\n"); //border width operator
             }
             // The rectangle is inset by half the line width so the stroke stays inside the box.
             // For example, width 2 on a 100 by 50 box gives 1 1 98 48.
-            CommonHelper.AppendCollection(apStream.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth }); //square
-            CommonHelper.AppendString(apStream.InternalStream, "re\n");  //square operator
-            CommonHelper.AppendString(apStream.InternalStream, actions[action] + "\n");  //fill and/or stroke operator           
+            StreamSite.BatchBuildConnection(apStream.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth }); //square
+            StreamSite.CheckActivator(apStream.InternalStream, "re\n");  //square operator
+            StreamSite.CheckActivator(apStream.InternalStream, actions[action] + "\n");  //fill and/or stroke operator           
 
             // The compression happens after all drawing commands have been written, and the Filter
             // entry has to match it.
-            apStream.InternalStream = CommonHelper.CreateFilteredBlockStream(apStream.InternalStream);
+            apStream.InternalStream = FileTree.ShowControl(apStream.InternalStream);
             apStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
             PdfCosDictionary aPDictionary = new PdfCosDictionary();

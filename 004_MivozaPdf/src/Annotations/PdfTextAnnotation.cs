@@ -502,7 +502,7 @@ namespace Mivoza.Pdf.Annotations
                             {
                                 //confusing api,cos stream bounding box is always unscaled, annot width and height always scaled.
                                 var cosRect = MenuInvoker.BatchBuildConnection(visRect, page);
-                                NavigateConfig[PdfNames.Rect] = cosRect.CheckActivator;
+                                NavigateConfig[PdfNames.Rect] = cosRect.CosArray;
                             }
                         }
 					}

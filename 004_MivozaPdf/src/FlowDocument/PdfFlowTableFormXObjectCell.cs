@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.FlowDocument
                         PdfStandardRectangle bbox = page.ConvertVisualRectangleToStandardRectangle(
                             new PdfVisualRectangle(alignedX, alignedY, m_calcXObjectSize.Width, m_calcXObjectSize.Height));
                         PdfStructureElementAttribute attribute = new PdfStructureElementAttribute();
-                        attribute.CosDictionary[PdfNames.BBox] = (Core.Cos.PdfCosObject)bbox.CheckActivator;
+                        attribute.CosDictionary[PdfNames.BBox] = (Core.Cos.PdfCosObject)bbox.CosArray;
 
                         if (beginWriteStructureElement.Attributes == null)
                         {

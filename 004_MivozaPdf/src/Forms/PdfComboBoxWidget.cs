@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Forms
 
 		internal override void ConnectDevice()
 		{
-            if (CloneNode.BatchBuildConnection)
+            if (CloneNode.IsEmpty)
             {
                 return;
             }

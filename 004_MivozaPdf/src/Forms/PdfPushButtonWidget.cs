@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Forms
 		internal override void ConnectDevice()
         {
             // While this batch flag is set no appearance is generated at all.
-            if (CloneNode.BatchBuildConnection)
+            if (CloneNode.IsEmpty)
             {
                 return;
             }

@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Forms
         {
             // While a batch build is in progress on the rectangle, the appearance is not
             // regenerated here.
-            if (CloneNode.BatchBuildConnection == true)
+            if (CloneNode.IsEmpty == true)
             {
                 return;
             }

@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.LogicalStructure
 				return result;
 			}
 			// Null removes the bounding box entry.
-			set { base.CosDictionary[PdfNames.BBox] = value == null ? null : value.CheckActivator; }
+			set { base.CosDictionary[PdfNames.BBox] = value == null ? null : value.CosArray; }
 		}
 		#endregion
 	}

@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.LogicalStructure
                     // one-component gray, yields null.
                     if (array.Length == 3)
                     {
-                        double[] rgbComponents = array.ToDoubleArray();
+                        double[] rgbComponents = array.ExtractXmlFile();
                         // Each component is assumed to lie in 0 to 1 and is scaled and rounded to
                         // a byte. Example: 0.5 gives 255 * 0.5 + 0.5 = 128.0, stored as 128.
                         color = new PdfRgbColor((byte)(255 * rgbComponents[0] + 0.5), (byte)(255 * rgbComponents[1] + 0.5), (byte)(255 * rgbComponents[2] + 0.5));
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.LogicalStructure
                 {
                     if (array.Length == 3)
                     {
-                        double[] rgbComponents = array.ToDoubleArray();
+                        double[] rgbComponents = array.ExtractXmlFile();
                         color = new PdfRgbColor((byte)(255 * rgbComponents[0] + 0.5), (byte)(255 * rgbComponents[1] + 0.5), (byte)(255 * rgbComponents[2] + 0.5));
                     }
                 }
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.LogicalStructure
                 {
                     if (array.Length == 3)
                     {
-                        double[] rgbComponents = array.ToDoubleArray();
+                        double[] rgbComponents = array.ExtractXmlFile();
                         color = new PdfRgbColor((byte)(255 * rgbComponents[0] + 0.5), (byte)(255 * rgbComponents[1] + 0.5), (byte)(255 * rgbComponents[2] + 0.5));
                     }
                 }
@@ -414,8 +414,8 @@ namespace Mivoza.Pdf.LogicalStructure
                     // null.
                     if (array.Length == 4)
                     {
-                        array.ToDoubleArray();
-                        rectangle = new PdfStandardRectangle(array.ToDoubleArray());
+                        array.ExtractXmlFile();
+                        rectangle = new PdfStandardRectangle(array.ExtractXmlFile());
                     }
                 }
 
@@ -424,7 +424,7 @@ namespace Mivoza.Pdf.LogicalStructure
             set
             {
                 // Assigning null removes the BBox entry.
-                this.CosDictionary[PdfNames.BBox] = value == null ? null : value.ToCosArray;
+                this.CosDictionary[PdfNames.BBox] = value == null ? null : value.CosArray;
             }
         }
 
@@ -690,7 +690,7 @@ namespace Mivoza.Pdf.LogicalStructure
                 {
                     if (array.Length == 3)
                     {
-                        double[] rgbComponents = array.ToDoubleArray();
+                        double[] rgbComponents = array.ExtractXmlFile();
                         color = new PdfRgbColor((byte)(255 * rgbComponents[0] + 0.5), (byte)(255 * rgbComponents[1] + 0.5), (byte)(255 * rgbComponents[2] + 0.5));
                     }
                 }
@@ -888,7 +888,7 @@ namespace Mivoza.Pdf.LogicalStructure
                     PdfCosArray array = this.CosDictionary[PdfNames.ColumnWidths] as PdfCosArray;
                     if (array != null)
                     {
-                        value = array.ToDoubleArray();
+                        value = array.ExtractXmlFile();
                     }
                 }
 

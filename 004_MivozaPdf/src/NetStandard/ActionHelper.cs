@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.NetStandard
                         var matrix = image[PdfNames.Matrix] as PdfCosArray;
                         if (matrix != null)
                         {
-                            var m = new PdfMatrix(matrix.BatchBuildMemory());
+                            var m = new PdfMatrix(matrix.ExtractXmlFile());
                             // The state is copied before the form Matrix is applied, so the
                             // caller's own CTM is not changed by the form.
                             currentElement = new PdfGraphicsState(currentElement);
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.NetStandard
                             var bboxObject = image[PdfNames.BBox] as PdfCosArray;
                             if (bboxObject != null)
                             {
-                                var bbox = bboxObject.BatchBuildMemory();
+                                var bbox = bboxObject.ExtractXmlFile();
 
                                 // Min and max make the box independent of which corner the BBox
                                 // array lists first. Without a BBox, the corners stay null and the

@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     array = objectOperands[0] as PdfCosArray;
                 }
-                operatorToken = new PdfSetLineDashPatternOperator(array == null ? null : array.BatchBuildMemory(), doubleOperands[1]);
+                operatorToken = new PdfSetLineDashPatternOperator(array == null ? null : array.ExtractXmlFile(), doubleOperands[1]);
             }
             else if (operatorType == PdfContentStreamOperatorType.DisplayXObject)
             {

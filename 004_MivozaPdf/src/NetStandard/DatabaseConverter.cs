@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.NetStandard
                         return null;
                     case AspectQueue.sessionList:
                         {
-                            array.AttachImage = false;
+                            array.ViewMemory = false;
                             return array;
                         }
                     case AspectQueue.currentAddress:

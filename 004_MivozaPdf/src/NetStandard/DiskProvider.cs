@@ -230,13 +230,13 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     (limitsArray[0] as PdfCosString).Value = nextLine;
                     // Marks the limits array as changed so it is written again.
-                    limitsArray.AttachImage = true;
+                    limitsArray.ViewMemory = true;
                 }
 
                 if (String.CompareOrdinal(nextLine, high) > 0)
                 {
                     (limitsArray[1] as PdfCosString).Value = nextLine;
-                    limitsArray.AttachImage = true;
+                    limitsArray.ViewMemory = true;
                 }
             }
         }

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard
 
         internal static bool OpenPane(PdfStandardRectangle currentAddress, PdfPoint[] nextLine)
         {
-            var userDataSet = currentAddress.OpenPane(nextLine);
+            var userDataSet = currentAddress.MapPoints(nextLine);
             return userDataSet.Length != 0;
         }
 

@@ -246,7 +246,7 @@ namespace Mivoza.Pdf.NetStandard
                 }
             }
             resources.NavigateMenu("/SubsetInProgress");
-            resources.AttachImage = false;
+            resources.ViewMemory = false;
         }
 
 

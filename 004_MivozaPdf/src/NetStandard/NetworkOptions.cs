@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.NetStandard
                     PdfCosDictionary be = p[PdfNames.BE] as PdfCosDictionary;
                     if(be != null)
                     {
-                        result = be.NavigateBuilder("/C", false);
+                        result = be.ConnectDevice("/C", false);
                     }
                 }
                 return result;
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.NetStandard
                                 PdfCosDictionary t = d[PdfNames.T] as PdfCosDictionary;
                                 if(t != null)
                                 {
-                                    result = t.GenerateAspect("/V", -1d);
+                                    result = t.OpenMemory("/V", -1d);
                                 }
                             }
                             else if(S == "/F")

@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     continue;
                 }
-                PdfPoint[] area = redactionDefinition.DeployFunction[i].OpenPane(unitSquare);
+                PdfPoint[] area = redactionDefinition.DeployFunction[i].MapPoints(unitSquare);
                 if (area == null || area.Length == 0)
                 {
                     continue;
@@ -639,7 +639,7 @@ namespace Mivoza.Pdf.NetStandard
             // not changed.
             if (formStream[PdfNames.Matrix] is PdfCosArray matrixArray)
             {
-                PdfMatrix matrix = new PdfMatrix(matrixArray.BatchBuildMemory());
+                PdfMatrix matrix = new PdfMatrix(matrixArray.ExtractXmlFile());
                 graphicsState = new PdfGraphicsState(graphicsState);
                 graphicsState.CTM.Multiply(matrix);
             }

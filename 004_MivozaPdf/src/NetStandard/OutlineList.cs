@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                         }
                     }
-                    kids.AttachImage = false;
+                    kids.ViewMemory = false;
                 }
                 else
                 {
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.NetStandard
             }
 
             currentAddress.NavigateMenu("/Visited");
-            currentAddress.AttachImage = false;
+            currentAddress.ViewMemory = false;
         }
 
         private void SearchSymbol(PdfCosDictionary currentAddress)
@@ -393,7 +393,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     }
                 }
-                kids.AttachImage = false;
+                kids.ViewMemory = false;
             }
             else
             {
@@ -402,7 +402,7 @@ namespace Mivoza.Pdf.NetStandard
             }
 
             currentAddress.NavigateMenu("/Visited");
-            currentAddress.AttachImage = false;
+            currentAddress.ViewMemory = false;
         }
 
         internal void ListForm()
@@ -445,7 +445,7 @@ namespace Mivoza.Pdf.NetStandard
                         SearchSymbol(kid as PdfCosDictionaryContainer);
                     }
                 }
-                kids.AttachImage = false;
+                kids.ViewMemory = false;
             }
             else
             {
@@ -453,7 +453,7 @@ namespace Mivoza.Pdf.NetStandard
             }
 
             currentAddress.NavigateMenu("/Visited");
-            currentAddress.AttachImage = false;
+            currentAddress.ViewMemory = false;
         }
 
         internal void RebuildProcess()
@@ -750,7 +750,7 @@ namespace Mivoza.Pdf.NetStandard
                         if (propertyPosition != null)
                             resourcesDictionary[PdfNames.Properties] = HideDockingPane(propertyPosition, this.userDataSet);
 
-                        resourcesDictionary.AttachImage = false;
+                        resourcesDictionary.ViewMemory = false;
                         break;
 
                     default:
@@ -764,7 +764,7 @@ namespace Mivoza.Pdf.NetStandard
                 }
             }
 
-            page.AttachImage = false;
+            page.ViewMemory = false;
             return page;
         }
 
@@ -1667,7 +1667,7 @@ namespace Mivoza.Pdf.NetStandard
                         if (item.Type == PdfCosObjectType.Cos && nextLine)
                         {
                             (item as PdfCosDictionaryContainer).SelectDrive = 0;
-                            (item as PdfCosDictionaryContainer).AttachImage = true;
+                            (item as PdfCosDictionaryContainer).ViewMemory = true;
                         }
 
                         PdfCosDictionary object_dict = item as PdfCosDictionary;
@@ -1712,7 +1712,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                         }
 
-                        object_dict.AttachImage = false;
+                        object_dict.ViewMemory = false;
                         break;
 
                     case PdfCosObjectType.Array:
@@ -1753,7 +1753,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                         }
 
-                        array.AttachImage = false;
+                        array.ViewMemory = false;
 
                         break;
                 }

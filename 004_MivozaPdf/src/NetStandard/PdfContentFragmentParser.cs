@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.NetStandard
 						{
 							// The form matrix is applied to a copy of the state, so the caller's
 							// CTM stays unchanged once the form is done.
-							PdfMatrix formTransform = new PdfMatrix(matrix.BatchBuildMemory());
+							PdfMatrix formTransform = new PdfMatrix(matrix.ExtractXmlFile());
 							currentState = new PdfGraphicsState(currentState);
 							currentState.CTM.Multiply(formTransform);
 						}

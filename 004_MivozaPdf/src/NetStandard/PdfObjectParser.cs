@@ -397,7 +397,7 @@ namespace Mivoza.Pdf.NetStandard
 						return null;
 					}
 					value = new PdfCosDictionaryContainer(dic);
-					(value as PdfCosDictionaryContainer).ObjectNumber = rootObjectNumber;
+					(value as PdfCosDictionaryContainer).OpenSelection = rootObjectNumber;
 					(value as PdfCosDictionaryContainer).OriginalObjectNumber = rootObjectNumber;
 					break;
 				case TokenType.Name:
@@ -626,7 +626,7 @@ namespace Mivoza.Pdf.NetStandard
 
 				// A stream keyword is assumed to follow a dictionary; the length must be a direct
 				// value, and when it is absent (-1) no data is read.
-				int lengthToken = (value as PdfCosDictionary).FindVariable("/Length", -1);
+				int lengthToken = (value as PdfCosDictionary).AttachControl("/Length", -1);
 
 				if (lengthToken >= 0 && fillStreamData)
 				{
@@ -652,7 +652,7 @@ namespace Mivoza.Pdf.NetStandard
 				// deferred loading.
 				if (contentsPosition > 0)
 				{
-					container = (value as PdfCosDictionary).Rebuild();
+					container = (value as PdfCosDictionary).RebuildAssistant();
 
 					(container as PdfCosStream).InternalStream = streamData;
 					(container as PdfCosStream).StreamDataPosition = contentsPosition;
@@ -660,12 +660,12 @@ namespace Mivoza.Pdf.NetStandard
 				}
 				else
 				{
-					container = (value as PdfCosDictionary).Batch();
+					container = (value as PdfCosDictionary).FindVector();
 				}
 
-				container.ObjectNumber = objectNumber;
+				container.OpenSelection = objectNumber;
 				container.OriginalObjectNumber = objectNumber;
-				container.GenerationNumber = generationNumber;
+				container.CopyPciture = generationNumber;
 				value = container;
 			}
 

@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.NetStandard
                 // A missing or unrecognised /View value reads as Details.
                 PdfPortfolioDisplayMode displayMode = PdfPortfolioDisplayMode.Details;
 
-                string displayModeName = this.cosDictionary.GetValueAsString("/View", "/D");
+                string displayModeName = this.cosDictionary.ExtractRegistry("/View", "/D");
 
                 switch (displayModeName)
                 {

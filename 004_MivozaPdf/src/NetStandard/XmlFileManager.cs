@@ -226,12 +226,12 @@ namespace Mivoza.Pdf.NetStandard
 				if (nextLine < num)
 				{
 					(pdfCosArray[0] as Mivoza.Pdf.Core.Cos.PdfCosNumber).Value = nextLine;
-					pdfCosArray.AttachImage = true;
+					pdfCosArray.ViewMemory = true;
 				}
 				if (nextLine > num2)
 				{
 					(pdfCosArray[1] as Mivoza.Pdf.Core.Cos.PdfCosNumber).Value = nextLine;
-					pdfCosArray.AttachImage = true;
+					pdfCosArray.ViewMemory = true;
 				}
 			}
 		}

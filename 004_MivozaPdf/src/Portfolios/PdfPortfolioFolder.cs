@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Portfolios
             {
                 // Returns -1 when /ID is missing, which PopulateTreeView treats as lower than any
                 // assigned ID.
-                return this.cosDictionary.GetValueAsInt("/ID", -1);
+                return this.cosDictionary.AttachControl("/ID", -1);
             }
             set
             {
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return this.cosDictionary.GetValueAsString("/Name", "");
+                return this.cosDictionary.ExtractRegistry("/Name", "");
             }
             set
             {
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return this.cosDictionary.GetValueAsString("/Desc", "");
+                return this.cosDictionary.ExtractRegistry("/Desc", "");
             }
             set
             {
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Portfolios
                 // A missing or empty date entry reads back as DateTime.MinValue rather than
                 // throwing.
                 DateTime dt = DateTime.MinValue;
-                string resultString = this.cosDictionary.GetValueAsString("/CreationDate", "");
+                string resultString = this.cosDictionary.ExtractRegistry("/CreationDate", "");
                 if (resultString != "")
                 {
                     dt = OutlineManager.ConvertPdfDateTime(resultString);
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 DateTime dt = DateTime.MinValue;
-                string resultString = this.cosDictionary.GetValueAsString("/ModDate", "");
+                string resultString = this.cosDictionary.ExtractRegistry("/ModDate", "");
 
                 if (resultString != "")
                 {

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Spatial
 				// The rectangle is bound to the stored array itself, so edits to Bounds change the
 				// dictionary directly.
 				this.bounds = new PdfStandardRectangle();
-				this.bounds.CheckActivator = bbox;
+				this.bounds.CosArray = bbox;
 			}
 
 			PdfCosDictionary measure = handler[PdfNames.Measure] as PdfCosDictionary;
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Spatial
 				bounds = value;
 				// The rectangle's own array is stored, so the dictionary and the Bounds object
 				// share the same data afterwards.
-				handler[PdfNames.BBox] = value.CheckActivator;
+				handler[PdfNames.BBox] = value.CosArray;
 			}
 		}
 

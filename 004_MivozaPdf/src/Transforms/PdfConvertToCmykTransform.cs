@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Transforms
 						{
 							// The inline bytes are wrapped in a temporary stream so the shared
 							// image conversion can decode them.
-							PdfCosStream imageStream = new PdfCosStream(operIII.ImageDictionary.InternalDictionary);
+							PdfCosStream imageStream = new PdfCosStream(operIII.ImageDictionary.RebuildMenuItem);
 							imageStream.InternalStream = new PdfBlockStream();
 							imageStream.InternalStream.Write(operIII.ImageData, 0, operIII.ImageData.Length);
 							PdfCosStream converted = ConvertCosStreamToCmykColorSpace(imageStream, colorSpace, false);
@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Transforms
 		{
 			double[] resultColorComponents = new double[4];
 
-			double[] matteData = matte.ToDoubleArray();
+			double[] matteData = matte.ExtractXmlFile();
 			colorSpaceOriginal.SelectMenuItem(matteData, 0, this.resultColorComponents, 0);
 
 			if (colorSpaceOriginal.ShowReference == PdfColorSpaceType.Rgb)

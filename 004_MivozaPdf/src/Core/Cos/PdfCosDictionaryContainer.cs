@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Mivoza.Pdf.Core;
 using Mivoza.Pdf.NetStandard;
 
 namespace Mivoza.Pdf.Core.Cos
@@ -251,6 +252,23 @@ namespace Mivoza.Pdf.Core.Cos
 			// through the skip checks again.
 			base.Save(saveContext, _objectNumber);
 			saveContext.SelectReference.Write(_splitTest, 0, _splitTest.Length);
+		}
+
+		/// <summary>
+		/// The value of an inheritable entry (page attributes): this dictionary's own, else the
+		/// nearest /Parent's.
+		/// </summary>
+		internal PdfCosObject RemoveIcon(PdfCosName key)
+		{
+			PdfCosDictionary node = this;
+			for (int depth = 0; node != null && depth < 64; depth++)
+			{
+				PdfCosObject value = node[key];
+				if (value != null)
+					return value;
+				node = node[PdfNames.Parent] as PdfCosDictionary;
+			}
+			return null;
 		}
 
 		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

@@ -6,6 +6,7 @@ using System.IO;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Services;
+using Mivoza.Pdf.NetStandard;
 
 namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
@@ -137,9 +138,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                OtfNameTable nameTable = GetFontTable(OtfTableTag.Name) as OtfNameTable;
+                ToolboxResolver nameTable = GetFontTable(OtfTableTag.Name) as ToolboxResolver;
                 if (nameTable != null)
-                    return nameTable.FullName;
+                    return nameTable.PrintStore;
                 return "Unknown";
             }
         }
@@ -202,16 +203,16 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             else
             {
-                if (glyphID >= otfHmtxTable.AdvanceWidths.Length)
+                if (glyphID >= otfHmtxTable.SelectClient.Length)
                 {
-                    if (otfHmtxTable.AdvanceWidths.Length > 0)
-                        return otfHmtxTable.AdvanceWidths[otfHmtxTable.AdvanceWidths.Length - 1];
+                    if (otfHmtxTable.SelectClient.Length > 0)
+                        return otfHmtxTable.SelectClient[otfHmtxTable.SelectClient.Length - 1];
                     else
                         return 750;
                 }
                 else
                 {
-                    return otfHmtxTable.AdvanceWidths[glyphID];
+                    return otfHmtxTable.SelectClient[glyphID];
                 }
             }
         }
@@ -228,16 +229,16 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             else
             {
-                if (glyphID >= otfHmtxTable.LeftSideBearings.Length)
+                if (glyphID >= otfHmtxTable.RegisterEditor.Length)
                 {
-                    if (otfHmtxTable.LeftSideBearings.Length > 0)
-                        return otfHmtxTable.LeftSideBearings[otfHmtxTable.LeftSideBearings.Length - 1];
+                    if (otfHmtxTable.RegisterEditor.Length > 0)
+                        return otfHmtxTable.RegisterEditor[otfHmtxTable.RegisterEditor.Length - 1];
                     else
                         return (ushort)1536;
                 }
                 else
                 {
-                    return otfHmtxTable.LeftSideBearings[glyphID];
+                    return otfHmtxTable.RegisterEditor[glyphID];
                 }
             }
         }
@@ -271,7 +272,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     // key, so single-byte codes can still find a glyph in a Unicode subtable.
                     if (character < 256)
                     {
-                        char[] key = FontUtils.Encoder.GetKey(character);
+                        char[] key = StoreSettings.SaveStore.SplitPackage(character);
                         if (cmapSubtableRecord.EncodingMap.ContainsKey(key[0]))
                         {
                             result = (int)cmapSubtableRecord.EncodingMap[key[0]];
@@ -382,7 +383,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     tmp[0] = value[i];
                     if (tmp[0] >= 128 && tmp[0] < 128 + 32)
                     {
-                        tmp = FontUtils.Encoder.GetKey(tmp[0]);
+                        tmp = StoreSettings.SaveStore.SplitPackage(tmp[0]);
                     }
                     characterToCodeMap[glyphID] = tmp[0];
                 }
@@ -834,13 +835,13 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             string cmap = "/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n" +
 				"/CIDSystemInfo << /Registry (Adobe)/Ordering (UCS)/Supplement 0>> def\n" +
 				"/CMapName /Adobe-Identity-UCS def\n/CMapType 2 def\n";
-            int size = FontUtils.Encoder.GetBytes(cmap, buffer);
+            int size = StoreSettings.SaveStore.SplitProject(cmap, buffer);
             cmapStream.Write(buffer, 0, size);
 
             cmap = "1 begincodespacerange\n" +
 			"<0000><FFFF>\n" +
 			"endcodespacerange\n";
-            size = FontUtils.Encoder.GetBytes(cmap, buffer);
+            size = StoreSettings.SaveStore.SplitProject(cmap, buffer);
             cmapStream.Write(buffer, 0, size);
 
             int totalCounters = characterToCodeMap.Count;
@@ -851,18 +852,18 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 int chunk = System.Math.Min(totalCounters, 100);
                 int resetCounter = chunk;
                 cmap = chunk.ToString() + " beginbfchar\n";
-                size = FontUtils.Encoder.GetBytes(cmap, buffer);
+                size = StoreSettings.SaveStore.SplitProject(cmap, buffer);
                 cmapStream.Write(buffer, 0, size);
 
                 foreach (KeyValuePair<int, char> entry in characterToCodeMap)
                 {
                     cmap = string.Format("<{0:X04}> <{1:X04}>\n", entry.Key, (int)entry.Value);
-                    size = FontUtils.Encoder.GetBytes(cmap, buffer);
+                    size = StoreSettings.SaveStore.SplitProject(cmap, buffer);
                     cmapStream.Write(buffer, 0, size);
                     resetCounter--;
                     if (resetCounter == 0)
                     {
-                        size = FontUtils.Encoder.GetBytes("endbfchar\n", buffer);
+                        size = StoreSettings.SaveStore.SplitProject("endbfchar\n", buffer);
                         cmapStream.Write(buffer, 0, size);
                         totalCounters -= chunk;
                         if (totalCounters > 0)
@@ -870,7 +871,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                             chunk = System.Math.Min(totalCounters, 100);
                             resetCounter = chunk;
                             cmap = chunk.ToString() + " beginbfchar\n";
-                            size = FontUtils.Encoder.GetBytes(cmap, buffer);
+                            size = StoreSettings.SaveStore.SplitProject(cmap, buffer);
                             cmapStream.Write(buffer, 0, size);
                         }
                     }
@@ -878,7 +879,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
 
             cmap = "endcmap\nCMapName currentdict /CMap defineresource pop\nend end\n";
-            size = FontUtils.Encoder.GetBytes(cmap, buffer);
+            size = StoreSettings.SaveStore.SplitProject(cmap, buffer);
             cmapStream.Write(buffer, 0, size);
             PdfCosStream toUnicode = new PdfCosStream();
             toUnicode[PdfNames.Filter] = PdfNames.FlateDecode;
@@ -916,9 +917,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
 
             string fontName = "Unknown";
-            OtfNameTable nameTable = GetFontTable(OtfTableTag.Name) as OtfNameTable;
+            ToolboxResolver nameTable = GetFontTable(OtfTableTag.Name) as ToolboxResolver;
             if (nameTable != null)
-                fontName = nameTable.PostScriptName;
+                fontName = nameTable.ShowTextFile;
             PdfCosDictionaryContainer fontDictionary = (isComposite == true)
                 ? GetType0Font(prefix, fontName) : GetTrueTypeFont(prefix, fontName);
             // The subset flag is recorded only after the dictionary is built.

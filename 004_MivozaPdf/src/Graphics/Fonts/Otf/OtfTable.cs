@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 		/// </summary>
 		internal bool isValid = true;
 
-		private byte[] tableData;
+		internal byte[] tableData;
 
 		/// <summary>
 		/// Gets the table's tag.
