@@ -280,13 +280,13 @@ namespace Mivoza.Pdf
                 PdfCosIndirectReference indirectReference = sourceOrderArray[i] as PdfCosIndirectReference;
                 if (indirectReference != null)
                 {
-                    for (int j = 0; j < this.m_optionalContentProperties.OCGroups.Count; j++)
+                    for (int j = 0; j < this.m_optionalContentProperties.Groups.Count; j++)
                     {
                         // Source references are matched to layers already in this document by
                         // original object number; references with no matching layer add no node.
-                        if ((this.m_optionalContentProperties.OCGroups[j].CosObject as PdfCosDictionaryContainer).OriginalObjectNumber == indirectReference.ObjectNumber)
+                        if ((this.m_optionalContentProperties.Groups[j].CosObject as PdfCosDictionaryContainer).OriginalObjectNumber == indirectReference.ObjectNumber)
                         {
-                            node = new PdfOptionalContentDisplayTreeNode(this.m_optionalContentProperties.OCGroups[j]);
+                            node = new PdfOptionalContentDisplayTreeNode(this.m_optionalContentProperties.Groups[j]);
                             myNode.Nodes.Add(node);
                         }
                     }
@@ -1401,43 +1401,43 @@ namespace Mivoza.Pdf
 
 			if (this.m_optionalContentProperties != null)
 			{
-				if (this.m_optionalContentProperties.OCGroups.Count > 0)
+				if (this.m_optionalContentProperties.Groups.Count > 0)
 				{
 					PdfCosArray OCGGroup = new PdfCosArray();
 					PdfCosArray OCGOff = new PdfCosArray();
 					PdfCosArray OCGExport = new PdfCosArray();
 
-					for (int i = 0; i < this.m_optionalContentProperties.OCGroups.Count; i++)
+					for (int i = 0; i < this.m_optionalContentProperties.Groups.Count; i++)
 					{
 						// A group goes to the On or Off list according to its default state; any
 						// other state adds it to neither.
-						if (this.m_optionalContentProperties.OCGroups[i].DefaultState == PdfOptionalContentGroupDefaultState.On)
+						if (this.m_optionalContentProperties.Groups[i].DefaultState == PdfOptionalContentGroupDefaultState.On)
 						{
-							this.m_optionalContentProperties.OCGOn.Add(this.m_optionalContentProperties.OCGroups[i]);
+							this.m_optionalContentProperties.OnGroups.Add(this.m_optionalContentProperties.Groups[i]);
 						}
-						else if (this.m_optionalContentProperties.OCGroups[i].DefaultState == PdfOptionalContentGroupDefaultState.Off)
+						else if (this.m_optionalContentProperties.Groups[i].DefaultState == PdfOptionalContentGroupDefaultState.Off)
 						{
-							this.m_optionalContentProperties.OCGOff.Add(this.m_optionalContentProperties.OCGroups[i]);
-						}
-
-						if (this.m_optionalContentProperties.OCGroups[i].Locked)
-						{
-							this.m_optionalContentProperties.OCGLocked.Add(this.m_optionalContentProperties.OCGroups[i]);
+							this.m_optionalContentProperties.OffGroups.Add(this.m_optionalContentProperties.Groups[i]);
 						}
 
-						if (this.m_optionalContentProperties.OCGroups[i].VisibilityState != PdfOptionalContentGroupUsageState.Undefined)
+						if (this.m_optionalContentProperties.Groups[i].Locked)
 						{
-							OCGGroup.Add(this.m_optionalContentProperties.OCGroups[i].CosObject);
+							this.m_optionalContentProperties.LockedGroups.Add(this.m_optionalContentProperties.Groups[i]);
 						}
 
-						if (this.m_optionalContentProperties.OCGroups[i].PrintState != PdfOptionalContentGroupUsageState.Undefined)
+						if (this.m_optionalContentProperties.Groups[i].VisibilityState != PdfOptionalContentGroupUsageState.Undefined)
 						{
-							OCGOff.Add(this.m_optionalContentProperties.OCGroups[i].CosObject);
+							OCGGroup.Add(this.m_optionalContentProperties.Groups[i].CosObject);
 						}
 
-						if (this.m_optionalContentProperties.OCGroups[i].ExportState != PdfOptionalContentGroupUsageState.Undefined)
+						if (this.m_optionalContentProperties.Groups[i].PrintState != PdfOptionalContentGroupUsageState.Undefined)
 						{
-							OCGExport.Add(this.m_optionalContentProperties.OCGroups[i].CosObject);
+							OCGOff.Add(this.m_optionalContentProperties.Groups[i].CosObject);
+						}
+
+						if (this.m_optionalContentProperties.Groups[i].ExportState != PdfOptionalContentGroupUsageState.Undefined)
+						{
+							OCGExport.Add(this.m_optionalContentProperties.Groups[i].CosObject);
 						}
 
 					}
@@ -2395,7 +2395,7 @@ namespace Mivoza.Pdf
 							// The page groups are filled while this flag is set and it is cleared
 							// after, so adding groups during loading does not count as editing the
 							// page.
-							this.m_pagesCollection[i].OptionalContentGroups.ReduceTreeNode = true;
+							this.m_pagesCollection[i].OptionalContentGroups.AllowInsert = true;
 							foreach (string key in propertiesResourceCosDictionary.Keys)
 							{
 								PdfCosDictionary propertyEntryCosDictionary = propertiesResourceCosDictionary[key] as PdfCosDictionary;
@@ -2405,7 +2405,7 @@ namespace Mivoza.Pdf
 									// are linked to the page under their resource key.
 									if (propertyEntryCosDictionary.GetKeyValueAsString(PdfNames.Type, "") == "/OCG")
 									{
-										PdfOptionalContentGroup ocGroup = this.m_optionalContentProperties.OCGroups.GetOptionalContentGroupForCosObject(propertyEntryCosDictionary);
+										PdfOptionalContentGroup ocGroup = this.m_optionalContentProperties.Groups.GetOptionalContentGroupForCosObject(propertyEntryCosDictionary);
 										if (ocGroup != null)
 										{
 											this.m_pagesCollection[i].OptionalContentGroups.SearchBuilder(key, ocGroup);
@@ -2414,7 +2414,7 @@ namespace Mivoza.Pdf
 								}
 							}
 
-							this.m_pagesCollection[i].OptionalContentGroups.ReduceTreeNode = false;
+							this.m_pagesCollection[i].OptionalContentGroups.AllowInsert = false;
 						}
 					}
 				}

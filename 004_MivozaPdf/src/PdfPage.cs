@@ -252,7 +252,7 @@ namespace Mivoza.Pdf
                 {
                     // The flag is held true for the whole bulk load and cleared afterwards. Any
                     // exit from the loop before the reset leaves the flag set.
-                    this._optionalContentGroups.ReduceTreeNode = true;
+                    this._optionalContentGroups.AllowInsert = true;
                     foreach (string key in properties.Keys)
                     {
                         PdfCosDictionaryContainer cosDictionary = properties[key] as PdfCosDictionaryContainer;
@@ -319,7 +319,7 @@ namespace Mivoza.Pdf
                         }
                     }
 
-                    this._optionalContentGroups.ReduceTreeNode = false;
+                    this._optionalContentGroups.AllowInsert = false;
                 }
             }
         }

@@ -106,16 +106,16 @@ namespace Mivoza.Pdf
 						// A group whose object the document already knows is replaced by the
 						// document's instance so both share one object; unknown groups are added
 						// to the document.
-						var group = document.OptionalContentProperties.DisposePane.GetOptionalContentGroupForCosObject(newItem.OptionalContentGroups[i].SearchBuilder);
+						var group = document.OptionalContentProperties.Groups.GetOptionalContentGroupForCosObject(newItem.OptionalContentGroups[i].SearchBuilder);
 						if(group == null)
-							document.OptionalContentProperties.DisposePane.Add(newItem.OptionalContentGroups[i]);
+							document.OptionalContentProperties.Groups.Add(newItem.OptionalContentGroups[i]);
 						else
 						{
 							// The flag is raised only around the swap, presumably so the
 							// assignment skips its usual side effects.
-							newItem.OptionalContentGroups.ReduceTreeNode = true;
+							newItem.OptionalContentGroups.AllowInsert = true;
 							newItem.OptionalContentGroups[i] = group;
-							newItem.OptionalContentGroups.ReduceTreeNode = false;
+							newItem.OptionalContentGroups.AllowInsert = false;
 						}
 					}
 				}

@@ -1926,7 +1926,7 @@ namespace Mivoza.Pdf.Graphics
                     // paragraph ends nor flagged by SplitProject. Every other line uses the
                     // natural width. The script overhang is removed from it in the next step.
                     double bw = (lines[li].SelectMenuItem.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].ShowReference || lines[li].SplitProject) ? block.IncreasePath : block.ShowReference;
-                    double maxSupEx = Math.Max(block.EnableToolbox, block.ExitImage);
+                    double maxSupEx = Math.Max(block.SuperscriptWidth, block.SubscriptWidth);
                     bw -= maxSupEx;
 
                     if (block.BackgroundColor != null && block.BackgroundColor.Color != null)
@@ -1946,12 +1946,12 @@ namespace Mivoza.Pdf.Graphics
                         if (si == 0)
                         {
                             blockScript = block.Superscript;
-                            vOffset = block.QuoteNode;
+                            vOffset = block.SuperscriptOffset;
                         }
                         else
                         {
                             blockScript = block.Subscript;
-                            vOffset = block.DisposeEmulator;
+                            vOffset = block.SubscriptOffset;
                         }
 
                         double llblockX = blockX;
@@ -2103,7 +2103,7 @@ namespace Mivoza.Pdf.Graphics
 
                     byte[] cmdArr = null;
                     double itemWidth = 0.0;
-                    double maxSupEx = Math.Max(ftb.ExitImage, ftb.EnableToolbox);
+                    double maxSupEx = Math.Max(ftb.SubscriptWidth, ftb.SuperscriptWidth);
 
                     // This justification test matches the one used to size blocks in the
                     // background, decoration and link passes, so the widths stay the same across
@@ -2249,12 +2249,12 @@ namespace Mivoza.Pdf.Graphics
                 if (si == 0)
                 {
                     blockScript = block.Superscript;
-                    vOffset = block.QuoteNode;
+                    vOffset = block.SuperscriptOffset;
                 }
                 else
                 {
                     blockScript = block.Subscript;
-                    vOffset = block.DisposeEmulator;
+                    vOffset = block.SubscriptOffset;
                 }
 
                 scriptOffset = 0.0;
@@ -2294,7 +2294,7 @@ namespace Mivoza.Pdf.Graphics
                     FunctionEditor.ConnectDevice(this.handler.InternalStream, fontres, item.Font.Size);
 
                     byte[] cmdArr = null;
-                    double maxSupEx = Math.Max(item.ExitImage, item.EnableToolbox);
+                    double maxSupEx = Math.Max(item.SubscriptWidth, item.SuperscriptWidth);
 
                     itemWidth = item.IncreasePath;
                     cmdArr = item.Font.ExitImage(item.Text, item.Font.UpdateCondition);
@@ -2369,7 +2369,7 @@ namespace Mivoza.Pdf.Graphics
                     block = line[lb] as Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock;
 
                     double bw = (lines[li].SelectMenuItem.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].ShowReference || lines[li].SplitProject) ? block.IncreasePath : block.ShowReference;
-                    double maxSupEx = Math.Max(block.EnableToolbox, block.ExitImage);
+                    double maxSupEx = Math.Max(block.SuperscriptWidth, block.SubscriptWidth);
                     bw -= maxSupEx;
 
                     if (block.TextColor != null)
@@ -2418,12 +2418,12 @@ namespace Mivoza.Pdf.Graphics
                         if (si == 0)
                         {
                             blockScript = block.Superscript;
-                            vOffset = block.QuoteNode;
+                            vOffset = block.SuperscriptOffset;
                         }
                         else
                         {
                             blockScript = block.Subscript;
-                            vOffset = block.DisposeEmulator;
+                            vOffset = block.SubscriptOffset;
                         }
 
                         double llblockX = blockX;
@@ -2527,7 +2527,7 @@ namespace Mivoza.Pdf.Graphics
                     block = line[lb] as Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock;
 
                     double bw = (lines[li].SelectMenuItem.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].ShowReference || lines[li].SplitProject) ? block.IncreasePath : block.ShowReference;
-                    double maxSupEx = Math.Max(block.EnableToolbox, block.ExitImage);
+                    double maxSupEx = Math.Max(block.SuperscriptWidth, block.SubscriptWidth);
                     bw -= maxSupEx;
 
                     if (block.Action != null)
@@ -2596,12 +2596,12 @@ namespace Mivoza.Pdf.Graphics
                         if (si == 0)
                         {
                             blockScript = block.Superscript;
-                            vOffset = block.QuoteNode;
+                            vOffset = block.SuperscriptOffset;
                         }
                         else
                         {
                             blockScript = block.Subscript;
-                            vOffset = block.DisposeEmulator;
+                            vOffset = block.SubscriptOffset;
                         }
 
                         double llblockX = blockX;

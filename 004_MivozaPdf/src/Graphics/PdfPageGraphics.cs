@@ -164,14 +164,14 @@ namespace Mivoza.Pdf.Graphics
 			// refer to it.
 			properties[ocg.SplitMenu] = ocg.SearchBuilder;
 
-			page.Document.OptionalContentProperties.DisposePane.Add(ocg);
+			page.Document.OptionalContentProperties.Groups.Add(ocg);
 			if (page.OptionalContentGroups.IndexOf(ocg) == -1)
 			{
 				// Flag held true only around the Add; the group is added once per page even if it
 				// is begun several times.
-				page.OptionalContentGroups.ReduceTreeNode = true;
+				page.OptionalContentGroups.AllowInsert = true;
 				page.OptionalContentGroups.Add(ocg);
-				page.OptionalContentGroups.ReduceTreeNode = false;
+				page.OptionalContentGroups.AllowInsert = false;
 			}
 
 			FunctionEditor.CloneNode(RemoveIcon.InternalStream, ocg.SplitMenu);

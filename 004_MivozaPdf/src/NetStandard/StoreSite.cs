@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NetStandard
 			set { this.character = value; }
 		}
 
-		internal override PdfFormattedTextBlock DetachDockingPane(int startIndex, int length)
+		internal override PdfFormattedTextBlock CreateSubBlock(int startIndex, int length)
 		{
 			// Keeps the extra character; Substring throws ArgumentOutOfRangeException when the
 			// range falls outside Text.
