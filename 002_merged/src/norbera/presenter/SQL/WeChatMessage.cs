@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using norbera.presenter.SQL;
+using merged;
 
 namespace norbera.presenter.DataViewModels
 {
