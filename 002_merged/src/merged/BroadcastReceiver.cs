@@ -506,10 +506,10 @@ namespace merged
 			var site = dataSource.ToggleRegistry (row);
 			// A different view means the cached height belongs to another view. NaN forces the
 			// height to be measured again.
-			if ((object)site.lockCollection != (object)view) {
-				site.iw = nfloat.NaN;
+			if ((object)site.keywordsID != (object)view) {
+				site.uo = nfloat.NaN;
 			}
-			site.lockCollection = view;
+			site.keywordsID = view;
 			cellProvider.ToggleRegistry (view as A, dataSource.fdh (row));
 			cellProvider.BuildDisk (view as A, ContentWidth);
 
@@ -520,19 +520,19 @@ namespace merged
 		{
 			var site = dataSource.ToggleRegistry (row);
 			// An unmeasured row, marked by NaN, uses the provider's default height.
-			nfloat height = nfloat.IsNaN (site.iw) ? cellProvider.EditMenuItem : site.userDataList;
+			nfloat height = nfloat.IsNaN (site.uo) ? cellProvider.EditMenuItem : site.idMap;
 
 			// NaN never equals any width, so an unmeasured row always enters this branch. Rows
 			// without an existing row view keep the default or cached height.
-			if (site.iw != ContentWidth) {
+			if (site.uo != ContentWidth) {
 				if (IsRowViewAvailable (row)) {
-					if (site.lockCollection == null) {
-						site.lockCollection = cellProvider.RemoveSelection (tableView, tableView.TableColumns () [0], Self);
-						cellProvider.ToggleRegistry (site.lockCollection as A, dataSource.fdh (row));
+					if (site.keywordsID == null) {
+						site.keywordsID = cellProvider.RemoveSelection (tableView, tableView.TableColumns () [0], Self);
+						cellProvider.ToggleRegistry (site.keywordsID as A, dataSource.fdh (row));
 					}
 
-					site.iw = ContentWidth;
-					height = site.userDataList = cellProvider.BuildDisk (site.lockCollection as A, site.iw);
+					site.uo = ContentWidth;
+					height = site.idMap = cellProvider.BuildDisk (site.keywordsID as A, site.uo);
 				}
 			}
 
@@ -546,13 +546,13 @@ namespace merged
 		public nfloat ToggleRegistry (NSTableView tableView, nint row)
 		{
 			var site = dataSource.ToggleRegistry (row);
-			if (site.lockCollection == null) {
-				site.lockCollection = cellProvider.RemoveSelection (tableView, tableView.TableColumns () [0], Self);
-				cellProvider.ToggleRegistry (site.lockCollection as A, dataSource.fdh (row));
+			if (site.keywordsID == null) {
+				site.keywordsID = cellProvider.RemoveSelection (tableView, tableView.TableColumns () [0], Self);
+				cellProvider.ToggleRegistry (site.keywordsID as A, dataSource.fdh (row));
 			}
 
-			site.iw = ContentWidth;
-			return site.userDataList = cellProvider.BuildDisk (site.lockCollection as A, site.iw);
+			site.uo = ContentWidth;
+			return site.idMap = cellProvider.BuildDisk (site.keywordsID as A, site.uo);
 		}
 
 		/// <summary>
@@ -582,7 +582,7 @@ namespace merged
 
 	public sealed class TextFileEditor<A> : NSTableViewDataSource where A : class
 	{
-		PathSite[] rowStates;
+		ActivatorContext[] rowStates;
 
 		A[] items;
 
@@ -590,7 +590,7 @@ namespace merged
 
 		public TextFileEditor ()
 		{
-			rowStates = new PathSite[0];
+			rowStates = new ActivatorContext[0];
 			items = new A[0];
 		}
 
@@ -602,9 +602,9 @@ namespace merged
 		{
 			fallbackItem = b;
 			items = a;
-			rowStates = new PathSite[a.Length];
+			rowStates = new ActivatorContext[a.Length];
 			for (var i = 0; i < a.Length; i++) {
-				rowStates [i] = new PathSite ();
+				rowStates [i] = new ActivatorContext ();
 			}
 		}
 
@@ -614,13 +614,13 @@ namespace merged
 		}
 
 		/// <summary>
-		/// An index at or past the end gets a new PathSite that is not stored, so changes made to
+		/// An index at or past the end gets a new ActivatorContext that is not stored, so changes made to
 		/// it are lost.
 		/// </summary>
-		public PathSite ToggleRegistry (nint a)
+		public ActivatorContext ToggleRegistry (nint a)
 		{
 			if (a >= rowStates.Length) {
-				return new PathSite ();
+				return new ActivatorContext ();
 			}
 
 			return rowStates [(long)a];

@@ -79,15 +79,15 @@ namespace merged
 				return cell;
 			}
 			// Reuses a queued link view when the table has one and creates a fresh one otherwise.
-			var linkView = (ConnectionDictionary) tableView.MakeView (anyKey, this) ?? new ConnectionDictionary ();
+			var linkView = (ActivityProvider) tableView.MakeView (anyKey, this) ?? new ActivityProvider ();
 			// With empty text the link view is returned without content, click handling or
 			// truncation settings.
 			if (!string.IsNullOrEmpty (text)) {
-				linkView.FormatMenuItem (ConnectionDictionary.ConnectLine (false, false, true, WindowSite.FormatMenuItem (758)) + WindowSite.FormatMenuItem (144826) + text + WindowSite.FormatMenuItem (117574), true, null);
+				linkView.UncheckEditor (ActivityProvider.UpdateFunction (false, false, true, WindowSite.FormatMenuItem (758)) + WindowSite.FormatMenuItem (144826) + text + WindowSite.FormatMenuItem (117574), true, null);
 				// Built lazily on the first click and then reused, so repeated clicks do not
 				// allocate new actions.
 				LineLayout openLink = null;
-				linkView.ConnectLine += (address) => {
+				linkView.managerAvailable += (address) => {
 					if (openLink == null) {
 						openLink = new LineLayout (() => {
 							string project;

@@ -26,7 +26,7 @@ public sealed class ActionEventArgs : NSViewController {
 
 	public override void AwakeFromNib() {
 		base.AwakeFromNib();
-		this.secondDetailLine.ConnectLine += new Action<string>(ProjectSettings.ConnectLine);
+		this.secondDetailLine.managerAvailable += new Action<string>(ProjectSettings.ConnectLine);
 		this.imageLoader = new DomainResolver<byte[]>(this, new Action<byte[]>(this.SetDeviceImage), IconStream.AddDomain(WindowSite.FormatMenuItem(136865), WindowSite.FormatMenuItem(29588)));
 		this.lockImage.Image = TextFileQueue.FormatMenuItem(WindowSite.FormatMenuItem(136784), new CGSize(10, 10), null);
 		// Keeps the width the layout gave the lock icon, so an encrypted backup can get it back
@@ -45,7 +45,7 @@ public sealed class ActionEventArgs : NSViewController {
 				this.lockImageWidth.Constant = 0;
 			}
 			this.firstDetailLine.StringValue = value.Header.FirstDetailLine;
-			this.secondDetailLine.FormatMenuItem(ConnectionDictionary.ConnectLine(false, false, true, WindowSite.FormatMenuItem(758)) + value.Header.SecondDetailLine, false, null);
+			this.secondDetailLine.UncheckEditor(ActivityProvider.UpdateFunction(false, false, true, WindowSite.FormatMenuItem(758)) + value.Header.SecondDetailLine, false, null);
 			this.imgBadge.Image = ToolbarToken.cqb[value.Badge];
 			// With a device image, the initials box is hidden and the picture loads through the
 			// loader. Without one, the loader gets null and the initials are shown, so only one of
@@ -96,7 +96,7 @@ public sealed class ActionEventArgs : NSViewController {
 	private NSLayoutConstraint lockImageWidth { get; set; }
 
 	[Outlet]
-	private ConnectionDictionary secondDetailLine { get; set; }
+	private ActivityProvider secondDetailLine { get; set; }
 
 	[Outlet]
 	private NSTextField substFrame { get; set; }
