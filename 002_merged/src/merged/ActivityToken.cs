@@ -48,7 +48,7 @@ namespace merged
 
 				vs.Add(PartitionFactory.ToggleRegistry(10161), BuildDisk(), null, null);
 				vs.Add(PartitionFactory.ToggleRegistry(11435), string.Concat(lockCollection.aet.eif ? PartitionFactory.ToggleRegistry(11469) : PartitionFactory.ToggleRegistry(11448), PartitionFactory.ToggleRegistry(11486), lockCollection.aet.eih ? PartitionFactory.ToggleRegistry(11520) : PartitionFactory.ToggleRegistry(11497)), null, PartitionFactory.ToggleRegistry(11539));
-				vs.Add(PartitionFactory.ToggleRegistry(11580), DeviceToken.get_ToggleRegistry().get_nativeIO().ToggleRegistry(disk), openAction, DeviceToken.aku.get_platform().get_resources().get_BuildDisk());
+				vs.Add(PartitionFactory.ToggleRegistry(11580), DeviceToken.get_ToggleRegistry().get_nativeIO().ToggleRegistry(disk), openAction, DeviceToken.aku.platform.get_resources().get_BuildDisk());
 
 				// システム情報
 				activeColor.Add(PartitionFactory.ToggleRegistry(10371), string.IsNullOrWhiteSpace(lockCollection.aet.addressInstance) ? null : BuildDisk(lockCollection.aet.addressInstance), null, null);

@@ -276,7 +276,7 @@ namespace merged
 
 		public virtual ControlSettings SavePage(DriveHelper a)
 		{
-			extractWords = SymbolType.FormatMenuItem(a.get_attributes());
+			extractWords = SymbolType.FormatMenuItem(a.attributes);
 
 			return new ControlSettings();
 		}

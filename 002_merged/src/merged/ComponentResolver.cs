@@ -127,10 +127,10 @@ namespace merged
                 token.ThrowIfCancellationRequested();
                 if (ayf != null)
                 {
-                    ayf.remove_BuildDisk(changeHandler);
+                    ayf.BuildDisk -= changeHandler;
                 }
                 changeHandler = new FileTable(state.ToggleRegistry);
-                set.add_BuildDisk(changeHandler);
+                set.BuildDisk += changeHandler;
                 ayf = set;
                 // Nothing more is done for an AddinAttribute set or a set that is already loaded.
                 // The set is still subscribed.
@@ -149,8 +149,8 @@ namespace merged
                     return;
                 }
                 loaded = true;
-                ayc = ConditionEventArgs.ToggleRegistry(set, SymbolFactory.get_EnableStore())[0];
-                ayd = ConditionEventArgs.ToggleRegistry(set, SymbolFactory.get_BatchBuildPackage())[0];
+                ayc = ConditionEventArgs.ToggleRegistry(set, SymbolFactory.EnableStore)[0];
+                ayd = ConditionEventArgs.ToggleRegistry(set, SymbolFactory.BatchBuildPackage)[0];
                 // The actual load runs through the thread handler and ends in
                 // SelectionStack.ToggleRegistry().
                 ImageCollection.ThreadHandler.RemoveDomain(new AssemblyToken(state.ToggleRegistry), token);
@@ -635,7 +635,7 @@ namespace merged
             internal string ManifestHashOf(norbera.presenter.DataViewModels.FSBase item)
             {
                 // Only reached for FileVM items, because IsSelectedFile filters first.
-                return (item as norbera.presenter.DataViewModels.FileVM).native.get_ManifestHash().ToLower();
+                return (item as norbera.presenter.DataViewModels.FileVM).native.ManifestHash.ToLower();
             }
         }
 

@@ -31,7 +31,7 @@ namespace merged
 			connectionManager = view;
 			
 			// Reads DeviceToken.aku, so this must run after the layout has been created.
-			connectionManager.set_DeleteDomain(((NodeCollection)DeviceToken.aku.get_platform()).get_BuildDisk());
+			connectionManager.set_DeleteDomain(((NodeCollection)DeviceToken.aku.platform).get_BuildDisk());
 			
 			token.add_ToggleRegistry(ToggleRegistry);
 			view.add_RemoveOptions(DeviceToken.ale.ToggleRegistry);
@@ -145,7 +145,7 @@ namespace merged
 		private void RemoveDomain()
 		{
 			// Runs RemoveSelection through the layout's thread handler.
-			DeviceToken.aku.get_threadHandler().RemoveDomain(new AssemblyToken(RemoveSelection));
+			DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(RemoveSelection));
 		}
 		
 		private void ToggleRegistry(string text, int level, bool active)
@@ -172,7 +172,7 @@ namespace merged
 		{
 			AspectStream.aka.set_ToggleRegistry(true);
 			AspectStream.lockCollection.set_ToggleRegistry(true);
-			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.get_platform().get_RemoveOptions());
+			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.get_RemoveOptions());
 			// ajx is enabled only when level is at least 1 and active is true.
 			RegistrySite<string, int, bool> handler = (text, level, active) => AspectStream.ajx.set_ToggleRegistry((level >= 1 & active));
 			SolutionLoader.eou.add_ToggleRegistry(handler);

@@ -87,12 +87,12 @@ namespace merged
 		{
 			// A model that is not an A gives a null item, and the next line would then throw.
 			A item = model as A;
-			if (item.get_Attachments() != null && item.get_Attachments().Count > 0)
+			if (item.Attachments != null && item.Attachments.Count > 0)
 			{
 				return true;
 			}
 			// An empty attachment list does not count as content, so the message is checked next.
-			return item.get_Message() != null && item.get_Message().Length > 0;
+			return item.Message != null && item.Message.Length > 0;
 		}
 
 		private sealed partial class ToolboxTree

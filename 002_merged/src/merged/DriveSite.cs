@@ -84,13 +84,13 @@ namespace merged
 
         private bool ShowStore()
         {
-            return DockingPaneSettings.userDataLength.TestBuilder(FileContext.DeleteBitmap(dataList.get_attributes()), MemoryDesigner.PublishResource(142753), false);
+            return DockingPaneSettings.userDataLength.TestBuilder(FileContext.DeleteBitmap(dataList.attributes), MemoryDesigner.PublishResource(142753), false);
         }
 
         public bool OpenContext(DVMTagAttribute tag)
         {
             // False when CanPresent yields nothing; equality is ==.
-            return valuesCache.get_CanPresent().Any((DVMTagAttribute item) => item == tag);
+            return valuesCache.CanPresent.Any((DVMTagAttribute item) => item == tag);
         }
 
         public string EditOutline
