@@ -8,7 +8,6 @@ namespace merged {
     using System.Threading;
     using System.Threading.Tasks;
     using norbera.presenter;
-    using QueueAttribute = norbera.services.QueueAttribute;
 
     public sealed class PaneTable : RaiseAndSetHelper, ToolboxQueue {
 
@@ -99,15 +98,15 @@ namespace merged {
             firstOutput.ContinueWith((task) => {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
-                        var errors = DialogQueue.fgz(task.Exception);
-                        var result = IconSet.get_SearchToolbar().Invoke(new ActivityQueue(
+                        var errors = BuilderScope.AddDomain(task.Exception);
+                        var result = IconSet.SearchToolbar.Invoke(new ActivityQueue(
                             MemoryDesigner.PublishResource(61566),
                             string.Join(Environment.NewLine, errors),
                             QueueAttribute.outputEnabled,
                             null,
                             null
                         ));
-                        DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.uriList);
+                        BuilderScope.NavigateDisk(task.Exception, BuilderScope.ResourceManager.userDataHandle);
 
                         // Clearing the failed task lets the next call start a new extraction
                         // instead of reusing the fault.

@@ -64,7 +64,7 @@ namespace merged
         {
             // The same setup instance is handed to both the tree and the loader, so both write to
             // one pair of writers.
-            return new DiskList(new MethodEditor(setup, commonFolder, new TemplateResolver(setup, resourceProvider)), setup).DisposeOutline(arguments);
+            return new StubLoader(new AddinTree(setup, commonFolder, new ActivatorCollection(setup, resourceProvider)), setup).FormatMenuItem(arguments);
         }
 
         #endregion
@@ -110,12 +110,12 @@ namespace merged
             /// </summary>
             public Func<string> errorUrl
             {
-                get { return () => { return AssistantType.JoinMemory; }; }
+                get { return () => { return AssistantType.get_JoinMemory(); }; }
             }
 
             public Func<string> dumpUrl
             {
-                get { return () => { return AssistantType.CloseProcess; }; }
+                get { return () => { return AssistantType.get_CloseProcess(); }; }
             }
 
             public Func<string> userAgent

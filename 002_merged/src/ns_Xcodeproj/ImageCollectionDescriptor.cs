@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MemoryDesigner = merged.MemoryDesigner;
 
 using QueueAttribute = norbera.services.QueueAttribute;
 
