@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 
-namespace Everywhere
+namespace merged
 {
-	public abstract class AspectResolver<A, T> : DomainLayout<A, T> where T : Datum {
+	public abstract class AspectResolver<A, T> : DomainLayout<A, T> {
 		bool dateFilterEnabled;
 		bool rangeFilterEnabled;
 		DateTime startDate;
@@ -15,67 +15,67 @@ namespace Everywhere
 		/* Hook to filter the data */
 		protected override void Finished ()
 		{
-			// Runs after every non-empty UpdateHandler, so loading new data drops the text and
+			// Runs after every non-empty JoinSelection, so loading new data drops the text and
 			// date filters and shows every item.
-			Search ();
+			SelectFile ();
 		}
 
-		protected virtual ObservableCollection<T> GetTargetCollToUpdate () {
+		protected virtual ObservableCollection<T> NavigateDisk () {
 			return DataCollection;
 		}
 
-		public void UpdateFilterText (string text) {
+		public void CloseConfig (string text) {
 			if (!string.IsNullOrEmpty (text)) {
 				text = text.ToLower ();
 			}
 			// The stored text is lowercase and is reused by both date searches.
 			filterText = text;
-			// This reads GetTargetCollToUpdate, but the Search overloads always read
+			// This reads NavigateDisk, but the SelectFile and SearchToolbar calls always read
 			// DataCollection.
-			var source = GetTargetCollToUpdate ();
-			FilterResults.Clear ();
+			var source = NavigateDisk ();
+			CloneToolbox.Clear ();
 			if (string.IsNullOrEmpty (text)) {
 				foreach (var item in source) {
 					bool visible = true;
 					if (dateFilterEnabled) {
 						// Reapplies whichever date search ran last, single date or range.
-						visible = rangeFilterEnabled ? FilterDate (item, startDate, endDate) : FilterDate (item, startDate);
+						visible = rangeFilterEnabled ? UpdateMethod (item, startDate, endDate) : DisposePackage (item, startDate);
 					}
 					if (visible) {
-						FilterResults.Add (item);
+						CloneToolbox.Add (item);
 					}
 				}
 			} else {
 				foreach (var item in source) {
-					if (FilterName (item, text)) {
+					if (TestBuilder (item, text)) {
 						bool visible = true;
 						if (dateFilterEnabled) {
-							visible = rangeFilterEnabled ? FilterDate (item, startDate, endDate) : FilterDate (item, startDate);
+							visible = rangeFilterEnabled ? UpdateMethod (item, startDate, endDate) : DisposePackage (item, startDate);
 						}
 						if (visible) {
-							FilterResults.Add (item);
+							CloneToolbox.Add (item);
 						}
 					}
 				}
 			}
 		}
 
-		protected virtual bool FilterName (T item, string text) {
+		protected virtual bool TestBuilder (T item, string text) {
 			// The default accepts every item, so search text narrows nothing unless this is
 			// overridden.
 			return true;
 		}
 
 		/* Logic to update */
-		public void Search () {
+		public void SelectFile () {
 			dateFilterEnabled = false;
 			rangeFilterEnabled = false;
 			startDate = DateTime.MinValue;
 			endDate = DateTime.MinValue;
 			this.filterText = string.Empty;
-			FilterResults.Clear ();
+			CloneToolbox.Clear ();
 			foreach (var item in DataCollection) {
-				FilterResults.Add (item);
+				CloneToolbox.Add (item);
 			}
 		}
 
@@ -83,47 +83,47 @@ namespace Everywhere
 		/// Both date defaults return false, so a date search shows nothing unless they are
 		/// overridden.
 		/// </summary>
-		protected virtual bool FilterDate (T item, DateTime start, DateTime end) {
+		protected virtual bool UpdateMethod (T item, DateTime start, DateTime end) {
 			return false;
 		}
-		protected virtual bool FilterDate (T item, DateTime date) {
+		protected virtual bool DisposePackage (T item, DateTime date) {
 			return false;
 		}
 
-		public void Search (DateTime start, DateTime end) {
+		public void SearchToolbar (DateTime start, DateTime end) {
 			dateFilterEnabled = true;
 			rangeFilterEnabled = true;
 			startDate = start;
 			endDate = end;
-			FilterResults.Clear ();
+			CloneToolbox.Clear ();
 			foreach (var item in DataCollection) {
-				if (FilterDate (item, start, end)) {
+				if (UpdateMethod (item, start, end)) {
 					bool visible = true;
 					if (!string.IsNullOrEmpty (filterText)) {
-						visible = FilterName (item, filterText);
+						visible = TestBuilder (item, filterText);
 					}
 					if (visible) {
-						FilterResults.Add (item);
+						CloneToolbox.Add (item);
 					}
 				}
 			}
 		}
 
-		public void Search (DateTime date) {
+		public void SearchToolbar (DateTime date) {
 			dateFilterEnabled = true;
 			rangeFilterEnabled = false;
 			startDate = date;
 			// In single-date mode endDate is not read.
 			endDate = DateTime.MinValue;
-			FilterResults.Clear ();
+			CloneToolbox.Clear ();
 			foreach (var item in DataCollection) {
-				if (FilterDate (item, date)) {
+				if (DisposePackage (item, date)) {
 					bool visible = true;
 					if (!string.IsNullOrEmpty (filterText)) {
-						visible = FilterName (item, filterText);
+						visible = TestBuilder (item, filterText);
 					}
 					if (visible) {
-						FilterResults.Add (item);
+						CloneToolbox.Add (item);
 					}
 				}
 			}
