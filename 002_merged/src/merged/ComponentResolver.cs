@@ -28,7 +28,7 @@ namespace merged
 
         private bool loaded;
 
-        private FileTable changeHandler;
+        private Action<bool, norbera.presenter.DVMTagAttribute> changeHandler;
 
         private HashSet<string> selectedHashes;
 
@@ -129,7 +129,7 @@ namespace merged
                 {
                     ayf.remove_BuildDisk(changeHandler);
                 }
-                changeHandler = new FileTable(state.ToggleRegistry);
+                changeHandler = new Action<bool, norbera.presenter.DVMTagAttribute>(state.ToggleRegistry);
                 set.add_BuildDisk(changeHandler);
                 ayf = set;
                 // Nothing more is done for an AddinAttribute set or a set that is already loaded.

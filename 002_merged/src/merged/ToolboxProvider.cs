@@ -11,7 +11,7 @@ namespace merged {
         static CancellationTokenSource stopDbWorker = null;
 
         static EmulatorSet databaseContext = null;
-        static FileTable localePos = null;
+        static Action<bool, DVMTagAttribute> localePos = null;
         static IEnumerable<ToolbarEditor<AppData>> editors = null;
 
         static object lockCollection = new object();
@@ -168,7 +168,7 @@ namespace merged {
                 state.tag = ActionLoader.JoinCommand(typeof(AppData));
                 state.loaded = new TaskCompletionSource<EventArgs>();
 
-                FileTable handler = null;
+                Action<bool, DVMTagAttribute> handler = null;
                 bool reattached = false;
                 token.ThrowIfCancellationRequested();
 
@@ -189,7 +189,7 @@ namespace merged {
                         if (databaseContext != null) {
                             databaseContext.BuildDisk -= localePos;
                         }
-                        handler = localePos = new FileTable(state.ToggleRegistry);
+                        handler = localePos = new Action<bool, DVMTagAttribute>(state.ToggleRegistry);
                         (databaseContext = unit).BuildDisk += localePos;
                     }
                 }
