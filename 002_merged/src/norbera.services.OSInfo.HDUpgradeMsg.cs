@@ -5,7 +5,7 @@ using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; u
 	public interface ReferenceStack {
         void ChangeProcess(norbera.services.Activity p0);
         void EnableAssistant(bool p0, string p1);
-        System.Action<norbera.services.FileTable> ColumnAction {
+        System.Action<merged.FileTable> ColumnAction {
             set;
         }
         norbera.services.PcitureType<string> LinkAction {

@@ -2,7 +2,7 @@ namespace merged
 {
 	/// <summary>
 	/// Describes one record type of a backup source: urlInitialized lists the files that hold
-	/// it, userDataHandle the paths that belong to it, and childOutput the reader that parses it.
+	/// it, userDataHandle the paths that belong to it, and childOutput the name of the section that holds its records (an OptionsEventArgs name).
 	/// </summary>
 	public sealed class ActionDictionary
 	{
@@ -10,6 +10,6 @@ namespace merged
 
 		public string[] userDataHandle;
 
-		public OptionsEventArgs childOutput;
+		public string childOutput;
 	}
 }

@@ -6,7 +6,7 @@ using EVDANOR;
 
 namespace merged
 {
-    internal sealed class MemoryQueue : EVDANORCollectionViewCell
+    public sealed class MemoryQueue : EVDANORCollectionViewCell
 	{
 		/// <summary>
 		/// Field initializers run before the base constructor, so this is set when PublishResource
