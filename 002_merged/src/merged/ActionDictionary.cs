@@ -2,7 +2,8 @@ namespace merged
 {
 	/// <summary>
 	/// Describes one record type of a backup source: urlInitialized lists the files that hold
-	/// it, userDataHandle the paths that belong to it, and childOutput the name of the section that holds its records (an OptionsEventArgs name).
+	/// it, userDataHandle the paths that belong to it, and childOutput the section it is listed
+	/// under (one of OptionsEventArgs).
 	/// </summary>
 	public sealed class ActionDictionary
 	{
