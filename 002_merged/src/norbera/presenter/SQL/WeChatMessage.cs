@@ -6,7 +6,7 @@ using merged;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("message", "messages", "WeChat")]
-    public class WeChatMessage : DataViewModel, PackageStack
+    public class WeChatMessage : DataViewModel, merged.PackageStack
     {
 
         public WeChatMessage()
