@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using CoreGraphics;
+using merged;
 
 namespace AudioConverterApp
 {

@@ -1,6 +1,7 @@
 using System;
 using Foundation;
 using AppKit;
+using merged;
 
 namespace AudioConverterApp
 {

@@ -3,6 +3,7 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using Newtonsoft.Json;
+using merged;
 
 namespace BackupSimpleTool
 {

@@ -2,6 +2,7 @@ using Foundation;
 using CoreGraphics;
 using System;
 using AppKit;
+using merged;
 
 namespace BackupSimpleTool
 {

@@ -7,6 +7,7 @@ using AppKit;
 using CoreGraphics;
 
 using BackupSimpleTool;
+using merged;
 
 namespace BackupSimpleTool
 {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Collections.Specialized;
+using merged;
 
 namespace CleanMyPhone
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using AppKit;
 using CoreGraphics;
+using merged;
 
 namespace CleanMyPhone
 {

@@ -6,6 +6,7 @@ using System.Drawing;
 using CoreGraphics;
 using CoreAnimation;
 using System.Runtime.CompilerServices;
+using merged;
 
 namespace CleanMyPhone
 {

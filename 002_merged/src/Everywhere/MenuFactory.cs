@@ -1,3 +1,4 @@
+using merged;
 namespace Everywhere
 {
 	/* Class to identify data in the list */

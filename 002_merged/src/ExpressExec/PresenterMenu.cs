@@ -5,6 +5,7 @@ using Foundation;
 using AppKit;
 using norbera.presenter;
 using System.Diagnostics;
+using merged;
 
 namespace ExpressExec
 {

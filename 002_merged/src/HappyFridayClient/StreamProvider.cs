@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using merged;
 
 namespace HappyFridayClient
 {

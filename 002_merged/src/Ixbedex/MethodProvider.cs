@@ -2,6 +2,7 @@ using System;
 using CoreGraphics;
 using AppKit;
 using Foundation;
+using merged;
 
 namespace Ixbedex
 {

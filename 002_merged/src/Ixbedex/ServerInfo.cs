@@ -1,5 +1,6 @@
 using AppKit;
 using norbera.presenter.DataViewModels;
+using merged;
 
 namespace Ixbedex
 {

@@ -3,6 +3,7 @@ using static Obneto.MenuQueue;
 using static Obneto.MemoryDesigner;
 using static Obneto.CommandDesigner;
 using System.Runtime.CompilerServices;
+using merged;
 
 namespace Obneto
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Obneto;
 using System.IO;
+using merged;
 using static Obneto.FileContext;
 using static Obneto.CommandDesigner;
 using static Obneto.MenuQueue;

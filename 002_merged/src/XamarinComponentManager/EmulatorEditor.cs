@@ -1,4 +1,5 @@
 using Mono.Options;
+using merged;
 
 namespace XamarinComponentManager
 {

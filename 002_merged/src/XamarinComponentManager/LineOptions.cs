@@ -1,5 +1,6 @@
 using Mono.Options;
 using System;
+using merged;
 
 namespace XamarinComponentManager
 {

@@ -12,6 +12,7 @@ using norbera.mac;
 using norbera.mac.controls;
 using norbera.presenter.DataViewModels;
 using norbera.utilities;
+using merged;
 namespace dictionaryMac
 {
 	/// <summary>

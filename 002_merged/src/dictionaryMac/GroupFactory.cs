@@ -5,6 +5,7 @@ using Foundation;
 using Norbera.dictionaryFormats.Entities;
 using System;
 using System.Linq;
+using merged;
 namespace dictionaryMac
 {
 	public sealed class GroupFactory : OutlineLayout<PathList>

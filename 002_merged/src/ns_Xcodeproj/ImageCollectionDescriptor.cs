@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using merged;
 
 namespace ns_Xcodeproj
 {

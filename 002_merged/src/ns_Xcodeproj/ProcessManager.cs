@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using merged;
 
 namespace ns_Xcodeproj
 {

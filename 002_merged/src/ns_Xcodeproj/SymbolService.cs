@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using Newtonsoft.Json;
+using merged;
 
 namespace ns_Xcodeproj
 {

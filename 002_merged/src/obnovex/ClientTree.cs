@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using ObjCRuntime;
+using merged;
 
 namespace obnovex {
 	/// <summary>

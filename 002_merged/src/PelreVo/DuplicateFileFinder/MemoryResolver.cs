@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using merged;
 
 namespace PelreVo.DuplicateFileFinder
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.FormattedContent;
+using merged;
 
 namespace RocketChatToPDF.Utils {
 	static class CustomUtils {

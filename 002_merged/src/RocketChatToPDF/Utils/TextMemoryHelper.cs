@@ -5,6 +5,7 @@ using Mivoza.Pdf;
 using Mivoza.Pdf.Actions;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.FormattedContent;
+using merged;
 
 namespace RocketChatToPDF.Utils {
 	/// <summary>

@@ -4,6 +4,7 @@ using AppKit;
 using AVFoundation;
 using Foundation;
 using norbera.utilities;
+using merged;
 namespace dictionaryMac.mac
 {
 	/// <summary>

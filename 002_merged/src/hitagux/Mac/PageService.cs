@@ -6,6 +6,7 @@ using System.IO;
 using ObjCRuntime;
 using System.Net.Http;
 using Newtonsoft.Json;
+using merged;
 #if MAC
 #endif
 

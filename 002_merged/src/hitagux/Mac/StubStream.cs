@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Foundation;
 using AppKit;
+using merged;
 
 namespace hitagux.Mac
 {

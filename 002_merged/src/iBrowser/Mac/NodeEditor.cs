@@ -4,6 +4,7 @@ using AppKit;
 using System.Linq;
 using EVDANOR;
 using System.Threading;
+using merged;
 
 namespace iBrowser.Mac
 {

@@ -2,6 +2,7 @@ using System;
 using Mono.Options;
 using CalrivioLib.iOSDeviceManager.Backup;
 using Foundation;
+using merged;
 namespace CalrivioLib.BackupRestore.Backup
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using PackageLib;
 using Mono.Options;
+using merged;
 namespace CalrivioLib.BackupRestore.Backup
 {
     /// <summary>

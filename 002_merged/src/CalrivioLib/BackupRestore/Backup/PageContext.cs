@@ -1,6 +1,7 @@
 using Mono.Options;
 using CalrivioLib.iOSDeviceManager.Backup;
 using Foundation;
+using merged;
 namespace CalrivioLib.BackupRestore.Backup
 {
     /// <summary>

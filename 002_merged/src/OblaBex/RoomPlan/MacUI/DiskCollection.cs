@@ -3,6 +3,7 @@ using AppKit;
 using CoreAnimation;
 using CoreGraphics;
 using Foundation;
+using merged;
 
 namespace OblaBex.RoomPlan.MacUI
 {

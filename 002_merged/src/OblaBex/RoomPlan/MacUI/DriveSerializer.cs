@@ -2,6 +2,7 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using merged;
 
 namespace OblaBex.RoomPlan.MacUI
 {

@@ -5,6 +5,7 @@ using Foundation;
 using System.Threading;
 using CoreImage;
 using System.Linq;
+using merged;
 
 namespace OblaBex.RoomPlan.MacUI
 {

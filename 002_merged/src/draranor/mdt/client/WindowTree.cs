@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using norbera.presenter;
 using Newtonsoft.Json.Linq;
 using ClientService;
+using merged;
 using FileTable = System.Action<bool, norbera.presenter.DVMTagAttribute>;
 
 namespace draranor.mdt.client

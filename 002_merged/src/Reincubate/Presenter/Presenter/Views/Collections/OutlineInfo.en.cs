@@ -15,6 +15,7 @@ using EntailLeap.Model;
 using EntailMagnus.Model;
 using MatrixShres.Misc.DetectToken;
 using norbera.presenter;
+using merged;
 
 namespace Reincubate.Presenter.Presenter.Views.Collections
 {

@@ -17,6 +17,7 @@ using EntailLeap.Model;
 using EntailMagnus.Model;
 using MatrixShres.Misc.DetectToken;
 using EntailKappa.Model;
+using merged;
 
 namespace Reincubate.Presenter.Presenter.Views.Collections
 {
