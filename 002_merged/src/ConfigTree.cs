@@ -2,9 +2,10 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using merged;
 
 [Register("SleepyiCloudController")]
-public sealed class ConfigTree : TextFileSet
+public sealed class ConfigTree : PackageOptions
 {
     [Outlet]
     private NSButton btnContact { get; set; }
@@ -12,7 +13,7 @@ public sealed class ConfigTree : TextFileSet
     [Outlet]
     private NSProgressIndicator pbC { get; set; }
 
-    public new DockingPane Window => (DockingPane)base.Window;
+    public new NSWindow Window => base.Window;
 
     /// <summary>
     /// An empty delegate is attached so raising the event never needs a null check.

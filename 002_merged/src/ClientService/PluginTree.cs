@@ -65,15 +65,15 @@ namespace ClientService
             resolvers = a;
             foreach (var i in a)
             {
-                i.add_BuildDisk(delegate(bool b)
+                i.BuildDisk += (delegate(bool b)
                 {
                     UpdateLoading(b);
                 });
-                i.add_RemoveSelection(delegate(ClientService.ConditionStack c)
+                i.RemoveSelection += (delegate(ConditionStack c)
                 {
                     AddCondition(c);
                 });
-                i.add_ExitDockingPane(delegate(ClientService.ConditionStack d)
+                i.ExitDockingPane += (delegate(ConditionStack d)
                 {
                     RemoveCondition(d);
                 });
@@ -101,7 +101,7 @@ namespace ClientService
                 bool b = false;
 
                 foreach (var i in resolvers)
-                    if (i.get_RemoveDomain())
+                    if (i.RemoveDomain)
                         b = true;
 
                 // The event fires only on a real change, and it fires inside the lock. Other

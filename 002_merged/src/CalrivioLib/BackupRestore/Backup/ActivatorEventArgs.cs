@@ -1,6 +1,5 @@
 using System;
 using Mono.Options;
-using CalrivioLib.iOSDeviceManager.Backup;
 using Foundation;
 using merged;
 namespace CalrivioLib.BackupRestore.Backup

@@ -1,4 +1,3 @@
-using PackageLib;
 using Mono.Options;
 using merged;
 namespace CalrivioLib.BackupRestore.Backup

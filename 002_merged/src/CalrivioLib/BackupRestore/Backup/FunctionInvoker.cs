@@ -1,8 +1,4 @@
 using System;
-using MobileDevice;
-using CalrivioLib.iOSDeviceManager;
-using CalrivioLib.iOSDeviceManager.Backup;
-using CalrivioLib.iOSDeviceManager.File;
 namespace CalrivioLib.BackupRestore.Backup
 {
 	internal static class FunctionInvoker

@@ -1,5 +1,4 @@
 using Mono.Options;
-using CalrivioLib.iOSDeviceManager.Backup;
 using Foundation;
 using merged;
 namespace CalrivioLib.BackupRestore.Backup
