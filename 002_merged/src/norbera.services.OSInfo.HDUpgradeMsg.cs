@@ -17,7 +17,7 @@ using merged;
 
 	public interface SymbolStream<A> {
         void LoadActivity(System.Collections.Generic.IEnumerable<Builder<A>> p0);
-        void UncheckQueue(AppKit.NSTableView p0);
+        void UncheckQueue(global::AppKit.NSTableView p0);
     }
 	internal enum PcitureDictionary : int {
         urlInitialized = 0,

@@ -3,6 +3,7 @@ using CoreGraphics;
 using System;
 using AppKit;
 using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace BackupSimpleTool
 {

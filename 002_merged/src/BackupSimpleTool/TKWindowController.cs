@@ -8,6 +8,7 @@ using CoreGraphics;
 
 using BackupSimpleTool;
 using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace BackupSimpleTool
 {

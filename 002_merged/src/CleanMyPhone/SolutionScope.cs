@@ -7,6 +7,7 @@ using CoreGraphics;
 using CoreAnimation;
 using System.Runtime.CompilerServices;
 using merged;
+using MenuScope = merged.MenuScope;
 
 namespace CleanMyPhone
 {

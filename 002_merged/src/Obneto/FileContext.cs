@@ -4,6 +4,7 @@ using static Obneto.MemoryDesigner;
 using static Obneto.CommandDesigner;
 using System.Runtime.CompilerServices;
 using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace Obneto
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Obneto;
 using System.IO;
 using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 using static Obneto.FileContext;
 using static Obneto.CommandDesigner;
 using static Obneto.MenuQueue;

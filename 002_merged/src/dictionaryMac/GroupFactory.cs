@@ -6,6 +6,7 @@ using Norbera.dictionaryFormats.Entities;
 using System;
 using System.Linq;
 using merged;
+using MenuScope = merged.MenuScope;
 namespace dictionaryMac
 {
 	public sealed class GroupFactory : OutlineLayout<PathList>

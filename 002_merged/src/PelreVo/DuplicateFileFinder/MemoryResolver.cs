@@ -5,6 +5,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace PelreVo.DuplicateFileFinder
 {

@@ -5,6 +5,7 @@ using AVFoundation;
 using Foundation;
 using norbera.utilities;
 using merged;
+using MenuScope = merged.MenuScope;
 namespace dictionaryMac.mac
 {
 	/// <summary>

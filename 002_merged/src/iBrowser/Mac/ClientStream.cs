@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace iBrowser.Mac
 {

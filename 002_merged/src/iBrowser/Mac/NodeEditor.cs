@@ -5,6 +5,7 @@ using System.Linq;
 using EVDANOR;
 using System.Threading;
 using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace iBrowser.Mac
 {

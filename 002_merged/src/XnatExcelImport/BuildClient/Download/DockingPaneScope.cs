@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using merged;
 using IconService = merged.IconService;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace XnatExcelImport.BuildClient.Download
 {
