@@ -8,6 +8,7 @@ namespace merged {
     using System.Threading;
     using System.Threading.Tasks;
     using norbera.presenter;
+    using QueueAttribute = norbera.services.QueueAttribute;
 
     public sealed class PaneTable : RaiseAndSetHelper, ToolboxQueue {
 
@@ -98,7 +99,7 @@ namespace merged {
             firstOutput.ContinueWith((task) => {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
-                        var errors = BuilderScope.AddDomain(task.Exception);
+                        var errors = DialogQueue.fgz(task.Exception);
                         var result = IconSet.SearchToolbar.Invoke(new ActivityQueue(
                             MemoryDesigner.PublishResource(61566),
                             string.Join(Environment.NewLine, errors),
@@ -106,7 +107,7 @@ namespace merged {
                             null,
                             null
                         ));
-                        BuilderScope.NavigateDisk(task.Exception, BuilderScope.ResourceManager.userDataHandle);
+                        DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.uriList);
 
                         // Clearing the failed task lets the next call start a new extraction
                         // instead of reusing the fault.

@@ -4,6 +4,7 @@ using CoreGraphics;
 using Foundation;
 using System.Threading;
 using System.Linq;
+using merged;
 
 namespace OblaBex.RoomPlan.MacUI
 {
