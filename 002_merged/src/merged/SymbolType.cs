@@ -670,7 +670,7 @@ namespace merged {
 				{
 					// The handler unsubscribes itself before signalling, so later changes stop
 					// touching the dictionary.
-					helper.remove_ConnectLine(toolboxList);
+					helper.ConnectLine -= toolboxList;
 					autoResetEvent.Set();
 				}
 			};
