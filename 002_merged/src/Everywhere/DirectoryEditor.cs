@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 
-namespace Everywhere
+namespace merged
 {
-	public abstract class DirectoryEditor<A, T> where T : Datum {
+	public abstract class DirectoryEditor<A, T> where T : IconType {
 
 		protected IList<A> filteredData;
-		public ObservableCollection<IFilterSource> Matches {
+		public ObservableCollection<FormEventArgs> Matches {
 			get;
 			private set;
-		} = new ObservableCollection<IFilterSource> ();
+		} = new ObservableCollection<FormEventArgs> ();
 
-		public ObservableCollection<T> TaskResults {
+		public ObservableCollection<T> AttachClient {
 			get;
 			private set;
 		} = new ObservableCollection<T> ();
@@ -24,7 +24,7 @@ namespace Everywhere
 			}
 		}
 
-		public void UpdateHandler (IList<A> collections)
+		public void UpdateFunction (IList<A> collections)
 		{
 			if (collections == null) {
 				return;
@@ -35,26 +35,26 @@ namespace Everywhere
 			// null is passed.
 			ApplyFilter (collections, Matches.Count == 0 ? null : Matches [0]);
 		}
-		public void SelectHandler (IFilterSource filter)
+		public void SelectHandler (FormEventArgs filter)
 		{
 			// Filters the whole data and ignores any search text entered earlier.
 			ApplyFilter (filteredData, filter);
 		}
 
-		public void FilterHandler (string text, IFilterSource filter)
+		public void CloseConfig (string text, FormEventArgs filter)
 		{
-			// Does nothing before the first UpdateHandler or when there is no data, so TaskResults
+			// Does nothing before the first UpdateFunction or when there is no data, so AttachClient
 			// keep their previous contents.
 			if (filteredData == null || filteredData.Count () == 0) {
 				return;
 			}
 			IEnumerable<A> filteredItems = null;
 			if (!string.IsNullOrEmpty (text)) {
-				// Filter always receives lowercase text. Matching case on the item side is left to
-				// Filter.
+				// AddDomain always receives lowercase text. Matching case on the item side is left to
+				// AddDomain.
 				text = text.ToLower ();
-				// Where is lazy, so Filter runs only when CreateResults enumerates the items.
-				filteredItems = filteredData.Where (d => Filter (text, d));
+				// Where is lazy, so AddDomain runs only when QuoteBookmark enumerates the items.
+				filteredItems = filteredData.Where (d => AddDomain (text, d));
 			} else {
 				filteredItems = filteredData;
 			}
@@ -62,10 +62,10 @@ namespace Everywhere
 		}
 
 		/* Get the names that satisfy the filters */
-		protected abstract bool Filter (string text, A item);
+		protected abstract bool AddDomain (string text, A item);
 
-		protected abstract IFilterSource [] GetFilters (IEnumerable<A> collection);
-		protected abstract T [] CreateResults (IEnumerable<A> collection, IFilterSource filter);
+		protected abstract FormEventArgs [] DeleteBitmap (IEnumerable<A> collection);
+		protected abstract T [] QuoteBookmark (IEnumerable<A> collection, FormEventArgs filter);
 
 		/* Rebuilds the list of filters */
 		void LoadFilters (IEnumerable<A> collection) {
@@ -73,21 +73,21 @@ namespace Everywhere
 			if (collection == null) {
 				return;
 			}
-			foreach (var item in GetFilters (collection)) {
+			foreach (var item in DeleteBitmap (collection)) {
 				Matches.Add (item);
 			}
 		}
-		void ApplyFilter (IEnumerable<A> collection, IFilterSource filter) {
+		void ApplyFilter (IEnumerable<A> collection, FormEventArgs filter) {
 			// The shown items are copied first so they can still be deselected after the list is
 			// cleared.
-			var old = TaskResults.ToList ();
-			TaskResults.Clear ();
+			var old = AttachClient.ToList ();
+			AttachClient.Clear ();
 			old.ForEach (x => x.IsSelected = false);
 			if (collection == null) {
 				return;
 			}
-			foreach (var item in CreateResults (collection, filter)) {
-				TaskResults.Add (item);
+			foreach (var item in QuoteBookmark (collection, filter)) {
+				AttachClient.Add (item);
 			}
 		}
 
