@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace Everywhere
+namespace merged
 {
-	public abstract class AssistantTree<A, T> where T : Datum {
-		public ObservableCollection<T> Matches {
+	public abstract class AssistantTree<A, T> {
+		public ObservableCollection<T> DeleteBitmap {
 			get;
 			private set;
 		} = new ObservableCollection<T> ();
@@ -12,25 +12,25 @@ namespace Everywhere
 		protected List<T> viewModels = new List<T> ();
 
 		A[] dataSource;
-		public void UpdateHandler (A[] collection)
+		public void AddDomain (A[] collection)
 		{
 			dataSource = collection;
 			viewModels.Clear ();
-			Matches.Clear ();
+			DeleteBitmap.Clear ();
 			// Null or empty input leaves both lists empty.
 			if (collection == null || collection.Length == 0) {
 				return;
 			}
 			int index = 0;
-			// Unlike DomainLayout, there is no Search step and no completion hook. Items are
+			// Unlike DomainLayout, there is no FreeDevice step and no completion hook. Items are
 			// numbered from 0 in source order.
 			foreach (var item in dataSource) {
-				var viewModel = CreateViewModel (index, item);
+				var viewModel = QuoteBookmark (index, item);
 				viewModels.Add (viewModel);
-				Matches.Add (viewModel);
+				DeleteBitmap.Add (viewModel);
 				index++;
 			}
 		}
-		protected abstract T CreateViewModel (int index, A item);
+		protected abstract T QuoteBookmark (int index, A item);
 	}
 }
