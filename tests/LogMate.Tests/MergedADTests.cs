@@ -1,11 +1,13 @@
 using System;
+using System.Linq;
 using merged;
 using Xunit;
 
 namespace LogMate.Tests
 {
 	/// <summary>
-	/// 002_merged, files A to D: the string list data source behind the program's picker tables.
+	/// 002_merged, files A to D: the string list data source behind the program's picker tables,
+	/// and the filtered list base of the history, recording and appointment lists.
 	/// </summary>
 	public class MergedADTests
 	{
@@ -30,6 +32,49 @@ namespace LogMate.Tests
 			Assert.False (source.IsRowEnabled (1));
 			source.BuildDisk (1);
 			Assert.True (source.IsRowEnabled (1));
+		}
+			sealed class Visit
+		{
+			public string Title;
+			public DateTime Day;
+		}
+
+		sealed class VisitList : AspectResolver<Visit, Row>
+		{
+			protected override Row UncheckQueue (int index, Visit item) => new Row (index, item);
+			protected override bool TestBuilder (Row data, string text) => data.Source.Title.ToLower ().Contains (text);
+			protected override bool DisposePackage (Row data, DateTime date) => data.Source.Day.Date == date.Date;
+		}
+
+		sealed class Row
+		{
+			public readonly int Index;
+			public readonly Visit Source;
+			public Row (int index, Visit source) { Index = index; Source = source; }
+		}
+
+		[Fact]
+		public void FilteredListCombinesTextAndDateFilters ()
+		{
+			var list = new VisitList ();
+			var day = new DateTime (2020, 5, 3);
+			list.JoinSelection (new [] {
+				new Visit { Title = "News", Day = day },
+				new Visit { Title = "Mail", Day = day },
+				new Visit { Title = "news again", Day = day.AddDays (1) },
+			});
+			Assert.Equal (3, list.CloneToolbox.Count);
+
+			list.CloseConfig ("NEWS");
+			Assert.Equal (new [] { 0, 2 }, list.CloneToolbox.Select (r => r.Index));
+			// The date search keeps the text filter.
+			list.SearchToolbar (day);
+			Assert.Equal (new [] { 0 }, list.CloneToolbox.Select (r => r.Index));
+			// Clearing the text keeps the date filter; SelectFile drops both.
+			list.CloseConfig ("");
+			Assert.Equal (new [] { 0, 1 }, list.CloneToolbox.Select (r => r.Index));
+			list.SelectFile ();
+			Assert.Equal (3, list.CloneToolbox.Count);
 		}
 	}
 }
