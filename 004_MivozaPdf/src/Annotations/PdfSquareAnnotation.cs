@@ -1,5 +1,6 @@
 using System;
 using Mivoza.Pdf.Core;
+using Mivoza.Pdf.NetStandard;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf;
@@ -15,13 +16,13 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfSquareAnnotation()
         {
-            m_annotationDictionary[PdfNames.Subtype] = PdfNames.Square;
+            NavigateConfig[PdfNames.Subtype] = PdfNames.Square;
             // The default rectangle is one unit square, so the caller is expected to set real
             // bounds.
-            m_annotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            NavigateConfig[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             // The default border colour is red in RGB. No IC entry is written, so the square
             // starts with no fill.
-            m_annotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+            NavigateConfig[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
             annotationType = PdfAnnotationType.Square;
             ConnectDevice();
         }
@@ -44,10 +45,10 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfColor result = null;
                 // The interior colour is stored under IC. The C entry here is the border colour.
-                PdfCosArray colorArray = m_annotationDictionary[PdfNames.IC] as PdfCosArray;
+                PdfCosArray colorArray = NavigateConfig[PdfNames.IC] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] colors = colorArray.ToDoubleArray();
+                    double[] colors = colorArray.ExtractXmlFile();
                     switch (colors.Length)
                     {
                         case 1:
@@ -78,11 +79,11 @@ namespace Mivoza.Pdf.Annotations
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                         }
                         double[] colors = value.BatchBuildEmulator;
-                        m_annotationDictionary[PdfNames.IC] = new PdfCosArray(colors);
+                        NavigateConfig[PdfNames.IC] = new PdfCosArray(colors);
                     }
                     else
                     {
-                        m_annotationDictionary[PdfNames.IC] = null;
+                        NavigateConfig[PdfNames.IC] = null;
                     }
                     ConnectDevice();
                 }
@@ -97,10 +98,10 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor result = null;
-                PdfCosArray colorArray = m_annotationDictionary[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = NavigateConfig[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] colors = colorArray.ToDoubleArray();
+                    double[] colors = colorArray.ExtractXmlFile();
                     switch (colors.Length)
                     {
                         case 1:
@@ -128,11 +129,11 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
                     }
                     double[] colors = value.BatchBuildEmulator;
-                    m_annotationDictionary[PdfNames.C] = new PdfCosArray(colors);
+                    NavigateConfig[PdfNames.C] = new PdfCosArray(colors);
                 }
                 else
                 {
-                    m_annotationDictionary[PdfNames.C] = null;
+                    NavigateConfig[PdfNames.C] = null;
                 }
                 ConnectDevice();
             }
@@ -147,7 +148,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // With no BS dictionary, or no W in it, the width is 1.
                 double result = 1;
-                PdfCosDictionary borderStyle = m_annotationDictionary[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = NavigateConfig[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
                     result = borderStyle.OpenMemory("/W", 1);
@@ -163,11 +164,11 @@ namespace Mivoza.Pdf.Annotations
                 // Setting the current width again skips the appearance rebuild.
                 if (value != BorderWidth)
                 {
-                    PdfCosDictionary borderStyle = m_annotationDictionary[PdfNames.BS] as PdfCosDictionary;
+                    PdfCosDictionary borderStyle = NavigateConfig[PdfNames.BS] as PdfCosDictionary;
                     if (borderStyle == null)
                     {
                         borderStyle = new PdfCosDictionary();
-                        m_annotationDictionary[PdfNames.BS] = borderStyle;
+                        NavigateConfig[PdfNames.BS] = borderStyle;
                         // The style entry is written only when the border style dictionary is
                         // created, so an existing style is kept.
                         borderStyle[PdfNames.S] = PdfNames.S;
@@ -248,11 +249,11 @@ namespace Mivoza.Pdf.Annotations
                 height
             };
             apStream[PdfNames.BBox] = new PdfCosArray(formBB);
-            double[] formMatrix = CommonHelper.GetTransformation(formBB, rotation);
+            double[] formMatrix = FunctionEditor.ReduceTreeNode(formBB, rotation);
             apStream[PdfNames.Matrix] = new PdfCosArray(formMatrix);
             apStream.InternalStream = new PdfBlockStream();
 
-            CommonHelper.AppendString(apStream.InternalStream, opacityOperator); //opacity operator
+            StreamSite.CheckActivator(apStream.InternalStream, opacityOperator); //opacity operator
 
             double borderWidth = this.BorderWidth;
             // The index is built from flags: +2 if the border is stroked, +1 if the interior is
@@ -264,34 +265,34 @@ namespace Mivoza.Pdf.Annotations
                 // The final argument picks the stroking colour operator for the border and the
                 // non-stroking one for the fill.
                 int length = this.BorderColor.DetachDockingPane(doubleBuffer, 0);
-                CommonHelper.AppendCollection(apStream.InternalStream, doubleBuffer, 0, length, true);
+                StreamSite.GenerateEmulator(apStream.InternalStream, doubleBuffer, 0, length, true);
                 action = 2;
             }
             if (this.InteriorColor != null)
             {
                 int length = this.InteriorColor.DetachDockingPane(doubleBuffer, 0);
-                CommonHelper.AppendCollection(apStream.InternalStream, doubleBuffer, 0, length, false);
+                StreamSite.GenerateEmulator(apStream.InternalStream, doubleBuffer, 0, length, false);
                 action += 1;
             }
             if (borderWidth > 0)
             {
-                CommonHelper.AppendCollection(apStream.InternalStream, new double[] { borderWidth }); //border width
-                CommonHelper.AppendString(apStream.InternalStream, "w\n"); //border width operator
+                StreamSite.BatchBuildConnection(apStream.InternalStream, new double[] { borderWidth }); //border width
+                StreamSite.CheckActivator(apStream.InternalStream, "w\n"); //border width operator
             }
             // The rectangle is inset by half the line width so the stroke stays inside the box.
             // For example, width 2 on a 100 by 50 box gives 1 1 98 48.
-            CommonHelper.AppendCollection(apStream.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth }); //square
-            CommonHelper.AppendString(apStream.InternalStream, "re\n");  //square operator
-            CommonHelper.AppendString(apStream.InternalStream, actions[action] + "\n");  //fill and/or stroke operator           
+            StreamSite.BatchBuildConnection(apStream.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth }); //square
+            StreamSite.CheckActivator(apStream.InternalStream, "re\n");  //square operator
+            StreamSite.CheckActivator(apStream.InternalStream, actions[action] + "\n");  //fill and/or stroke operator           
 
             // The compression happens after all drawing commands have been written, and the Filter
             // entry has to match it.
-            apStream.InternalStream = CommonHelper.CreateFilteredBlockStream(apStream.InternalStream);
+            apStream.InternalStream = FileTree.ShowControl(apStream.InternalStream);
             apStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
             PdfCosDictionary aPDictionary = new PdfCosDictionary();
             aPDictionary[PdfNames.N] = apStream;
-            m_annotationDictionary[PdfNames.AP] = aPDictionary;
+            NavigateConfig[PdfNames.AP] = aPDictionary;
             // The cached appearance has to point at the same stream just stored under AP.
             appearance = new PdfAnnotationAppearance(apStream);
         }

@@ -1,5 +1,5 @@
-using PackageLib;
 using Mono.Options;
+using merged;
 namespace CalrivioLib.BackupRestore.Backup
 {
     /// <summary>

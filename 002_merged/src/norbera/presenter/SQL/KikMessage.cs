@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using merged;
 
 namespace norbera.presenter.DataViewModels
 {
@@ -8,7 +9,7 @@ namespace norbera.presenter.DataViewModels
     /// The tag gives the singular and plural display nouns and the source app for this model.
     /// </summary>
     [DVMTag("message", "messages", "Kik")]
-    public class KikMessage : DataViewModel, PackageStack
+    public class KikMessage : DataViewModel, merged.PackageStack
     {
         public KikMessage()
         { }

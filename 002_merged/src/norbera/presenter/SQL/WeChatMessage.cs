@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using norbera.presenter.SQL;
+using merged;
 
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("message", "messages", "WeChat")]
-    public class WeChatMessage : DataViewModel, PackageStack
+    public class WeChatMessage : DataViewModel, merged.PackageStack
     {
 
         public WeChatMessage()
