@@ -5,6 +5,7 @@ using norbera.presenter;
 using norbera.presenter.Data;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json.Linq;
+using DockingPaneScope = XnatExcelImport.BuildClient.Download.DockingPaneScope;
 
 namespace merged
 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using QueueAttribute = norbera.services.QueueAttribute;
+using DockingPaneScope = XnatExcelImport.BuildClient.Download.DockingPaneScope;
 
 namespace merged
 {
