@@ -198,6 +198,27 @@ namespace merged
 			return result;
 		}
 
+		/// <summary>
+		/// Starts following each backup folder found under the roots that is neither followed yet
+		/// nor excluded, and returns the folders added. Callers must hold idToken.
+		/// </summary>
+		private List<QueueService> CloneToolbox()
+		{
+			var added = new List<QueueService>();
+			foreach (var pair in this.urlInitialized)
+			{
+				foreach (var dir in SelectFile(pair.Key).Select(x => x.FullName).Where(x => UncheckSelection(x) && JoinWindow(x) && TextFileTree.DisposeMemory(x)))
+				{
+					var folder = new QueueService(pair.Key, dir, this.childOutput, this.idHandle, this.managerAvailable, this.parentReason);
+					this.userDataHandle[dir] = folder;
+					pair.Value.Add(dir);
+					added.Add(folder);
+				}
+			}
+
+			return added;
+		}
+
 		private void CloseConfig()
 		{
 			foreach (var folder in userDataHandle.Values)
@@ -362,7 +383,7 @@ namespace merged
 
 					// Math.Abs also treats timestamps up to 5 minutes in the future as recent. A
 					// recently written folder is retried on a later tick.
-					if (Directory.GetFiles(this.userDataHandle, MemoryDesigner.PublishResource(173227), SearchOption.AllDirectories).Select(x => new FileInfo(x)).Any(x => Math.Abs((DateTime.UtcNow - x.LastWriteTimeUtc).TotalMinutes) < 5))
+					if (Directory.GetFiles(this.userDataHandle, MemoryDesigner.PublishResource(173227), SearchOption.AllDirectories).Select(x => new System.IO.FileInfo(x)).Any(x => Math.Abs((DateTime.UtcNow - x.LastWriteTimeUtc).TotalMinutes) < 5))
 					{
 						this.userDataLength= null;
 						return false;

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Claunia.PropertyList;
+
+namespace merged
+{
+	/// <summary>
+	/// One device backup folder as iTunes and Finder write it: Info.plist (the device), Manifest.plist
+	/// (encryption and lockdown), Status.plist (state of the last run), Manifest.db (the file list) and
+	/// the files themselves stored under &lt;first two hex digits&gt;/&lt;fileID&gt;.
+	/// </summary>
+	public sealed class TextFileTree
+	{
+		/// <summary>
+		/// The files at the top of a backup folder that describe it.
+		/// </summary>
+		public static readonly string[] managerAvailable = { "Info.plist", "Manifest.plist", "Manifest.db", "Status.plist" };
+
+		// The iCloud client (OutlineLoader) that the folder was found with, handed on when it is read again.
+		private readonly object outputDocument;
+		private string password;
+		private List<(string fileID, string domain, string relativePath, int flags)> files;
+
+		/// <summary>The backup folder.</summary>
+		public readonly string previousWindow;
+		/// <summary>The device's unique identifier.</summary>
+		public readonly string lineSet;
+		/// <summary>The device name.</summary>
+		public readonly string userDataLength;
+		/// <summary>The product type, e.g. iPhone10,3.</summary>
+		public readonly string parentReason;
+		/// <summary>The iOS version, e.g. 16.1.</summary>
+		public readonly string logInstance;
+		/// <summary>The iOS build.</summary>
+		public readonly string dataList;
+		/// <summary>The serial number.</summary>
+		public readonly string queryHandle;
+		/// <summary>The display name.</summary>
+		public readonly string optionsInitialized;
+		/// <summary>The iTunes version that wrote the backup.</summary>
+		public readonly string activeLog;
+		/// <summary>The IMEI and the second IMEI.</summary>
+		public readonly string fontAvailable, valuesLength;
+		/// <summary>The ICCID and the phone number.</summary>
+		public readonly string currentId, lockMap;
+		/// <summary>The date of the last backup, if recorded.</summary>
+		public readonly DateTime? rootAddress;
+		/// <summary>The date in Status.plist; null when the folder has no status.</summary>
+		public readonly DateTime? rootKeywords;
+		/// <summary>True when the last run was a full backup.</summary>
+		public readonly bool lastTimer;
+		/// <summary>True while the backup is still being written.</summary>
+		public readonly bool activeWindow;
+		/// <summary>True when the backup is encrypted.</summary>
+		public readonly bool pathToken;
+
+		public TextFileTree(string path, object outputDocument)
+		{
+			this.outputDocument = outputDocument;
+			previousWindow = path;
+			var info = Read(Path.Combine(path, "Info.plist"));
+			var manifest = Read(Path.Combine(path, "Manifest.plist"));
+			var status = File.Exists(Path.Combine(path, "Status.plist")) ? Read(Path.Combine(path, "Status.plist")) : null;
+			lineSet = Text(info, "Unique Identifier") ?? Text(info, "Target Identifier");
+			userDataLength = Text(info, "Device Name");
+			parentReason = Text(info, "Product Type");
+			logInstance = Text(info, "Product Version");
+			dataList = Text(info, "Build Version");
+			queryHandle = Text(info, "Serial Number");
+			optionsInitialized = Text(info, "Display Name");
+			activeLog = Text(info, "iTunes Version");
+			fontAvailable = Text(info, "IMEI");
+			valuesLength = Text(info, "IMEI 2");
+			currentId = Text(info, "ICCID");
+			lockMap = Text(info, "Phone Number");
+			rootAddress = (info.ObjectForKey("Last Backup Date") as NSDate)?.Date;
+			pathToken = (manifest.ObjectForKey("IsEncrypted") as NSNumber)?.ToBool() ?? false;
+			if (status != null)
+			{
+				rootKeywords = (status.ObjectForKey("Date") as NSDate)?.Date;
+				lastTimer = (status.ObjectForKey("IsFullBackup") as NSNumber)?.ToBool() ?? false;
+				activeWindow = Text(status, "SnapshotState") is string state && state != "finished";
+			}
+		}
+
+		/// <summary>
+		/// True when the folder holds a backup's Info.plist and Manifest.plist.
+		/// </summary>
+		public static bool DisposeMemory(string path)
+		{
+			return Directory.Exists(path) && File.Exists(Path.Combine(path, "Info.plist")) && File.Exists(Path.Combine(path, "Manifest.plist"));
+		}
+
+		/// <summary>
+		/// Reads the backup's folder again, after a backup run has changed it.
+		/// </summary>
+		public static TextFileTree Sort(TextFileTree backup)
+		{
+			return new TextFileTree(backup.previousWindow, backup.outputDocument);
+		}
+
+		/// <summary>
+		/// True once the password of an encrypted backup has been given.
+		/// </summary>
+		public bool syncObjectInstance => password != null;
+
+		/// <summary>
+		/// Checks a password of an encrypted backup. Unlocking the backup's keybag isn't available
+		/// here, so no password is taken.
+		/// </summary>
+		public iTunesBackupAPI.iTunesSetPasswordState IncreaseAssistant(string password, out string message)
+		{
+			message = pathToken ? "This backup is encrypted; decryption is not available." : null;
+			return pathToken ? iTunesBackupAPI.iTunesSetPasswordState.IncorrectPassword : iTunesBackupAPI.iTunesSetPasswordState.NoError;
+		}
+
+		/// <summary>
+		/// Keeps the password that opens the backup.
+		/// </summary>
+		public void ListEditor(string password)
+		{
+			this.password = password;
+		}
+
+		/// <summary>
+		/// Reads the file list of the backup from Manifest.db.
+		/// </summary>
+		public void ClearOutline(CancellationToken ct)
+		{
+			var list = new List<(string, string, string, int)>();
+			var builder = new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder { DataSource = Path.Combine(previousWindow, "Manifest.db"), Mode = Microsoft.Data.Sqlite.SqliteOpenMode.ReadOnly };
+			using (var connection = new Microsoft.Data.Sqlite.SqliteConnection(builder.ToString()))
+			{
+				connection.Open();
+				var command = connection.CreateCommand();
+				command.CommandText = "SELECT fileID, domain, relativePath, flags FROM Files";
+				using (var reader = command.ExecuteReader())
+				{
+					while (reader.Read())
+					{
+						ct.ThrowIfCancellationRequested();
+						list.Add((reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetInt32(3)));
+					}
+				}
+			}
+			files = list;
+		}
+
+		/// <summary>
+		/// The stored copy of a file of the backup, found by its domain and relative path; null when
+		/// the backup holds no such file. Directories (flags 2) have no stored copy.
+		/// </summary>
+		public string FindFile(string domain, string relativePath)
+		{
+			if (files == null)
+				ClearOutline(CancellationToken.None);
+			var entry = files.FirstOrDefault(f => f.flags == 1 && f.domain == domain && f.relativePath == relativePath);
+			return entry.fileID == null ? null : Path.Combine(previousWindow, entry.fileID.Substring(0, 2), entry.fileID);
+		}
+
+		private static NSDictionary Read(string path)
+		{
+			try
+			{
+				return (NSDictionary)PropertyListParser.Parse(new System.IO.FileInfo(path));
+			}
+			catch (Exception ex) when (!(ex is IOException || ex is UnauthorizedAccessException))
+			{
+				throw new ClientAttribute(Path.GetFileName(path) + ": " + ex.Message);
+			}
+		}
+
+		private static string Text(NSDictionary dictionary, string key)
+		{
+			return dictionary.ObjectForKey(key)?.ToString();
+		}
+	}
+}
