@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using PathProvider = merged.FormEventArgs;
 
 namespace merged
 {

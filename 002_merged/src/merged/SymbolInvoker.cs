@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PathProvider = merged.FormEventArgs;
 using norbera.presenter.DataViewModels;
 
 namespace merged
