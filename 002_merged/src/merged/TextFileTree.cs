@@ -12,7 +12,7 @@ namespace merged
 	/// (encryption and lockdown), Status.plist (state of the last run), Manifest.db (the file list) and
 	/// the files themselves stored under &lt;first two hex digits&gt;/&lt;fileID&gt;.
 	/// </summary>
-	public sealed class TextFileTree
+	public sealed partial class TextFileTree
 	{
 		/// <summary>
 		/// The files at the top of a backup folder that describe it.
@@ -158,7 +158,12 @@ namespace merged
 			if (files == null)
 				ClearOutline(CancellationToken.None);
 			var entry = files.FirstOrDefault(f => f.flags == 1 && f.domain == domain && f.relativePath == relativePath);
-			return entry.fileID == null ? null : Path.Combine(previousWindow, entry.fileID.Substring(0, 2), entry.fileID);
+			return entry.fileID == null ? null : StoredPath(entry.fileID);
+		}
+
+		private string StoredPath(string fileID)
+		{
+			return Path.Combine(previousWindow, fileID.Substring(0, 2), fileID);
 		}
 
 		private static NSDictionary Read(string path)
