@@ -28,19 +28,22 @@ namespace LogMate.Tests
 			status.Add ("IsFullBackup", true);
 			status.Add ("SnapshotState", "finished");
 			PropertyListParser.SaveAsBinary (status, new System.IO.FileInfo (Path.Combine (folder, "Status.plist")));
-			const string fileID = "3d0d7e5fb2ce288813306e4d4636395e047a3d28";
+			var fileID = Hash ("HomeDomain-Library/SMS/sms.db");
 			using (var connection = new Microsoft.Data.Sqlite.SqliteConnection ("Data Source=" + Path.Combine (folder, "Manifest.db") + ";Pooling=False")) {
 				connection.Open ();
 				var command = connection.CreateCommand ();
 				command.CommandText = "CREATE TABLE Files (fileID TEXT PRIMARY KEY, domain TEXT, relativePath TEXT, flags INTEGER, file BLOB);" +
 					"INSERT INTO Files VALUES ('" + fileID + "', 'HomeDomain', 'Library/SMS/sms.db', 1, NULL);" +
-					"INSERT INTO Files VALUES ('0a1b', 'HomeDomain', 'Library/SMS', 2, NULL);";
+					"INSERT INTO Files VALUES ('" + Hash ("HomeDomain-Library/SMS") + "', 'HomeDomain', 'Library/SMS', 2, NULL);";
 				command.ExecuteNonQuery ();
 			}
-			Directory.CreateDirectory (Path.Combine (folder, "3d"));
-			File.WriteAllText (Path.Combine (folder, "3d", fileID), "messages");
+			Directory.CreateDirectory (Path.Combine (folder, fileID.Substring (0, 2)));
+			File.WriteAllText (Path.Combine (folder, fileID.Substring (0, 2), fileID), "messages");
 			return folder;
 		}
+
+		// A backup stores each file under the SHA-1 of "domain-relativePath".
+		static string Hash (string text) => Convert.ToHexString (System.Security.Cryptography.SHA1.HashData (Encoding.UTF8.GetBytes (text))).ToLowerInvariant ();
 
 		[Fact]
 		public void OpensABackupFolderAndReadsItsDevice ()
@@ -59,13 +62,16 @@ namespace LogMate.Tests
 		}
 
 		[Fact]
-		public void FindsAFileByDomainAndPath ()
+		public void FindsAndReadsAFileByDomainAndPath ()
 		{
-			var backup = new TextFileTree (MakeBackup (), null);
-			backup.ClearOutline (CancellationToken.None);
-			Assert.Equal ("messages", File.ReadAllText (backup.FindFile ("HomeDomain", "Library/SMS/sms.db")));
-			Assert.Null (backup.FindFile ("HomeDomain", "Library/SMS"));
-			Assert.Null (backup.FindFile ("CameraRollDomain", "Library/SMS/sms.db"));
+			var files = new TextFileTree (MakeBackup (), null).userDataID;
+			var id = StreamProvider.JoinCommand ("HomeDomain", "Library/SMS/sms.db", null);
+			var file = Assert.IsType<ClientOptions> (files [id]);
+			using (var reader = new StreamReader (file.DisableGroup (CancellationToken.None).Result))
+				Assert.Equal ("messages", reader.ReadToEnd ());
+			Assert.IsType<ActionType> (files [StreamProvider.JoinCommand ("HomeDomain", "Library/SMS", null)]);
+			Assert.False (files.UncheckEditor (StreamProvider.JoinCommand ("CameraRollDomain", "Library/SMS/sms.db", null)));
+			Assert.Equal (new [] { id }, files.UpdateMethod);
 		}
 
 		[Fact]

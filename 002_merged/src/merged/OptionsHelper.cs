@@ -65,9 +65,9 @@ namespace merged
         internal static void GenerateComponent(OptionsHelper i, ContextStack stack)
         {
             i.urlInitialized = stack.childOutput;
-            i.parentReason = DomainSet.UncheckEditor(stack.optionsInitialized);
-            i.idToken = DomainSet.UncheckEditor(stack.idToken);
-            i.queryHandle = DomainSet.UncheckEditor(stack.logInstance);
+            i.parentReason = ContextStack.UncheckEditor(stack.optionsInitialized);
+            i.idToken = ContextStack.UncheckEditor(stack.idToken);
+            i.queryHandle = ContextStack.UncheckEditor(stack.logInstance);
             i.userDataHandle = stack.userDataHandle;
             i.outputEnabled = stack.outputEnabled;
             i.rootAddress = stack.valuesLength;

@@ -16,7 +16,7 @@ namespace merged
 
 		/// <summary>
 		/// The records of a backup's manifest (ClientOptions for files, ActionType for folders),
-		/// found by their full path as it is written or in lower case.
+		/// found by their manifest hash (the file ID).
 		/// </summary>
 		public sealed class FileIndex
 		{
@@ -44,13 +44,12 @@ namespace merged
 					record.urlInitialized = file.relativePath;
 					records.Add(record);
 					byPath.TryAdd(record.ViewMenu, record);
-					byPath.TryAdd(record.ViewMenu.ToLowerInvariant(), record);
 				}
 			}
 
 			public IEnumerable<OptionsHelper> UncheckQueue => records;
 
-			/// <summary>The full paths of the backup's files.</summary>
+			/// <summary>The manifest hashes of the backup's files.</summary>
 			public IEnumerable<string> UpdateMethod => records.OfType<ClientOptions>().Select(record => record.ViewMenu);
 
 			public bool UncheckEditor(string path) => byPath.ContainsKey(path);

@@ -149,18 +149,6 @@ namespace merged
 			files = list;
 		}
 
-		/// <summary>
-		/// The stored copy of a file of the backup, found by its domain and relative path; null when
-		/// the backup holds no such file. Directories (flags 2) have no stored copy.
-		/// </summary>
-		public string FindFile(string domain, string relativePath)
-		{
-			if (files == null)
-				ClearOutline(CancellationToken.None);
-			var entry = files.FirstOrDefault(f => f.flags == 1 && f.domain == domain && f.relativePath == relativePath);
-			return entry.fileID == null ? null : StoredPath(entry.fileID);
-		}
-
 		private string StoredPath(string fileID)
 		{
 			return Path.Combine(previousWindow, fileID.Substring(0, 2), fileID);
