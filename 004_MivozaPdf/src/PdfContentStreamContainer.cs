@@ -309,7 +309,7 @@ namespace Mivoza.Pdf
       string text = "";
       foreach (KeyValuePair<PdfCosName, PdfCosObject> item in pdfCosDictionary2.RebuildMenuItem)
       {
-        if (item.Value == pattern.ReduceTreeNode)
+        if (item.Value == pattern.PatternDictionary)
         {
           text = item.Key.Value;
           break;
@@ -326,7 +326,7 @@ namespace Mivoza.Pdf
           text = string.Format("/PAT{0}", num);
         }
 
-        pdfCosDictionary2[text] = pattern.ReduceTreeNode;
+        pdfCosDictionary2[text] = pattern.PatternDictionary;
       }
 
       return text;
@@ -355,7 +355,7 @@ namespace Mivoza.Pdf
       string text = "";
       foreach (KeyValuePair<PdfCosName, PdfCosObject> item in pdfCosDictionary2.RebuildMenuItem)
       {
-        if (item.Value == shading.RemoveIcon)
+        if (item.Value == shading.PdfShadingDictionary)
         {
           text = item.Key.Value;
           break;
@@ -372,7 +372,7 @@ namespace Mivoza.Pdf
           text = string.Format("/SH{0}", num);
         }
 
-        pdfCosDictionary2[text] = shading.RemoveIcon;
+        pdfCosDictionary2[text] = shading.PdfShadingDictionary;
       }
 
       return text;

@@ -284,7 +284,7 @@ namespace Mivoza.Pdf
                     {
                         // Source references are matched to layers already in this document by
                         // original object number; references with no matching layer add no node.
-                        if ((this.m_optionalContentProperties.Groups[j].CosObject as PdfCosDictionaryContainer).OriginalObjectNumber == indirectReference.ObjectNumber)
+                        if ((this.m_optionalContentProperties.Groups[j].CosDictionary as PdfCosDictionaryContainer).OriginalObjectNumber == indirectReference.ObjectNumber)
                         {
                             node = new PdfOptionalContentDisplayTreeNode(this.m_optionalContentProperties.Groups[j]);
                             myNode.Nodes.Add(node);
@@ -806,7 +806,7 @@ namespace Mivoza.Pdf
 
 				if (this.m_xmpMetadata != null)
 				{
-					this.pdfFile.Catalog[PdfNames.Metadata] = this.m_xmpMetadata.CosStream;
+					this.pdfFile.Catalog[PdfNames.Metadata] = this.m_xmpMetadata.SplitPackage;
 				}
 				else
 				{
@@ -1127,7 +1127,7 @@ namespace Mivoza.Pdf
 
                 if (this.m_pdfMarkInformation != null)
                 {
-                    this.Catalog[PdfNames.MarkInfo] = this.m_pdfMarkInformation.CosDictionary;
+                    this.Catalog[PdfNames.MarkInfo] = this.m_pdfMarkInformation.CheckActivator;
                 }
                 else
                 {
@@ -1425,19 +1425,19 @@ namespace Mivoza.Pdf
 							this.m_optionalContentProperties.LockedGroups.Add(this.m_optionalContentProperties.Groups[i]);
 						}
 
-						if (this.m_optionalContentProperties.Groups[i].VisibilityState != PdfOptionalContentGroupUsageState.Undefined)
+						if ((int)this.m_optionalContentProperties.Groups[i].VisibilityState != (int)PdfOptionalContentGroupUsageState.Undefined)
 						{
-							OCGGroup.Add(this.m_optionalContentProperties.Groups[i].CosObject);
+							OCGGroup.Add(this.m_optionalContentProperties.Groups[i].CosDictionary);
 						}
 
-						if (this.m_optionalContentProperties.Groups[i].PrintState != PdfOptionalContentGroupUsageState.Undefined)
+						if ((int)this.m_optionalContentProperties.Groups[i].PrintState != (int)PdfOptionalContentGroupUsageState.Undefined)
 						{
-							OCGOff.Add(this.m_optionalContentProperties.Groups[i].CosObject);
+							OCGOff.Add(this.m_optionalContentProperties.Groups[i].CosDictionary);
 						}
 
-						if (this.m_optionalContentProperties.Groups[i].ExportState != PdfOptionalContentGroupUsageState.Undefined)
+						if ((int)this.m_optionalContentProperties.Groups[i].ExportState != (int)PdfOptionalContentGroupUsageState.Undefined)
 						{
-							OCGExport.Add(this.m_optionalContentProperties.Groups[i].CosObject);
+							OCGExport.Add(this.m_optionalContentProperties.Groups[i].CosDictionary);
 						}
 
 					}
@@ -1445,7 +1445,7 @@ namespace Mivoza.Pdf
 					PdfCosDictionary dCosDictionary = this.m_optionalContentProperties.CosDictionary[PdfNames.D] as PdfCosDictionary;
 					// The display order written here is built from the display tree, replacing any
 					// Order array loaded from the file.
-					dCosDictionary[PdfNames.Order] = this.m_optionalContentProperties.DisplayTree.Nodes.GenerateEmulator();
+					dCosDictionary[PdfNames.Order] = this.m_optionalContentProperties.DisplayTree.Nodes.ToCosArray();
 
 
 
@@ -2408,7 +2408,7 @@ namespace Mivoza.Pdf
 										PdfOptionalContentGroup ocGroup = this.m_optionalContentProperties.Groups.GetOptionalContentGroupForCosObject(propertyEntryCosDictionary);
 										if (ocGroup != null)
 										{
-											this.m_pagesCollection[i].OptionalContentGroups.SearchBuilder(key, ocGroup);
+											this.m_pagesCollection[i].OptionalContentGroups.AddGroup(key, ocGroup);
 										}
 									}
 								}

@@ -78,11 +78,11 @@ namespace Mivoza.Pdf
             this.ContentStreamContainer[PdfNames.Resources] = new PdfCosDictionary();
             var content = new PdfCosArray();
             this.ContentStreamContainer[PdfNames.Contents] = content;
-            content.Add(this._foregroundGraphics.DetachDockingPane);
+            content.Add(this._foregroundGraphics.PageContentStream);
             content.Add(this._foregroundGraphics.RemoveIcon);
-            content.Add(this._foregroundGraphics.BatchBuildEmulator);
+            content.Add(this._foregroundGraphics.RestoreStateStream);
             this.MediaBox = new PdfStandardRectangle(0, 0, 612, 792);
-            this._foregroundGraphics.ShowBitmap(this._cropBox ?? this._mediaBox);
+            this._foregroundGraphics.ResetContent(this._cropBox ?? this._mediaBox);
             this._graphics = this._foregroundGraphics;
             this._annotations = new PdfAnnotationCollection(this);
             this._fields = new PdfFieldCollection(null)
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf
                             if (cosDictionary.GetKeyValueAsString(PdfNames.Type, string.Empty) == "/OCG")
                             {
                                 PdfOptionalContentGroup ocg = new PdfOptionalContentGroup(cosDictionary);
-                                this._optionalContentGroups.SearchBuilder(key, ocg);
+                                this._optionalContentGroups.AddGroup(key, ocg);
                                 // When there is no /ON array, every group defaults to On. When the
                                 // array is present, a group listed nowhere keeps its constructed
                                 // default.
@@ -398,20 +398,20 @@ namespace Mivoza.Pdf
             contents.Add(endStream);
             if ((handler & 2) == 2)
             {
-                contents.Insert(0, this._imageGraphics.DetachDockingPane);
+                contents.Insert(0, this._imageGraphics.PageContentStream);
                 contents.Insert(1, this._imageGraphics.RemoveIcon);
-                contents.Insert(2, this._imageGraphics.BatchBuildEmulator);
-                this._imageGraphics.ShowBitmap(this._cropBox ?? this._mediaBox);
+                contents.Insert(2, this._imageGraphics.RestoreStateStream);
+                this._imageGraphics.ResetContent(this._cropBox ?? this._mediaBox);
             }
 
             // The foreground streams are appended after Q, so they start from the restored
             // graphics state and are painted on top of everything else.
             if ((handler & 1) == 1)
             {
-                contents.Add(this._foregroundGraphics.DetachDockingPane);
+                contents.Add(this._foregroundGraphics.PageContentStream);
                 contents.Add(this._foregroundGraphics.RemoveIcon);
-                contents.Add(this._foregroundGraphics.BatchBuildEmulator);
-                this._foregroundGraphics.ShowBitmap(this._cropBox ?? this._mediaBox);
+                contents.Add(this._foregroundGraphics.RestoreStateStream);
+                this._foregroundGraphics.ResetContent(this._cropBox ?? this._mediaBox);
             }
         }
 
@@ -643,7 +643,7 @@ namespace Mivoza.Pdf
             if (temp != null)
             {
                 Dictionary<PdfCosDictionary, PdfCosDictionary> copiedDictionaries = new Dictionary<PdfCosDictionary, PdfCosDictionary>();
-                temp.SearchBuilder(copiedDictionaries);
+                MenuInvoker.SearchBuilder(temp, copiedDictionaries);
             }
 
             if (this._annotations != null)
@@ -794,12 +794,12 @@ namespace Mivoza.Pdf
                 {
                     if (this._imageGraphics != null)
                     {
-                        this._imageGraphics.ShowBitmap(this._mediaBox);
+                        this._imageGraphics.ResetContent(this._mediaBox);
                     }
 
                     if (this._foregroundGraphics != null)
                     {
-                        this._foregroundGraphics.ShowBitmap(this._mediaBox);
+                        this._foregroundGraphics.ResetContent(this._mediaBox);
                     }
                 }
             }
@@ -828,12 +828,12 @@ namespace Mivoza.Pdf
 
                 if (this._imageGraphics != null)
                 {
-                    this._imageGraphics.ShowBitmap(this._cropBox ?? this._mediaBox);
+                    this._imageGraphics.ResetContent(this._cropBox ?? this._mediaBox);
                 }
 
                 if (this._foregroundGraphics != null)
                 {
-                    this._foregroundGraphics.ShowBitmap(this._cropBox ?? this._mediaBox);
+                    this._foregroundGraphics.ResetContent(this._cropBox ?? this._mediaBox);
                 }
             }
         }
@@ -1050,12 +1050,12 @@ namespace Mivoza.Pdf
                     this.ContentStreamContainer[PdfNames.Rotate] = new PdfCosNumber(value);
                     if (this._imageGraphics != null)
                     {
-                        this._imageGraphics.ShowBitmap(this._cropBox ?? this._mediaBox);
+                        this._imageGraphics.ResetContent(this._cropBox ?? this._mediaBox);
                     }
 
                     if (this._foregroundGraphics != null)
                     {
-                        this._foregroundGraphics.ShowBitmap(this._cropBox ?? this._mediaBox);
+                        this._foregroundGraphics.ResetContent(this._cropBox ?? this._mediaBox);
                     }
                 }
             }
@@ -1366,7 +1366,7 @@ namespace Mivoza.Pdf
         /// <returns>Point in standard representation.</returns>
         public PdfPoint ConvertVisualPointToStandardPoint(PdfPoint point)
         {
-            return point.CheckActivator(this);
+            return MenuInvoker.CheckActivator(point, this);
         }
 
         /// <summary>
@@ -1376,7 +1376,7 @@ namespace Mivoza.Pdf
         /// <returns>Point in visual representation.</returns>
         public PdfPoint ConvertStandardPointToVisualPoint(PdfPoint point)
         {
-            return point.GenerateEmulator(this);
+            return MenuInvoker.GenerateEmulator(point, this);
         }
 
         /// <summary>

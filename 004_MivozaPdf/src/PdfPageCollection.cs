@@ -106,7 +106,7 @@ namespace Mivoza.Pdf
 						// A group whose object the document already knows is replaced by the
 						// document's instance so both share one object; unknown groups are added
 						// to the document.
-						var group = document.OptionalContentProperties.Groups.GetOptionalContentGroupForCosObject(newItem.OptionalContentGroups[i].SearchBuilder);
+						var group = document.OptionalContentProperties.Groups.GetOptionalContentGroupForCosObject(newItem.OptionalContentGroups[i].CosDictionary);
 						if(group == null)
 							document.OptionalContentProperties.Groups.Add(newItem.OptionalContentGroups[i]);
 						else

@@ -5,7 +5,7 @@ using CoreGraphics;
 using System.Collections.Immutable;
 using System.Runtime.CompilerServices;
 using Mono.Data.Sqlite;
-using Mivoza.Pdf.FormFilling;
+using Mivoza.Pdf.Forms;
 
 using EVDANORCollectionView;
 using Newtonsoft.Json;

@@ -19,7 +19,7 @@ using IronPython.Runtime.Operations;
 using IronPython.Runtime.Types;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Mivoza.Pdf.GraphicsModel;
+using Mivoza.Pdf.Graphics.FormattedContent;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Actions;
 using Mivoza.Pdf;

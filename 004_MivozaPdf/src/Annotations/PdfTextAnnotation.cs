@@ -330,7 +330,7 @@ namespace Mivoza.Pdf.Annotations
 				{
 					// Only recognised icon names trigger a redraw. Other names are stored in
 					// converted form and leave the current appearance untouched.
-					if (PdfTextAnnotationName.GenerateEmulator(value))
+					if (PdfTextAnnotationName.IsValid(value))
 					{
                         NavigateConfig[PdfNames.Name] = new PdfCosName("/" + value);
                         ConnectDevice();

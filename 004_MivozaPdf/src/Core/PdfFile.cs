@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Destinations;
 using Mivoza.Pdf.Core.Security;
 using Mivoza.Pdf.NetStandard;
 

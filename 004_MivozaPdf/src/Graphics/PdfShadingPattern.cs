@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Graphics
 				// property.
 				if (this._shading != null)
 				{
-				this._cosPattern[PdfNames.Shading] = this._shading.RemoveIcon;
+				this._cosPattern[PdfNames.Shading] = this._shading.PdfShadingDictionary;
 				}
 				else
 				{

@@ -5,7 +5,7 @@ using norbera.localmessages.filesystemclient;
 using norbera.iphonelib.device;
 using norbera.cmds.syscfg;
 using norbera.util;
-using Mivoza.Pdf.Elements;
+using Mivoza.Pdf.FlowDocument;
 using AppKit;
 using norbera.presenter.DataViewModels;
 using merged;
