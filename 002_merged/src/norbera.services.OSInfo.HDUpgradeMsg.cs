@@ -1,11 +1,12 @@
-using AppKit; using BreakpadClient; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using norbera.services.BackupReader; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; namespace norbera.services {
+using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using norbera.services.BackupReader; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; using IconService = merged.IconService; namespace norbera.services {
+using merged;
 	internal interface StoreSerializer {
         void SplitCommand(IconService p0);
     }
 	public interface ReferenceStack {
         void ChangeProcess(norbera.services.Activity p0);
         void EnableAssistant(bool p0, string p1);
-        System.Action<norbera.services.FileTable> ColumnAction {
+        System.Action<merged.FileTable> ColumnAction {
             set;
         }
         norbera.services.PcitureType<string> LinkAction {
@@ -16,7 +17,7 @@ using AppKit; using BreakpadClient; using CoreGraphics; using Foundation; using 
 
 	public interface SymbolStream<A> {
         void LoadActivity(System.Collections.Generic.IEnumerable<Builder<A>> p0);
-        void UncheckQueue(AppKit.NSTableView p0);
+        void UncheckQueue(global::AppKit.NSTableView p0);
     }
 	internal enum PcitureDictionary : int {
         urlInitialized = 0,

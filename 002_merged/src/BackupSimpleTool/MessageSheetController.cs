@@ -2,6 +2,8 @@ using Foundation;
 using CoreGraphics;
 using System;
 using AppKit;
+using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace BackupSimpleTool
 {

@@ -6,6 +6,8 @@ using System.Drawing;
 using CoreGraphics;
 using CoreAnimation;
 using System.Runtime.CompilerServices;
+using merged;
+using MenuScope = merged.MenuScope;
 
 namespace CleanMyPhone
 {

@@ -1,3 +1,5 @@
+using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 namespace Everywhere
 {
 	/* Class to identify data in the list */

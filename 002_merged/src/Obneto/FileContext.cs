@@ -3,6 +3,8 @@ using static Obneto.MenuQueue;
 using static Obneto.MemoryDesigner;
 using static Obneto.CommandDesigner;
 using System.Runtime.CompilerServices;
+using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace Obneto
 {

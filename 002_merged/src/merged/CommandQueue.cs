@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged {
 	public sealed class CommandQueue {
@@ -88,7 +89,7 @@ namespace merged {
 					ServerStack failure = ex.InnerException as ServerStack ?? ex as ServerStack;
 					StoreInfo info = failure?.urlInitialized;
 					if (info == null) {
-						BuilderScope.NavigateDisk(ex, BuilderScope.ResourceManager.childOutput);
+						DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.versionInstance);
 					}
 					if (this.DescribeError(info, MemoryDesigner.PublishResource(42774), out string title, out string message)) {
 						await onMessage(title, message, failure?.urlInitialized?.urlInitialized == StoreInfo.codes.MFA_CANCELLED);
@@ -144,7 +145,7 @@ namespace merged {
 				byte[] encrypted = cipher.AddDomain(plain);
 				AssemblyConverter.DeleteBuilder(toolbox.urlInitialized, encrypted);
 			} catch (Exception ex) {
-				BuilderScope.NavigateDisk(ex, BuilderScope.ResourceManager.childOutput);
+				DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.versionInstance);
 			}
 		}
 		private SecureString LoadSecret(ToolboxAttribute toolbox) {
@@ -161,7 +162,7 @@ namespace merged {
 						return OutlineLoader.AttachClient(text.Split(new string[] { MemoryDesigner.PublishResource(42822) }, StringSplitOptions.RemoveEmptyEntries)[1]);
 					}
 				} catch (Exception ex) {
-					BuilderScope.NavigateDisk(ex, BuilderScope.ResourceManager.childOutput);
+					DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.versionInstance);
 				}
 			}
 			return null;
@@ -172,9 +173,9 @@ namespace merged {
 			CancellationTokenSource cts = new CancellationTokenSource();
 			bool cancelled = false;
 			List<Action> cleanups = new List<Action>();
-			ContextEventArgs cancelAction = () => DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(Cancel);
+			ContextEventArgs cancelAction = () => DeviceToken.aku.threadHandler.DisposeOutline(Cancel);
 			cancel = cancelAction;
-			DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(Restore);
+			DeviceToken.aku.threadHandler.DisposeOutline(Restore);
 
 			// The flag and cleanups change under the lock that download continuations also take.
 			// Cancelling the token happens afterwards, outside the lock, so token callbacks run
@@ -200,7 +201,7 @@ namespace merged {
 
 			void Restore() {
 				OutlineLoader loader = this.loaders[backup.urlInitialized.urlInitialized.userDataHandle];
-				string root = DockingPaneSettings.SearchToolbar.NavigateDisk.FirstOrDefault();
+				string root = DeviceToken.Platform.NavigateDisk.FirstOrDefault();
 				string latest = this.GetLatestName(backup.urlInitialized);
 				string folderName = ReferenceType.PublishResource(backup.urlInitialized.managerAvailable + MemoryDesigner.PublishResource(2564) + latest + MemoryDesigner.PublishResource(44128), ReferenceType.AddinToken.urlInitialized, false);
 
@@ -347,10 +348,10 @@ namespace merged {
 					if (ex.GetBaseException() is ServerStack) {
 						error = (ex.GetBaseException() as ServerStack).urlInitialized;
 					} else {
-						error = StoreInfo.UncheckQueue(StoreInfo.codes.UNKNOWN, string.Join(Environment.NewLine, BuilderScope.AddDomain(ex)));
-						BuilderScope.SymbolInvoker symbolInvoker = BuilderScope.UpdateMethod(ex);
-						PluginProvider.PublishResource.DeleteBitmap(symbolInvoker.childOutput, new object[0]);
-						BuilderScope.NavigateDisk(new CommandQueue.PluginSite(ex), BuilderScope.ResourceManager.userDataHandle);
+						error = StoreInfo.UncheckQueue(StoreInfo.codes.UNKNOWN, string.Join(Environment.NewLine, DialogQueue.fgz(ex)));
+						DialogQueue.PathSettings symbolInvoker = DialogQueue.fhd(ex);
+						PluginProvider.PublishResource.DeleteBitmap(symbolInvoker.versionInstance, new object[0]);
+						DialogQueue.FormatMenuItem(new CommandQueue.PluginSite(ex), DialogQueue.MenuItemList.uriList);
 					}
 				}
 				progress.UncheckQueue(succeeded);
@@ -466,7 +467,7 @@ namespace merged {
 			folder = (root != null) ? Path.Combine(root, name.Trim()) : null;
 			ClientSettings clientState = new ClientSettings();
 			if (folder == null || Directory.Exists(folder)) {
-				IconList searchResult = DockingPaneSettings.userDataHandle.backupExistsView.SearchTextFile(root, name.Trim(), out string serverTitle, candidate => clientState.AttachClient(root, candidate, true) && this.IsDirectChild(root, candidate));
+				IconList searchResult = DeviceToken.aku.backupExistsView.SearchTextFile(root, name.Trim(), out string serverTitle, candidate => clientState.AttachClient(root, candidate, true) && this.IsDirectChild(root, candidate));
 				clientState.AddDomain(false);
 				switch (searchResult) {
 					case IconList.urlInitialized:

@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 namespace merged
 {
-    public static class MenuScope
+    public static partial class MenuScope
     {
         static Dictionary<AssistantService, string> lockCollection = new Dictionary<AssistantService, string>()
     {
@@ -149,9 +149,9 @@ namespace merged
             }
         }
 
-        public static Assembly ToggleRegistry()
+        public static System.Reflection.Assembly ToggleRegistry()
         {
-            return Assembly.GetEntryAssembly();
+            return System.Reflection.Assembly.GetEntryAssembly();
         }
 
         public enum AssistantService

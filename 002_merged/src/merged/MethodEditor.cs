@@ -9,7 +9,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using norbera.services;
 using Newtonsoft.Json;
+using XamarinComponentManager;
 
 namespace merged
 {
@@ -470,7 +472,7 @@ namespace merged
 				// checked for repeats.
 				while (destinationPaths.Contains(file.Destination))
 				{
-					if (new FileInfo(file.Destination).Name.Contains(MemoryDesigner.PublishResource(2222)))
+					if (new System.IO.FileInfo(file.Destination).Name.Contains(MemoryDesigner.PublishResource(2222)))
 					{
 						file.Destination = Regex.Replace(file.Destination, MemoryDesigner.PublishResource(127673), MemoryDesigner.PublishResource(127696));
 					}
@@ -921,7 +923,7 @@ namespace merged
 				{
 					// A start failure is reported, but the wait below still runs to the timeout.
 					output.PublishResource.WriteLine(MemoryDesigner.PublishResource(129471));
-					BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.childOutput);
+					DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance);
 				}
 
 				var stopwatch = new Stopwatch();

@@ -8,6 +8,7 @@ namespace merged {
     using System.Threading;
     using System.Threading.Tasks;
     using norbera.presenter;
+    using QueueAttribute = norbera.services.QueueAttribute;
 
     public sealed class PaneTable : RaiseAndSetHelper, ToolboxQueue {
 
@@ -98,15 +99,15 @@ namespace merged {
             firstOutput.ContinueWith((task) => {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
-                        var errors = BuilderScope.AddDomain(task.Exception);
-                        var result = IconSet.get_SearchToolbar().Invoke(new ActivityQueue(
+                        var errors = DialogQueue.fgz(task.Exception);
+                        var result = IconSet.SearchToolbar.Invoke(new ActivityQueue(
                             MemoryDesigner.PublishResource(61566),
                             string.Join(Environment.NewLine, errors),
                             QueueAttribute.outputEnabled,
                             null,
                             null
                         ));
-                        BuilderScope.NavigateDisk(task.Exception, BuilderScope.ResourceManager.userDataHandle);
+                        DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.uriList);
 
                         // Clearing the failed task lets the next call start a new extraction
                         // instead of reusing the fault.
@@ -184,7 +185,7 @@ namespace merged {
             get {
                 var detailsHeader = DetailsHeader.CreateBackupHeader(MemoryDesigner.PublishResource(61458), MemoryDesigner.PublishResource(12672), PaneTable.MOCK_DATE, MemoryDesigner.PublishResource(37405), MemoryDesigner.PublishResource(61553), false, false);
                 // Each read builds a new view model.
-                return new DetailsVM(this.lastTimer, true, detailsHeader, DockingPaneSettings.userDataHandle.DeleteBuilder, this.icon) {
+                return new DetailsVM(this.lastTimer, true, detailsHeader, DeviceToken.aku.DeleteBuilder, this.icon) {
                     { MemoryDesigner.PublishResource(7991), MemoryDesigner.PublishResource(37405), null, null, null },
                     { MemoryDesigner.PublishResource(8014), MemoryDesigner.PublishResource(61553), null, null, null },
                     { MemoryDesigner.PublishResource(8390), 8133848L, null, null, null },

@@ -6,7 +6,7 @@ namespace merged
     /// Data model for the upgrade prompt. Every property only stores and returns its field, with no
     /// checks, so any of them may be null.
     /// </summary>
-    public sealed class RegistryStack
+    public sealed class Activity
     {
         Uri lockCollection;
         int? nagCount;
@@ -15,8 +15,8 @@ namespace merged
         string cancelHandle;
         string activeColor;
         string previousMessage;
-        DiskTree continueHandler;
-        DiskTree buyHandler;
+        FileTable continueHandler;
+        FileTable buyHandler;
         string addressHeader;
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace merged
         /// <summary>
         /// Handler for the continue choice; it may be null, and this class never invokes it.
         /// </summary>
-        public DiskTree continueAction
+        public FileTable continueAction
         {
             get
             {
@@ -127,7 +127,7 @@ namespace merged
         /// <summary>
         /// Handler for the buy choice; like continueAction it may be null and is only stored here.
         /// </summary>
-        public DiskTree buyAction
+        public FileTable buyAction
         {
             get
             {

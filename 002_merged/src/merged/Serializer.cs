@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged
 {
@@ -487,7 +488,7 @@ namespace merged
             {
                 var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25800), e.Message, QueueAttribute.outputEnabled));
 
-                BuilderScope.NavigateDisk(e, BuilderScope.ResourceManager.childOutput);
+                DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance);
                 return;
             }
             finally
@@ -505,7 +506,7 @@ namespace merged
             MenuQueue.childOutput.LoadActivity(MemoryDesigner.PublishResource(25849));
 
             string path;
-            if (!DockingPaneSettings.userDataHandle.uiFactory.QuoteBookmark(out path, MemoryDesigner.PublishResource(25888), MemoryDesigner.PublishResource(25915)))
+            if (!DeviceToken.aku.uiFactory.QuoteBookmark(out path, MemoryDesigner.PublishResource(25888), MemoryDesigner.PublishResource(25915)))
                 return;
             var dirVm = new norbera.presenter.DataViewModels.PlistVM(new DirectoryType(path));
             UpdateMethod(dirVm);
@@ -585,7 +586,7 @@ namespace merged
                 return;
             }
             string targetPath;
-            if(!DockingPaneSettings.userDataHandle.uiFactory.AddDomain(out targetPath, MemoryDesigner.PublishResource(26442), MemoryDesigner.PublishResource(26469), managerAvailable))
+            if(!DeviceToken.aku.uiFactory.AddDomain(out targetPath, MemoryDesigner.PublishResource(26442), MemoryDesigner.PublishResource(26469), managerAvailable))
             {
                 return;
             }

@@ -15,7 +15,7 @@ namespace merged
 
         readonly string commonFolder;
         readonly AssistantToken resourceProvider;
-        readonly WindowEditor setup;
+        readonly FunctionDesigner setup;
 
         #endregion
 
@@ -24,7 +24,7 @@ namespace merged
         /// <summary>
         /// Class constructor.
         /// </summary>
-        public ServerResolver(string commonFolder, Func<string, IDbConnection> openSqliteDatabase, AssistantToken folder, WindowEditor setup = null)
+        public ServerResolver(string commonFolder, Func<string, IDbConnection> openSqliteDatabase, AssistantToken folder, FunctionDesigner setup = null)
         {
             this.commonFolder = commonFolder;
             this.resourceProvider = folder;
@@ -70,18 +70,18 @@ namespace merged
         #endregion
 
         #region Nested types
-        sealed class DeviceService : WindowEditor
+        sealed class DeviceService : FunctionDesigner
         {
             public DeviceService()
             {
             }
 
-            public TextWriter FormatMenuItem
+            public TextWriter IncreaseFile
             {
                 get { return Console.Out; }
             }
 
-            public TextWriter ConnectLine
+            public TextWriter PublishResource
             {
                 get { return Console.Error; }
             }
@@ -110,12 +110,12 @@ namespace merged
             /// </summary>
             public Func<string> errorUrl
             {
-                get { return () => { return AssistantType.JoinMemory; }; }
+                get { return () => { return AssistantType.get_JoinMemory(); }; }
             }
 
             public Func<string> dumpUrl
             {
-                get { return () => { return AssistantType.CloseProcess; }; }
+                get { return () => { return AssistantType.get_CloseProcess(); }; }
             }
 
             public Func<string> userAgent
@@ -132,7 +132,7 @@ namespace merged
             /// </summary>
             public string emailSupport { get { return null; } }
             public string appLongName { get; private set; }
-            public ConfigOptions appIcon { get { return null; } }
+            public ContextList appIcon { get { return null; } }
             public Assistant injectedUI { get; private set; }
 
             public NodeLoader(AssistantToken resourceProvider, Func<string, IDbConnection> openSqliteDatabase)
@@ -183,7 +183,7 @@ namespace merged
                         throw new NotSupportedException();
                     }
 
-                    public void CheckPage(ConfigOptions text)
+                    public void CheckPage(ContextList text)
                     {
                     }
 

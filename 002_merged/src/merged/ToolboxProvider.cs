@@ -11,7 +11,7 @@ namespace merged {
         static CancellationTokenSource stopDbWorker = null;
 
         static EmulatorSet databaseContext = null;
-        static FileTable localePos = null;
+        static Action<bool, DVMTagAttribute> localePos = null;
         static IEnumerable<ToolbarEditor<AppData>> editors = null;
 
         static object lockCollection = new object();
@@ -51,7 +51,7 @@ namespace merged {
             // An empty set gives 0.
             ulong fileSize = 0L;
 
-            foreach(DataViewModel file in unit.ExitDockingPane(OutlineOptions.ToggleRegistry(typeof(FileVM)), CancellationToken.None)) {
+            foreach(DataViewModel file in unit.ExitDockingPane(ActionLoader.JoinCommand(typeof(FileVM)), CancellationToken.None)) {
                 fileSize += ((FileVM)file).fileSize;
             }
 
@@ -165,10 +165,10 @@ namespace merged {
                 state.setCount(-1);
                 state.setState(true, true, false);
                 state.clear();
-                state.tag = OutlineOptions.ToggleRegistry(typeof(AppData));
+                state.tag = ActionLoader.JoinCommand(typeof(AppData));
                 state.loaded = new TaskCompletionSource<EventArgs>();
 
-                FileTable handler = null;
+                Action<bool, DVMTagAttribute> handler = null;
                 bool reattached = false;
                 token.ThrowIfCancellationRequested();
 
@@ -189,7 +189,7 @@ namespace merged {
                         if (databaseContext != null) {
                             databaseContext.BuildDisk -= localePos;
                         }
-                        handler = localePos = new FileTable(state.ToggleRegistry);
+                        handler = localePos = new Action<bool, DVMTagAttribute>(state.ToggleRegistry);
                         (databaseContext = unit).BuildDisk += localePos;
                     }
                 }

@@ -1,11 +1,15 @@
 using System;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using IconService = merged.IconService;
 using System.Linq;
 using System.IO;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using merged;
+using FileInfo = System.IO.FileInfo;
+using FileStream = System.IO.FileStream;
 
 namespace norbera
 {

@@ -4,6 +4,8 @@ using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace PelreVo.DuplicateFileFinder
 {

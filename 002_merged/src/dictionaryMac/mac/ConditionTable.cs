@@ -4,6 +4,8 @@ using AppKit;
 using AVFoundation;
 using Foundation;
 using norbera.utilities;
+using merged;
+using MenuScope = merged.MenuScope;
 namespace dictionaryMac.mac
 {
 	/// <summary>

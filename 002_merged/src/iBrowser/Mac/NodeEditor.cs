@@ -2,8 +2,10 @@ using System;
 using Foundation;
 using AppKit;
 using System.Linq;
-using EVDANORCollectionView.macOS;
+using EVDANOR;
 using System.Threading;
+using merged;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace iBrowser.Mac
 {

@@ -1,8 +1,9 @@
+using merged;
+
 namespace norbera.mac
 {
 	using System.IO;
 	using presenter;
-	using presenter.Common;
 	using norbera.presenter.DataViewModels;
 	using Exif;
 

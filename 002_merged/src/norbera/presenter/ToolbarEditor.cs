@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
-using norbera.parser.Task.Concrete;
-using norbera.parser.Task.Environment;
 using norbera.presenter.DataViewModels;
-using norbera.crossplatform.Services;
-using norbera.crossplatform.Plugins;
-using static norbera.parser.Task.Environment.Eventarguments;
 using System.Linq;
 using Newtonsoft.Json;
 using System.Threading;
 using System.Collections;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
+using merged;
+using FileTable = System.Action<bool, norbera.presenter.DVMTagAttribute>;
 
 namespace norbera.presenter
 {
@@ -234,8 +231,8 @@ namespace norbera.presenter
             /// registrations for a tag append providers rather than replacing them.
             /// </summary>
             public void UpdateToolbar(Type hmdeviceManager, Type iptgroupDeviceManager, Func<DataViewModel, DataViewModel> descendantDeviceManager, Func<DataViewModel, bool> filter= null, Func<int> countProvider= null) {
-                DVMTagAttribute sourceTag = OutlineOptions.ToggleRegistry(hmdeviceManager);
-                DVMTagAttribute targetTag = OutlineOptions.ToggleRegistry(iptgroupDeviceManager);
+                DVMTagAttribute sourceTag = merged.ActionLoader.JoinCommand(hmdeviceManager);
+                DVMTagAttribute targetTag = merged.ActionLoader.JoinCommand(iptgroupDeviceManager);
                 if (!registeredTags.Contains(targetTag))
                     registeredTags.Add(targetTag);
                 if (!registeredTypes.Contains(iptgroupDeviceManager))
@@ -266,7 +263,7 @@ namespace norbera.presenter
             /// is computed.
             /// </summary>
             public void UpdateToolbar(Type hmdeviceManager, Func<DataViewModel, bool> filter = null, Func<int> countProvider = null, Func<IEnumerable<DataViewModel>> getFilesDeviceManager = null) {
-                DVMTagAttribute sourceTag = OutlineOptions.ToggleRegistry(hmdeviceManager);
+                DVMTagAttribute sourceTag = merged.ActionLoader.JoinCommand(hmdeviceManager);
 
                 if (!registeredTags.Contains(sourceTag))
                     registeredTags.Add(sourceTag);

@@ -7,6 +7,8 @@ using System.Threading;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json;
+using merged;
+using FileInfo = System.IO.FileInfo;
 
 namespace norbera.service
 {

@@ -3,8 +3,8 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using System.Threading;
-using CoreImage;
 using System.Linq;
+using merged;
 
 namespace OblaBex.RoomPlan.MacUI
 {

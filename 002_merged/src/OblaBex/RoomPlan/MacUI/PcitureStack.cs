@@ -1,6 +1,7 @@
 using System;
 using AppKit;
 using Foundation;
+using merged;
 
 namespace OblaBex.RoomPlan.MacUI
 {
@@ -18,7 +19,7 @@ namespace OblaBex.RoomPlan.MacUI
 		/// Both delegates are handed to CurrentNag again before the config is passed on, so it uses
 		/// the latest handlers.
 		/// </summary>
-		public void ReplaceConfig(RegistryStack updateInfo)
+		public void ReplaceConfig(Activity updateInfo)
 		{
 		    CurrentNag.ColumnAction = Controller;
             CurrentNag.LinkAction = Link;

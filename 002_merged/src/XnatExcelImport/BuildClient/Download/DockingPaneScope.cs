@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using merged;
+using IconService = merged.IconService;
+using MemoryDesigner = merged.MemoryDesigner;
 
 namespace XnatExcelImport.BuildClient.Download
 {

@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 using norbera.presenter;
 using Newtonsoft.Json.Linq;
 using ClientService;
+using merged;
+using FileTable = System.Action<bool, norbera.presenter.DVMTagAttribute>;
 
 namespace draranor.mdt.client
 {
@@ -121,7 +123,7 @@ namespace draranor.mdt.client
         public IEnumerable<norbera.presenter.DVMTagAttribute> GenerateConfig()
         {
             // Before initialization this yields an empty sequence instead of null.
-            return lockCollection?.packageTree?.ToggleRegistry()?.Select(OutlineOptions.ToggleRegistry) ??
+            return lockCollection?.packageTree?.ToggleRegistry()?.Select(merged.ActionLoader.JoinCommand) ??
                 Enumerable.Empty<DVMTagAttribute>();
         }
 

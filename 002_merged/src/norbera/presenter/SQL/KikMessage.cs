@@ -1,14 +1,15 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using merged;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// The tag gives the singular and plural display nouns and the source app for this model.
     /// </summary>
     [DVMTag("message", "messages", "Kik")]
-    public class KikMessage : DataViewModel, PackageStack
+    public class KikMessage : DataViewModel, merged.PackageStack
     {
         public KikMessage()
         { }
@@ -20,7 +21,7 @@ namespace norbera.presenter.SQL
         public string Group { get; set; }
         public bool IsFromMe { get; set; }
 
-        public List<AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
 
         /// <summary>
         /// The label is fixed at "Message" for every Kik message, whatever its content or

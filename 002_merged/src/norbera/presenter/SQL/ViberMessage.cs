@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
 	/// <summary>
 	/// Maps to the messages table of the Viber data.
@@ -18,7 +18,7 @@ namespace norbera.presenter.SQL
 		public string State { get; set; }
 		public bool IsFromMe { get; set; }
 		public string Group { get; set; }
-		public List<merged.AssemblyConverter> Attachments { get; set; }
+		public List<merged.OptionsTable> Attachments { get; set; }
 		/// <summary>
 		/// Every instance reports the same fixed type string.
 		/// </summary>

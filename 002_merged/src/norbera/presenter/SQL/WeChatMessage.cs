@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using norbera.presenter.SQL;
+using merged;
 
-namespace norbera.presenter.SQL
+namespace norbera.presenter.DataViewModels
 {
     [DVMTag("message", "messages", "WeChat")]
-    public class WeChatMessage : DataViewModel, PackageStack
+    public class WeChatMessage : DataViewModel, merged.PackageStack
     {
 
         public WeChatMessage()
@@ -19,7 +21,7 @@ namespace norbera.presenter.SQL
         public bool IsFromMe { get; set; }
 
         public string Group { get; set; }
-        public List<AssemblyConverter> Attachments { get; set; }
+        public List<merged.OptionsTable> Attachments { get; set; }
 
         public string MessageType
         {

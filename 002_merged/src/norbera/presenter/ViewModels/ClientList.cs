@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera.presenter.ViewModels
 {
     using System.IO;
@@ -8,7 +10,7 @@ namespace norbera.presenter.ViewModels
 
     using Newtonsoft.Json;
 
-    internal sealed class ClientList : CommandQueue
+    internal sealed class ClientList : ContextOptions
     {
         
         public override string BatchBuildPackage {
@@ -29,7 +31,7 @@ namespace norbera.presenter.ViewModels
 	    }
 
 	    protected override DVMTagAttribute[] AttachStore {
-	        get { return new[] { OutlineOptions.ToggleRegistry (typeof(Call)) }; }
+	        get { return new[] { merged.ActionLoader.JoinCommand (typeof(Call)) }; }
 	    }
 
 	    /// <summary>

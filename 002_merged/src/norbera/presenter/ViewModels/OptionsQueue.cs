@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera.presenter.ViewModels
 {
     using System;
@@ -23,8 +25,8 @@ namespace norbera.presenter.ViewModels
             {
                 return new[]
                 {
-                    OutlineOptions.ToggleRegistry(typeof(ImageVM)),
-                    OutlineOptions.ToggleRegistry(typeof(CameraRollPhotoVM))
+                    merged.ActionLoader.JoinCommand(typeof(ImageVM)),
+                    merged.ActionLoader.JoinCommand(typeof(CameraRollPhotoVM))
                 };
             }
         }

@@ -1,3 +1,5 @@
+using merged;
+
 namespace norbera.presenter.ViewModels
 {
     using System;
@@ -30,7 +32,7 @@ namespace norbera.presenter.ViewModels
         protected override DVMTagAttribute[] AttachStore {
             get {
                 return new[] {
-                    OutlineOptions.ToggleRegistry(typeof(VoicemailVM))
+                    merged.ActionLoader.JoinCommand(typeof(VoicemailVM))
                 };
             }
         }

@@ -1,15 +1,13 @@
 using norbera.presenter;
-using norbera.presenter.Common;
 using norbera.presenter.Data;
 using norbera.presenter.DataViewModels;
-using norbera.presenter.Messaging;
-using norbera.presenter.Tasks;
 using Weldebex.Entity.Shopify.Types;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using merged;
 
 namespace norbera.presenter.Windows
 {
