@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Content
                         Mivoza.Pdf.NetStandard.PageContext structParentPage = structureTree.StructParentPage;
                         if (structParentPage != null && structParents != -1)
                         {
-                            Mivoza.Pdf.Core.Cos.PdfCosObject obj = structParentPage.GetObject(structParents);
+                            Mivoza.Pdf.Core.Cos.PdfCosObject obj = structParentPage.SearchBuilder(structParents);
                             Mivoza.Pdf.Core.Cos.PdfCosDictionary dict = obj as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
 
                             // The entry is either a single dictionary or an array indexed by MCID;

@@ -41,9 +41,9 @@ namespace Mivoza.Pdf.FlowDocument
         this.fixedDocument.MarkInformation = new Mivoza.Pdf.LogicalStructure.PdfMarkInformation();
         this.fixedDocument.MarkInformation.IsTaggedPdf = true;
         this.fixedDocument.StructureTree = new Mivoza.Pdf.LogicalStructure.PdfStructureTree();
-        this.fixedDocument.StructureTree.StructureElements = (Mivoza.Pdf.LogicalStructure.PdfStructureElementBase) new Mivoza.Pdf.LogicalStructure.PdfStructureElement("Document");
+        this.fixedDocument.StructureTree.StructureElements = (Mivoza.Pdf.LogicalStructure.IPdfStructureElementContent) new Mivoza.Pdf.LogicalStructure.PdfStructureElement("Document");
         this.parentStructureElement = new Mivoza.Pdf.LogicalStructure.PdfStructureElement("Part");
-        (this.fixedDocument.StructureTree.StructureElements as Mivoza.Pdf.LogicalStructure.PdfStructureElement).Children.Add((Mivoza.Pdf.LogicalStructure.PdfStructureElement) this.parentStructureElement);
+        (this.fixedDocument.StructureTree.StructureElements as Mivoza.Pdf.LogicalStructure.PdfStructureElement).AppendChild((Mivoza.Pdf.LogicalStructure.PdfStructureElement) this.parentStructureElement);
       }
       // This is a working copy. CreatePage replaces it with a fresh copy for every page, so
       // changes made to it apply to one page only.
@@ -749,20 +749,20 @@ namespace Mivoza.Pdf.FlowDocument
               }
               Mivoza.Pdf.LogicalStructure.PdfStructureElement parentElement = pdfStructureElementStack.Peek();
               Mivoza.Pdf.LogicalStructure.PdfStructureElement tocItemElement = new Mivoza.Pdf.LogicalStructure.PdfStructureElement("TOCI");
-              parentElement.AppendChild((Mivoza.Pdf.LogicalStructure.PdfStructureElementBase) tocItemElement);
+              parentElement.AppendChild((Mivoza.Pdf.LogicalStructure.IPdfStructureElementContent) tocItemElement);
               Mivoza.Pdf.LogicalStructure.PdfStructureElement paragraphElement = new Mivoza.Pdf.LogicalStructure.PdfStructureElement("P");
-              tocItemElement.AppendChild((Mivoza.Pdf.LogicalStructure.PdfStructureElementBase) paragraphElement);
+              tocItemElement.AppendChild((Mivoza.Pdf.LogicalStructure.IPdfStructureElementContent) paragraphElement);
               Mivoza.Pdf.LogicalStructure.PdfStructureElement referenceElement = new Mivoza.Pdf.LogicalStructure.PdfStructureElement("Reference");
-              paragraphElement.AppendChild((Mivoza.Pdf.LogicalStructure.PdfStructureElementBase) referenceElement);
+              paragraphElement.AppendChild((Mivoza.Pdf.LogicalStructure.IPdfStructureElementContent) referenceElement);
               linkElement = new Mivoza.Pdf.LogicalStructure.PdfStructureElement("Link");
-              referenceElement.AppendChild((Mivoza.Pdf.LogicalStructure.PdfStructureElementBase) linkElement);
+              referenceElement.AppendChild((Mivoza.Pdf.LogicalStructure.IPdfStructureElementContent) linkElement);
               // A nested TOC is opened under this item only when the next heading is deeper, which
               // keeps the stack depth matched to the heading level.
               if (index2 + 1 < this.headings.Count && this.headings[index2 + 1].Level > this.headings[index2].Level)
               {
                 Mivoza.Pdf.LogicalStructure.PdfStructureElement nestedTocElement = new Mivoza.Pdf.LogicalStructure.PdfStructureElement("TOC");
                 pdfStructureElementStack.Push(nestedTocElement);
-                tocItemElement.AppendChild((Mivoza.Pdf.LogicalStructure.PdfStructureElementBase) nestedTocElement);
+                tocItemElement.AppendChild((Mivoza.Pdf.LogicalStructure.IPdfStructureElementContent) nestedTocElement);
               }
             }
             Mivoza.Pdf.Destinations.PdfNamedDestination namedDestination = new Mivoza.Pdf.Destinations.PdfNamedDestination();
@@ -814,7 +814,7 @@ namespace Mivoza.Pdf.FlowDocument
         // The TOC tree is attached after the title, so the title comes before it among the
         // parent's children.
         if (this.documentDefaults.EnableAutomaticTagging)
-          parentStructureElementForTableOfContents.AppendChild((Mivoza.Pdf.LogicalStructure.PdfStructureElementBase) tocElement);
+          parentStructureElementForTableOfContents.AppendChild((Mivoza.Pdf.LogicalStructure.IPdfStructureElementContent) tocElement);
         contentsText = new PdfFlowTextContent(formattedContent);
         this.AddContentInternal((PdfFlowContent) contentsText, false);
         this.CompletePage();

@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.LogicalStructure
             {
                 // A missing entry is read as the empty string, so ToEnum falls back to Block; any
                 // name it cannot map gives the same fallback.
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.Placement, "").ToEnum<PdfStandardLayoutPlacement>(PdfStandardLayoutPlacement.Block);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.Placement, "").IncreaseDrive<PdfStandardLayoutPlacement>(PdfStandardLayoutPlacement.Block);
             }
             set
             {
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.LogicalStructure
             {
                 // Assigning null removes the entry; otherwise the color's components are written
                 // as the array.
-                this.CosDictionary[PdfNames.BackgroundColor] = value == null ? null : new PdfCosArray(value.Components);
+                this.CosDictionary[PdfNames.BackgroundColor] = value == null ? null : new PdfCosArray(value.BatchBuildEmulator);
             }
         }
 
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.LogicalStructure
             }
             set
             {
-                this.CosDictionary[PdfNames.BorderColor] = value == null ? null : new PdfCosArray(value.Components);
+                this.CosDictionary[PdfNames.BorderColor] = value == null ? null : new PdfCosArray(value.BatchBuildEmulator);
             }
         }
 
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.BorderStyle, "").ToEnum<PdfStandardLayoutBorderStyle>(PdfStandardLayoutBorderStyle.None);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.BorderStyle, "").IncreaseDrive<PdfStandardLayoutBorderStyle>(PdfStandardLayoutBorderStyle.None);
             }
             set
             {
@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.LogicalStructure
             }
             set
             {
-                this.CosDictionary[PdfNames.Color] = value == null ? null : new PdfCosArray(value.Components);
+                this.CosDictionary[PdfNames.Color] = value == null ? null : new PdfCosArray(value.BatchBuildEmulator);
             }
         }
 
@@ -389,7 +389,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.TextAlign, "").ToEnum<PdfStandardLayoutTextAlign>(PdfStandardLayoutTextAlign.Start);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.TextAlign, "").IncreaseDrive<PdfStandardLayoutTextAlign>(PdfStandardLayoutTextAlign.Start);
             }
             set
             {
@@ -506,7 +506,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.BlockAlign, "").ToEnum<PdfStandardLayoutBlockAlign>(PdfStandardLayoutBlockAlign.Before);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.BlockAlign, "").IncreaseDrive<PdfStandardLayoutBlockAlign>(PdfStandardLayoutBlockAlign.Before);
             }
             set
             {
@@ -522,7 +522,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.InlineAlign, "").ToEnum<PdfStandardLayoutInlineAlign>(PdfStandardLayoutInlineAlign.Start);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.InlineAlign, "").IncreaseDrive<PdfStandardLayoutInlineAlign>(PdfStandardLayoutInlineAlign.Start);
             }
             set
             {
@@ -537,7 +537,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.TBorderStyle, "").ToEnum<PdfStandardLayoutBorderStyle>(PdfStandardLayoutBorderStyle.None);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.TBorderStyle, "").IncreaseDrive<PdfStandardLayoutBorderStyle>(PdfStandardLayoutBorderStyle.None);
             }
             set
             {
@@ -699,7 +699,7 @@ namespace Mivoza.Pdf.LogicalStructure
             }
             set
             {
-                this.CosDictionary[PdfNames.TextDecorationColor] = value == null ? null : new PdfCosArray(value.Components);
+                this.CosDictionary[PdfNames.TextDecorationColor] = value == null ? null : new PdfCosArray(value.BatchBuildEmulator);
             }
         }
 
@@ -740,7 +740,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.TextDecorationType, "").ToEnum<PdfStandardLayoutTextDecorationType>(PdfStandardLayoutTextDecorationType.None);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.TextDecorationType, "").IncreaseDrive<PdfStandardLayoutTextDecorationType>(PdfStandardLayoutTextDecorationType.None);
             }
             set
             {
@@ -756,7 +756,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.RubyAlign, "").ToEnum<PdfStandardLayoutRubyAlign>(PdfStandardLayoutRubyAlign.Distribute);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.RubyAlign, "").IncreaseDrive<PdfStandardLayoutRubyAlign>(PdfStandardLayoutRubyAlign.Distribute);
             }
             set
             {
@@ -771,7 +771,7 @@ namespace Mivoza.Pdf.LogicalStructure
         {
             get
             {
-                return this.CosDictionary.GetKeyValueAsString(PdfNames.RubyPosition, "").ToEnum<PdfStandardLayoutRubyPosition>(PdfStandardLayoutRubyPosition.Before);
+                return this.CosDictionary.GetKeyValueAsString(PdfNames.RubyPosition, "").IncreaseDrive<PdfStandardLayoutRubyPosition>(PdfStandardLayoutRubyPosition.Before);
             }
             set
             {

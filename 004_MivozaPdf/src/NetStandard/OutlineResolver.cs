@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Parses an enum from a PDF name ("/Value" or "Value"); the default when unknown.
 		/// </summary>
-		internal static T IncreaseDrive<T>(string name, T defaultValue) where T : struct
+		internal static T IncreaseDrive<T>(this string name, T defaultValue) where T : struct
 		{
 			if (string.IsNullOrEmpty(name))
 				return defaultValue;
