@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
                     // load font
                     this.otfFont = parser.LoadFont();
                     // save font name
-                    this.fontName = this.otfFont.ShowBitmap;
+                    this.fontName = this.otfFont.FontName;
                 }
                 else
                 {
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// If true then font contains kerning data.
         /// </summary>
-        internal override bool UpdateCondition => (this.propStoreHeader == null || !this.propStoreHeader.SearchBuilder || this.otfFont == null) ? false : this.otfFont.DetachDockingPane.ContainsKey(OtfTableTag.Kern);
+        internal override bool UpdateCondition => (this.propStoreHeader == null || !this.propStoreHeader.SearchBuilder || this.otfFont == null) ? false : this.otfFont.Tables.ContainsKey(OtfTableTag.Kern);
 
         /// <summary>
         /// Get or set is PDF OTF font is supported.
@@ -331,9 +331,9 @@ namespace Mivoza.Pdf.Graphics
             // save encoding
             this.encoding = StoreSettings.SaveStore;
             // save font name
-            this.fontName = this.otfFont.ShowBitmap;
+            this.fontName = this.otfFont.FontName;
             // save arg
-            this.RegisterComponent = this.otfFont.DisconnectMenuItem(embed, unicode);
+            this.RegisterComponent = this.otfFont.GetDescendantFontMetric(embed, unicode);
             // load font metrics
             this.LoadMetrics();
         }
@@ -578,7 +578,7 @@ namespace Mivoza.Pdf.Graphics
                 // save font
                 result.otfFont = this.otfFont;
                 // save info
-                result.RegisterComponent = this.otfFont.DisconnectMenuItem(true, true);
+                result.RegisterComponent = this.otfFont.GetDescendantFontMetric(true, true);
                 // save size
                 result.Size = this.Size;
                 // load font metrics
@@ -611,19 +611,19 @@ namespace Mivoza.Pdf.Graphics
                     else
                     {
                         // get code
-                        var previous = this.otfFont.DisposeEmulator(text[0]);
+                        var previous = this.otfFont.CharacterToGlyphID(text[0]);
                         // add width
-                        width = this.otfFont.QuoteNode(previous);
+                        width = this.otfFont.GetAdvanceWidth(previous);
                         // Each pair adds the kern value between the previous and current glyph, so
                         // text of n characters adds n-1 kern values.
                         for (int i = 1; i < text.Length; i++)
                         {
                             // get 2-nd code
-                            var current = this.otfFont.DisposeEmulator(text[i]);
+                            var current = this.otfFont.CharacterToGlyphID(text[i]);
                             // add width
-                            width += this.otfFont.QuoteNode(current);
+                            width += this.otfFont.GetAdvanceWidth(current);
                             // get kerning
-                            var kerning = this.otfFont.EnableToolbox(previous, current);
+                            var kerning = this.otfFont.GetKerning(previous, current);
                             // add kerning
                             width += kerning;
                             // save code
@@ -681,7 +681,7 @@ namespace Mivoza.Pdf.Graphics
                     for (int i = 0; i < text.Length; i++)
                     {
                         // get char code
-                        var code = this.otfFont.DisposeEmulator(text[i]);
+                        var code = this.otfFont.CharacterToGlyphID(text[i]);
                         // test char code
                         if (code >= 0)
                         {
@@ -733,7 +733,7 @@ namespace Mivoza.Pdf.Graphics
                     if (kerning == true && codes.Length > 1)
                     {
                         // get glyph id
-                        var previous = this.otfFont.UpdateCondition(codes[0]);
+                        var previous = this.otfFont.GetGlyphID(codes[0]);
                         // Glyph ids are written as two hex bytes, high byte first, so 300 becomes
                         // "012C".
                         page.AppendFormat(CultureInfo.InvariantCulture, "{0:X02}{1:X02}", (previous >> 8) & 0xFF, previous & 0xFF);
@@ -741,9 +741,9 @@ namespace Mivoza.Pdf.Graphics
                         for (int i = 1; i < codes.Length; i++)
                         {
                             // get glyph id
-                            var current = this.otfFont.UpdateCondition(codes[i]);
+                            var current = this.otfFont.GetGlyphID(codes[i]);
                             // kerning
-                            var adjustment = this.otfFont.EnableToolbox(previous, current);
+                            var adjustment = this.otfFont.GetKerning(previous, current);
                             // test
                             if (adjustment != 0)
                             {
@@ -764,7 +764,7 @@ namespace Mivoza.Pdf.Graphics
                         for (int i = 0; i < codes.Length; i++)
                         {
                             // get id
-                            var glyph = this.otfFont.UpdateCondition(codes[i]);
+                            var glyph = this.otfFont.GetGlyphID(codes[i]);
                             // test glyph
                             if (glyph >= 0)
                             {
@@ -869,16 +869,16 @@ namespace Mivoza.Pdf.Graphics
                 if (align == true && text.Length > 1)
                 {
                     // code
-                    var previous = this.otfFont.DisposeEmulator(text[0]);
+                    var previous = this.otfFont.CharacterToGlyphID(text[0]);
                     // add code
                     start.AppendFormat(CultureInfo.InvariantCulture, "{0:X02}{1:X02}", (previous >> 8) & 0xFF, previous & 0xFF);
                     // add code
                     for (i = 1; i < text.Length; i++)
                     {
                         // get 2-nd code
-                        var current = this.otfFont.DisposeEmulator(text[i]);
+                        var current = this.otfFont.CharacterToGlyphID(text[i]);
                         // get kerning
-                        var kerning = this.otfFont.EnableToolbox(previous, current);
+                        var kerning = this.otfFont.GetKerning(previous, current);
                         // test kerning
                         if (kerning != 0)
                         {
@@ -909,7 +909,7 @@ namespace Mivoza.Pdf.Graphics
                             start.Append(wordSpace);
                         }
                         // get code
-                        var code = this.otfFont.DisposeEmulator(text[i]);
+                        var code = this.otfFont.CharacterToGlyphID(text[i]);
                         // security
                         if (code == -1) code = 0;
                         // write code
@@ -931,7 +931,7 @@ namespace Mivoza.Pdf.Graphics
         internal void CopyPciture(int[] glyphs)
         {
             // fill glyph ids
-            this.otfFont.ResolvePciture(glyphs);
+            this.otfFont.MarkGlyphs(glyphs);
             // test is not TrueType
             if (!this.QuoteNode)
             {
@@ -999,7 +999,7 @@ namespace Mivoza.Pdf.Graphics
                         if (!found)
                         {
                             // get CID width
-                            double width = this.otfFont.QuoteNode(cid);
+                            double width = this.otfFont.GetAdvanceWidth(cid);
                             // save CID width
                             PdfCosArray widthArray = new PdfCosArray(new double[] { width });
                             // add code, width pair
@@ -1030,7 +1030,7 @@ namespace Mivoza.Pdf.Graphics
                 for (int i = 0; i < codes.Length; i++)
                 {
                     // get glyph id
-                    var glyph = this.otfFont.UpdateCondition(codes[i]);
+                    var glyph = this.otfFont.GetGlyphID(codes[i]);
                     // test glyph id
                     if (glyph >= 0)
                     {
@@ -1044,7 +1044,7 @@ namespace Mivoza.Pdf.Graphics
                 if (this.enableTextCopy == true)
                 {
                     // fill Unicode to Glyph ID map
-                    this.otfFont.ResolvePciture(text);
+                    this.otfFont.SetValidCharacters(text);
                 }
             }
         }
@@ -1061,7 +1061,7 @@ namespace Mivoza.Pdf.Graphics
             if (this.otfFont != null)
             {
                 // get width
-                result = (ushort)this.otfFont.QuoteNode(code);
+                result = (ushort)this.otfFont.GetAdvanceWidth(code);
             }
             // return result
             return result;
@@ -1096,7 +1096,7 @@ namespace Mivoza.Pdf.Graphics
             if (this.otfFont != null)
             {
                 // get width
-                width = this.otfFont.ExitImage(glyph);
+                width = this.otfFont.GetAdvanceWidth(glyph);
             }
             // return result
             return width;
@@ -1134,9 +1134,9 @@ namespace Mivoza.Pdf.Graphics
             if (this.otfFont != null)
             {
                 // convert char to char code
-                var code = this.otfFont.DisposeEmulator(ch);
+                var code = this.otfFont.CharacterToGlyphID(ch);
                 // convert char code to glyph width
-                width = this.otfFont.QuoteNode(code);
+                width = this.otfFont.GetAdvanceWidth(code);
             }
             else
             {

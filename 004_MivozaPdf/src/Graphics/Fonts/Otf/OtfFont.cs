@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             int result = -1;
             if (CmapTable == null)
                 return result;
-            OtfEncodingRecordTable cmapSubtableRecord = CmapTable.GetEncodingSubTable(3, 1);
+            OtfEncodingRecordTable cmapSubtableRecord = CmapTable.IncreaseReference(3, 1);
             if (cmapSubtableRecord != null)
             {
                 if (cmapSubtableRecord.EncodingMap.ContainsKey(character))
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             if (result == -1)
             {
-                cmapSubtableRecord = CmapTable.GetEncodingSubTable(3, 0);
+                cmapSubtableRecord = CmapTable.IncreaseReference(3, 0);
                 if (cmapSubtableRecord != null)
                 {
                     if (cmapSubtableRecord.EncodingMap.ContainsKey(character))
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             if (result == -1)
             {
-                cmapSubtableRecord = CmapTable.GetEncodingSubTable(1, 0);
+                cmapSubtableRecord = CmapTable.IncreaseReference(1, 0);
                 if (cmapSubtableRecord != null)
                 {
                     if (cmapSubtableRecord.EncodingMap.ContainsKey(character))
@@ -305,7 +305,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             if (result == -1)
             {
-                cmapSubtableRecord = CmapTable.GetEncodingSubTable(0, 3);
+                cmapSubtableRecord = CmapTable.IncreaseReference(0, 3);
                 if (cmapSubtableRecord != null)
                 {
                     if (cmapSubtableRecord.EncodingMap.ContainsKey(character))
@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             if (result == -1)
             {
-                cmapSubtableRecord = CmapTable.GetEncodingSubTable(3, 10);
+                cmapSubtableRecord = CmapTable.IncreaseReference(3, 10);
                 if (cmapSubtableRecord != null)
                 {
                     if (cmapSubtableRecord.EncodingMap.ContainsKey(character))
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             if (result == -1)
             {
-                cmapSubtableRecord = CmapTable.GetEncodingSubTable(new ushort[] { 3, 1, 3, 0, 1, 0, 0, 3, 3, 10 });
+                cmapSubtableRecord = CmapTable.IncreaseReference(new ushort[] { 3, 1, 3, 0, 1, 0, 0, 3, 3, 10 });
                 if (cmapSubtableRecord != null)
                 {
                     if (cmapSubtableRecord.EncodingMap.ContainsKey(character))
@@ -958,13 +958,13 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             fontDescriptor[PdfNames.FontName] = new PdfCosName(prefix + fontName);
 
             // capHeight
-            fontDescriptor[PdfNames.CapHeight] = new PdfCosNumber(((int)(this.Os2Table.Ascent * 1000) / this.HeadTable.UnitsPerEm));
+            fontDescriptor[PdfNames.CapHeight] = new PdfCosNumber(((int)(this.Os2Table.UsWinAscent * 1000) / this.HeadTable.UnitsPerEm));
 
             int ascender = (int)(this.Os2Table.STypoAscender * 1000) / this.HeadTable.UnitsPerEm;
             // A zero typographic ascender falls back to Ascent.
             if (ascender == 0)
             {
-                ascender = ((int)(this.Os2Table.Ascent * 1000) / this.HeadTable.UnitsPerEm);
+                ascender = ((int)(this.Os2Table.UsWinAscent * 1000) / this.HeadTable.UnitsPerEm);
             }
             fontDescriptor[PdfNames.Ascent] = new PdfCosNumber((int)ascender);
 
@@ -1026,14 +1026,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             fontDescriptor[PdfNames.FontName] = new PdfCosName(prefix + fontName);
 
             // capHeight
-            fontDescriptor[PdfNames.CapHeight] = new PdfCosNumber((int)(this.Os2Table.Ascent * 1000) / this.HeadTable.UnitsPerEm);
+            fontDescriptor[PdfNames.CapHeight] = new PdfCosNumber((int)(this.Os2Table.UsWinAscent * 1000) / this.HeadTable.UnitsPerEm);
 
             // Same metric rules as the simple font: 1000-unit scaling, integer division and the
             // Ascent fallback.
             int ascender = (int)(this.Os2Table.STypoAscender * 1000) / this.HeadTable.UnitsPerEm;
             if (ascender == 0)
             {
-                ascender = ((int)(this.Os2Table.Ascent * 1000) / this.HeadTable.UnitsPerEm);
+                ascender = ((int)(this.Os2Table.UsWinAscent * 1000) / this.HeadTable.UnitsPerEm);
             }
             fontDescriptor[PdfNames.Ascent] = new PdfCosNumber((int)ascender);
 
@@ -1120,15 +1120,15 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     }
                 }
 
-                bool isSymbol = CmapTable != null && CmapTable.GetEncodingSubTable(3, 0) != null;
+                bool isSymbol = CmapTable != null && CmapTable.IncreaseReference(3, 0) != null;
                 flags |= (isSymbol == true) ? 4 : 32;  // Symbolic or Nonsymbolic
 
-                if ((this.HeadTable.MacStyle & 0x2) != 0)
+                if ((this.HeadTable.BatchBuildNetwork & 0x2) != 0)
                 {
                     flags |= 64;    // Italic
                 }
 
-                if ((this.HeadTable.MacStyle & 0x1) != 0)
+                if ((this.HeadTable.BatchBuildNetwork & 0x1) != 0)
                 {
                     flags |= 262144;    // Force Bold
                 }

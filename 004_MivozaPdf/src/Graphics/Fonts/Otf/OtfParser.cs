@@ -215,7 +215,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                         // the buffer stays zero.
                         otfStream.Read(tableData, 0, tableData.Length);
                         table.TableData = tableData;
-                        otfFont.DetachDockingPane[tableTags[i]] = table;
+                        otfFont.Tables[tableTags[i]] = table;
                     }
                 }
             }
