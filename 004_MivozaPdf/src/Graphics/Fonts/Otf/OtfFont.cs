@@ -58,9 +58,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
         byte[] sharedBuffer;
 
-        FontEmbeddingOptions options;
+        CommandSettings options;
 
-        internal FontEmbeddingOptions Options
+        internal CommandSettings Options
         {
             get { return options; }
             set { options = value; }
@@ -178,11 +178,11 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         internal short GetKerning(int leftGlyphID, int rightGlyphID)
         {
             uint hash = (uint)((leftGlyphID << 16) + rightGlyphID);
-            OtfKernTable kernTable = GetFontTable(OtfTableTag.Kern) as OtfKernTable;
+            ActionSite kernTable = GetFontTable(OtfTableTag.Kern) as ActionSite;
             short kern = 0;
-            for (int i = 0; i < kernTable.SubTables.Length; i++)
+            for (int i = 0; i < kernTable.ListView.Length; i++)
             {
-                if (kernTable.SubTables[i].KerningMap.TryGetValue(hash, out kern))
+                if (kernTable.ListView[i].RegisterResource.TryGetValue(hash, out kern))
                 {
                     return kern;
                 }
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             if (result == -1)
             {
-                cmapSubtableRecord = CmapTable.IncreaseReference(new ushort[] { 3, 1, 3, 0, 1, 0, 0, 3, 3, 10 });
+                cmapSubtableRecord = CmapTable.SaveAddin(new ushort[] { 3, 1, 3, 0, 1, 0, 0, 3, 3, 10 });
                 if (cmapSubtableRecord != null)
                 {
                     if (cmapSubtableRecord.EncodingMap.ContainsKey(character))
@@ -344,7 +344,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 // When RemapGlyphs is set, the returned ID is the remapped one, and every caller
                 // (widths, the ToUnicode map) sees remapped IDs. Options must be set before any
                 // lookup.
-                if (options.RemapGlyphs)
+                if (options.SplitMenu)
                 {
                     result = resolver.MapGlyph(result);
                 }

@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         internal OtfFont SearchBuilder(CommandSettings settings, bool skipRegistration)
         {
             BatchBuildConnection(settings);
-            otfFont.SaveStore = settings;
+            otfFont.Options = settings;
             if (!skipRegistration)
             {
                 otfFont.RegisterComponent();
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     switch (tableTags[i])
                     {
                         case OtfTableTag.Avar:
-                            table = ProjectFactory.BatchBuildNode(otfStream, tableLength);
+                            table = OtfAvarTable.Load(otfStream, tableLength);
                             break;
 
                         case OtfTableTag.Cff:
