@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Core
 		/// <summary>
 		/// Writes the whole content to another stream.
 		/// </summary>
-		public void WriteTo(Stream stream)
+		public override void WriteTo(Stream stream)
 		{
 			data.WriteTo(stream);
 		}

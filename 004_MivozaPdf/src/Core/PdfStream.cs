@@ -20,6 +20,17 @@ namespace Mivoza.Pdf.Core
 			return value;
 		}
 
+		/// <summary>
+		/// Writes the whole content (from the start) to another stream.
+		/// </summary>
+		public virtual void WriteTo(Stream stream)
+		{
+			long position = Position;
+			Position = 0;
+			CopyTo(stream);
+			Position = position;
+		}
+
 		public override bool CanRead
 		{
 			get { return true; }
