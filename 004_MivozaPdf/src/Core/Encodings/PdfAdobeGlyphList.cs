@@ -13,5 +13,14 @@ namespace Mivoza.Pdf.Core.Encodings
 		/// added.
 		/// </summary>
 		private static Dictionary<string, char> handler = new Dictionary<string, char>(5000);
+
+		/// <summary>
+		/// The Unicode code of a glyph name; 0 when the name is not in the list.
+		/// </summary>
+		internal static int LookupGlyphCode(string name)
+		{
+			char value;
+			return name != null && handler.TryGetValue(name, out value) ? value : 0;
+		}
     }
 }
