@@ -441,7 +441,7 @@ namespace Mivoza.Pdf.Graphics
                 DisposePane.CopyPciture(handler.InternalStream, brush, graphicsContainer);
 
                 // construct path
-                path.IncreaseDrive.WriteTo(handler.InternalStream);
+                path.PathContent.WriteTo(handler.InternalStream);
 
                 // fill and/or stroke
                 if (pen != null && brush != null)
@@ -1743,9 +1743,9 @@ namespace Mivoza.Pdf.Graphics
         {
             // Lays the content out into lines for the given width. With no lines, nothing is
             // written, not even a save or restore.
-            WindowTree dl = content.SplitPackage(width);
+            ContextSettings dl = content.SplitPackage(width);
 
-            if (dl.GenerateEmulator <= 0)
+            if (dl.Count <= 0)
             {
                 return;
             }
@@ -1753,7 +1753,7 @@ namespace Mivoza.Pdf.Graphics
             // The first line's value is used to move the origin down from the top edge to the
             // first baseline. The link annotations use the same value, so their boxes match the
             // text.
-            double mll = dl[0].SelectReference;
+            double mll = dl[0].AddMethod;
 
             // The Resources and Font dictionaries are made sure to exist before any font is
             // registered in the loops below.
@@ -1829,7 +1829,7 @@ namespace Mivoza.Pdf.Graphics
         /// holds where the current paragraph began, and lbb adds the first line's height when the
         /// content begins with a paragraph.
         /// </summary>
-        private void DrawParagraphBackgrounds(Mivoza.Pdf.NetStandard.WindowTree lines, int lineCount, double width)
+        private void DrawParagraphBackgrounds(Mivoza.Pdf.NetStandard.ContextSettings lines, int lineCount, double width)
         {
             double bh = 0.0;
             double bd = 0.0;
@@ -1837,28 +1837,28 @@ namespace Mivoza.Pdf.Graphics
 
             for (int li = 0; li < lineCount; li++)
             {
-                if (lines[li].IncreasePath)
+                if (lines[li].ShowGroup)
                 {
-                    bd += lines[li].SelectMenuItem.SpacingBefore;
+                    bd += lines[li].AddDockingPane.SpacingBefore;
                     // lbb is non-zero only when the very first line starts a paragraph. It widens
                     // that paragraph's box to cover the first line above its baseline.
-                    lbb = (li == 0) ? lines[li].IncreaseDrive : 0.0;
+                    lbb = (li == 0) ? lines[li].RemoveAddin : 0.0;
                 }
 
-                if (lines[li].ShowReference)
+                if (lines[li].DeleteSolution)
                 {
                     // advance after line before background sizing
-                    bd += lines[li].SelectMenuItem.SpacingAfter;
+                    bd += lines[li].AddDockingPane.SpacingAfter;
 
-                    if (lines[li].SelectMenuItem.BackgroundColor != null)
+                    if (lines[li].AddDockingPane.BackgroundColor != null)
                     {
-                        if (lines[li].SelectMenuItem.BackgroundColor.Color != null)
+                        if (lines[li].AddDockingPane.BackgroundColor.Color != null)
                         {
-                            DisposePane.CopyPciture(this.handler.InternalStream, lines[li].SelectMenuItem.BackgroundColor, graphicsContainer);
+                            DisposePane.CopyPciture(this.handler.InternalStream, lines[li].AddDockingPane.BackgroundColor, graphicsContainer);
                             // The rectangle height is negative because the y values grow downward
                             // in this space. The box runs from the paragraph's end back up to
                             // where it began.
-                            FunctionEditor.BuildSymbol(this.handler.InternalStream, 0.0, bd - (lines[li].SelectMenuItem.BackgroundBaselineOffset), width, -(bd - bh + lbb), 0.0);
+                            FunctionEditor.BuildSymbol(this.handler.InternalStream, 0.0, bd - (lines[li].AddDockingPane.BackgroundBaselineOffset), width, -(bd - bh + lbb), 0.0);
                             FunctionEditor.DisconnectMenuItem(this.handler.InternalStream);
                         }
                     }
@@ -1869,22 +1869,22 @@ namespace Mivoza.Pdf.Graphics
 
                 // The advance uses the current line's spacing mode. The other passes use the next
                 // line's spacing mode when moving between lines.
-                if (lines[li].ShowReference)
+                if (lines[li].DeleteSolution)
                 {
-                    bd += lines[li].IncreaseDrive;
+                    bd += lines[li].RemoveAddin;
                 }
                 else
                 {
-                    switch (lines[li].SelectMenuItem.LineSpacingMode)
+                    switch (lines[li].AddDockingPane.LineSpacingMode)
                     {
                         case PdfFormattedParagraphLineSpacing.Single:
-                            bd += lines[li].IncreaseDrive;
+                            bd += lines[li].RemoveAddin;
                             break;
                         case PdfFormattedParagraphLineSpacing.Exact:
-                            bd += lines[li].SelectMenuItem.LineSpacing;
+                            bd += lines[li].AddDockingPane.LineSpacing;
                             break;
                         case PdfFormattedParagraphLineSpacing.Multiple:
-                            bd += lines[li].IncreaseDrive * lines[li].SelectMenuItem.LineSpacing;
+                            bd += lines[li].RemoveAddin * lines[li].AddDockingPane.LineSpacing;
                             break;
                     }
                 }
@@ -1896,7 +1896,7 @@ namespace Mivoza.Pdf.Graphics
         /// with the same x and y advance. If the spacing rules change in one of them, they must
         /// change in all four or the layers will drift apart.
         /// </summary>
-        private void DrawBlockBackgrounds(Mivoza.Pdf.NetStandard.WindowTree lines, int lineCount)
+        private void DrawBlockBackgrounds(Mivoza.Pdf.NetStandard.ContextSettings lines, int lineCount)
         {
             Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock block = null;
             Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedBlockCollection blocks = null;
@@ -1908,12 +1908,12 @@ namespace Mivoza.Pdf.Graphics
 
             for (int li = 0; li < lineCount; li++)
             {
-                blocks = lines[li].DisposePane;
-                blockX = lines[li].CopyResource;
+                blocks = lines[li].ShowControl;
+                blockX = lines[li].ReplaceConfig;
 
-                if (lines[li].IncreasePath)
+                if (lines[li].ShowGroup)
                 {
-                    blockY += lines[li].SelectMenuItem.SpacingBefore;
+                    blockY += lines[li].AddDockingPane.SpacingBefore;
                 }
 
                 lines_cnt = blocks.Count;
@@ -1925,14 +1925,14 @@ namespace Mivoza.Pdf.Graphics
                     // Block width is the justified width only on justified lines that are neither
                     // paragraph ends nor flagged by SplitProject. Every other line uses the
                     // natural width. The script overhang is removed from it in the next step.
-                    double bw = (lines[li].SelectMenuItem.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].ShowReference || lines[li].SplitProject) ? block.IncreasePath : block.ShowReference;
+                    double bw = (lines[li].AddDockingPane.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].DeleteSolution || lines[li].ExtractPciture) ? block.IncreasePath : block.ShowReference;
                     double maxSupEx = Math.Max(block.SuperscriptWidth, block.SubscriptWidth);
                     bw -= maxSupEx;
 
                     if (block.BackgroundColor != null && block.BackgroundColor.Color != null)
                     {
                         DisposePane.CopyPciture(this.handler.InternalStream, block.BackgroundColor, graphicsContainer);
-                        FunctionEditor.BuildSymbol(this.handler.InternalStream, blockX, blockY - (block.BackgroundBaselineOffset), bw, -(lines[li].IncreaseDrive), 0.0);
+                        FunctionEditor.BuildSymbol(this.handler.InternalStream, blockX, blockY - (block.BackgroundBaselineOffset), bw, -(lines[li].RemoveAddin), 0.0);
                         FunctionEditor.DisconnectMenuItem(this.handler.InternalStream);
                     }
 
@@ -1983,23 +1983,23 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Paragraph ends add the paragraph's after-spacing and then the next line's
                     // height. Other lines use the next line's spacing mode.
-                    if (lines[li].ShowReference)
+                    if (lines[li].DeleteSolution)
                     {
-                        blockY += lines[li].SelectMenuItem.SpacingAfter;
-                        blockY += lines[li + 1].IncreaseDrive;
+                        blockY += lines[li].AddDockingPane.SpacingAfter;
+                        blockY += lines[li + 1].RemoveAddin;
                     }
                     else
                     {
-                        switch (lines[li + 1].SelectMenuItem.LineSpacingMode)
+                        switch (lines[li + 1].AddDockingPane.LineSpacingMode)
                         {
                             case PdfFormattedParagraphLineSpacing.Single:
-                                blockY += lines[li + 1].IncreaseDrive;
+                                blockY += lines[li + 1].RemoveAddin;
                                 break;
                             case PdfFormattedParagraphLineSpacing.Exact:
-                                blockY += lines[li + 1].SelectMenuItem.LineSpacing;
+                                blockY += lines[li + 1].AddDockingPane.LineSpacing;
                                 break;
                             case PdfFormattedParagraphLineSpacing.Multiple:
-                                blockY += lines[li + 1].IncreaseDrive * lines[li + 1].SelectMenuItem.LineSpacing;
+                                blockY += lines[li + 1].RemoveAddin * lines[li + 1].AddDockingPane.LineSpacing;
                                 break;
                         }
                     }
@@ -2012,7 +2012,7 @@ namespace Mivoza.Pdf.Graphics
         /// Writes all the visible lines inside one text object. Every move is relative, so each
         /// block must return the cursor exactly to where the next block expects it.
         /// </summary>
-        private void DrawFormattedText(Mivoza.Pdf.NetStandard.WindowTree lines, int lineCount, double layoutWidth)
+        private void DrawFormattedText(Mivoza.Pdf.NetStandard.ContextSettings lines, int lineCount, double layoutWidth)
         {
             Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock ftb = null;
             string blockText = "";
@@ -2027,23 +2027,23 @@ namespace Mivoza.Pdf.Graphics
 
             for (int li = 0; li < lineCount; li++)
             {
-                if (lines[li].IncreasePath)
+                if (lines[li].ShowGroup)
                 {
 
                     // A paragraph's structure element normally opens at its first line. When the
                     // first block has ShowBitmap set, it opens after that block instead, in the
                     // block loop below.
-                    if (!(lines[li].DisposePane.Count > 0 && lines[li].DisposePane[0].ShowBitmap) &&
-                        lines[li].SelectMenuItem.StructureElement != null &&
-                        lines[li].SelectMenuItem.StructureElement.GenerateMarkedContentSequence)
+                    if (!(lines[li].ShowControl.Count > 0 && lines[li].ShowControl[0].ShowBitmap) &&
+                        lines[li].AddDockingPane.StructureElement != null &&
+                        lines[li].AddDockingPane.StructureElement.GenerateMarkedContentSequence)
                     {
-                        BeginStructureElement(lines[li].SelectMenuItem.StructureElement);
+                        BeginStructureElement(lines[li].AddDockingPane.StructureElement);
                     }
-                    FunctionEditor.ExtractRegistry(this.handler.InternalStream, 0.0, -(lines[li].SelectMenuItem.SpacingBefore));
+                    FunctionEditor.ExtractRegistry(this.handler.InternalStream, 0.0, -(lines[li].AddDockingPane.SpacingBefore));
                 }
 
-                line = lines[li].DisposePane;
-                blockX = lines[li].CopyResource;
+                line = lines[li].ShowControl;
+                blockX = lines[li].ReplaceConfig;
                 // The line's starting x is applied as a relative move. It is undone at the next
                 // line change, which moves back by the full blockX.
                 if (blockX != 0.0)
@@ -2108,7 +2108,7 @@ namespace Mivoza.Pdf.Graphics
                     // This justification test matches the one used to size blocks in the
                     // background, decoration and link passes, so the widths stay the same across
                     // passes.
-                    if (lines[li].SelectMenuItem.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[li].ShowReference && !lines[li].SplitProject)
+                    if (lines[li].AddDockingPane.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[li].DeleteSolution && !lines[li].ExtractPciture)
                     {
                         itemWidth = ftb.ShowReference;
                         cmdArr = ftb.Font.DisposeEmulator(blockText, itemWidth, ftb.Font.UpdateCondition);
@@ -2183,34 +2183,34 @@ namespace Mivoza.Pdf.Graphics
                     blockX = blockX + itemWidth + maxSupEx;
 
                     if (ftb.ShowBitmap &&
-                        lines[li].SelectMenuItem.StructureElement != null &&
-                        lines[li].SelectMenuItem.StructureElement.GenerateMarkedContentSequence)
+                        lines[li].AddDockingPane.StructureElement != null &&
+                        lines[li].AddDockingPane.StructureElement.GenerateMarkedContentSequence)
                     {
-                        BeginStructureElement(lines[li].SelectMenuItem.StructureElement);
+                        BeginStructureElement(lines[li].AddDockingPane.StructureElement);
                     }
                 }
 
                 if (li < lines.Count - 1)
                 {
-                    if (lines[li].ShowReference)
+                    if (lines[li].DeleteSolution)
                     {
-                        FunctionEditor.ExtractRegistry(this.handler.InternalStream, 0.0, -(lines[li].SelectMenuItem.SpacingAfter));
+                        FunctionEditor.ExtractRegistry(this.handler.InternalStream, 0.0, -(lines[li].AddDockingPane.SpacingAfter));
                         // Moving back by blockX returns to the left margin before the next line's
                         // own x offset is applied.
-                        FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].IncreaseDrive));
+                        FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].RemoveAddin));
                     }
                     else
                     {
-                        switch (lines[li + 1].SelectMenuItem.LineSpacingMode)
+                        switch (lines[li + 1].AddDockingPane.LineSpacingMode)
                         {
                             case PdfFormattedParagraphLineSpacing.Single:
-                                FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].IncreaseDrive));
+                                FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].RemoveAddin));
                                 break;
                             case PdfFormattedParagraphLineSpacing.Exact:
-                                FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].SelectMenuItem.LineSpacing));
+                                FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].AddDockingPane.LineSpacing));
                                 break;
                             case PdfFormattedParagraphLineSpacing.Multiple:
-                                FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].IncreaseDrive * lines[li + 1].SelectMenuItem.LineSpacing));
+                                FunctionEditor.ExtractRegistry(this.handler.InternalStream, -(blockX), -(lines[li + 1].RemoveAddin * lines[li + 1].AddDockingPane.LineSpacing));
                                 break;
                         }
                     }
@@ -2218,9 +2218,9 @@ namespace Mivoza.Pdf.Graphics
 
                 // The paragraph's structure element closes on its last line, so it covers every
                 // line of the paragraph.
-                if (lines[li].ShowReference &&
-                    lines[li].SelectMenuItem.StructureElement != null &&
-                    lines[li].SelectMenuItem.StructureElement.GenerateMarkedContentSequence)
+                if (lines[li].DeleteSolution &&
+                    lines[li].AddDockingPane.StructureElement != null &&
+                    lines[li].AddDockingPane.StructureElement.GenerateMarkedContentSequence)
                 {
                     EndStructureElement();
                 }
@@ -2342,7 +2342,7 @@ namespace Mivoza.Pdf.Graphics
         /// Strokes underline and strikethrough for each block in the same layout space as the text.
         /// Blocks without a coloured text colour get no decoration.
         /// </summary>
-        private void DrawTextDecorations(Mivoza.Pdf.NetStandard.WindowTree lines, int lineCount)
+        private void DrawTextDecorations(Mivoza.Pdf.NetStandard.ContextSettings lines, int lineCount)
         {
             Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock block = null;
             Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedBlockCollection line = null;
@@ -2354,12 +2354,12 @@ namespace Mivoza.Pdf.Graphics
 
             for (int li = 0; li < lineCount; li++)
             {
-                line = lines[li].DisposePane;
-                blockX = lines[li].CopyResource;
+                line = lines[li].ShowControl;
+                blockX = lines[li].ReplaceConfig;
 
-                if (lines[li].IncreasePath)
+                if (lines[li].ShowGroup)
                 {
-                    blockY += lines[li].SelectMenuItem.SpacingBefore;
+                    blockY += lines[li].AddDockingPane.SpacingBefore;
                 }
 
                 lines_cnt = line.Count;
@@ -2368,7 +2368,7 @@ namespace Mivoza.Pdf.Graphics
 
                     block = line[lb] as Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock;
 
-                    double bw = (lines[li].SelectMenuItem.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].ShowReference || lines[li].SplitProject) ? block.IncreasePath : block.ShowReference;
+                    double bw = (lines[li].AddDockingPane.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].DeleteSolution || lines[li].ExtractPciture) ? block.IncreasePath : block.ShowReference;
                     double maxSupEx = Math.Max(block.SuperscriptWidth, block.SubscriptWidth);
                     bw -= maxSupEx;
 
@@ -2470,23 +2470,23 @@ namespace Mivoza.Pdf.Graphics
 
                 if (li < lines.Count - 1)
                 {
-                    if (lines[li].ShowReference)
+                    if (lines[li].DeleteSolution)
                     {
-                        blockY += lines[li].SelectMenuItem.SpacingAfter;
-                        blockY += lines[li + 1].IncreaseDrive;
+                        blockY += lines[li].AddDockingPane.SpacingAfter;
+                        blockY += lines[li + 1].RemoveAddin;
                     }
                     else
                     {
-                        switch (lines[li + 1].SelectMenuItem.LineSpacingMode)
+                        switch (lines[li + 1].AddDockingPane.LineSpacingMode)
                         {
                             case PdfFormattedParagraphLineSpacing.Single:
-                                blockY += lines[li + 1].IncreaseDrive;
+                                blockY += lines[li + 1].RemoveAddin;
                                 break;
                             case PdfFormattedParagraphLineSpacing.Exact:
-                                blockY += lines[li + 1].SelectMenuItem.LineSpacing;
+                                blockY += lines[li + 1].AddDockingPane.LineSpacing;
                                 break;
                             case PdfFormattedParagraphLineSpacing.Multiple:
-                                blockY += lines[li + 1].IncreaseDrive * lines[li + 1].SelectMenuItem.LineSpacing;
+                                blockY += lines[li + 1].RemoveAddin * lines[li + 1].AddDockingPane.LineSpacing;
                                 break;
                         }
                     }
@@ -2500,7 +2500,7 @@ namespace Mivoza.Pdf.Graphics
         /// page coordinates, offset from the content origin, and annotations are made only when the
         /// container is a page.
         /// </summary>
-        private void CreateLinkAnnotations(Mivoza.Pdf.NetStandard.WindowTree lines, double x, double y, int lineCount, double layoutWidth, Mivoza.Pdf.LogicalStructure.PdfStructureElement structureElement)
+        private void CreateLinkAnnotations(Mivoza.Pdf.NetStandard.ContextSettings lines, double x, double y, int lineCount, double layoutWidth, Mivoza.Pdf.LogicalStructure.PdfStructureElement structureElement)
         {
             Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock block = null;
             Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedBlockCollection line = null;
@@ -2512,12 +2512,12 @@ namespace Mivoza.Pdf.Graphics
 
             for (int li = 0; li < lineCount; li++)
             {
-                line = lines[li].DisposePane;
-                blockX = lines[li].CopyResource;
+                line = lines[li].ShowControl;
+                blockX = lines[li].ReplaceConfig;
 
-                if (lines[li].IncreasePath)
+                if (lines[li].ShowGroup)
                 {
-                    blockY += lines[li].SelectMenuItem.SpacingBefore;
+                    blockY += lines[li].AddDockingPane.SpacingBefore;
                 }
 
                 lines_cnt = line.Count;
@@ -2526,7 +2526,7 @@ namespace Mivoza.Pdf.Graphics
 
                     block = line[lb] as Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock;
 
-                    double bw = (lines[li].SelectMenuItem.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].ShowReference || lines[li].SplitProject) ? block.IncreasePath : block.ShowReference;
+                    double bw = (lines[li].AddDockingPane.HorizontalAlign != PdfStringHorizontalAlign.Justified || lines[li].DeleteSolution || lines[li].ExtractPciture) ? block.IncreasePath : block.ShowReference;
                     double maxSupEx = Math.Max(block.SuperscriptWidth, block.SubscriptWidth);
                     bw -= maxSupEx;
 
@@ -2550,7 +2550,7 @@ namespace Mivoza.Pdf.Graphics
                             annot.BorderColor = null;
                             annot.Action = block.Action;
                             annot.HighlightStyle = PdfLinkAnnotationHighlightStyle.None;
-                            annot.VisualRectangle = new Mivoza.Pdf.PdfVisualRectangle(x + blockX, y + blockY - lines[li].IncreaseDrive, bw, lines[li].IncreaseDrive);
+                            annot.VisualRectangle = new Mivoza.Pdf.Graphics.PdfVisualRectangle(x + blockX, y + blockY - lines[li].RemoveAddin, bw, lines[li].RemoveAddin);
                             annot.Contents = block.Text;
 
                             // The annotation is tagged with the nearest structure element found,
@@ -2560,7 +2560,7 @@ namespace Mivoza.Pdf.Graphics
 
                             if (se == null)
                             {
-                                se = lines[li].SelectMenuItem.StructureElement;
+                                se = lines[li].AddDockingPane.StructureElement;
                                 if (se == null)
                                 {
                                     se = structureElement;
@@ -2620,7 +2620,7 @@ namespace Mivoza.Pdf.Graphics
                                     annot.BorderColor = null;
                                     annot.Action = scriptblock.Action;
                                     annot.HighlightStyle = PdfLinkAnnotationHighlightStyle.None;
-                                    annot.VisualRectangle = new Mivoza.Pdf.PdfVisualRectangle(x + llblockX, -vOffset + y + blockY - scriptblock.SplitProject, scriptBlockWidth, scriptblock.SplitProject);
+                                    annot.VisualRectangle = new Mivoza.Pdf.Graphics.PdfVisualRectangle(x + llblockX, -vOffset + y + blockY - scriptblock.SplitProject, scriptBlockWidth, scriptblock.SplitProject);
                                     annot.Contents = scriptblock.Text;
 
                                     PdfStructureElement se = scriptblock.StructureElement;
@@ -2632,7 +2632,7 @@ namespace Mivoza.Pdf.Graphics
                                         se = block.StructureElement;
                                         if (se == null)
                                         {
-                                            se = lines[li].SelectMenuItem.StructureElement;
+                                            se = lines[li].AddDockingPane.StructureElement;
                                             if (se == null)
                                             {
                                                 se = structureElement;
@@ -2668,23 +2668,23 @@ namespace Mivoza.Pdf.Graphics
 
                 if (li < lines.Count - 1)
                 {
-                    if (lines[li].ShowReference)
+                    if (lines[li].DeleteSolution)
                     {
-                        blockY += lines[li].SelectMenuItem.SpacingAfter;
-                        blockY += lines[li + 1].IncreaseDrive;
+                        blockY += lines[li].AddDockingPane.SpacingAfter;
+                        blockY += lines[li + 1].RemoveAddin;
                     }
                     else
                     {
-                        switch (lines[li + 1].SelectMenuItem.LineSpacingMode)
+                        switch (lines[li + 1].AddDockingPane.LineSpacingMode)
                         {
                             case PdfFormattedParagraphLineSpacing.Single:
-                                blockY += lines[li + 1].IncreaseDrive;
+                                blockY += lines[li + 1].RemoveAddin;
                                 break;
                             case PdfFormattedParagraphLineSpacing.Exact:
-                                blockY += lines[li + 1].SelectMenuItem.LineSpacing;
+                                blockY += lines[li + 1].AddDockingPane.LineSpacing;
                                 break;
                             case PdfFormattedParagraphLineSpacing.Multiple:
-                                blockY += lines[li + 1].IncreaseDrive * lines[li + 1].SelectMenuItem.LineSpacing;
+                                blockY += lines[li + 1].RemoveAddin * lines[li + 1].AddDockingPane.LineSpacing;
                                 break;
                         }
 
@@ -2736,7 +2736,7 @@ namespace Mivoza.Pdf.Graphics
             }
 
             // construct path
-            path.IncreaseDrive.WriteTo(handler.InternalStream);
+            path.PathContent.WriteTo(handler.InternalStream);
 
             if (fillMode == PdfFillMode.NonZeroWinding)
             {

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.NetStandard
 				int index = 0;
 				while (index < this.currentAddress.Count)
 				{
-					max = Math.Max(max, this.currentAddress[index].DeployFunction);
+					max = Math.Max(max, this.currentAddress[index].SplitPackage);
 					index++;
 				}
 				return max;
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.NetStandard
 				int index = 0;
 				while (index < this.currentAddress.Count)
 				{
-					max = Math.Max(max, this.currentAddress[index].DeleteSolution);
+					max = Math.Max(max, this.currentAddress[index].SplitProject);
 					index++;
 				}
 				return max;
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.NetStandard
 				int index = 0;
 				while (index < this.currentAddress.Count)
 				{
-					total += this.currentAddress[index].ShowGroup;
+					total += this.currentAddress[index].IncreasePath;
 					index++;
 				}
 				return total;
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.NetStandard
 			double bulletWidth;
 			if (disk.AddDockingPane.Bullet != null && !disk.ShowGroup)
 			{
-				bulletWidth = disk.AddDockingPane.Bullet.ShowGroup;
+				bulletWidth = disk.AddDockingPane.Bullet.IncreasePath;
 			}
 			else
 			{
@@ -201,9 +201,9 @@ namespace Mivoza.Pdf.NetStandard
 			int next = 1;
 			while (next < this.currentAddress.Count)
 			{
-				if (this.currentAddress[current].ReplaceConfig(this.currentAddress[next]))
+				if (this.currentAddress[current].CopyResource(this.currentAddress[next]))
 				{
-					this.currentAddress[current].IncreaseFile(this.currentAddress[next]);
+					this.currentAddress[current].SaveStore(this.currentAddress[next]);
 					this.currentAddress.RemoveAt(next);
 				}
 				else

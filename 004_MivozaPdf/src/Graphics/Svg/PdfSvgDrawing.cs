@@ -915,7 +915,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
-			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), polygonPath.SplitPackage, out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), polygonPath.PathBoundaries, out strokePen, out fillBrush);
 
 			graphics.DrawPath(strokePen, fillBrush, polygonPath);
 		}
@@ -992,7 +992,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfPen strokePen = null;
 			PdfBrush fillBrush = null;
 
-			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), resultPath.SplitPackage, out strokePen, out fillBrush);
+			SvgUtilities.CreatePenAndBrush(node, xmlNameCache.GetName("stroke"), xmlNameCache.GetName("fill"), resultPath.PathBoundaries, out strokePen, out fillBrush);
 
 			// The opacity state is saved and restored around this one draw call, so it does not
 			// leak into sibling elements.
@@ -1272,11 +1272,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 				case 'm':
 					if(count > 1)
 					{
-						path.IncreasePath(batch[0], batch[1]);
+						path.StartRelativeSubpath(batch[0], batch[1]);
 					}
 					for(int index = 2; index < count - 1; index += 2)
 					{
-						path.ShowReference(batch[index], batch[index + 1]);
+						path.AddRelativeLineTo(batch[index], batch[index + 1]);
 					}
 				break;
 
@@ -1290,35 +1290,35 @@ namespace Mivoza.Pdf.Graphics.Svg
 				case 'l':
 					for(int index = 0; index < count - 1; index += 2)
 					{
-						path.ShowReference(batch[index], batch[index + 1]);
+						path.AddRelativeLineTo(batch[index], batch[index + 1]);
 					}
 				break;
 
 				case 'H':
 					for(int index = 0; index < count; index++)
 					{
-						path.AddLineTo(batch[index], path.SelectReference.Y);
+						path.AddLineTo(batch[index], path.CurrentPoint.Y);
 					}
 				break;
 
 				case 'h':
 					for(int index = 0; index < count; index++)
 					{
-						path.ShowReference(batch[index], 0);
+						path.AddRelativeLineTo(batch[index], 0);
 					}
 				break;
 
 				case 'V':
 					for(int index = 0; index < count; index++)
 					{
-						path.AddLineTo(path.SelectReference.X, batch[index]);
+						path.AddLineTo(path.CurrentPoint.X, batch[index]);
 					}
 				break;
 
 				case 'v':
 					for(int index = 0; index < count; index++)
 					{
-						path.ShowReference(0, batch[index]);
+						path.AddRelativeLineTo(0, batch[index]);
 					}
 				break;
 
@@ -1332,49 +1332,49 @@ namespace Mivoza.Pdf.Graphics.Svg
 				case 'c':
 					for(int index = 0; index < count - 5; index += 6)
 					{
-						path.SelectMenuItem(batch[index], batch[index + 1], batch[index + 2], batch[index + 3], batch[index + 4], batch[index + 5]);
+						path.AddRelativeBezierTo(batch[index], batch[index + 1], batch[index + 2], batch[index + 3], batch[index + 4], batch[index + 5]);
 					}
 				break;
 
 				case 'S':
 					for(int index = 0; index < count - 3; index += 4)
 					{
-						path.CopyResource(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
+						path.AddSmoothBezierTo(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
 					}
 				break;
 
 				case 's':
 					for(int index = 0; index < count - 3; index += 4)
 					{
-						path.SaveStore(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
+						path.AddRelativeSmoothBezierTo(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
 					}
 				break;
 
 				case 'Q':
 					for(int index = 0; index < count - 3; index += 4)
 					{
-						path.DetachDockingPane(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
+						path.AddQuadraticBezierTo(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
 					}
 				break;
 
 				case 'q':
 					for(int index = 0; index < count - 3; index += 4)
 					{
-						path.BatchBuildEmulator(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
+						path.AddRelativeQuadraticBezierTo(batch[index], batch[index + 1], batch[index + 2], batch[index + 3]);
 					}
 				break;
 
 				case 'T':
 					for(int index = 0; index < count - 1; index += 2)
 					{
-						path.ShowBitmap(batch[index], batch[index + 1]);
+						path.AddSmoothQuadraticBezierTo(batch[index], batch[index + 1]);
 					}
 				break;
 
 				case 't':
 					for(int index = 0; index < count - 1; index += 2)
 					{
-						path.BatchBuildTemplate(batch[index], batch[index + 1]);
+						path.AddRelativeSmoothQuadraticBezierTo(batch[index], batch[index + 1]);
 					}
 				break;
 
@@ -1409,11 +1409,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 						// arc geometry is worked out.
 						if(instruction == 'a')
 						{
-							lastPoint.X = path.SelectReference.X + lastPoint.X;
-							lastPoint.Y = path.SelectReference.Y + lastPoint.Y;
+							lastPoint.X = path.CurrentPoint.X + lastPoint.X;
+							lastPoint.Y = path.CurrentPoint.Y + lastPoint.Y;
 						}
 
-						double[] values = SvgUtilities.ComputeArc(path.SelectReference, lastPoint, radiusX, radiusY, xAxisRotationValue, largeArcFlag, sweepFlag);
+						double[] values = SvgUtilities.ComputeArc(path.CurrentPoint, lastPoint, radiusX, radiusY, xAxisRotationValue, largeArcFlag, sweepFlag);
 
 						double width = values[2] - values[0];
 						double height = values[3] - values[1];
