@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Annotations
 					if (namedDestName != null)
 					{
 						_destination = new PdfNamedDestination();
-						((PdfNamedDestination)_destination).DisposePane = namedDestName;
+						((PdfNamedDestination)_destination).DisposePane = new PdfCosString(namedDestName.Value.Substring(1));
 					}
 				}
 			}

@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.Annotations
 				overlayAppearance = value;
 				if (overlayAppearance != null)
 				{
-					RO = overlayAppearance.ContentStreamContainer;
+					RO = overlayAppearance.ContentStreamContainer as PdfCosStream;
 					NavigateConfig[PdfNames.RO] = RO;
 				}
 				else

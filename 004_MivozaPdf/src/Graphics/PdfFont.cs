@@ -175,6 +175,24 @@ namespace Mivoza.Pdf.Graphics
 		}
 
 		/// <summary>
+		/// A font for an existing font dictionary (of a form field or annotation appearance).
+		/// </summary>
+		internal static PdfFont DisposeConfig(PdfCosDictionary fontDictionary)
+		{
+			if (fontDictionary == null)
+				return null;
+			switch (fontDictionary.ExtractRegistry("/Subtype", ""))
+			{
+				case "/TrueType":
+					return new PdfTrueTypeFont(fontDictionary, true);
+				case "/Type0":
+					return new NetStandard.ActivatorScope(fontDictionary);
+				default:
+					return new PdfType1Font(fontDictionary);
+			}
+		}
+
+		/// <summary>
 		/// How many characters of text fit in width. A result below zero means the line was cut
 		/// inside a word (the count is its absolute value).
 		/// </summary>

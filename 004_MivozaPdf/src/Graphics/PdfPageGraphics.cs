@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Graphics
 
 			// Maps the resource name to the group so the marked-content operator in the stream can
 			// refer to it.
-			properties[ocg.SplitMenu] = ocg.CosDictionary;
+			properties[ocg.ResourceName] = ocg.CosDictionary;
 
 			page.Document.OptionalContentProperties.Groups.Add(ocg);
 			if (page.OptionalContentGroups.IndexOf(ocg) == -1)
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Graphics
 				page.OptionalContentGroups.AllowInsert = false;
 			}
 
-			FunctionEditor.CloneNode(RemoveIcon.InternalStream, ocg.SplitMenu);
+			FunctionEditor.CloneNode(RemoveIcon.InternalStream, ocg.ResourceName);
 		}
 
 		/// <summary>

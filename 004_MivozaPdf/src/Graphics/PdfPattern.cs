@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Graphics
 					// A shading pattern without a Shading dictionary yields null.
 					if (shadingDictionary != null)
 					{
-						pattern = new PdfShadingPattern(PdfShading.DisposePane(shadingDictionary));
+						pattern = new PdfShadingPattern(PdfShading.CreateFromCosDictionary(shadingDictionary));
 					}
 		 		} break;
 		 	}

@@ -350,7 +350,7 @@ namespace Mivoza.Pdf.NetStandard
                     PdfCosDictionary fd = (context as PdfContentStreamContainer).GetFontResource(name);
                     if (fd != null)
                     {
-                        font = PdfFont.FreeDisk(fd);
+                        font = PdfFont.DisposeConfig(fd);
                     }
                 }
                 PdfSetTextFontAndSizeOperator fontOperator = new PdfSetTextFontAndSizeOperator(name, doubleOperands[1], font);

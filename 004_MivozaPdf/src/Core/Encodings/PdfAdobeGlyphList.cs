@@ -15,6 +15,26 @@ namespace Mivoza.Pdf.Core.Encodings
 		private static Dictionary<string, char> handler = new Dictionary<string, char>(5000);
 
 		/// <summary>
+		/// The glyph name of a Unicode character (the shortest of the list's names for it); null
+		/// when the character has none.
+		/// </summary>
+		internal static string LookupGlyphName(char character)
+		{
+			if (names == null)
+			{
+				Dictionary<char, string> result = new Dictionary<char, string>();
+				foreach (var item in handler)
+					if (!result.ContainsKey(item.Value) || item.Key.Length < result[item.Value].Length)
+						result[item.Value] = item.Key;
+				names = result;
+			}
+			string name;
+			return names.TryGetValue(character, out name) ? name : null;
+		}
+
+		private static Dictionary<char, string> names;
+
+		/// <summary>
 		/// The Unicode code of a glyph name; 0 when the name is not in the list.
 		/// </summary>
 		internal static int LookupGlyphCode(string name)
