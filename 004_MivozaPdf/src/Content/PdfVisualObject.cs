@@ -102,9 +102,9 @@ namespace Mivoza.Pdf.Content
 
                     // Walks up the container chain to the outermost owner; the cast below expects
                     // that owner to be a page.
-                    while (root.Owner != null)
+                    while (root.DisposeConfig != null)
                     {
-                        root = root.Owner;
+                        root = root.DisposeConfig;
                     }
 
                     PdfPage page = root as PdfPage;
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Content
                     {
                         // The owner's StructParents key selects the parent-tree entry; -1 means it
                         // has none.
-                        int structParents = this.owner.StructParents;
+                        int structParents = this.owner.ToggleDatabase;
                         Mivoza.Pdf.NetStandard.PageContext structParentPage = structureTree.StructParentPage;
                         if (structParentPage != null && structParents != -1)
                         {
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Content
                             if (dict != null)
                             {
                                 // TryGetValue leaves the field null when there is no mapping.
-                                page.Document.ParentTreeMapping.TryGetValue(dict, out this._structureElement);
+                                page.Document.JoinPackage.TryGetValue(dict, out this._structureElement);
                             }
                         }
                     }

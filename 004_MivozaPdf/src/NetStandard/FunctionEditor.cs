@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NetStandard
 		internal static double CheckActivator(double[] handler)
 		{
 			var syncObjectLength = new PdfMatrix(handler);
-			return syncObjectLength.DisposePane();
+			return syncObjectLength.Expansion;
 		}
 
 		/// <summary>
