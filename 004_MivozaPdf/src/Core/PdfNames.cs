@@ -369,6 +369,8 @@ namespace Mivoza.Pdf.Core
 		public static readonly PdfCosName SpaceBefore = GetMatchingName("/SpaceBefore");
 		public static readonly PdfCosName Square = GetMatchingName("/Square");
 		public static readonly PdfCosName Standard = GetMatchingName("/Standard");
+		public static readonly PdfCosName Stamp = GetMatchingName("/Stamp");
+		public static readonly PdfCosName Draft = GetMatchingName("/Draft");
 		public static readonly PdfCosName StartIndent = GetMatchingName("/StartIndent");
 		public static readonly PdfCosName State = GetMatchingName("/State");
 		public static readonly PdfCosName StateModel = GetMatchingName("/StateModel");

@@ -502,7 +502,7 @@ namespace Mivoza.Pdf.Graphics
                         // get char code
                         var lastCode = (ushort)cidWidths.GetElementAsNumber(index + 1);
                         // get width
-                        width = (ushort)cidWidths.GetElementAsNumber(index + 2);
+                        var width = (ushort)cidWidths.GetElementAsNumber(index + 2);
                         // add char
                         ranges.Add(firstCode);
                         // add char

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard
 
 		internal static bool SearchBuilder(PdfStandardRectangle handler, PdfPoint[] syncObjectLength)
 		{
-			return handler.SearchBuilder(syncObjectLength).Length != 0;
+			return handler.MapPoints(syncObjectLength).Length != 0;
 		}
 
 		/// <summary>
