@@ -1,4 +1,6 @@
 using System.IO;
+using merged;
+using FileStream = System.IO.FileStream;
 
 namespace norbera
 {
