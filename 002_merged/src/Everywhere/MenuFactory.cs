@@ -1,3 +1,4 @@
+using merged;
 using MemoryDesigner = merged.MemoryDesigner;
 namespace Everywhere
 {
