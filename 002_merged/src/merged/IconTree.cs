@@ -7,7 +7,7 @@ namespace merged
     /// </summary>
     public interface IconTree
     {
-        string Actor { get; set; }
+        string Actor { get; }
         Contact contact { get; set; }
     }
 }
