@@ -59,11 +59,11 @@ namespace merged
         /// <returns>
         /// The <see cref="bool"/>.
         /// </returns>
-        public bool ToggleRegistry(OptionsSerializer set)
+        public bool get_ToggleRegistry(OptionsSerializer set)
         {
             // Items with no registered handler read as false. The && skips the indexer for them,
             // so it never throws.
-            return this.lockCollection.ContainsKey(set) && this.lockCollection[set].ToggleRegistry(set);
+            return this.lockCollection.ContainsKey(set) && this.lockCollection[set].get_ToggleRegistry(set);
         }
 
         /// <summary>
@@ -75,12 +75,12 @@ namespace merged
         /// <param name="value">
         /// The value.
         /// </param>
-        public void ToggleRegistry(OptionsSerializer set, bool value)
+        public void set_ToggleRegistry(OptionsSerializer set, bool value)
         {
             // Setting a flag on an unregistered item is silently ignored.
             if (this.lockCollection.ContainsKey(set))
             {
-                this.lockCollection[set].ToggleRegistry(set, value);
+                this.lockCollection[set].set_ToggleRegistry(set, value);
             }
         }
 
