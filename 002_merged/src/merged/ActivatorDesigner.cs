@@ -6,6 +6,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using AssemblyConverter = norbera.presenter.AssemblyConverter;
+using OptionsLoader = norbera.AppKit.OptionsLoader;
 
 namespace merged
 {

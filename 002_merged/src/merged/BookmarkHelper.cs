@@ -1,3 +1,4 @@
+using OptionsLoader = norbera.AppKit.OptionsLoader;
 namespace merged
 {
 	using System;

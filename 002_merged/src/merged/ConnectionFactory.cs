@@ -4,6 +4,7 @@ using AppKit;
 using Foundation;
 using norbera.logger;
 using Action = System.Action;
+using OptionsLoader = norbera.AppKit.OptionsLoader;
 
 namespace merged
 {

@@ -6,6 +6,7 @@ using AppKit;
 using Foundation;
 using ObjCRuntime;
 using CoreGraphics;
+using OptionsLoader = norbera.AppKit.OptionsLoader;
 
 namespace merged
 {
