@@ -1,12 +1,12 @@
-using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using norbera.services.BackupReader; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; using IconService = merged.IconService; namespace norbera.services {
+using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; using IconService = merged.IconService; namespace norbera.services {
 using merged;
 	internal interface StoreSerializer {
         void SplitCommand(IconService p0);
     }
 	public interface ReferenceStack {
-        void ChangeProcess(norbera.services.Activity p0);
+        void ChangeProcess(merged.Activity p0);
         void EnableAssistant(bool p0, string p1);
-        System.Action<norbera.services.FileTable> ColumnAction {
+        System.Action<merged.FileTable> ColumnAction {
             set;
         }
         norbera.services.PcitureType<string> LinkAction {
@@ -93,7 +93,7 @@ using merged;
 	/// <summary>
 	/// Joins DiskService and ProjectResolver and adds BuildActivator.
 	/// </summary>
-	public interface ProcessProvider : norbera.services.DiskService, norbera.services.ProjectResolver {
+	public interface ProcessProvider : merged.DiskService, norbera.services.ProjectResolver {
         string BuildActivator {
             get;
         }
@@ -153,7 +153,7 @@ using merged;
 	/// Every handler has to assign shouldSelect before returning, as C# requires for out
 	/// parameters.
 	/// </summary>
-	public delegate void RegistryFactory(norbera.services.BitmapConverter willSelect, out bool shouldSelect);
+	public delegate void RegistryFactory(merged.BitmapConverter willSelect, out bool shouldSelect);
 	public interface TemplateDictionary {
         string EditOutline {
             get;
@@ -280,7 +280,7 @@ using merged;
         TemplateSerializer mainView {
             get;
         }
-        norbera.services.DockingPaneList appView {
+        merged.DockingPaneList appView {
             get;
         }
         ReferenceStack nagView {
@@ -292,22 +292,22 @@ using merged;
         DatabaseLoader messageSheetView {
             get;
         }
-        norbera.services.FunctionOptions pathRenameView {
+        merged.FunctionOptions pathRenameView {
             get;
         }
         /// <summary>
         /// dataViews and staticDataViews share one element type, held in two separate arrays.
         /// </summary>
-        norbera.services.XmlFileSet[] dataViews {
+        merged.XmlFileSet[] dataViews {
             get;
         }
-        norbera.services.XmlFileSet[] staticDataViews {
+        merged.XmlFileSet[] staticDataViews {
             get;
         }
         norbera.services.AddinOptions recoverRestrictionsPinView {
             get;
         }
-        norbera.services.XmlFileEditor usbBackupView {
+        merged.XmlFileEditor usbBackupView {
             get;
         }
         norbera.services.ActivityStream usbPasswordView {
@@ -316,7 +316,7 @@ using merged;
         norbera.services.SymbolScope backupPermissionsView {
             get;
         }
-        norbera.services.LineInfo plistEditorView {
+        merged.LineInfo plistEditorView {
             get;
         }
         norbera.services.ServerTable preferencesView {
@@ -325,7 +325,7 @@ using merged;
         SelectionResolver aboutView {
             get;
         }
-        norbera.services.BitmapToken viewLicenseView {
+        merged.BitmapToken viewLicenseView {
             get;
         }
         norbera.services.ConfigTable contactSupportView {
@@ -334,7 +334,7 @@ using merged;
         DriveDictionary backupExistsView {
             get;
         }
-        norbera.services.MemoryProvider selectBackupVMView {
+        merged.MemoryProvider selectBackupVMView {
             get;
         }
         norbera.services.CommandSite deviceBackupPasswordView {
@@ -344,7 +344,7 @@ using merged;
             get;
         }
     }
-	public delegate int SelectionHelper(norbera.services.ActivityQueue mp);
+	public delegate int SelectionHelper(merged.ActivityQueue mp);
 	public delegate void PcitureType<A>(A a1);
 	/// <summary>
 	/// Target shape for a DLR CallSite. The site comes first, then the IronPython CodeContext, then

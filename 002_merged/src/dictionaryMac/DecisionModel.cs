@@ -5,13 +5,8 @@ using AppKit;
 using CoreGraphics;
 using dictionaryMac.mac;
 using Foundation;
-using norbera.guitoolkit;
-using norbera.graphicsMac;
-using norbera.graphicsMac.toolkit;
 using norbera.mac;
-using norbera.mac.controls;
 using norbera.presenter.DataViewModels;
-using norbera.utilities;
 using merged;
 using MenuScope = merged.MenuScope;
 namespace dictionaryMac

@@ -2,7 +2,6 @@ using AppKit;
 using CoreGraphics;
 using dictionaryMac.mac;
 using Foundation;
-using Norbera.dictionaryFormats.Entities;
 using System;
 using System.Linq;
 using merged;

@@ -3,7 +3,6 @@ using System.Linq;
 using AppKit;
 using AVFoundation;
 using Foundation;
-using norbera.utilities;
 using merged;
 using MenuScope = merged.MenuScope;
 namespace dictionaryMac.mac

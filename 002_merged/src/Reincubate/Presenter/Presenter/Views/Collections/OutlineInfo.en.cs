@@ -3,17 +3,8 @@ using System.Collections.Generic;
 using System.Threading;
 using AppKit;
 using CoreGraphics;
-using Reincubate.Presenter.Presenter.Collections;
 using Foundation;
-using norbera.collection;
-using Reincubate.Presenter.Presenter.Mobile;
-using Reincubate.Presenter.Presenter.Platform;
 using Reincubate.Presenter.Presenter.Views.Collections;
-using Reincubate.Presenter.Presenter.Views.Controls;
-using HttpsSpires.Brushes.SourceSegments;
-using EntailLeap.Model;
-using EntailMagnus.Model;
-using MatrixShres.Misc.DetectToken;
 using norbera.presenter;
 using merged;
 

@@ -3,20 +3,9 @@ using System.Collections.Generic;
 using System.Threading;
 using AppKit;
 using CoreGraphics;
-using Reincubate.Presenter.Presenter.Collections;
 using Foundation;
-using norbera.collection;
 using norbera.presenter;
-using ReincubateEntail.LibraryManager.Functions.Mobile;
-using ReincubateEntail.LibraryManager.Presenter.Events;
-using Reincubate.Presenter.Presenter.Mobile;
 using Reincubate.Presenter.Presenter.Views.Collections;
-using Reincubate.Presenter.Presenter.Views.Controls;
-using HttpsSpires.Brushes.SourceSegments;
-using EntailLeap.Model;
-using EntailMagnus.Model;
-using MatrixShres.Misc.DetectToken;
-using EntailKappa.Model;
 using merged;
 
 namespace Reincubate.Presenter.Presenter.Views.Collections
