@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using XnatExcelImport.BuildClient.Download;
 using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged {

@@ -1,6 +1,7 @@
 using System;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json;
+using XnatExcelImport.BuildClient.Download;
 
 namespace merged
 {

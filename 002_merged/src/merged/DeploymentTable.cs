@@ -5,6 +5,7 @@ using norbera.presenter;
 using norbera.presenter.Data;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json.Linq;
+using XnatExcelImport.BuildClient.Download;
 
 namespace merged
 {

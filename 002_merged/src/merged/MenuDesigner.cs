@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using XnatExcelImport.BuildClient.Download;
 using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged

@@ -6,6 +6,7 @@ using AppKit;
 using Foundation;
 using CoreGraphics;
 using EVDANOR;
+using Reincubate.Presenter.Presenter.Views.Collections;
 
 namespace merged
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json.Linq;
+using XnatExcelImport.BuildClient.Download;
 
 namespace merged
 {
