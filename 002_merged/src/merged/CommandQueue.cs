@@ -10,8 +10,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
-using XnatExcelImport.BuildClient.Download;
 using QueueAttribute = norbera.services.QueueAttribute;
+using DockingPaneScope = XnatExcelImport.BuildClient.Download.DockingPaneScope;
 
 namespace merged {
 	public sealed class CommandQueue {

@@ -1,7 +1,7 @@
 using System;
 using norbera.presenter.DataViewModels;
 using Newtonsoft.Json;
-using XnatExcelImport.BuildClient.Download;
+using DockingPaneScope = XnatExcelImport.BuildClient.Download.DockingPaneScope;
 
 namespace merged
 {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using XnatExcelImport.BuildClient.Download;
 using QueueAttribute = norbera.services.QueueAttribute;
+using DockingPaneScope = XnatExcelImport.BuildClient.Download.DockingPaneScope;
 
 namespace merged
 {

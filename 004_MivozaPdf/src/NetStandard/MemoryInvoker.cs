@@ -1,9 +1,7 @@
 using System;
 using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Graphics.FormattedText;
 using System.IO;
 using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Filters;
 
 namespace Mivoza.Pdf.NetStandard
 {
@@ -81,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard
 
         internal static bool OpenPane(PdfStandardRectangle currentAddress, PdfPoint[] nextLine)
         {
-            var userDataSet = currentAddress.OpenPane(nextLine);
+            var userDataSet = currentAddress.MapPoints(nextLine);
             return userDataSet.Length != 0;
         }
 
