@@ -35,8 +35,8 @@ using merged;
         bool JoinSelection(string p0, out string p1, bool p2, bool p3);
         bool CloseConfig(System.Collections.Generic.IEnumerable<string> p0, System.Collections.Generic.IEnumerable<string> p1, out string p2);
         bool CloseConfig(System.Collections.Generic.IEnumerable<string> p0, System.Collections.Generic.IEnumerable<string> p1, out string p2, bool p3, bool p4);
-        bool CloneToolbox(string p0, string p1, norbera.services.DialogType p2, out string p3);
-        bool UpdateFunction(string[] p0, string p1, norbera.services.DialogType p2, out string p3);
+        bool CloneToolbox(string p0, string p1, merged.DialogType p2, out string p3);
+        bool UpdateFunction(string[] p0, string p1, merged.DialogType p2, out string p3);
         bool SelectFile(string p0, string p1, out string p2);
     }
 	public delegate T3 ProjectType<A, T1, T2, T3>(A a1, T1 a2, T2 a3);
@@ -81,7 +81,7 @@ using merged;
     }
 	public delegate void ResourceDesigner<A, T1, T2>(A a1, T1 a2, T2 a3);
 	public interface SelectionResolver {
-        void SearchTextFile(norbera.services.FormResolver p0, string p1, string p2, string p3, string p4);
+        void SearchTextFile(merged.FormResolver p0, string p1, string p2, string p3, string p4);
     }
 	public interface ResourceOptions {
         /// <summary>
@@ -105,7 +105,7 @@ using merged;
         string appLongName {
             get;
         }
-        norbera.services.FormResolver appIcon {
+        merged.FormResolver appIcon {
             get;
         }
         DialogTable injectedUI {
@@ -138,9 +138,9 @@ using merged;
         /// The SecureString overload carries a value beside the string, and DisposeOutline hands a
         /// SecureString back.
         /// </summary>
-        norbera.services.MenuItemHelper PublishResource(string p0, System.Security.SecureString p1);
-        norbera.services.MenuItemHelper QuoteBookmark(string p0);
-        norbera.services.MenuItemHelper JoinCommand(string p0);
+        merged.MenuItemHelper PublishResource(string p0, System.Security.SecureString p1);
+        merged.MenuItemHelper QuoteBookmark(string p0);
+        merged.MenuItemHelper JoinCommand(string p0);
         System.Security.SecureString DisposeOutline(string p0);
         string[] DeleteBitmap();
     }
@@ -206,7 +206,7 @@ using merged;
         DirectoryAttribute IncreaseFile {
             get;
         }
-        norbera.services.AddinInfo PublishResource {
+        merged.AddinInfo PublishResource {
             get;
         }
     }
@@ -232,13 +232,13 @@ using merged;
         MenuItemLoader nativeIO {
             get;
         }
-        norbera.services.TextFileEventArgs[] systemFonts {
+        merged.TextFileEventArgs[] systemFonts {
             get;
         }
         ResourceOptions image_processing {
             get;
         }
-        norbera.services.OutlineList resources {
+        merged.OutlineList resources {
             get;
         }
         string UpdateFunction {
@@ -269,7 +269,7 @@ using merged;
         void add_managerAvailable(DeviceEditor p0);
         [System.Runtime.CompilerServices.SpecialName]
         void remove_managerAvailable(DeviceEditor p0);
-        norbera.services.BuilderDesigner uiFactory {
+        merged.BuilderDesigner uiFactory {
             get;
         }
         TextFileFactory threadHandler {
@@ -286,7 +286,7 @@ using merged;
         ReferenceStack nagView {
             get;
         }
-        norbera.services.BookmarkList message {
+        merged.BookmarkList message {
             get;
         }
         DatabaseLoader messageSheetView {
@@ -304,22 +304,22 @@ using merged;
         merged.XmlFileSet[] staticDataViews {
             get;
         }
-        norbera.services.AddinOptions recoverRestrictionsPinView {
+        merged.AddinOptions recoverRestrictionsPinView {
             get;
         }
         merged.XmlFileEditor usbBackupView {
             get;
         }
-        norbera.services.ActivityStream usbPasswordView {
+        merged.ActivityStream usbPasswordView {
             get;
         }
-        norbera.services.SymbolScope backupPermissionsView {
+        merged.SymbolScope backupPermissionsView {
             get;
         }
         merged.LineInfo plistEditorView {
             get;
         }
-        norbera.services.ServerTable preferencesView {
+        merged.ServerTable preferencesView {
             get;
         }
         SelectionResolver aboutView {
@@ -328,7 +328,7 @@ using merged;
         merged.BitmapToken viewLicenseView {
             get;
         }
-        norbera.services.ConfigTable contactSupportView {
+        merged.ConfigTable contactSupportView {
             get;
         }
         DriveDictionary backupExistsView {
@@ -337,7 +337,7 @@ using merged;
         merged.MemoryProvider selectBackupVMView {
             get;
         }
-        norbera.services.CommandSite deviceBackupPasswordView {
+        merged.CommandSite deviceBackupPasswordView {
             get;
         }
         norbera.services.ServerSerializer platform {

@@ -1,7 +1,7 @@
 using System;
-using static Obneto.MenuQueue;
-using static Obneto.MemoryDesigner;
-using static Obneto.CommandDesigner;
+using static merged.MenuQueue;
+using static merged.MemoryDesigner;
+using static merged.CommandDesigner;
 using System.Runtime.CompilerServices;
 using merged;
 using MemoryDesigner = merged.MemoryDesigner;

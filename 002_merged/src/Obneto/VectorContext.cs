@@ -4,12 +4,10 @@ using System.Linq;
 using Obneto;
 using System.IO;
 using merged;
+using norbera.services;
+using norbera.presenter;
 using MemoryDesigner = merged.MemoryDesigner;
 using static Obneto.FileContext;
-using static Obneto.CommandDesigner;
-using static Obneto.MenuQueue;
-using static Obneto.DockingPaneSettings;
-using static Obneto.MemoryDesigner;
 
 namespace Obneto
 {

@@ -5,6 +5,8 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using merged;
+using norbera.services;
+using norbera.presenter;
 using MemoryDesigner = merged.MemoryDesigner;
 
 namespace PelreVo.DuplicateFileFinder
