@@ -1,5 +1,6 @@
 using AppKit;
 using norbera.presenter.DataViewModels;
+using norbera.presenter.Data;
 using merged;
 
 namespace Ixbedex
