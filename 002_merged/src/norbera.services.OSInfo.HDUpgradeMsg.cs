@@ -310,7 +310,7 @@ using merged;
         merged.XmlFileEditor usbBackupView {
             get;
         }
-        merged.ActivityStream usbPasswordView {
+        merged.BuilderEditor usbPasswordView {
             get;
         }
         merged.SymbolScope backupPermissionsView {

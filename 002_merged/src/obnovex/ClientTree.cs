@@ -14,27 +14,27 @@ namespace obnovex {
 	/// actions below will not connect.
 	/// </summary>
 	[Register ("USBPasswordWindowController")]
-	public sealed class ClientTree : PackageOptions, ActivityStream {
+	public sealed class ClientTree : PackageOptions, BuilderEditor {
 		private StreamScope reason;
 
 		/// <summary>
 		/// Raised on every edit with the entry index (0, 1 or 2) and that entry's full current
 		/// text. It is invoked directly, so a handler must be attached before the user can type.
 		/// </summary>
-		public event Action<int, string> colorSet;
+		public event Action<int, string> RegisterClient;
 
 		/// <summary>
 		///  signals if the user has begun their task, the Action signals go of the done button
 		/// </summary>
-		public event Action lineToken;
+		public event Action AddProcess;
 		/// <summary>
 		/// Signals that the remove button was pressed
 		/// </summary>
-		public event Action timerEnabled;
+		public event Action UpdateDialog;
 		/// <summary>
 		/// Signals if the authentication was cancelled
 		/// </summary>
-		public event Action messageCache;
+		public event Action DetachMemory;
 		[Outlet]
 		AppKit.NSButton CloseButton { get; set; }
 		[Outlet]
@@ -84,7 +84,7 @@ namespace obnovex {
         {
         }
         /// <summary>
-        /// The owner is kept for its BuildSymbol, which SearchTextFile passes with Window to
+        /// The owner is kept for its BuildSymbol, which ToggleRegistry passes with Window to
         /// BeginSheet.
         /// </summary>
         public ClientTree (StreamScope owner) : base ("USBPasswordWindow")
@@ -111,26 +111,26 @@ namespace obnovex {
 
         void OnPasswordEntry1Changed (object sender, EventArgs e)
         {
-            colorSet (0, PasswordEntry1.StringValue);
+            RegisterClient (0, PasswordEntry1.StringValue);
         }
 
         void OnPasswordEntry2Changed (object sender, EventArgs e)
         {
-            colorSet (1, PasswordEntry2.StringValue);
+            RegisterClient (1, PasswordEntry2.StringValue);
         }
 
         void OnPasswordEntry3Changed (object sender, EventArgs e)
         {
-            colorSet (2, PasswordEntry3.StringValue);
+            RegisterClient (2, PasswordEntry3.StringValue);
         }
 
-        public void SearchTextFile(string title, string subTitle, string description, List<string> labels, string action1Title, bool secondPassword)
+        public void ToggleRegistry(string title, string subTitle, string description, List<string> labels, string action1Title, bool secondPassword)
         {
             // A null second action title selects the two-button layout and hides the third entry.
-            SearchTextFile(title, subTitle, description, labels, action1Title, null, secondPassword);
+            ToggleRegistry(title, subTitle, description, labels, action1Title, null, secondPassword);
         }
 
-        public void SearchTextFile(string title, string subTitle, string description, List<string> labels, string action1Title, string action2Title, bool twoPasswords)
+        public void ToggleRegistry(string title, string subTitle, string description, List<string> labels, string action1Title, string action2Title, bool twoPasswords)
         {
             SelectionTable.DeleteBitmap(() =>
             {
@@ -142,8 +142,8 @@ namespace obnovex {
                 PasswordEntry1.Enabled = PasswordEntry2.Enabled = PasswordEntry3.Enabled = true;
                 CloseButton.Hidden = true;
                 ProgressSpinner.Hidden = true;
-                // The action buttons start disabled and stay so until UncheckActivator or
-                // UncheckStream enables them.
+                // The action buttons start disabled and stay so until FormatConnection or
+                // GenerateDirectory enables them.
                 ThreeButtonsChangeButton.Enabled = ThreeButtonsRemoveButton.Enabled = TwoButtonsChangeButton.Enabled = false;
 
                 if (action2Title == null)
@@ -198,7 +198,7 @@ namespace obnovex {
         /// Both change buttons are toggled whichever layout is visible, but Return goes only to the
         /// visible one. Disabling leaves the key equivalent where it was.
         /// </summary>
-        public void UncheckActivator(bool p)
+        public void FormatConnection(bool p)
         {
             SelectionTable.DeleteBitmap(() =>
             {
@@ -222,7 +222,7 @@ namespace obnovex {
         /// Enabling Remove takes Return from the change button. Whichever enable call runs last
         /// holds the default.
         /// </summary>
-        public void UncheckStream(bool p)
+        public void GenerateDirectory(bool p)
         {
             SelectionTable.DeleteBitmap(() =>
             {
@@ -273,7 +273,7 @@ namespace obnovex {
                 PasswordEntry1.Enabled = PasswordEntry2.Enabled = PasswordEntry3.Enabled = p == DockingPaneOptions.urlInitialized;
 
                 // Leaving urlInitialized disables every action, but returning to it does not
-                // re-enable them. UncheckActivator and UncheckStream must do that.
+                // re-enable them. FormatConnection and GenerateDirectory must do that.
                 if (p != DockingPaneOptions.urlInitialized)
                 {
                     ThreeButtonsRemoveButton.Enabled = ThreeButtonsChangeButton.Enabled = TwoButtonsChangeButton.Enabled = false;
@@ -302,7 +302,7 @@ namespace obnovex {
             });
         }
 
-        public void GenerateMenuItem(string s)
+        public void FormatAssembly(string s)
         {
             // This uses the same outlet guard as ReduceLine, so calls made before load or after
             // release are dropped.
@@ -317,13 +317,13 @@ namespace obnovex {
         }
 
         /// <summary>
-        /// Every close button, including the hidden one, comes through here, so messageCache is
+        /// Every close button, including the hidden one, comes through here, so DetachMemory is
         /// raised for every close, even after completion.
         /// </summary>
         public void Close()
         {
             SelectionTable.DeleteBitmap(CloseWindow);
-            messageCache();
+            DetachMemory();
         }
 
         [Action ("CloseButtonClicked:")]
@@ -341,7 +341,7 @@ namespace obnovex {
         [Action ("ThreeButtonsChangeButtonClicked:")]
         void ThreeButtonsChangeButtonClicked(NSObject sender)
         {
-            lineToken();
+            AddProcess();
         }
 
         [Action ("ThreeButtonsCloseButtonClicked:")]
@@ -353,13 +353,13 @@ namespace obnovex {
         [Action ("ThreeButtonsRemoveButtonClicked:")]
         void ThreeButtonsRemoveButtonClicked(NSObject sender)
         {
-            timerEnabled();
+            UpdateDialog();
         }
 
         [Action ("TwoButtonsChangeButtonClicked:")]
         void TwoButtonsChangeButtonClicked(NSObject sender)
         {
-            lineToken();
+            AddProcess();
         }
 
         [Action ("TwoButtonsCloseButtonClicked:")]
@@ -369,7 +369,7 @@ namespace obnovex {
         }
         /// <summary>
         /// Each outlet is disposed and nulled, which makes the null guards in ReduceLine and
-        /// GenerateMenuItem turn later calls into no-ops.
+        /// FormatAssembly turn later calls into no-ops.
         /// </summary>
         void ReleaseDesignerOutlets()
         {
@@ -471,7 +471,7 @@ namespace obnovex {
 
         void CloseWindow()
         {
-            // This branch must match how SearchTextFile presented the window, as a sheet or not.
+            // This branch must match how ToggleRegistry presented the window, as a sheet or not.
             if (UnregisterMenu.IsSheet)
             {
                 ConnectRegistry();
