@@ -1,5 +1,6 @@
-// Stand-in for Foundation.NSBundle: the main bundle is the program's folder; its resources are the files
-// under Resources/ there (or beside the program). No nibs can load here.
+// Stand-in for Foundation.NSBundle: the main bundle is the app bundle that holds the program (X.app, when the
+// assemblies sit in X.app/Contents/MonoBundle), else the program's folder; its resources are the files under
+// Contents/Resources (or Resources/, or beside the program). No nibs can load here.
 using System;
 using System.IO;
 using System.Linq;
@@ -13,10 +14,26 @@ namespace Foundation
 		protected internal NSBundle (IntPtr handle) : base (handle) { }
 		public NSBundle (string path) { BundlePath = path; }
 
-		public static NSBundle MainBundle { get; } = new NSBundle (AppContext.BaseDirectory.TrimEnd ('/'));
+		public static NSBundle MainBundle { get; } = new NSBundle (MainBundlePath ());
+
+		static string MainBundlePath ()
+		{
+			var dir = AppContext.BaseDirectory.TrimEnd (Path.DirectorySeparatorChar);
+			var contents = Path.GetDirectoryName (dir);
+			var app = Path.GetDirectoryName (contents ?? string.Empty);
+			return Path.GetFileName (contents) == "Contents" && app != null && app.EndsWith (".app", StringComparison.Ordinal) ? app : dir;
+		}
 
 		public string BundlePath { get; }
-		public string ResourcePath => Directory.Exists (Path.Combine (BundlePath, "Resources")) ? Path.Combine (BundlePath, "Resources") : BundlePath;
+
+		public string ResourcePath {
+			get {
+				var contents = Path.Combine (BundlePath, "Contents", "Resources");
+				if (Directory.Exists (contents))
+					return contents;
+				return Directory.Exists (Path.Combine (BundlePath, "Resources")) ? Path.Combine (BundlePath, "Resources") : BundlePath;
+			}
+		}
 		public string ExecutablePath => Environment.ProcessPath;
 		public string BundleIdentifier => ObjectForInfoDictionary ("CFBundleIdentifier")?.ToString ();
 		public NSDictionary InfoDictionary { get; } = new NSMutableDictionary ();
