@@ -41,10 +41,6 @@ namespace AVFoundation
 		public byte [] Data { get; }
 		public double Duration { get; }
 		public bool Playing { get; private set; }
-		public float Volume { get; set; } = 1;
-		public nint NumberOfLoops { get; set; }
-		public bool EnableRate { get; set; }
-		public float Rate { get; set; } = 1;
 		public NSObject WeakDelegate { get; set; }
 
 		public double CurrentTime {

@@ -47,9 +47,6 @@ namespace AppKit
 
 	public enum NSImageAlignment : ulong { Center = 0, Top, TopLeft, TopRight, Left, Bottom, BottomLeft, BottomRight, Right }
 
-	public enum NSImageScaling : ulong { ProportionallyDown = 0, AxesIndependently, None, ProportionallyUpOrDown }
-
-
 	public enum NSBezelStyle : ulong
 	{
 		Rounded = 1, RegularSquare = 2, Disclosure = 5, ShadowlessSquare = 6, Circular = 7, TexturedSquare = 8, HelpButton = 9,
@@ -93,8 +90,6 @@ namespace AppKit
 
 	public enum NSBackingStore : ulong { Retained = 0, Nonretained, Buffered }
 
-	public enum NSAlertStyle : ulong { Warning = 0, Informational = 1, Critical = 2 }
-
 	public enum NSAlertButtonReturn : long { First = 1000, Second = 1001, Third = 1002 }
 
 	public enum NSModalResponse : long { OK = 1, Cancel = 0, Stop = -1000, Abort = -1001, Continue = -1002 }
@@ -103,24 +98,11 @@ namespace AppKit
 
 	public enum NSProgressIndicatorStyle : ulong { Bar = 0, Spinning = 1 }
 
-	public enum NSBoxType : ulong { NSBoxPrimary = 0, NSBoxSecondary, NSBoxSeparator, NSBoxOldStyle, NSBoxCustom }
-
-	[Flags]
-	public enum NSTableViewAnimation : ulong { None = 0, Fade = 1, Gap = 2, SlideUp = 0x10, SlideDown = 0x20, SlideLeft = 0x30, SlideRight = 0x40 }
-
-	public enum NSTableViewDropOperation : ulong { On = 0, Above = 1 }
-
 	public enum NSWindowOrderingMode : long { Below = -1, Out = 0, Above = 1 }
-
-	public enum NSTitlePosition : ulong { NoTitle = 0, AboveTop, AtTop, BelowTop, AboveBottom, AtBottom, BelowBottom }
 
 	public enum NSFocusRingType : ulong { Default = 0, None = 1, Exterior = 2 }
 
 	public enum NSTextFieldBezelStyle : ulong { Square = 0, Rounded = 1 }
 
 	public enum NSCellImagePosition : ulong { NoImage = 0, ImageOnly, ImageLeft, ImageRight, ImageBelow, ImageAbove, ImageOverlaps, ImageLeading, ImageTrailing }
-
-	public enum NSTabViewType : ulong { NSTopTabsBezelBorder = 0, NSLeftTabsBezelBorder, NSBottomTabsBezelBorder, NSRightTabsBezelBorder, NSNoTabsBezelBorder, NSNoTabsLineBorder, NSNoTabsNoBorder }
-
-	public enum NSTextLayoutOrientation : long { Horizontal = 0, Vertical = 1 }
 }

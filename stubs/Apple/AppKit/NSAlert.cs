@@ -16,15 +16,9 @@ namespace AppKit
 		protected NSAlert (NSObjectFlag t) : base (t) { }
 		protected internal NSAlert (IntPtr handle) : base (handle) { }
 
-		public static NSAlert WithError (NSObject error) => new NSAlert { MessageText = error?.Description ?? string.Empty };
-
 		public virtual string MessageText { get; set; } = string.Empty;
 		public virtual string InformativeText { get; set; } = string.Empty;
 		public virtual NSImage Icon { get; set; }
-		public virtual NSAlertStyle AlertStyle { get; set; }
-		public virtual bool ShowsHelp { get; set; }
-		public virtual bool ShowsSuppressionButton { get; set; }
-		public virtual NSButton SuppressionButton { get; } = new NSButton { Title = "Do not show this message again" };
 		public virtual NSView AccessoryView { get; set; }
 		public virtual NSButton [] Buttons => buttons.ToArray ();
 		public virtual NSWindow Window { get; } = new NSPanel ();
@@ -53,12 +47,6 @@ namespace AppKit
 		}
 
 		public virtual nint RunSheetModal (NSWindow window) => RunModal ();
-
-		public virtual void BeginSheetModalForWindow (NSWindow sheetWindow, Action<nint> handler)
-		{
-			Print ();
-			handler?.Invoke ((nint) (long) NSAlertButtonReturn.First);
-		}
 
 		public virtual void BeginSheet (NSWindow window) => Print ();
 

@@ -14,16 +14,6 @@ namespace AppKit
 		public static NSAnimationContext CurrentContext { get; } = new NSAnimationContext ();
 
 		public virtual double Duration { get; set; } = 0.25;
-		public virtual bool AllowsImplicitAnimation { get; set; }
-		public virtual Action CompletionHandler { get; set; }
-
-		public static void BeginGrouping () { }
-		public static void EndGrouping ()
-		{
-			var done = CurrentContext.CompletionHandler;
-			CurrentContext.CompletionHandler = null;
-			done?.Invoke ();
-		}
 
 		public static void RunAnimation (Action<NSAnimationContext> changes, Action completionHandler)
 		{

@@ -66,19 +66,12 @@ namespace AppKit
 		public virtual NSWindow KeyWindow { get { lock (NSWindow.Open) return NSWindow.Open.FindLast (w => w.IsKeyWindow); } }
 		public virtual NSWindow MainWindow => KeyWindow;
 		public virtual NSWindow [] Windows { get { lock (NSWindow.Open) return NSWindow.Open.ToArray (); } }
-		public virtual NSMenu MainMenu { get; set; }
-		public virtual NSMenu WindowsMenu { get; set; }
-		public virtual NSMenu HelpMenu { get; set; }
-		public virtual NSImage ApplicationIconImage { get; set; }
 		public virtual bool Active => true;
 		public virtual NSWindow ModalWindow { get; private set; }
 		nint modalResponse;
 
-		public virtual void ActivateIgnoringOtherApps (bool flag) { }
 		public virtual void Hide (NSObject sender) { }
 		public virtual void Unhide (NSObject sender) { }
-		public virtual void ArrangeInFront (NSObject sender) { }
-		public virtual void RequestUserAttention (long requestType) { }
 
 		/// <summary>Shows the window as a modal one ("[modal] Title"); nobody is there to end it, so it answers at once: Stop, or what StopModal set.</summary>
 		public virtual nint RunModalForWindow (NSWindow theWindow)
@@ -92,8 +85,6 @@ namespace AppKit
 		}
 
 		public virtual void StopModal () { }
-		public virtual void StopModalWithCode (nint returnCode) => modalResponse = returnCode;
-		public virtual void AbortModal () { }
 
 		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow) => docWindow?.BeginSheet (sheet, null);
 		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow, NSObject modalDelegate, Selector didEndSelector, IntPtr contextInfo) => BeginSheet (sheet, docWindow);

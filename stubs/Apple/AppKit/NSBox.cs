@@ -17,16 +17,12 @@ namespace AppKit
 		public NSBox (CGRect frameRect) : base (frameRect) { }
 
 		public virtual string Title { get; set; } = "Title";
-		public virtual NSFont TitleFont { get; set; }
-		public virtual NSTitlePosition TitlePosition { get; set; }
-		public virtual NSBoxType BoxType { get; set; }
 		public virtual NSBorderType BorderType { get; set; }
 		public virtual NSColor FillColor { get; set; }
 		public virtual NSColor BorderColor { get; set; }
 		public virtual nfloat BorderWidth { get; set; } = 1;
 		public virtual nfloat CornerRadius { get; set; }
 		public virtual bool Transparent { get; set; }
-		public virtual CGSize ContentViewMargins { get; set; }
 
 		public virtual NSView ContentView {
 			get {

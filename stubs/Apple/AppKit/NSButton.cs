@@ -19,27 +19,6 @@ namespace AppKit
 
 		NSButtonCell ButtonCell => Cell as NSButtonCell ?? (NSButtonCell) (Cell = new NSButtonCell ());
 
-		public static NSButton CreateButton (string title, Action action)
-		{
-			var b = new NSButton { Title = title };
-			b.Activated += (s, e) => action ();
-			return b;
-		}
-
-		public static NSButton CreateCheckbox (string title, Action action)
-		{
-			var b = CreateButton (title, action);
-			b.SetButtonType (NSButtonType.Switch);
-			return b;
-		}
-
-		public static NSButton CreateRadioButton (string title, Action action)
-		{
-			var b = CreateButton (title, action);
-			b.SetButtonType (NSButtonType.Radio);
-			return b;
-		}
-
 		public virtual string Title { get => ButtonCell.Title; set => ButtonCell.Title = value; }
 		public virtual NSAttributedString AttributedTitle { get => ButtonCell.AttributedTitle; set => ButtonCell.AttributedTitle = value; }
 		public virtual string AlternateTitle { get => ButtonCell.AlternateTitle; set => ButtonCell.AlternateTitle = value; }
@@ -53,9 +32,7 @@ namespace AppKit
 		public virtual bool Bordered { get => ButtonCell.Bordered; set => ButtonCell.Bordered = value; }
 		public virtual bool Transparent { get; set; }
 		public virtual bool ShowsBorderOnlyWhileMouseInside { get => ButtonCell.ShowsBorderOnlyWhileMouseInside; set => ButtonCell.ShowsBorderOnlyWhileMouseInside = value; }
-		public virtual bool AllowsMixedState { get; set; }
 		public virtual NSColor ContentTintColor { get; set; }
-		public virtual NSColor BezelColor { get; set; }
 		public virtual string Sound { get; set; }
 		public virtual void SetButtonType (NSButtonType aType) => ButtonCell.SetButtonType (aType);
 

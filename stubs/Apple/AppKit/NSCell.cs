@@ -45,7 +45,6 @@ namespace AppKit
 		public virtual bool Bordered { get; set; }
 		public virtual bool Bezeled { get; set; }
 		public virtual bool Highlighted { get; set; }
-		public virtual bool Scrollable { get; set; }
 		public virtual bool Wraps { get; set; }
 		public virtual bool TruncatesLastVisibleLine { get; set; }
 		public virtual bool UsesSingleLineMode { get; set; }
@@ -70,10 +69,6 @@ namespace AppKit
 			return new CGSize (Math.Min (size.Width + 4, bounds.Width), Math.Min (size.Height + 2, bounds.Height));
 		}
 		public virtual CGRect DrawingRectForBounds (CGRect theRect) => theRect.Inset (2, 1);
-		public virtual CGRect TitleRectForBounds (CGRect theRect) => DrawingRectForBounds (theRect);
-		public virtual CGRect ImageRectForBounds (CGRect theRect) => theRect;
-		public virtual void DrawWithFrame (CGRect cellFrame, NSView inView) { }
-		public virtual void DrawInteriorWithFrame (CGRect cellFrame, NSView inView) { }
 		public virtual void SelectWithFrame (CGRect aRect, NSView inView, NSText editor, NSObject delegateObject, nint selStart, nint selLength) { }
 		public virtual void EditWithFrame (CGRect aRect, NSView inView, NSText editor, NSObject delegateObject, NSEvent theEvent) { }
 		public virtual void PerformClick (NSObject sender) { }

@@ -1,7 +1,7 @@
 // Stand-in for AppKit.NSCollectionView and its items, layouts and protocols: the view asks its data source
 // for sections, item counts and items (made from registered item classes), or makes one item per Content
 // object from its ItemPrototype; item views are laid out in rows by the flow layout (sizes from the delegate
-// or the layout) and become subviews. Selection is kept and told to the delegate.
+// or the layout) and become subviews.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,14 +31,9 @@ namespace AppKit
 		public virtual NSCollectionViewItem ItemPrototype { get; set; }
 		public virtual CGSize MinItemSize { get; set; }
 		public virtual CGSize MaxItemSize { get; set; }
-		public virtual nuint MaxNumberOfColumns { get; set; }
-		public virtual nuint MaxNumberOfRows { get; set; }
 		public virtual bool Selectable { get; set; }
 		public virtual bool AllowsMultipleSelection { get; set; }
 		public virtual bool AllowsEmptySelection { get; set; } = true;
-		public virtual NSColor [] BackgroundColors { get; set; }
-		public virtual NSIndexSet SelectionIndexes { get; set; } = new NSIndexSet ();
-		public virtual NSIndexPath [] SelectionIndexPaths => items.Where (i => i.item.Selected).Select (i => i.path).ToArray ();
 
 		/// <summary>The objects shown one per item (made from ItemPrototype) when there is no data source.</summary>
 		public virtual NSObject [] Content {
@@ -141,29 +136,8 @@ namespace AppKit
 
 		public virtual NSCollectionViewItem ItemAtIndex (nint index) => index >= 0 && index < items.Count ? items [(int) index].item : null;
 		public virtual NSCollectionViewItem GetItem (NSIndexPath indexPath) => items.FirstOrDefault (i => i.path.IsEqual (indexPath)).item;
-		public virtual NSIndexPath GetIndexPath (NSCollectionViewItem item) => items.FirstOrDefault (i => i.item == item).path;
 		public virtual NSCollectionViewItem [] VisibleItems () => items.Select (i => i.item).ToArray ();
-		public virtual CGRect FrameForItemAtIndex (nint index) => ItemAtIndex (index)?.View?.Frame ?? CGRect.Empty;
-
-		public virtual void SelectItems (NSSet<NSIndexPath> indexPaths, NSCollectionViewScrollPosition scrollPosition) => Select (indexPaths.ToArray (), true);
-		public virtual void DeselectItems (NSSet<NSIndexPath> indexPaths) => Select (indexPaths.ToArray (), false);
-
-		internal void Select (NSIndexPath [] paths, bool selected)
-		{
-			foreach (var (path, item) in items)
-				if (paths.Any (p => p.IsEqual (path)))
-					item.Selected = selected;
-			StandIn.Tell (WeakDelegate, selected ? "collectionView:didSelectItemsAtIndexPaths:" : "collectionView:didDeselectItemsAtIndexPaths:", this, new NSSet<NSIndexPath> (paths));
-		}
-
-		public virtual void ScrollToItems (NSSet<NSIndexPath> indexPaths, NSCollectionViewScrollPosition scrollPosition) { }
-		public virtual void InsertItems (NSSet<NSIndexPath> indexPaths) => ReloadData ();
-		public virtual void DeleteItems (NSSet<NSIndexPath> indexPaths) => ReloadData ();
-		public virtual void ReloadItems (NSSet<NSIndexPath> indexPaths) => ReloadData ();
 	}
-
-	[Flags]
-	public enum NSCollectionViewScrollPosition : ulong { None = 0, Top = 1, CenteredVertically = 2, Bottom = 4, Left = 16, CenteredHorizontally = 32, Right = 64 }
 
 	[Register ("NSCollectionViewItem", true)]
 	public partial class NSCollectionViewItem : NSViewController
@@ -180,11 +154,7 @@ namespace AppKit
 		public virtual bool Selected { get => selected; set => selected = value; }
 		public virtual NSImageView ImageView { get; set; }
 		public virtual NSTextField TextField { get; set; }
-		public virtual NSCollectionViewItemHighlightState HighlightState { get; set; }
-		public virtual NSView [] DraggingImageComponents => Array.Empty<NSView> ();
 	}
-
-	public enum NSCollectionViewItemHighlightState : long { None = 0, ForSelection, ForDeselection, AsDropTarget }
 
 	[Register ("NSCollectionViewLayout", true)]
 	public partial class NSCollectionViewLayout : NSObject
@@ -204,10 +174,7 @@ namespace AppKit
 		public virtual nfloat MinimumLineSpacing { get; set; } = 10;
 		public virtual nfloat MinimumInteritemSpacing { get; set; } = 10;
 		public virtual CGSize ItemSize { get; set; } = new CGSize (50, 50);
-		public virtual CGSize EstimatedItemSize { get; set; }
 		public virtual NSCollectionViewScrollDirection ScrollDirection { get; set; }
-		public virtual CGSize HeaderReferenceSize { get; set; }
-		public virtual CGSize FooterReferenceSize { get; set; }
 		public virtual NSEdgeInsets SectionInset { get; set; }
 	}
 
@@ -222,8 +189,6 @@ namespace AppKit
 		public virtual nint GetNumberofItems (NSCollectionView collectionView, nint section) => 0;
 		[Export ("collectionView:itemForRepresentedObjectAtIndexPath:")]
 		public virtual NSCollectionViewItem GetItem (NSCollectionView collectionView, NSIndexPath indexPath) => null;
-		[Export ("numberOfSectionsInCollectionView:")]
-		public virtual nint GetNumberOfSections (NSCollectionView collectionView) => 1;
 	}
 
 	[Register ("NSCollectionViewDelegate", true)]
@@ -232,11 +197,6 @@ namespace AppKit
 	{
 		public NSCollectionViewDelegate () { }
 		protected internal NSCollectionViewDelegate (IntPtr handle) : base (handle) { }
-
-		[Export ("collectionView:didSelectItemsAtIndexPaths:")]
-		public virtual void ItemsSelected (NSCollectionView collectionView, NSSet<NSIndexPath> indexPaths) { }
-		[Export ("collectionView:didDeselectItemsAtIndexPaths:")]
-		public virtual void ItemsDeselected (NSCollectionView collectionView, NSSet<NSIndexPath> indexPaths) { }
 	}
 
 	[Register ("NSCollectionViewDelegateFlowLayout", true)]

@@ -27,15 +27,10 @@ namespace AppKit
 		public virtual bool Completes { get; set; }
 		public virtual bool HasVerticalScroller { get; set; } = true;
 		public virtual nint VisibleItems { get; set; } = 5;
-		public virtual nfloat ItemHeight { get; set; } = 16;
-		public virtual bool ButtonBordered { get; set; } = true;
 		public NSObject WeakDataSource { get => weakDataSource; set { weakDataSource = value; UsesDataSource = value != null; } }
 		public virtual NSComboBoxDataSource DataSource { get => weakDataSource as NSComboBoxDataSource; set => WeakDataSource = value; }
 
 		public event EventHandler SelectionChanged;
-		public event EventHandler SelectionIsChanging;
-		public event EventHandler WillPopUp;
-		public event EventHandler WillDismiss;
 
 		public virtual nint Count => UsesDataSource ? StandIn.Ask<nint> (weakDataSource, "numberOfItemsInComboBox:", 0, this) : values.Count;
 		public virtual NSObject [] Values => UsesDataSource ? Enumerable.Range (0, (int) Count).Select (i => GetItemObject (i)).ToArray () : values.ToArray ();
@@ -52,9 +47,6 @@ namespace AppKit
 		public virtual void RemoveAll () { values.Clear (); selected = -1; }
 		public virtual nint IndexOf (NSObject anObject) => values.FindIndex (v => v.IsEqual (anObject));
 		public virtual void ReloadData () { if (selected >= Count) selected = -1; }
-		public virtual void NoteNumberOfItemsChanged () => ReloadData ();
-		public virtual void ScrollItemAtIndexToTop (nint scrollItemIndex) { }
-		public virtual void ScrollItemAtIndexToVisible (nint index) { }
 
 		public virtual nint SelectedIndex => selected;
 		public virtual NSObject SelectedValue => selected < 0 ? null : GetItemObject (selected);
@@ -74,14 +66,6 @@ namespace AppKit
 		}
 
 		public virtual void SelectItem (NSObject aObject) => SelectItem (IndexOf (aObject));
-		public virtual void DeselectItem (nint itemIndex) { if (itemIndex == selected) selected = -1; }
-
-		/// <summary>A choice of the user: selects the item, then Activated and the action go out.</summary>
-		public void Choose (nint index)
-		{
-			SelectItem (index);
-			OnActivated ();
-		}
 	}
 
 	[Register ("NSComboBoxDataSource", true)]

@@ -51,8 +51,6 @@ namespace AppKit
 		public virtual bool UsesSingleLineMode { get => Cell.UsesSingleLineMode; set => Cell.UsesSingleLineMode = value; }
 		public virtual Selector Action { get => Cell.Action; set => Cell.Action = value; }
 		public virtual NSObject Target { get => Cell.Target; set => Cell.Target = value; }
-		public virtual bool Continuous { get; set; }
-		public virtual bool RefusesFirstResponder { get; set; }
 
 		public event EventHandler Activated;
 
@@ -84,9 +82,5 @@ namespace AppKit
 		}
 
 		public override CGSize IntrinsicContentSize => Cell.CellSize;
-
-		public virtual void ValidateEditing () { }
-		public virtual bool AbortEditing () => false;
-		public virtual NSText CurrentEditor => null;
 	}
 }

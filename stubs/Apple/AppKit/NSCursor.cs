@@ -18,13 +18,6 @@ namespace AppKit
 
 		public static NSCursor ArrowCursor { get; } = new NSCursor ("arrow");
 		public static NSCursor PointingHandCursor { get; } = new NSCursor ("pointingHand");
-		public static NSCursor IBeamCursor { get; } = new NSCursor ("IBeam");
-		public static NSCursor CrosshairCursor { get; } = new NSCursor ("crosshair");
-		public static NSCursor OpenHandCursor { get; } = new NSCursor ("openHand");
-		public static NSCursor ClosedHandCursor { get; } = new NSCursor ("closedHand");
-		public static NSCursor ResizeLeftRightCursor { get; } = new NSCursor ("resizeLeftRight");
-		public static NSCursor ResizeUpDownCursor { get; } = new NSCursor ("resizeUpDown");
-		public static NSCursor OperationNotAllowedCursor { get; } = new NSCursor ("operationNotAllowed");
 		public static NSCursor CurrentCursor { get; private set; } = ArrowCursor;
 
 		public virtual void Set () => CurrentCursor = this;

@@ -34,11 +34,8 @@ namespace AppKit
 		public virtual nfloat XHeight => PointSize * 0.5;
 		public virtual nfloat LineHeight => Ascender - Descender + Leading;
 		public virtual bool IsFixedPitch => (Traits & NSFontTraitMask.FixedPitch) != 0;
-		public virtual CGRect BoundingRectForFont => new CGRect (0, Descender, PointSize, LineHeight);
 
 		public static nfloat SystemFontSize => 13;
-		public static nfloat SmallSystemFontSize => 11;
-		public static nfloat LabelFontSize => 10;
 
 		public static nfloat SystemFontSizeForControlSize (NSControlSize controlSize)
 		{
@@ -52,14 +49,7 @@ namespace AppKit
 		public static NSFont SystemFontOfSize (nfloat fontSize) => new NSFont (System, fontSize, NSFontWeight.Regular, 0);
 		public static NSFont SystemFontOfSize (nfloat fontSize, nfloat weight) => new NSFont (System, fontSize, weight, weight >= NSFontWeight.Semibold ? NSFontTraitMask.Bold : 0);
 		public static NSFont BoldSystemFontOfSize (nfloat fontSize) => new NSFont (System, fontSize, NSFontWeight.Bold, NSFontTraitMask.Bold);
-		public static NSFont LabelFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
 		public static NSFont MessageFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
-		public static NSFont ControlContentFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
-		public static NSFont MenuFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
-		public static NSFont TitleBarFontOfSize (nfloat fontSize) => BoldSystemFontOfSize (fontSize);
-		public static NSFont UserFontOfSize (nfloat fontSize) => FromFontName ("Helvetica", fontSize);
-		public static NSFont UserFixedPitchFontOfSize (nfloat fontSize) => new NSFont ("Menlo-Regular", fontSize, NSFontWeight.Regular, NSFontTraitMask.FixedPitch);
-		public static NSFont MonospacedDigitSystemFontOfSize (nfloat fontSize, nfloat weight) => SystemFontOfSize (fontSize, weight);
 
 		public static NSFont FromFontName (string fontName, nfloat fontSize)
 		{
@@ -84,8 +74,6 @@ namespace AppKit
 			return new NSFont (FontName, PointSize, (traits & NSFontTraitMask.Bold) != 0 ? NSFontWeight.Bold : Weight, traits);
 		}
 
-		public virtual CGSize AdvancementForGlyph (uint glyph) => new CGSize (PointSize * 0.5, 0);
-
 		public override bool IsEqual (NSObject anObject) => anObject is NSFont f && f.FontName == FontName && f.PointSize == PointSize && f.Traits == Traits;
 		public override int GetHashCode () => HashCode.Combine (FontName, PointSize, Traits);
 		public override string Description => $"{FontName} {PointSize}pt";
@@ -94,8 +82,6 @@ namespace AppKit
 	/// <summary>Font weights (the values AppKit uses).</summary>
 	public static partial class NSFontWeight
 	{
-		public static nfloat UltraLight => -0.8;
-		public static nfloat Thin => -0.6;
 		public static nfloat Light => -0.4;
 		public static nfloat Regular => 0;
 		public static nfloat Medium => 0.23;

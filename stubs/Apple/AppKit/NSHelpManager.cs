@@ -17,7 +17,6 @@ namespace AppKit
 		NSHelpManager () { }
 
 		public static NSHelpManager SharedHelpManager () => shared;
-		public static bool ContextHelpModeActive { get; set; }
 
 		public virtual void SetContext (NSAttributedString attrString, NSObject theObject) => contexts [theObject] = attrString;
 		public virtual NSAttributedString Context (NSObject theObject) => contexts.TryGetValue (theObject, out var s) ? s : null;
@@ -31,8 +30,6 @@ namespace AppKit
 			StandIn.Show ("help", text.Value);
 			return true;
 		}
-
-		public virtual void OpenHelpAnchor (string anchor, string book) => StandIn.Show ("help", anchor);
 	}
 
 	public static partial class NSGraphics
@@ -41,8 +38,6 @@ namespace AppKit
 		public static void RectFill (CGRect aRect, NSCompositingOperation op) { }
 		public static void FrameRect (CGRect aRect) { }
 		public static void FrameRect (CGRect aRect, nfloat frameWidth, NSCompositingOperation op) { }
-		public static void DrawWindowBackground (CGRect aRect) { }
-		public static void Beep () { }
 	}
 
 	[Register ("NSNib", true)]
@@ -51,12 +46,5 @@ namespace AppKit
 		protected internal NSNib (IntPtr handle) : base (handle) { }
 		public NSNib (string nibName, NSBundle bundle) { Name = nibName; }
 		public string Name { get; }
-
-		/// <summary>No nib files can be loaded here: answers false.</summary>
-		public virtual bool InstantiateNibWithOwner (NSObject owner, out NSArray topLevelObjects)
-		{
-			topLevelObjects = null;
-			return false;
-		}
 	}
 }

@@ -90,14 +90,8 @@ namespace AppKit
 
 		public virtual CGSize Size { get => size; set => size = value; }
 		public virtual bool Template { get; set; }
-		public virtual string AccessibilityDescription { get; set; }
 		public virtual bool IsValid => CGImage != null || !size.IsEmpty;
 		public CGImage CGImage { get; private set; }
-
-		public virtual CGImage AsCGImage (ref CGRect proposedDestRect, NSObject referenceContext, NSDictionary hints) => CGImage;
-
-		/// <summary>The bytes the image was read from (PNG/JPEG/...), or null for an image made in code.</summary>
-		public virtual NSData AsTiff () => data == null ? null : NSData.FromArray (data);
 
 		public virtual NSObject Copy () => new NSImage { data = data, size = size, CGImage = CGImage, Template = Template, Name = Name };
 
@@ -114,8 +108,6 @@ namespace AppKit
 		public virtual void UnlockFocus () { }
 		public virtual void Draw (CGRect rect) { }
 		public virtual void Draw (CGRect dstSpacePortionRect, CGRect srcSpacePortionRect, NSCompositingOperation op, nfloat requestedAlpha) { }
-		public virtual void DrawInRect (CGRect rect, CGRect fromRect, NSCompositingOperation op, nfloat delta) { }
-		public virtual void DrawAtPoint (CGPoint point, CGRect fromRect, NSCompositingOperation op, nfloat delta) { }
 
 		public override string Description => $"NSImage {Name} {size.Width}x{size.Height}";
 	}

@@ -19,10 +19,7 @@ namespace AppKit
 		public virtual NSImage Image { get => Cell.Image; set => Cell.Image = value; }
 		public override NSObject ObjectValue { get => Image; set => Image = value as NSImage; }
 		public virtual NSImageAlignment ImageAlignment { get; set; }
-		public virtual NSImageScaling ImageScaling { get; set; }
 		public virtual bool Editable { get; set; }
-		public virtual bool Animates { get; set; }
-		public virtual bool AllowsCutCopyPaste { get; set; }
 		public virtual NSColor ContentTintColor { get; set; }
 
 		public override CGSize IntrinsicContentSize => Image?.Size ?? base.IntrinsicContentSize;

@@ -29,18 +29,6 @@ namespace AppKit
 
 		public static NSLayoutConstraint [] FromVisualFormat (string format, NSLayoutFormatOptions formatOptions, params object [] viewsAndMetrics) => Array.Empty<NSLayoutConstraint> ();
 
-		public static void ActivateConstraints (NSLayoutConstraint [] constraints)
-		{
-			foreach (var c in constraints)
-				c.Active = true;
-		}
-
-		public static void DeactivateConstraints (NSLayoutConstraint [] constraints)
-		{
-			foreach (var c in constraints)
-				c.Active = false;
-		}
-
 		public virtual NSObject FirstItem { get; private set; }
 		public virtual NSObject SecondItem { get; private set; }
 		public virtual NSLayoutAttribute FirstAttribute { get; private set; }
@@ -50,7 +38,6 @@ namespace AppKit
 		public virtual nfloat Constant { get; set; }
 		public virtual float Priority { get; set; } = 1000;
 		public virtual bool Active { get; set; }
-		public virtual bool ShouldBeArchived { get; set; }
 		public virtual string Identifier { get; set; }
 		public NSObject Item1 => FirstItem;
 		public NSObject Item2 => SecondItem;
@@ -63,14 +50,6 @@ namespace AppKit
 
 	[Flags]
 	public enum NSLayoutFormatOptions : ulong { None = 0, AlignAllLeft = 2, AlignAllRight = 4, AlignAllTop = 8, AlignAllBottom = 16, AlignAllCenterX = 512, AlignAllCenterY = 1024 }
-
-	public static partial class NSLayoutPriority
-	{
-		public const float Required = 1000;
-		public const float DefaultHigh = 750;
-		public const float DefaultLow = 250;
-		public const float FittingSizeCompression = 50;
-	}
 
 	[Register ("NSLayoutAnchor", true)]
 	public partial class NSLayoutAnchor<AnchorType> : NSObject where AnchorType : NSObject
@@ -107,9 +86,5 @@ namespace AppKit
 	public partial class NSLayoutDimension : NSLayoutAnchor<NSLayoutDimension>
 	{
 		internal NSLayoutDimension (NSView view, NSLayoutAttribute attribute) : base (view, attribute) { }
-
-		public virtual NSLayoutConstraint ConstraintEqualToConstant (nfloat c) => NSLayoutConstraint.Create (view, attribute, NSLayoutRelation.Equal, 1, c);
-		public virtual NSLayoutConstraint ConstraintGreaterThanOrEqualToConstant (nfloat c) => NSLayoutConstraint.Create (view, attribute, NSLayoutRelation.GreaterThanOrEqual, 1, c);
-		public virtual NSLayoutConstraint ConstraintLessThanOrEqualToConstant (nfloat c) => NSLayoutConstraint.Create (view, attribute, NSLayoutRelation.LessThanOrEqual, 1, c);
 	}
 }

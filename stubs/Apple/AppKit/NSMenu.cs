@@ -1,5 +1,5 @@
-// Stand-in for AppKit.NSMenu and NSMenuItem: menus keep their items; a context menu pops up as "[menu] items";
-// performing an item raises Activated and sends its action.
+// Stand-in for AppKit.NSMenu and NSMenuItem: menus keep their items; a context menu pops up as "[menu] items"
+// (nobody chooses one here).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +28,6 @@ namespace AppKit
 		public virtual nint Count => items.Count;
 		public virtual NSMenuItem [] Items { get => items.ToArray (); set { RemoveAllItems (); foreach (var i in value) AddItem (i); } }
 		public virtual NSMenuItem [] ItemArray () => items.ToArray ();
-		public virtual NSMenuItem HighlightedItem => null;
 
 		public virtual void AddItem (NSMenuItem newItem) => InsertItem (newItem, items.Count);
 
@@ -61,32 +60,14 @@ namespace AppKit
 
 		public virtual NSMenuItem ItemAt (nint index) => index >= 0 && index < items.Count ? items [(int) index] : null;
 		public virtual NSMenuItem ItemWithTitle (string title) => items.FirstOrDefault (i => i.Title == title);
-		public virtual NSMenuItem ItemWithTag (nint tag) => items.FirstOrDefault (i => i.Tag == tag);
 		public virtual nint IndexOf (NSMenuItem index) => items.IndexOf (index);
 		public virtual nint IndexOf (string aTitle) => items.FindIndex (i => i.Title == aTitle);
-		public virtual void SetSubmenu (NSMenu aMenu, NSMenuItem anItem) => anItem.Submenu = aMenu;
 		public virtual void Update () { }
-		public virtual void CancelTracking () { }
 
 		internal void Print () => StandIn.Show ("menu", (string.IsNullOrEmpty (Title) ? "" : Title + ": ") + string.Join (" | ", items.Where (i => !i.Hidden).Select (i => i.IsSeparatorItem ? "—" : i.Title)));
 
 		public static void PopUpContextMenu (NSMenu menu, NSEvent theEvent, NSView view) => menu?.Print ();
 		public static void PopUpContextMenu (NSMenu menu, NSEvent theEvent, NSView view, NSFont font) => menu?.Print ();
-
-		public virtual bool PopUpMenu (NSMenuItem item, CGPoint location, NSView view)
-		{
-			Print ();
-			return false;
-		}
-
-		public virtual bool PerformKeyEquivalent (NSEvent theEvent)
-		{
-			var item = items.FirstOrDefault (i => i.Enabled && !string.IsNullOrEmpty (i.KeyEquivalent) && i.KeyEquivalent == theEvent.CharactersIgnoringModifiers);
-			item?.PerformClick ();
-			return item != null;
-		}
-
-		public virtual void PerformActionForItem (nint index) => ItemAt (index)?.PerformClick ();
 	}
 
 	[Register ("NSMenuItem", true)]
@@ -101,8 +82,6 @@ namespace AppKit
 		public NSMenuItem (string title, string charCode, EventHandler handler) : this (title, handler) { KeyEquivalent = charCode; }
 		public NSMenuItem (string title, Selector selectorAction, string charCode) : this (title) { Action = selectorAction; KeyEquivalent = charCode; }
 
-		public static NSMenuItem SeparatorItem => new NSMenuItem { IsSeparatorItem = true };
-
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual NSAttributedString AttributedTitle { get; set; }
 		public virtual bool IsSeparatorItem { get; private set; }
@@ -114,7 +93,6 @@ namespace AppKit
 		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }
 		public virtual NSImage Image { get; set; }
 		public virtual string ToolTip { get; set; }
-		public virtual nint IndentationLevel { get; set; }
 		public virtual NSObject RepresentedObject { get; set; }
 		public virtual NSView View { get; set; }
 		public virtual Selector Action { get; set; }
@@ -130,17 +108,7 @@ namespace AppKit
 					value.Supermenu = Menu;
 			}
 		}
-		public virtual NSMenuItem ParentItem => Menu?.Supermenu?.Items.FirstOrDefault (i => i.Submenu == Menu);
 
 		public event EventHandler Activated;
-
-		/// <summary>Chooses the item: raises Activated and sends the action to the target.</summary>
-		public void PerformClick ()
-		{
-			if (!Enabled || Hidden)
-				return;
-			Activated?.Invoke (this, EventArgs.Empty);
-			StandIn.SendAction (Action, Target, this);
-		}
 	}
 }

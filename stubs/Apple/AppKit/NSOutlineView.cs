@@ -22,10 +22,6 @@ namespace AppKit
 
 		public new NSOutlineViewDataSource DataSource { get => WeakDataSource as NSOutlineViewDataSource; set => WeakDataSource = value; }
 		public new NSOutlineViewDelegate Delegate { get => WeakDelegate as NSOutlineViewDelegate; set => WeakDelegate = value; }
-		public virtual NSTableColumn OutlineTableColumn { get; set; }
-		public virtual nfloat IndentationPerLevel { get; set; } = 16;
-		public virtual bool AutoresizesOutlineColumn { get; set; } = true;
-		public virtual bool IndentationMarkerFollowsCell { get; set; } = true;
 
 		nint Children (NSObject item) => StandIn.Ask<nint> (WeakDataSource, "outlineView:numberOfChildrenOfItem:", 0, this, item);
 		NSObject Child (nint index, NSObject item) => StandIn.Ask<NSObject> (WeakDataSource, "outlineView:child:ofItem:", null, this, index, item);
@@ -59,8 +55,6 @@ namespace AppKit
 
 		public virtual NSObject ItemAtRow (nint row) => row >= 0 && row < rows.Count ? rows [(int) row].item : null;
 		public virtual nint RowForItem (NSObject item) => rows.FindIndex (r => Equals (r.item, item));
-		public virtual nint LevelForItem (NSObject item) { var i = RowForItem (item); return i < 0 ? -1 : rows [(int) i].level; }
-		public virtual nint LevelForRow (nint row) => row >= 0 && row < rows.Count ? rows [(int) row].level : -1;
 		public virtual bool IsItemExpanded (NSObject item) => item != null && expanded.Contains (item);
 
 		public virtual NSObject GetParent (NSObject item)
@@ -117,12 +111,6 @@ namespace AppKit
 		public NSOutlineViewDataSource () { }
 		protected internal NSOutlineViewDataSource (IntPtr handle) : base (handle) { }
 
-		[Export ("outlineView:numberOfChildrenOfItem:")]
-		public virtual nint GetChildrenCount (NSOutlineView outlineView, NSObject item) => 0;
-		[Export ("outlineView:child:ofItem:")]
-		public virtual NSObject GetChild (NSOutlineView outlineView, nint childIndex, NSObject item) => null;
-		[Export ("outlineView:isItemExpandable:")]
-		public virtual bool ItemExpandable (NSOutlineView outlineView, NSObject item) => false;
 		[Export ("outlineView:objectValueForTableColumn:byItem:")]
 		public virtual NSObject GetObjectValue (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) => null;
 	}
@@ -136,14 +124,8 @@ namespace AppKit
 
 		[Export ("outlineView:viewForTableColumn:item:")]
 		public virtual NSView GetView (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) => null;
-		[Export ("outlineView:rowViewForItem:")]
-		public virtual NSTableRowView RowViewForItem (NSOutlineView outlineView, NSObject item) => null;
 		[Export ("outlineView:heightOfRowByItem:")]
 		public virtual nfloat GetRowHeight (NSOutlineView outlineView, NSObject item) => outlineView.RowHeight;
-		[Export ("outlineView:isGroupItem:")]
-		public virtual bool IsGroupItem (NSOutlineView outlineView, NSObject item) => false;
-		[Export ("outlineView:shouldSelectItem:")]
-		public virtual bool ShouldSelectItem (NSOutlineView outlineView, NSObject item) => true;
 		[Export ("outlineViewSelectionDidChange:")]
 		public virtual void SelectionDidChange (NSNotification notification) { }
 	}

@@ -17,13 +17,8 @@ namespace AppKit
 
 		public static NSPasteboard GeneralPasteboard { get; } = new NSPasteboard ("Apple CFPasteboard general");
 		public static NSPasteboard FromName (string name) => name == GeneralPasteboard.Name ? GeneralPasteboard : new NSPasteboard (name);
-		public static NSPasteboard CreateWithUniqueName () => new NSPasteboard (Guid.NewGuid ().ToString ());
 
-		public static NSString NSStringType { get; } = new NSString ("NSStringPboardType");
 		public static NSString NSFilenamesType { get; } = new NSString ("NSFilenamesPboardType");
-		public static NSString NSUrlType { get; } = new NSString ("NSURLPboardType");
-		public static NSString NSPasteboardTypeString { get; } = new NSString ("public.utf8-plain-text");
-		public static NSString NSPasteboardTypeFileUrl { get; } = new NSString ("public.file-url");
 
 		public string Name { get; }
 		public nint ChangeCount { get; private set; }
@@ -43,14 +38,6 @@ namespace AppKit
 			return ChangeCount;
 		}
 
-		public nint AddTypes (string [] newTypes, NSObject newOwner)
-		{
-			foreach (var t in newTypes)
-				if (!types.Contains (t))
-					types.Add (t);
-			return ChangeCount;
-		}
-
 		bool Set (string type, NSObject value)
 		{
 			if (!types.Contains (type))
@@ -61,12 +48,8 @@ namespace AppKit
 		}
 
 		public bool SetStringForType (string str, string dataType) => Set (dataType, new NSString (str));
-		public bool SetDataForType (NSData data, string dataType) => Set (dataType, data);
-		public bool SetPropertyListForType (NSObject plist, string dataType) => Set (dataType, plist);
 		public string GetStringForType (string dataType) => values.TryGetValue (dataType, out var v) ? (v as NSString)?.ToString () ?? (v as NSData)?.ToString () : null;
-		public NSData GetDataForType (string dataType) => values.TryGetValue (dataType, out var v) ? v as NSData ?? (v is NSString s ? NSData.FromString (s) : null) : null;
 		public NSObject GetPropertyListForType (string dataType) => values.TryGetValue (dataType, out var v) ? v : null;
-		public string GetAvailableTypeFromArray (string [] types) => Array.Find (types, t => this.types.Contains (t));
 	}
 
 	/// <summary>What a drag carries: its pasteboard, source and location.</summary>
@@ -93,7 +76,5 @@ namespace AppKit
 		public virtual CoreGraphics.CGPoint DraggingLocation { get; }
 		public virtual NSDragOperation DraggingSourceOperationMask { get; }
 		public virtual NSObject DraggingSource { get; }
-		public virtual NSWindow DraggingDestinationWindow { get; set; }
-		public virtual nint DraggingSequenceNumber => 0;
 	}
 }

@@ -1,5 +1,4 @@
-// Stand-in for AppKit.NSPopUpButton and NSPopUpButtonCell: a menu of items with one selected; selecting an
-// item by a click raises Activated and sends the action.
+// Stand-in for AppKit.NSPopUpButton and NSPopUpButtonCell: a menu of items with one selected.
 using System;
 using System.Linq;
 using CoreGraphics;
@@ -21,21 +20,16 @@ namespace AppKit
 		NSPopUpButtonCell PopUpCell => (NSPopUpButtonCell) Cell;
 
 		public virtual bool PullsDown { get; set; }
-		public virtual bool AutoenablesItems { get; set; } = true;
 		public override NSMenu Menu { get => PopUpCell.Menu; set => PopUpCell.Menu = value; }
 		public virtual NSMenuItem [] Items () => PopUpCell.Items;
-		public virtual string [] ItemTitles => PopUpCell.Items.Select (i => i.Title).ToArray ();
 		public virtual nint ItemCount => PopUpCell.Items.Length;
 		public virtual NSMenuItem ItemAtIndex (nint index) => PopUpCell.Menu.ItemAt (index);
 		public virtual NSMenuItem ItemWithTitle (string title) => PopUpCell.Menu.ItemWithTitle (title);
-		public virtual string ItemTitle (nint index) => ItemAtIndex (index)?.Title;
-		public virtual NSMenuItem LastItem => PopUpCell.Items.LastOrDefault ();
 		public virtual nint IndexOfItem (NSMenuItem item) => PopUpCell.Menu.IndexOf (item);
 		public virtual nint IndexOfItem (string title) => PopUpCell.Menu.IndexOf (title);
 		public virtual nint IndexOfItem (nint tag) => Array.FindIndex (PopUpCell.Items, i => i.Tag == tag);
 
 		public virtual void AddItem (string title) => PopUpCell.AddItem (title);
-		public virtual void AddItems (string [] itemTitles) { foreach (var t in itemTitles) AddItem (t); }
 		public virtual void InsertItem (string title, nint index) => PopUpCell.Menu.InsertItem (new NSMenuItem (title), index);
 		public virtual void RemoveItem (string title) { var i = ItemWithTitle (title); if (i != null) PopUpCell.Menu.RemoveItem (i); }
 		public virtual void RemoveItem (nint index) => PopUpCell.Menu.RemoveItemAt (index);
@@ -48,15 +42,6 @@ namespace AppKit
 		public virtual void SelectItem (NSMenuItem item) => PopUpCell.SelectItem (item);
 		public virtual void SelectItem (nint index) => PopUpCell.SelectItem (index);
 		public virtual void SelectItem (string title) => PopUpCell.SelectItem (ItemWithTitle (title));
-		public virtual bool SelectItemWithTag (nint tag) { var i = IndexOfItem (tag); SelectItem (i); return i >= 0; }
-		public virtual void SynchronizeTitleAndSelectedItem () { }
-
-		/// <summary>A choice of the user: selects the item, raises Activated and sends the action.</summary>
-		public void Choose (nint index)
-		{
-			SelectItem (index);
-			OnActivated ();
-		}
 	}
 
 	[Register ("NSPopUpButtonCell", true)]

@@ -22,11 +22,8 @@ namespace AppKit
 		public virtual double DoubleValue { get => value; set => this.value = Math.Max (MinValue, Math.Min (MaxValue, value)); }
 		public virtual NSProgressIndicatorStyle Style { get; set; }
 		public virtual NSControlSize ControlSize { get; set; }
-		public virtual bool DisplayedWhenStopped { get; set; } = true;
-		public virtual bool UsesThreadedAnimation { get; set; }
 		public bool IsAnimating { get; private set; }
 
-		public virtual void IncrementBy (double delta) => DoubleValue += delta;
 		public virtual void StartAnimation (NSObject sender) => IsAnimating = true;
 		public virtual void StopAnimation (NSObject sender) => IsAnimating = false;
 		public virtual void SizeToFit () { }

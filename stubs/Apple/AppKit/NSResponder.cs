@@ -14,7 +14,6 @@ namespace AppKit
 
 		public virtual bool AcceptsFirstResponder () => false;
 		public virtual bool BecomeFirstResponder () => true;
-		public virtual bool ResignFirstResponder () => true;
 
 		public virtual void MouseDown (NSEvent theEvent) => NextResponder?.MouseDown (theEvent);
 		public virtual void MouseUp (NSEvent theEvent) => NextResponder?.MouseUp (theEvent);
@@ -30,7 +29,5 @@ namespace AppKit
 		public virtual void KeyUp (NSEvent theEvent) => NextResponder?.KeyUp (theEvent);
 		public virtual void FlagsChanged (NSEvent theEvent) => NextResponder?.FlagsChanged (theEvent);
 		public virtual void CursorUpdate (NSEvent theEvent) { }
-		public virtual void CancelOperation (NSObject sender) { }
-		public virtual void InterpretKeyEvents (NSEvent [] eventArray) { }
 	}
 }

@@ -16,17 +16,9 @@ namespace AppKit
 
 		public virtual string Message { get; set; }
 		public virtual string Prompt { get; set; }
-		public virtual string NameFieldLabel { get; set; }
-		public virtual string NameFieldStringValue { get; set; } = string.Empty;
 		public virtual NSUrl DirectoryUrl { get; set; }
 		public virtual string Directory { get => DirectoryUrl?.Path; set => DirectoryUrl = value == null ? null : NSUrl.FromFilename (value); }
-		public virtual string [] AllowedFileTypes { get; set; }
-		public virtual bool AllowsOtherFileTypes { get; set; }
 		public virtual bool CanCreateDirectories { get; set; } = true;
-		public virtual bool CanSelectHiddenExtension { get; set; }
-		public virtual bool ExtensionHidden { get; set; }
-		public virtual bool ShowsHiddenFiles { get; set; }
-		public virtual bool TreatsFilePackagesAsDirectories { get; set; }
 		public virtual NSView AccessoryView { get; set; }
 		public virtual NSUrl Url { get; protected set; }
 		public virtual string Filename => Url?.Path;
@@ -69,9 +61,7 @@ namespace AppKit
 		public virtual bool CanChooseFiles { get; set; } = true;
 		public virtual bool CanChooseDirectories { get; set; }
 		public virtual bool AllowsMultipleSelection { get; set; }
-		public virtual bool ResolvesAliases { get; set; } = true;
 		public virtual NSUrl [] Urls { get; protected set; } = Array.Empty<NSUrl> ();
-		public virtual string [] Filenames => Array.ConvertAll (Urls, u => u.Path);
 
 		internal override string Kind => "open panel";
 	}

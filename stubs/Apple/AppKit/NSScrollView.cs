@@ -40,9 +40,6 @@ namespace AppKit
 		public virtual NSBorderType BorderType { get; set; }
 		public virtual bool DrawsBackground { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
-		public virtual bool ScrollsDynamically { get; set; } = true;
-		public virtual nfloat VerticalLineScroll { get; set; } = 10;
-		public virtual nfloat HorizontalLineScroll { get; set; } = 10;
 
 		public virtual void ReflectScrolledClipView (NSClipView cView) { }
 

@@ -18,7 +18,6 @@ namespace AppKit
 		public static NSString Cursor { get; } = new NSString ("NSCursor");
 		public static NSString ToolTip { get; } = new NSString ("NSToolTip");
 		public static NSString KerningAdjustment { get; } = new NSString ("NSKern");
-		public static NSString BaselineOffset { get; } = new NSString ("NSBaselineOffset");
 		public static NSString Shadow { get; } = new NSString ("NSShadow");
 		public static NSString Attachment { get; } = new NSString ("NSAttachment");
 	}
@@ -63,25 +62,9 @@ namespace AppKit
 		public NSParagraphStyle () { }
 		protected internal NSParagraphStyle (IntPtr handle) : base (handle) { }
 
-		public static NSParagraphStyle DefaultParagraphStyle => new NSParagraphStyle ();
-
 		public virtual NSTextAlignment Alignment { get; set; } = NSTextAlignment.Natural;
 		public virtual NSLineBreakMode LineBreakMode { get; set; }
 		public virtual nfloat LineSpacing { get; set; }
-		public virtual nfloat ParagraphSpacing { get; set; }
-		public virtual nfloat ParagraphSpacingBefore { get; set; }
-		public virtual nfloat HeadIndent { get; set; }
-		public virtual nfloat TailIndent { get; set; }
-		public virtual nfloat FirstLineHeadIndent { get; set; }
-		public virtual nfloat MinimumLineHeight { get; set; }
-		public virtual nfloat MaximumLineHeight { get; set; }
-		public virtual nfloat LineHeightMultiple { get; set; }
-
-		public virtual NSObject MutableCopy () => new NSMutableParagraphStyle {
-			Alignment = Alignment, LineBreakMode = LineBreakMode, LineSpacing = LineSpacing, ParagraphSpacing = ParagraphSpacing,
-			ParagraphSpacingBefore = ParagraphSpacingBefore, HeadIndent = HeadIndent, TailIndent = TailIndent,
-			FirstLineHeadIndent = FirstLineHeadIndent, MinimumLineHeight = MinimumLineHeight, MaximumLineHeight = MaximumLineHeight,
-			LineHeightMultiple = LineHeightMultiple };
 	}
 
 	[Register ("NSMutableParagraphStyle", true)]

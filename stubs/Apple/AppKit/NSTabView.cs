@@ -24,7 +24,6 @@ namespace AppKit
 		public virtual NSTabViewItem [] Items => items.ToArray ();
 		public virtual nint Count => items.Count;
 		public virtual NSTabViewItem Selected { get; private set; }
-		public virtual NSTabViewType TabViewType { get; set; }
 		public virtual bool DrawsBackground { get; set; } = true;
 
 		public virtual void Add (NSTabViewItem tabViewItem) => Insert (tabViewItem, items.Count);
@@ -65,10 +64,6 @@ namespace AppKit
 
 		public virtual void SelectAt (nint index) => Select (index >= 0 && index < items.Count ? items [(int) index] : null);
 		public virtual void Select (NSObject identifier) => SelectAt (IndexOf (identifier));
-		public virtual void SelectFirst (NSObject sender) => SelectAt (0);
-		public virtual void SelectLast (NSObject sender) => SelectAt (items.Count - 1);
-		public virtual void SelectNext (NSObject sender) => SelectAt (Math.Min (items.Count - 1, (int) IndexOf (Selected) + 1));
-		public virtual void SelectPrevious (NSObject sender) => SelectAt (Math.Max (0, (int) IndexOf (Selected) - 1));
 	}
 
 	[Register ("NSTabViewItem", true)]
@@ -97,10 +92,6 @@ namespace AppKit
 		public NSTabViewDelegate () { }
 		protected internal NSTabViewDelegate (IntPtr handle) : base (handle) { }
 
-		[Export ("tabView:shouldSelectTabViewItem:")]
-		public virtual bool ShouldSelectTabViewItem (NSTabView tabView, NSTabViewItem item) => true;
-		[Export ("tabView:willSelectTabViewItem:")]
-		public virtual void WillSelect (NSTabView tabView, NSTabViewItem item) { }
 		[Export ("tabView:didSelectTabViewItem:")]
 		public virtual void DidSelect (NSTabView tabView, NSTabViewItem item) { }
 	}

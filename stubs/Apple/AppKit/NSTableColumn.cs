@@ -16,21 +16,14 @@ namespace AppKit
 		public virtual string Identifier { get; set; }
 		public virtual string Title { get => HeaderCell.StringValue; set => HeaderCell.StringValue = value; }
 		public virtual NSTableHeaderCell HeaderCell { get; set; } = new NSTableHeaderCell ();
-		public virtual NSCell DataCell { get; set; } = new NSTextFieldCell ();
-		public virtual string HeaderToolTip { get; set; }
 		public virtual nfloat Width { get; set; } = 100;
-		public virtual nfloat MinWidth { get; set; } = 10;
 		public virtual nfloat MaxWidth { get; set; } = 1000;
 		public virtual bool Hidden { get; set; }
 		public virtual bool Editable { get; set; }
 		public virtual NSSortDescriptor SortDescriptorPrototype { get; set; }
-		public virtual NSTableColumnResizing ResizingMask { get; set; } = NSTableColumnResizing.Autoresizing | NSTableColumnResizing.UserResizingMask;
 		public virtual NSTableView TableView { get; set; }
 		public virtual void SizeToFit () { }
 	}
-
-	[Flags]
-	public enum NSTableColumnResizing : ulong { None = 0, Autoresizing = 1, UserResizingMask = 2 }
 
 	[Register ("NSTableHeaderCell", true)]
 	public partial class NSTableHeaderCell : NSTextFieldCell

@@ -28,15 +28,9 @@ namespace AppKit
 		}
 		public virtual bool Emphasized { get; set; } = true;
 		public virtual bool GroupRowStyle { get; set; }
-		public virtual bool Floating { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
-		public virtual NSBackgroundStyle InteriorBackgroundStyle => Selected && Emphasized ? NSBackgroundStyle.Emphasized : NSBackgroundStyle.Normal;
-		public virtual nint NumberOfColumns => Subviews.Length;
-		public virtual NSView ViewAtColumn (nint column) => column >= 0 && column < Subviews.Length ? Subviews [column] : null;
 		public virtual void DrawBackground (CGRect dirtyRect) { }
-		public virtual void DrawSelection (CGRect dirtyRect) { }
-		public virtual void DrawSeparator (CGRect dirtyRect) { }
 	}
 
 	[Register ("NSTableCellView", true)]
@@ -71,8 +65,5 @@ namespace AppKit
 
 		public virtual NSObject ObjectValue { get; set; }
 		public virtual NSBackgroundStyle BackgroundStyle { get; set; }
-		public virtual NSTableViewRowSizeStyle RowSizeStyle { get; set; }
 	}
-
-	public enum NSTableViewRowSizeStyle : long { Default = -1, Custom = 0, Small, Medium, Large }
 }

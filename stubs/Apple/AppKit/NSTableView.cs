@@ -35,7 +35,6 @@ namespace AppKit
 		public NSTableView (CGRect frameRect) : base (frameRect) { }
 
 		public static readonly NSString SelectionDidChangeNotification = new NSString ("NSTableViewSelectionDidChangeNotification");
-		public static readonly NSString SelectionIsChangingNotification = new NSString ("NSTableViewSelectionIsChangingNotification");
 
 		public NSObject WeakDataSource {
 			get => weakDataSource;
@@ -56,30 +55,14 @@ namespace AppKit
 
 		public virtual nfloat RowHeight { get; set; } = 17;
 		public virtual CGSize IntercellSpacing { get; set; } = new CGSize (3, 2);
-		public virtual bool UsesAlternatingRowBackgroundColors { get; set; }
 		public virtual NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
 		public virtual bool AllowsMultipleSelection { get; set; }
 		public virtual bool AllowsEmptySelection { get; set; } = true;
-		public virtual bool AllowsColumnSelection { get; set; }
-		public virtual bool AllowsColumnReordering { get; set; } = true;
-		public virtual bool AllowsColumnResizing { get; set; } = true;
-		public virtual bool AllowsTypeSelect { get; set; } = true;
-		public virtual bool FloatsGroupRows { get; set; } = true;
-		public virtual bool UsesAutomaticRowHeights { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
-		public virtual NSColor GridColor { get; set; }
-		public virtual nuint GridStyleMask { get; set; }
-		public virtual NSView HeaderView { get; set; }
-		public virtual NSView CornerView { get; set; }
 		public virtual NSFocusRingType FocusRingType { get; set; }
-		public virtual string AutosaveName { get; set; }
-		public virtual bool AutosaveTableColumns { get; set; }
-		public virtual bool VerticalMotionCanBeginDrag { get; set; } = true;
 		public virtual Selector DoubleAction { get; set; }
 		public virtual nint ClickedRow { get; private set; } = -1;
 		public virtual nint ClickedColumn { get; private set; } = -1;
-		public virtual nint EditedRow => -1;
-		public virtual nint EditedColumn => -1;
 		public NSDragOperation DraggingSourceOperationMaskLocal { get; private set; } = NSDragOperation.All;
 		public NSDragOperation DraggingSourceOperationMask { get; private set; } = NSDragOperation.Copy;
 
@@ -95,21 +78,6 @@ namespace AppKit
 			tableColumn.TableView = this;
 			columns.Add (tableColumn);
 		}
-		public virtual void RemoveColumn (NSTableColumn tableColumn)
-		{
-			columns.Remove (tableColumn);
-			tableColumn.TableView = null;
-		}
-		public virtual void MoveColumn (nint oldIndex, nint newIndex)
-		{
-			var c = columns [(int) oldIndex];
-			columns.RemoveAt ((int) oldIndex);
-			columns.Insert ((int) newIndex, c);
-		}
-		public virtual nint FindColumn (NSString identifier) => columns.FindIndex (c => c.Identifier == identifier?.ToString ());
-		public virtual NSTableColumn FindTableColumn (NSString identifier) => columns.FirstOrDefault (c => c.Identifier == identifier?.ToString ());
-		public virtual void SizeToFitColumns () { }
-		public virtual void SizeLastColumnToFit () { }
 
 		// What the table asks (the outline view asks by item instead)
 
@@ -154,13 +122,6 @@ namespace AppKit
 				}
 		}
 
-		public virtual void NoteNumberOfRowsChanged ()
-		{
-			rowCount = (nint) Math.Max (0, (long) AskRowCount ());
-			ComputeHeights ();
-			ShowVisibleRows ();
-		}
-
 		public virtual void NoteHeightOfRowsWithIndexesChanged (NSIndexSet indexSet)
 		{
 			ComputeHeights ();
@@ -168,12 +129,6 @@ namespace AppKit
 				kv.Value.Frame = RectOfRow (kv.Key);
 			ShowVisibleRows ();
 		}
-
-		public virtual void BeginUpdates () { }
-		public virtual void EndUpdates () { }
-		public virtual void InsertRows (NSIndexSet indexes, NSTableViewAnimation insertionAnimationOptions) => ReloadData ();
-		public virtual void RemoveRows (NSIndexSet indexes, NSTableViewAnimation removalAnimationOptions) => ReloadData ();
-		public virtual void MoveRow (nint oldIndex, nint newIndex) => ReloadData ();
 
 		void ComputeHeights ()
 		{
@@ -200,13 +155,6 @@ namespace AppKit
 			for (int i = 0; i < column && i < columns.Count; i++)
 				x += columns [i].Width + IntercellSpacing.Width;
 			return column < 0 || column >= columns.Count ? CGRect.Empty : new CGRect (x, 0, columns [(int) column].Width, Frame.Height);
-		}
-
-		public virtual CGRect GetCellFrame (nint column, nint row)
-		{
-			var r = RectOfRow (row);
-			var c = RectOfColumn (column);
-			return new CGRect (c.X, r.Y, c.Width, r.Height);
 		}
 
 		public virtual nint RowAtPoint (CGPoint point)
@@ -333,22 +281,6 @@ namespace AppKit
 			return null;
 		}
 
-		public virtual nint RowForView (NSView view)
-		{
-			for (var v = view; v != null; v = v.Superview)
-				if (v is NSTableRowView rv && v.Superview == this)
-					return rowViews.FirstOrDefault (kv => kv.Value == rv).Key;
-			return -1;
-		}
-
-		public virtual nint ColumnForView (NSView view)
-		{
-			for (var v = view; v != null; v = v.Superview)
-				if (v.Superview is NSTableRowView rv && rv.Superview == this)
-					return Array.IndexOf (rv.Subviews, v);
-			return -1;
-		}
-
 		public virtual void EnumerateAvailableRowViews (NSTableViewRowHandler callback)
 		{
 			foreach (var kv in rowViews.OrderBy (kv => kv.Key).ToArray ())
@@ -366,8 +298,6 @@ namespace AppKit
 			ShowVisibleRows ();
 		}
 
-		public virtual void ScrollColumnToVisible (nint column) { }
-
 		public override CGRect Frame {
 			get => base.Frame;
 			set { base.Frame = value; }
@@ -379,7 +309,6 @@ namespace AppKit
 		public virtual NSIndexSet SelectedRows => new NSIndexSet (selection);
 		public virtual nint SelectedRowCount => (nint) selection.Count;
 		public virtual nint SelectedColumn => -1;
-		public virtual NSIndexSet SelectedColumns => new NSIndexSet ();
 		public virtual bool IsRowSelected (nint row) => selection.Contains ((nuint) row);
 
 		public virtual void SelectRow (nint row, bool byExtendingSelection) => SelectRows (new NSIndexSet ((nuint) row), byExtendingSelection);
@@ -467,8 +396,6 @@ namespace AppKit
 			else
 				DraggingSourceOperationMask = mask;
 		}
-
-		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation) { }
 
 		public override bool AcceptsFirstResponder () => true;
 	}

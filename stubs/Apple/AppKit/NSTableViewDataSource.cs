@@ -18,16 +18,8 @@ namespace AppKit
 		public virtual nint GetRowCount (NSTableView tableView) => 0;
 		[Export ("tableView:objectValueForTableColumn:row:")]
 		public virtual NSObject GetObjectValue (NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
-		[Export ("tableView:setObjectValue:forTableColumn:row:")]
-		public virtual void SetObjectValue (NSTableView tableView, NSObject theObject, NSTableColumn tableColumn, nint row) { }
 		[Export ("tableView:sortDescriptorsDidChange:")]
 		public virtual void SortDescriptorsChanged (NSTableView tableView, NSSortDescriptor [] oldDescriptors) { }
-		[Export ("tableView:writeRowsWithIndexes:toPasteboard:")]
-		public virtual bool WriteRows (NSTableView tableView, NSIndexSet rowIndexes, NSPasteboard pboard) => false;
-		[Export ("tableView:validateDrop:proposedRow:proposedDropOperation:")]
-		public virtual NSDragOperation ValidateDrop (NSTableView tableView, NSDraggingInfo info, nint row, NSTableViewDropOperation dropOperation) => NSDragOperation.None;
-		[Export ("tableView:acceptDrop:row:dropOperation:")]
-		public virtual bool AcceptDrop (NSTableView tableView, NSDraggingInfo info, nint row, NSTableViewDropOperation dropOperation) => false;
 	}
 
 	[Register ("NSTableViewDelegate", true)]
@@ -42,10 +34,6 @@ namespace AppKit
 		public virtual NSView GetViewForItem (NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
 		[Export ("tableView:rowViewForRow:")]
 		public virtual NSTableRowView CoreGetRowView (NSTableView tableView, nint row) => null;
-		[Export ("tableView:didAddRowView:forRow:")]
-		public virtual void DidAddRowView (NSTableView tableView, NSTableRowView rowView, nint row) { }
-		[Export ("tableView:didRemoveRowView:forRow:")]
-		public virtual void DidRemoveRowView (NSTableView tableView, NSTableRowView rowView, nint row) { }
 		[Export ("tableView:heightOfRow:")]
 		public virtual nfloat GetRowHeight (NSTableView tableView, nint row) => tableView.RowHeight;
 		[Export ("tableView:isGroupRow:")]
@@ -54,16 +42,8 @@ namespace AppKit
 		public virtual bool ShouldSelectRow (NSTableView tableView, nint row) => true;
 		[Export ("tableView:shouldTrackCell:forTableColumn:row:")]
 		public virtual bool ShouldTrackCell (NSTableView tableView, NSCell cell, NSTableColumn tableColumn, nint row) => true;
-		[Export ("tableView:willDisplayCell:forTableColumn:row:")]
-		public virtual void WillDisplayCell (NSTableView tableView, NSObject cell, NSTableColumn tableColumn, nint row) { }
 		[Export ("tableViewSelectionDidChange:")]
 		public virtual void SelectionDidChange (NSNotification notification) { }
-		[Export ("tableViewSelectionIsChanging:")]
-		public virtual void SelectionIsChanging (NSNotification notification) { }
-		[Export ("tableView:didClickTableColumn:")]
-		public virtual void DidClickTableColumn (NSTableView tableView, NSTableColumn tableColumn) { }
-		[Export ("tableViewColumnDidResize:")]
-		public virtual void ColumnDidResize (NSNotification notification) { }
 	}
 
 	[Register ("NSTableViewSource", true)]

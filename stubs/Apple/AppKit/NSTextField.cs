@@ -22,8 +22,6 @@ namespace AppKit
 		NSTextFieldCell TextCell => Cell as NSTextFieldCell;
 
 		public static NSTextField CreateLabel (string stringValue) => new NSTextField { StringValue = stringValue, Editable = false, Selectable = false, Bezeled = false, DrawsBackground = false };
-		public static NSTextField CreateTextField (string stringValue) => new NSTextField { StringValue = stringValue };
-		public static NSTextField CreateWrappingLabel (string stringValue) => CreateLabel (stringValue);
 
 		public virtual bool Editable { get => Cell.Editable; set => Cell.Editable = value; }
 		public virtual bool Selectable { get => Cell.Selectable; set => Cell.Selectable = value; }
@@ -35,10 +33,7 @@ namespace AppKit
 		public virtual NSColor TextColor { get => TextCell?.TextColor; set { if (TextCell != null) TextCell.TextColor = value; } }
 		public virtual string PlaceholderString { get => TextCell?.PlaceholderString; set { if (TextCell != null) TextCell.PlaceholderString = value; } }
 		public virtual NSAttributedString PlaceholderAttributedString { get => TextCell?.PlaceholderAttributedString; set { if (TextCell != null) TextCell.PlaceholderAttributedString = value; } }
-		public virtual bool AllowsEditingTextAttributes { get; set; }
-		public virtual bool ImportsGraphics { get; set; }
 		public virtual nint MaximumNumberOfLines { get; set; }
-		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
 		public virtual NSFocusRingType FocusRingType { get; set; }
 
 		public NSObject WeakDelegate { get; set; }
@@ -74,13 +69,6 @@ namespace AppKit
 			NSNotificationCenter.DefaultCenter.PostNotification (n);
 		}
 
-		/// <summary>Text typed in: sets the value and sends the change notification.</summary>
-		public void TypeText (string text)
-		{
-			StringValue = text;
-			DidChange (new NSNotification (TextDidChangeNotification, this));
-		}
-
 		/// <summary>Asked for the commands of the field's editor (Return: insertNewline:, Esc: cancelOperation:, Tab: insertTab:); true when handled.</summary>
 		public NSControlCommand DoCommandBySelector { get; set; }
 
@@ -99,13 +87,13 @@ namespace AppKit
 				return;
 			}
 			if (command == null && Editable && !string.IsNullOrEmpty (theEvent.Characters)) {
-				TypeText (StringValue + theEvent.Characters);
+				StringValue += theEvent.Characters;
+				DidChange (new NSNotification (TextDidChangeNotification, this));
 				return;
 			}
 			base.KeyDown (theEvent);
 		}
 
-		public virtual void SelectText (NSObject sender) { }
 		public override bool AcceptsFirstResponder () => Editable || Selectable;
 	}
 
@@ -128,9 +116,6 @@ namespace AppKit
 		protected internal NSSearchField (IntPtr handle) : base (handle) { }
 		public NSSearchField (CGRect frameRect) : base (frameRect) { }
 
-		public virtual bool SendsSearchStringImmediately { get; set; }
-		public virtual bool SendsWholeSearchString { get; set; }
-		public virtual string [] RecentSearches { get; set; } = Array.Empty<string> ();
 		public event EventHandler SearchingStarted;
 		public event EventHandler SearchingEnded;
 

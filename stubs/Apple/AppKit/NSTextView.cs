@@ -28,8 +28,6 @@ namespace AppKit
 		public virtual bool DrawsBackground { get; set; } = true;
 		public virtual bool Editable { get; set; } = true;
 		public virtual bool Selectable { get; set; } = true;
-		public virtual bool RichText { get; set; } = true;
-		public virtual bool FieldEditor { get; set; }
 		public virtual bool VerticallyResizable { get; set; } = true;
 		public virtual bool HorizontallyResizable { get; set; }
 		public virtual CGSize MinSize { get; set; }
@@ -39,8 +37,6 @@ namespace AppKit
 		public NSObject WeakDelegate { get; set; }
 
 		public event EventHandler TextDidChange;
-		public event EventHandler TextDidBeginEditing;
-		public event EventHandler TextDidEndEditing;
 
 		public static readonly NSString TextDidChangeNotification = new NSString ("NSTextDidChangeNotification");
 
@@ -53,7 +49,6 @@ namespace AppKit
 		}
 
 		public virtual void SelectAll (NSObject sender) => SelectedRange = new NSRange (0, storage.Length);
-		public virtual void ScrollRangeToVisible (NSRange range) { }
 		public virtual void SizeToFit () { }
 		public virtual void Replace (NSRange range, string aString) { storage.Replace (range, aString); RaiseDidChange (); }
 		public override bool AcceptsFirstResponder () => Editable || Selectable;
@@ -89,18 +84,7 @@ namespace AppKit
 
 		public virtual NSTextStorage TextStorage => storage;
 		public virtual NSLayoutManager LayoutManager => container?.LayoutManager;
-		public virtual CGSize TextContainerInset { get; set; }
 		public virtual NSDictionary LinkTextAttributes { get; set; }
-		public virtual NSDictionary TypingAttributes { get; set; }
-		public virtual NSDictionary SelectedTextAttributes { get; set; }
-		public virtual bool AutomaticLinkDetectionEnabled { get; set; }
-		public virtual bool AutomaticQuoteSubstitutionEnabled { get; set; }
-		public virtual bool AutomaticSpellingCorrectionEnabled { get; set; }
-		public virtual bool ContinuousSpellCheckingEnabled { get; set; }
-		public virtual bool AllowsUndo { get; set; }
-		public virtual bool DisplaysLinkToolTips { get; set; } = true;
-		public virtual bool UsesFindBar { get; set; }
-		public virtual NSColor InsertionPointColor { get; set; }
 		public virtual new NSTextViewDelegate Delegate { get => WeakDelegate as NSTextViewDelegate; set => WeakDelegate = value; }
 
 		public NSTextViewSelectionShouldChange ShouldChangeTextInRanges { get; set; }
@@ -118,29 +102,12 @@ namespace AppKit
 
 		public virtual void InsertText (NSObject insertString) => InsertText (insertString, SelectedRange);
 
-		public virtual bool ShouldChangeText (NSRange affectedCharRange, string replacementString)
-			=> ShouldChangeTextInRanges == null || ShouldChangeTextInRanges (this, new [] { NSValue.FromRange (affectedCharRange) }, new [] { replacementString });
-
-		public virtual void DidChangeText () => RaiseDidChange ();
-
 		[Export ("clickedOnLink:atIndex:")]
 		public virtual void ClickedOnLink (NSObject link, nuint charIndex)
 		{
 			if (!StandIn.Ask (WeakDelegate, "textView:clickedOnLink:atIndex:", false, this, link, charIndex) && link != null)
 				StandIn.Show ("link", link.ToString ());
 		}
-
-		/// <summary>A click on the text at a character: a link there goes to ClickedOnLink.</summary>
-		public void ClickCharacter (nint charIndex)
-		{
-			var link = storage.GetAttribute (NSStringAttributeKey.Link, charIndex, out _);
-			if (link != null && Selectable)
-				ClickedOnLink (link, (nuint) charIndex);
-		}
-
-		public virtual void SetSelectedRange (NSRange charRange) => SelectedRange = charRange;
-		public virtual void ShowFindIndicatorForRange (NSRange charRange) { }
-		public virtual void SetAlignment (NSTextAlignment alignment, NSRange range) => Alignment = alignment;
 	}
 
 	[Register ("NSTextViewDelegate", true)]
@@ -174,8 +141,6 @@ namespace AppKit
 		public virtual CGSize ContainerSize { get; set; }
 		public virtual CGSize Size { get => ContainerSize; set => ContainerSize = value; }
 		public virtual bool WidthTracksTextView { get; set; } = true;
-		public virtual bool HeightTracksTextView { get; set; }
-		public virtual nfloat LineFragmentPadding { get; set; } = 5;
 		public virtual NSLineBreakMode LineBreakMode { get; set; }
 		public virtual nuint MaximumNumberOfLines { get; set; }
 		public virtual NSLayoutManager LayoutManager { get; set; }
@@ -193,7 +158,6 @@ namespace AppKit
 		NSAttributedString Text => textView?.TextStorage ?? new NSAttributedString ();
 
 		public virtual void EnsureLayoutForTextContainer (NSTextContainer container) { }
-		public virtual nuint NumberOfGlyphs => (nuint) Text.Length;
 
 		/// <summary>One glyph per character here.</summary>
 		public virtual NSRange GlyphRangeForCharacterRange (NSRange charRange, out NSRange actualCharRange)
@@ -203,12 +167,6 @@ namespace AppKit
 		}
 
 		public virtual NSRange GetGlyphRange (NSRange charRange, out NSRange actualCharRange) => GlyphRangeForCharacterRange (charRange, out actualCharRange);
-
-		public virtual NSRange CharacterRangeForGlyphRange (NSRange glyphRange, out NSRange actualGlyphRange)
-		{
-			actualGlyphRange = glyphRange;
-			return glyphRange;
-		}
 
 		/// <summary>Estimated: lines of the container's width at about half the font size per character.</summary>
 		public virtual CGRect BoundingRectForGlyphRange (NSRange glyphRange, NSTextContainer container)
@@ -229,16 +187,5 @@ namespace AppKit
 		}
 
 		public virtual CGRect GetUsedRectForTextContainer (NSTextContainer container) => BoundingRectForGlyphRange (new NSRange (0, Text.Length), container);
-		public virtual CGRect GetUsedRect (NSTextContainer container) => GetUsedRectForTextContainer (container);
-
-		public virtual nuint GetCharacterIndex (CGPoint point, NSTextContainer container, out nfloat fractionOfDistanceBetweenInsertionPoints)
-		{
-			fractionOfDistanceBetweenInsertionPoints = 0;
-			var font = NSFont.SystemFontSize;
-			var index = (long) Math.Max (0, point.X / (font * 0.5));
-			return (nuint) Math.Min (index, Math.Max (0, (long) Text.Length - 1));
-		}
-
-		public virtual nuint GlyphIndexForPoint (CGPoint point, NSTextContainer container) => GetCharacterIndex (point, container, out _);
 	}
 }

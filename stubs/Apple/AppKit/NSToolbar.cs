@@ -1,5 +1,4 @@
-// Stand-in for AppKit.NSToolbar and NSToolbarItem: a window's toolbar keeps its items and the selected one;
-// choosing an item raises Activated and sends its action.
+// Stand-in for AppKit.NSToolbar and NSToolbarItem: a window's toolbar keeps its items and the selected one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +22,6 @@ namespace AppKit
 		public virtual string Identifier { get; }
 		public virtual string SelectedItemIdentifier { get; set; }
 		public virtual bool Visible { get; set; } = true;
-		public virtual bool AllowsUserCustomization { get; set; }
-		public virtual bool AutosavesConfiguration { get; set; }
 		public NSObject WeakDelegate { get; set; }
 		public virtual NSToolbarItem [] Items => items.ToArray ();
 		public virtual NSToolbarItem [] VisibleItems => items.Where (i => !i.Hidden).ToArray ();
@@ -50,8 +47,6 @@ namespace AppKit
 				item.Toolbar = this;
 			}
 		}
-
-		public virtual void ValidateVisibleItems () { }
 	}
 
 	[Register ("NSToolbarItem", true)]
@@ -65,7 +60,6 @@ namespace AppKit
 
 		public virtual string Identifier { get; set; }
 		public virtual string Label { get; set; }
-		public virtual string PaletteLabel { get; set; }
 		public virtual string ToolTip { get; set; }
 		public virtual NSImage Image { get; set; }
 		public virtual NSView View { get; set; }
@@ -80,18 +74,5 @@ namespace AppKit
 		public virtual NSToolbar Toolbar { get; internal set; }
 
 		public event EventHandler Activated;
-
-		/// <summary>Chooses the item: it becomes the toolbar's selected one, Activated is raised and the action sent.</summary>
-		public void PerformClick ()
-		{
-			if (!Enabled)
-				return;
-			if (Toolbar != null)
-				Toolbar.SelectedItemIdentifier = Identifier;
-			Activated?.Invoke (this, EventArgs.Empty);
-			StandIn.SendAction (Action, Target, this);
-		}
-
-		public virtual void Validate () { }
 	}
 }

@@ -31,7 +31,6 @@ namespace AppKit
 
 		public static readonly NSString FrameChangedNotification = new NSString ("NSViewFrameDidChangeNotification");
 		public static readonly NSString BoundsChangedNotification = new NSString ("NSViewBoundsDidChangeNotification");
-		public static readonly NSString GlobalFrameChangedNotification = new NSString ("NSViewGlobalFrameDidChangeNotification");
 
 		public virtual CGRect Frame {
 			get => frame;
@@ -134,19 +133,6 @@ namespace AppKit
 			Adopt (aView);
 		}
 
-		public virtual void ReplaceSubviewWith (NSView oldView, NSView newView)
-		{
-			var i = subviews.IndexOf (oldView);
-			if (i < 0) {
-				AddSubview (newView);
-				return;
-			}
-			oldView.RemoveFromSuperview ();
-			newView.RemoveFromSuperview ();
-			subviews.Insert (i, newView);
-			Adopt (newView);
-		}
-
 		void Adopt (NSView aView)
 		{
 			aView.superview = this;
@@ -185,15 +171,6 @@ namespace AppKit
 		public virtual void WillRemoveSubview (NSView subview) { }
 		public virtual void ViewDidMoveToSuperview () { }
 		public virtual void ViewDidMoveToWindow () { }
-		public virtual void ViewWillMoveToWindow (NSWindow newWindow) { }
-
-		public virtual bool IsDescendantOf (NSView aView)
-		{
-			for (var v = this; v != null; v = v.superview)
-				if (v == aView)
-					return true;
-			return false;
-		}
 
 		public virtual NSView ViewWithTag (nint aTag)
 		{
@@ -214,7 +191,6 @@ namespace AppKit
 		public virtual bool Hidden { get; set; }
 		public virtual bool IsHiddenOrHasHiddenAncestor => Hidden || (superview?.IsHiddenOrHasHiddenAncestor ?? false);
 		public virtual nfloat AlphaValue { get; set; } = 1;
-		public virtual bool IsFlipped => false;
 		public virtual bool IsOpaque => false;
 
 		public virtual bool WantsLayer {
@@ -246,11 +222,9 @@ namespace AppKit
 
 		public virtual bool NeedsDisplay { get; set; }
 		public virtual bool NeedsLayout { get; set; }
-		public virtual bool NeedsUpdateConstraints { get; set; }
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) => NeedsDisplay = true;
 		public virtual void Display () { NeedsDisplay = false; }
 		public virtual void DisplayIfNeeded () { NeedsDisplay = false; }
-		public virtual void DrawRect (CGRect dirtyRect) { }
 		public virtual void Layout () { NeedsLayout = false; }
 		public virtual void LayoutSubtreeIfNeeded ()
 		{
@@ -259,13 +233,8 @@ namespace AppKit
 			foreach (var v in subviews.ToArray ())
 				v.LayoutSubtreeIfNeeded ();
 		}
-		public virtual void UpdateConstraints () { NeedsUpdateConstraints = false; }
-		public virtual void UpdateConstraintsForSubtreeIfNeeded () => UpdateConstraints ();
-		public virtual void ViewWillDraw () { }
 
 		public virtual CGSize IntrinsicContentSize => new CGSize (-1, -1);
-		public virtual CGSize FittingSize => frame.Size;
-		public virtual void InvalidateIntrinsicContentSize () { NeedsLayout = true; }
 
 		public virtual NSLayoutConstraint [] Constraints => constraints.ToArray ();
 		public virtual void AddConstraint (NSLayoutConstraint constraint)
@@ -290,26 +259,13 @@ namespace AppKit
 				RemoveConstraint (c);
 		}
 
-		public NSLayoutXAxisAnchor LeadingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Leading);
-		public NSLayoutXAxisAnchor TrailingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Trailing);
-		public NSLayoutXAxisAnchor LeftAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Left);
-		public NSLayoutXAxisAnchor RightAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Right);
-		public NSLayoutXAxisAnchor CenterXAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.CenterX);
-		public NSLayoutYAxisAnchor TopAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Top);
-		public NSLayoutYAxisAnchor BottomAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Bottom);
-		public NSLayoutYAxisAnchor CenterYAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.CenterY);
-		public NSLayoutDimension WidthAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Width);
-		public NSLayoutDimension HeightAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Height);
-
 		public virtual NSTrackingArea [] TrackingAreas () => trackingAreas.ToArray ();
 		public virtual void AddTrackingArea (NSTrackingArea trackingArea) => trackingAreas.Add (trackingArea);
-		public virtual void RemoveTrackingArea (NSTrackingArea trackingArea) => trackingAreas.Remove (trackingArea);
 		public virtual void UpdateTrackingAreas () { }
 
 		public virtual void ResetCursorRects () { }
 		public virtual void AddCursorRect (CGRect aRect, NSCursor cursor) => cursorRects.Add ((aRect, cursor));
 		public virtual void RemoveCursorRect (CGRect aRect, NSCursor cursor) => cursorRects.Remove ((aRect, cursor));
-		public virtual void DiscardCursorRects () => cursorRects.Clear ();
 
 		public virtual bool AcceptsFirstMouse (NSEvent theEvent) => false;
 		public override bool AcceptsFirstResponder () => false;
@@ -328,8 +284,6 @@ namespace AppKit
 			return this;
 		}
 
-		public virtual bool IsMousePoint (CGPoint aPoint, CGRect aRect) => aRect.Contains (aPoint);
-
 		CGPoint ToWindow (CGPoint p)
 		{
 			for (var v = this; v != null; v = v.superview)
@@ -347,12 +301,7 @@ namespace AppKit
 			return p;
 		}
 
-		public virtual CGPoint ConvertPointToView (CGPoint aPoint, NSView aView) => aView == null ? ToWindow (aPoint) : aView.FromWindow (ToWindow (aPoint));
 		public virtual CGPoint ConvertPointFromView (CGPoint aPoint, NSView aView) => FromWindow (aView == null ? aPoint : aView.ToWindow (aPoint));
-		public virtual CGRect ConvertRectToView (CGRect aRect, NSView aView) => new CGRect (ConvertPointToView (aRect.Location, aView), aRect.Size);
-		public virtual CGRect ConvertRectFromView (CGRect aRect, NSView aView) => new CGRect (ConvertPointFromView (aRect.Location, aView), aRect.Size);
-		public virtual CGSize ConvertSizeToView (CGSize aSize, NSView aView) => aSize;
-		public virtual CGSize ConvertSizeFromView (CGSize aSize, NSView aView) => aSize;
 
 		public virtual CGRect VisibleRect () => bounds;
 
@@ -374,12 +323,8 @@ namespace AppKit
 			return true;
 		}
 
-		public virtual void ScrollPoint (CGPoint aPoint) => ScrollRectToVisible (new CGRect (aPoint, CGSize.Empty));
-
 		readonly List<string> draggedTypes = new List<string> ();
 		public virtual void RegisterForDraggedTypes (string [] newTypes) => draggedTypes.AddRange (newTypes);
-		public virtual void UnregisterDraggedTypes () => draggedTypes.Clear ();
-		public virtual string [] RegisteredDraggedTypes => draggedTypes.ToArray ();
 
 		/// <summary>Promised files can't be dragged anywhere here: no drag starts (false).</summary>
 		public virtual bool DragPromisedFilesOfTypes (string [] typeArray, CGRect aRect, NSObject sourceObject, bool slideBack, NSEvent theEvent) => false;
@@ -388,10 +333,6 @@ namespace AppKit
 		public virtual NSObject Animator => this;
 
 		public virtual NSObject AnimationFor (NSString key) => null;
-
-
-		public virtual void ViewDidEndLiveResize () { }
-		public virtual void ViewWillStartLiveResize () { }
 
 		protected override void Dispose (bool disposing)
 		{

@@ -1,6 +1,5 @@
 // Stand-in for AppKit.NSViewController and NSTitlebarAccessoryViewController: owns a view (made as its nib
-// would be, see StandIn.LoadNib: there are no nib files here), calls ViewDidLoad once, keeps child controllers, and shows
-// presented controllers as sheets ("[sheet] Title") or windows.
+// would be, see StandIn.LoadNib: there are no nib files here) and calls ViewDidLoad once.
 using System;
 using System.Collections.Generic;
 using CoreGraphics;
@@ -13,8 +12,6 @@ namespace AppKit
 	{
 		NSView view;
 		bool loading;
-		readonly List<NSViewController> children = new List<NSViewController> ();
-		NSWindow presentedIn;
 
 		public NSViewController () { }
 		public NSViewController (NSCoder coder) : base (coder) { }
@@ -26,12 +23,7 @@ namespace AppKit
 		public virtual NSBundle NibBundle { get; }
 		public virtual string Title { get; set; }
 		public virtual NSObject RepresentedObject { get; set; }
-		public virtual CGSize PreferredContentSize { get; set; }
 		public virtual string Identifier { get; set; }
-		public virtual bool IsViewLoaded => view != null;
-		public virtual NSViewController ParentViewController { get; private set; }
-		public virtual NSViewController PresentingViewController { get; private set; }
-		public virtual NSViewController [] ChildViewControllers => children.ToArray ();
 
 		public virtual NSView View {
 			get {
@@ -59,96 +51,8 @@ namespace AppKit
 				view.AwakeFromNib ();
 			StandIn.LoadNib (this, view);
 		}
-		public virtual void LoadViewIfNeeded () => _ = View;
 		public virtual void ViewDidLoad () { }
-		public virtual void ViewWillAppear () { }
-		public virtual void ViewDidAppear () { }
-		public virtual void ViewWillDisappear () { }
-		public virtual void ViewDidDisappear () { }
-		public virtual void ViewWillLayout () { }
 		public virtual void ViewDidLayout () { }
-		public virtual void UpdateViewConstraints () { }
-
-		public virtual void AddChildViewController (NSViewController childViewController)
-		{
-			childViewController.RemoveFromParentViewController ();
-			children.Add (childViewController);
-			childViewController.ParentViewController = this;
-		}
-
-		public virtual void InsertChildViewController (NSViewController childViewController, nint index)
-		{
-			childViewController.RemoveFromParentViewController ();
-			children.Insert ((int) index, childViewController);
-			childViewController.ParentViewController = this;
-		}
-
-		public virtual void RemoveFromParentViewController ()
-		{
-			ParentViewController?.children.Remove (this);
-			ParentViewController = null;
-		}
-
-		public virtual void RemoveChildViewController (nint index)
-		{
-			var child = children [(int) index];
-			children.RemoveAt ((int) index);
-			child.ParentViewController = null;
-		}
-
-		NSWindow WindowFor (NSViewController controller)
-		{
-			var size = controller.PreferredContentSize;
-			var w = new NSWindow { Title = controller.Title ?? string.Empty };
-			if (size.Width > 0 && size.Height > 0)
-				w.SetContentSize (size);
-			w.ContentViewController = controller;
-			controller.presentedIn = w;
-			controller.PresentingViewController = this;
-			return w;
-		}
-
-		void Appear (NSViewController controller)
-		{
-			controller.ViewWillAppear ();
-			controller.ViewDidAppear ();
-		}
-
-		public virtual void PresentViewControllerAsSheet (NSViewController viewController)
-		{
-			var sheet = WindowFor (viewController);
-			var parent = View?.Window;
-			if (parent != null)
-				parent.BeginSheet (sheet, null);
-			else
-				StandIn.Show ("sheet", sheet.Title);
-			Appear (viewController);
-		}
-
-		public virtual void PresentViewControllerAsModalWindow (NSViewController viewController)
-		{
-			WindowFor (viewController).MakeKeyAndOrderFront (this);
-			Appear (viewController);
-		}
-
-		public virtual void PresentViewController (NSViewController viewController, NSObject animator) => PresentViewControllerAsModalWindow (viewController);
-
-		public virtual void DismissViewController (NSViewController viewController)
-		{
-			var w = viewController.presentedIn;
-			if (w == null)
-				return;
-			viewController.ViewWillDisappear ();
-			if (w.SheetParent != null)
-				w.SheetParent.EndSheet (w);
-			else
-				w.Close ();
-			viewController.presentedIn = null;
-			viewController.PresentingViewController = null;
-			viewController.ViewDidDisappear ();
-		}
-
-		public virtual void DismissController (NSObject sender) => PresentingViewController?.DismissViewController (this);
 	}
 
 	[Register ("NSTitlebarAccessoryViewController", true)]
@@ -161,7 +65,6 @@ namespace AppKit
 		public NSTitlebarAccessoryViewController (string nibNameOrNull, NSBundle nibBundleOrNull) : base (nibNameOrNull, nibBundleOrNull) { }
 
 		public virtual NSLayoutAttribute LayoutAttribute { get; set; } = NSLayoutAttribute.Bottom;
-		public virtual nfloat FullScreenMinHeight { get; set; }
 		public virtual bool IsHidden { get; set; }
 	}
 }

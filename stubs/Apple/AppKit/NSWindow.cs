@@ -40,35 +40,22 @@ namespace AppKit
 		public virtual string Subtitle { get; set; }
 		public virtual NSWindowStyle StyleMask { get; set; } = NSWindowStyle.Titled | NSWindowStyle.Closable | NSWindowStyle.Resizable | NSWindowStyle.Miniaturizable;
 		public virtual NSWindowTitleVisibility TitleVisibility { get; set; }
-		public virtual bool TitlebarAppearsTransparent { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual bool IsOpaque { get; set; } = true;
-		public virtual bool HasShadow { get; set; } = true;
 		public virtual nfloat AlphaValue { get; set; } = 1;
-		public virtual bool ReleasedWhenClosed { get; set; }
-		public virtual bool MovableByWindowBackground { get; set; }
-		public virtual bool HidesOnDeactivate { get; set; }
 		public virtual nint Level { get; set; }
 		public virtual string Identifier { get; set; }
 		public virtual CGSize MinSize { get; set; }
 		public virtual CGSize MaxSize { get; set; } = new CGSize (float.MaxValue, float.MaxValue);
-		public virtual CGSize ContentMinSize { get; set; }
-		public virtual CGSize ContentMaxSize { get; set; }
 		public virtual NSToolbar Toolbar { get; set; }
 		public virtual NSWindowController WindowController { get; set; }
 		public virtual bool IsVisible { get; private set; }
 		public virtual bool IsKeyWindow { get; private set; }
-		public virtual bool IsMainWindow => IsKeyWindow;
 		public virtual bool IsSheet => SheetParent != null;
 		public virtual NSWindow AttachedSheet { get; private set; }
 		public virtual NSWindow SheetParent { get; private set; }
-		public virtual NSWindow ParentWindow { get; set; }
 		public virtual NSResponder FirstResponder { get; private set; }
-		public virtual NSButtonCell DefaultButtonCell { get; set; }
-		public virtual bool IsDocumentEdited { get; set; }
-		public virtual bool IsMiniaturized { get; private set; }
 		public virtual bool IsZoomed { get; private set; }
-		public virtual nfloat BackingScaleFactor => 2;
 
 		public NSObject WeakDelegate { get; set; }
 		public virtual NSWindowDelegate Delegate { get => WeakDelegate as NSWindowDelegate; set => WeakDelegate = value; }
@@ -97,17 +84,8 @@ namespace AppKit
 
 		public virtual void SetFrame (CGRect frameRect, bool display, bool animate) => SetFrame (frameRect, display);
 		public virtual void SetFrameOrigin (CGPoint aPoint) => SetFrame (new CGRect (aPoint, frame.Size), true);
-		public virtual void SetFrameTopLeftPoint (CGPoint aPoint) => SetFrame (new CGRect (aPoint.X, aPoint.Y - frame.Height, frame.Width, frame.Height), true);
-		public virtual void SetContentSize (CGSize aSize) => SetFrame (new CGRect (frame.Location, aSize), true);
-		public virtual CGRect ContentRectFor (CGRect frameRect) => frameRect;
-		public virtual CGRect FrameRectFor (CGRect contentRect) => contentRect;
-		public virtual bool SetFrameUsingName (string name) => false;
-		public virtual void SaveFrameUsingName (string name) { }
-		public virtual string FrameAutosaveName { get; set; }
 		public virtual void Center () { }
 		public virtual void Zoom (NSObject sender) => IsZoomed = !IsZoomed;
-		public virtual void Miniaturize (NSObject sender) => IsMiniaturized = true;
-		public virtual void Deminiaturize (NSObject sender) => IsMiniaturized = false;
 
 		public virtual NSView ContentView {
 			get {
@@ -137,7 +115,6 @@ namespace AppKit
 		}
 
 		public virtual void AddTitlebarAccessoryViewController (NSTitlebarAccessoryViewController childViewController) => accessories.Add (childViewController);
-		public virtual void RemoveTitlebarAccessoryViewControllerAtIndex (nint index) => accessories.RemoveAt ((int) index);
 		public virtual NSTitlebarAccessoryViewController [] TitlebarAccessoryViewControllers => accessories.ToArray ();
 
 		void Post (NSString name, string selector, EventHandler handler)
@@ -179,11 +156,6 @@ namespace AppKit
 			Post (DidBecomeKeyNotification, "windowDidBecomeKey:", DidBecomeKey);
 		}
 
-		public virtual void MakeMainWindow () => MakeKeyWindow ();
-		public virtual void OrderFront (NSObject sender) => Show ();
-		public virtual void OrderFrontRegardless () => Show ();
-		public virtual void OrderBack (NSObject sender) => Show ();
-
 		public virtual void OrderOut (NSObject sender)
 		{
 			IsVisible = false;
@@ -201,24 +173,6 @@ namespace AppKit
 			OrderOut (this);
 		}
 
-		public virtual void PerformClose (NSObject sender)
-		{
-			if (StandIn.Ask (WeakDelegate, "windowShouldClose:", true, (NSObject) this))
-				Close ();
-		}
-
-		public virtual bool MakeFirstResponder (NSResponder aResponder)
-		{
-			if (FirstResponder != null && FirstResponder != aResponder && !FirstResponder.ResignFirstResponder ())
-				return false;
-			if (aResponder != null && !aResponder.AcceptsFirstResponder ())
-				return false;
-			if (aResponder != null && !aResponder.BecomeFirstResponder ())
-				return false;
-			FirstResponder = aResponder;
-			return true;
-		}
-
 		/// <summary>Shows sheet on this window ("[sheet] Title"); EndSheet calls completionHandler.</summary>
 		public virtual void BeginSheet (NSWindow sheetWindow, Action<nint> completionHandler)
 		{
@@ -229,8 +183,6 @@ namespace AppKit
 			sheetWindow.IsVisible = true;
 			StandIn.Show ("sheet", sheetWindow.Title);
 		}
-
-		public virtual void BeginCriticalSheet (NSWindow sheetWindow, Action<nint> completionHandler) => BeginSheet (sheetWindow, completionHandler);
 
 		public virtual void EndSheet (NSWindow sheetWindow) => EndSheet (sheetWindow, (nint) (long) NSModalResponse.Stop);
 
@@ -247,25 +199,9 @@ namespace AppKit
 			Post (DidEndSheetNotification, "windowDidEndSheet:", DidEndSheet);
 		}
 
-		public virtual void AddChildWindow (NSWindow childWin, NSWindowOrderingMode place)
-		{
-			childWin.ParentWindow = this;
-			childWin.OrderFront (this);
-		}
-
-		public virtual void RemoveChildWindow (NSWindow childWin) => childWin.ParentWindow = null;
-		public virtual void InvalidateCursorRectsForView (NSView aView) { }
-		public virtual void DisableCursorRects () { }
-		public virtual void EnableCursorRects () { }
 		public virtual void Display () { }
 		public virtual void Update () { }
 		public virtual void LayoutIfNeeded () => contentView?.LayoutSubtreeIfNeeded ();
-		public virtual void RecalculateKeyViewLoop () { }
-		public virtual CGPoint MouseLocationOutsideOfEventStream => CGPoint.Empty;
-		public virtual CGPoint ConvertScreenToBase (CGPoint aPoint) => new CGPoint (aPoint.X - frame.X, aPoint.Y - frame.Y);
-		public virtual CGPoint ConvertBaseToScreen (CGPoint aPoint) => new CGPoint (aPoint.X + frame.X, aPoint.Y + frame.Y);
-		public virtual CGRect ConvertRectToScreen (CGRect aRect) => new CGRect (ConvertBaseToScreen (aRect.Location), aRect.Size);
-		public virtual CGRect ConvertRectFromScreen (CGRect aRect) => new CGRect (ConvertScreenToBase (aRect.Location), aRect.Size);
 
 		public virtual void SendEvent (NSEvent theEvent)
 		{
@@ -291,9 +227,6 @@ namespace AppKit
 		protected NSPanel (NSObjectFlag t) : base (t) { }
 		protected internal NSPanel (IntPtr handle) : base (handle) { }
 		public NSPanel (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) : base (contentRect, aStyle, bufferingType, deferCreation) { }
-
-		public virtual bool FloatingPanel { get; set; }
-		public virtual bool BecomesKeyOnlyIfNeeded { get; set; }
 	}
 
 	[Register ("NSWindowDelegate", true)]

@@ -22,10 +22,7 @@ namespace AppKit
 		public virtual string WindowNibName { get; }
 		public virtual NSObject Owner { get; }
 		public virtual NSObject Document { get; set; }
-		public virtual bool ShouldCascadeWindows { get; set; }
-		public virtual string WindowFrameAutosaveName { get; set; }
 		public virtual NSViewController ContentViewController { get => Window?.ContentViewController; set { if (Window != null) Window.ContentViewController = value; } }
-		public virtual bool IsWindowLoaded => window != null;
 
 		public virtual NSWindow Window {
 			get {
@@ -58,7 +55,5 @@ namespace AppKit
 		public virtual void WindowDidLoad () { }
 		public virtual void ShowWindow (NSObject sender) => Window?.MakeKeyAndOrderFront (sender);
 		public virtual void Close () => window?.Close ();
-		public virtual void SynchronizeWindowTitleWithDocumentName () { }
-		public virtual string WindowTitleForDocumentDisplayName (string displayName) => displayName;
 	}
 }

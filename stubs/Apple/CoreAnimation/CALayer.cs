@@ -30,63 +30,25 @@ namespace CoreAnimation
 		}
 		public virtual CGRect Bounds { get; set; }
 		public virtual CGPoint Position { get => new CGPoint (frame.GetMidX (), frame.GetMidY ()); set => frame = new CGRect (value.X - frame.Width / 2, value.Y - frame.Height / 2, frame.Width, frame.Height); }
-		public virtual CGPoint AnchorPoint { get; set; } = new CGPoint (0.5, 0.5);
-		public virtual nfloat ZPosition { get; set; }
 		public virtual CGColor BackgroundColor { get; set; }
 		public virtual CGColor BorderColor { get; set; }
 		public virtual nfloat BorderWidth { get; set; }
 		public virtual nfloat CornerRadius { get; set; }
-		public virtual bool MasksToBounds { get; set; }
 		public virtual float Opacity { get; set; } = 1;
 		public virtual bool Hidden { get; set; }
-		public virtual CGColor ShadowColor { get; set; }
-		public virtual float ShadowOpacity { get; set; }
-		public virtual nfloat ShadowRadius { get; set; }
-		public virtual CGSize ShadowOffset { get; set; }
-		public virtual nfloat ContentsScale { get; set; } = 1;
 		public virtual NSObject Contents { get; set; }
-		public virtual string ContentsGravity { get; set; }
 		public virtual string Name { get; set; }
 		public virtual CALayer Mask { get; set; }
-		public virtual bool NeedsDisplayOnBoundsChange { get; set; }
 		public virtual CATransform3D Transform { get; set; } = CATransform3D.Identity;
 		public virtual CGAffineTransform AffineTransform { get; set; } = CGAffineTransform.MakeIdentity ();
 		public NSObject WeakDelegate { get; set; }
 		public virtual CALayer SuperLayer { get; private set; }
-		public virtual CALayer [] Sublayers {
-			get => sublayers.Count == 0 ? null : sublayers.ToArray ();
-			set {
-				foreach (var l in sublayers.ToArray ())
-					l.RemoveFromSuperLayer ();
-				foreach (var l in value ?? Array.Empty<CALayer> ())
-					AddSublayer (l);
-			}
-		}
 
 		public virtual void AddSublayer (CALayer layer)
 		{
 			layer.RemoveFromSuperLayer ();
 			sublayers.Add (layer);
 			layer.SuperLayer = this;
-		}
-
-		public virtual void InsertSublayer (CALayer layer, int index)
-		{
-			layer.RemoveFromSuperLayer ();
-			sublayers.Insert (Math.Min (index, sublayers.Count), layer);
-			layer.SuperLayer = this;
-		}
-
-		public virtual void InsertSublayerBelow (CALayer layer, CALayer sibling) => InsertSublayer (layer, Math.Max (0, sublayers.IndexOf (sibling)));
-		public virtual void InsertSublayerAbove (CALayer layer, CALayer sibling) => InsertSublayer (layer, sublayers.IndexOf (sibling) + 1);
-
-		public virtual void ReplaceSublayer (CALayer layer, CALayer with)
-		{
-			var i = sublayers.IndexOf (layer);
-			if (i < 0)
-				return;
-			layer.RemoveFromSuperLayer ();
-			InsertSublayer (with, i);
 		}
 
 		public virtual void RemoveFromSuperLayer ()
@@ -98,7 +60,6 @@ namespace CoreAnimation
 		public bool NeedsDisplay { get; private set; }
 		public virtual void SetNeedsDisplay () => NeedsDisplay = true;
 		public virtual void SetNeedsDisplayInRect (CGRect r) => NeedsDisplay = true;
-		public virtual void SetNeedsLayout () { }
 		public virtual void LayoutIfNeeded () => LayoutSublayers ();
 		public virtual void LayoutSublayers () { }
 
@@ -119,17 +80,8 @@ namespace CoreAnimation
 		}
 
 		public virtual void DrawInContext (CGContext ctx) { }
-		public virtual void RenderInContext (CGContext ctx) => DrawInContext (ctx);
 
-		public virtual void AddAnimation (CAAnimation animation, string key) { }
-		public virtual void RemoveAllAnimations () { }
-		public virtual void RemoveAnimation (string key) { }
 		public virtual bool ContainsPoint (CGPoint p) => Bounds.Contains (p);
-		public virtual CGPoint ConvertPointToLayer (CGPoint point, CALayer layer) => point;
-
-		public static NSString GravityResizeAspect { get; } = new NSString ("resizeAspect");
-		public static NSString GravityResizeAspectFill { get; } = new NSString ("resizeAspectFill");
-		public static NSString GravityCenter { get; } = new NSString ("center");
 	}
 
 	[Register ("CATextLayer", true)]
@@ -140,13 +92,7 @@ namespace CoreAnimation
 		protected CATextLayer (NSObjectFlag t) : base (t) { }
 		protected internal CATextLayer (IntPtr handle) : base (handle) { }
 
-		public static NSString AlignmentNatural { get; } = new NSString ("natural");
-		public static NSString AlignmentLeft { get; } = new NSString ("left");
-		public static NSString AlignmentRight { get; } = new NSString ("right");
 		public static NSString AlignmentCenter { get; } = new NSString ("center");
-		public static NSString AlignmentJustified { get; } = new NSString ("justified");
-		public static NSString TruncationNone { get; } = new NSString ("none");
-		public static NSString TruncationEnd { get; } = new NSString ("end");
 
 		public virtual string String { get => (WeakString as NSAttributedString)?.Value ?? WeakString?.ToString (); set => WeakString = value == null ? null : new NSString (value); }
 		public virtual NSAttributedString AttributedString { get => WeakString as NSAttributedString; set => WeakString = value; }
@@ -155,7 +101,6 @@ namespace CoreAnimation
 		public virtual NSObject WeakFont { get; set; }
 		public virtual CGColor ForegroundColor { get; set; }
 		public virtual string AlignmentMode { get; set; } = "natural";
-		public virtual string TruncationMode { get; set; } = "none";
 		public virtual bool Wrapped { get; set; }
 		public void SetFont (string fontName) => WeakFont = new NSString (fontName);
 		public void SetFont (AppKit.NSFont font) => WeakFont = font;
@@ -167,7 +112,6 @@ namespace CoreAnimation
 		public CAAnimation () { }
 		protected internal CAAnimation (IntPtr handle) : base (handle) { }
 		public virtual double Duration { get; set; }
-		public virtual bool RemovedOnCompletion { get; set; } = true;
 	}
 
 	public partial struct CATransform3D
@@ -177,14 +121,5 @@ namespace CoreAnimation
 		public bool IsIdentity => Equals (Identity);
 		public static CATransform3D MakeScale (nfloat sx, nfloat sy, nfloat sz) => new CATransform3D { m11 = sx, m22 = sy, m33 = sz, m44 = 1 };
 		public static CATransform3D MakeTranslation (nfloat tx, nfloat ty, nfloat tz) => new CATransform3D { m11 = 1, m22 = 1, m33 = 1, m44 = 1, m41 = tx, m42 = ty, m43 = tz };
-	}
-
-	public static partial class CATransaction
-	{
-		public static void Begin () { }
-		public static void Commit () { }
-		public static bool DisableActions { get; set; }
-		public static double AnimationDuration { get; set; }
-		public static Action CompletionBlock { get; set; }
 	}
 }

@@ -14,12 +14,10 @@ namespace CoreGraphics
 
 		public IntPtr Handle { get; } = Runtime.RegisterNative (new object ());
 		public nfloat [] Components { get; }
-		public nint NumberOfComponents => Components.Length;
 		public nfloat Alpha => Components [3];
 		public CGColorSpace ColorSpace => CGColorSpace.CreateDeviceRGB ();
 
 		public static CGColor CreateSrgb (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new CGColor (red, green, blue, alpha);
-		public static CGColor CreateGenericGrayColor (nfloat gray, nfloat alpha) => new CGColor (gray, alpha);
 		public static CGColor FromRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new CGColor (red, green, blue, alpha);
 
 		public bool Equals (CGColor other) => other != null && other.Components [0] == Components [0] && other.Components [1] == Components [1] && other.Components [2] == Components [2] && other.Alpha == Alpha;
@@ -35,10 +33,7 @@ namespace CoreGraphics
 		public string Name { get; }
 		public nint Components => Name == "gray" ? 1 : 3;
 		public static CGColorSpace CreateDeviceRGB () => new CGColorSpace ("rgb");
-		public static CGColorSpace CreateGenericRgb () => new CGColorSpace ("rgb");
 		public static CGColorSpace CreateSrgb () => new CGColorSpace ("rgb");
-		public static CGColorSpace CreateDeviceGray () => new CGColorSpace ("gray");
-		public static CGColorSpace CreateGenericGray () => new CGColorSpace ("gray");
 		public void Dispose () { }
 	}
 }

@@ -18,30 +18,12 @@ namespace CoreGraphics
 		public CGColor StrokeColor { get; private set; } = new CGColor (0, 0, 0, 1);
 		public nfloat LineWidth { get; private set; } = 1;
 		public nfloat Alpha { get; private set; } = 1;
-		public CGAffineTransform Ctm { get; private set; } = CGAffineTransform.MakeIdentity ();
-
-		public CGAffineTransform GetCTM () => Ctm;
-		public void SaveState () => states.Push ((FillColor, StrokeColor, LineWidth, Ctm, Alpha));
-		public void RestoreState ()
-		{
-			if (states.Count == 0)
-				return;
-			(FillColor, StrokeColor, LineWidth, Ctm, Alpha) = states.Pop ();
-		}
 
 		public void SetFillColor (CGColor color) => FillColor = color;
 		public void SetFillColor (nfloat red, nfloat green, nfloat blue, nfloat alpha) => FillColor = new CGColor (red, green, blue, alpha);
 		public void SetStrokeColor (CGColor color) => StrokeColor = color;
 		public void SetStrokeColor (nfloat red, nfloat green, nfloat blue, nfloat alpha) => StrokeColor = new CGColor (red, green, blue, alpha);
 		public void SetLineWidth (nfloat w) => LineWidth = w;
-		public void SetAlpha (nfloat alpha) => Alpha = alpha;
-		public void SetShouldAntialias (bool shouldAntialias) { }
-		public void SetAllowsAntialiasing (bool allowsAntialiasing) { }
-
-		public void TranslateCTM (nfloat tx, nfloat ty) => Ctm = CGAffineTransform.Multiply (CGAffineTransform.MakeTranslation (tx, ty), Ctm);
-		public void ScaleCTM (nfloat sx, nfloat sy) => Ctm = CGAffineTransform.Multiply (CGAffineTransform.MakeScale (sx, sy), Ctm);
-		public void RotateCTM (nfloat angle) => Ctm = CGAffineTransform.Multiply (CGAffineTransform.MakeRotation (angle), Ctm);
-		public void ConcatCTM (CGAffineTransform transform) => Ctm = CGAffineTransform.Multiply (transform, Ctm);
 
 		public void BeginPath () => path = new CGPath ();
 		public void ClosePath () => path.CloseSubpath ();
@@ -50,20 +32,11 @@ namespace CoreGraphics
 		public void AddRect (CGRect rect) => path.AddRect (rect);
 		public void AddEllipseInRect (CGRect rect) => path.AddEllipseInRect (rect);
 		public void AddPath (CGPath path) => this.path.AddPath (path);
-		public bool IsPathEmpty () => path.IsEmpty;
-		public CGRect GetPathBoundingBox () => path.BoundingBox;
 
 		public void FillPath () => path = new CGPath ();
 		public void StrokePath () => path = new CGPath ();
-		public void EOFillPath () => path = new CGPath ();
 		public void DrawPath (CGPathDrawingMode mode) => path = new CGPath ();
-		public void FillRect (CGRect rect) { }
-		public void StrokeRect (CGRect rect) { }
-		public void ClearRect (CGRect rect) { }
-		public void FillEllipseInRect (CGRect rect) { }
-		public void StrokeEllipseInRect (CGRect rect) { }
 		public void Clip () => path = new CGPath ();
-		public void ClipToRect (CGRect rect) { }
 		public void DrawImage (CGRect rect, CGImage image) { }
 
 		public void Dispose () { }

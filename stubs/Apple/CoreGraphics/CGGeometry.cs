@@ -42,7 +42,6 @@ namespace CoreGraphics
 	{
 		public static readonly CGRect Empty;
 		public static readonly CGRect Null = new CGRect (double.PositiveInfinity, double.PositiveInfinity, 0, 0);
-		public static readonly CGRect Infinite = new CGRect (-double.MaxValue / 2, -double.MaxValue / 2, double.MaxValue, double.MaxValue);
 
 		public CGRect (nfloat x, nfloat y, nfloat width, nfloat height) { Location = new CGPoint (x, y); Size = new CGSize (width, height); }
 		public CGRect (CGPoint location, CGSize size) { Location = location; Size = size; }
@@ -64,7 +63,6 @@ namespace CoreGraphics
 		public nfloat GetMaxY () => (nfloat) Math.Max (Y, Y + Height);
 		public nfloat GetMidY () => Y + Height / 2;
 		public bool IsEmpty => Width <= 0 || Height <= 0;
-		public bool IsNull () => nfloat.IsInfinity (X) || nfloat.IsInfinity (Y);
 
 		public bool Contains (CGPoint p) => p.X >= GetMinX () && p.X < GetMaxX () && p.Y >= GetMinY () && p.Y < GetMaxY ();
 		public bool Contains (CGRect r) => r.GetMinX () >= GetMinX () && r.GetMaxX () <= GetMaxX () && r.GetMinY () >= GetMinY () && r.GetMaxY () <= GetMaxY ();
@@ -88,7 +86,6 @@ namespace CoreGraphics
 
 		public CGRect Inset (nfloat dx, nfloat dy) => new CGRect (X + dx, Y + dy, Width - 2 * dx, Height - 2 * dy);
 		public void Offset (nfloat dx, nfloat dy) => Location = new CGPoint (X + dx, Y + dy);
-		public static CGRect Inflate (CGRect r, nfloat x, nfloat y) => r.Inset (-x, -y);
 
 		public bool Equals (CGRect other) => Location == other.Location && Size == other.Size;
 		public override bool Equals (object obj) => obj is CGRect r && Equals (r);

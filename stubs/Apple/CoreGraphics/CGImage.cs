@@ -15,19 +15,8 @@ namespace CoreGraphics
 		public nint Width { get; }
 		public nint Height { get; }
 		public nint BitsPerComponent => 8;
-		public nint BitsPerPixel => 32;
-		public nint BytesPerRow => Width * 4;
 		internal byte [] Data { get; }
 		public CGColorSpace ColorSpace => CGColorSpace.CreateDeviceRGB ();
-		public CGDataProvider DataProvider => new CGDataProvider (Data ?? Array.Empty<byte> ());
-		public bool IsMask => false;
-
-		/// <summary>The part of the image inside rect (sizes only: there are no pixels here).</summary>
-		public CGImage WithImageInRect (CGRect rect)
-		{
-			var r = CGRect.Intersect (rect, new CGRect (0, 0, Width, Height));
-			return r.IsEmpty ? null : new CGImage ((nint) r.Width, (nint) r.Height, Data);
-		}
 
 		public void Dispose () { }
 	}
@@ -45,7 +34,6 @@ namespace CoreGraphics
 		public static CGDataProvider FromFile (string file) => File.Exists (file) ? new CGDataProvider (file) : null;
 
 		public IntPtr Handle { get; } = Runtime.RegisterNative (new object ());
-		public NSData CopyData () => NSData.FromArray (bytes);
 		internal byte [] Bytes => bytes;
 		public void Dispose () { }
 	}

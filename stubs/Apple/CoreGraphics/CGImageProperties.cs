@@ -9,9 +9,6 @@ namespace CoreGraphics
 		public int? PixelWidth { get; set; }
 		public int? PixelHeight { get; set; }
 		public int? Depth { get; set; }
-		public int? DPIWidth { get; set; }
-		public int? DPIHeight { get; set; }
-		public bool HasAlpha { get; set; }
 		public ImageIO.CGImagePropertyOrientation? Orientation { get; set; }
 		public NSDictionary Dictionary => new NSDictionary ();
 	}

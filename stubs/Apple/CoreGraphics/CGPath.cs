@@ -33,19 +33,11 @@ namespace CoreGraphics
 		public void MoveToPoint (CGPoint point) => Add (point);
 		public void AddLineToPoint (nfloat x, nfloat y) => Add (new CGPoint (x, y));
 		public void AddLineToPoint (CGPoint point) => Add (point);
-		public void AddLines (CGPoint [] points) { foreach (var p in points) Add (p); }
-		public void AddCurveToPoint (nfloat cp1x, nfloat cp1y, nfloat cp2x, nfloat cp2y, nfloat x, nfloat y) => Add (new CGPoint (x, y));
-		public void AddQuadCurveToPoint (nfloat cpx, nfloat cpy, nfloat x, nfloat y) => Add (new CGPoint (x, y));
 		public void AddRect (CGRect rect) { Add (rect.Location); Add (new CGPoint (rect.Right, rect.Bottom)); }
-		public void AddRoundedRect (CGRect rect, nfloat cornerWidth, nfloat cornerHeight) => AddRect (rect);
 		public void AddEllipseInRect (CGRect rect) => AddRect (rect);
 		public void AddArc (nfloat x, nfloat y, nfloat radius, nfloat startAngle, nfloat endAngle, bool clockwise) => AddRect (new CGRect (x - radius, y - radius, radius * 2, radius * 2));
 		public void CloseSubpath () { if (points.Count > 0) current = points [0]; }
 		public void AddPath (CGPath path) { foreach (var p in path.points) Add (p); }
-
-		public static CGPath FromRect (CGRect rectangle) { var p = new CGPath (); p.AddRect (rectangle); return p; }
-		public static CGPath FromRoundedRect (CGRect rectangle, nfloat cornerWidth, nfloat cornerHeight) => FromRect (rectangle);
-		public static CGPath EllipseFromRect (CGRect boundingRect) => FromRect (boundingRect);
 
 		public bool ContainsPoint (CGPoint point, bool eoFill) => BoundingBox.Contains (point);
 		public void Dispose () { }

@@ -28,8 +28,6 @@ namespace CoreText
 			return result.ToArray ();
 		}
 
-		public static bool RegisterFontsForUrl (NSUrl fontUrl, CTFontManagerScope scope) => GetFonts (fontUrl).Length > 0;
-
 		static uint U32 (byte [] b, int i) => (uint) (b [i] << 24 | b [i + 1] << 16 | b [i + 2] << 8 | b [i + 3]);
 		static int U16 (byte [] b, int i) => b [i] << 8 | b [i + 1];
 
@@ -85,8 +83,6 @@ namespace CoreText
 			return names;
 		}
 	}
-
-	public enum CTFontManagerScope : uint { None = 0, Process = 1, Persistent = 2, Session = 3, User = 2 }
 
 	public partial class CTFontDescriptor : INativeObject, IDisposable
 	{

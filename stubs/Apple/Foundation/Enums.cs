@@ -29,10 +29,5 @@ namespace Foundation
 		OneShot = 16, TruncatesLastVisibleLine = 32,
 	}
 
-
-	[Flags]
-	public enum NSKeyValueObservingOptions : ulong { New = 1, Old = 2, OldNew = 3, Initial = 4, Prior = 8 }
-
-	public delegate void NSAttributedRangeCallback (NSDictionary attrs, NSRange range, ref bool stop);
 	public delegate void NSAttributedStringCallback (NSObject value, NSRange range, ref bool stop);
 }

@@ -34,8 +34,6 @@ namespace Foundation
 			=> weakArray?.items.Select (o => o as T ?? (o == null ? null : Runtime.GetNSObject<T> (o.Handle))).ToArray ();
 
 		public static NSArray FromNSObjects (params NSObject [] items) => new NSArray (items);
-		public static NSArray FromObjects (params object [] items) => new NSArray (items.Select (NSObject.FromObject));
-		public static NSArray FromStrings (params string [] items) => new NSArray (items.Select (s => (NSObject) new NSString (s)));
 
 		public static T [] ArrayFromHandle<T> (IntPtr handle) where T : class, INativeObject
 		{
@@ -52,9 +50,6 @@ namespace Foundation
 			return obj == null ? null : obj.items.Select (o => creator (o?.Handle ?? IntPtr.Zero)).ToArray ();
 		}
 
-		public static string [] StringArrayFromHandle (IntPtr handle)
-			=> (Runtime.GetNSObject (handle) as NSArray)?.items.Select (o => o?.ToString ()).ToArray ();
-
 		public bool Contains (NSObject obj) => items.Any (o => o != null && o.IsEqual (obj));
 
 		public IEnumerator<NSObject> GetEnumerator () => items.GetEnumerator ();
@@ -69,7 +64,5 @@ namespace Foundation
 
 		public void Add (NSObject obj) => items.Add (obj);
 		public void Insert (NSObject obj, nint index) => items.Insert ((int) index, obj);
-		public void RemoveObject (nint index) => items.RemoveAt ((int) index);
-		public void RemoveAllObjects () => items.Clear ();
 	}
 }

@@ -26,8 +26,6 @@ namespace Foundation
 		public NSAttributedString (NSData data, NSUrl baseUrl, out NSDictionary resultDocumentAttributes)
 			: this (data, new NSAttributedStringDocumentAttributes { DocumentType = NSDocumentType.HTML, StringEncoding = GuessEncoding (data) }, out resultDocumentAttributes) { }
 
-		public static NSAttributedString CreateWithHTML (NSData data, out NSDictionary docAttributes) => new NSAttributedString (data, (NSUrl) null, out docAttributes);
-
 		static NSStringEncoding GuessEncoding (NSData data)
 		{
 			var b = data.bytes;
@@ -50,7 +48,6 @@ namespace Foundation
 			Init (str, null);
 			resultDocumentAttributes = options?.Dictionary ?? new NSDictionary ();
 		}
-
 
 		public NSAttributedString (string str, NSFont font = null, NSColor foregroundColor = null, NSColor backgroundColor = null,
 			NSColor underlineColor = null, NSUnderlineStyle underlineStyle = NSUnderlineStyle.None, NSParagraphStyle paragraphStyle = null,
@@ -90,22 +87,8 @@ namespace Foundation
 			return d;
 		}
 
-		public NSObject GetAttribute (NSString attribute, nint location, out NSRange effectiveRange)
-			=> GetAttributes (location, out effectiveRange).ObjectForKey (attribute);
-
 		public NSAttributedString Substring (nint start, nint len)
 			=> new NSAttributedString { text = text.Substring ((int) start, (int) len), attrs = attrs.GetRange ((int) start, (int) len) };
-
-		public void EnumerateAttributes (NSRange range, NSAttributedStringEnumeration options, NSAttributedRangeCallback callback)
-		{
-			var stop = false;
-			for (var i = range.Location; i < range.Location + range.Length && !stop;) {
-				var d = GetAttributes (i, out var r);
-				var end = Math.Min ((long) (r.Location + r.Length), (long) (range.Location + range.Length));
-				callback (d, new NSRange (i, (nint) end - i), ref stop);
-				i = (nint) end;
-			}
-		}
 
 		public void EnumerateAttribute (NSString attributeName, NSRange inRange, NSAttributedStringEnumeration options, NSAttributedStringCallback callback)
 		{
@@ -139,7 +122,6 @@ namespace Foundation
 			}
 			return new CGRect (CGPoint.Empty, s);
 		}
-
 
 		public void DrawString (CGPoint point) { }
 		public void DrawString (CGRect rect) { }
@@ -233,8 +215,5 @@ namespace Foundation
 				m [NSStringAttributeKey.Font] = font.WithTraits (traitMask);
 				return m;
 			});
-
-		public void BeginEditing () { }
-		public void EndEditing () { }
 	}
 }

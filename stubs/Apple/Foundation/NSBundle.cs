@@ -34,8 +34,6 @@ namespace Foundation
 				return Directory.Exists (Path.Combine (BundlePath, "Resources")) ? Path.Combine (BundlePath, "Resources") : BundlePath;
 			}
 		}
-		public string ExecutablePath => Environment.ProcessPath;
-		public string BundleIdentifier => ObjectForInfoDictionary ("CFBundleIdentifier")?.ToString ();
 		public NSDictionary InfoDictionary { get; } = new NSMutableDictionary ();
 
 		public NSObject ObjectForInfoDictionary (string key) => InfoDictionary.ObjectForKey (new NSString (key));
@@ -75,8 +73,5 @@ namespace Foundation
 			topLevelObjects = null;
 			return false;
 		}
-
-		public string LocalizedString (string key, string value, string table) => string.IsNullOrEmpty (value) ? key : value;
-		public NSString GetLocalizedString (NSString key, NSString value, NSString table) => value == null || value.Length == 0 ? key : value;
 	}
 }

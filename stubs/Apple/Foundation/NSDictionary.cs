@@ -39,8 +39,6 @@ namespace Foundation
 		public static NSDictionary FromObjectsAndKeys (object [] objects, object [] keys)
 			=> FromObjectsAndKeys (objects.Select (FromObject).ToArray (), keys.Select (FromObject).ToArray ());
 
-		public static NSDictionary FromObjectAndKey (NSObject obj, NSObject key) => new NSDictionary (key, obj);
-
 		internal int IndexOf (NSObject key) => entries.FindIndex (e => e.Key != null && e.Key.IsEqual (key));
 
 		internal void Set (NSObject key, NSObject value)
@@ -127,7 +125,6 @@ namespace Foundation
 		public void Add (NSObject key, NSObject value) => Set (key, value);
 		public void SetValueForKey (NSObject value, NSObject key) => Set (key, value);
 		public void Remove (NSObject key) => Set (key, null);
-		public void RemoveObjectForKey (NSObject key) => Set (key, null);
 		public void Clear () => entries.Clear ();
 	}
 }

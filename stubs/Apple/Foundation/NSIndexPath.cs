@@ -13,17 +13,13 @@ namespace Foundation
 		protected NSIndexPath (NSObjectFlag t) : base (t) { }
 		protected internal NSIndexPath (IntPtr handle) : base (handle) { }
 
-		public static NSIndexPath FromIndexes (nuint [] indexes) => new NSIndexPath { indexes = (nuint []) indexes.Clone () };
 		public static NSIndexPath FromIndex (nuint index) => new NSIndexPath { indexes = new [] { index } };
 		public static NSIndexPath Create (params nint [] indexes) => new NSIndexPath { indexes = indexes.Select (i => (nuint) i).ToArray () };
 		public static NSIndexPath Create (params int [] indexes) => new NSIndexPath { indexes = indexes.Select (i => (nuint) i).ToArray () };
 		public static NSIndexPath FromItemSection (nint item, nint section) => Create (section, item);
 
 		public nint Length => indexes.Length;
-		public nuint IndexAtPosition (nint position) => position < indexes.Length ? indexes [position] : nuint.MaxValue;
 		public nuint [] GetIndexes () => (nuint []) indexes.Clone ();
-		public NSIndexPath IndexPathByAddingIndex (nuint index) => new NSIndexPath { indexes = indexes.Append (index).ToArray () };
-		public NSIndexPath IndexPathByRemovingLastIndex () => new NSIndexPath { indexes = indexes.Take (Math.Max (0, indexes.Length - 1)).ToArray () };
 
 		public nint Section => indexes.Length > 0 ? (nint) indexes [0] : 0;
 		public nint Item => indexes.Length > 1 ? (nint) indexes [1] : 0;

@@ -32,31 +32,17 @@ namespace Foundation
 		}
 
 		public nuint Count => (nuint) set.Count;
-		public nuint FirstIndex => set.Count == 0 ? nuint.MaxValue : set.Min;
 		public nuint LastIndex => set.Count == 0 ? nuint.MaxValue : set.Max;
 		public bool Contains (nuint index) => set.Contains (index);
 		public bool Contains (nint index) => set.Contains ((nuint) index);
 		public bool Contains (NSIndexSet indexes) => set.IsSupersetOf (indexes.set);
 		public nuint [] ToArray () => set.ToArray ();
-		public HashSet<nuint> ToHashSet () => new HashSet<nuint> (set);
-
-		public void EnumerateIndexes (EnumerateIndexSetCallback enumerator)
-		{
-			var stop = false;
-			foreach (var i in set.ToArray ()) {
-				enumerator (i, ref stop);
-				if (stop)
-					break;
-			}
-		}
 
 		public IEnumerator<nuint> GetEnumerator () => set.ToList ().GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
 		public override bool IsEqual (NSObject anObject) => anObject is NSIndexSet s && s.set.SetEquals (set);
 		public override string Description => "[" + string.Join (", ", set) + "]";
 	}
-
-	public delegate void EnumerateIndexSetCallback (nuint idx, ref bool stop);
 
 	[Register ("NSMutableIndexSet", true)]
 	public partial class NSMutableIndexSet : NSIndexSet
@@ -73,6 +59,5 @@ namespace Foundation
 		public void Remove (nuint index) => set.Remove (index);
 		public void Remove (NSIndexSet other) => set.ExceptWith (other.set);
 		public void Clear () => set.Clear ();
-		public void AddIndexesInRange (NSRange range) => set.UnionWith (FromNSRange (range).set);
 	}
 }

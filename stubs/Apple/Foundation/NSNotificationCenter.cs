@@ -54,12 +54,6 @@ namespace Foundation
 				observers.RemoveAll (o => (ReferenceEquals (o, observer) || ReferenceEquals (o.Target, observer)) && (aName == null || o.Name == aName.ToString ()) && (anObject == null || ReferenceEquals (o.Sender, anObject)));
 		}
 
-		public void RemoveObservers (IEnumerable<NSObject> keys)
-		{
-			foreach (var k in keys)
-				RemoveObserver (k);
-		}
-
 		public void PostNotification (NSNotification notification)
 		{
 			Observer [] list;

@@ -18,28 +18,14 @@ namespace Foundation
 		public NSNumber (bool value) : base ((object) value) { }
 		public NSNumber (nfloat value) : base ((object) (double) value) { }
 
-		public static NSNumber FromInt32 (int value) => new NSNumber (value);
-		public static NSNumber FromUInt32 (uint value) => new NSNumber (value);
 		public static NSNumber FromLong (long value) => new NSNumber (value);
-		public static NSNumber FromInt64 (long value) => new NSNumber (value);
-		public static NSNumber FromNInt (nint value) => new NSNumber (value);
-		public static NSNumber FromDouble (double value) => new NSNumber (value);
-		public static NSNumber FromFloat (float value) => new NSNumber (value);
-		public static NSNumber FromNFloat (nfloat value) => new NSNumber (value);
-		public static NSNumber FromBoolean (bool value) => new NSNumber (value);
 
 		double AsDouble => Convert.ToDouble (value ?? 0, CultureInfo.InvariantCulture);
 
 		public int Int32Value => Convert.ToInt32 (value ?? 0);
-		public uint UInt32Value => Convert.ToUInt32 (value ?? 0);
 		public long Int64Value => Convert.ToInt64 (value ?? 0);
-		public ulong UInt64Value => Convert.ToUInt64 (value ?? 0);
-		public nint NIntValue => (nint) Int64Value;
-		public nuint NUIntValue => (nuint) UInt64Value;
-		public long LongValue => Int64Value;
 		public double DoubleValue => AsDouble;
 		public float FloatValue => (float) AsDouble;
-		public nfloat NFloatValue => AsDouble;
 		public bool BoolValue => value is bool b ? b : AsDouble != 0;
 		public string StringValue => Description;
 

@@ -26,20 +26,8 @@ namespace Foundation
 			}
 		}
 
-		public bool IsOperatingSystemAtLeastVersion (NSOperatingSystemVersion version)
-		{
-			var v = OperatingSystemVersion;
-			return v.Major != version.Major ? v.Major > version.Major : v.Minor != version.Minor ? v.Minor > version.Minor : v.PatchVersion >= version.PatchVersion;
-		}
-
-		public string OperatingSystemVersionString => Environment.OSVersion.VersionString;
 		public string ProcessName => System.Diagnostics.Process.GetCurrentProcess ().ProcessName;
-		public int ProcessIdentifier => Environment.ProcessId;
-		public string HostName => Environment.MachineName;
 		public string [] Arguments => Environment.GetCommandLineArgs ();
 		public nint ProcessorCount => Environment.ProcessorCount;
-		public ulong PhysicalMemory => (ulong) GC.GetGCMemoryInfo ().TotalAvailableMemoryBytes;
-		public double SystemUptime => Environment.TickCount64 / 1000.0;
-		public string GloballyUniqueString => Guid.NewGuid ().ToString ().ToUpperInvariant ();
 	}
 }

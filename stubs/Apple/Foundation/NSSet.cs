@@ -17,7 +17,6 @@ namespace Foundation
 
 		public nuint Count => (nuint) items.Count;
 		public bool Contains (NSObject obj) => items.Any (i => i.IsEqual (obj));
-		public NSObject AnyObject => items.FirstOrDefault ();
 		public T [] ToArray<T> () where T : NSObject => items.OfType<T> ().ToArray ();
 		public IEnumerator<NSObject> GetEnumerator () => items.GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();

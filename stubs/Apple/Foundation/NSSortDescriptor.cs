@@ -13,6 +13,5 @@ namespace Foundation
 		public string Key { get; }
 		public bool Ascending { get; }
 		public ObjCRuntime.Selector Selector { get; }
-		public NSObject ReversedSortDescriptor => new NSSortDescriptor (Key, !Ascending);
 	}
 }

@@ -51,13 +51,11 @@ namespace Foundation
 			timer = null;
 		}
 
-		public static NSTimer CreateTimer (double seconds, bool repeats, Action<NSTimer> block) => new NSTimer (seconds, repeats, block);
 		public static NSTimer CreateScheduledTimer (double seconds, bool repeats, Action<NSTimer> block) => new NSTimer (seconds, repeats, block).Schedule ();
 		public static NSTimer CreateScheduledTimer (double seconds, Action<NSTimer> block) => CreateScheduledTimer (seconds, false, block);
 		public static NSTimer CreateScheduledTimer (TimeSpan when, Action<NSTimer> block) => CreateScheduledTimer (when.TotalSeconds, false, block);
 		public static NSTimer CreateRepeatingScheduledTimer (double seconds, Action<NSTimer> block) => CreateScheduledTimer (seconds, true, block);
 		public static NSTimer CreateRepeatingScheduledTimer (TimeSpan when, Action<NSTimer> block) => CreateScheduledTimer (when.TotalSeconds, true, block);
-		public static NSTimer CreateRepeatingTimer (double seconds, Action<NSTimer> block) => CreateTimer (seconds, true, block);
 
 		protected override void Dispose (bool disposing)
 		{

@@ -20,15 +20,11 @@ namespace Foundation
 		public static NSUrl CreateFileUrl (string [] pathComponents) => FromFilename (System.IO.Path.Combine (pathComponents));
 
 		public string AbsoluteString => uri?.IsAbsoluteUri == true ? uri.AbsoluteUri : uri?.OriginalString;
-		public NSUrl AbsoluteUrl => this;
 		public string Path => uri == null ? null : (uri.IsAbsoluteUri ? Uri.UnescapeDataString (uri.AbsolutePath).TrimEnd ('/') is string p && p.Length > 0 ? p : "/" : uri.OriginalString);
-		public string RelativePath => Path;
 		public string Scheme => uri?.IsAbsoluteUri == true ? uri.Scheme : null;
 		public string Host => uri?.IsAbsoluteUri == true ? uri.Host : null;
 		public string Query => uri?.IsAbsoluteUri == true ? uri.Query.TrimStart ('?') : null;
 		public bool IsFileUrl => uri?.IsAbsoluteUri == true && uri.IsFile;
-		public string LastPathComponent => System.IO.Path.GetFileName (Path);
-		public string PathExtension => System.IO.Path.GetExtension (Path)?.TrimStart ('.');
 		public NSUrl Append (string pathComponent, bool isDirectory) => new NSUrl (System.IO.Path.Combine (Path, pathComponent), isDirectory);
 
 		public static implicit operator NSUrl (string s) => s == null ? null : new NSUrl (s);

@@ -31,19 +31,6 @@ namespace ImageIO
 
 		public nint ImageCount => valid ? 1 : 0;
 
-		public string TypeIdentifier {
-			get {
-				switch (Format (bytes)) {
-				case "png": return "public.png";
-				case "jpeg": return "public.jpeg";
-				case "gif": return "com.compuserve.gif";
-				case "bmp": return "com.microsoft.bmp";
-				case "tiff": return "public.tiff";
-				}
-				return null;
-			}
-		}
-
 		public CGImage CreateImage (int index, CGImageOptions options) => valid && index == 0 ? new CGImage (width, height, bytes) : null;
 
 		public CGImage CreateThumbnail (int index, CGImageThumbnailOptions options)
@@ -59,13 +46,6 @@ namespace ImageIO
 
 		public CoreGraphics.CGImageProperties GetProperties (int index, CGImageOptions options = null)
 			=> valid && index == 0 ? new CoreGraphics.CGImageProperties { PixelWidth = (int) width, PixelHeight = (int) height } : null;
-
-		public NSDictionary CopyProperties (NSDictionary dict, int imageIndex)
-		{
-			if (!valid || imageIndex != 0)
-				return null;
-			return new NSDictionary (new NSString ("PixelWidth"), new NSNumber ((long) width), new NSString ("PixelHeight"), new NSNumber ((long) height));
-		}
 
 		public void Dispose () { }
 
@@ -163,15 +143,11 @@ namespace ImageIO
 
 	public partial class CGImageOptions
 	{
-		public bool ShouldCache { get; set; } = true;
-		public bool ShouldAllowFloat { get; set; }
-		public NSString BestGuessTypeIdentifier { get; set; }
 		public NSDictionary Dictionary => new NSDictionary ();
 	}
 
 	public partial class CGImageThumbnailOptions : CGImageOptions
 	{
-		public bool CreateThumbnailFromImageIfAbsent { get; set; }
 		public bool CreateThumbnailFromImageAlways { get; set; }
 		public int? MaxPixelSize { get; set; }
 		public bool CreateThumbnailWithTransform { get; set; }
