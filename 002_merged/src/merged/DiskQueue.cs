@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace merged
 {
-	sealed class DiskQueue{
+	sealed partial class DiskQueue{
 		/// <summary>
 		/// Both accessors receive the wrapped instance plus the caller's flag, on every query.
 		/// </summary>

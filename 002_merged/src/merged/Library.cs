@@ -507,7 +507,7 @@ namespace merged
 
     public static class EditorOptions
     {
-        private static LineService service;
+        private static AppService service;
 
         private static DeviceInvoker preferences = null;
 
@@ -576,7 +576,7 @@ namespace merged
             }
         }
 
-        public static void FormatMenuItem(LineService newService)
+        public static void FormatMenuItem(AppService newService)
         {
             service = newService;
             if (newService.injectedUI != null)
@@ -614,7 +614,7 @@ namespace merged
             }
         }
 
-        public static DatabaseLayout Clipboard
+        public static AppClipboard Clipboard
         {
             get
             {

@@ -1,22 +1,17 @@
-using System.IO;
-using System.Threading.Tasks;
+using System;
 
-namespace merged {
-    internal sealed class OptionsInvoker : LineService {
-        private readonly string userDataHandle;
+namespace merged
+{
+	/// <summary>
+	/// The message view: shows a DiskQueue and returns the index of the button pressed (with
+	/// the typed text for a password prompt); CheckPage hands it the application's icon.
+	/// </summary>
+	public interface OptionsInvoker
+	{
+		int FormatMenuItem(DiskQueue message);
 
-        public OptionsInvoker(string filename) {
-            this.userDataHandle = filename;
-        }
+		Tuple<int, string> ConnectLine(DiskQueue message);
 
-        public Task<Stream> DeleteBitmap() {
-            var parentTask = new TaskCompletionSource<Stream>();
-            // Opens a new stream on each call, which the caller must dispose. A missing file
-            // throws here, not through the returned task.
-            parentTask.SetResult(File.Open(this.userDataHandle, FileMode.Open));
-            return parentTask.Task;
-        }
-
-        public void AddDomain(ulong value) { }
-    }
+		void CheckPage(ContextList icon);
+	}
 }

@@ -124,7 +124,7 @@ namespace merged
             }
         }
 
-        sealed class NodeLoader : LineService
+        sealed class NodeLoader : AppService
         {
             /// <summary>
             /// No support e-mail, icon, clipboard or platform is supplied in this mode; each
@@ -150,7 +150,7 @@ namespace merged
                     this.openSqliteDatabase = openSqliteDatabase;
                 }
 
-                public DatabaseLayout clipboard
+                public AppClipboard clipboard
                 {
                     get { return null; }
                 }

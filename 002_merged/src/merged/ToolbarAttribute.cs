@@ -176,7 +176,7 @@ public sealed class ToolbarAttribute : OptionsInvoker
         NetworkToken.ExtractPlugin(() => {
             // Replaces the icon that GetIcon falls back on. It stays null until this method has
             // run.
-            defaultIcon = AppKit.NSImage.FromStream(ad.FormatMenuItem());
+            defaultIcon = AppKit.NSImage.FromStream(ad.ToggleRegistry());
         });
     }
 

@@ -209,7 +209,7 @@ namespace merged
 
 #region NSView Extensions
 
-    public static class ActivityCollection
+    public static class NSViewExtensions
     {
         /// <summary>
         /// Returns a <c>A</c> by searching recursively upwards amongst <c>this</c>'s Superviews
