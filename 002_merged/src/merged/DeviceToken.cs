@@ -156,7 +156,7 @@ namespace merged
 				
 				DeviceToken.alb = new OptionsLoader();
 				
-				StreamProvider token = DeviceToken.ToggleRegistry((NodeCollection)DeviceToken.aku.get_platform());
+				StreamProvider token = DeviceToken.ToggleRegistry((AssistantToken)DeviceToken.aku.platform);
 				string b;
 				// Only the presence of this flag matters here; its value is ignored.
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23234), out b))
@@ -283,14 +283,14 @@ namespace merged
 		/// Builds the base token from platform values; the presentation block then fills in the
 		/// remaining fields.
 		/// </summary>
-		internal static StreamProvider ToggleRegistry(NodeCollection platform)
+		internal static StreamProvider ToggleRegistry(AssistantToken platform)
 		{
 			return new StreamProvider
 			{
-				activeColor = platform.get_ToggleRegistry(),
+				activeColor = platform.FormatMenuItem,
 				era = Parameters,
 				addressHeader = PartitionFactory.ToggleRegistry(23107),
-				previousMessage = platform.get_BuildDisk()
+				previousMessage = platform.ConnectLine
 			};
 		}
 		

@@ -45,7 +45,7 @@ namespace merged
             // the same way as the caller supplied.
             EditorOptions.FormatMenuItem(new NodeLoader(this.resourceProvider, openSqliteDatabase));
 
-            AssistantType.eig = ActivatorResolver.FormatMenuItem(folder);
+            AssistantType.eig = DeviceToken.ToggleRegistry(folder);
         }
         #endregion
 
@@ -64,7 +64,7 @@ namespace merged
         {
             // The same setup instance is handed to both the tree and the loader, so both write to
             // one pair of writers.
-            return new StubLoader(new AddinTree(setup, commonFolder, new ActivatorCollection(setup, resourceProvider)), setup).FormatMenuItem(arguments);
+            return new StubLoader(new MethodEditor(setup, commonFolder, new TemplateResolver(setup, resourceProvider)), setup).FormatMenuItem(arguments);
         }
 
         #endregion

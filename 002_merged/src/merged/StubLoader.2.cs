@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Mono.Options;
-using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace merged
 {
 	internal sealed class StubLoader
 	{
-		private readonly AssemblyConverter _handler;
-		private readonly WindowEditor _output;
+		private readonly MethodEditor _handler;
+		private readonly FunctionDesigner _output;
 
-		public StubLoader(AssemblyConverter handler, WindowEditor output)
+		public StubLoader(MethodEditor handler, FunctionDesigner output)
 		{
 			_handler = handler;
 			_output = output;
@@ -34,7 +33,7 @@ namespace merged
 			// help word and a command name.
 			args = options.Parse (args).ToArray();
 			if (dock.showVersion) {
-				_output.FormatMenuItem.WriteLine (AssistantType.eig.fontAvailable + WindowSite.FormatMenuItem(2668) + AssistantType.eig.idAvailable);
+				_output.IncreaseFile.WriteLine (AssistantType.eig.fontAvailable + WindowSite.FormatMenuItem(2668) + AssistantType.eig.idAvailable);
 				return 0;
 			}
 			if (args.FirstOrDefault () == WindowSite.FormatMenuItem(127029)) {
@@ -47,12 +46,12 @@ namespace merged
 				// token goes to it untouched. An empty remainder yields a null name.
 				return this.FormatMenuItem (args.FirstOrDefault (), args.Skip (1), dock.uriList);
 			}
-			TextWriter tw = _output.FormatMenuItem;
+			TextWriter tw = _output.IncreaseFile;
 			// Leftover text that is not a known keyword switches the usage output to the error
 			// writer.
 			if (args.FirstOrDefault () != null) {
-				_output.ConnectLine.WriteLine (WindowSite.FormatMenuItem(127038) + args.First () + WindowSite.FormatMenuItem(127057));
-				tw = _output.ConnectLine;
+				_output.PublishResource.WriteLine (WindowSite.FormatMenuItem(127038) + args.First () + WindowSite.FormatMenuItem(127057));
+				tw = _output.PublishResource;
 				unknown = true;
 			}
 			tw.WriteLine (WindowSite.FormatMenuItem(127094));
@@ -72,7 +71,7 @@ namespace merged
 		{
 			var data = new DialogToken ();
 			data.name = name;
-			var col = new List<PathType>(){
+			var col = new List<ContextSite>(){
 				new PaneContext(this._handler, this._output, help),
 				new NodeStream(this._handler, this._output, help),
 				new ReferenceType(this._handler, this._output, help),
@@ -81,31 +80,31 @@ namespace merged
 			};
 			// The first command whose name equals the requested name exactly (case-sensitive)
 			// wins, so list order decides between duplicate names.
-			PathType gh = col.FirstOrDefault <PathType> (new Func<PathType, bool> (data.FormatMenuItem));
+			ContextSite gh = col.FirstOrDefault <ContextSite> (new Func<ContextSite, bool> (data.FormatMenuItem));
 			if (gh != null) {
-				return gh.GenerateDockingPane (rest);
+				return gh.CleanConnection (rest, WindowSite.FormatMenuItem(26575));
 			}
 			// Non-short-circuit '&' evaluates both sides; the bare command list with exit 0 is
 			// shown only when no command name was given and help was requested.
 			if (data.name == null & help) {
-				FormatMenuItem (col, _output.FormatMenuItem);
+				FormatMenuItem (col, _output.IncreaseFile);
 				return 0;
 			}
-			_output.ConnectLine.WriteLine (WindowSite.FormatMenuItem(127038) + data.name + WindowSite.FormatMenuItem(127057));
-			FormatMenuItem (col, _output.ConnectLine);
+			_output.PublishResource.WriteLine (WindowSite.FormatMenuItem(127038) + data.name + WindowSite.FormatMenuItem(127057));
+			FormatMenuItem (col, _output.PublishResource);
 			return 1;
 		}
 
-		private void FormatMenuItem(List<PathType> commands, TextWriter writer)
+		private void FormatMenuItem(List<ContextSite> commands, TextWriter writer)
 		{
 			writer.WriteLine (WindowSite.FormatMenuItem(127447));
 			writer.WriteLine (WindowSite.FormatMenuItem(127520));
 			writer.WriteLine ();
 			writer.WriteLine (WindowSite.FormatMenuItem(127199));
-			foreach (string n in AddinTree.BuildControl(commands.Select((PathType ga) => {
+			foreach (string n in MethodEditor.CloneToolbox(commands.Select((ContextSite ga) => {
 				return new List<string> {
-					ga.FormatMenuItem + WindowSite.FormatMenuItem(2668),
-					ga.ConnectLine
+					ga.ViewMenu + WindowSite.FormatMenuItem(2668),
+					ga.DisposeFile
 				};
 			})))
 				writer.WriteLine (WindowSite.FormatMenuItem(127567) + n);
@@ -138,9 +137,9 @@ namespace merged
 		{
 			public string name;
 
-			public bool FormatMenuItem(PathType command)
+			public bool FormatMenuItem(ContextSite command)
 			{
-				return command.FormatMenuItem == this.name;
+				return command.ViewMenu == this.name;
 			}
 		}
 
