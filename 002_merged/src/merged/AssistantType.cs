@@ -170,12 +170,12 @@ namespace merged {
 			data.S2 = a.versionInstance;
 			data.S3 = a.variableHandle;
 			eig.eks = a;
-			return EditorOptions.get_FormatMenuItem ().JoinMemory (WindowSite.FormatMenuItem (167860), data, true, null);
+			return EditorOptions.Preferences.JoinMemory (WindowSite.FormatMenuItem (167860), data, true, null);
 		}
 
 		public static FormSerializer FormatMenuItem ()
 		{
-			var data = EditorOptions.get_FormatMenuItem ().CloseProcess (WindowSite.FormatMenuItem (167860), true, null);
+			var data = EditorOptions.Preferences.CloseProcess (WindowSite.FormatMenuItem (167860), true, null);
 			var result = new FormSerializer ();
 			if (data == null) {
 				result = null;
@@ -191,7 +191,7 @@ namespace merged {
 		public static void fkq ()
 		{
 			eig.eks = null;
-			var removed = EditorOptions.get_FormatMenuItem ().BuildControl (WindowSite.FormatMenuItem (167860), null);
+			var removed = EditorOptions.Preferences.BuildControl (WindowSite.FormatMenuItem (167860), null);
 		}
 
 		public static bool FormatMenuItem (string a)
@@ -203,7 +203,7 @@ namespace merged {
 			if (response == null) {
 				return false;
 			}
-			int resVal = EditorOptions.get_FormatMenuItem ().Invoke (new DiskQueue { uriList = WindowSite.FormatMenuItem (167882), versionInstance = response [WindowSite.FormatMenuItem (167901)].ToString () + WindowSite.FormatMenuItem (2226), duq = VectorContext.fontAvailable });
+			int resVal = EditorOptions.ShowMessageView.Invoke (new DiskQueue { uriList = WindowSite.FormatMenuItem (167882), versionInstance = response [WindowSite.FormatMenuItem (167901)].ToString () + WindowSite.FormatMenuItem (2226), duq = VectorContext.fontAvailable });
 			return true;
 		}
 
@@ -273,7 +273,7 @@ namespace merged {
 			ProjectSettings.fgv ();
 			var drive = new DriveInfo ().FormatMenuItem ();
 			eih.ConnectLine (WindowSite.FormatMenuItem (22674), WindowSite.FormatMenuItem (168021), drive, -1);
-			var doc_evnav_manager = EditorOptions.get_FormatMenuItem () ;
+			var doc_evnav_manager = EditorOptions.Platform ;
 			var vSep = doc_evnav_manager.NumberOfScreens ;
 			eih.ConnectLine (WindowSite.FormatMenuItem (22674), WindowSite.FormatMenuItem (168054), vSep.ToString (), -1);
 			var VarMap = new StringBuilder ();
@@ -392,11 +392,11 @@ namespace merged {
 			ConnectLine(connection);
 
 			if (previousLevel >= 2 && currentLevel <= 1) {
-				int resVal = EditorOptions.get_FormatMenuItem ().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (13472), versionInstance = WindowSite.FormatMenuItem (169339) + EditorOptions.get_FormatMenuItem (), duq = VectorContext.idAvailable });
+				int resVal = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (13472), versionInstance = WindowSite.FormatMenuItem (169339) + EditorOptions.SupportEmail, duq = VectorContext.idAvailable });
 			} else if (selectionChanged && currentLevel == 2 && previousLevel == currentLevel) {
-				int resVal = EditorOptions.get_FormatMenuItem ().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (13951), versionInstance = WindowSite.FormatMenuItem (169432), duq = VectorContext.idAvailable });
+				int resVal = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (13951), versionInstance = WindowSite.FormatMenuItem (169432), duq = VectorContext.idAvailable });
 			} else if (selectionChanged && currentLevel >= 2) {
-				int resVal = EditorOptions.get_FormatMenuItem ().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (169630), versionInstance = ConnectLine (currentLevel) + WindowSite.FormatMenuItem (169651), duq = VectorContext.fontAvailable });
+				int resVal = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (169630), versionInstance = ConnectLine (currentLevel) + WindowSite.FormatMenuItem (169651), duq = VectorContext.fontAvailable });
 			}
 
 			selectionChanged = false;
@@ -538,7 +538,7 @@ namespace merged {
 
 		private static void FormatMenuItem (ConnectionHelper a)
 		{
-			var set = EditorOptions.get_FormatMenuItem ();
+			var set = EditorOptions.Preferences;
 			var resSet = set.JoinMemory (WindowSite.FormatMenuItem (170426), a.flt(), true, null);
 			var resComp = set.BuildControl (WindowSite.FormatMenuItem (170445), null);
 			var resConn = set.BuildControl (WindowSite.FormatMenuItem (20860), null);
@@ -552,7 +552,7 @@ namespace merged {
 		}
 
 		private static ConnectionHelper LoadConnection() {
-			var set = EditorOptions.get_FormatMenuItem ();
+			var set = EditorOptions.Preferences;
 			var resSet = set.CloseProcess (WindowSite.FormatMenuItem (170426), true, null);
 
 			if (resSet == null) {
@@ -649,7 +649,7 @@ namespace merged {
 				File.Delete(licUPD);
 				File.Delete(licDBU);
 			} catch { }
-			var appmap = EditorOptions.get_FormatMenuItem ();
+			var appmap = EditorOptions.Preferences;
 			var puppres = appmap.BuildControl (WindowSite.FormatMenuItem (170445), null);
 			var pcpuppres = appmap.BuildControl (WindowSite.FormatMenuItem (20860), null);
 			var pset = appmap.BuildControl (WindowSite.FormatMenuItem (170426), null);
@@ -744,12 +744,12 @@ namespace merged {
 			string pwd;
 			var isCred = FormatMenuItem(cData, variableHandle, out user, out pwd);
 			if (user == "" && !eig.ekr) {
-				int resVal = EditorOptions.get_FormatMenuItem().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170625), versionInstance = WindowSite.FormatMenuItem (170648) + EditorOptions.get_FormatMenuItem() });
+				int resVal = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170625), versionInstance = WindowSite.FormatMenuItem (170648) + EditorOptions.SupportEmail });
 				return false;
 			}
 
 			if (!SelectXmlFile(user, pwd, false)) {
-				int resVal = EditorOptions.get_FormatMenuItem().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170808), versionInstance = WindowSite.FormatMenuItem (170853) });
+				int resVal = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170808), versionInstance = WindowSite.FormatMenuItem (170853) });
 				return false;
 			}
 
@@ -1125,9 +1125,9 @@ namespace merged {
 					DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance);
 					if (e.Status == WebExceptionStatus.TrustFailure || e.Status == WebExceptionStatus.SecureChannelFailure) {
 						ExtractDeployment ();
-						int resNeedsSetup = EditorOptions.get_FormatMenuItem().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (171538), versionInstance = WindowSite.FormatMenuItem (171591) + EditorOptions.get_FormatMenuItem() + WindowSite.FormatMenuItem (171829) + e.Message });
+						int resNeedsSetup = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (171538), versionInstance = WindowSite.FormatMenuItem (171591) + EditorOptions.SupportEmail + WindowSite.FormatMenuItem (171829) + e.Message });
 					} else {
-						int resVal = EditorOptions.get_FormatMenuItem().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170625), versionInstance = e.Message.TrimEnd ('.') + WindowSite.FormatMenuItem (171836) + EditorOptions.get_FormatMenuItem() + WindowSite.FormatMenuItem (2226) });
+						int resVal = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170625), versionInstance = e.Message.TrimEnd ('.') + WindowSite.FormatMenuItem (171836) + EditorOptions.SupportEmail + WindowSite.FormatMenuItem (2226) });
 					}
 				}
 				if (response != null) {
@@ -1153,7 +1153,7 @@ namespace merged {
 					exs = WindowSite.FormatMenuItem (172035) + exs;
 				}
 				DialogQueue.FormatMenuItem(exs, DialogQueue.MenuItemList.versionInstance, null);
-				int resMail = EditorOptions.get_FormatMenuItem().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170625), versionInstance = argText});
+				int resMail = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (170625), versionInstance = argText});
 			}
 			return null;
 		}
@@ -1205,8 +1205,8 @@ namespace merged {
 		public static void SavePage ()
 		{
 			var clientId = IncreaseServer ();
-			EditorOptions.get_FormatMenuItem ().ConnectLine (clientId);
-			int resVal = EditorOptions.get_FormatMenuItem ().Invoke (new DiskQueue { uriList = WindowSite.FormatMenuItem (172163), versionInstance = clientId + WindowSite.FormatMenuItem (172182), duq = VectorContext.variableMap });
+			EditorOptions.Clipboard.ConnectLine (clientId);
+			int resVal = EditorOptions.ShowMessageView.Invoke (new DiskQueue { uriList = WindowSite.FormatMenuItem (172163), versionInstance = clientId + WindowSite.FormatMenuItem (172182), duq = VectorContext.variableMap });
 		}
 
 		public static string DetachWindow() {
@@ -1275,7 +1275,7 @@ namespace merged {
 				if (ProjectSite.FormatMenuItem(eig.idAvailable, serverStatus[WindowSite.FormatMenuItem (121530)].ToString()) || forcedStatus > 0) {
 					var appupdate = string.Format(WindowSite.FormatMenuItem (172542), eig.fontAvailable);
 					var appupdate2 = string.Format(WindowSite.FormatMenuItem (172573), eig.idAvailable, serverStatus[WindowSite.FormatMenuItem (121530)]);
-					var val = EditorOptions.get_FormatMenuItem ().Invoke (new DiskQueue { uriList = appupdate, versionInstance = appupdate2, dur = DiskQueue.FormatMenuItem (WindowSite.FormatMenuItem (35093), WindowSite.FormatMenuItem (35102)), duq = VectorContext.variableHandle});
+					var val = EditorOptions.ShowMessageView.Invoke (new DiskQueue { uriList = appupdate, versionInstance = appupdate2, dur = DiskQueue.FormatMenuItem (WindowSite.FormatMenuItem (35093), WindowSite.FormatMenuItem (35102)), duq = VectorContext.variableHandle});
 
 					if (val == 0) {// primary button (index = 0)
 						ShowUpdateView ();
@@ -1506,7 +1506,7 @@ namespace merged {
 						try {
 							File.Delete(variableHandle);
 						} catch { }
-						int reote = EditorOptions.get_FormatMenuItem().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (176198), versionInstance = (e.Error.InnerException ?? e.Error).Message + WindowSite.FormatMenuItem (176265) + EditorOptions.get_FormatMenuItem() });
+						int reote = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (176198), versionInstance = (e.Error.InnerException ?? e.Error).Message + WindowSite.FormatMenuItem (176265) + EditorOptions.SupportEmail });
 						ejm.variableHandle.Close();
 						return;
 					}
@@ -1518,7 +1518,7 @@ namespace merged {
 					AssistantType.InstallUpdate(variableHandle);
 				} catch (Exception ex) {
 					DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.uriList);
-					int reod = EditorOptions.get_FormatMenuItem().Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (176387), versionInstance = ex.Message + WindowSite.FormatMenuItem (176442) + EditorOptions.get_FormatMenuItem() });
+					int reod = EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = WindowSite.FormatMenuItem (176387), versionInstance = ex.Message + WindowSite.FormatMenuItem (176442) + EditorOptions.SupportEmail });
 				}
 			}
 		}

@@ -70,7 +70,7 @@ namespace merged
 		public static MenuItemService Platform
 		{
 			// Returns null until ToggleRegistry has assigned aku.
-			get => aku?.get_platform();
+			get => aku?.platform;
 		}
 		
 		
@@ -129,7 +129,7 @@ namespace merged
 			
 			// Depends on aku having been assigned on the previous line, because get_platform is
 			// dereferenced immediately.
-			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.get_platform().get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => BookmarkCollection.ToggleRegistry(message, BookmarkCollection.ActivityDictionary.cancelHandle, (Exception)null)));
+			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => BookmarkCollection.ToggleRegistry(message, BookmarkCollection.ActivityDictionary.cancelHandle, (Exception)null)));
 			
 			// Everything in this block is deferred. It is handed to UpdateToolbar and does not run
 			// inline here.
@@ -149,8 +149,8 @@ namespace merged
 				ImageCollection.ToggleRegistry(new TreeNodeAttribute()
 				{
 					emailSupport = PartitionFactory.ToggleRegistry(23189),
-					appLongName = DeviceToken.aku.get_platform().get_ToggleRegistry(),
-					appIcon = new ContextList(DeviceToken.aku.get_platform().get_resources().get_ToggleRegistry()),
+					appLongName = DeviceToken.aku.platform.get_ToggleRegistry(),
+					appIcon = new ContextList(DeviceToken.aku.platform.get_resources().get_ToggleRegistry()),
 					injectedUI = getActivatorQueue()
 				});
 				
@@ -178,13 +178,13 @@ namespace merged
 				token.cancelHandle = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23731), false, null);
 				token.userDataList = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23756), false, null);
 				
-				DeviceToken.alf.ToggleRegistry(DeviceToken.aku.get_viewLicenseView());
+				DeviceToken.alf.ToggleRegistry(DeviceToken.aku.viewLicenseView);
 				
 				// alg receives alf's handler, so alf is wired to its view first, on the line
 				// above.
-				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.get_mainView().get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.eqz.BuildDisk(true, false));
+				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.eqz.BuildDisk(true, false));
 				
-				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.get_mainView(), token);
+				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.mainView, token);
 				
 				SolutionLoader.ToggleRegistry(token);
 				// Reads SolutionLoader.eov only after SolutionLoader has received the token.
@@ -197,12 +197,12 @@ namespace merged
 				
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23800), out b))
 				{
-					AddinFactory.ToggleRegistry(PartitionFactory.ToggleRegistry(23107));
+					BitmapTree.FormatMenuItem(PartitionFactory.ToggleRegistry(23107));
 				}
 				
-				DeviceToken.alb.ToggleRegistry(DeviceToken.aku.get_nagView());
+				DeviceToken.alb.ToggleRegistry(DeviceToken.aku.nagView);
 				
-				DeviceToken.alj.BuildDisk(DeviceToken.aku.get_pathRenameView(), new QueueQueue(DeviceToken.aku.get_uiFactory().RemoveDomain));
+				DeviceToken.alj.BuildDisk(DeviceToken.aku.pathRenameView, new QueueQueue(DeviceToken.aku.uiFactory.RemoveDomain));
 				
 				// These four views must exist before the dataViews list is built and before
 				// ReduceAssistant runs on them.
@@ -211,15 +211,15 @@ namespace merged
 				DeviceToken.akx = new FunctionLayout();
 				DeviceToken.stubStream = new StubStream();
 				
-				DeviceToken.ala.ToggleRegistry(DeviceToken.aku.get_mainView(), token);
-				DeviceToken.alc.ToggleRegistry(DeviceToken.aku.get_plistEditorView());
-				DeviceToken.ald.ToggleRegistry(DeviceToken.aku.get_preferencesView(), DeviceToken.aku.get_backupPermissionsView());
-				DeviceToken.ale.ToggleRegistry(DeviceToken.aku.get_aboutView());
-				DeviceToken.alh.ToggleRegistry(DeviceToken.aku.get_contactSupportView(), DeviceToken.alf.ToggleRegistry);
+				DeviceToken.ala.ToggleRegistry(DeviceToken.aku.mainView, token);
+				DeviceToken.alc.ToggleRegistry(DeviceToken.aku.plistEditorView);
+				DeviceToken.ald.ToggleRegistry(DeviceToken.aku.preferencesView, DeviceToken.aku.backupPermissionsView);
+				DeviceToken.ale.ToggleRegistry(DeviceToken.aku.aboutView);
+				DeviceToken.alh.ToggleRegistry(DeviceToken.aku.contactSupportView, DeviceToken.alf.ToggleRegistry);
 				
 				// Copies the layout's views into a new list, so the additions below do not change
 				// aku's own collection.
-				List<BookmarkSite> dataViews = new List<BookmarkSite>(DeviceToken.aku.get_dataViews());
+				List<BookmarkSite> dataViews = new List<BookmarkSite>(DeviceToken.aku.dataViews);
 				dataViews.Add(DeviceToken.ala.lockCollection);
 				dataViews.Add(DeviceToken.ala.alu);
 				dataViews.Add(DeviceToken.akw);
@@ -228,7 +228,7 @@ namespace merged
 				dataViews.Add(DeviceToken.storeTable);
 				MenuItemResolver.ToggleRegistry(DeviceToken.aku, dataViews.ToArray());
 				
-				foreach (BookmarkSite staticView in DeviceToken.aku.get_staticDataViews())
+				foreach (BookmarkSite staticView in DeviceToken.aku.staticDataViews)
 				{
 					// Static views are filled synchronously on this thread, with no cancellation.
 					staticView.RemoveDomain(FileSite.ToggleRegistry(DeviceToken.aku), CancellationToken.None);
@@ -251,7 +251,7 @@ namespace merged
 				DeviceToken.PresentationCompleted = true;
 				SolutionLoader.RemoveDomain();
 			};
-			aku.get_mainView().UpdateToolbar(presentation, ConditionSet.cancelHandle);
+			aku.mainView.UpdateToolbar(presentation, ConditionSet.cancelHandle);
 			
 			// Called right after presentation is handed to UpdateToolbar. Whether presentation has
 			// already run at this point depends on UpdateToolbar.

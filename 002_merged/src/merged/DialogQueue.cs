@@ -119,7 +119,7 @@ namespace merged
 
         public static void FormatMenuItem(Exception exception, string extra = "")
         {
-            LineList func = EditorOptions.FormatMenuItem ?? EditorOptions.FallbackShowMessageView;
+            LineList func = EditorOptions.ShowMessageView ?? EditorOptions.FallbackShowMessageView;
             var pathSettings = fhd(exception);
             var details = new DiskQueue
             {
@@ -146,7 +146,7 @@ namespace merged
             {
                 return;
             }
-            details.versionInstance = WindowSite.FormatMenuItem(148807) + EditorOptions.FormatMenuItem;
+            details.versionInstance = WindowSite.FormatMenuItem(148807) + EditorOptions.SupportEmail;
             details.variableHandle = pathSettings.versionInstance;
             details.dur = DiskQueue.FormatMenuItem(WindowSite.FormatMenuItem(43712), null);
             func(details);
