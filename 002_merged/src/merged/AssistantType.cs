@@ -19,7 +19,7 @@ namespace merged {
 	{
 		internal static List<int> variableHandle = new List<int> ();
 		public static StreamProvider eig;
-		public static ProcessDesigner eih;
+		public static AppTracker eih;
 		private static Queue<MenuEditor> pendingEvents = new Queue<MenuEditor>();
 		public static PaneOptions ein = new PaneOptions();
 		public static string eii;

@@ -543,7 +543,7 @@ namespace merged
             private set;
         }
 
-        internal static ProcessDesigner Tracker
+        internal static AppTracker Tracker
         {
             get;
             private set;
@@ -601,7 +601,7 @@ namespace merged
             }
         }
 
-        public static void FormatMenuItem(ProcessDesigner tracker)
+        public static void FormatMenuItem(AppTracker tracker)
         {
             Tracker = tracker;
         }
@@ -680,18 +680,18 @@ namespace merged
 
         public static string CheckPage()
         {
-            return OptionsConverter.uriList;
+            return OptionsConverter.list;
         }
 
         public static EmulatorTree FormatMenuItem(string name = null)
         {
-            return OptionsConverter.FormatMenuItem(name);
+            return OptionsConverter.GenerateShell(name);
         }
 
         public static void FormatMenuItem()
         {
             ShuttingDown();
-            OptionsConverter.FormatMenuItem();
+            OptionsConverter.ClearArtifacts();
 
             Tracker.ConnectLine(WindowSite.FormatMenuItem(22674), WindowSite.FormatMenuItem(148744), "", -1);
             Tracker.ExtractPlugin();

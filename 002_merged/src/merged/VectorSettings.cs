@@ -13,7 +13,7 @@ namespace merged {
 	/// Sends a session start, then timed messages and categorised events in the background, then a
 	/// session end; nothing is sent without a non-empty variableHandle.
 	/// </summary>
-	public sealed class VectorSettings : ProcessDesigner {
+	public sealed class VectorSettings : AppTracker {
 		readonly SolutionCollection settings;
 		/// <summary>
 		/// Guarded by syncRoot; ExtractPlugin waits on every task here before the close is built,

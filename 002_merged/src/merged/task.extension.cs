@@ -20,7 +20,7 @@ namespace merged
             var appPath = Path.Combine (Environment.GetFolderPath (
                                 Environment.SpecialFolder.LocalApplicationData),
                                 WindowSite.FormatMenuItem (149333));
-            var folderName = EditorOptions.ConnectLine;
+            var folderName = EditorOptions.AppLongName;
             // A null folder name from EditorOptions falls back to a fixed name.
             if (folderName == null) {
                 folderName = WindowSite.FormatMenuItem (6056);
