@@ -77,7 +77,7 @@ namespace merged
                 }
             }
 
-            private sealed class AggregatedException : OptionsLoader
+            private sealed class AggregatedException : Exception
             {
                 public AggregatedException(Exception exception, string note)
                     : base(note, exception)

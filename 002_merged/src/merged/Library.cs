@@ -597,7 +597,7 @@ namespace merged
                 {
                     PositionAttachmentExecutor = service.injectedUI.platform.positionAttachmentExecutor;
                 }
-                FunctionSite.FormatMenuItem(newService.injectedUI.openSqliteDatabase);
+                PageSerializer.DisposeOutline(newService.injectedUI.openSqliteDatabase, path => newService.injectedUI.openSqliteDatabase(path).Dispose());
             }
         }
 
