@@ -1,10 +1,10 @@
-using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using norbera.services.BackupReader; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; using IconService = merged.IconService; namespace norbera.services {
+using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; using IconService = merged.IconService; namespace norbera.services {
 using merged;
 	internal interface StoreSerializer {
         void SplitCommand(IconService p0);
     }
 	public interface ReferenceStack {
-        void ChangeProcess(norbera.services.Activity p0);
+        void ChangeProcess(merged.Activity p0);
         void EnableAssistant(bool p0, string p1);
         System.Action<merged.FileTable> ColumnAction {
             set;
@@ -35,8 +35,8 @@ using merged;
         bool JoinSelection(string p0, out string p1, bool p2, bool p3);
         bool CloseConfig(System.Collections.Generic.IEnumerable<string> p0, System.Collections.Generic.IEnumerable<string> p1, out string p2);
         bool CloseConfig(System.Collections.Generic.IEnumerable<string> p0, System.Collections.Generic.IEnumerable<string> p1, out string p2, bool p3, bool p4);
-        bool CloneToolbox(string p0, string p1, norbera.services.DialogType p2, out string p3);
-        bool UpdateFunction(string[] p0, string p1, norbera.services.DialogType p2, out string p3);
+        bool CloneToolbox(string p0, string p1, merged.DialogType p2, out string p3);
+        bool UpdateFunction(string[] p0, string p1, merged.DialogType p2, out string p3);
         bool SelectFile(string p0, string p1, out string p2);
     }
 	public delegate T3 ProjectType<A, T1, T2, T3>(A a1, T1 a2, T2 a3);
@@ -81,7 +81,7 @@ using merged;
     }
 	public delegate void ResourceDesigner<A, T1, T2>(A a1, T1 a2, T2 a3);
 	public interface SelectionResolver {
-        void SearchTextFile(norbera.services.FormResolver p0, string p1, string p2, string p3, string p4);
+        void SearchTextFile(merged.FormResolver p0, string p1, string p2, string p3, string p4);
     }
 	public interface ResourceOptions {
         /// <summary>
@@ -93,7 +93,7 @@ using merged;
 	/// <summary>
 	/// Joins DiskService and ProjectResolver and adds BuildActivator.
 	/// </summary>
-	public interface ProcessProvider : norbera.services.DiskService, norbera.services.ProjectResolver {
+	public interface ProcessProvider : merged.DiskService, norbera.services.ProjectResolver {
         string BuildActivator {
             get;
         }
@@ -105,7 +105,7 @@ using merged;
         string appLongName {
             get;
         }
-        norbera.services.FormResolver appIcon {
+        merged.FormResolver appIcon {
             get;
         }
         DialogTable injectedUI {
@@ -138,9 +138,9 @@ using merged;
         /// The SecureString overload carries a value beside the string, and DisposeOutline hands a
         /// SecureString back.
         /// </summary>
-        norbera.services.MenuItemHelper PublishResource(string p0, System.Security.SecureString p1);
-        norbera.services.MenuItemHelper QuoteBookmark(string p0);
-        norbera.services.MenuItemHelper JoinCommand(string p0);
+        merged.MenuItemHelper PublishResource(string p0, System.Security.SecureString p1);
+        merged.MenuItemHelper QuoteBookmark(string p0);
+        merged.MenuItemHelper JoinCommand(string p0);
         System.Security.SecureString DisposeOutline(string p0);
         string[] DeleteBitmap();
     }
@@ -153,7 +153,7 @@ using merged;
 	/// Every handler has to assign shouldSelect before returning, as C# requires for out
 	/// parameters.
 	/// </summary>
-	public delegate void RegistryFactory(norbera.services.BitmapConverter willSelect, out bool shouldSelect);
+	public delegate void RegistryFactory(merged.BitmapConverter willSelect, out bool shouldSelect);
 	public interface TemplateDictionary {
         string EditOutline {
             get;
@@ -206,7 +206,7 @@ using merged;
         DirectoryAttribute IncreaseFile {
             get;
         }
-        norbera.services.AddinInfo PublishResource {
+        merged.AddinInfo PublishResource {
             get;
         }
     }
@@ -232,13 +232,13 @@ using merged;
         MenuItemLoader nativeIO {
             get;
         }
-        norbera.services.TextFileEventArgs[] systemFonts {
+        merged.TextFileEventArgs[] systemFonts {
             get;
         }
         ResourceOptions image_processing {
             get;
         }
-        norbera.services.OutlineList resources {
+        merged.OutlineList resources {
             get;
         }
         string UpdateFunction {
@@ -269,7 +269,7 @@ using merged;
         void add_managerAvailable(DeviceEditor p0);
         [System.Runtime.CompilerServices.SpecialName]
         void remove_managerAvailable(DeviceEditor p0);
-        norbera.services.BuilderDesigner uiFactory {
+        merged.BuilderDesigner uiFactory {
             get;
         }
         TextFileFactory threadHandler {
@@ -280,71 +280,71 @@ using merged;
         TemplateSerializer mainView {
             get;
         }
-        norbera.services.DockingPaneList appView {
+        merged.DockingPaneList appView {
             get;
         }
         ReferenceStack nagView {
             get;
         }
-        norbera.services.BookmarkList message {
+        merged.BookmarkList message {
             get;
         }
         DatabaseLoader messageSheetView {
             get;
         }
-        norbera.services.FunctionOptions pathRenameView {
+        merged.FunctionOptions pathRenameView {
             get;
         }
         /// <summary>
         /// dataViews and staticDataViews share one element type, held in two separate arrays.
         /// </summary>
-        norbera.services.XmlFileSet[] dataViews {
+        merged.XmlFileSet[] dataViews {
             get;
         }
-        norbera.services.XmlFileSet[] staticDataViews {
+        merged.XmlFileSet[] staticDataViews {
             get;
         }
-        norbera.services.AddinOptions recoverRestrictionsPinView {
+        merged.AddinOptions recoverRestrictionsPinView {
             get;
         }
-        norbera.services.XmlFileEditor usbBackupView {
+        merged.XmlFileEditor usbBackupView {
             get;
         }
-        norbera.services.ActivityStream usbPasswordView {
+        merged.BuilderEditor usbPasswordView {
             get;
         }
-        norbera.services.SymbolScope backupPermissionsView {
+        merged.SymbolScope backupPermissionsView {
             get;
         }
-        norbera.services.LineInfo plistEditorView {
+        merged.LineInfo plistEditorView {
             get;
         }
-        norbera.services.ServerTable preferencesView {
+        merged.ServerTable preferencesView {
             get;
         }
         SelectionResolver aboutView {
             get;
         }
-        norbera.services.BitmapToken viewLicenseView {
+        merged.BitmapToken viewLicenseView {
             get;
         }
-        norbera.services.ConfigTable contactSupportView {
+        merged.ConfigTable contactSupportView {
             get;
         }
         DriveDictionary backupExistsView {
             get;
         }
-        norbera.services.MemoryProvider selectBackupVMView {
+        merged.MemoryProvider selectBackupVMView {
             get;
         }
-        norbera.services.CommandSite deviceBackupPasswordView {
+        merged.CommandSite deviceBackupPasswordView {
             get;
         }
         norbera.services.ServerSerializer platform {
             get;
         }
     }
-	public delegate int SelectionHelper(norbera.services.ActivityQueue mp);
+	public delegate int SelectionHelper(merged.ActivityQueue mp);
 	public delegate void PcitureType<A>(A a1);
 	/// <summary>
 	/// Target shape for a DLR CallSite. The site comes first, then the IronPython CodeContext, then

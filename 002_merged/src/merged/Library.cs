@@ -507,7 +507,7 @@ namespace merged
 
     public static class EditorOptions
     {
-        private static LineService service;
+        private static AppService service;
 
         private static DeviceInvoker preferences = null;
 
@@ -543,7 +543,7 @@ namespace merged
             private set;
         }
 
-        internal static ProcessDesigner Tracker
+        internal static AppTracker Tracker
         {
             get;
             private set;
@@ -576,7 +576,7 @@ namespace merged
             }
         }
 
-        public static void FormatMenuItem(LineService newService)
+        public static void FormatMenuItem(AppService newService)
         {
             service = newService;
             if (newService.injectedUI != null)
@@ -597,11 +597,11 @@ namespace merged
                 {
                     PositionAttachmentExecutor = service.injectedUI.platform.positionAttachmentExecutor;
                 }
-                FunctionSite.FormatMenuItem(newService.injectedUI.openSqliteDatabase);
+                PageSerializer.DisposeOutline(newService.injectedUI.openSqliteDatabase, path => newService.injectedUI.openSqliteDatabase(path).Dispose());
             }
         }
 
-        public static void FormatMenuItem(ProcessDesigner tracker)
+        public static void FormatMenuItem(AppTracker tracker)
         {
             Tracker = tracker;
         }
@@ -614,7 +614,7 @@ namespace merged
             }
         }
 
-        public static DatabaseLayout Clipboard
+        public static AppClipboard Clipboard
         {
             get
             {
@@ -680,18 +680,18 @@ namespace merged
 
         public static string CheckPage()
         {
-            return OptionsConverter.uriList;
+            return OptionsConverter.list;
         }
 
         public static EmulatorTree FormatMenuItem(string name = null)
         {
-            return OptionsConverter.FormatMenuItem(name);
+            return OptionsConverter.GenerateShell(name);
         }
 
         public static void FormatMenuItem()
         {
             ShuttingDown();
-            OptionsConverter.FormatMenuItem();
+            OptionsConverter.ClearArtifacts();
 
             Tracker.ConnectLine(WindowSite.FormatMenuItem(22674), WindowSite.FormatMenuItem(148744), "", -1);
             Tracker.ExtractPlugin();
