@@ -59,6 +59,10 @@ namespace LogMate.Tests
 			Assert.True (backup.lastTimer);
 			Assert.False (backup.activeWindow);
 			Assert.False (backup.pathToken);
+			Assert.False (backup.propStoreDisposed);
+			// Read again after a run that left no status: the backup counts as unfinished.
+			File.Delete (Path.Combine (folder, "Status.plist"));
+			Assert.True (TextFileTree.Sort (backup).propStoreDisposed);
 		}
 
 		[Fact]

@@ -56,6 +56,8 @@ namespace merged
 		public readonly bool activeWindow;
 		/// <summary>True when the backup is encrypted.</summary>
 		public readonly bool pathToken;
+		/// <summary>True when the last backup run did not finish (no status, or a snapshot not finished).</summary>
+		public readonly bool propStoreDisposed;
 
 		public TextFileTree(string path, object outputDocument)
 		{
@@ -84,6 +86,7 @@ namespace merged
 				lastTimer = (status.ObjectForKey("IsFullBackup") as NSNumber)?.ToBool() ?? false;
 				activeWindow = Text(status, "SnapshotState") is string state && state != "finished";
 			}
+			propStoreDisposed = status == null || activeWindow;
 		}
 
 		/// <summary>
