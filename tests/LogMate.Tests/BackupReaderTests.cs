@@ -69,12 +69,12 @@ namespace LogMate.Tests
 		public void FindsAndReadsAFileByDomainAndPath ()
 		{
 			var files = new TextFileTree (MakeBackup (), null).userDataID;
-			var id = StreamProvider.JoinCommand ("HomeDomain", "Library/SMS/sms.db", null);
+			var id = TextFileTree.JoinCommand ("HomeDomain", "Library/SMS/sms.db", null);
 			var file = Assert.IsType<ClientOptions> (files [id]);
 			using (var reader = new StreamReader (file.DisableGroup (CancellationToken.None).Result))
 				Assert.Equal ("messages", reader.ReadToEnd ());
-			Assert.IsType<ActionType> (files [StreamProvider.JoinCommand ("HomeDomain", "Library/SMS", null)]);
-			Assert.False (files.UncheckEditor (StreamProvider.JoinCommand ("CameraRollDomain", "Library/SMS/sms.db", null)));
+			Assert.IsType<ActionType> (files [TextFileTree.JoinCommand ("HomeDomain", "Library/SMS", null)]);
+			Assert.False (files.UncheckEditor (TextFileTree.JoinCommand ("CameraRollDomain", "Library/SMS/sms.db", null)));
 			Assert.Equal (new [] { id }, files.UpdateMethod);
 		}
 

@@ -48,7 +48,7 @@ namespace merged
                     this.childOutput = this.urlInitialized;
                     this.idHandle = this.userDataHandle;
 
-                    this.managerAvailable = StreamProvider.JoinCommand(this.userDataHandle,
+                    this.managerAvailable = TextFileTree.JoinCommand(this.userDataHandle,
                                                           this.urlInitialized,
                                                           null);
 

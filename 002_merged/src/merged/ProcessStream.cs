@@ -39,7 +39,7 @@ namespace merged
                 if (!ConnectControl())
                     subcmd = "";
 
-                return StreamProvider.PublishResource(subcmd, path, null);
+                return TextFileTree.PublishResource(subcmd, path, null);
             }
 
             public DomainInfo Sort(string path)
@@ -78,7 +78,7 @@ namespace merged
                 if (!ConnectControl())
                     subcmd = "";
 
-                return Sort(StreamProvider.JoinCommand(subcmd, path, userDataID.logInstance));
+                return Sort(TextFileTree.JoinCommand(subcmd, path, userDataID.logInstance));
             }
 
             /// <summary>

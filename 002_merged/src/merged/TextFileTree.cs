@@ -98,6 +98,25 @@ namespace merged
 		}
 
 		/// <summary>
+		/// The manifest hash of a file, the name the backup stores it under: the SHA-1 of
+		/// "domain-path" in lower-case hex, or of the path alone when there is no domain. The iOS
+		/// version does not change it for the backups read here.
+		/// </summary>
+		public static string JoinCommand(string domain, string path, string version)
+		{
+			return Convert.ToHexString(PublishResource(domain, path, version)).ToLowerInvariant();
+		}
+
+		/// <summary>
+		/// The manifest hash of a file as bytes.
+		/// </summary>
+		public static byte[] PublishResource(string domain, string path, string version)
+		{
+			var text = string.IsNullOrEmpty(domain) ? path : domain + "-" + path;
+			return System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(text));
+		}
+
+		/// <summary>
 		/// Reads the backup's folder again, after a backup run has changed it.
 		/// </summary>
 		public static TextFileTree Sort(TextFileTree backup)
