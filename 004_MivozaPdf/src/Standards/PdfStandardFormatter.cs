@@ -8,13 +8,15 @@ namespace Mivoza.Pdf.Standards
 	public abstract class PdfStandardFormatter
 	{
 		/// <summary>
-		/// Applies the rules to the document; final is true at the end of the save.
+		/// Applies the rules to the document (a PdfFixedDocument); final is true at the end of
+		/// the save. The document is passed untyped so the save context, and with it the COS
+		/// layer, does not depend on the document classes.
 		/// </summary>
-		internal abstract void DisposePane(PdfDocument document, bool final);
+		internal abstract void DisposePane(object document, bool final);
 
 		/// <summary>
 		/// Completes the document-level entries the standard asks for.
 		/// </summary>
-		internal abstract void IncreaseDrive(PdfDocument document);
+		internal abstract void IncreaseDrive(object document);
 	}
 }
