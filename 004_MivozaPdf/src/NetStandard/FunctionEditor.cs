@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NetStandard
 		internal static double CheckActivator(double[] handler)
 		{
 			var syncObjectLength = new PdfMatrix(handler);
-			return syncObjectLength.DisposePane();
+			return syncObjectLength.Expansion;
 		}
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard
 
 		internal static bool SearchBuilder(PdfStandardRectangle handler, PdfPoint[] syncObjectLength)
 		{
-			return handler.SearchBuilder(syncObjectLength).Length != 0;
+			return handler.MapPoints(syncObjectLength).Length != 0;
 		}
 
 		/// <summary>
