@@ -56,6 +56,8 @@ namespace merged
 		public readonly bool activeWindow;
 		/// <summary>True when the backup is encrypted.</summary>
 		public readonly bool pathToken;
+		/// <summary>True when the last backup run did not finish (no status, or a snapshot not finished).</summary>
+		public readonly bool propStoreDisposed;
 
 		public TextFileTree(string path, object outputDocument)
 		{
@@ -84,6 +86,7 @@ namespace merged
 				lastTimer = (status.ObjectForKey("IsFullBackup") as NSNumber)?.ToBool() ?? false;
 				activeWindow = Text(status, "SnapshotState") is string state && state != "finished";
 			}
+			propStoreDisposed = status == null || activeWindow;
 		}
 
 		/// <summary>
@@ -147,18 +150,6 @@ namespace merged
 				}
 			}
 			files = list;
-		}
-
-		/// <summary>
-		/// The stored copy of a file of the backup, found by its domain and relative path; null when
-		/// the backup holds no such file. Directories (flags 2) have no stored copy.
-		/// </summary>
-		public string FindFile(string domain, string relativePath)
-		{
-			if (files == null)
-				ClearOutline(CancellationToken.None);
-			var entry = files.FirstOrDefault(f => f.flags == 1 && f.domain == domain && f.relativePath == relativePath);
-			return entry.fileID == null ? null : StoredPath(entry.fileID);
 		}
 
 		private string StoredPath(string fileID)
