@@ -32,7 +32,7 @@ namespace merged
         /// <summary>
         /// The file's stored properties, such as its size and date.
         /// </summary>
-        public BookmarkResolver bsv;
+        public ActivityLayout bsv;
 
         /// <summary>
         /// The name under which a backup stores a file: the lower-case hex SHA-1 of

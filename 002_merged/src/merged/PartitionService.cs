@@ -61,7 +61,7 @@ namespace merged
         public static PartitionService CopyAddin(byte[] data)
         {
             PartitionService netFileInfo = new PartitionService();
-            netFileInfo.bsv = new BookmarkResolver(new Dictionary<string, object> {
+            netFileInfo.bsv = new ActivityLayout(new Dictionary<string, object> {
                 {SelectionScope.CopyAddin(58457), data.Length},
                 {SelectionScope.CopyAddin(58509), DateTime.Now}
             });
@@ -80,7 +80,7 @@ namespace merged
             FileInfo fileInfo = new FileInfo(fileName);
 
             PartitionService netFileInfo = new PartitionService();
-            netFileInfo.bsv = new BookmarkResolver(new Dictionary<string, object>
+            netFileInfo.bsv = new ActivityLayout(new Dictionary<string, object>
             {
                 {SelectionScope.CopyAddin(58457), fileInfo.Length},
                 {SelectionScope.CopyAddin(58509), fileInfo.LastAccessTime }

@@ -12,16 +12,16 @@ namespace merged
 		/// Starts with an empty handler so MouseDown can raise the event when nobody has
 		/// subscribed.
 		/// </summary>
-		private ContextEventArgs urlInitialized = delegate {};
+		private ContextEventArgs urlInitializedHandlers = delegate {};
 
 		#region Computed Properties
 		private bool userDataHandle = false;
 		private bool childOutput = false;
 
-		[System.Runtime.CompilerServices.SpecialName]
-		public void add_urlInitialized (ContextEventArgs value) {
+		public event ContextEventArgs urlInitialized {
+		add {
 		    // Get a copy of the current handlers
-		    var handler = urlInitialized;
+		    var handler = urlInitializedHandlers;
 		    ContextEventArgs assumed;
 
 		    do {
@@ -30,13 +30,12 @@ namespace merged
 		        var newHandler = (ContextEventArgs)System.Delegate.Combine (assumed, value);
 		        // Atomically replace the current handler with the latest version, but 
 		        // only if it hasn't been modified by another thread
-		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitialized, newHandler, assumed);
+		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitializedHandlers, newHandler, assumed);
 		    } while (handler != assumed);
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
-		public void remove_urlInitialized (ContextEventArgs value) {
-		    var handler = urlInitialized;
+		remove {
+		    var handler = urlInitializedHandlers;
 		    ContextEventArgs assumed;
 
 		    // Same lock-free retry as the add: loop until no other thread changed the field
@@ -44,8 +43,9 @@ namespace merged
 		    do {
 		        assumed = handler;
 		        var newHandler = (ContextEventArgs)System.Delegate.Remove (assumed, value);
-		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitialized, newHandler, assumed);
+		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitializedHandlers, newHandler, assumed);
 		    } while (handler != assumed);
+		}
 		}
 
 		private NSColor idHandle = AssemblyLoader.urlInitialized;
@@ -164,11 +164,11 @@ namespace merged
 		}
 
 		public void FreeDevice () {
-			if (urlInitialized == null)
+			if (urlInitializedHandlers == null)
 				return;
 			// This removes every handler, including the initial empty one.
-			foreach (ContextEventArgs handler in urlInitialized.GetInvocationList ())
-				remove_urlInitialized (handler);
+			foreach (ContextEventArgs handler in urlInitializedHandlers.GetInvocationList ())
+				urlInitialized -= handler;
 		}
 
 		public override void ResetCursorRects () {
@@ -182,7 +182,7 @@ namespace merged
 			if (Enabled) {
 				// Drop the hover style before raising the event.
 				AttachClient (get_TestBuilder ());
-				urlInitialized ();
+				urlInitializedHandlers ();
 			}
 		}
 		public override void MouseEntered (NSEvent theEvent) {

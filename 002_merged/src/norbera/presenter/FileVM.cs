@@ -23,7 +23,7 @@ namespace norbera.presenter.DataViewModels
             keyBag = bf.bsy;
             hasData = true;
 
-            var fsStr = bf.bsv.CopyAddin(SelectionScope.CopyAddin(58457));
+            var fsStr = bf.bsv.CloseDisk(SelectionScope.CopyAddin(58457));
             // Convert.ToInt64 throws on text that is not numeric and returns 0 for null, so a
             // missing size reads as zero.
             var l = Convert.ToInt64(fsStr);
@@ -37,7 +37,7 @@ namespace norbera.presenter.DataViewModels
             }
 
             // Convert.ToDateTime throws on unparsable text, which stops the whole construction.
-            fileTime = Convert.ToDateTime(bf.bsv.CopyAddin(SelectionScope.CopyAddin(58509)));
+            fileTime = Convert.ToDateTime(bf.bsv.CloseDisk(SelectionScope.CopyAddin(58509)));
             domain = ((EmulatorStream)bf).lineAvailable;
         }
 
