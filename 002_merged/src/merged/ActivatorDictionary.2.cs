@@ -28,10 +28,10 @@ namespace merged
 
 			collView = tableView; 
 
-			// An OutlineContext scroll view raises its own event, so frame and bounds
+			// An ActivatorScope scroll view raises its own event, so frame and bounds
 			// notifications are only observed otherwise.
-			if (collView.EnclosingScrollView is OutlineContext) {
-				((OutlineContext)collView.EnclosingScrollView).CopyAddin  += OnContentReloaded;
+			if (collView.EnclosingScrollView is ActivatorScope) {
+				((ActivatorScope)collView.EnclosingScrollView).ToggleRegistry  += OnContentReloaded;
 
 			} else {
 				

@@ -153,6 +153,51 @@ namespace merged
         {
             public int nextLine;
             public FormTree<A> owner;
+            /// <summary>
+            /// One worker: takes items and hands each to the handler with the worker's index; when
+            /// the collection is empty it waits for ItemAdded up to the idle timeout, then ends.
+            /// </summary>
+            internal void ResolveTextFile()
+            {
+                var index = this.nextLine;
+                var wake = new ToolboxTable();
+                wake.nextLine = new AutoResetEvent(false);
+                owner.ItemAdded += wake.ResolveTextFile;
+                try
+                {
+                    while (true)
+                    {
+                        A item;
+                        bool taken;
+                        lock (owner.ResolveTextFile)
+                        {
+                            taken = owner.ResolveTextFile.TryTake(out item);
+                            if (taken)
+                                lock (owner.countLock)
+                                    owner.currentLog++;
+                        }
+                        if (taken)
+                        {
+                            try
+                            {
+                                owner.handler(item, index);
+                            }
+                            finally
+                            {
+                                lock (owner.countLock)
+                                    owner.currentLog--;
+                            }
+                            continue;
+                        }
+                        if (owner.lastNode <= 0 || !wake.nextLine.WaitOne(owner.lastNode))
+                            return;
+                    }
+                }
+                finally
+                {
+                    owner.ItemAdded -= wake.ResolveTextFile;
+                }
+            }
         }
     }
 }
