@@ -543,7 +543,7 @@ namespace merged
             private set;
         }
 
-        internal static ProcessDesigner Tracker
+        internal static AppTracker Tracker
         {
             get;
             private set;
@@ -597,11 +597,11 @@ namespace merged
                 {
                     PositionAttachmentExecutor = service.injectedUI.platform.positionAttachmentExecutor;
                 }
-                FunctionSite.FormatMenuItem(newService.injectedUI.openSqliteDatabase);
+                PageSerializer.DisposeOutline(newService.injectedUI.openSqliteDatabase, path => newService.injectedUI.openSqliteDatabase(path).Dispose());
             }
         }
 
-        public static void FormatMenuItem(ProcessDesigner tracker)
+        public static void FormatMenuItem(AppTracker tracker)
         {
             Tracker = tracker;
         }
@@ -680,18 +680,18 @@ namespace merged
 
         public static string CheckPage()
         {
-            return OptionsConverter.uriList;
+            return OptionsConverter.list;
         }
 
         public static EmulatorTree FormatMenuItem(string name = null)
         {
-            return OptionsConverter.FormatMenuItem(name);
+            return OptionsConverter.GenerateShell(name);
         }
 
         public static void FormatMenuItem()
         {
             ShuttingDown();
-            OptionsConverter.FormatMenuItem();
+            OptionsConverter.ClearArtifacts();
 
             Tracker.ConnectLine(WindowSite.FormatMenuItem(22674), WindowSite.FormatMenuItem(148744), "", -1);
             Tracker.ExtractPlugin();
