@@ -76,5 +76,18 @@ namespace LogMate.Tests
 			list.SelectFile ();
 			Assert.Equal (3, list.CloneToolbox.Count);
 		}
+
+		[Fact]
+		public void WorkQueueHandsEveryItemToItsWorkers ()
+		{
+			var seen = new System.Collections.Concurrent.ConcurrentBag<int> ();
+			using (var done = new System.Threading.CountdownEvent (5)) {
+				var queue = new AssemblyQueue<int> (2, "q", (item, worker) => { seen.Add (item); done.Signal (); }, 200);
+				for (int i = 0; i < 5; i++)
+					queue.SplitCommand (i);
+				Assert.True (done.Wait (5000));
+			}
+			Assert.Equal (new [] { 0, 1, 2, 3, 4 }, seen.OrderBy (x => x));
+		}
 	}
 }
