@@ -12,41 +12,11 @@ namespace merged
 		/// Starts with an empty handler so MouseDown can raise the event when nobody has
 		/// subscribed.
 		/// </summary>
-		private ContextEventArgs urlInitializedHandlers = delegate {};
+		public event ContextEventArgs urlInitialized = delegate {};
 
 		#region Computed Properties
 		private bool userDataHandle = false;
 		private bool childOutput = false;
-
-		public event ContextEventArgs urlInitialized {
-		add {
-		    // Get a copy of the current handlers
-		    var handler = urlInitializedHandlers;
-		    ContextEventArgs assumed;
-
-		    do {
-		        assumed = handler;
-		        // Add value to the head of the handler delegate chain
-		        var newHandler = (ContextEventArgs)System.Delegate.Combine (assumed, value);
-		        // Atomically replace the current handler with the latest version, but 
-		        // only if it hasn't been modified by another thread
-		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitializedHandlers, newHandler, assumed);
-		    } while (handler != assumed);
-		}
-
-		remove {
-		    var handler = urlInitializedHandlers;
-		    ContextEventArgs assumed;
-
-		    // Same lock-free retry as the add: loop until no other thread changed the field
-		    // between the read and the swap.
-		    do {
-		        assumed = handler;
-		        var newHandler = (ContextEventArgs)System.Delegate.Remove (assumed, value);
-		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitializedHandlers, newHandler, assumed);
-		    } while (handler != assumed);
-		}
-		}
 
 		private NSColor idHandle = AssemblyLoader.urlInitialized;
 
@@ -164,10 +134,10 @@ namespace merged
 		}
 
 		public void FreeDevice () {
-			if (urlInitializedHandlers == null)
+			if (urlInitialized == null)
 				return;
 			// This removes every handler, including the initial empty one.
-			foreach (ContextEventArgs handler in urlInitializedHandlers.GetInvocationList ())
+			foreach (ContextEventArgs handler in urlInitialized.GetInvocationList ())
 				urlInitialized -= handler;
 		}
 
@@ -182,7 +152,7 @@ namespace merged
 			if (Enabled) {
 				// Drop the hover style before raising the event.
 				AttachClient (get_TestBuilder ());
-				urlInitializedHandlers ();
+				urlInitialized ();
 			}
 		}
 		public override void MouseEntered (NSEvent theEvent) {
