@@ -170,7 +170,7 @@ namespace merged
             var decryptedCount = 0;
             var askedUser = false;
             var sync = new object();
-            var log = BookmarkCollection.ToggleRegistry(PartitionFactory.ToggleRegistry(80224));
+            var log = DialogQueue.FormatMenuItem(PartitionFactory.ToggleRegistry(80224));
             try
             {
                 try
@@ -254,7 +254,7 @@ namespace merged
                                                     else
                                                         cancelHandle++;
                                                 }
-                                                log.ToggleRegistry(error.InnerException, BookmarkCollection.ActivityDictionary.cancelHandle);
+                                                log.FormatMenuItem(error.InnerException, DialogQueue.MenuItemList.versionInstance);
                                             }
                                             catch
                                             {
@@ -277,7 +277,7 @@ namespace merged
                                                     log.ToggleRegistry(
                                                         failures[file] =
                                                             new IgnorableFileExtractionException(extractWords, error),
-                                                        BookmarkCollection.ActivityDictionary.cancelHandle);
+                                                        DialogQueue.MenuItemList.versionInstance);
                                                     // askedUser turns true only when the user answers 1;
                                                     // until then each new error brings the dialog up
                                                     // again.
@@ -365,7 +365,7 @@ namespace merged
                                 {
                                     log.ToggleRegistry(
                                         new IgnorableFileExtractionException(extractWords, ex),
-                                        BookmarkCollection.ActivityDictionary.cancelHandle);
+                                        DialogQueue.MenuItemList.versionInstance);
                                     if (askedUser == false)
                                         askedUser = AskAboutError(ex, entry.Key);
                                 }
@@ -497,7 +497,7 @@ namespace merged
             dialog.userDataList = PartitionFactory.ToggleRegistry(14424);
             dialog.cancelHandle = PartitionFactory.ToggleRegistry(80417) + extractWords.userDataList + PartitionFactory.ToggleRegistry(80448) + file.native.get_itemPath() +
                                   System.Environment.NewLine + PartitionFactory.ToggleRegistry(80469);
-            dialog.lockCollection = BookmarkCollection.fnb(error).cancelHandle;
+            dialog.lockCollection = DialogQueue.fhd(error).versionInstance;
             dialog.dyu = new[] {new AspectEditor(PartitionFactory.ToggleRegistry(46683), AspectEditor.AssistantProvider.lockCollection), new AspectEditor(PartitionFactory.ToggleRegistry(79999), AspectEditor.AssistantProvider.cancelHandle)};
             dialog.dyt = DeploymentOptions.previousMessage;
             return showDialog(dialog) == 1;

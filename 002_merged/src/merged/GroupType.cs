@@ -24,7 +24,7 @@ namespace merged {
 			// The handler is attached to the whole AppDomain, so unhandled exceptions on any
 			// thread reach it. Each new GroupType attaches it once more, and a repeated handler
 			// runs once per attachment.
-			AppDomain.CurrentDomain.UnhandledException += BookmarkCollection.ToggleRegistry;
+			AppDomain.CurrentDomain.UnhandledException += DialogQueue.FormatMenuItem;
 			ClientInfo r = new ClientInfo (DeviceToken.get_ToggleRegistry (), i, b, d);
 			ImageCollection.ToggleRegistry (r);
 			SolutionLoader.eou = DeviceToken.ToggleRegistry (e);

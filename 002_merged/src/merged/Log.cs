@@ -10,14 +10,14 @@ namespace merged
         /// </summary>
         public static void Error(string message, Exception exc)
         {
-            BookmarkCollection.ToggleRegistry(PartitionFactory.ToggleRegistry(172002) + message,
-                                    BookmarkCollection.ActivityDictionary.cancelHandle, exc);
+            DialogQueue.FormatMenuItem(PartitionFactory.ToggleRegistry(172002) + message,
+                                    DialogQueue.MenuItemList.versionInstance, exc);
         }
 
         public static void Resolution(string xres, string yres, bool inch)
         {
-            BookmarkCollection.ToggleRegistry(string.Format(PartitionFactory.ToggleRegistry(172029), xres, yres),
-                                              BookmarkCollection.ActivityDictionary.cancelHandle, null);
+            DialogQueue.FormatMenuItem(string.Format(PartitionFactory.ToggleRegistry(172029), xres, yres),
+                                              DialogQueue.MenuItemList.versionInstance, null);
         }
     }
 

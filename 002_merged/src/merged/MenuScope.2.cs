@@ -110,7 +110,7 @@ namespace merged
             }
             catch (Exception ex)
             {
-                BookmarkCollection.ToggleRegistry(ex, "");
+                DialogQueue.FormatMenuItem(ex, "");
                 return false;
             }
         }
@@ -144,7 +144,7 @@ namespace merged
             }
             catch (Exception ex)
             {
-                BookmarkCollection.ToggleRegistry(ex);
+                DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.uriList);
                 return false;
             }
         }

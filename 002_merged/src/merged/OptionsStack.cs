@@ -54,7 +54,7 @@ namespace merged
 		protected PdfUnicodeTrueTypeFont questionType;
 		protected PdfUnicodeTrueTypeFont graphAction;
 		protected int driveType, HeaderObject;
-		protected BookmarkCollection.DriveStream AddTemplate;
+		protected DialogQueue.DriveDesigner AddTemplate;
 		protected bool attachBinary;
 		protected string listParams;
 		protected OptionsStack(byte[] flip, byte[] data, Stub[] entry)
@@ -116,7 +116,7 @@ namespace merged
 		{
 			try 
 			{
-				using (AddTemplate = BookmarkCollection.ToggleRegistry(PartitionFactory.ToggleRegistry(79207)))
+				using (AddTemplate = DialogQueue.FormatMenuItem(PartitionFactory.ToggleRegistry(79207)))
 				{
 					foreach (var set in ReplaceConfig(entries))
 					{
@@ -182,7 +182,7 @@ namespace merged
 		{
 			Exception ex = new Exception(PartitionFactory.ToggleRegistry(79236));
 			if (AddTemplate != null)
-				AddTemplate.ToggleRegistry(ex, BookmarkCollection.ActivityDictionary.cancelHandle);
+				AddTemplate.FormatMenuItem(ex, DialogQueue.MenuItemList.versionInstance);
 			return true;
 		}
 		protected virtual void EditMenuItem()

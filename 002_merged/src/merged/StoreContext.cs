@@ -12,41 +12,11 @@ namespace merged
 		/// Starts with an empty handler so MouseDown can raise the event when nobody has
 		/// subscribed.
 		/// </summary>
-		private ContextEventArgs urlInitialized = delegate {};
+		public event ContextEventArgs urlInitialized = delegate {};
 
 		#region Computed Properties
 		private bool userDataHandle = false;
 		private bool childOutput = false;
-
-		[System.Runtime.CompilerServices.SpecialName]
-		public void add_urlInitialized (ContextEventArgs value) {
-		    // Get a copy of the current handlers
-		    var handler = urlInitialized;
-		    ContextEventArgs assumed;
-
-		    do {
-		        assumed = handler;
-		        // Add value to the head of the handler delegate chain
-		        var newHandler = (ContextEventArgs)System.Delegate.Combine (assumed, value);
-		        // Atomically replace the current handler with the latest version, but 
-		        // only if it hasn't been modified by another thread
-		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitialized, newHandler, assumed);
-		    } while (handler != assumed);
-		}
-
-		[System.Runtime.CompilerServices.SpecialName]
-		public void remove_urlInitialized (ContextEventArgs value) {
-		    var handler = urlInitialized;
-		    ContextEventArgs assumed;
-
-		    // Same lock-free retry as the add: loop until no other thread changed the field
-		    // between the read and the swap.
-		    do {
-		        assumed = handler;
-		        var newHandler = (ContextEventArgs)System.Delegate.Remove (assumed, value);
-		        handler = System.Threading.Interlocked.CompareExchange (ref urlInitialized, newHandler, assumed);
-		    } while (handler != assumed);
-		}
 
 		private NSColor idHandle = AssemblyLoader.urlInitialized;
 
@@ -168,7 +138,7 @@ namespace merged
 				return;
 			// This removes every handler, including the initial empty one.
 			foreach (ContextEventArgs handler in urlInitialized.GetInvocationList ())
-				remove_urlInitialized (handler);
+				urlInitialized -= handler;
 		}
 
 		public override void ResetCursorRects () {
