@@ -5,20 +5,4 @@ namespace merged
         void DisconnectMenu(NodeStream p0, DialogSite p1, bool p2);
         void LoadMenuItem(bool p0, string p1);
     }
-
-    public interface IconService : ConditionSet
-    {
-        /// <summary>
-        /// Size is unsigned 64-bit, so values past the int range fit.
-        /// </summary>
-        ulong Size { get; }
-        int Mode { get; }
-        System.Threading.Tasks.Task<System.IO.Stream> OpenServer(System.Threading.CancellationToken p0);
-        System.Threading.Tasks.Task RegisterDisk(string p0, System.Threading.CancellationToken p1);
-        string PathOnDisk { get; }
-        /// <summary>
-        /// Attributes uses the DirectoryFactory flags, so several can be set at once.
-        /// </summary>
-        DirectoryFactory Attributes { get; }
-    }
 }
