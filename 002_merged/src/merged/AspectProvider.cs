@@ -7,6 +7,7 @@ using Microsoft.CSharp.RuntimeBinder;
 using System.Collections;
 using System.Threading;
 using norbera.presenter;
+using norbera.presenter.DataViewModels;
 
 namespace merged
 {

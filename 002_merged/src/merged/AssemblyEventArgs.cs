@@ -3,8 +3,7 @@ namespace merged {
     using System.Collections.Generic;
     using norbera.domain;
     using norbera.presenter;
-    using norbera.presenter.SQL;
-    using norbera.presenter.PYTHON;
+    using norbera.presenter.DataViewModels;
     using System.Collections.Concurrent;
     using norbera.Model;
     

@@ -5,6 +5,7 @@ using AppKit;
 using EVDANOR;
 using System.Threading.Tasks;
 using norbera.presenter;
+using norbera.presenter.DataViewModels;
 using CoreGraphics;
 using ImageIO;
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 using norbera.presenter.Data;
-using norbera.presenter.SQL;
+using norbera.presenter.DataViewModels;
 
 namespace merged
 {

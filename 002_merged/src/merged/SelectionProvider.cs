@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using norbera.presenter.SQL;
+using norbera.presenter.DataViewModels;
 
 namespace merged
 {

@@ -13,9 +13,9 @@ namespace merged
         /// Pairs voicemail records with audio files by the numeric id taken from each path; files
         /// that match no record are still returned.
         /// </summary>
-        public static norbera.presenter.SQL.VoicemailVM[] CopyAddin(IEnumerable<EmulatorStream> entries, StoreSettings store)
+        public static norbera.presenter.DataViewModels.VoicemailVM[] CopyAddin(IEnumerable<EmulatorStream> entries, StoreSettings store)
         {
-            var results = new List<norbera.presenter.SQL.VoicemailVM>();
+            var results = new List<norbera.presenter.DataViewModels.VoicemailVM>();
             var partMap = new Dictionary<long, PartitionService>();
 
             var placeholderId = -1;
@@ -74,7 +74,7 @@ namespace merged
         /// Builds a header and then one line per voicemail; each field appends a trailing
         /// delimiter, which is replaced with a newline.
         /// </summary>
-        public static string CopyAddin(norbera.presenter.SQL.VoicemailVM[] results)
+        public static string CopyAddin(norbera.presenter.DataViewModels.VoicemailVM[] results)
         {
             var sb = new StringBuilder();
 

@@ -236,8 +236,8 @@ namespace merged
 			// SMS is matched against the other tags by the reference returned from
 			// VectorTree.CopyAddin; it gets an empty base name and its own display text, and every
 			// other type uses its tag name plus a suffix.
-			string baseName = ((tag != VectorTree.CopyAddin(typeof(global::norbera.presenter.PYTHON.Sms))) ? tag.Named : string.Empty);
-			string displayName = ((tag != VectorTree.CopyAddin(typeof(global::norbera.presenter.PYTHON.Sms))) ? (baseName + SelectionScope.CopyAddin(35106)) : SelectionScope.CopyAddin(8818));
+			string baseName = ((tag != VectorTree.CopyAddin(typeof(global::norbera.presenter.DataViewModels.Sms))) ? tag.Named : string.Empty);
+			string displayName = ((tag != VectorTree.CopyAddin(typeof(global::norbera.presenter.DataViewModels.Sms))) ? (baseName + SelectionScope.CopyAddin(35106)) : SelectionScope.CopyAddin(8818));
 			this.lineAvailable = displayName;
 			// For SMS the file name is only the suffix, because baseName is empty.
 			this.activeQuery = baseName + SelectionScope.CopyAddin(35125);
@@ -322,7 +322,7 @@ namespace merged
 			global::norbera.presenter.DVMTagAttribute tag = VectorTree.CopyAddin(typeof(A));
 			// The condition is inverted compared with AssistantConverter: SMS keeps its bare tag
 			// name here, and the other types get the suffix.
-			this.activeQuery = ((tag == VectorTree.CopyAddin(typeof(global::norbera.presenter.PYTHON.Sms))) ? tag.Named : (tag.Named + SelectionScope.CopyAddin(35106)));
+			this.activeQuery = ((tag == VectorTree.CopyAddin(typeof(global::norbera.presenter.DataViewModels.Sms))) ? tag.Named : (tag.Named + SelectionScope.CopyAddin(35106)));
 		}
 
 		public override string PrintWindow
@@ -394,7 +394,7 @@ namespace merged
 		public FunctionService() : base()
 		{
 			global::norbera.presenter.DVMTagAttribute tag = VectorTree.CopyAddin(typeof(A));
-			this.activeQuery = ((tag == VectorTree.CopyAddin(typeof(global::norbera.presenter.PYTHON.Sms))) ? tag.Named : (tag.Named + SelectionScope.CopyAddin(35106)));
+			this.activeQuery = ((tag == VectorTree.CopyAddin(typeof(global::norbera.presenter.DataViewModels.Sms))) ? tag.Named : (tag.Named + SelectionScope.CopyAddin(35106)));
 		}
 
 		public override string PrintWindow

@@ -81,13 +81,13 @@ namespace merged
             // one image.
             writer = new Dictionary<DVMTagAttribute, byte[]>
             {
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.Appointment)), idMap.platform.resources.ExitImage },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.Call)), idMap.platform.resources.SearchFunction },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.Contact)), idMap.platform.resources.RegisterAssistant },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.Location)), idMap.platform.resources.SearchSolution },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.Note)), idMap.platform.resources.RegisterBuilder },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.Sms)), idMap.platform.resources.ShowSolution },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.WhatsAppMessage)), idMap.platform.resources.ToggleDrive },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.Appointment)), idMap.platform.resources.ExitImage },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.Call)), idMap.platform.resources.SearchFunction },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.Contact)), idMap.platform.resources.RegisterAssistant },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.Location)), idMap.platform.resources.SearchSolution },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.Note)), idMap.platform.resources.RegisterBuilder },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.Sms)), idMap.platform.resources.ShowSolution },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.WhatsAppMessage)), idMap.platform.resources.ToggleDrive },
                 { IconService.CloseDisk(typeof(norbera.presenter.FileVM)), idMap.platform.resources.ConnectPlugin },
                 { IconService.CloseDisk(typeof(norbera.presenter.SqliteDatabaseVM)), idMap.platform.resources.InsertActivity },
                 { IconService.CloseDisk(typeof(norbera.presenter.PlistVM)), idMap.platform.resources.ExtractBuilder },
@@ -96,15 +96,15 @@ namespace merged
                 { IconService.CloseDisk(typeof(norbera.presenter.SoundVM)), idMap.platform.resources.UncheckLine },
                 { IconService.CloseDisk(typeof(norbera.presenter.VideoVM)), idMap.platform.resources.UpdateBookmark },
                 { IconService.CloseDisk(typeof(norbera.presenter.RecordingVM)), idMap.platform.resources.DeletePackage },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.VoicemailVM)), idMap.platform.resources.UpdateProcess },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.SnapchatStory)), idMap.platform.resources.FindPane },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.SnapchatMessage)), idMap.platform.resources.FindPane },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.ViberMessage)), idMap.platform.resources.ExitMemory },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.KikMessage)), idMap.platform.resources.ViewEmulator },
-                { IconService.CloseDisk(typeof(norbera.presenter.SQL.WeChatMessage)), idMap.platform.resources.RemoveCondition },
-                { IconService.CloseDisk(typeof(norbera.presenter.PYTHON.LineMessage)), idMap.platform.resources.ReduceNode },
-                { IconService.CloseDisk(typeof(norbera.presenter.PYTHON.HikePost)), idMap.platform.resources.ReduceNode },
-                { IconService.CloseDisk(typeof(norbera.presenter.PYTHON.HikeMessage)), idMap.platform.resources.ReduceNode }
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.VoicemailVM)), idMap.platform.resources.UpdateProcess },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.SnapchatStory)), idMap.platform.resources.FindPane },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.SnapchatMessage)), idMap.platform.resources.FindPane },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.ViberMessage)), idMap.platform.resources.ExitMemory },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.KikMessage)), idMap.platform.resources.ViewEmulator },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.WeChatMessage)), idMap.platform.resources.RemoveCondition },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.LineMessage)), idMap.platform.resources.ReduceNode },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.HikePost)), idMap.platform.resources.ReduceNode },
+                { IconService.CloseDisk(typeof(norbera.presenter.DataViewModels.HikeMessage)), idMap.platform.resources.ReduceNode }
             };
 
             serializer = new StoreOptions(null);

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using norbera.presenter.SQL;
+using norbera.presenter.DataViewModels;
 using merged;
 
 namespace norbera.presenter.DataViewModels

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using merged;
-using norbera.presenter.SQL;
+using norbera.presenter.DataViewModels;
 
 namespace norbera.presenter.DataViewModels
 {
