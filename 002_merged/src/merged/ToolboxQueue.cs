@@ -1,4 +1,5 @@
 using System;
+using norbera.presenter;
 
 namespace merged
 {
