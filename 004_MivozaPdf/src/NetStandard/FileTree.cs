@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core.Exceptions;
 
 namespace Mivoza.Pdf.NetStandard
 {
@@ -99,16 +100,16 @@ namespace Mivoza.Pdf.NetStandard
 							break;
 						case "/CCITTFaxDecode":
 						case "/CCF":
-							SelectionSite faxDecoder = new SelectionSite(decodeParameters[i] as PdfCosDictionary);
-							faxDecoder.ToggleServer(current, next);
+							// No CCITT fax decoder in the library: this filter alone is not supported.
+							throw new PdfInvalidDataException("The CCITTFaxDecode filter is not supported.");
 							found = true;
 							break;
 						case "/JBIG2Decode":
 						case "/JBIG2":
 							try
 							{
-								RegistryTable jbig2Decoder = new RegistryTable(decodeParameters[i] as PdfCosDictionary);
-								jbig2Decoder.LoadAction(current, next);
+								// No JBIG2 decoder in the library: this filter alone is not supported (empty output).
+								throw new PdfInvalidDataException("The JBIG2Decode filter is not supported.");
 							}
 							catch
 							{
@@ -138,8 +139,8 @@ namespace Mivoza.Pdf.NetStandard
 							{
 								try
 								{
-									DialogDictionary jpxDecoder = new DialogDictionary();
-									jpxDecoder.OpenPane(current, next, ref jpxResult1, ref jpxResult2);
+									// The JPEG 2000 decoder (ContextFactory) is not built: this filter alone is not supported (empty output).
+									throw new PdfInvalidDataException("The JPXDecode filter is not supported.");
 								}
 								catch (Exception)
 								{
@@ -155,7 +156,7 @@ namespace Mivoza.Pdf.NetStandard
 							break;
 						case "/LZWDecode":
 						case "/LZW":
-							MemoryManager lzwDecoder = new MemoryManager(decodeParameters[i] as PdfCosDictionary);
+							LzwDecoder lzwDecoder = new LzwDecoder(decodeParameters[i] as PdfCosDictionary);
 							lzwDecoder.DeleteSolution();
 
 							try
@@ -256,16 +257,16 @@ namespace Mivoza.Pdf.NetStandard
 					break;
 				}
 
-				if (FileToken.LoadAction(character))
+				if (SymbolInfo.CheckActivator(character))
 				{
 					if (!firstDigit)
 					{
-						highNibble = FileToken.DeleteQueue(character);
+						highNibble = SymbolInfo.ReduceTreeNode(character);
 						firstDigit = true;
 					}
 					else
 					{
-						value = FileToken.DeleteQueue(character);
+						value = SymbolInfo.ReduceTreeNode(character);
 						value = highNibble * 16 + value;
 						output.WriteByte((byte)value);
 						firstDigit = false;
@@ -283,7 +284,7 @@ namespace Mivoza.Pdf.NetStandard
 
 						break;
 					}
-					else if (!IconSettings.DeleteQueue(character))
+					else if (!OutlineResolver.ReduceTreeNode(character))
 					{
 						break;
 					}
@@ -362,7 +363,7 @@ namespace Mivoza.Pdf.NetStandard
 				}
 				else
 				{
-					if (!IconSettings.DeleteQueue(character))
+					if (!OutlineResolver.ReduceTreeNode(character))
 					{
 						break;
 					}
