@@ -148,7 +148,7 @@ namespace merged
 		}
 
 		/// <summary>
-		/// Reads the file list of the backup from Manifest.db.
+		/// Reads (again) the file list of the backup from Manifest.db.
 		/// </summary>
 		public void ClearOutline(CancellationToken ct)
 		{
@@ -169,6 +169,8 @@ namespace merged
 				}
 			}
 			files = list;
+			// The file index is built again from the list just read.
+			index = null;
 		}
 
 		private string StoredPath(string fileID)
