@@ -154,12 +154,6 @@ using merged;
 	/// parameters.
 	/// </summary>
 	public delegate void RegistryFactory(merged.BitmapConverter willSelect, out bool shouldSelect);
-	public interface TemplateDictionary {
-        string EditOutline {
-            get;
-        }
-        bool OpenContext(norbera.presenter.DVMTagAttribute p0);
-    }
 	public delegate void StubEditor<A, T1>(A a1, T1 a2);
 	public enum QueueAttribute : int {
         urlInitialized = 0,

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged
 {
@@ -58,7 +59,7 @@ namespace merged
     public interface DialogTable
     {
         FunctionList clipboard { get; }
-        AssemblySerializer messageView { get; }
+        OptionsInvoker messageView { get; }
         TextFileToken platform { get; }
         /// <summary>
         /// Opens a database from a string. IDbConnection is IDisposable, so each returned

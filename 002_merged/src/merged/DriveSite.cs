@@ -12,6 +12,7 @@ using boostlib.env;
 using dtcore.designer;
 using boostlib.act;
 using boostlib.data;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged
 {

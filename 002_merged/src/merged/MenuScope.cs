@@ -7,6 +7,7 @@ using System.Threading;
 using norbera.presenter;
 using System.Collections.Concurrent;
 using norbera.engine;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged
 {

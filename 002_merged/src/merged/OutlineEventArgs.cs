@@ -7,6 +7,7 @@ using AppKit;
 using Foundation;
 using norbera.presenter;
 using DeployKit;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged
 {

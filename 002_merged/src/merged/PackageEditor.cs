@@ -5,6 +5,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using norbera.presenter;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged
 {

@@ -16,6 +16,7 @@ using norbera.presenter.DataViewModels;
 using Mono.Data.Sqlite;
 using USB;
 using QueueAttribute = norbera.services.QueueAttribute;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 public static class PathSet
 {
@@ -650,7 +651,7 @@ public static class PathSet
 
 		foreach(var device in componentCollection)
 		{
-			titles.Add(device.get_EditOutline());
+			titles.Add(device.EditOutline);
 			icons.Add(BitmapEditor.DockingPaneInvoker.urlInitialized);
 		}
 

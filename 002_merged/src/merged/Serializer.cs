@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using QueueAttribute = norbera.services.QueueAttribute;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged
 {

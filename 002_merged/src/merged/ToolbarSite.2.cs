@@ -6,6 +6,7 @@ namespace merged {
     using norbera.presenter;
     using System.Diagnostics;
     using norbera.Model;
+    using TemplateDictionary = norbera.services.TemplateDictionary;
     
     
     /// <summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using norbera.presenter;
 using norbera.presenter.Properties;
 using merged;
+using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace norbera
 {

@@ -11,14 +11,14 @@ namespace ns_Xcodeproj
 
 
         /// <summary>
-        /// Any stderr output makes input null. ReadToEnd blocks until the process closes stderr.
+        /// Any stderr output leaves userDataHandle null. ReadToEnd blocks until the process closes stderr.
         /// </summary>
         PluginHelper AddinInfo.PublishResource(System.Diagnostics.Process process, DirectoryInfo findError, DirectoryInfo unresolvedDiagnostic)
         {
             return new PluginHelper
             {
-                URL = findError,
-                input = process.StandardError.ReadToEnd().Length > 0 ? null : unresolvedDiagnostic
+                urlInitialized = findError,
+                userDataHandle = process.StandardError.ReadToEnd().Length > 0 ? null : unresolvedDiagnostic
             };
         }
 
@@ -31,13 +31,13 @@ namespace ns_Xcodeproj
 
         PluginHelper AddinInfo.IncreaseFile(string input, string base_avail)
         {
-            // The trailing newlines from process output are trimmed. If nothing is left, input is
+            // The trailing newlines from process output are trimmed. If nothing is left, userDataHandle is
             // null.
             input = input.TrimEnd('\n');
             return new PluginHelper
             {
-                URL = new DirectoryInfo(base_avail),
-                input = input != "" ? new DirectoryInfo(input) : null
+                urlInitialized = new DirectoryInfo(base_avail),
+                userDataHandle = input != "" ? new DirectoryInfo(input) : null
             };
         }
 
