@@ -6,7 +6,7 @@ namespace norbera.presenter.DataViewModels
     /// Start may be null when the record has no timestamp.
     /// </summary>
     [DVMTag("call", "calls", "call history")]
-    public class Call : DataViewModel
+    public class Call : DataViewModel, merged.IconTree
     {
         public string Actor;
         public DateTime? Start;
@@ -27,6 +27,14 @@ namespace norbera.presenter.DataViewModels
             Duration = duration;
             Incoming = incoming;
             Connected = connected;
+        }
+
+        string merged.IconTree.Actor => Actor;
+
+        Contact merged.IconTree.contact
+        {
+            get { return contact; }
+            set { contact = value; }
         }
     }
 

@@ -4,7 +4,7 @@ using System;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("voicemail","voicemails", "voicemail")]
-    public class VoicemailVM : SoundVM
+    public class VoicemailVM : SoundVM, IconTree
     {
         public long id;
         public DateTime? date;
@@ -26,6 +26,17 @@ namespace norbera.presenter.DataViewModels
         public VoicemailVM(PartitionService bf) : base(bf)
         {
             recording = this;
+        }
+
+        /// <summary>
+        /// The voicemail's actor is its sender, matched to an address-book entry like a call's.
+        /// </summary>
+        string IconTree.Actor => sender;
+
+        Contact IconTree.contact
+        {
+            get { return contact; }
+            set { contact = value; }
         }
     }
 }
