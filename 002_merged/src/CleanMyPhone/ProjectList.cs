@@ -5,7 +5,7 @@ using merged;
 
 namespace CleanMyPhone
 {
-	public sealed class ProjectList: MethodQueue
+	public sealed class ProjectList
 	{
 		private List<NSView> _listItems;
 

@@ -422,6 +422,14 @@ namespace merged
             return result;
         }
 
+        /// <summary>
+        /// Runs action on the main thread, where views and menu items may be changed.
+        /// </summary>
+        public static void ResolveTextFile(Action action)
+        {
+            NSApplication.SharedApplication.InvokeOnMainThread(action);
+        }
+
         public static Stream ResourceStream(string name, string extension)
         {
             var imagePath = NSBundle.MainBundle.PathForResource(name, extension);

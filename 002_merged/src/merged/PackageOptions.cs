@@ -42,6 +42,23 @@ namespace merged
 		}
 
 		/// <summary>
+		/// Closes the window the way it was shown: a sheet is ended and ordered out, a modal
+		/// window ends its session and closes.
+		/// </summary>
+		public void ConnectRegistry ()
+		{
+			InvokeOnMainThread (() => {
+				if (Window.IsSheet) {
+					NSApplication.SharedApplication.EndSheet (Window);
+					Window.OrderOut (this);
+				} else {
+					NSApplication.SharedApplication.StopModal ();
+					Window.Close ();
+				}
+			});
+		}
+
+		/// <summary>
 		/// Ends the modal session and closes the window.
 		/// </summary>
 		public virtual void CloseDevice ()
