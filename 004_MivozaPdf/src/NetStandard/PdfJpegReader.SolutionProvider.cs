@@ -2053,7 +2053,7 @@ namespace Mivoza.Pdf.NetStandard
 
             long position = sub_stream.Position;
 
-            var pageReader = new CommandHelper();
+            var pageReader = new MenuItemEditor();
             pageReader.DeleteQueue(sub_stream, position, false, false);
 
             FunctionInvoker function = null;
