@@ -723,7 +723,7 @@ namespace Mivoza.Pdf.NetStandard
                     
                     if (length != null)
                     {
-                        long streamPosition = this.fileStream.Seek((imageDict).NavigateConfig, SeekOrigin.Begin);
+                        long streamPosition = this.fileStream.Seek((imageDict).StreamDataPosition, SeekOrigin.Begin);
                         int len = (int)length.Value;
 
                         if (len == 0)

@@ -104,11 +104,14 @@ namespace Mivoza.Pdf.NetStandard
 		}
 
 		/// <summary>
-		/// True when buffer holds pattern at start.
+		/// Index of the first place at or after start where buffer holds pattern, or -1.
 		/// </summary>
-		internal static bool GenerateEmulator(byte[] buffer, int start, byte[] pattern)
+		internal static int GenerateEmulator(byte[] buffer, int start, byte[] pattern)
 		{
-			return CheckActivator(buffer, start, pattern, 0, pattern.Length);
+			for (int i = start; i + pattern.Length <= buffer.Length; i++)
+				if (CheckActivator(buffer, i, pattern, 0, pattern.Length))
+					return i;
+			return -1;
 		}
 	}
 }

@@ -35,6 +35,14 @@ namespace Mivoza.Pdf.Core.Encodings
 		private static Dictionary<char, string> names;
 
 		/// <summary>
+		/// The list itself: glyph name to Unicode character.
+		/// </summary>
+		internal static Dictionary<string, char> CheckActivator
+		{
+			get { return handler; }
+		}
+
+		/// <summary>
 		/// The Unicode code of a glyph name; 0 when the name is not in the list.
 		/// </summary>
 		internal static int LookupGlyphCode(string name)
