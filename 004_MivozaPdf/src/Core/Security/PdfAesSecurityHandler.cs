@@ -1,0 +1,164 @@
+// The standard security handler with AES (AESV2: 128-bit keys made per object; AESV3: the 256-bit file
+// key of R5/R6). Missing from the tree; written from its callers (PdfStandardSecurityHandler, the
+// parser), the cipher handed on to System.Security.Cryptography.
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Mivoza.Pdf.Core.Exceptions;
+using Mivoza.Pdf.NetStandard;
+
+namespace Mivoza.Pdf.Core.Security
+{
+    using Cos;
+
+    /// <summary>
+    /// Represent the standard PDF encryption security handler that uses AES algorithm.
+    /// </summary>
+    public class PdfAesSecurityHandler : PdfStandardSecurityHandler
+    {
+        private static readonly byte[] aesSalt = new byte[] { 0x73, 0x41, 0x6C, 0x54 }; // "sAlT"
+
+        private byte[] fileKey;
+
+        /// <summary>
+        /// Initializes a new instance of the PdfAesSecurityHandler class.
+        /// </summary>
+        public PdfAesSecurityHandler()
+            : base()
+        {
+            base.KeySize = 128;
+        }
+
+        /// <summary>
+        /// True for revision 6 (PDF 2.0), whose password hash is the iterated one.
+        /// </summary>
+        internal bool UseEnhancedPasswordValidation { get; set; }
+
+        /// <summary>
+        /// Finds the 256-bit file key from /UE with the user password when that one matched, else
+        /// from /OE with the owner password.
+        /// </summary>
+        internal void DisposeConfig(bool userPasswordMatched, byte[] u, byte[] ue, byte[] o, byte[] oe, byte[] perms)
+        {
+            string password = FunctionLayout.GenerateEmulator((userPasswordMatched ? UserPassword : OwnerPassword) ?? "");
+            byte[] passUTF8 = Encoding.UTF8.GetBytes(password);
+            int len = passUTF8.Length > 127 ? 127 : passUTF8.Length;
+            byte[] pass = new byte[len];
+            Array.Copy(passUTF8, 0, pass, 0, len);
+
+            byte[] userKey48 = null;
+            byte[] test;
+            if (userPasswordMatched)
+            {
+                test = new byte[len + 8];
+                Array.Copy(pass, 0, test, 0, len);
+                Array.Copy(u, 40, test, len, 8);
+            }
+            else
+            {
+                userKey48 = new byte[48];
+                Array.Copy(u, 0, userKey48, 0, 48);
+                test = new byte[len + 8 + 48];
+                Array.Copy(pass, 0, test, 0, len);
+                Array.Copy(o, 40, test, len, 8);
+                Array.Copy(userKey48, 0, test, len + 8, 48);
+            }
+
+            byte[] hash = new MemoryManager().QuoteNode(test);
+            if (UseEnhancedPasswordValidation)
+                hash = ComputeStrongHash(pass, hash, userKey48);
+
+            byte[] encryptedKey = userPasswordMatched ? ue : oe;
+            if (encryptedKey == null || encryptedKey.Length < 32)
+                throw new PdfEncryptionException("Missing /UE or /OE key.");
+
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = hash;
+                fileKey = aes.DecryptCbc(new ReadOnlySpan<byte>(encryptedKey, 0, 32), new byte[16], PaddingMode.None);
+            }
+        }
+
+        private byte[] GetKey(int objectNumber, int generation)
+        {
+            if (KeySize == 256)
+                return fileKey;
+            return GetObjectEncryptionKey(objectNumber, generation, aesSalt);
+        }
+
+        /// <summary>
+        /// Encrypts: a random initialization vector, then the data in CBC mode with PKCS#7 padding.
+        /// </summary>
+        internal override byte[] UpdateCondition(byte[] source, int objectNumber, int generation)
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = GetKey(objectNumber, generation);
+                byte[] iv = new byte[16];
+                RandomNumberGenerator.Fill(iv);
+                byte[] data = aes.EncryptCbc(source, iv, PaddingMode.PKCS7);
+                byte[] result = new byte[16 + data.Length];
+                Array.Copy(iv, result, 16);
+                Array.Copy(data, 0, result, 16, data.Length);
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Decrypts: the first 16 bytes are the initialization vector. Data too short or badly padded
+        /// gives null.
+        /// </summary>
+        internal override byte[] ResolvePciture(byte[] source, int objectNumber, int generation)
+        {
+            if (source == null || source.Length < 32 || source.Length % 16 != 0)
+                return source != null && source.Length == 16 ? new byte[0] : null;
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = GetKey(objectNumber, generation);
+                try
+                {
+                    return aes.DecryptCbc(new ReadOnlySpan<byte>(source, 16, source.Length - 16), new ReadOnlySpan<byte>(source, 0, 16), PaddingMode.PKCS7);
+                }
+                catch (CryptographicException)
+                {
+                    return null;
+                }
+            }
+        }
+
+        internal override void TestDialog(Stream source, Stream destination, int objectNumber, int generation)
+        {
+            MemoryStream data = new MemoryStream();
+            source.CopyTo(data);
+            byte[] result = UpdateCondition(data.ToArray(), objectNumber, generation);
+            destination.Write(result, 0, result.Length);
+        }
+
+        internal override Stream UpdateCondition(Stream source, int objectNumber, int generation)
+        {
+            return Transform(UpdateCondition(ReadAll(source), objectNumber, generation));
+        }
+
+        internal override Stream ResolvePciture(Stream source, int objectNumber, int generation)
+        {
+            return Transform(ResolvePciture(ReadAll(source), objectNumber, generation));
+        }
+
+        private static byte[] ReadAll(Stream source)
+        {
+            MemoryStream data = new MemoryStream();
+            source.CopyTo(data);
+            return data.ToArray();
+        }
+
+        private static Stream Transform(byte[] result)
+        {
+            PdfBlockStream destination = new PdfBlockStream();
+            if (result != null)
+                destination.Write(result, 0, result.Length);
+            destination.Position = 0;
+            return destination;
+        }
+    }
+}
