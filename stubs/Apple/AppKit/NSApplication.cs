@@ -63,41 +63,17 @@ namespace AppKit
 
 		public NSObject Delegate { get; set; }
 
-		public virtual NSWindow KeyWindow { get { lock (NSWindow.Open) return NSWindow.Open.FindLast (w => w.IsKeyWindow); } }
-		public virtual NSWindow MainWindow => KeyWindow;
-		public virtual NSWindow [] Windows { get { lock (NSWindow.Open) return NSWindow.Open.ToArray (); } }
-		public virtual bool Active => true;
-		public virtual NSWindow ModalWindow { get; private set; }
-		nint modalResponse;
-
-		public virtual void Hide (NSObject sender) { }
-		public virtual void Unhide (NSObject sender) { }
-
-		/// <summary>Shows the window as a modal one ("[modal] Title"); nobody is there to end it, so it answers at once: Stop, or what StopModal set.</summary>
+		/// <summary>Shows the window as a modal one ("[modal] Title"); nobody is there to end it, so it answers at once (Stop).</summary>
 		public virtual nint RunModalForWindow (NSWindow theWindow)
 		{
-			ModalWindow = theWindow;
-			modalResponse = (nint) (long) NSModalResponse.Stop;
 			StandIn.Show ("modal", theWindow?.Title);
 			theWindow?.MakeKeyAndOrderFront (this);
-			ModalWindow = null;
-			return modalResponse;
+			return (nint) (long) NSModalResponse.Stop;
 		}
 
 		public virtual void StopModal () { }
 
-		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow) => docWindow?.BeginSheet (sheet, null);
-		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow, NSObject modalDelegate, Selector didEndSelector, IntPtr contextInfo) => BeginSheet (sheet, docWindow);
-		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow, Action onEnded)
-		{
-			if (docWindow == null)
-				return;
-			docWindow.BeginSheet (sheet, _ => onEnded?.Invoke ());
-		}
 		public virtual void EndSheet (NSWindow sheetWindow) => sheetWindow?.SheetParent?.EndSheet (sheetWindow);
-		public virtual void EndSheet (NSWindow sheetWindow, nint returnCode) => sheetWindow?.SheetParent?.EndSheet (sheetWindow, returnCode);
-
-		public virtual void SendEvent (NSEvent theEvent) => (theEvent.Window ?? KeyWindow)?.SendEvent (theEvent);
 
 		public static readonly NSString DidFinishLaunchingNotification = new NSString ("NSApplicationDidFinishLaunchingNotification");
 

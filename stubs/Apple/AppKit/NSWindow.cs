@@ -203,20 +203,6 @@ namespace AppKit
 		public virtual void Update () { }
 		public virtual void LayoutIfNeeded () => contentView?.LayoutSubtreeIfNeeded ();
 
-		public virtual void SendEvent (NSEvent theEvent)
-		{
-			var target = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp ? FirstResponder ?? (NSResponder) contentView
-				: (NSResponder) contentView?.HitTest (theEvent.LocationInWindow) ?? this;
-			switch (theEvent.Type) {
-			case NSEventType.LeftMouseDown: target?.MouseDown (theEvent); break;
-			case NSEventType.LeftMouseUp: target?.MouseUp (theEvent); break;
-			case NSEventType.RightMouseDown: target?.RightMouseDown (theEvent); break;
-			case NSEventType.KeyDown: target?.KeyDown (theEvent); break;
-			case NSEventType.KeyUp: target?.KeyUp (theEvent); break;
-			case NSEventType.ScrollWheel: target?.ScrollWheel (theEvent); break;
-			case NSEventType.MouseMoved: target?.MouseMoved (theEvent); break;
-			}
-		}
 	}
 
 	[Register ("NSPanel", true)]

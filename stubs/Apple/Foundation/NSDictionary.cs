@@ -86,8 +86,6 @@ namespace Foundation
 			return value != null;
 		}
 
-		public override NSObject ValueForKey (NSString key) => ObjectForKey (key);
-
 		public IEnumerator<KeyValuePair<NSObject, NSObject>> GetEnumerator () => entries.ToList ().GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
 	}
@@ -123,7 +121,6 @@ namespace Foundation
 		}
 
 		public void Add (NSObject key, NSObject value) => Set (key, value);
-		public void SetValueForKey (NSObject value, NSObject key) => Set (key, value);
 		public void Remove (NSObject key) => Set (key, null);
 		public void Clear () => entries.Clear ();
 	}

@@ -109,25 +109,6 @@ namespace Foundation
 
 		public virtual string Description => GetType ().Name;
 
-		/// <summary>Key-value coding: the value of the property or method exported under the key.</summary>
-		public virtual NSObject ValueForKey (NSString key)
-		{
-			var name = key?.ToString ();
-			if (name == null || !Runtime.RespondsTo (Handle, name))
-				return null;
-			return (NSObject) Runtime.Send (Handle, Selector.GetHandle (name), typeof (NSObject));
-		}
-
-		public virtual void SetValueForKey (NSObject value, NSString key)
-		{
-			var name = key?.ToString ();
-			if (string.IsNullOrEmpty (name))
-				return;
-			var setter = "set" + char.ToUpperInvariant (name [0]) + name.Substring (1) + ":";
-			if (Runtime.RespondsTo (Handle, setter))
-				Runtime.Send (Handle, Selector.GetHandle (setter), typeof (void), value);
-		}
-
 		public override string ToString () => Description;
 
 		public void Dispose ()
