@@ -66,7 +66,7 @@ namespace merged
         /// </summary>
         public static async Task<Stream> LoadImageStreamAsync(Task<Stream> streamTask, int? maxPixelSize)
         {
-            return new DeploymentEventArgs { lockCollection = await LoadImageAsync(await streamTask, maxPixelSize) };
+            return new PartitionAttribute { urlInitialized = await LoadImageAsync(await streamTask, maxPixelSize) };
         }
     }
 }

@@ -84,9 +84,9 @@ namespace merged
 			IconSet.ThreadHandler.DisposeOutline (new ContextEventArgs (InvokeLinkCallback));
 		}
 
-		public BuilderSettings TestBuilder {
+		public BackupSimpleTool.RHSTextView TestBuilder {
 			get {
-				return (BuilderSettings)base.View;
+				return (BackupSimpleTool.RHSTextView)base.View;
 			}
 		}
 

@@ -125,8 +125,8 @@ namespace merged
 						CGImage loaded;
 
 						// The image was already decoded, so it is used as is.
-						if (stream is DeploymentEventArgs deployment) {
-							loaded = deployment.lockCollection;
+						if (stream is PartitionAttribute deployment) {
+							loaded = deployment.urlInitialized;
 						} else {
 							loaded = await BitmapList.LoadImageAsync(stream, maxPixelSize).ConfigureAwait(false);
 						}
