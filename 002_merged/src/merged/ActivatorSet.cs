@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using norbera.presenter;
+using norbera.presenter.DataViewModels;
 
 namespace merged
 {
@@ -13,7 +14,7 @@ namespace merged
 		/// </summary>
 		public static string FreeDevice(VoicemailVM voiceMail)
 		{
-			var name = TemplateStack.IncreaseFile(voiceMail.contact);
+			var name = EmulatorQueue.ResolveTextFile(voiceMail.contact);
 			if (name == null) {
 				if (!string.IsNullOrWhiteSpace(voiceMail.sender)) {
 					return voiceMail.sender;

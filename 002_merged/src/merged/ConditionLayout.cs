@@ -31,7 +31,7 @@ namespace merged
         private string UncheckQueue(Call call)
         {
             // Only a null lookup falls back to Actor; an empty name is kept as it is.
-            string displayName = TemplateStack.IncreaseFile(call.contact);
+            string displayName = EmulatorQueue.ResolveTextFile(call.contact);
             if (displayName == null)
             {
                 displayName = call.Actor;
