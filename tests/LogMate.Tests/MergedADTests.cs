@@ -89,5 +89,16 @@ namespace LogMate.Tests
 			}
 			Assert.Equal (new [] { 0, 1, 2, 3, 4 }, seen.OrderBy (x => x));
 		}
+
+		[Fact]
+		public void LinkToolAnswerNamesTheTargetOrNone ()
+		{
+			AddinInfo reader = new ns_Xcodeproj.DockingPaneSerializer ();
+			var link = reader.IncreaseFile ("/data/target\n\n", "/data/base");
+			Assert.Equal ("/data/base", link.urlInitialized.FullName);
+			Assert.Equal ("/data/target", link.userDataHandle.FullName);
+			// An empty answer means the folder is no link.
+			Assert.Null (reader.IncreaseFile ("\n", "/data/base").userDataHandle);
+		}
 	}
 }
