@@ -77,12 +77,6 @@ namespace merged
 	    urlInitialized,
 	    userDataHandle,
 	}
-	public interface TreeNodeContext
-	{
-	    ulong  UncheckQueue { get; }
-	
-	    event Action<long>  userDataLength;
-	}
 	public interface TreeNodeLayout
 	{
 	    void SearchTextFile(string result);

@@ -1,7 +1,5 @@
 using System;
 using System.Net.Http;
-using Jupiter;
-using Jupiter.Ext;
 using merged;
 
 namespace norbera.provider

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading;
-using Jupiter;
 using merged;
 using IconService = merged.IconService;
 

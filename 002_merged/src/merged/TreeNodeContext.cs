@@ -1,0 +1,11 @@
+using System;
+
+namespace merged
+{
+	public interface TreeNodeContext
+	{
+	    ulong  UncheckQueue { get; }
+	
+	    event Action<long>  userDataLength;
+	}
+}
