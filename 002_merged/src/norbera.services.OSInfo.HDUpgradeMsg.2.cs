@@ -75,12 +75,6 @@ using merged;
         urlInitialized = 0,
         userDataHandle = 1,
     }
-	public interface TemplateDictionary {
-        string EditOutline {
-            get;
-        }
-        bool OpenContext(norbera.presenter.DVMTagAttribute p0);
-    }
 	public delegate void StubEditor<A, T1>(A a1, T1 a2);
 	public enum QueueAttribute : int {
         urlInitialized = 0,
