@@ -1,6 +1,5 @@
 using System;
 using AppKit;
-using dictionaryMac.mac;
 namespace dictionaryMac
 {
 	/// <summary>

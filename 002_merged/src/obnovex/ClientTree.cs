@@ -256,10 +256,10 @@ namespace obnovex {
         }
 
         /// <summary>
-        /// The entries are editable only in lockCollection. The spinner shows and animates only in
-        /// userDataList. cancelHandle swaps the button views for CloseButton.
+        /// The entries are editable only in urlInitialized. The spinner shows and animates only in
+        /// userDataHandle. childOutput swaps the button views for CloseButton.
         /// </summary>
-        public void ExtractAction(DockingPaneToken p)
+        public void ReduceLine(DockingPaneOptions p)
         {
             // This returns without change when the outlets are not connected, either before the
             // nib loads or after ReleaseDesignerOutlets.
@@ -270,18 +270,18 @@ namespace obnovex {
 
             SelectionTable.DeleteBitmap(() =>
             {
-                PasswordEntry1.Enabled = PasswordEntry2.Enabled = PasswordEntry3.Enabled = p == DockingPaneToken.lockCollection;
+                PasswordEntry1.Enabled = PasswordEntry2.Enabled = PasswordEntry3.Enabled = p == DockingPaneOptions.urlInitialized;
 
-                // Leaving lockCollection disables every action, but returning to it does not
+                // Leaving urlInitialized disables every action, but returning to it does not
                 // re-enable them. FormatConnection and GenerateDirectory must do that.
-                if (p != DockingPaneToken.lockCollection)
+                if (p != DockingPaneOptions.urlInitialized)
                 {
                     ThreeButtonsRemoveButton.Enabled = ThreeButtonsChangeButton.Enabled = TwoButtonsChangeButton.Enabled = false;
                 }
 
-                ProgressSpinner.Hidden = p != DockingPaneToken.userDataList;
+                ProgressSpinner.Hidden = p != DockingPaneOptions.userDataHandle;
 
-                if (p == DockingPaneToken.userDataList)
+                if (p == DockingPaneOptions.userDataHandle)
                 {
                     ProgressSpinner.StartAnimation(this);
                 }
@@ -291,7 +291,7 @@ namespace obnovex {
                 }
 
                 //Finally, if we are changing to a completed state, then lets show a close button in the same place
-                if (p == DockingPaneToken.cancelHandle)
+                if (p == DockingPaneOptions.childOutput)
                 {
                     TwoButtonsView.Hidden = true;
                     ThreeButtonsView.Hidden = true;
@@ -304,7 +304,7 @@ namespace obnovex {
 
         public void FormatAssembly(string s)
         {
-            // This uses the same outlet guard as ExtractAction, so calls made before load or after
+            // This uses the same outlet guard as ReduceLine, so calls made before load or after
             // release are dropped.
             if (Status == null)
             {
@@ -368,7 +368,7 @@ namespace obnovex {
             Close();
         }
         /// <summary>
-        /// Each outlet is disposed and nulled, which makes the null guards in ExtractAction and
+        /// Each outlet is disposed and nulled, which makes the null guards in ReduceLine and
         /// FormatAssembly turn later calls into no-ops.
         /// </summary>
         void ReleaseDesignerOutlets()
