@@ -56,6 +56,8 @@ namespace merged
 		public readonly bool activeWindow;
 		/// <summary>True when the backup is encrypted.</summary>
 		public readonly bool pathToken;
+		/// <summary>True when the last backup run did not finish (no status, or a snapshot not finished).</summary>
+		public readonly bool propStoreDisposed;
 
 		public TextFileTree(string path, object outputDocument)
 		{
@@ -84,6 +86,7 @@ namespace merged
 				lastTimer = (status.ObjectForKey("IsFullBackup") as NSNumber)?.ToBool() ?? false;
 				activeWindow = Text(status, "SnapshotState") is string state && state != "finished";
 			}
+			propStoreDisposed = status == null || activeWindow;
 		}
 
 		/// <summary>
@@ -92,6 +95,25 @@ namespace merged
 		public static bool DisposeMemory(string path)
 		{
 			return Directory.Exists(path) && File.Exists(Path.Combine(path, "Info.plist")) && File.Exists(Path.Combine(path, "Manifest.plist"));
+		}
+
+		/// <summary>
+		/// The manifest hash of a file, the name the backup stores it under: the SHA-1 of
+		/// "domain-path" in lower-case hex, or of the path alone when there is no domain. The iOS
+		/// version does not change it for the backups read here.
+		/// </summary>
+		public static string JoinCommand(string domain, string path, string version)
+		{
+			return Convert.ToHexString(PublishResource(domain, path, version)).ToLowerInvariant();
+		}
+
+		/// <summary>
+		/// The manifest hash of a file as bytes.
+		/// </summary>
+		public static byte[] PublishResource(string domain, string path, string version)
+		{
+			var text = string.IsNullOrEmpty(domain) ? path : domain + "-" + path;
+			return System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(text));
 		}
 
 		/// <summary>
@@ -126,7 +148,7 @@ namespace merged
 		}
 
 		/// <summary>
-		/// Reads the file list of the backup from Manifest.db.
+		/// Reads (again) the file list of the backup from Manifest.db.
 		/// </summary>
 		public void ClearOutline(CancellationToken ct)
 		{
@@ -147,18 +169,8 @@ namespace merged
 				}
 			}
 			files = list;
-		}
-
-		/// <summary>
-		/// The stored copy of a file of the backup, found by its domain and relative path; null when
-		/// the backup holds no such file. Directories (flags 2) have no stored copy.
-		/// </summary>
-		public string FindFile(string domain, string relativePath)
-		{
-			if (files == null)
-				ClearOutline(CancellationToken.None);
-			var entry = files.FirstOrDefault(f => f.flags == 1 && f.domain == domain && f.relativePath == relativePath);
-			return entry.fileID == null ? null : StoredPath(entry.fileID);
+			// The file index is built again from the list just read.
+			index = null;
 		}
 
 		private string StoredPath(string fileID)

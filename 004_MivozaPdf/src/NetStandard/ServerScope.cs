@@ -1,27 +1,14 @@
-// The hash functions of the standard security handler (SHA-256/384/512 for the revision 6 keys).
-// Missing from the tree; written from its callers, on .NET's System.Security.Cryptography.
-using System.Security.Cryptography;
-
+// A hash function of the standard security handler (R6's strong hash picks one of three by index).
+// Missing from the tree; written from its callers, the work handed on to System.Security.Cryptography.
 namespace Mivoza.Pdf.NetStandard
 {
-	/// <summary>
-	/// A hash function: the digest of a whole array or of a part of one.
-	/// </summary>
-	internal abstract class ServerScope
-	{
-		protected abstract HashAlgorithm CreateAlgorithm();
+    internal abstract class ServerScope
+    {
+        internal abstract byte[] QuoteNode(byte[] data, int offset, int count);
 
-		internal byte[] QuoteNode(byte[] data)
-		{
-			return QuoteNode(data, 0, data.Length);
-		}
-
-		internal byte[] QuoteNode(byte[] data, int offset, int count)
-		{
-			using (HashAlgorithm algorithm = CreateAlgorithm())
-			{
-				return algorithm.ComputeHash(data, offset, count);
-			}
-		}
-	}
+        internal byte[] QuoteNode(byte[] data)
+        {
+            return this.QuoteNode(data, 0, data.Length);
+        }
+    }
 }
