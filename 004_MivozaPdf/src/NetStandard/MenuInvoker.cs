@@ -197,10 +197,10 @@ namespace Mivoza.Pdf.NetStandard
                             // codes are glyph ids with no text meaning.
                             if (font.ExtractRegistry("/Encoding", "") == "/Identity-H")
                             {
-                                font["/ToUnicode"] = otfFont.DisableDisk();
+                                font["/ToUnicode"] = otfFont.GenerateToUnicodeCMap();
                             }
 
-                            if (otfFont.CopyResource)
+                            if (otfFont.IsSubset)
                             {
                                 var cidSetStream = new PdfBlockStream();
                                 // SortComponent fills cidSetStream as a side effect, so

@@ -123,6 +123,29 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             internal set { otfPostTable = value; }
         }
 
+        ProjectResolver gsubTable;
+
+        /// <summary>
+        /// The GSUB (glyph substitution) table, when the font has one.
+        /// </summary>
+        internal ProjectResolver BatchBuildEmulator
+        {
+            get { return gsubTable; }
+            set { gsubTable = value; }
+        }
+
+        bool isSupported = true;
+
+        /// <summary>
+        /// Whether the font is supported for subsetting; the owning PdfTrueTypeFont clears it, and the
+        /// saved font then keeps no subset tag in its name.
+        /// </summary>
+        internal bool BatchBuildTemplate
+        {
+            get { return isSupported; }
+            set { isSupported = value; }
+        }
+
         PathHelper resolver;
 
         internal PathHelper Resolver
@@ -924,7 +947,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 ? GetType0Font(prefix, fontName) : GetTrueTypeFont(prefix, fontName);
             // The subset flag is recorded only after the dictionary is built.
             this.isSubset = isSubset;
-            fontDictionary[PdfNames.ParseFont] = new PdfCosFontResolver(this);
+            fontDictionary[PdfNames.ParseFont] = new MenuItemResolver(this);
             return fontDictionary;
         }
 
