@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         /// The Location, Reason, Name, ContactInfo and SignatureDate accessors read and write this
         /// dictionary and throw if it has not been set.
         /// </summary>
-        private TreeNodeSite signatureDictionary;
+        private ActionStream signatureDictionary;
         protected X509Certificate2 certificate;
         protected PdfDigitalSignatureDigestAlgorithm digestAlgorithm;
         /// <summary>
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         protected PdfBaseDigitalSignature()
         { }
 
-        internal TreeNodeSite RemoveIcon
+        internal ActionStream RemoveIcon
         {
             get
             {
@@ -100,6 +100,17 @@ namespace Mivoza.Pdf.DigitalSignatures
         ///   Gets a signature dictionary.
         /// </summary>
         public PdfCosDictionary SignatureDictionary
+        {
+            get
+            {
+                return this.signatureDictionary;
+            }
+        }
+
+        /// <summary>
+        ///   Gets the signature dictionary as the object that other dictionaries refer to.
+        /// </summary>
+        public PdfCosObject CosObject
         {
             get
             {
@@ -252,7 +263,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             get
             {
-                return this.signatureDictionary.SaveMethod;
+                return this.signatureDictionary.CheckMenuItem;
             }
         }
 
@@ -260,7 +271,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             get
             {
-                return this.signatureDictionary.CleanSymbol;
+                return this.signatureDictionary.BatchBuildSolution;
             }
         }
 
@@ -269,7 +280,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             get
             {
-                return this.signatureDictionary.FindAction;
+                return this.signatureDictionary.RemoveComponent;
             }
         }
 

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.DigitalSignatures
     {
         internal PdfComputedDigitalSignature(PdfCosDictionary signatureDictionary)
         {
-            RemoveIcon = new TreeNodeSite(signatureDictionary);
+            RemoveIcon = new ActionStream(signatureDictionary);
             // The dictionary is read from an existing document.
             RemoveIcon.ViewMemory = false;
         }

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             contentsLength = signatureSize;
 
-            RemoveIcon = new TreeNodeSite(this);
+            RemoveIcon = new ActionStream(this);
             RemoveIcon[PdfNames.ByteRange] = new PdfCosRawString("[                                ]");
             RemoveIcon[PdfNames.Type] = PdfNames.Sig;
             RemoveIcon[PdfNames.Filter] = new PdfCosName("/Adobe.PPKLite");

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NetStandard
     internal class ActionStream : PdfCosDictionaryContainer
     {
         #region Private Fields
-        private PdfDigitalSignature sessionList;
+        private PdfBaseDigitalSignature sessionList;
         private long generatorID;
         private long lineList;
         private long activeLine;
@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.NetStandard
 
         #region Internal Constructors
 
-        internal ActionStream(PdfDigitalSignature currentAddress)
+        internal ActionStream(PdfBaseDigitalSignature currentAddress)
         {
             sessionList = currentAddress;
         }
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             // Reserves a zero-filled /Contents whose size comes from the signature, so the signed
             // value can later overwrite it in place.
-            string contentString = DatabaseHelper.DeleteQueue(new byte[this.sessionList.DetachConnection()]);
+            string contentString = DatabaseHelper.DeleteQueue(new byte[this.sessionList.BatchBuildConnection()]);
             this[PdfNames.Contents] = new PdfCosRawString(contentString);
 
             saveContext.DeleteSolution[ConnectAssembly] = saveContext.AddMethod.Position;
