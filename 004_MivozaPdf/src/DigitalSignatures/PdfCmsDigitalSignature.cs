@@ -29,11 +29,11 @@ namespace Mivoza.Pdf.DigitalSignatures
         protected override byte[] ComputeSignature(byte[] content)
         {
             if (OnComputeSignature != null)
-                return content.Length == 0 ? null : OnComputeSignature(content);
+                return content == null ? null : OnComputeSignature(content);
             if (certificate == null || !certificate.HasPrivateKey)
                 return null;
 
-            SignedCms cms = new SignedCms(new ContentInfo(content), true);
+            SignedCms cms = new SignedCms(new ContentInfo(content ?? new byte[1]), true);
             CmsSigner signer = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber, certificate);
             signer.DigestAlgorithm = new Oid(DigestOid(digestAlgorithm));
             signer.IncludeOption = X509IncludeOption.WholeChain;

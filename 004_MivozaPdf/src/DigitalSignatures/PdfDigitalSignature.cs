@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         /// </summary>
         internal void BatchBuildTemplate()
         {
-            byte[] trial = ComputeSignature(new byte[0]);
+            byte[] trial = ComputeSignature(null);
             contentsLength = (trial != null ? trial.Length + 1024 : EstimatedSize);
         }
 
@@ -79,7 +79,8 @@ namespace Mivoza.Pdf.DigitalSignatures
         }
 
         /// <summary>
-        /// The encoded signature of the signed bytes, or null when it can't be made now.
+        /// The encoded signature of the signed bytes, or null when it can't be made now; null
+        /// content asks for a trial signature that gives the size to reserve.
         /// </summary>
         protected abstract byte[] ComputeSignature(byte[] content);
     }

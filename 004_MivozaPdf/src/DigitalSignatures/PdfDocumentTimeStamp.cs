@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         protected override byte[] ComputeSignature(byte[] content)
         {
             // No trial token is asked for: the space reserved is the estimate.
-            if (content.Length == 0)
+            if (content == null)
                 return null;
 
             Rfc3161TimestampRequest request = Rfc3161TimestampRequest.CreateFromData(content, HashAlgorithmName.SHA256, null, null, true, null);
