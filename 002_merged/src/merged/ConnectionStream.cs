@@ -11,6 +11,16 @@ namespace merged
 
 		int UncheckEditor(TextFileSettings commandLineOptions);
 
+		int AddDomain(GroupLoader commandLineOptions);
+
+		int LoadActivity(GroupQueue commandLineOptions);
+
+		int UncheckQueue(norbera.services.ProcessProvider commandLineOptions);
+
+		int UpdateMethod(AssistantEventArgs commandLineOptions);
+
+		int DisposePackage(PaneContext commandLineOptions);
+
 		int NavigateDisk(XamarinComponentManager.XmlFileSerializer commandLineOptions);
 
 		int FreeDevice(XamarinComponentManager.LineOptions commandLineOptions);

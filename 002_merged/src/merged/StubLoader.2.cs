@@ -73,7 +73,7 @@ namespace merged
 			data.name = name;
 			var col = new List<ContextSite>(){
 				new PaneContext(this._handler, this._output, help),
-				new NodeStream(this._handler, this._output, help),
+				new SelectionInfo(this._handler, this._output, help),
 				new ReferenceType(this._handler, this._output, help),
 				new StoreEditor(this._handler, this._output, help, this._handler.WorkingDirectory),
 				new AddinStack(this._handler, this._output, help, this._handler.WorkingDirectory)

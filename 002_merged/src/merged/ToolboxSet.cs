@@ -29,5 +29,12 @@ namespace merged
 		{
 			connectionMode = mode;
 		}
+
+		/// <summary>
+		/// Stops listening; the watch holds nothing to release.
+		/// </summary>
+		public void FreeBitmap ()
+		{
+		}
 	}
 }
