@@ -318,7 +318,7 @@ namespace merged
             {
                 try
                 {
-                    FormatMenuItem(JObject.FromObject(WindowInvoker.FormatMenuItem(exception)!).ToString(), kind, serialized: true);
+                    FormatMenuItem(JObject.FromObject(ns_Xcodeproj.SymbolService.DeleteBitmap(exception)).ToString(), kind, serialized: true);
                 }
                 catch (Exception ex)
                 {
