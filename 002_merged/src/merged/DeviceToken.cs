@@ -114,7 +114,7 @@ namespace merged
 		/// Startup entry point. Error reporting is configured before createLayout runs, so
 		/// createLayout can receive BookmarkCollection.fna as its exception callback.
 		/// </summary>
-		public static void ToggleRegistry(ProjectInvoker invoker, ServerAttribute attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<ActivatorQueue> getActivatorQueue)
+		public static void ToggleRegistry(ProjectInvoker invoker, LineList attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<ActivatorQueue> getActivatorQueue)
 		{
 			PluginHelper pluginHelper = new PluginHelper();
 			pluginHelper.dumpUrl = () => SolutionLoader.get_EditForm();
@@ -318,9 +318,9 @@ namespace merged
 				set { invoker = value; }
 			}
 			
-			private ServerAttribute attribute;
+			private LineList attribute;
 			
-			public ServerAttribute messageFallback
+			public LineList messageFallback
 			{
 				get { return attribute; }
 				set { attribute = value; }
