@@ -5,6 +5,7 @@ using AppKit;
 using System.IO;
 using CoreGraphics;
 using System.Runtime.CompilerServices;
+using norbera.services;
 
 namespace merged
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using norbera.presenter.DataViewModels;
+using norbera.services;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -7,6 +7,7 @@ using Foundation;
 using CoreGraphics;
 using EVDANOR;
 using Reincubate.Presenter.Presenter.Views.Collections;
+using norbera.services;
 
 namespace merged
 {

@@ -8,6 +8,7 @@ namespace norbera.mac
 	using System.Linq;
 	using presenter;
 	using norbera.presenter.DataViewModels;
+	using norbera.services;
 	using FileVM = norbera.presenter.DataViewModels.FileVM;
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
