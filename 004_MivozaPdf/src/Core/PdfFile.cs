@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Core
 			if (documentID != null)
 			{
 				string hex = EditorTable.ReduceTreeNode(documentID);
-				StreamSite.CheckActivator(stream, "/ID [<" + hex + "> <" + hex + ">]\n");
+				StreamSite.CheckActivator(stream, "/ID [" + hex + " " + hex + "]\n");
 			}
 			StreamSite.CheckActivator(stream, ">>\nstartxref\n" + xrefPosition.ToString(CultureInfo.InvariantCulture) + "\n%%EOF\n");
 			stream.Flush();

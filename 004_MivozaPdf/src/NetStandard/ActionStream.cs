@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 // Re-encodes an existing binary /Contents value as a raw string so it is written
                 // without further escaping.
-                string contentsString = DatabaseHelper.DeleteQueue(contents.BinaryValue);
+                string contentsString = EditorTable.ReduceTreeNode(contents.BinaryValue);
                 this[PdfNames.Contents] = new PdfCosRawString(contentsString);
             }
 
@@ -91,45 +91,45 @@ namespace Mivoza.Pdf.NetStandard
 
         #region Internal Methods
 
-        internal override void Save(BookmarkCollection saveContext, long objectNumber)
+        internal override void Save(MenuContext saveContext, long objectNumber)
         {
             // Reserves a zero-filled /Contents whose size comes from the signature, so the signed
             // value can later overwrite it in place.
-            string contentString = DatabaseHelper.DeleteQueue(new byte[this.sessionList.BatchBuildConnection()]);
+            string contentString = EditorTable.ReduceTreeNode(new byte[this.sessionList.BatchBuildConnection()]);
             this[PdfNames.Contents] = new PdfCosRawString(contentString);
 
-            saveContext.DeleteSolution[ConnectAssembly] = saveContext.AddMethod.Position;
+            saveContext.SplitProject[Number] = saveContext.SelectReference.Position;
 
-            RegistryDictionary.ShowControl(saveContext.AddMethod, ConnectAssembly);
-            RegistryDictionary.HideStream(saveContext.AddMethod, "0 obj\n");
+            saveContext.SelectReference.SearchBuilder(Number);
+            saveContext.SelectReference.CheckActivator("0 obj\n");
 
-            RegistryDictionary.HideStream(saveContext.AddMethod, "<<\n");
+            saveContext.SelectReference.CheckActivator("<<\n");
             // Entries that are dictionary containers are written as indirect references, not
             // inline.
-            foreach (KeyValuePair<PdfCosName, PdfCosObject> keyValue in RebuildImage)
+            foreach (KeyValuePair<PdfCosName, PdfCosObject> keyValue in RebuildMenuItem)
             {
                 PdfCosDictionaryContainer objectDictionaryContiner = keyValue.Value as PdfCosDictionaryContainer;
 
                 if (objectDictionaryContiner != null)
                 {
-                    RegistryDictionary.HideStream(saveContext.AddMethod, keyValue.Key.Value + " ");
-                    RegistryDictionary.ShowControl(saveContext.AddMethod, objectDictionaryContiner.ConnectAssembly);
-                    RegistryDictionary.HideStream(saveContext.AddMethod, "0 R\n");
+                    saveContext.SelectReference.CheckActivator(keyValue.Key.Value + " ");
+                    saveContext.SelectReference.SearchBuilder(objectDictionaryContiner.Number);
+                    saveContext.SelectReference.CheckActivator("0 R\n");
                 }
                 else
                 {
-                    RegistryDictionary.HideStream(saveContext.AddMethod, keyValue.Key.Value + " ");
+                    saveContext.SelectReference.CheckActivator(keyValue.Key.Value + " ");
 
                     if (keyValue.Key.Equals(PdfNames.ByteRange))
                     {
                         // Position is taken after the key and before the value, so it points at
                         // the start of the placeholder.
-                        activeLine = saveContext.AddMethod.Position;
+                        activeLine = saveContext.SelectReference.Position;
                     }
 
                     if (keyValue.Key.Equals(PdfNames.Contents))
                     {
-                        generatorID = saveContext.AddMethod.Position;
+                        generatorID = saveContext.SelectReference.Position;
                     }
 
                     keyValue.Value.Save(saveContext, objectNumber);
@@ -138,12 +138,12 @@ namespace Mivoza.Pdf.NetStandard
                     // signed byte range.
                     if (keyValue.Key.Equals(PdfNames.Contents))
                     {
-                        lineList = saveContext.AddMethod.Position;
+                        lineList = saveContext.SelectReference.Position;
                     }
                 }
             }
-            RegistryDictionary.HideStream(saveContext.AddMethod, ">>");
-            RegistryDictionary.HideStream(saveContext.AddMethod, "\nendobj\r\n");
+            saveContext.SelectReference.CheckActivator(">>");
+            saveContext.SelectReference.CheckActivator("\nendobj\r\n");
         }
 
         #endregion Internal Methods

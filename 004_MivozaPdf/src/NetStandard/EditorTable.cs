@@ -21,16 +21,16 @@ namespace Mivoza.Pdf.NetStandard
 		}
 
 		/// <summary>
-		/// Bytes as upper-case hexadecimal text.
+		/// Bytes as a PDF hex string: upper-case hexadecimal text in angle brackets.
 		/// </summary>
 		internal static string ReduceTreeNode(byte[] data)
 		{
 			if (data == null)
 				return string.Empty;
-			StringBuilder sb = new StringBuilder(data.Length * 2);
+			StringBuilder sb = new StringBuilder(data.Length * 2 + 2);
 			foreach (byte b in data)
 				sb.Append(b.ToString("X2", CultureInfo.InvariantCulture));
-			return sb.ToString();
+			return "<" + sb.ToString() + ">";
 		}
 
 		/// <summary>
