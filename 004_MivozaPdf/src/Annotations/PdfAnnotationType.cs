@@ -23,5 +23,8 @@ namespace Mivoza.Pdf.Annotations
 		Widget,
 		Redaction,
 		RichMedia,
+		FileAttachment,
+		TextMarkup,
+		ThreeD,
 	}
 }
