@@ -2,7 +2,6 @@ using System;
 using System.IO.MemoryMappedFiles;
 using AppKit;
 using Foundation;
-using SDK;
 using CoreGraphics;
 using System.Threading;
 using System.Xml.XPath;

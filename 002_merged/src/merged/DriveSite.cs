@@ -8,10 +8,6 @@ using norbera.template;
 using norbera.imageProcessing;
 using norbera.IO.binary;
 using norbera.presenter;
-using boostlib.env;
-using dtcore.designer;
-using boostlib.act;
-using boostlib.data;
 using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged

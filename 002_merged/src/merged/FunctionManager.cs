@@ -5,7 +5,6 @@ using Foundation;
 using AVFoundation;
 using norbera.presenter;
 
-using StackerKit;
 
 namespace merged
 {

@@ -3,7 +3,6 @@ using System;
 using AppKit;
 using Foundation;
 using CoreGraphics;
-using SDK;
 using Newtonsoft.Json;
 
 namespace merged

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using AppKit;
 using Foundation;
 using norbera.presenter;
-using DeployKit;
 using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged

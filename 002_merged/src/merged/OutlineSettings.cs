@@ -5,9 +5,6 @@ using CoreGraphics;
 using ExifLib;
 using Foundation;
 using norbera.presenter;
-using Shared;
-using TDiscovery.Core;
-using TDiscovery.Core.Interaction;
 
 namespace merged
 {

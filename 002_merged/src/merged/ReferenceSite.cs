@@ -2,8 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using AppKit;
 using Foundation;
-using Shared;
-using TDiscovery.Core;
 
 namespace merged
 {

@@ -7,7 +7,6 @@ using CoreGraphics;
 using ExifLib;
 using Foundation;
 using norbera.presenter;
-using Shared;
 
 namespace merged
 {

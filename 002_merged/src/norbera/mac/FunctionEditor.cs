@@ -5,7 +5,6 @@ namespace norbera.mac
 	using System.IO;
 	using presenter;
 	using norbera.presenter.DataViewModels;
-	using Exif;
 
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
