@@ -2,8 +2,6 @@ using System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using Jupiter;
-using Jupiter.Ext;
 using norbera.presenter;
 using merged;
 
