@@ -356,6 +356,7 @@ namespace Mivoza.Pdf.Core
 		public static readonly PdfCosName SMask = GetMatchingName("/SMask");
 		public static readonly PdfCosName Schema = GetMatchingName("/Schema");
 		public static readonly PdfCosName Scope = GetMatchingName("/Scope");
+		public static readonly PdfCosName Screen = GetMatchingName("/Screen");
 		public static readonly PdfCosName Shading = GetMatchingName("/Shading");
 		public static readonly PdfCosName ShadingType = GetMatchingName("/ShadingType");
 		public static readonly PdfCosName Short = GetMatchingName("/Short");
