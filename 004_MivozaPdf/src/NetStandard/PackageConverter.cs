@@ -18,6 +18,11 @@ namespace Mivoza.Pdf.NetStandard
             this.stream[PdfNames.Type] = PdfNames.GetMatchingName("/EmbeddedFile");
         }
 
+        internal PackageConverter(PdfCosStream stream)
+        {
+            this.stream = stream;
+        }
+
         internal PdfCosStream DisposePane
         {
             get

@@ -18,6 +18,16 @@ namespace Mivoza.Pdf.NetStandard
             this.handler = new PdfCosDictionary();
         }
 
+        internal ProjectType(PdfCosDictionary handler)
+        {
+            this.handler = handler;
+            PdfCosStream stream = handler[PdfNames.F] as PdfCosStream;
+            if (stream != null)
+            {
+                this.file = new PackageConverter(stream);
+            }
+        }
+
         internal PdfCosDictionary ReduceTreeNode
         {
             get

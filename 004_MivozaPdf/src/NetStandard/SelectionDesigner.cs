@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.NetStandard
     /// </summary>
     internal class SelectionDesigner
     {
-        PdfCosDictionaryContainer handler;
+        PdfCosDictionary handler;
         ProjectType embeddedFiles;
 
         internal SelectionDesigner()
@@ -19,7 +19,17 @@ namespace Mivoza.Pdf.NetStandard
             this.handler[PdfNames.Type] = PdfNames.Filespec;
         }
 
-        internal PdfCosDictionaryContainer ReduceTreeNode
+        internal SelectionDesigner(PdfCosDictionary handler)
+        {
+            this.handler = handler;
+            PdfCosDictionary embeddedFiles = handler[PdfNames.EF] as PdfCosDictionary;
+            if (embeddedFiles != null)
+            {
+                this.embeddedFiles = new ProjectType(embeddedFiles);
+            }
+        }
+
+        internal PdfCosDictionary ReduceTreeNode
         {
             get
             {
