@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.NetStandard
 			// Write-only. Value must not be null, because its member is read with no check.
 			set
 			{
-				this.CosAction[Core.PdfNames.AN] = value.UnregisterAssistant;
+				this.CosAction[Core.PdfNames.AN] = value.NavigateConfig;
 			}
 		}
 
