@@ -146,9 +146,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             set { isSupported = value; }
         }
 
-        PathHelper resolver;
+        ProjectResolver resolver;
 
-        internal PathHelper Resolver
+        internal ProjectResolver Resolver
         {
             get { return resolver; }
             set { resolver = value; }
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 // lookup.
                 if (options.SplitMenu)
                 {
-                    result = resolver.MapGlyph(result);
+                    result = gsubTable.OrderAspect(result);
                 }
 
             }
@@ -430,6 +430,141 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             autoResetGenPass = builder.AutoResetGenPass;
 
             return cidToGIDMap;
+        }
+
+        /// <summary>
+        /// Writes the subset font program: the glyph outlines of the glyphs in the map (with the
+        /// components of composite glyphs) are kept and the others left empty, with a long loca.
+        /// The CID set (one bit per glyph, high bit first) goes into cidSetStream.
+        /// </summary>
+        internal PdfBlockStream SortComponent(PdfBlockStream cidSetStream)
+        {
+            OtfTable glyf = GetFontTable(OtfTableTag.Glyf);
+            OtfLocaTable loca = GetFontTable(OtfTableTag.Loca) as OtfLocaTable;
+            int numGlyphs = loca.Offsets.Length - 1;
+            bool[] used = new bool[numGlyphs];
+            Stack<int> pending = new Stack<int>(characterToCodeMap.Keys);
+            pending.Push(0);
+            while (pending.Count > 0)
+            {
+                int gid = pending.Pop();
+                if (gid < 0 || gid >= numGlyphs || used[gid])
+                    continue;
+                used[gid] = true;
+                int start = (int)loca.Offsets[gid];
+                int end = (int)loca.Offsets[gid + 1];
+                if (end - start < 10 || (short)((glyf.TableData[start] << 8) | glyf.TableData[start + 1]) >= 0)
+                    continue;
+                // Composite glyph: flags and glyph index of each component, then its arguments.
+                int pos = start + 10;
+                int flags;
+                do
+                {
+                    flags = (glyf.TableData[pos] << 8) | glyf.TableData[pos + 1];
+                    pending.Push((glyf.TableData[pos + 2] << 8) | glyf.TableData[pos + 3]);
+                    pos += 4 + (((flags & 1) != 0) ? 4 : 2);
+                    pos += ((flags & 8) != 0) ? 2 : ((flags & 0x40) != 0) ? 4 : ((flags & 0x80) != 0) ? 8 : 0;
+                } while ((flags & 0x20) != 0 && pos + 4 <= end);
+            }
+
+            MemoryStream newGlyf = new MemoryStream();
+            byte[] newLoca = new byte[(numGlyphs + 1) * 4];
+            byte[] cidSet = new byte[(numGlyphs + 7) / 8];
+            for (int gid = 0; gid <= numGlyphs; gid++)
+            {
+                WriteUInt32(newLoca, gid * 4, (uint)newGlyf.Length);
+                if (gid == numGlyphs || !used[gid])
+                    continue;
+                cidSet[gid / 8] |= (byte)(0x80 >> (gid % 8));
+                int start = (int)loca.Offsets[gid];
+                newGlyf.Write(glyf.TableData, start, (int)loca.Offsets[gid + 1] - start);
+                while ((newGlyf.Length & 3) != 0)
+                    newGlyf.WriteByte(0);
+            }
+            cidSetStream.Write(cidSet, 0, cidSet.Length);
+
+            byte[] head = (byte[])GetFontTable(OtfTableTag.Head).TableData.Clone();
+            WriteUInt32(head, 8, 0);
+            head[50] = 0;
+            head[51] = 1;
+
+            SortedDictionary<string, byte[]> output = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
+            output["glyf"] = newGlyf.ToArray();
+            output["loca"] = newLoca;
+            output["head"] = head;
+            OtfTableTag[] copied = { OtfTableTag.Cmap, OtfTableTag.Cvt, OtfTableTag.Fpgm, OtfTableTag.Hhea, OtfTableTag.Hmtx, OtfTableTag.Maxp, OtfTableTag.Prep };
+            string[] copiedNames = { "cmap", "cvt ", "fpgm", "hhea", "hmtx", "maxp", "prep" };
+            for (int i = 0; i < copied.Length; i++)
+            {
+                OtfTable table = GetFontTable(copied[i]);
+                if (table != null && table.TableData != null)
+                    output[copiedNames[i]] = table.TableData;
+            }
+
+            int count = output.Count;
+            int searchRange = 1, entrySelector = 0;
+            while (searchRange * 2 <= count)
+            {
+                searchRange *= 2;
+                entrySelector++;
+            }
+            byte[] directory = new byte[12 + 16 * count];
+            WriteUInt32(directory, 0, 0x00010000);
+            directory[4] = (byte)(count >> 8);
+            directory[5] = (byte)count;
+            directory[6] = (byte)((searchRange * 16) >> 8);
+            directory[7] = (byte)(searchRange * 16);
+            directory[9] = (byte)entrySelector;
+            directory[10] = (byte)((count * 16 - searchRange * 16) >> 8);
+            directory[11] = (byte)(count * 16 - searchRange * 16);
+            uint offset = (uint)directory.Length;
+            int entry = 12;
+            uint fontSum = 0;
+            foreach (KeyValuePair<string, byte[]> table in output)
+            {
+                for (int c = 0; c < 4; c++)
+                    directory[entry + c] = (byte)table.Key[c];
+                uint sum = CheckSum(table.Value);
+                fontSum += sum;
+                WriteUInt32(directory, entry + 4, sum);
+                WriteUInt32(directory, entry + 8, offset);
+                WriteUInt32(directory, entry + 12, (uint)table.Value.Length);
+                offset += (uint)((table.Value.Length + 3) & ~3);
+                entry += 16;
+            }
+            fontSum += CheckSum(directory);
+            WriteUInt32(head, 8, 0xB1B0AFBA - fontSum);
+
+            PdfBlockStream fontStream = new PdfBlockStream();
+            fontStream.Write(directory, 0, directory.Length);
+            foreach (byte[] data in output.Values)
+            {
+                fontStream.Write(data, 0, data.Length);
+                for (int pad = data.Length; (pad & 3) != 0; pad++)
+                    fontStream.WriteByte(0);
+            }
+            return fontStream;
+        }
+
+        static void WriteUInt32(byte[] buffer, int offset, uint value)
+        {
+            buffer[offset] = (byte)(value >> 24);
+            buffer[offset + 1] = (byte)(value >> 16);
+            buffer[offset + 2] = (byte)(value >> 8);
+            buffer[offset + 3] = (byte)value;
+        }
+
+        static uint CheckSum(byte[] data)
+        {
+            uint sum = 0;
+            for (int i = 0; i < data.Length; i += 4)
+            {
+                uint word = 0;
+                for (int b = 0; b < 4; b++)
+                    word = (word << 8) | (uint)((i + b < data.Length) ? data[i + b] : 0);
+                sum += word;
+            }
+            return sum;
         }
 
         /// <summary>
@@ -906,7 +1041,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             cmapStream.Write(buffer, 0, size);
             PdfCosStream toUnicode = new PdfCosStream();
             toUnicode[PdfNames.Filter] = PdfNames.FlateDecode;
-            toUnicode.InternalStream = FileUtils.GetTemporaryFileStreamFromBlockStream(cmapStream);
+            toUnicode.InternalStream = FileTree.ShowControl(cmapStream);
 
             return toUnicode;
         }
@@ -947,7 +1082,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 ? GetType0Font(prefix, fontName) : GetTrueTypeFont(prefix, fontName);
             // The subset flag is recorded only after the dictionary is built.
             this.isSubset = isSubset;
-            fontDictionary[PdfNames.ParseFont] = new MenuItemResolver(this);
+            fontDictionary[StubQueue.firstName] = new MenuItemResolver(this);
             return fontDictionary;
         }
 

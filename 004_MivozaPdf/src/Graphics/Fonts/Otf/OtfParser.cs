@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             otfFont.Options = settings;
             if (!skipRegistration)
             {
-                otfFont.RegisterComponent();
+                otfFont.GenerateWidths();
             }
             return otfFont;
         }

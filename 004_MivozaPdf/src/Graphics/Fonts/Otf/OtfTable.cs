@@ -70,6 +70,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 		}
 
 		/// <summary>
+		/// Reads one unsigned byte.
+		/// </summary>
+		internal static byte FormatPackage(Stream stream, ref bool isValid)
+		{
+			return (byte)ReadByte(stream, ref isValid);
+		}
+
+		/// <summary>
 		/// Reads a big-endian unsigned 16 bit value.
 		/// </summary>
 		internal static ushort Attach(Stream stream, ref bool isValid)
