@@ -614,7 +614,7 @@ namespace Mivoza.Pdf.NetStandard
 		}
 		internal Type1FontInfo Parse(Stream stream)
 		{
-			ComponentService reader = new ComponentService(stream);
+			Pciture reader = new Pciture(stream);
 			PfmHeader header = ReadHeader(reader);
 			PfmExtension extension = ReadExtension(reader, (long)header.extMetricsOffset);
 			string fontName = ReadFaceName(reader, (long)header.driverInfo);
