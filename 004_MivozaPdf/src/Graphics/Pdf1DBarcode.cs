@@ -277,9 +277,9 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         protected override double GetActualHeight()
         {
-            // JoinContext and OpenForm are counted in modules. Text height is added only for Top
+            // QuietZones.Top and QuietZones.Bottom are counted in modules. Text height is added only for Top
             // and Bottom; other positions reserve no extra height for text.
-            double height = this.yDimension + (JoinContext + OpenForm) * this.xDimension;
+            double height = this.yDimension + (QuietZones.Top + QuietZones.Bottom) * this.xDimension;
             if (this.barcodeTextPosition == PdfBarcodeTextPosition.Top || this.barcodeTextPosition == PdfBarcodeTextPosition.Bottom)
             {
                 if (this.font != null) { height += this.font.Size; }
@@ -322,7 +322,7 @@ namespace Mivoza.Pdf.Graphics
             double textHeight = 0.0;
             double boundingBoxHeight = this.Height;
             double boundingBoxWidth = this.Width;
-            double barcodeBarsYPoint = handlerID + JoinContext * this.xDimension;
+            double barcodeBarsYPoint = handlerID + QuietZones.Top * this.xDimension;
             string barcodeText = this.GetBarcodeText();
             if (this.barcodeTextPosition != PdfBarcodeTextPosition.None)
             {
@@ -336,8 +336,8 @@ namespace Mivoza.Pdf.Graphics
                 // draw background rectangle
                 previousWrapper.BatchBuildConnection(this.left, handlerID, boundingBoxWidth, boundingBoxHeight, this.backgroundColor);
             }
-            // From here on, boundingBoxHeight excludes the JoinContext and OpenForm margins.
-            boundingBoxHeight -= (JoinContext + OpenForm) * this.xDimension;
+            // From here on, boundingBoxHeight excludes the QuietZones.Top and QuietZones.Bottom margins.
+            boundingBoxHeight -= (QuietZones.Top + QuietZones.Bottom) * this.xDimension;
             double barHeight = boundingBoxHeight;
             // adjust barcode bars height.
             if (this.barcodeTextPosition != PdfBarcodeTextPosition.None)
@@ -353,8 +353,8 @@ namespace Mivoza.Pdf.Graphics
                     }
                 }
             }
-            // Starts AddWindow modules in, relative to left; ExtractXmlFile adds left itself.
-            double barcodeBarXPoint = AddWindow * this.xDimension;
+            // Starts QuietZones.Left modules in, relative to left; ExtractXmlFile adds left itself.
+            double barcodeBarXPoint = QuietZones.Left * this.xDimension;
             for (int i = 0; i < symbols.Length; i++)
             {
                 //draw bars depending on data
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Graphics
                 // the bottom.
                 PdfStringVerticalAlign verticalAlign = (this.barcodeTextPosition == PdfBarcodeTextPosition.Top || this.barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
                 // draw barcode text
-                previousWrapper.SearchBuilder(barcodeText, this.font, this.left, handlerID + JoinContext * this.xDimension, barcodeWidth, boundingBoxHeight, textWidth, verticalAlign, this.textColor, this.backgroundColor);
+                previousWrapper.SearchBuilder(barcodeText, this.font, this.left, handlerID + QuietZones.Top * this.xDimension, barcodeWidth, boundingBoxHeight, textWidth, verticalAlign, this.textColor, this.backgroundColor);
             }
         }
 
@@ -438,10 +438,10 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         protected internal virtual double GetBarcodeWidth()
         {
-            // Width in modules: AddWindow, then each symbol, a gap between neighbours, then
-            // DeployDialog. Example for Codabar "A1B": 10 + 1 + 9 + 1 + 10 = 31, plus both of
+            // Width in modules: QuietZones.Left, then each symbol, a gap between neighbours, then
+            // QuietZones.Right. Example for Codabar "A1B": 10 + 1 + 9 + 1 + 10 = 31, plus both of
             // those values.
-            double width = AddWindow;
+            double width = QuietZones.Left;
             string symbols = this.GetBarcodeSymbols();
             for (int i = 0; i < symbols.Length; i++)
             {
@@ -452,7 +452,7 @@ namespace Mivoza.Pdf.Graphics
                     width += this.intercharacterGapSize;
                 }
             }
-            width += DeployDialog;
+            width += QuietZones.Right;
             return width;
         }
 

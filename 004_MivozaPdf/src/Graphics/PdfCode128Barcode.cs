@@ -124,11 +124,11 @@ namespace Mivoza.Pdf.Graphics
             {
                 // Empty data encodes as a bare set A start and stop. The entry for '\x0000' is
                 // registered, but no check symbol key is set up here.
-                startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
-                stopSymbol = pdfCode128ABarcodeAlias.uri;
-                symbolDescriptors[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
-                symbolDescriptors['\x0000'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x0000'];
+                startSymbol = pdfCode128ABarcodeAlias.startSymbol;
+                symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol] = pdfCode128ABarcodeAlias.symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol];
+                stopSymbol = pdfCode128ABarcodeAlias.stopSymbol;
+                symbolDescriptors[pdfCode128ABarcodeAlias.stopSymbol] = pdfCode128ABarcodeAlias.symbolDescriptors[pdfCode128ABarcodeAlias.stopSymbol];
+                symbolDescriptors['\x0000'] = pdfCode128ABarcodeAlias.symbolDescriptors['\x0000'];
                 return "";
             }
 
@@ -138,15 +138,15 @@ namespace Mivoza.Pdf.Graphics
                 // A single character uses set A if set A has it and set B otherwise. In both cases
                 // the check sum is the start value plus the character's value, because its weight
                 // is 1.
-                if (pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[0]) != -1)
+                if (pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[0]) != -1)
                 {
                     checkSum = 103;
-                    startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                    symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
-                    stopSymbol = pdfCode128ABarcodeAlias.uri;
-                    symbolDescriptors[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
-                    symbolDescriptors[originalData[0]] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
-                    barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                    startSymbol = pdfCode128ABarcodeAlias.startSymbol;
+                    symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol] = pdfCode128ABarcodeAlias.symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol];
+                    stopSymbol = pdfCode128ABarcodeAlias.stopSymbol;
+                    symbolDescriptors[pdfCode128ABarcodeAlias.stopSymbol] = pdfCode128ABarcodeAlias.symbolDescriptors[pdfCode128ABarcodeAlias.stopSymbol];
+                    symbolDescriptors[originalData[0]] = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[0]];
+                    barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[0]];
                     checkSum = (checkSum + (int)barcodeSymbol.CheckValue) % 103;
                     char codeChar = pdfCode128ABarcodeAlias.GetSymbolByValue(checkSum);
                     // Encode check sum character in form unique identifier.
@@ -154,24 +154,24 @@ namespace Mivoza.Pdf.Graphics
                     // The offset is the number of 256 steps GetUniqueSymbol added, times 256.
                     // GetCheckSumSymbols adds the same offset to rebuild the key.
                     checkSumOffset = tempChar - checkSum; // Save unique identifier.
-                    symbolDescriptors[tempChar] = pdfCode128ABarcodeAlias.ChangeToolbox[codeChar];
+                    symbolDescriptors[tempChar] = pdfCode128ABarcodeAlias.symbolDescriptors[codeChar];
                     return originalData;
                 }
                 else
                 {
                     checkSum = 104;
-                    startSymbol = pdfCode128BBarcodeAlias.nextAddress;
-                    symbolDescriptors[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
-                    stopSymbol = pdfCode128BBarcodeAlias.uri;
-                    symbolDescriptors[pdfCode128BBarcodeAlias.uri] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.uri];
-                    symbolDescriptors[originalData[0]] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
-                    barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                    startSymbol = pdfCode128BBarcodeAlias.startSymbol;
+                    symbolDescriptors[pdfCode128BBarcodeAlias.startSymbol] = pdfCode128BBarcodeAlias.symbolDescriptors[pdfCode128BBarcodeAlias.startSymbol];
+                    stopSymbol = pdfCode128BBarcodeAlias.stopSymbol;
+                    symbolDescriptors[pdfCode128BBarcodeAlias.stopSymbol] = pdfCode128BBarcodeAlias.symbolDescriptors[pdfCode128BBarcodeAlias.stopSymbol];
+                    symbolDescriptors[originalData[0]] = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[0]];
+                    barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[0]];
                     checkSum = (checkSum + (int)barcodeSymbol.CheckValue) % 103;
                     char codeChar = pdfCode128BBarcodeAlias.GetSymbolByValue(checkSum);
                     // Encode check sum character in form code/number unique identifier.
                     char tempChar = GetUniqueSymbol((char)checkSum);
                     checkSumOffset = tempChar - checkSum; // Save unique identifier.
-                    symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[codeChar];
+                    symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.symbolDescriptors[codeChar];
                     return originalData;
                 }
             }
@@ -188,72 +188,72 @@ namespace Mivoza.Pdf.Graphics
             {
                 mode = "C";
                 checkSum = 105;
-                startSymbol = pdfCode128CBarcodeAlias.nextAddress;
-                symbolDescriptors[pdfCode128CBarcodeAlias.nextAddress] = pdfCode128CBarcodeAlias.ChangeToolbox[pdfCode128CBarcodeAlias.nextAddress];
+                startSymbol = pdfCode128CBarcodeAlias.startSymbol;
+                symbolDescriptors[pdfCode128CBarcodeAlias.startSymbol] = pdfCode128CBarcodeAlias.symbolDescriptors[pdfCode128CBarcodeAlias.startSymbol];
                 // Inline char to short conversion.
                 char tempChar = (char)(((int)originalData[0] - 0x0030) * 10 + ((int)originalData[1] - 0x0030));
                 // A pair value can match a key already in the map, such as a control character or
                 // another symbol. GetUniqueSymbol moves it up in 256 steps until the key is free.
                 char firstChar = GetUniqueSymbol(tempChar);
-                symbolDescriptors[firstChar] = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
+                symbolDescriptors[firstChar] = pdfCode128CBarcodeAlias.symbolDescriptors[tempChar];
                 builder.Append(firstChar);
                 position += 2;
-                barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
+                barcodeSymbol = pdfCode128CBarcodeAlias.symbolDescriptors[tempChar];
                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // If the data to encode contains two unprocessed lowercase characters start with code B.
-            else if ((pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[0]) != -1) && (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[1]) != -1))
+            else if ((pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[0]) != -1) && (pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[1]) != -1))
             {
                 mode = "B";
                 checkSum = 104;
-                startSymbol = pdfCode128BBarcodeAlias.nextAddress;
-                symbolDescriptors[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
+                startSymbol = pdfCode128BBarcodeAlias.startSymbol;
+                symbolDescriptors[pdfCode128BBarcodeAlias.startSymbol] = pdfCode128BBarcodeAlias.symbolDescriptors[pdfCode128BBarcodeAlias.startSymbol];
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                symbolDescriptors[firstChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[0]];
                 builder.Append(firstChar);
                 char secondChar = GetUniqueSymbol(originalData[1]);
-                symbolDescriptors[secondChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[1]];
+                symbolDescriptors[secondChar] = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[1]];
                 builder.Append(secondChar);
                 position += 2;
-                barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[0]];
                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
-                barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[1]];
+                barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[1]];
                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // If the data to encode contains two unprocessed uppercase characters start with code A.
-            else if ((pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[0]) != -1) && (pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[1]) != -1))
+            else if ((pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[0]) != -1) && (pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[1]) != -1))
             {
                 mode = "A";
                 checkSum = 103;
-                startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
+                startSymbol = pdfCode128ABarcodeAlias.startSymbol;
+                symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol] = pdfCode128ABarcodeAlias.symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol];
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                symbolDescriptors[firstChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[0]];
                 builder.Append(firstChar);
                 char secondChar = GetUniqueSymbol(originalData[1]);
-                symbolDescriptors[secondChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[1]];
+                symbolDescriptors[secondChar] = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[1]];
                 builder.Append(secondChar);
                 position += 2;
-                barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[0]];
                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
-                barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[1]];
+                barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[1]];
                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // If first char is lowercase char and second char is uppercase char or control symbol start with code B.
-            else if (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[0]) != -1)
+            else if (pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[0]) != -1)
             {
                 mode = "B";
                 checkSum = 104;
-                startSymbol = pdfCode128BBarcodeAlias.nextAddress;
-                symbolDescriptors[pdfCode128BBarcodeAlias.nextAddress] = pdfCode128BBarcodeAlias.ChangeToolbox[pdfCode128BBarcodeAlias.nextAddress];
+                startSymbol = pdfCode128BBarcodeAlias.startSymbol;
+                symbolDescriptors[pdfCode128BBarcodeAlias.startSymbol] = pdfCode128BBarcodeAlias.symbolDescriptors[pdfCode128BBarcodeAlias.startSymbol];
                 // Create start symbol
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                symbolDescriptors[firstChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[0]];
                 builder.Append(firstChar);
                 ++position;
-                barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[0]];
+                barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[0]];
                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }           // Else if first char is uppercase or control symbol and second char is lowercase start with code A.
@@ -261,13 +261,13 @@ namespace Mivoza.Pdf.Graphics
             {
                 mode = "A";
                 checkSum = 103;
-                startSymbol = pdfCode128ABarcodeAlias.nextAddress;
-                symbolDescriptors[pdfCode128ABarcodeAlias.nextAddress] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.nextAddress];
+                startSymbol = pdfCode128ABarcodeAlias.startSymbol;
+                symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol] = pdfCode128ABarcodeAlias.symbolDescriptors[pdfCode128ABarcodeAlias.startSymbol];
                 char firstChar = GetUniqueSymbol(originalData[0]);
-                symbolDescriptors[firstChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                symbolDescriptors[firstChar] = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[0]];
                 builder.Append(firstChar);
                 ++position;
-                barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[0]];
+                barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[0]];
                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                 weight++;
             }
@@ -297,33 +297,33 @@ namespace Mivoza.Pdf.Graphics
                         // CODE C switch symbol. It adds one weighted value to the check sum but
                         // uses no data.
                         builder.Append('\x00fc');
-                        symbolDescriptors['\x00fc'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fc'];
-                        barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fc'];
+                        symbolDescriptors['\x00fc'] = pdfCode128ABarcodeAlias.symbolDescriptors['\x00fc'];
+                        barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors['\x00fc'];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         continue;
                     }           // else check uppercase character and lowercase character.
-                    else if (pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1)
+                    else if (pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1)
                     {
                         char dataChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(dataChar);
-                        symbolDescriptors[dataChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
-                        barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
+                        symbolDescriptors[dataChar] = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[position]];
+                        barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[position]];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
                     }           // If character dont belong code A check code B.
-                    else if (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1)
+                    else if (pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1)
                     {
                         // If exist a lowercase character and the follower is contained in code B then switch to code B automaticlly.
                         if ((position + 1) < originalData.Length)
                         {
-                            if (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[position + 1]) != -1)
+                            if (pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[position + 1]) != -1)
                             {
                                 mode = "B";
                                 builder.Append('\x00fb');
-                                symbolDescriptors['\x00fb'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fb'];
-                                barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox['\x00fb'];
+                                symbolDescriptors['\x00fb'] = pdfCode128ABarcodeAlias.symbolDescriptors['\x00fb'];
+                                barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors['\x00fb'];
                                 checkSum += (int)(barcodeSymbol.CheckValue * weight);
                                 weight++;
                                 continue;
@@ -332,14 +332,14 @@ namespace Mivoza.Pdf.Graphics
                         // SHIFT: only the next character is read from set B. Its pattern comes
                         // from the B table while the shift itself comes from the A table.
                         builder.Append('\x00f4');
-                        symbolDescriptors['\x00f4'] = pdfCode128ABarcodeAlias.ChangeToolbox['\x00f4'];
+                        symbolDescriptors['\x00f4'] = pdfCode128ABarcodeAlias.symbolDescriptors['\x00f4'];
                         char tempChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(tempChar);
-                        symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
-                        barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox['\x00f4'];
+                        symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[position]];
+                        barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors['\x00f4'];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
-                        barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
+                        barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[position]];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
@@ -362,44 +362,44 @@ namespace Mivoza.Pdf.Graphics
                     {
                         mode = "C";
                         builder.Append('\x00fc');
-                        symbolDescriptors['\x00fc'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fc'];
-                        barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fc'];
+                        symbolDescriptors['\x00fc'] = pdfCode128BBarcodeAlias.symbolDescriptors['\x00fc'];
+                        barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors['\x00fc'];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         continue;
                     }           // else check uppercase character and lowercase character.
-                    else if (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1)
+                    else if (pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1)
                     {
                         char tempChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(tempChar);
-                        symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
-                        barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox[originalData[position]];
+                        symbolDescriptors[tempChar] = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[position]];
+                        barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors[originalData[position]];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
                     }           // If character dont belong code B check code A.
-                    else if (pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1)
+                    else if (pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1)
                     {
                         // If exist a lowercase character and the follower is contained in code A then switch to code A automaticlly.
-                        if ((position + 1 < originalData.Length) && pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[position + 1]) != -1)
+                        if ((position + 1 < originalData.Length) && pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[position + 1]) != -1)
                         {
                             mode = "A";
                             builder.Append('\x00fa');
-                            symbolDescriptors['\x00fa'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fa'];
-                            barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox['\x00fa'];
+                            symbolDescriptors['\x00fa'] = pdfCode128BBarcodeAlias.symbolDescriptors['\x00fa'];
+                            barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors['\x00fa'];
                             checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
                         }
                         builder.Append('\x00f4');
-                        symbolDescriptors['\x00f4'] = pdfCode128BBarcodeAlias.ChangeToolbox['\x00f4'];
+                        symbolDescriptors['\x00f4'] = pdfCode128BBarcodeAlias.symbolDescriptors['\x00f4'];
                         char dataChar = GetUniqueSymbol(originalData[position]);
                         builder.Append(dataChar);
-                        symbolDescriptors[dataChar] = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
-                        barcodeSymbol = pdfCode128BBarcodeAlias.ChangeToolbox['\x00f4'];
+                        symbolDescriptors[dataChar] = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[position]];
+                        barcodeSymbol = pdfCode128BBarcodeAlias.symbolDescriptors['\x00f4'];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
-                        barcodeSymbol = pdfCode128ABarcodeAlias.ChangeToolbox[originalData[position]];
+                        barcodeSymbol = pdfCode128ABarcodeAlias.symbolDescriptors[originalData[position]];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                         ++position;
@@ -416,10 +416,10 @@ namespace Mivoza.Pdf.Graphics
                         {
                             char tempChar = (char)(((int)originalData[position] - 0x0030) * 10 + ((int)originalData[position + 1] - 0x0030));
                             char firstChar = GetUniqueSymbol(tempChar);
-                            symbolDescriptors[firstChar] = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
+                            symbolDescriptors[firstChar] = pdfCode128CBarcodeAlias.symbolDescriptors[tempChar];
                             builder.Append(firstChar);
                             position += 2;
-                            barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox[tempChar];
+                            barcodeSymbol = pdfCode128CBarcodeAlias.symbolDescriptors[tempChar];
                             checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
@@ -429,12 +429,12 @@ namespace Mivoza.Pdf.Graphics
                     // If follower chars is contained; on code B.
                     if ((position + 1) < originalData.Length)
                     {
-                        if ((pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1) && (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[position + 1]) != -1))
+                        if ((pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1) && (pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[position + 1]) != -1))
                         {
                             mode = "B";
                             builder.Append('\x00fb');
-                            symbolDescriptors['\x00fb'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
-                            barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
+                            symbolDescriptors['\x00fb'] = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fb'];
+                            barcodeSymbol = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fb'];
                             checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
@@ -446,12 +446,12 @@ namespace Mivoza.Pdf.Graphics
                     {
                         // This test checks the same character twice, so only the current character
                         // decides the switch to set A.
-                        if ((pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1) && (pdfCode128ABarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1))
+                        if ((pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1) && (pdfCode128ABarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1))
                         {
                             mode = "A";
                             builder.Append('\x00fa');
-                            symbolDescriptors['\x00fa'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
-                            barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
+                            symbolDescriptors['\x00fa'] = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fa'];
+                            barcodeSymbol = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fa'];
                             checkSum += (int)(barcodeSymbol.CheckValue * weight);
                             weight++;
                             continue;
@@ -459,12 +459,12 @@ namespace Mivoza.Pdf.Graphics
                     }
 
                     // Else decide what Code to switch.
-                    if (pdfCode128BBarcodeAlias.CleanMenu.IndexOf(originalData[position]) != -1)
+                    if (pdfCode128BBarcodeAlias.allowedSymbols.IndexOf(originalData[position]) != -1)
                     {
                         mode = "B";
                         builder.Append('\x00fb');
-                        symbolDescriptors['\x00fb'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
-                        barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fb'];
+                        symbolDescriptors['\x00fb'] = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fb'];
+                        barcodeSymbol = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fb'];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                     }
@@ -472,8 +472,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         mode = "A";
                         builder.Append('\x00fa');
-                        symbolDescriptors['\x00fa'] = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
-                        barcodeSymbol = pdfCode128CBarcodeAlias.ChangeToolbox['\x00fa'];
+                        symbolDescriptors['\x00fa'] = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fa'];
+                        barcodeSymbol = pdfCode128CBarcodeAlias.symbolDescriptors['\x00fa'];
                         checkSum += (int)(barcodeSymbol.CheckValue * weight);
                         weight++;
                     }
@@ -489,11 +489,11 @@ namespace Mivoza.Pdf.Graphics
             char code = pdfCode128ABarcodeAlias.GetSymbolByValue(checkSum); // Symbol for the check sum value.
             char tempCodeChar1 = GetUniqueSymbol((char)checkSum);
             checkSumOffset = tempCodeChar1 - checkSum; // Save unique identifier.
-            symbolDescriptors[tempCodeChar1] = pdfCode128ABarcodeAlias.ChangeToolbox[code];
+            symbolDescriptors[tempCodeChar1] = pdfCode128ABarcodeAlias.symbolDescriptors[code];
             // The stop symbol is always taken from the set A table, whatever set the data ended
             // in.
-            stopSymbol = pdfCode128ABarcodeAlias.uri;
-            symbolDescriptors[pdfCode128ABarcodeAlias.uri] = pdfCode128ABarcodeAlias.ChangeToolbox[pdfCode128ABarcodeAlias.uri];
+            stopSymbol = pdfCode128ABarcodeAlias.stopSymbol;
+            symbolDescriptors[pdfCode128ABarcodeAlias.stopSymbol] = pdfCode128ABarcodeAlias.symbolDescriptors[pdfCode128ABarcodeAlias.stopSymbol];
             return builder.ToString();
         }
 

@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override double BatchBuildWindow(char handler)
+        internal override double GetSymbolWidth(char handler)
         {
             BarcodeSymbolDescriptor item = symbolDescriptors[handler];
             if (item != null)

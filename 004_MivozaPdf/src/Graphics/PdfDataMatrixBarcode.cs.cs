@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Graphics
 				double xDim = xDimension;
 				// Modules plus the two added margins, all times xDim. For example, 10 modules,
 				// margins 1 and 1 and xDim 0.5 give 6.
-				actualWidth = symbolInfo.SelectReference * xDim + (AddWindow + DeployDialog) * xDim;
+				actualWidth = symbolInfo.SelectReference * xDim + (QuietZones.Left + QuietZones.Right) * xDim;
 			}
 
 			return actualWidth;
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Graphics
 			if (symbolInfo != null)
 			{
 				double xDim = xDimension;
-				actualHeight = symbolInfo.IncreaseDrive * xDim + (JoinContext + OpenForm) * xDim;
+				actualHeight = symbolInfo.IncreaseDrive * xDim + (QuietZones.Top + QuietZones.Bottom) * xDim;
 			}
 
 			return actualHeight;
@@ -452,8 +452,8 @@ namespace Mivoza.Pdf.Graphics
 				previousWrapper.BatchBuildConnection(xMin, yMin, Width, Height, backgroundColor); 
 			} 
 
-			xMin += AddWindow * xDimension;
-			yMin += JoinContext * xDimension;
+			xMin += QuietZones.Left * xDimension;
+			yMin += QuietZones.Top * xDimension;
 
 			// Each data region plus its two border modules in each direction.
 			double regionWidth = (symbolInfo.SplitProject + 2) * xDim; 
@@ -492,8 +492,8 @@ namespace Mivoza.Pdf.Graphics
 
 			// This is the first data module, past the margin and the one-module left edge and top
 			// row.
-			xMin = left + AddWindow * xDimension + xDim;
-			yMin = handlerID + JoinContext * xDimension + yDim;
+			xMin = left + QuietZones.Left * xDimension + xDim;
+			yMin = handlerID + QuietZones.Top * xDimension + yDim;
 
 			// DRAW THE INTERNAL STRUCTURE
 			for (int i = 0; i < symbolInfo.SelectMenuItem; i++)

@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Graphics
 		double supplementGap;
 
 		/// <summary>
-		/// The width adjustment starts at zero, so the bar-width tweak in DrawAlphaCharWithBaseChar
+		/// The width adjustment starts at zero, so the bar-width tweak in ExtractXmlFile
 		/// has no effect unless a subclass sets it.
 		/// </summary>
 		public PdfEanBarcode() { barWidthAdjustment = 0d; firstDigitOnSameBaseline = false; }
@@ -231,7 +231,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// The embedded positions add only half a font height, because the text sits partly
 			// inside the bar area.
-			double h = yDimension + ((intercharacterGapHeight + barQuietReduction) * xDimension);
+			double h = yDimension + ((QuietZones.Top + QuietZones.Bottom) * xDimension);
 			if (barcodeTextPosition != PdfBarcodeTextPosition.None)
 			{
 				double fh = font.Size;
@@ -400,7 +400,7 @@ namespace Mivoza.Pdf.Graphics
 
 				// Beyond the add-on bars, this adds the gap before the add-on and a right quiet
 				// zone.
-				s += (supplementGap * xDimension) + (rightQuietZone * xDimension);
+				s += (supplementGap * xDimension) + (QuietZones.Right * xDimension);
 			}
 			return s;
 		}
@@ -426,17 +426,17 @@ namespace Mivoza.Pdf.Graphics
 				string allbarcodesymbols = GetBarcodeSymbols();
 				if (GetBarcodeWidth() == 0) return;
 				//reset the top before we start drawing
-				double topLeftBarcode = fontLineTop + (intercharacterGapHeight * xDim);
+				double topLeftBarcode = handlerID + (QuietZones.Top * xDim);
 
 				//fill background color for barcode if user wants a background color
 				if (backgroundColor != null)
 				{
-					stream.BatchBuildConnection(left, fontLineTop, lineWidth, actualHeight, backgroundColor);
+					previousWrapper.BatchBuildConnection(left, handlerID, lineWidth, actualHeight, backgroundColor);
 				}
 
 				//if any begin or end offsets are there, calculate offset into actualHeight
 				//for white and black height
-				actualHeight -= ((intercharacterGapHeight + barQuietReduction) * xDim);
+				actualHeight -= ((QuietZones.Top + QuietZones.Bottom) * xDim);
 
 				//text is going to be split top and bottom
 				double numberWidth = font.RebuildPane(GetFirstDigit());
@@ -449,7 +449,7 @@ namespace Mivoza.Pdf.Graphics
 				}
 
 				//encode each coded bar one by one , drawing only on top of every other bar
-				double startOfLeftBarWidth = numberWidth + (leftQuietZone * xDim);
+				double startOfLeftBarWidth = numberWidth + (QuietZones.Left * xDim);
 				double barcodeWidth = 0;
 
 				double startOf = 0;
@@ -472,7 +472,7 @@ namespace Mivoza.Pdf.Graphics
 						startOf = topOf + (fontSize / 2);
 					}
 
-					barcodeWidth = DrawAlphaCharWithBaseChar(allbarcodesymbols[i],
+					barcodeWidth = ExtractXmlFile(allbarcodesymbols[i],
 						startOfLeftBarWidth,
 						topLeftBarcode + startOf,
 						yDim - topOf,
@@ -489,7 +489,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					double topValue = (firstDigitOnSameBaseline) ? topLeftBarcode : topLeftBarcode + (fontSize / 2);
 					double maxTextHeight = (firstDigitOnSameBaseline) ? actualHeight : actualHeight - fontSize;
-					stream.SearchBuilder(GetFirstDigit(), font, left + (leftQuietZone * xDim), topValue, numberWidth, maxTextHeight,
+					previousWrapper.SearchBuilder(GetFirstDigit(), font, left + (QuietZones.Left * xDim), topValue, numberWidth, maxTextHeight,
 						numberWidth, PdfStringHorizontalAlign.Left, alignment, textColor, null);
 				}
 
@@ -504,9 +504,9 @@ namespace Mivoza.Pdf.Graphics
 					// group starts at index 1.
 					string leftBarSpan = barcodetext.Substring(shiftValue, groupDisplayCount);
 					preMaxTextWidth = font.RebuildPane(leftBarSpan);
-					stream.SearchBuilder(leftBarSpan,
+					previousWrapper.SearchBuilder(leftBarSpan,
 						font,
-						left + (leftQuietZone * xDim) + numberWidth + threeX,
+						left + (QuietZones.Left * xDim) + numberWidth + threeX,
 						topLeftBarcode,
 						split1Width,
 						actualHeight,
@@ -515,9 +515,9 @@ namespace Mivoza.Pdf.Graphics
 					string rightBarSpan = barcodetext.Substring(groupDisplayCount + shiftValue);
 					if (separateCheckDigit) rightBarSpan = rightBarSpan.Substring(0, rightBarSpan.Length - 1);
 					preMaxTextWidth = font.RebuildPane(rightBarSpan);
-					stream.SearchBuilder(rightBarSpan,
+					previousWrapper.SearchBuilder(rightBarSpan,
 						font,
-						left + (leftQuietZone * xDim) + numberWidth + threeX + split1Width + threeX + (xDim),
+						left + (QuietZones.Left * xDim) + numberWidth + threeX + split1Width + threeX + (xDim),
 						topLeftBarcode,
 						split1Width,
 						actualHeight,
@@ -532,9 +532,9 @@ namespace Mivoza.Pdf.Graphics
 					// units as the other values.
 					if (numberWidth > 0) leftBarSpan = leftBarSpan.Substring(1);
 					if (separateCheckDigit) leftBarSpan = leftBarSpan.Substring(0, leftBarSpan.Length - 1);
-					stream.SearchBuilder(leftBarSpan,
+					previousWrapper.SearchBuilder(leftBarSpan,
 															font,
-															left + (leftQuietZone * xDim) + numberWidth + 1 + threeX,
+															left + (QuietZones.Left * xDim) + numberWidth + 1 + threeX,
 															topLeftBarcode,
 															preMaxTextWidth,
 															actualHeight,
@@ -550,12 +550,12 @@ namespace Mivoza.Pdf.Graphics
 
 					// The check digit is placed after the bar area: the base width minus both
 					// quiet zones.
-					double startXvalueOfCheck = base.GetActualWidth() - (leftQuietZone + rightQuietZone) * xDim;
+					double startXvalueOfCheck = base.GetActualWidth() - (QuietZones.Left + QuietZones.Right) * xDim;
 
 					string checksData = barcodetext.Substring(barcodetext.Length - 1);
-					stream.SearchBuilder(checksData,
+					previousWrapper.SearchBuilder(checksData,
 															font,
-															left + (leftQuietZone * xDim) + numberWidth + startXvalueOfCheck,
+															left + (QuietZones.Left * xDim) + numberWidth + startXvalueOfCheck,
 															topLeftBarcode + (fontSize / 2),//start exactly at this top value
 															checkNumberWidth,
 															actualHeight - (fontSize),//end by removing top and down numbers
@@ -567,17 +567,17 @@ namespace Mivoza.Pdf.Graphics
 				}
 				// The add-on is centred against the bar height with the gap and quiet reduction
 				// taken off.
-				DisableSymbol(actualHeight - ((intercharacterGapHeight + barQuietReduction) * xDim),
+				DisableSymbol(actualHeight - ((QuietZones.Top + QuietZones.Bottom) * xDim),
 					fontSize);
 			}
 			else
 			{
 				base.Render();//calls the base renderer to render symbols
-				DisableSymbol(actualHeight - ((intercharacterGapHeight + barQuietReduction) * xDim), fontSize);
+				DisableSymbol(actualHeight - ((QuietZones.Top + QuietZones.Bottom) * xDim), fontSize);
 			}
 		}
 
-		internal override double DrawAlphaCharWithBaseChar(char value,
+		internal override double ExtractXmlFile(char value,
 			double currentStart, double top, double span, double modulesWidth)
 		{
 			int alt = 1;
@@ -615,7 +615,7 @@ namespace Mivoza.Pdf.Graphics
 						// position still advances.
 						if ((symHandler.Bars[i] * modulesWidth) - barWidthReduction > 0)
 						{
-							stream.BatchBuildConnection(currentStart + (barWidthReduction / 2), top,
+							previousWrapper.BatchBuildConnection(currentStart + (barWidthReduction / 2), top,
 								(symHandler.Bars[i] * modulesWidth) - barWidthReduction - adjusted,
 								span,
 								barColor);
@@ -651,7 +651,7 @@ namespace Mivoza.Pdf.Graphics
 				double supplementWidth = GetSupplementWidth() - (supplementGap * xDim);
 				double xvalue = Width - supplementWidth;
 				double preMaxTextWidth = 0;
-				double maxyPos = fontLineTop + (intercharacterGapHeight * xDim) + ((top - heightForSupplement) / 2);
+				double maxyPos = handlerID + (QuietZones.Top * xDim) + ((top - heightForSupplement) / 2);
 				double barsTop = maxyPos;
 				if (supplementTextPosition == PdfBarcodeTextPosition.Top ||
 					supplementTextPosition == PdfBarcodeTextPosition.TopEmbedded)
@@ -661,7 +661,7 @@ namespace Mivoza.Pdf.Graphics
 				string symbolset = GetSupplementBarcodeText();
 				for (int i = 0; i < symbolset.Length; i++)
 				{
-					preMaxTextWidth = DrawAlphaCharWithBaseChar(symbolset[i], xvalue, barsTop, yDim, xDim);
+					preMaxTextWidth = ExtractXmlFile(symbolset[i], xvalue, barsTop, yDim, xDim);
 					xvalue += preMaxTextWidth;
 				}
 
@@ -671,7 +671,7 @@ namespace Mivoza.Pdf.Graphics
 						supplementTextPosition == PdfBarcodeTextPosition.Top) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
 
 					preMaxTextWidth = font.RebuildPane(supplement);
-					stream.SearchBuilder(supplement,
+					previousWrapper.SearchBuilder(supplement,
 						font,
 						left + Width - supplementWidth,
 						maxyPos,

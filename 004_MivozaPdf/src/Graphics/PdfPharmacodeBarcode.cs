@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Graphics
             this.symbolDescriptors['0'] = new BarcodeSymbolDescriptor('0', 0, new byte[] { 3 });
             this.symbolDescriptors['1'] = new BarcodeSymbolDescriptor('1', 1, new byte[] { 1 });
         }
-        internal override double DrawBarcodeSymbol(char symbol, double x, double y, double height, double shift)
+        internal override double ExtractXmlFile(char symbol, double x, double y, double height, double shift)
         {
             BarcodeSymbolDescriptor table = this.symbolDescriptors[symbol];
             double result = x;
@@ -64,12 +64,12 @@ namespace Mivoza.Pdf.Graphics
             {
                 // Bar width is shrunk by barWidthReduction and shifted by half of it so the
                 // narrowing is centred on the bar's slot.
-                this.previousWrapper.DrawBar(x + this.barWidthReduction / 2d, y, this.wideToNarrowRatio * shift - this.barWidthReduction, height, this.barColor);
+                this.previousWrapper.BatchBuildConnection(x + this.barWidthReduction / 2d, y, this.wideToNarrowRatio * shift - this.barWidthReduction, height, this.barColor);
                 x += this.wideToNarrowRatio * shift;
             }
             else
             {
-                this.previousWrapper.DrawBar(x + this.barWidthReduction / 2d, y, shift - this.barWidthReduction, height, this.barColor);
+                this.previousWrapper.BatchBuildConnection(x + this.barWidthReduction / 2d, y, shift - this.barWidthReduction, height, this.barColor);
                 x += shift;
             }
             return x - left - result;

@@ -18,18 +18,18 @@ namespace Mivoza.Pdf.Graphics
             this.allowedSymbols = "0123456789";
             // Twelve or fourteen digits; the check digit computed below is added after them.
             this.requiredLength = new int[] { 12, 14 };
-            this.symbolDescriptors['0'] = new PaneTable('0', 0, new byte[] { 2, 2, 1, 1, 1 });
-            this.symbolDescriptors['1'] = new PaneTable('1', 1, new byte[] { 1, 1, 1, 2, 2 });
-            this.symbolDescriptors['2'] = new PaneTable('2', 2, new byte[] { 1, 1, 2, 1, 2 });
-            this.symbolDescriptors['3'] = new PaneTable('3', 3, new byte[] { 1, 1, 2, 2, 1 });
-            this.symbolDescriptors['4'] = new PaneTable('4', 4, new byte[] { 1, 2, 1, 1, 2 });
-            this.symbolDescriptors['5'] = new PaneTable('5', 5, new byte[] { 1, 2, 1, 2, 1 });
-            this.symbolDescriptors['6'] = new PaneTable('6', 6, new byte[] { 1, 2, 2, 1, 1 });
-            this.symbolDescriptors['7'] = new PaneTable('7', 7, new byte[] { 2, 1, 1, 1, 2 });
-            this.symbolDescriptors['8'] = new PaneTable('8', 8, new byte[] { 2, 1, 1, 2, 1 });
-            this.symbolDescriptors['9'] = new PaneTable('9', 9, new byte[] { 2, 1, 2, 1, 1 });
+            this.symbolDescriptors['0'] = new UnitBarSymbolDescriptor('0', 0, new byte[] { 2, 2, 1, 1, 1 });
+            this.symbolDescriptors['1'] = new UnitBarSymbolDescriptor('1', 1, new byte[] { 1, 1, 1, 2, 2 });
+            this.symbolDescriptors['2'] = new UnitBarSymbolDescriptor('2', 2, new byte[] { 1, 1, 2, 1, 2 });
+            this.symbolDescriptors['3'] = new UnitBarSymbolDescriptor('3', 3, new byte[] { 1, 1, 2, 2, 1 });
+            this.symbolDescriptors['4'] = new UnitBarSymbolDescriptor('4', 4, new byte[] { 1, 2, 1, 1, 2 });
+            this.symbolDescriptors['5'] = new UnitBarSymbolDescriptor('5', 5, new byte[] { 1, 2, 1, 2, 1 });
+            this.symbolDescriptors['6'] = new UnitBarSymbolDescriptor('6', 6, new byte[] { 1, 2, 2, 1, 1 });
+            this.symbolDescriptors['7'] = new UnitBarSymbolDescriptor('7', 7, new byte[] { 2, 1, 1, 1, 2 });
+            this.symbolDescriptors['8'] = new UnitBarSymbolDescriptor('8', 8, new byte[] { 2, 1, 1, 2, 1 });
+            this.symbolDescriptors['9'] = new UnitBarSymbolDescriptor('9', 9, new byte[] { 2, 1, 2, 1, 1 });
             // Start and stop share one full-height bar pattern.
-            this.symbolDescriptors['*'] = new PaneTable('*', 0, new byte[] { 2 });
+            this.symbolDescriptors['*'] = new UnitBarSymbolDescriptor('*', 0, new byte[] { 2 });
         }
         internal protected override char[] GetCheckSumSymbols()
         {

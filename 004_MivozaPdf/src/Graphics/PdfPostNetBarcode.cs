@@ -19,18 +19,18 @@ namespace Mivoza.Pdf.Graphics
             // Five, nine or eleven digits are accepted, each followed by one check digit from the
             // method below.
             this.requiredLength = new int[] { 5, 9, 11 };
-            this.symbolDescriptors['0'] = new PaneTable('0', 0, new byte[] { 2, 2, 1, 1, 1 });
-            this.symbolDescriptors['1'] = new PaneTable('1', 1, new byte[] { 1, 1, 1, 2, 2 });
-            this.symbolDescriptors['2'] = new PaneTable('2', 2, new byte[] { 1, 1, 2, 1, 2 });
-            this.symbolDescriptors['3'] = new PaneTable('3', 3, new byte[] { 1, 1, 2, 2, 1 });
-            this.symbolDescriptors['4'] = new PaneTable('4', 4, new byte[] { 1, 2, 1, 1, 2 });
-            this.symbolDescriptors['5'] = new PaneTable('5', 5, new byte[] { 1, 2, 1, 2, 1 });
-            this.symbolDescriptors['6'] = new PaneTable('6', 6, new byte[] { 1, 2, 2, 1, 1 });
-            this.symbolDescriptors['7'] = new PaneTable('7', 7, new byte[] { 2, 1, 1, 1, 2 });
-            this.symbolDescriptors['8'] = new PaneTable('8', 8, new byte[] { 2, 1, 1, 2, 1 });
-            this.symbolDescriptors['9'] = new PaneTable('9', 9, new byte[] { 2, 1, 2, 1, 1 });
+            this.symbolDescriptors['0'] = new UnitBarSymbolDescriptor('0', 0, new byte[] { 2, 2, 1, 1, 1 });
+            this.symbolDescriptors['1'] = new UnitBarSymbolDescriptor('1', 1, new byte[] { 1, 1, 1, 2, 2 });
+            this.symbolDescriptors['2'] = new UnitBarSymbolDescriptor('2', 2, new byte[] { 1, 1, 2, 1, 2 });
+            this.symbolDescriptors['3'] = new UnitBarSymbolDescriptor('3', 3, new byte[] { 1, 1, 2, 2, 1 });
+            this.symbolDescriptors['4'] = new UnitBarSymbolDescriptor('4', 4, new byte[] { 1, 2, 1, 1, 2 });
+            this.symbolDescriptors['5'] = new UnitBarSymbolDescriptor('5', 5, new byte[] { 1, 2, 1, 2, 1 });
+            this.symbolDescriptors['6'] = new UnitBarSymbolDescriptor('6', 6, new byte[] { 1, 2, 2, 1, 1 });
+            this.symbolDescriptors['7'] = new UnitBarSymbolDescriptor('7', 7, new byte[] { 2, 1, 1, 1, 2 });
+            this.symbolDescriptors['8'] = new UnitBarSymbolDescriptor('8', 8, new byte[] { 2, 1, 1, 2, 1 });
+            this.symbolDescriptors['9'] = new UnitBarSymbolDescriptor('9', 9, new byte[] { 2, 1, 2, 1, 1 });
             // One full-height bar marks both ends.
-            this.symbolDescriptors['*'] = new PaneTable('*', 0, new byte[] { 2 });
+            this.symbolDescriptors['*'] = new UnitBarSymbolDescriptor('*', 0, new byte[] { 2 });
         }
         internal protected override char[] GetCheckSumSymbols()
         {

@@ -28,8 +28,8 @@ namespace Mivoza.Pdf.Graphics
 			double linewidth = Width;
 
 			//reset the top before we start drawing
-			double topLeftBarcode = fontLineTop + (intercharacterGapHeight * xDimension);
-			double actualHeight = Height- ((intercharacterGapHeight + barQuietReduction) * xDimension);
+			double topLeftBarcode = handlerID + (QuietZones.Top * xDimension);
+			double actualHeight = Height- ((QuietZones.Top + QuietZones.Bottom) * xDimension);
 
 			//barcode data with text maybe at top or bottom.. determine font size
 			string barcodetext = GetBarcodeText();
@@ -43,23 +43,23 @@ namespace Mivoza.Pdf.Graphics
 					barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded)
 				{
 					//add 1 for a gap between the bars and the text
-					topLeftBarcode = fontLineTop + fontSize + 1;
+					topLeftBarcode = handlerID + fontSize + 1;
 				}
 			}
 
 			//fill background color for barcode if user wants a background color
 			if (backgroundColor != null)
 			{
-				stream.BatchBuildConnection(left, fontLineTop, linewidth, Height, backgroundColor);
+				previousWrapper.BatchBuildConnection(left, handlerID, linewidth, Height, backgroundColor);
 			}
 
 			//render symbols starting at offset into the barcode
-			double currentStart = leftQuietZone * xDimension;
+			double currentStart = QuietZones.Left * xDimension;
 
 			double barcodeWidth = 0;
 			for (int i = 0; i < allbarcodesymbols.Length; i++)
 			{
-				barcodeWidth = DrawAlphaCharWithBaseChar(allbarcodesymbols[i], currentStart, topLeftBarcode, actualHeight, xDimension);
+				barcodeWidth = ExtractXmlFile(allbarcodesymbols[i], currentStart, topLeftBarcode, actualHeight, xDimension);
 				currentStart += barcodeWidth + (intercharacterGapSize * xDimension);
 			}
 
@@ -70,20 +70,20 @@ namespace Mivoza.Pdf.Graphics
 					(barcodeTextPosition == PdfBarcodeTextPosition.Top ||
 					 barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
 
-				double textTop = fontLineTop + (intercharacterGapHeight * xDimension);
+				double textTop = handlerID + (QuietZones.Top * xDimension);
 				double textLeft = left;
-				stream.SearchBuilder(barcodetext,
+				previousWrapper.SearchBuilder(barcodetext,
 					font,
 					textLeft,
 					textTop,
 					Width,
-					Height - ((intercharacterGapHeight + barQuietReduction) * xDimension),
+					Height - ((QuietZones.Top + QuietZones.Bottom) * xDimension),
 					lineStartsAt,
 					alignment,
 					textColor, backgroundColor);
 			}
 		}
-		internal override double DrawAlphaCharWithBaseChar(char value,
+		internal override double ExtractXmlFile(char value,
 			double currentStart,
 			double top,
 			double span,
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Graphics
 					{
 
 						//draw bottom bar
-						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
+						previousWrapper.BatchBuildConnection(currentStart + (barWidthReduction / 2),
 							top + (span / 2), modulesWidth - barWidthReduction,
 							span / 2,
 							barColor);
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Graphics
 					if (symHandler.Bars[i] == 2)
 					{
 						//draw top and bottom bar
-						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
+						previousWrapper.BatchBuildConnection(currentStart + (barWidthReduction / 2),
 							top, modulesWidth - barWidthReduction,
 							span,
 							barColor);
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Graphics
 					if (symHandler.Bars[i] == 3)
 					{
 						//draw bar from the top over 62.5% of the span
-						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
+						previousWrapper.BatchBuildConnection(currentStart + (barWidthReduction / 2),
 							top, modulesWidth - barWidthReduction,
 							0.625 * span,
 							barColor);
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics
 					if (symHandler.Bars[i] == 0)
 					{
 						//draw short bar in the middle: 0.25*span
-						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
+						previousWrapper.BatchBuildConnection(currentStart + (barWidthReduction / 2),
 							top + (0.375 * span), modulesWidth - barWidthReduction,
 							0.25 * span,
 							barColor);
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Graphics
 					if (symHandler.Bars[i] == 6)
 					{
 						//draw bar from the middle down: 0.625*span
-						stream.BatchBuildConnection(currentStart + (barWidthReduction / 2),
+						previousWrapper.BatchBuildConnection(currentStart + (barWidthReduction / 2),
 							top + (0.375 * span), modulesWidth - barWidthReduction,
 							0.625 * span,
 							barColor);

@@ -33,45 +33,45 @@ namespace Mivoza.Pdf.Graphics
             this.checkSymbolTable[5] = new char[] { 'T', 'O', 'P', 'Q', 'R', 'S' };
             // Positions packs two numbers as row * 256 + column; for example 258 is row 1, column
             // 2.
-            this.symbolDescriptors['0'] = new PaneTable('0', 257, new byte[] { 0, 0, 2, 2 });
-            this.symbolDescriptors['1'] = new PaneTable('1', 258, new byte[] { 0, 6, 3, 2 });
-            this.symbolDescriptors['2'] = new PaneTable('2', 259, new byte[] { 0, 6, 2, 3 });
-            this.symbolDescriptors['3'] = new PaneTable('3', 260, new byte[] { 6, 0, 3, 2 });
-            this.symbolDescriptors['4'] = new PaneTable('4', 261, new byte[] { 6, 0, 2, 3 });
-            this.symbolDescriptors['5'] = new PaneTable('5', 256, new byte[] { 6, 6, 3, 3 });
-            this.symbolDescriptors['6'] = new PaneTable('6', 513, new byte[] { 0, 3, 6, 2 });
-            this.symbolDescriptors['7'] = new PaneTable('7', 514, new byte[] { 0, 2, 0, 2 });
-            this.symbolDescriptors['8'] = new PaneTable('8', 515, new byte[] { 0, 2, 6, 3 });
-            this.symbolDescriptors['9'] = new PaneTable('9', 516, new byte[] { 6, 3, 0, 2 });
-            this.symbolDescriptors['A'] = new PaneTable('A', 517, new byte[] { 6, 3, 6, 3 });
-            this.symbolDescriptors['B'] = new PaneTable('B', 512, new byte[] { 6, 2, 0, 3 });
-            this.symbolDescriptors['C'] = new PaneTable('C', 769, new byte[] { 0, 3, 2, 6 });
-            this.symbolDescriptors['D'] = new PaneTable('D', 770, new byte[] { 0, 2, 3, 6 });
-            this.symbolDescriptors['E'] = new PaneTable('E', 771, new byte[] { 0, 2, 2, 0 });
-            this.symbolDescriptors['F'] = new PaneTable('F', 772, new byte[] { 6, 3, 3, 6 });
-            this.symbolDescriptors['G'] = new PaneTable('G', 773, new byte[] { 6, 3, 2, 0 });
-            this.symbolDescriptors['H'] = new PaneTable('H', 768, new byte[] { 6, 2, 3, 0 });
-            this.symbolDescriptors['I'] = new PaneTable('I', 1025, new byte[] { 3, 0, 6, 2 });
-            this.symbolDescriptors['J'] = new PaneTable('J', 1026, new byte[] { 3, 6, 0, 2 });
-            this.symbolDescriptors['K'] = new PaneTable('K', 1027, new byte[] { 3, 6, 6, 3 });
-            this.symbolDescriptors['L'] = new PaneTable('L', 1028, new byte[] { 2, 0, 0, 2 });
-            this.symbolDescriptors['M'] = new PaneTable('M', 1029, new byte[] { 2, 0, 6, 3 });
-            this.symbolDescriptors['N'] = new PaneTable('N', 1024, new byte[] { 2, 6, 0, 3 });
-            this.symbolDescriptors['O'] = new PaneTable('O', 1281, new byte[] { 3, 0, 2, 6 });
-            this.symbolDescriptors['P'] = new PaneTable('P', 1282, new byte[] { 3, 6, 3, 6 });
-            this.symbolDescriptors['Q'] = new PaneTable('Q', 1283, new byte[] { 3, 6, 2, 0 });
-            this.symbolDescriptors['R'] = new PaneTable('R', 1284, new byte[] { 2, 0, 3, 6 });
-            this.symbolDescriptors['S'] = new PaneTable('S', 1285, new byte[] { 2, 0, 2, 0 });
-            this.symbolDescriptors['T'] = new PaneTable('T', 1280, new byte[] { 2, 6, 3, 0 });
-            this.symbolDescriptors['U'] = new PaneTable('U', 1, new byte[] { 3, 3, 6, 6 });
-            this.symbolDescriptors['V'] = new PaneTable('V', 2, new byte[] { 3, 2, 0, 6 });
-            this.symbolDescriptors['W'] = new PaneTable('W', 3, new byte[] { 3, 2, 6, 0 });
-            this.symbolDescriptors['X'] = new PaneTable('X', 4, new byte[] { 2, 3, 0, 6 });
-            this.symbolDescriptors['Y'] = new PaneTable('Y', 5, new byte[] { 2, 3, 6, 0 });
-            this.symbolDescriptors['Z'] = new PaneTable('Z', 0, new byte[] { 2, 2, 0, 0 });
+            this.symbolDescriptors['0'] = new UnitBarSymbolDescriptor('0', 257, new byte[] { 0, 0, 2, 2 });
+            this.symbolDescriptors['1'] = new UnitBarSymbolDescriptor('1', 258, new byte[] { 0, 6, 3, 2 });
+            this.symbolDescriptors['2'] = new UnitBarSymbolDescriptor('2', 259, new byte[] { 0, 6, 2, 3 });
+            this.symbolDescriptors['3'] = new UnitBarSymbolDescriptor('3', 260, new byte[] { 6, 0, 3, 2 });
+            this.symbolDescriptors['4'] = new UnitBarSymbolDescriptor('4', 261, new byte[] { 6, 0, 2, 3 });
+            this.symbolDescriptors['5'] = new UnitBarSymbolDescriptor('5', 256, new byte[] { 6, 6, 3, 3 });
+            this.symbolDescriptors['6'] = new UnitBarSymbolDescriptor('6', 513, new byte[] { 0, 3, 6, 2 });
+            this.symbolDescriptors['7'] = new UnitBarSymbolDescriptor('7', 514, new byte[] { 0, 2, 0, 2 });
+            this.symbolDescriptors['8'] = new UnitBarSymbolDescriptor('8', 515, new byte[] { 0, 2, 6, 3 });
+            this.symbolDescriptors['9'] = new UnitBarSymbolDescriptor('9', 516, new byte[] { 6, 3, 0, 2 });
+            this.symbolDescriptors['A'] = new UnitBarSymbolDescriptor('A', 517, new byte[] { 6, 3, 6, 3 });
+            this.symbolDescriptors['B'] = new UnitBarSymbolDescriptor('B', 512, new byte[] { 6, 2, 0, 3 });
+            this.symbolDescriptors['C'] = new UnitBarSymbolDescriptor('C', 769, new byte[] { 0, 3, 2, 6 });
+            this.symbolDescriptors['D'] = new UnitBarSymbolDescriptor('D', 770, new byte[] { 0, 2, 3, 6 });
+            this.symbolDescriptors['E'] = new UnitBarSymbolDescriptor('E', 771, new byte[] { 0, 2, 2, 0 });
+            this.symbolDescriptors['F'] = new UnitBarSymbolDescriptor('F', 772, new byte[] { 6, 3, 3, 6 });
+            this.symbolDescriptors['G'] = new UnitBarSymbolDescriptor('G', 773, new byte[] { 6, 3, 2, 0 });
+            this.symbolDescriptors['H'] = new UnitBarSymbolDescriptor('H', 768, new byte[] { 6, 2, 3, 0 });
+            this.symbolDescriptors['I'] = new UnitBarSymbolDescriptor('I', 1025, new byte[] { 3, 0, 6, 2 });
+            this.symbolDescriptors['J'] = new UnitBarSymbolDescriptor('J', 1026, new byte[] { 3, 6, 0, 2 });
+            this.symbolDescriptors['K'] = new UnitBarSymbolDescriptor('K', 1027, new byte[] { 3, 6, 6, 3 });
+            this.symbolDescriptors['L'] = new UnitBarSymbolDescriptor('L', 1028, new byte[] { 2, 0, 0, 2 });
+            this.symbolDescriptors['M'] = new UnitBarSymbolDescriptor('M', 1029, new byte[] { 2, 0, 6, 3 });
+            this.symbolDescriptors['N'] = new UnitBarSymbolDescriptor('N', 1024, new byte[] { 2, 6, 0, 3 });
+            this.symbolDescriptors['O'] = new UnitBarSymbolDescriptor('O', 1281, new byte[] { 3, 0, 2, 6 });
+            this.symbolDescriptors['P'] = new UnitBarSymbolDescriptor('P', 1282, new byte[] { 3, 6, 3, 6 });
+            this.symbolDescriptors['Q'] = new UnitBarSymbolDescriptor('Q', 1283, new byte[] { 3, 6, 2, 0 });
+            this.symbolDescriptors['R'] = new UnitBarSymbolDescriptor('R', 1284, new byte[] { 2, 0, 3, 6 });
+            this.symbolDescriptors['S'] = new UnitBarSymbolDescriptor('S', 1285, new byte[] { 2, 0, 2, 0 });
+            this.symbolDescriptors['T'] = new UnitBarSymbolDescriptor('T', 1280, new byte[] { 2, 6, 3, 0 });
+            this.symbolDescriptors['U'] = new UnitBarSymbolDescriptor('U', 1, new byte[] { 3, 3, 6, 6 });
+            this.symbolDescriptors['V'] = new UnitBarSymbolDescriptor('V', 2, new byte[] { 3, 2, 0, 6 });
+            this.symbolDescriptors['W'] = new UnitBarSymbolDescriptor('W', 3, new byte[] { 3, 2, 6, 0 });
+            this.symbolDescriptors['X'] = new UnitBarSymbolDescriptor('X', 4, new byte[] { 2, 3, 0, 6 });
+            this.symbolDescriptors['Y'] = new UnitBarSymbolDescriptor('Y', 5, new byte[] { 2, 3, 6, 0 });
+            this.symbolDescriptors['Z'] = new UnitBarSymbolDescriptor('Z', 0, new byte[] { 2, 2, 0, 0 });
             // Start and stop marks are single bars and are not counted in the checksum.
-            this.symbolDescriptors['('] = new PaneTable('(', 0, new byte[] { 3 });
-            this.symbolDescriptors[')'] = new PaneTable(')', 0, new byte[] { 2 });
+            this.symbolDescriptors['('] = new UnitBarSymbolDescriptor('(', 0, new byte[] { 3 });
+            this.symbolDescriptors[')'] = new UnitBarSymbolDescriptor(')', 0, new byte[] { 2 });
         }
         internal protected override char[] GetCheckSumSymbols()
         {
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics
                 // Only characters in the data are summed; start and stop marks are excluded.
                 for (int i = 0; i < data.Length; i++)
                 {
-                    PaneTable table = (PaneTable)this.symbolDescriptors[data[i]];
+                    UnitBarSymbolDescriptor table = (UnitBarSymbolDescriptor)this.symbolDescriptors[data[i]];
                     // Upper byte (Positions >> 8) adds to the row total and the low byte adds to
                     // the column total.
                     sum += table.CheckValue >> 8;

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // The bars run horizontally, so width comes from the bar length (yDimension) plus the
             // two outer margins scaled by xDimension.
-            double width = yDimension + (JoinContext + OpenForm) * xDimension;
+            double width = yDimension + (QuietZones.Top + QuietZones.Bottom) * xDimension;
 
             if ((barcodeTextPosition == PdfBarcodeTextPosition.Top || barcodeTextPosition == PdfBarcodeTextPosition.Bottom) && font != null)
             {
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
             double actualHeight = Height;
             double actualWidth1 = Width;
             // Bars are stacked downward starting one margin below the top edge.
-            double barY = handlerID + JoinContext * xDimension;
+            double barY = handlerID + QuietZones.Top * xDimension;
             string barcodeText = GetBarcodeText();
 
             if (barcodeTextPosition != PdfBarcodeTextPosition.None)
@@ -77,12 +77,12 @@ namespace Mivoza.Pdf.Graphics
                 previousWrapper.BatchBuildConnection(left, handlerID, actualWidth1, actualHeight, backgroundColor);
             }
             // The space kept for the outer margins is removed before the text is placed.
-            actualHeight = actualHeight - (JoinContext + OpenForm) * xDimension;
+            actualHeight = actualHeight - (QuietZones.Top + QuietZones.Bottom) * xDimension;
             if (barcodeTextPosition != PdfBarcodeTextPosition.None && (barcodeTextPosition == PdfBarcodeTextPosition.Top || barcodeTextPosition == PdfBarcodeTextPosition.Bottom) && barcodeTextPosition == PdfBarcodeTextPosition.Top)
             {
                 barY = barY + fontSize + 1;
             }
-            double barX = left + AddWindow * xDimension;
+            double barX = left + QuietZones.Left * xDimension;
             for (int i = 0; i < barcodeSymbols.Length; i++)
             {
                 previousWrapper.BatchBuildConnection(barX, barY, yDimension, xDimension, barColor);
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Graphics
             if (barcodeTextPosition != PdfBarcodeTextPosition.None)
             {
                 PdfStringVerticalAlign pdfStringVerticalAlign = (barcodeTextPosition == PdfBarcodeTextPosition.Top || barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom);
-                previousWrapper.SearchBuilder(barcodeText, font, left, handlerID + JoinContext * xDimension, actualWidth, actualHeight, stringWidth, pdfStringVerticalAlign, textColor, backgroundColor);
+                previousWrapper.SearchBuilder(barcodeText, font, left, handlerID + QuietZones.Top * xDimension, actualWidth, actualHeight, stringWidth, pdfStringVerticalAlign, textColor, backgroundColor);
             }
         }
 

@@ -32,16 +32,16 @@ namespace Mivoza.Pdf.NetStandard
 			graphics.DrawRectangle (null, brush, x, y, width, height, 0);
 		}
 
-		internal void SearchBuilder (string text, PdfFont pdfFont, double blockAreaWidth, double blockAreaHeight, double blockAreaX, double blockAreaY, double textWidth, PdfStringVerticalAlign verticalAlign, PdfColor foreColor, PdfColor backColor)
+		internal void SearchBuilder (string text, PdfFont pdfFont, double blockAreaX, double blockAreaY, double blockAreaWidth, double blockAreaHeight, double textWidth, PdfStringVerticalAlign verticalAlign, PdfColor foreColor, PdfColor backColor)
 		{
-			SearchBuilder (text, pdfFont, blockAreaWidth, blockAreaHeight, blockAreaX, blockAreaY, textWidth, PdfStringHorizontalAlign.Center, verticalAlign, foreColor, backColor);
+			SearchBuilder (text, pdfFont, blockAreaX, blockAreaY, blockAreaWidth, blockAreaHeight, textWidth, PdfStringHorizontalAlign.Center, verticalAlign, foreColor, backColor);
 		}
 
 		/// <summary>
 		/// The layout X is the anchor point for the chosen alignment. The background box is always
 		/// centred in the area, whatever the horizontal alignment.
 		/// </summary>
-		internal void SearchBuilder (string text, PdfFont pdfFont, double blockAreaWidth, double blockAreaHeight, double blockAreaX, double blockAreaY, double textWidth, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, PdfColor foreColor, PdfColor backColor)
+		internal void SearchBuilder (string text, PdfFont pdfFont, double blockAreaX, double blockAreaY, double blockAreaWidth, double blockAreaHeight, double textWidth, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, PdfColor foreColor, PdfColor backColor)
 		{
 			PdfBrush foreBrush = new PdfBrush (foreColor);
 			PdfBrush backBrush = null;
