@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Content
 
             if (contents != null)
             {
-                ConditionSettings contentAnalyzer = new ConditionSettings();
+                VectorStack contentAnalyzer = new VectorStack();
                 contentAnalyzer.Context = page.ContentStreamContainer;
 
                 for (int i = 0; i < contents.Length; i++)
@@ -111,8 +111,8 @@ namespace Mivoza.Pdf.Content
                 // collected results are read.
                 contentAnalyzer.HandleEndParsing();
 
-                if (contentAnalyzer.RebuildPciture.Count > 0)
-                    result = contentAnalyzer.RebuildPciture[contentAnalyzer.RebuildPciture.Count - 1];
+                if (contentAnalyzer.RebuildTreeNode.Count > 0)
+                    result = contentAnalyzer.RebuildTreeNode[contentAnalyzer.RebuildTreeNode.Count - 1];
             }
 
             return result;
@@ -134,9 +134,9 @@ namespace Mivoza.Pdf.Content
 
             if (contents != null)
             {
-                ConditionSettings contentAnalyzer = new ConditionSettings();
+                VectorStack contentAnalyzer = new VectorStack();
                 contentAnalyzer.Context = page.ContentStreamContainer;
-                contentAnalyzer.NavigateConfig = true;
+                contentAnalyzer.NavigateMenu = true;
                 PdfBlockStream blockStream = new PdfBlockStream();
 
                 // splitIndex2 marks the first stream in a run of consecutive streams without
@@ -164,13 +164,13 @@ namespace Mivoza.Pdf.Content
                             if (blockStream.Position > 0)
                             {
                                 blockStream.Position = 0;
-                                contentAnalyzer.AddControl = new PdfBlockStream();
+                                contentAnalyzer.NavigateResource = new PdfBlockStream();
                                 contentAnalyzer.ParseContent(blockStream, true, true);
-                                contentAnalyzer.AddControl.Position = 0;
+                                contentAnalyzer.NavigateResource.Position = 0;
 
                                 cosStreamContent = new PdfCosStream();
                                 cosStreamContent[PdfNames.Filter] = PdfNames.FlateDecode;
-                                cosStreamContent.InternalStream = FileTree.ShowControl(contentAnalyzer.AddControl);
+                                cosStreamContent.InternalStream = FileTree.ShowControl(contentAnalyzer.NavigateResource);
 
                                 // Each RemoveAt at the same index shifts the next stream down. For
                                 // example, a run at indices 2, 3 and 4 takes three RemoveAt(2)
@@ -184,17 +184,17 @@ namespace Mivoza.Pdf.Content
                             }
                             else
                             {
-                                contentAnalyzer.AddControl = new PdfBlockStream();
+                                contentAnalyzer.NavigateResource = new PdfBlockStream();
                                 contentAnalyzer.ParseContent(cosStreamContent.DecodedStream, true, true);
-                                contentAnalyzer.AddControl.Position = 0;
+                                contentAnalyzer.NavigateResource.Position = 0;
 
                                 // The rewritten data is re-encoded only when the stream had a
                                 // Filter. Otherwise it is stored raw so that it matches the stream
                                 // dictionary.
                                 if (cosStreamContent[PdfNames.Filter] != null)
-                                    cosStreamContent.InternalStream = FileTree.ShowControl(contentAnalyzer.AddControl);
+                                    cosStreamContent.InternalStream = FileTree.ShowControl(contentAnalyzer.NavigateResource);
                                 else
-                                    cosStreamContent.InternalStream = contentAnalyzer.AddControl;
+                                    cosStreamContent.InternalStream = contentAnalyzer.NavigateResource;
                             }
                         }
                     }

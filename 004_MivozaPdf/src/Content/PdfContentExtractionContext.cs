@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Content
 			_aspectCollection = new AspectCollection(null);
 		}
 
-		internal TreeNodeHelper TreeNodeHelper
+		internal TreeNodeHelper ReduceTreeNode
 		{
 			get { return _treeNodeHelper; }
 		}
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Content
 			set { _treeNodeHelper.DetachDockingPane = value; }
 		}
 
-		internal AspectCollection AspectCollection
+		internal AspectCollection BatchBuildConnection
 		{
 			get { return _aspectCollection; }
 		}

@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Content
                 {
                     if (context.ReduceTreeNode.DetachDockingPane.VisualExtractionBounds != null)
                     {
-                        context.ReduceTreeNode.DetachDockingPane.BatchBuildConnection = MenuInvoker.BatchBuildConnection(context.ReduceTreeNode.DetachDockingPane.VisualExtractionBounds, this.page);
+                        context.ReduceTreeNode.DetachDockingPane.StandardExtractionBounds = MenuInvoker.BatchBuildConnection(context.ReduceTreeNode.DetachDockingPane.VisualExtractionBounds, this.page);
                     }
                 }
                 TParser cp = new TParser();
@@ -566,7 +566,7 @@ namespace Mivoza.Pdf.Content
                         {
                             PdfTextLine line = new PdfTextLine();
                             line.TextFragments = new PdfTextFragmentCollection(linePdfTextFragments);
-                            line.BatchBuildConnection(addSpacesBoundry);
+                            line.BuildLineText(addSpacesBoundry);
 
                             lines.Add(line);
 
@@ -585,7 +585,7 @@ namespace Mivoza.Pdf.Content
             {
                 PdfTextLine line = new PdfTextLine();
                 line.TextFragments = new PdfTextFragmentCollection(linePdfTextFragments);
-                line.BatchBuildConnection(addSpacesBoundry);
+                line.BuildLineText(addSpacesBoundry);
 
                 lines.Add(line);
             }
@@ -683,12 +683,12 @@ namespace Mivoza.Pdf.Content
         /// <returns>Returns content stream operator collection.</returns>
         public PdfContentStreamOperatorCollection ExtractContentStreamOperators()
         {
-            FileToken ot = new FileToken();
+            EmulatorDictionary ot = new EmulatorDictionary();
 
             PdfPageTransformer pt = new PdfPageTransformer(page);
             pt.ApplyTransform(ot);
 
-            return ot.BatchBuildTemplate;
+            return ot.SaveOutline;
         }
 
         /// <summary>

@@ -666,7 +666,7 @@ namespace Mivoza.Pdf.Content
             else if (colorSpaceID.Value == "/Pattern")  //colored tiling pattern has this
             {
                 gs.StrokePatternColorID = "/Pattern";
-                gs.StrokeColorSpace = new PdfPatternColorSpace(null);
+                gs.StrokeColorSpace = new PdfPatternColorSpace((PdfPattern)null);
                 gs.StrokeColorSpace.SaveStore = colorSpaceID.Value;
             }
         }
@@ -736,7 +736,7 @@ namespace Mivoza.Pdf.Content
             else if (colorSpaceID.Value == "/Pattern")  //colored tiling pattern has this
             {
                 gs.FillPatternColorID = "/Pattern";
-                gs.FillColorSpace = new PdfPatternColorSpace(null);
+                gs.FillColorSpace = new PdfPatternColorSpace((PdfPattern)null);
                 gs.FillColorSpace.SaveStore = colorSpaceID.Value;
             }
         }
@@ -935,7 +935,7 @@ namespace Mivoza.Pdf.Content
         /// This reads an inline image from the current position of the content stream. It leaves
         /// the position past the closing EI token and returns null when decodeImageData is false.
         /// </summary>
-        protected PdfVisualImage HandleInlineImage(PdfContentStreamContainer container, PdfCosDictionary imageDictionary, bool decodeImageData, PdfImageDecoderContext imageDecoderContext)
+        protected PdfVisualImage HandleInlineImage(PdfContentStreamContainer container, PdfCosDictionary imageDictionary, bool decodeImageData, PdfImageDecoderContext imageDecoderContext = null)
         {
             if (imageDictionary == null)
             {

@@ -16,6 +16,8 @@ namespace Mivoza.Pdf.Graphics
 		protected PdfColorSpaceType type;
 
 		private PdfCosObject cosObject;
+		// The name a content stream gave this space, set by the content parsers.
+		private string contentName;
 
 		/// <summary>
 		/// Wraps the COS form of the colour space (a name or an array).
@@ -46,7 +48,8 @@ namespace Mivoza.Pdf.Graphics
 		/// </summary>
 		internal virtual string SaveStore
 		{
-			get { return cosObject == null ? string.Empty : cosObject.ToString(); }
+			get { return contentName ?? (cosObject == null ? string.Empty : cosObject.ToString()); }
+			set { contentName = value; }
 		}
 
 		/// <summary>

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.NetStandard
 			_copiedResources[PdfNames.Properties] = _copiedPropertiesResources;
 		}
 
-		internal string ContentTag
+		internal string ToggleContext
 		{
 			get
 			{
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal PdfBlockStream Handler
+		internal PdfBlockStream FindDrive
 		{
 			get
 			{
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal PdfCosDictionary CopiedResources
+		internal PdfCosDictionary PrintCondition
 		{
 			get
 			{

@@ -103,11 +103,11 @@ namespace Mivoza.Pdf.Transforms
 				PdfSetStrokeColorSpaceOperator operStroke = input as PdfSetStrokeColorSpaceOperator;
 				if (operStroke != null)
 				{
-					colorSpaceID = operStroke.ShowReference;
+					colorSpaceID = operStroke.ColorSpaceID;
 				}
 				else
 				{
-					colorSpaceID = (input as PdfSetFillColorSpaceOperator).ShowReference;
+					colorSpaceID = (input as PdfSetFillColorSpaceOperator).ColorSpaceID;
 				}
 
 				// Context is used as the cache key, so each container resolves its named color
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Transforms
 					{
 						// Indexed spaces are initialized before use so that ConvertToDevice can
 						// read their palette.
-						colorSpace.Init();
+						(colorSpace as PdfIndexedColorSpace).Init();
 					}
 
 					if (input.Type == PdfContentStreamOperatorType.SetStrokeColorSpace)
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Transforms
 
 				if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 				{
-					PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
+					PdfColorUtility.GenerateEmulator(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 				}
 
 				else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Transforms
 
 				if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 				{
-					PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
+					PdfColorUtility.GenerateEmulator(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 				}
 
 				else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Transforms
 
 					if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 					{
-						PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
+						PdfColorUtility.GenerateEmulator(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 					}
 
 					else if (strokeColorSpaceStack[strokeColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Transforms
 
 					if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Rgb)
 					{
-						PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
+						PdfColorUtility.GenerateEmulator(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponent[0], out resultColorComponent[1], out resultColorComponent[2], out resultColorComponent[3]);
 					}
 
 					else if (fillColorSpaceStack[fillColorSpaceStack.Count - 1].ShowReference == PdfColorSpaceType.Cmyk)
@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Transforms
 				PdfSetRgbStrokeOperator operStroke = input as PdfSetRgbStrokeOperator;
 				double[] orgColor = new double[] { operStroke.R, operStroke.G, operStroke.B };
 				double[] convColor = new double[4];
-				PdfColorUtility.RGBtoCMYK(orgColor[0], orgColor[1], orgColor[2], out convColor[0], out convColor[1], out convColor[2], out convColor[3]);
+				PdfColorUtility.GenerateEmulator(orgColor[0], orgColor[1], orgColor[2], out convColor[0], out convColor[1], out convColor[2], out convColor[3]);
 
 				input = new PdfSetCmykStrokeOperator(convColor[0], convColor[1], convColor[2], convColor[3]);
 			}
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Transforms
 				PdfSetRgbFillOperator operFill = input as PdfSetRgbFillOperator;
 				double[] orgColor = new double[] { operFill.R, operFill.G, operFill.B };
 				double[] convColor = new double[4];
-				PdfColorUtility.RGBtoCMYK(orgColor[0], orgColor[1], orgColor[2], out convColor[0], out convColor[1], out convColor[2], out convColor[3]);
+				PdfColorUtility.GenerateEmulator(orgColor[0], orgColor[1], orgColor[2], out convColor[0], out convColor[1], out convColor[2], out convColor[3]);
 
 				input = new PdfSetCmykFillOperator(convColor[0], convColor[1], convColor[2], convColor[3]);
 			}
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.Transforms
 
 					for (int i = 0; i < componentCount; i++)
 					{
-						PdfColorUtility.RGBtoCMYK(table[3 * i], table[3 * i + 1], table[3 * i + 2], out cmyk[0], out cmyk[1], out cmyk[2], out cmyk[3]);
+						PdfColorUtility.GenerateEmulator(table[3 * i], table[3 * i + 1], table[3 * i + 2], out cmyk[0], out cmyk[1], out cmyk[2], out cmyk[3]);
 
 						// Each CMYK value in 0..1 is scaled to a byte and rounded to nearest. For
 						// example, 0.5 becomes (byte)128.0 = 128.
@@ -494,7 +494,7 @@ namespace Mivoza.Pdf.Transforms
 
 					if (image.ColorSpace.ShowReference == PdfColorSpaceType.Rgb)
 					{
-						PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out cmyk[0], out cmyk[1], out cmyk[2], out cmyk[3]);
+						PdfColorUtility.GenerateEmulator(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out cmyk[0], out cmyk[1], out cmyk[2], out cmyk[3]);
 					}
 					else if (image.ColorSpace.ShowReference == PdfColorSpaceType.Cmyk)
 					{
@@ -530,7 +530,7 @@ namespace Mivoza.Pdf.Transforms
 				if (keepRef)
 				{
 					retStream[PdfNames.Filter] = PdfNames.FlateDecode;
-					retStream.InternalStream = PdfCompressor.CompressStream(convData);
+					retStream.InternalStream = FileTree.ShowControl(new System.IO.MemoryStream(convData));
 				}
 				else
 				{
@@ -554,7 +554,7 @@ namespace Mivoza.Pdf.Transforms
 
 			if (colorSpaceOriginal.ShowReference == PdfColorSpaceType.Rgb)
 			{
-				PdfColorUtility.RGBtoCMYK(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponents[0], out resultColorComponents[1], out resultColorComponents[2], out resultColorComponents[3]);
+				PdfColorUtility.GenerateEmulator(this.resultColorComponents[0], this.resultColorComponents[1], this.resultColorComponents[2], out resultColorComponents[0], out resultColorComponents[1], out resultColorComponents[2], out resultColorComponents[3]);
 			}
 			else if (colorSpaceOriginal.ShowReference == PdfColorSpaceType.Cmyk)
 			{

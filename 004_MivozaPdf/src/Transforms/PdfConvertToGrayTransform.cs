@@ -76,11 +76,11 @@ namespace Mivoza.Pdf.Transforms
 
                 if (input is PdfSetStrokeColorSpaceOperator)
                 {
-                    uriValue = (input as PdfSetStrokeColorSpaceOperator).ShowReference;
+                    uriValue = (input as PdfSetStrokeColorSpaceOperator).ColorSpaceID;
                 }
                 else
                 {
-                    uriValue = (input as PdfSetFillColorSpaceOperator).ShowReference;
+                    uriValue = (input as PdfSetFillColorSpaceOperator).ColorSpaceID;
                 }
 
 
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Transforms
                     // colours.
                     if (floatValue.Type == PdfColorSpaceType.Indexed)
                     {
-                        floatValue.Init();
+                        (floatValue as PdfIndexedColorSpace).Init();
                     }
 
                     if (input.Type == PdfContentStreamOperatorType.SetStrokeColorSpace)
