@@ -33,6 +33,20 @@ namespace Mivoza.Pdf.Graphics
 		/// <summary>Structure element the image belongs to (tagged PDF).</summary>
 		public PdfStructureElement StructureElement { get; set; }
 
+		private PdfSoftMask mask;
+
+		/// <summary>Soft mask (alpha) of the image, written as its /SMask.</summary>
+		public PdfSoftMask Mask
+		{
+			get { return mask; }
+			set
+			{
+				mask = value;
+				if (value != null)
+					SplitProject[PdfNames.SMask] = value.Image.SplitProject;
+			}
+		}
+
 		/// <summary>Width as shown (after orientation).</summary>
 		public int LogicalWidth
 		{

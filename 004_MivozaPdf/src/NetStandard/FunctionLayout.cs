@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.NetStandard
                     stringBuilder[index] = ' ';
             }
             
-            stringBuilder = new System.Text.StringBuilder(OptionsInvoker.SelectReference(stringBuilder.ToString()));
+            stringBuilder = new System.Text.StringBuilder(stringBuilder.ToString().Normalize(System.Text.NormalizationForm.FormKC));
             
             if (FunctionLayout.CheckActivator(stringBuilder, ActivatorInvoker.lastName) || 
                 (FunctionLayout.CheckActivator(stringBuilder, ActivatorInvoker.firstVersion) || 
