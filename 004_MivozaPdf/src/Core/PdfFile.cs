@@ -54,6 +54,7 @@ namespace Mivoza.Pdf.Core
 			parser.BatchBuildTemplate();
 			parser.EnableToolbox();
 			parser.QuoteNode();
+			parser.DisposeEmulator();
 			parser.ExitImage();
 			catalog = parser.BuildSymbol;
 			documentInformation = parser.Join;

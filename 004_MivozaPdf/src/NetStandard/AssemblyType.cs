@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.NetStandard
 		int errorLength;
 		int blockCount;
 		int blockLength;
-		internal AssemblyType (int width, int height, int regionHeight, int dataLength, int regionWidth, int errorLength, int blockCount, int blockLength)
+		internal AssemblyType (int width, int height, int regionHeight, int regionWidth, int dataLength, int errorLength, int blockCount, int blockLength)
 		{
 			this.width = width;
 			this.height = height;
