@@ -82,7 +82,7 @@ namespace LogMate.Tests
 			using (var output = File.Create (file))
 				merger.Save (output);
 
-			Assert.Contains ("Pages:          3", Poppler ("pdfinfo", file));
+			Assert.Matches (@"Pages:\s+3\n", Poppler ("pdfinfo", file));
 			string text = Poppler ("pdftotext", file + " -");
 			Assert.Contains ("First 2", text);
 			Assert.Contains ("Second 1", text);
@@ -96,14 +96,14 @@ namespace LogMate.Tests
 			PdfEncryptor.EncryptFile (new MemoryStream (Save (TextDocument ("Secret"))), encrypted, handler);
 			string file = TempPdf ("encrypted");
 			File.WriteAllBytes (file, encrypted.ToArray ());
-			Assert.Contains ("Encrypted:      yes", Poppler ("pdfinfo", "-upw user " + file));
+			Assert.Matches (@"Encrypted:\s+yes", Poppler ("pdfinfo", "-upw user " + file));
 			Assert.Contains ("Secret 1", Poppler ("pdftotext", "-upw user " + file + " -"));
 
 			var decrypted = new MemoryStream ();
 			PdfEncryptor.DecryptFile (new MemoryStream (encrypted.ToArray ()), "user", decrypted);
 			string plain = TempPdf ("decrypted");
 			File.WriteAllBytes (plain, decrypted.ToArray ());
-			Assert.Contains ("Encrypted:      no", Poppler ("pdfinfo", plain));
+			Assert.Matches (@"Encrypted:\s+no", Poppler ("pdfinfo", plain));
 		}
 
 		[Fact]

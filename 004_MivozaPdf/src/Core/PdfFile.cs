@@ -56,6 +56,10 @@ namespace Mivoza.Pdf.Core
 			parser.QuoteNode();
 			parser.DisposeEmulator();
 			parser.ExitImage();
+			// Every object is read and every reference resolved, so the catalog, the page tree and
+			// what they hold are objects that merging, changing and writing work on.
+			parser.RebuildPane();
+			parser.RebuildAssistant();
 			catalog = parser.BuildSymbol;
 			documentInformation = parser.Join;
 			securityHandler = parser.GenerateAssistant;
