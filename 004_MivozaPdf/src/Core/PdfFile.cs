@@ -54,6 +54,7 @@ namespace Mivoza.Pdf.Core
 			parser.BatchBuildTemplate();
 			parser.EnableToolbox();
 			parser.QuoteNode();
+			parser.DisposeEmulator();
 			parser.ExitImage();
 			catalog = parser.BuildSymbol;
 			documentInformation = parser.Join;
@@ -270,10 +271,34 @@ namespace Mivoza.Pdf.Core
 		}
 
 		/// <summary>
+		/// A loaded file is written anew with new object numbers, so every reference its objects
+		/// still hold by number is first replaced by the object it points to. The parser resolves
+		/// the loaded objects; objects loaded meanwhile are resolved in the next round.
+		/// </summary>
+		private void ResolveLoadedObjects()
+		{
+			if (parser == null)
+				return;
+			int loaded = -1;
+			while (true)
+			{
+				int count = 0;
+				for (long i = 0; i < parser.ExtractXmlFile; i++)
+					if (parser.ToggleMemory[i] != null && parser.ToggleMemory[i].ReferencedObject != null)
+						count++;
+				if (count == loaded)
+					break;
+				loaded = count;
+				parser.RebuildAssistant();
+			}
+		}
+
+		/// <summary>
 		/// Writes the whole file.
 		/// </summary>
 		internal void ShowBitmap(Stream stream, byte[] documentID, PdfSecurityHandler handler, bool compressObjects)
 		{
+			ResolveLoadedObjects();
 			MenuContext context = BeginWrite(stream, handler, 1, false);
 			WriteObjects(context);
 			WriteTrailer(context, documentID, handler, 0);

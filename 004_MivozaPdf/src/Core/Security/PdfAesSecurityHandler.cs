@@ -145,6 +145,32 @@ namespace Mivoza.Pdf.Core.Security
             return Transform(ResolvePciture(ReadAll(source), objectNumber, generation));
         }
 
+        /// <summary>
+        /// The encryption dictionary: revision 4 with the AESV2 crypt filter for streams and strings.
+        /// </summary>
+        internal override PdfCosDictionaryContainer RemoveForm()
+        {
+            PdfCosDictionaryContainer dictionary = base.RemoveForm();
+            dictionary["/V"] = new PdfCosNumber(4);
+            dictionary["/R"] = new PdfCosNumber(4);
+            dictionary["/StmF"] = new PdfCosName("/StdCF");
+            dictionary["/StrF"] = new PdfCosName("/StdCF");
+
+            PdfCosDictionary stdCF = new PdfCosDictionary();
+            stdCF["/CFM"] = new PdfCosName("/AESV2");
+            stdCF["/AuthEvent"] = new PdfCosName("/DocOpen");
+            stdCF["/Length"] = new PdfCosNumber(16);
+            PdfCosDictionary cf = new PdfCosDictionary();
+            cf["/StdCF"] = stdCF;
+            dictionary["/CF"] = cf;
+
+            if (!EncryptMetadata)
+            {
+                dictionary["/EncryptMetadata"] = new PdfCosBoolean(false);
+            }
+            return dictionary;
+        }
+
         private static byte[] ReadAll(Stream source)
         {
             MemoryStream data = new MemoryStream();

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using Mivoza.Pdf.NetStandard;
 
 namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
@@ -72,6 +73,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 			if (!valid)
 				throw new Core.Exceptions.PdfInvalidDataException("Invalid font data.");
+		}
+
+		/// <summary>
+		/// Reads the tables, in the order the parser was given.
+		/// </summary>
+		internal override void BatchBuildConnection(CommandSettings settings)
+		{
+			SplitMenu(settings);
 		}
 
 		protected override bool IsOtfTableAvailable(OtfTableTag tableTag)
