@@ -7,7 +7,9 @@ using Mivoza.Pdf.Core.Exceptions;
 using Mivoza.Pdf.Core.Security;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.FormattedContent;
+using Mivoza.Pdf.Graphics.Svg;
 using Mivoza.Pdf.Graphics.Text;
+using System.Text;
 using SkiaSharp;
 using Xunit;
 
@@ -185,6 +187,30 @@ namespace LogMate.Tests
 				Assert.Contains ("Secret text", text);
 				Assert.Contains ("Changed", text);
 			}
+		}
+
+		[Fact]
+		public void SvgDrawingIsDrawnOnAPage ()
+		{
+			var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"200\" height=\"100\"><rect x=\"10\" y=\"10\" width=\"80\" height=\"50\" fill=\"#ff0000\"/>"
+				+ "<circle cx=\"150\" cy=\"50\" r=\"30\" fill=\"blue\"/><text x=\"10\" y=\"90\" font-size=\"14\">Drawing text</text></svg>";
+			var drawing = new PdfSvgDrawing (new MemoryStream (Encoding.UTF8.GetBytes (svg)));
+			var document = new PdfFixedDocument ();
+			document.Pages.Add ().Graphics.DrawFormXObject (drawing, 50, 50, 200, 100);
+
+			Assert.Contains ("Drawing text", Text (Save (document)));
+		}
+
+		[Fact]
+		public void AppendedFileAddsItsPages ()
+		{
+			var document = new PdfFixedDocument (new MemoryStream (OnePage ("First file")));
+			document.AppendFile (new MemoryStream (OnePage ("Second file")));
+			var pdf = Save (document);
+
+			Assert.Contains ("Pages:           2", Info (pdf, "pdfinfo"));
+			var text = Text (pdf);
+			Assert.True (text.IndexOf ("First file") < text.IndexOf ("Second file"), text);
 		}
 	}
 }
