@@ -583,7 +583,7 @@ namespace Mivoza.Pdf.NetStandard
                     // A shading name that does not resolve in the resources emits nothing.
                     if (shadingContainer != null)
                     {
-                        PdfShading shading = PdfShading.DisposePane(shadingContainer);
+                        PdfShading shading = PdfShading.CreateFromCosDictionary(shadingContainer);
                         PdfShadingVisualObject pdfObject = new PdfShadingVisualObject(fontPosition);
                         pdfObject.Shading = shading;
                         pdfObject.ShadingID = name.Value;

@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				{
 					if (fShadingDictionary != null)
 					{
-						fShading = PdfShading.DisposePane(fShadingDictionary);
+						fShading = PdfShading.CreateFromCosDictionary(fShadingDictionary);
 					}
 				}
 
