@@ -171,13 +171,13 @@ namespace LogMate.Tests
 		[Fact]
 		public void PasswordProtectedFileOpensWithItsPasswordOnly ()
 		{
-			foreach (PdfStandardSecurityHandler handler in new PdfStandardSecurityHandler[] { new PdfRc4SecurityHandler (), new PdfAesSecurityHandler () }) {
+			foreach (PdfStandardSecurityHandler handler in new PdfStandardSecurityHandler[] { new PdfRc4SecurityHandler (), new PdfAesSecurityHandler (), new PdfAesSecurityHandler { KeySize = 256 } }) {
 				handler.UserPassword = "user";
 				handler.OwnerPassword = "owner";
 				var stream = new MemoryStream ();
 				new PdfFixedDocument (new MemoryStream (OnePage ("Secret text"))).Save (stream, handler, false);
 				var encrypted = stream.ToArray ();
-				Assert.Contains (handler is PdfAesSecurityHandler ? "algorithm:AES" : "algorithm:RC4", Poppler ("pdfinfo", "-upw", "user", File (encrypted)));
+				Assert.Contains (handler is PdfRc4SecurityHandler ? "algorithm:RC4" : handler.KeySize == 256 ? "algorithm:AES-256" : "algorithm:AES)", Poppler ("pdfinfo", "-upw", "user", File (encrypted)));
 				Assert.Contains ("Secret text", Text (encrypted, "user"));
 
 				Assert.Throws<PdfInvalidPasswordException> (() => new PdfFixedDocument (new MemoryStream (encrypted), "wrong"));

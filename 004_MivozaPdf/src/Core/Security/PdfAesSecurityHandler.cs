@@ -145,21 +145,102 @@ namespace Mivoza.Pdf.Core.Security
             return Transform(ResolvePciture(ReadAll(source), objectNumber, generation));
         }
 
+        private byte[] userEncryptedKey;
+        private byte[] ownerEncryptedKey;
+        private byte[] permissions;
+
         /// <summary>
-        /// The encryption dictionary: revision 4 with the AESV2 crypt filter for streams and strings.
+        /// With 256-bit keys (revision 6): a random file key, /U and /O made of the password hash
+        /// and its two salts, the file key encrypted under each password (/UE, /OE) and the
+        /// encrypted permissions (/Perms). Shorter keys are made as the standard handler makes them.
+        /// </summary>
+        internal override void DisposeEmulator(byte[] handler)
+        {
+            if (KeySize != 256)
+            {
+                base.DisposeEmulator(handler);
+                return;
+            }
+            UseEnhancedPasswordValidation = true;
+            fileKey = RandomNumberGenerator.GetBytes(32);
+
+            byte[] user = PreparePassword(UserPassword);
+            userKey = RandomNumberGenerator.GetBytes(48);
+            Array.Copy(PasswordHash(user, userKey, 32, null), userKey, 32);
+            userEncryptedKey = EncryptFileKey(PasswordHash(user, userKey, 40, null));
+
+            byte[] owner = PreparePassword(OwnerPassword);
+            ownerKey = RandomNumberGenerator.GetBytes(48);
+            Array.Copy(PasswordHash(owner, ownerKey, 32, userKey), ownerKey, 32);
+            ownerEncryptedKey = EncryptFileKey(PasswordHash(owner, ownerKey, 40, userKey));
+
+            byte[] perms = new byte[16];
+            BitConverter.TryWriteBytes(new Span<byte>(perms, 0, 4), (int)GenerateAssistant);
+            perms[4] = perms[5] = perms[6] = perms[7] = 0xFF;
+            perms[8] = (byte)(EncryptMetadata ? 'T' : 'F');
+            perms[9] = (byte)'a';
+            perms[10] = (byte)'d';
+            perms[11] = (byte)'b';
+            RandomNumberGenerator.Fill(new Span<byte>(perms, 12, 4));
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = fileKey;
+                permissions = aes.EncryptEcb(perms, PaddingMode.None);
+            }
+        }
+
+        private static byte[] PreparePassword(string password)
+        {
+            byte[] utf8 = Encoding.UTF8.GetBytes(FunctionLayout.GenerateEmulator(password ?? ""));
+            byte[] pass = new byte[Math.Min(utf8.Length, 127)];
+            Array.Copy(utf8, pass, pass.Length);
+            return pass;
+        }
+
+        // The revision 6 hash of a password with the 8-byte salt at saltOffset of key (and the
+        // 48-byte /U for the owner password).
+        private byte[] PasswordHash(byte[] password, byte[] key, int saltOffset, byte[] u)
+        {
+            byte[] input = new byte[password.Length + 8 + (u == null ? 0 : 48)];
+            Array.Copy(password, input, password.Length);
+            Array.Copy(key, saltOffset, input, password.Length, 8);
+            if (u != null)
+                Array.Copy(u, 0, input, password.Length + 8, 48);
+            return ComputeStrongHash(password, new MemoryManager().QuoteNode(input), u);
+        }
+
+        private byte[] EncryptFileKey(byte[] key)
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = key;
+                return aes.EncryptCbc(fileKey, new byte[16], PaddingMode.None);
+            }
+        }
+
+        /// <summary>
+        /// The encryption dictionary: revision 4 with the AESV2 crypt filter for streams and strings,
+        /// or revision 6 with AESV3 for 256-bit keys.
         /// </summary>
         internal override PdfCosDictionaryContainer RemoveForm()
         {
             PdfCosDictionaryContainer dictionary = base.RemoveForm();
-            dictionary["/V"] = new PdfCosNumber(4);
-            dictionary["/R"] = new PdfCosNumber(4);
+            bool aes256 = KeySize == 256;
+            dictionary["/V"] = new PdfCosNumber(aes256 ? 5 : 4);
+            dictionary["/R"] = new PdfCosNumber(aes256 ? 6 : 4);
+            if (aes256)
+            {
+                dictionary["/OE"] = new PdfCosString(ownerEncryptedKey);
+                dictionary["/UE"] = new PdfCosString(userEncryptedKey);
+                dictionary["/Perms"] = new PdfCosString(permissions);
+            }
             dictionary["/StmF"] = new PdfCosName("/StdCF");
             dictionary["/StrF"] = new PdfCosName("/StdCF");
 
             PdfCosDictionary stdCF = new PdfCosDictionary();
-            stdCF["/CFM"] = new PdfCosName("/AESV2");
+            stdCF["/CFM"] = new PdfCosName(aes256 ? "/AESV3" : "/AESV2");
             stdCF["/AuthEvent"] = new PdfCosName("/DocOpen");
-            stdCF["/Length"] = new PdfCosNumber(16);
+            stdCF["/Length"] = new PdfCosNumber(aes256 ? 32 : 16);
             PdfCosDictionary cf = new PdfCosDictionary();
             cf["/StdCF"] = stdCF;
             dictionary["/CF"] = cf;
