@@ -6,8 +6,10 @@ using Mivoza.Pdf.Actions;
 using Mivoza.Pdf.Annotations;
 using Mivoza.Pdf.Core.Security;
 using Mivoza.Pdf.Destinations;
+using Mivoza.Pdf.FlowDocument;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.FormattedContent;
 using Mivoza.Pdf.Utilities;
 using Xunit;
 
@@ -153,6 +155,35 @@ namespace LogMate.Tests
 			Assert.Equal ("Second chapter", loaded.Outline[0].Title);
 			Assert.Equal ("https://example.org/logmate", ((loaded.Pages[0].Annotations[0] as PdfLinkAnnotation).Action as PdfUriAction).URI);
 			Assert.Equal ("A note", loaded.Pages[1].Annotations[0].Contents);
+		}
+			static PdfFormattedContent Formatted (string text, double size)
+		{
+			var content = new PdfFormattedContent ();
+			content.Paragraphs.Add (new PdfFormattedParagraph (text, new PdfStandardFont (PdfStandardFontFace.Helvetica, size)));
+			return content;
+		}
+
+		[Fact]
+		public void FlowDocumentBreaksTextAcrossPagesAndListsItsHeadings ()
+		{
+			var document = new PdfFlowDocument ();
+			document.AddContent (new PdfFlowHeadingContent (Formatted ("Introduction", 18)) { Level = 1, AutoNumber = true });
+			string sentences = string.Join (" ", System.Linq.Enumerable.Repeat ("The quick brown fox jumps over the lazy dog.", 40));
+			for (int i = 0; i < 4; i++)
+				document.AddContent (new PdfFlowTextContent (Formatted ("Paragraph " + i + ": " + sentences, 11)));
+			document.AddContent (new PdfFlowHeadingContent (Formatted ("Details", 18)) { Level = 2, AutoNumber = true });
+			document.GenerateTableOfContents (new PdfFlowDocumentTOCSettings { GenerateContentsPage = true });
+			string file = TempPdf ("flow");
+			using (var output = File.Create (file))
+				document.Save (output);
+
+			Assert.Matches (@"Pages:\s+3\n", Poppler ("pdfinfo", file));
+			string contents = Poppler ("pdftotext", "-f 1 -l 1 " + file + " -");
+			Assert.Contains ("1.1. Details", contents);
+			string body = Poppler ("pdftotext", "-f 2 " + file + " -");
+			Assert.Contains ("Paragraph 3: The quick brown fox", body);
+			Assert.Contains ("1.1. Details", body);
+			Assert.Equal ("1. Introduction", new PdfFixedDocument (File.OpenRead (file)).Outline[0].Title);
 		}
 	}
 }

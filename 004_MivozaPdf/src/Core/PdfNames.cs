@@ -301,6 +301,8 @@ namespace Mivoza.Pdf.Core
 		public static readonly PdfCosName PageMode = GetMatchingName("/PageMode");
 		public static readonly PdfCosName Pages = GetMatchingName("/Pages");
 		public static readonly PdfCosName Pagination = GetMatchingName("/Pagination");
+		public static readonly PdfCosName Header = GetMatchingName("/Header");
+		public static readonly PdfCosName Footer = GetMatchingName("/Footer");
 		public static readonly PdfCosName PaintType = GetMatchingName("/PaintType");
 		public static readonly PdfCosName Params = GetMatchingName("/Params");
 		public static readonly PdfCosName Parent = GetMatchingName("/Parent");

@@ -637,7 +637,7 @@ namespace Mivoza.Pdf.FlowDocument
       // The number block copies the formatting of the first text block in the heading, and is
       // inserted ahead of it followed by a space. This assumes the heading has at least one
       // paragraph whose first block is a text block.
-      Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock formattedTextBlock = new Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock((Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedBlock) (heading.OpenSelection.Paragraphs[0].Blocks[0] as Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock));
+      Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock formattedTextBlock = new Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock(heading.OpenSelection.Paragraphs[0].Blocks[0] as Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedTextBlock);
       formattedTextBlock.Text = heading.AllocateReference + " ";
       heading.OpenSelection.Paragraphs[0].Blocks.Insert(0, (Mivoza.Pdf.Graphics.FormattedContent.PdfFormattedBlock) formattedTextBlock);
     }

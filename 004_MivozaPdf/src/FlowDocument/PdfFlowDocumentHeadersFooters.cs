@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// The first-page check wins over the even-page check, so a first page that is also even
         /// gets the first-page header.
         /// </summary>
-        internal PdfFlowDocumentHeader GetHeader(bool isFirstPage, bool isEvenPage)
+        internal PdfFlowDocumentHeader RemoveIcon(bool isFirstPage, bool isEvenPage)
         {
             PdfFlowDocumentHeader header = m_MainHeader;
             if (isFirstPage)
@@ -111,9 +111,9 @@ namespace Mivoza.Pdf.FlowDocument
         }
 
         /// <summary>
-        /// Same precedence as GetHeader: first page before even page, otherwise the main footer.
+        /// Same precedence as RemoveIcon: first page before even page, otherwise the main footer.
         /// </summary>
-        internal PdfFlowDocumentFooter GetFooter(bool isFirstPage, bool isEvenPage)
+        internal PdfFlowDocumentFooter DisposePane(bool isFirstPage, bool isEvenPage)
         {
             PdfFlowDocumentFooter footer = m_MainFooter;
             if (isFirstPage)

@@ -83,14 +83,14 @@ namespace Mivoza.Pdf.FlowDocument
         }
 
 
-        internal int[] HeadingPrefix
+        internal int[] DisposeSymbol
         {
             get { return m_HeadingPrefix; }
             set { m_HeadingPrefix = value; }
         }
 
 
-        internal string HeadingNumber
+        internal string AllocateReference
         {
             get
             {
@@ -110,27 +110,27 @@ namespace Mivoza.Pdf.FlowDocument
             }
         }
 
-        internal string OriginalTitle
+        internal string ExtractXmlFile
         {
             get { return m_OriginalartifactTitle; }
             set { m_OriginalartifactTitle = value; }
         }
 
 
-        internal PdfFlowHeadingContent NextChild
+        internal PdfFlowHeadingContent BatchBuildWindow
         {
             get { return nextChild; }
             set { nextChild = value; }
         }
 
 
-        internal PdfPage TablePage
+        internal PdfPage RegisterGroup
         {
             get { return m_TablePage; }
             set { m_TablePage = value; }
         }
 
-        internal override void BuildStructureElement(PdfStructureElement parent)
+        internal override void Join(PdfStructureElement parent)
         {
             if (structureElement == null)
             {

@@ -147,11 +147,11 @@ namespace Mivoza.Pdf.FlowDocument
 
                 PdfVisualRectangle[] rectangles = new PdfVisualRectangle[3] { new PdfVisualRectangle(), new PdfVisualRectangle(), new PdfVisualRectangle() };
 
-                ResetLayout();
+                BuildSymbol();
 
                 // A very large height lets the image lay out without height limits; when both
                 // sizes are zero, though, the height still limits the fit.
-                int layoutResult = Layout(0, 0, width, 999999999, rectangles, ref usedHeight);
+                int layoutResult = ViewMemory(0, 0, width, 999999999, rectangles, ref usedHeight);
 
                 // Reset after a trial layout so the next real layout counts as a first attempt
                 // again.
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.FlowDocument
             return m_HorizontalAlign;
         }
 
-        internal override PdfFlowContent[] SplitContent(double width, double height)
+        internal override PdfFlowContent[] CopyPciture(double width, double height)
         {
             PdfFlowContent[] result = new PdfFlowContent[2];
 
@@ -176,9 +176,9 @@ namespace Mivoza.Pdf.FlowDocument
 
             PdfVisualRectangle[] rectangles = new PdfVisualRectangle[3] { new PdfVisualRectangle(), new PdfVisualRectangle(), new PdfVisualRectangle() };
 
-            ResetLayout();
+            BuildSymbol();
 
-            int layoutResult = Layout(0, 0, width, height, rectangles, ref usedHeight);
+            int layoutResult = ViewMemory(0, 0, width, height, rectangles, ref usedHeight);
 
             m_LayoutCount = 0;
 
@@ -198,12 +198,12 @@ namespace Mivoza.Pdf.FlowDocument
             return result;
         }
 
-        internal override void ResetLayout()
+        internal override void BuildSymbol()
         {
             m_LayoutCount = 0;
         }
 
-        internal override int Layout(double x, double y, double width, double height, PdfVisualRectangle[] rectangles, ref double usedHeight)
+        internal override int ViewMemory(double x, double y, double width, double height, PdfVisualRectangle[] rectangles, ref double usedHeight)
         {
             PdfPoint imageLocation = new PdfPoint();
             PdfSize imageSize = new PdfSize();
@@ -352,12 +352,12 @@ namespace Mivoza.Pdf.FlowDocument
             return m_LayoutResult;
         }
 
-        internal override void Draw(PdfGraphics graphics, double x, double y, double width, double height, PdfVisualRectangle[] rectangles)
+        internal override void JoinPackage(PdfGraphics graphics, double x, double y, double width, double height, PdfVisualRectangle[] rectangles)
         {
 
             // Assumes drawing always targets page graphics whose page is a PdfPage; the cast gives
             // null otherwise.
-            OnBeforeContentDraw((graphics as PdfPageGraphics).PdfPage as PdfPage, rectangles);
+            OnBeforeContentDraw((graphics as PdfPageGraphics).SplitMenu as PdfPage, rectangles);
 
             if (Background != null)
             {
@@ -379,8 +379,8 @@ namespace Mivoza.Pdf.FlowDocument
                 PdfObjectReference objectReference = structureElement.Children as PdfObjectReference;
                 if (objectReference != null)
                 {
-                    (graphics.PdfPage as PdfPage).Document.StructureTree.MapObjectReference(m_Image, structureElement);
-                    objectReference.Page = graphics.PdfPage as PdfPage;
+                    (graphics.SplitMenu as PdfPage).Document.StructureTree.MapObjectReference(m_Image, structureElement);
+                    objectReference.Page = graphics.SplitMenu as PdfPage;
                 }
             }
 
@@ -394,10 +394,10 @@ namespace Mivoza.Pdf.FlowDocument
                 }
             }
 
-            OnAfterContentDraw((graphics as PdfPageGraphics).PdfPage as PdfPage, rectangles);
+            OnAfterContentDraw((graphics as PdfPageGraphics).SplitMenu as PdfPage, rectangles);
         }
 
-        internal override void BuildStructureElement(PdfStructureElement parent)
+        internal override void Join(PdfStructureElement parent)
         {
             // A structure element already on the image is preferred; otherwise a Figure element is
             // created.

@@ -75,6 +75,17 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
+		/// The text of the paragraphs, one a line.
+		/// </summary>
+		public override string ToString()
+		{
+			List<string> texts = new List<string>();
+			foreach (PdfFormattedParagraph paragraph in paragraphs)
+				texts.Add(paragraph.ToString());
+			return string.Join("\n", texts);
+		}
+
+		/// <summary>
 		/// Wraps the paragraphs to width and measures them (ParagraphHeights, Height).
 		/// </summary>
 		public void Wrap(double width)
@@ -129,17 +140,100 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		/// </summary>
 		internal int SplitProject(double height)
 		{
+			double fitHeight;
+			return SplitProject(height, out fitHeight);
+		}
+
+		/// <summary>
+		/// Number of lines that fit in height, and the height they take.
+		/// </summary>
+		internal int SplitProject(double height, out double fitHeight)
+		{
 			ContextSettings lines = SplitPackage(wrapWidth);
-			double used = 0;
+			return FitLines(lines, height, out fitHeight);
+		}
+
+		private static int FitLines(ContextSettings lines, double height, out double fitHeight)
+		{
+			fitHeight = 0;
 			int count = 0;
 			for (int i = 0; i < lines.Count; i++)
 			{
-				used += LineAdvance(lines[i]);
-				if (used > height + 0.001)
+				double advance = LineAdvance(lines[i]);
+				if (fitHeight + advance > height + 0.001)
 					break;
+				fitHeight += advance;
 				count++;
 			}
 			return count;
+		}
+
+		/// <summary>
+		/// Set on content cut off by SplitByBox: its wrap is kept when flow content takes it.
+		/// </summary>
+		internal bool DisposePane { get; set; }
+
+		/// <summary>
+		/// The paragraphs of content cut off by SplitByBox, each with whether it was cut.
+		/// </summary>
+		internal List<PdfFormattedContentPiece> SplitMenu { get; } = new List<PdfFormattedContentPiece>();
+
+		/// <summary>
+		/// Forgets the last wrap.
+		/// </summary>
+		internal void ClearWordWrapState()
+		{
+			wrapWidth = 0;
+			paragraphHeights = new List<double>();
+		}
+
+		/// <summary>
+		/// Cuts off the lines that fit in width by height and returns them as new content; this
+		/// content keeps the rest. A paragraph cut between two lines is split in two. Null when
+		/// not one line fits.
+		/// </summary>
+		internal PdfFormattedContent SplitByBox(double width, double height, bool keepWrapState)
+		{
+			ContextSettings lines = SplitPackage(width);
+			double fitHeight;
+			int fit = FitLines(lines, height, out fitHeight);
+			if (fit == 0)
+				return null;
+
+			PdfFormattedContent head = new PdfFormattedContent();
+			head.StructureElement = StructureElement;
+			head.DisposePane = keepWrapState;
+			PdfFormattedParagraph cut = fit < lines.Count && !lines[fit].ShowGroup ? lines[fit].AddDockingPane : null;
+			PdfFormattedParagraph next = fit < lines.Count ? lines[fit].AddDockingPane : null;
+			while (paragraphs.Count > 0 && paragraphs[0] != next)
+			{
+				head.paragraphs.Add(paragraphs[0]);
+				head.SplitMenu.Add(new PdfFormattedContentPiece(paragraphs[0], false));
+				paragraphs.RemoveAt(0);
+			}
+			if (cut != null)
+			{
+				PdfFormattedParagraph first = new PdfFormattedParagraph(cut);
+				PdfFormattedParagraph rest = new PdfFormattedParagraph(cut);
+				first.Blocks.Clear();
+				rest.Blocks.Clear();
+				rest.SpacingBefore = 0;
+				for (int i = 0; i < lines.Count; i++)
+				{
+					if (lines[i].AddDockingPane != cut)
+						continue;
+					foreach (PdfFormattedBlock block in lines[i].ShowControl)
+						if (block != cut.Bullet)
+							(i < fit ? first : rest).Blocks.Add(block);
+				}
+				head.paragraphs.Add(first);
+				head.SplitMenu.Add(new PdfFormattedContentPiece(first, true));
+				paragraphs[0] = rest;
+			}
+			if (keepWrapState)
+				head.Wrap(width);
+			ClearWordWrapState();
+			return head;
 		}
 
 		private static void BreakParagraph(PdfFormattedParagraph paragraph, double width, ContextSettings lines)
