@@ -13,6 +13,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Networksniff.Export;
+using HappyFridayClient;
 
 namespace merged {
 	public static partial class AssistantType
@@ -21,7 +23,7 @@ namespace merged {
 		public static StreamProvider eig;
 		public static AppTracker eih;
 		private static Queue<MenuEditor> pendingEvents = new Queue<MenuEditor>();
-		public static PaneOptions ein = new PaneOptions();
+		public static QueueSite ein = new QueueSite();
 		public static string eii;
 		private static int previousLevel = 1;
 		public static string uriList;
@@ -165,7 +167,7 @@ namespace merged {
 
 		public static bool fkp (FormSerializer a)
 		{
-			var data = new DeviceSerializer ();
+			var data = new ActivitySettings ();
 			data.S1 = a.uriList;
 			data.S2 = a.versionInstance;
 			data.S3 = a.variableHandle;
@@ -258,7 +260,7 @@ namespace merged {
 		{
 			var procResText = new PathLayout ();
 			eig = a;
-			ein.CheckPage (eig.ekk);
+			ein.RemoveDomain (eig.ekk);
 			lock (pendingEvents) {
 				if (eig.lineID != null) {
 					eih = new VectorSettings(new SolutionCollection { variableHandle = eig.lineID, uriList = IncreaseServer(), versionInstance = eig.fontAvailable, fontAvailable = eig.idAvailable });
@@ -324,7 +326,7 @@ namespace merged {
 			versionSet = String.Format(WindowSite.FormatMenuItem (168543),
 				(String.IsNullOrWhiteSpace(service_label) ? "" : WindowSite.FormatMenuItem (67717) + service_label),
 				eig.idAvailable,
-				Partition.flv(),
+				PageSet.fsf(),
 				(String.IsNullOrWhiteSpace(login_content) ? "" : WindowSite.FormatMenuItem (67717) + login_content));
 
 			fontAvailable = procResText.variableHandle + WindowSite.FormatMenuItem (29018) + versionSet;
@@ -345,8 +347,8 @@ namespace merged {
 
 			ConnectLine(LoadConnection());
 
-			if (Partition.flu () && !eig.ekn) {
-				if (eig.ekk.FormatMenuItem ()) {
+			if (PageSet.fse () && !eig.ekn) {
+				if (eig.ekk.ToggleRegistry ()) {
 					Environment.Exit (-52);
 				}
 			}
@@ -635,9 +637,9 @@ namespace merged {
 			eih.ConnectLine (WindowSite.FormatMenuItem (20860), WindowSite.FormatMenuItem (170520), ConnectLine(v), -1);
 			eig.FormatMenuItem(user, v, paypal);
 			if (v > 1 || fld()) {
-				eig.ekk.CheckPage();
+				eig.ekk.RemoveDomain();
 			} else {
-				eig.ekk.ConnectLine();
+				eig.ekk.BuildDisk();
 			}
 		}
 
@@ -968,7 +970,7 @@ namespace merged {
 		}
 
 		public static string FormatAction() {
-			return String.Concat (eig.versionSet, WindowSite.FormatMenuItem (20819), eig.idAvailable, WindowSite.FormatMenuItem (20819), fkt(), WindowSite.FormatMenuItem (20819), (int)Partition.FormatMenuItem());
+			return String.Concat (eig.versionSet, WindowSite.FormatMenuItem (20819), eig.idAvailable, WindowSite.FormatMenuItem (20819), fkt(), WindowSite.FormatMenuItem (20819), (int)PageSet.ToggleRegistry());
 		}
 
 		public static string FormatMenuItem(Stream responseStream) {
@@ -1297,12 +1299,12 @@ namespace merged {
 		}
 
 		private static void ShowUpdateView() {
-			eig.ekk.get_updateView().FormatMenuItem(eig.fontAvailable);
+			eig.ekk.updateView.ToggleRegistry(eig.fontAvailable);
 		}
 
 		internal static void flr() {
 			var inf = new NodeSet();
-			inf.variableHandle = eig.ekk.get_updateView();
+			inf.variableHandle = eig.ekk.updateView;
 			try {
 				var ee = new PartitionSerializer();
 				ee.ejm = inf;
@@ -1314,13 +1316,13 @@ namespace merged {
 					}
 				}
 				var validExten = Path.GetExtension(validServer);
-				switch(Partition.FormatMenuItem ()) {
-				case Partition.ImageEventArgs.uriList:
+				switch(PageSet.ToggleRegistry ()) {
+				case PageSet.StreamProvider.userDataList:
 					if (validExten != WindowSite.FormatMenuItem (172834)) {
 						throw new Exception (WindowSite.FormatMenuItem (172843));
 					}
 					break;
-				case Partition.ImageEventArgs.versionInstance:
+				case PageSet.StreamProvider.cancelHandle:
 					if (validExten != WindowSite.FormatMenuItem (172894)) {
 						throw new Exception (WindowSite.FormatMenuItem (172843));
 					}
@@ -1336,7 +1338,7 @@ namespace merged {
 				var client = new WebClient();
 				client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ee.ejm.FormatMenuItem);
 				client.DownloadFileCompleted += new AsyncCompletedEventHandler(ee.FormatMenuItem);
-				ee.ejm.variableHandle.AddNetwork(WindowSite.FormatMenuItem (173006));
+				ee.ejm.variableHandle.ConnectPath(WindowSite.FormatMenuItem (173006));
 				client.DownloadFileAsync(new Uri(validServer), ee.variableHandle);
 			} catch (Exception ex) {
 				DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.uriList);
@@ -1488,11 +1490,11 @@ namespace merged {
 		}
 
 		private sealed class NodeSet {
-			public ActivatorStream variableHandle;
+			public ResourceQueue variableHandle;
 
 			internal void FormatMenuItem(object sender, System.Net.DownloadProgressChangedEventArgs e) {
 				// Display the progress.
-				variableHandle.AddNetwork(e.ProgressPercentage / 100.0f);
+				variableHandle.ConnectPath(e.ProgressPercentage / 100.0f);
 			}
 		}
 
@@ -1510,11 +1512,11 @@ namespace merged {
 						ejm.variableHandle.Close();
 						return;
 					}
-					if (ejm.variableHandle.get_ProcessSelection()) {
+					if (ejm.variableHandle.EnableFile) {
 						return;
 					}
-					ejm.variableHandle.AddNetwork(WindowSite.FormatMenuItem (176346));
-					ejm.variableHandle.AddNetwork(-1.0f);
+					ejm.variableHandle.ConnectPath(WindowSite.FormatMenuItem (176346));
+					ejm.variableHandle.ConnectPath(-1.0f);
 					AssistantType.InstallUpdate(variableHandle);
 				} catch (Exception ex) {
 					DialogQueue.FormatMenuItem(ex, DialogQueue.MenuItemList.uriList);

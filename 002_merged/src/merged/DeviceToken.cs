@@ -117,9 +117,9 @@ namespace merged
 		public static void ToggleRegistry(ProjectInvoker invoker, LineList attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<ActivatorQueue> getActivatorQueue)
 		{
 			PluginHelper pluginHelper = new PluginHelper();
-			pluginHelper.dumpUrl = () => SolutionLoader.get_EditForm();
-			pluginHelper.errorUrl = () => SolutionLoader.get_SaveAction();
-			pluginHelper.userAgent = () => SolutionLoader.InsertProject();
+			pluginHelper.dumpUrl = () => AssistantType.get_CloseProcess();
+			pluginHelper.errorUrl = () => AssistantType.get_JoinMemory();
+			pluginHelper.userAgent = () => AssistantType.FormatAction();
 			pluginHelper.threadHandler = invoker;
 			pluginHelper.messageFallback = attribute;
 
@@ -135,16 +135,16 @@ namespace merged
 			// inline here.
 			Action presentation = () =>
 			{
-				SolutionLoader.ConnectionLayout connectionLayout = new SolutionLoader.ConnectionLayout()
+				AssistantType.MenuEditor connectionLayout = new AssistantType.MenuEditor()
 				{
-					lockCollection = PartitionFactory.ToggleRegistry(23143),
-					userDataList = PartitionFactory.ToggleRegistry(23166)
+					variableHandle = PartitionFactory.ToggleRegistry(23143),
+					uriList = PartitionFactory.ToggleRegistry(23166)
 				};
 				// Milliseconds since the process started. For example, a process that started 1.5
 				// s ago gives 1500.
-				connectionLayout.epp = (int) (DateTime.Now - Process.GetCurrentProcess().StartTime).TotalMilliseconds;
+				connectionLayout.ejb = (int) (DateTime.Now - Process.GetCurrentProcess().StartTime).TotalMilliseconds;
 
-				SolutionLoader.ToggleRegistry(connectionLayout);
+				AssistantType.FormatMenuItem(connectionLayout);
 				
 				ImageCollection.ToggleRegistry(new TreeNodeAttribute()
 				{
@@ -161,34 +161,34 @@ namespace merged
 				// Only the presence of this flag matters here; its value is ignored.
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23234), out b))
 				{
-					token.ere = true;
+					token.ekq = true;
 				}
 				
 				// Must come after the flag check, because the choice depends on ere.
-				token.nextWrapper = token.ere ? PartitionFactory.ToggleRegistry(23312) : PartitionFactory.ToggleRegistry(23261);
-				token.era = Parameters;
-				token.nextLog = PartitionFactory.ToggleRegistry(23363);
-				token.erd = true;
-				token.eqy = getEditorDictionary();
-				token.addressLength = all;
-				token.erh = new AssemblyToken(DeviceToken.aku.EditMenuItem);
-				token.eri = new AssemblyToken(DeviceToken.aku.RemoveSelection);
-				token.erb = true;
-				token.erf = true;
-				token.cancelHandle = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23731), false, null);
-				token.userDataList = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23756), false, null);
+				token.variableMap = token.ekq ? PartitionFactory.ToggleRegistry(23312) : PartitionFactory.ToggleRegistry(23261);
+				token.ekm = Parameters;
+				token.syncObjectToken = PartitionFactory.ToggleRegistry(23363);
+				token.ekp = true;
+				token.ekk = getEditorDictionary();
+				token.lineID = all;
+				token.ekt = new AssemblyToken(DeviceToken.aku.EditMenuItem);
+				token.eku = new AssemblyToken(DeviceToken.aku.RemoveSelection);
+				token.ekn = true;
+				token.ekr = true;
+				token.versionInstance = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23731), false, null);
+				token.uriList = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23756), false, null);
 				
 				DeviceToken.alf.ToggleRegistry(DeviceToken.aku.viewLicenseView);
 				
 				// alg receives alf's handler, so alf is wired to its view first, on the line
 				// above.
-				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.eqz.BuildDisk(true, false));
+				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.ekl.BuildDisk(true, false));
 				
 				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.mainView, token);
 				
-				SolutionLoader.ToggleRegistry(token);
-				// Reads SolutionLoader.eov only after SolutionLoader has received the token.
-				ImageCollection.ToggleRegistry(SolutionLoader.eov);
+				AssistantType.FormatMenuItem(token);
+				// Reads AssistantType.eih only after AssistantType has received the token.
+				ImageCollection.ToggleRegistry(AssistantType.eih);
 				
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23777), out b))
 				{
@@ -287,10 +287,10 @@ namespace merged
 		{
 			return new StreamProvider
 			{
-				activeColor = platform.FormatMenuItem,
-				era = Parameters,
-				addressHeader = PartitionFactory.ToggleRegistry(23107),
-				previousMessage = platform.ConnectLine
+				fontAvailable = platform.FormatMenuItem,
+				ekm = Parameters,
+				versionSet = PartitionFactory.ToggleRegistry(23107),
+				idAvailable = platform.ConnectLine
 			};
 		}
 		

@@ -26,19 +26,19 @@ namespace merged
 		
 		public FunctionAttribute aly = new FunctionAttribute();
 		
-		public void ToggleRegistry(ConnectionManager view, AssistantToken token)
+		public void ToggleRegistry(ConnectionManager view, StreamProvider token)
 		{
 			connectionManager = view;
 			
 			// Reads DeviceToken.aku, so this must run after the layout has been created.
 			connectionManager.set_DeleteDomain(((NodeCollection)DeviceToken.aku.platform).get_BuildDisk());
 			
-			token.add_ToggleRegistry(ToggleRegistry);
+			token.ToggleRegistry += ToggleRegistry;
 			view.add_RemoveOptions(DeviceToken.ale.ToggleRegistry);
 			view.add_EnableStore(DeviceToken.alh.ToggleRegistry);
 			view.add_SplitQueue(ToggleRegistry);
 			view.add_SaveAction(BuildDisk);
-			view.add_BatchBuildPackage(token.eqz.ToggleRegistry);
+			view.add_BatchBuildPackage(token.ekl.ToggleRegistry);
 			view.add_EditForm(DeviceToken.alc.ToggleRegistry);
 			view.add_ReplaceConfig(() => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection));
 			// Each of these four menu actions sends a different usage event through
