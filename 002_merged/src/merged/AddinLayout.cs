@@ -20,7 +20,7 @@ namespace merged
         ProjectInvoker threadHandler { get; }
         void EditMenuItem();
         void RemoveSelection();
-        ConnectionManager mainView { get; }
+        TemplateSerializer mainView { get; }
         ProjectQueue appView { get; }
         CommandSite nagView { get; }
         OutlineManager message { get; }

@@ -131,7 +131,7 @@ namespace merged
 			// dereferenced immediately.
 			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => BookmarkCollection.ToggleRegistry(message, BookmarkCollection.ActivityDictionary.cancelHandle, (Exception)null)));
 			
-			// Everything in this block is deferred. It is handed to UpdateToolbar and does not run
+			// Everything in this block is deferred. It is handed to PrintAssembly and does not run
 			// inline here.
 			Action presentation = () =>
 			{
@@ -251,10 +251,10 @@ namespace merged
 				DeviceToken.PresentationCompleted = true;
 				SolutionLoader.RemoveDomain();
 			};
-			aku.mainView.UpdateToolbar(presentation, ConditionSet.cancelHandle);
+			aku.mainView.PrintAssembly(presentation, ConditionEventArgs.childOutput);
 			
-			// Called right after presentation is handed to UpdateToolbar. Whether presentation has
-			// already run at this point depends on UpdateToolbar.
+			// Called right after presentation is handed to PrintAssembly. Whether presentation has
+			// already run at this point depends on PrintAssembly.
 			aku.EditMenuItem();
 		}
 		

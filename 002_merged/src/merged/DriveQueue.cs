@@ -153,8 +153,8 @@ namespace merged
 
             variableHandle = new DialogContext(registry);
 
-            variableHandle.mainView.IncreaseServer(() => crashReporter.AttachClient(AssistantType.FormatAction() + "-" + AssistantType.IncreaseServer()), FunctionOptions.uriList);
-            variableHandle.mainView.IncreaseServer(() => variableHandle.backupPermissionsView.GenerateAspect(), FunctionOptions.variableHandle);
+            variableHandle.mainView.PrintAssembly(() => crashReporter.AttachClient(AssistantType.FormatAction() + "-" + AssistantType.IncreaseServer()), ConditionEventArgs.userDataHandle);
+            variableHandle.mainView.PrintAssembly(() => variableHandle.backupPermissionsView.GenerateAspect(), ConditionEventArgs.urlInitialized);
 
             // On this event the reporter's ConnectLine runs first; a failure there is passed to
             // DialogQueue rather than thrown, so DeviceToken.ToggleRegistry still runs.
