@@ -1270,11 +1270,11 @@ namespace merged {
 				}
 				ExtractDeployment ();
 			} else if (stat == WindowSite.FormatMenuItem (172425)) {
-				if (ProjectSite.FormatMenuItem(eig.idAvailable, serverStatus[WindowSite.FormatMenuItem (121530)].ToString()) || forcedStatus > 0) {
+				if (PathTree.ToggleRegistry(eig.idAvailable, serverStatus[WindowSite.FormatMenuItem (121530)].ToString()) || forcedStatus > 0) {
 					ShowUpdateView();
 				}
 			} else if (stat == WindowSite.FormatMenuItem (172456)) {
-				if (ProjectSite.FormatMenuItem(eig.idAvailable, serverStatus[WindowSite.FormatMenuItem (121530)].ToString()) || forcedStatus > 0) {
+				if (PathTree.ToggleRegistry(eig.idAvailable, serverStatus[WindowSite.FormatMenuItem (121530)].ToString()) || forcedStatus > 0) {
 					var appupdate = string.Format(WindowSite.FormatMenuItem (172542), eig.fontAvailable);
 					var appupdate2 = string.Format(WindowSite.FormatMenuItem (172573), eig.idAvailable, serverStatus[WindowSite.FormatMenuItem (121530)]);
 					var val = EditorOptions.ShowMessageView.Invoke (new DiskQueue { uriList = appupdate, versionInstance = appupdate2, dur = DiskQueue.FormatMenuItem (WindowSite.FormatMenuItem (35093), WindowSite.FormatMenuItem (35102)), duq = VectorContext.variableHandle});

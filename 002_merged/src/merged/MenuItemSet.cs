@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 
 namespace merged
 {
-    public static class MenuItemSet
+    public static partial class MenuItemSet
     {
         /// <summary>
         /// The task is already completed when it is returned, so awaiting it never suspends.
