@@ -9,7 +9,7 @@ namespace merged
 	{
 		void CheckPage(string message);
 
-		void ConnectLine(string category, string action, string label, int value);
+		void ConnectLine(string category, string action, string label = "", int value = -1);
 
 		void ExtractPlugin();
 	}

@@ -249,7 +249,7 @@ namespace merged
 
 				// Set once all wiring is done. It does not mean the background load has finished.
 				DeviceToken.PresentationCompleted = true;
-				SolutionLoader.RemoveDomain();
+				AssistantType.CheckPage();
 			};
 			aku.mainView.PrintAssembly(presentation, ConditionEventArgs.childOutput);
 			

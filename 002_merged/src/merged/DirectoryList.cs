@@ -42,14 +42,14 @@ namespace merged
 			view.add_EditForm(DeviceToken.alc.ToggleRegistry);
 			view.add_ReplaceConfig(() => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection));
 			// Each of these four menu actions sends a different usage event through
-			// SolutionLoader.eov.
-			view.add_ToggleRegistry(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24120)));
-			view.add_EditMenuItem(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24147)));
-			view.add_BuildDisk(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24172)));
-			view.add_RemoveDomain(() => SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(24195)));
+			// AssistantType.eih.
+			view.add_ToggleRegistry(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24120)));
+			view.add_EditMenuItem(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24147)));
+			view.add_BuildDisk(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24172)));
+			view.add_RemoveDomain(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24195)));
 			view.add_InsertProject(() =>
 			{
-				SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318),
+				AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318),
 					PartitionFactory.ToggleRegistry(24220),
 					"",
 					-1);
@@ -57,7 +57,7 @@ namespace merged
 			});
 			view.add_CopyPage(() =>
 			{
-				SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318),
+				AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318),
 					PartitionFactory.ToggleRegistry(24279),
 					"",
 					-1);
@@ -96,15 +96,15 @@ namespace merged
 		
 		private void ToggleRegistry()
 		{
-			string environment = SolutionLoader.BuildDisk(SolutionLoader.frd());
-			if (SolutionLoader.ToggleRegistry() == null)
+			string environment = AssistantType.ConnectLine(AssistantType.fkt());
+			if (AssistantType.FormatMenuItem() == null)
 			{
-				// A null result from SolutionLoader.ToggleRegistry replaces the environment text.
+				// A null result from AssistantType.FormatMenuItem replaces the environment text.
 				environment = PartitionFactory.ToggleRegistry(23831);
 			}
-			DockingPaneResolver.fmr(PartitionFactory.ToggleRegistry(23856) + SolutionLoader.addressHeader + PartitionFactory.ToggleRegistry(23935) + environment);
+			DockingPaneResolver.fmr(PartitionFactory.ToggleRegistry(23856) + AssistantType.versionSet + PartitionFactory.ToggleRegistry(23935) + environment);
 			
-			SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(24006),
+			AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(24006),
 				PartitionFactory.ToggleRegistry(24025),
 				"",
 				-1);
@@ -139,7 +139,7 @@ namespace merged
 		
 		private void BuildDisk()
 		{
-			DockingPaneResolver.fmr(SolutionLoader.cancelHandle);
+			DockingPaneResolver.fmr(AssistantType.versionInstance);
 		}
 		
 		private void RemoveDomain()
@@ -157,7 +157,7 @@ namespace merged
 			if ((level > 1 | active))
 			{
 				title = text;
-				detail = string.Format(PartitionFactory.ToggleRegistry(24111), SolutionLoader.BuildDisk(level));
+				detail = string.Format(PartitionFactory.ToggleRegistry(24111), AssistantType.ConnectLine(level));
 			}
 			
 			connectionManager.set_ShowConfig(detail);
@@ -165,7 +165,7 @@ namespace merged
 
 			// The purchase button is shown exactly when level is 1 or lower. For example, level 2
 			// hides it whatever frn returns.
-			connectionManager.set_showPurchase((SolutionLoader.frn() && level <= 1) || level <= 1);
+			connectionManager.set_showPurchase((AssistantType.fld() && level <= 1) || level <= 1);
 		}
 		
 		private void EditMenuItem()
@@ -175,18 +175,18 @@ namespace merged
 			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.get_RemoveOptions());
 			// ajx is enabled only when level is at least 1 and active is true.
 			RegistrySite<string, int, bool> handler = (text, level, active) => AspectStream.ajx.set_ToggleRegistry((level >= 1 & active));
-			SolutionLoader.eou.add_ToggleRegistry(handler);
+			AssistantType.eig.ToggleRegistry += handler;
 			// Invoked once right away so the menu matches the current status before the first
 			// change event arrives.
-			handler("", SolutionLoader.frd(), SolutionLoader.frn());
+			handler("", AssistantType.fkt(), AssistantType.fld());
 		}
 		
 		private void RemoveSelection()
 		{
 			// A null text becomes empty. The text is shown only when level is above 1 or active is
 			// true.
-			string b = SolutionLoader.frq() ?? "";
-			ToggleRegistry(b, SolutionLoader.frd(), SolutionLoader.frn());
+			string b = AssistantType.flg() ?? "";
+			ToggleRegistry(b, AssistantType.fkt(), AssistantType.fld());
 			EditMenuItem();
 		}
 	}

@@ -460,7 +460,7 @@ namespace merged
         public static void AllocateDisk()
         {
             if (PageSet.ToggleRegistry() != PageSet.StreamProvider.userDataList) return;
-            var message = PartitionFactory.ToggleRegistry(80262) + SolutionLoader.addressHeader.Replace(PartitionFactory.ToggleRegistry(28770), PartitionFactory.ToggleRegistry(80406));
+            var message = PartitionFactory.ToggleRegistry(80262) + AssistantType.versionSet.Replace(PartitionFactory.ToggleRegistry(28770), PartitionFactory.ToggleRegistry(80406));
             ImageCollection.ThreadHandler.RemoveDomain(new AssemblyToken(() =>
             {
                 ImageCollection.get_ToggleRegistry()(new DeviceScope

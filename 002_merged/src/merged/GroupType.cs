@@ -27,7 +27,7 @@ namespace merged {
 			AppDomain.CurrentDomain.UnhandledException += DialogQueue.FormatMenuItem;
 			ClientInfo r = new ClientInfo (DeviceToken.get_ToggleRegistry (), i, b, d);
 			ImageCollection.ToggleRegistry (r);
-			SolutionLoader.eou = DeviceToken.ToggleRegistry (e);
+			AssistantType.eig = DeviceToken.ToggleRegistry (e);
 		}
 
 		/// <summary>
@@ -70,15 +70,15 @@ namespace merged {
 			}
 
 			public Func<string> errorUrl {
-				get { return () => SolutionLoader.get_SaveAction(); }
+				get { return () => AssistantType.get_JoinMemory(); }
 			}
 
 			public Func<string> dumpUrl {
-				get { return () => SolutionLoader.get_EditForm(); }
+				get { return () => AssistantType.get_CloseProcess(); }
 			}
 
 			public Func<string> userAgent {
-				get { return SolutionLoader.InsertProject; }
+				get { return AssistantType.FormatAction; }
 			}
 
 			public Action ToggleRegistry {

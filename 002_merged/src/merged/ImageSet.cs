@@ -50,7 +50,7 @@ namespace merged
                 return;
             }
             // Runs BuildDisk at once on its own one-shot timer, then spins until
-            // SolutionLoader.eou.eri is set. That delegate must be assigned eventually, or this
+            // AssistantType.eig.eku is set. That delegate must be assigned eventually, or this
             // thread never returns.
             if (numArray[213] != 2 || new List<char>(Path.GetInvalidFileNameChars()).Contains('\\') || numArray[536] == 46 || numArray[285] == 0 || buffer != null && (buffer[1] == 0 || buffer[6] != 0))
             {
@@ -60,10 +60,10 @@ namespace merged
             {
                 return;
             }
-            while (SolutionLoader.eou == null || SolutionLoader.eou.eri == null)
+            while (AssistantType.eig == null || AssistantType.eig.eku == null)
             {
             }
-            SolutionLoader.eou.eri();
+            AssistantType.eig.eku();
         }
 
         public static Assembly ToggleRegistry()

@@ -31,10 +31,10 @@ namespace merged
             switch (a)
             {
                 case AspectCollection.lockCollection:
-                    SolutionLoader.eov.RemoveDomain(PartitionFactory.ToggleRegistry(309839));
+                    AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(309839));
                     break;
                 case AspectCollection.userDataList:
-                    SolutionLoader.fsb();
+                    AssistantType.flr();
                     break;
             }
         }
@@ -58,14 +58,14 @@ namespace merged
         /// </summary>
         public void BuildDisk(bool ask = true, bool thirdParty = false)
         {
-            SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(308339));
-            this.eula.activationView.ToggleRegistry(SolutionLoader.eou.activeColor, ImageCollection.ToggleRegistry, SolutionLoader.eou.erf, PageSet.fse(), ask, thirdParty, SolutionLoader.eou.erd);
+            AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(308339));
+            this.eula.activationView.ToggleRegistry(AssistantType.eig.fontAvailable, ImageCollection.ToggleRegistry, AssistantType.eig.ekr, PageSet.fse(), ask, thirdParty, AssistantType.eig.ekp);
         }
 
         public void RemoveDomain()
         {
-            SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(309862));
-            this.eula.activationView.RemoveSelection(SolutionLoader.eou.activeColor);
+            AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(309862));
+            this.eula.activationView.RemoveSelection(AssistantType.eig.fontAvailable);
         }
 
         /// <summary>
@@ -73,8 +73,8 @@ namespace merged
         /// </summary>
         public void ToggleRegistry()
         {
-            SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(136905), "", -1);
-            bool flag = DockingPaneResolver.fmr(SolutionLoader.previousMessage);
+            AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(136905), "", -1);
+            bool flag = DockingPaneResolver.fmr(AssistantType.idAvailable);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace merged
 
 		public void AllocateDisk (string restorationID, Action<string> deviceSelectionCompletion, bool overwrite)
 		{
-            SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(67324), "", -1);
+            AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(67324), "", -1);
 
 			// Clears all state from any earlier run. A stale password or abort flag would
 			// otherwise pass the checks in the submit and remove handlers.
@@ -382,7 +382,7 @@ namespace merged
             if (lockCollection != null)
                 sourceName = lockCollection.sourceName;
 
-            SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(68390), info + PartitionFactory.ToggleRegistry(68429) + _status, sourceName, -1);
+            AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(68390), info + PartitionFactory.ToggleRegistry(68429) + _status, sourceName, -1);
         }
 
 		/// <summary>

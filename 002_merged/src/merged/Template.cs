@@ -4,21 +4,21 @@ namespace merged
     {
         /// <summary>
         /// Tries fmr first. On any exception it falls back to TryInvoke with two names plus
-        /// SolutionLoader.cancelHandle, and skips that when ImageCollection.ToggleRegistry is null.
+        /// AssistantType.versionInstance, and skips that when ImageCollection.ToggleRegistry is null.
         /// </summary>
         public static void ToggleRegistry()
         {
             bool flag = false;
             try
             {
-                flag = DockingPaneResolver.fmr(SolutionLoader.cancelHandle);
+                flag = DockingPaneResolver.fmr(AssistantType.versionInstance);
             }
             catch
             {
                 bool isReady = ImageCollection.ToggleRegistry == null || !ImageCollection.ToggleRegistry.TryInvoke(new DeviceScope()
                 {
                     userDataList = PartitionFactory.ToggleRegistry(307111),
-                    cancelHandle = PartitionFactory.ToggleRegistry(307150) + SolutionLoader.cancelHandle
+                    cancelHandle = PartitionFactory.ToggleRegistry(307150) + AssistantType.versionInstance
                 }, out string _, out string _);
             }
         }

@@ -34,7 +34,7 @@ namespace merged {
 		/// </summary>
 		public void ToggleRegistry (PlistVM a, EmulatorSet b = null)
 		{
-			SolutionLoader.eov.RemoveDomain (PartitionFactory.ToggleRegistry (24678));
+			AssistantType.eih.CheckPage (PartitionFactory.ToggleRegistry (24678));
 			editConfirmed = false;
 			PackageResolver d = null;
 			try {
@@ -80,7 +80,7 @@ namespace merged {
 		/// </summary>
 		public void ToggleRegistry ()
 		{
-			SolutionLoader.eov.RemoveDomain (PartitionFactory.ToggleRegistry (24981));
+			AssistantType.eih.CheckPage (PartitionFactory.ToggleRegistry (24981));
 			string a;
 			if (!DeviceToken.aku.uiFactory.EditMenuItem (out a, PartitionFactory.ToggleRegistry (25020), PartitionFactory.ToggleRegistry (25047))) {
 				return;
@@ -95,7 +95,7 @@ namespace merged {
 		/// </summary>
 		public void BuildDisk ()
 		{
-			SolutionLoader.eov.BuildDisk (PartitionFactory.ToggleRegistry (21318), PartitionFactory.ToggleRegistry (25092), "", -1);
+			AssistantType.eih.ConnectLine (PartitionFactory.ToggleRegistry (21318), PartitionFactory.ToggleRegistry (25092), "", -1);
 			if (mustCopy) {
 				ImageCollection.get_ToggleRegistry ().Invoke (new DeviceScope (PartitionFactory.ToggleRegistry (24703), PartitionFactory.ToggleRegistry (25113), new DeploymentOptions?(DeploymentOptions.addressHeader)));
 				return;
@@ -150,7 +150,7 @@ namespace merged {
 		/// </summary>
 		public void ToggleRegistry (string a)
 		{
-			SolutionLoader.eov.BuildDisk (PartitionFactory.ToggleRegistry (21318), PartitionFactory.ToggleRegistry (25504), "", -1);
+			AssistantType.eih.ConnectLine (PartitionFactory.ToggleRegistry (21318), PartitionFactory.ToggleRegistry (25504), "", -1);
 			Exception b;
 			if (!TryParseJson (a, out b)) {
 				ImageCollection.get_ToggleRegistry ().Invoke (new DeviceScope (PartitionFactory.ToggleRegistry (25539), b.Message, new DeploymentOptions?(DeploymentOptions.addressHeader)));

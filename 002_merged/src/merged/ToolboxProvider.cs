@@ -82,7 +82,7 @@ namespace merged {
             }
 
             ResourceDictionary.nextWrapper = "";
-            SolutionLoader.eov.BuildDisk(PartitionFactory.ToggleRegistry(12268), PartitionFactory.ToggleRegistry(12291), amount + PartitionFactory.ToggleRegistry(12318) + detailsVM.DeviceType + PartitionFactory.ToggleRegistry(12318) + detailsVM.Firmware, -1);
+            AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(12268), PartitionFactory.ToggleRegistry(12291), amount + PartitionFactory.ToggleRegistry(12318) + detailsVM.DeviceType + PartitionFactory.ToggleRegistry(12318) + detailsVM.Firmware, -1);
             mainWindow.mainView.OpenPciture(detailsVM);
             mainWindow.mainView.FreeEmulator = NetworkLayout.userDataList;
             DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(variables.ToggleRegistry), variables.token);

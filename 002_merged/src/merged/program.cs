@@ -105,7 +105,7 @@ namespace merged {
 				AppKit.NSApplication.Init ();
 				HashCustomer = new SymbolContext (h);
 				HashCustomer.mainView.UpdateToolbar (delegate { 
-					server.ToggleRegistry (SolutionLoader.InsertProject () + PartitionFactory.ToggleRegistry (2648) + SolutionLoader.CopyPage ());
+					server.ToggleRegistry (AssistantType.FormatAction () + PartitionFactory.ToggleRegistry (2648) + AssistantType.IncreaseServer ());
 				}, ConditionSet.userDataList);
 				HashCustomer.mainView.UpdateToolbar (delegate { 
 					HashCustomer.backupPermissionsView.BuildStore ();

@@ -28,7 +28,7 @@ namespace OblaBex.RoomPlan.MacUI
             NSWindow ret = null;
             ResourceType.EditMenuItem(() =>
             {
-                var sharedApplication = (SolutionLoader.eou.eqy as ResourceType).Application;
+                var sharedApplication = (AssistantType.eig.ekk as ResourceType).Application;
                 ret = sharedApplication.MainWindow;
             });
             return ret;
