@@ -12,14 +12,14 @@ namespace merged
 	/// interface thread.
 	/// </summary>
 	public sealed class NetworkToken:
-		ProjectInvoker
+		EditorDictionary
 	{
 		LineSite variableHandle;
 		readonly Action checkPageCallback;
 		readonly Action uriList;
 		NSApplication application;
-		ActivatorStream activatorStream;
-		AssemblyService assemblyService;
+		ResourceQueue activatorStream;
+		NetworkDictionary assemblyService;
 		/// <summary>
 		/// The default dispatcher runs the action at once on the calling thread, until a
 		/// constructor replaces it.
@@ -54,7 +54,7 @@ namespace merged
 			return (AssistantType.eig.ekk as NetworkToken).Application;
 		}
 
-		public bool FormatMenuItem ()
+		public bool ToggleRegistry ()
 		{
 			return true;
 		}
@@ -65,24 +65,24 @@ namespace merged
 			private set { application = value; }
 		}
 
-		public ActivatorStream updateView
+		public ResourceQueue updateView
 		{
 			get { return activatorStream; }
 			private set { activatorStream = value; }
 		}
 
-		public AssemblyService activationView
+		public NetworkDictionary activationView
 		{
 			get { return assemblyService; }
 			private set { assemblyService = value; }
 		}
 
-		public void ConnectLine ()
+		public void BuildDisk ()
 		{
 			uriList();
 		}
 
-		public void CheckPage ()
+		public void RemoveDomain ()
 		{
 			checkPageCallback();
 		}
