@@ -129,7 +129,7 @@ namespace merged {
 			if (entry.ekj >= 0) {
 				values.Add(WindowSite.FormatMenuItem(176834), entry.ekj.ToString());
 			}
-			var sent = await AssistantType.FormatMenuItem(AssistantType.SavePage, values);
+			var sent = await AssistantType.FormatMenuItem(AssistantType.get_SavePage(), values);
 		}
 #pragma warning restore CS4014
 
