@@ -1,5 +1,6 @@
 // Stand-in for AppKit.NSApplication: Init marks the main thread, Main runs a loop on it that executes
-// what InvokeOnMainThread/BeginInvokeOnMainThread queue, until Terminate. Before Init, work runs inline.
+// what InvokeOnMainThread/BeginInvokeOnMainThread queue, until Terminate, or until it is idle with no
+// window open. Before Init, work runs inline.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -47,9 +48,20 @@ namespace AppKit
 			running = true;
 			if (Delegate != null)
 				Runtime.Send (Delegate.Handle, Selector.GetHandle ("applicationDidFinishLaunching:"), typeof (void), new NSNotification (NSApplication.DidFinishLaunchingNotification, this));
+			// There is no user here: once the queue is idle and no window is open (none was shown,
+			// or the last one closed), nothing is left to do and the loop ends.
 			while (running) {
 				if (queue.TryTake (out var action, 100))
 					action ();
+				else if (NoWindowOpen)
+					running = false;
+			}
+		}
+
+		static bool NoWindowOpen {
+			get {
+				lock (NSWindow.Open)
+					return NSWindow.Open.Count == 0;
 			}
 		}
 
