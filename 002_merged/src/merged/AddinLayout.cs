@@ -6,7 +6,9 @@ using Newtonsoft.Json.Linq;
 namespace merged
 {
     /// <summary>
-    /// Exposes every view as an interface, so callers need no concrete view classes.
+    /// Exposes every view as an interface, so callers need no concrete view classes. The views are
+    /// those the other version's layout (norbera.services.PluginOptions) names, whose view
+    /// controllers the program holds.
     /// </summary>
     public interface AddinLayout
     {
@@ -16,34 +18,34 @@ namespace merged
         void ToggleRegistry(Action p0);
         void BuildDisk(Action p0);
         event DirectoryLoader RemoveDomain;
-        ResourceTree uiFactory { get; }
-        ProjectInvoker threadHandler { get; }
+        BuilderDesigner uiFactory { get; }
+        RegistryScope threadHandler { get; }
         void EditMenuItem();
         void RemoveSelection();
         TemplateSerializer mainView { get; }
-        ProjectQueue appView { get; }
-        CommandSite nagView { get; }
-        OutlineManager message { get; }
-        DatabaseTable messageSheetView { get; }
-        StoreService pathRenameView { get; }
+        DockingPaneList appView { get; }
+        norbera.services.ReferenceStack nagView { get; }
+        BookmarkList message { get; }
+        DatabaseLoader messageSheetView { get; }
+        FunctionOptions pathRenameView { get; }
         /// <summary>
         /// dataViews and staticDataViews are separate arrays of the same interface type.
         /// </summary>
-        BookmarkSite[] dataViews { get; }
-        BookmarkSite[] staticDataViews { get; }
-        ResourceManager recoverRestrictionsPinView { get; }
+        XmlFileSet[] dataViews { get; }
+        XmlFileSet[] staticDataViews { get; }
+        AddinOptions recoverRestrictionsPinView { get; }
         ResourceManager enableECGView { get; }
-        PaneSerializer usbBackupView { get; }
+        XmlFileEditor usbBackupView { get; }
         BuilderEditor usbPasswordView { get; }
-        SolutionContext backupPermissionsView { get; }
-        SelectionTable plistEditorView { get; }
-        FormResolver preferencesView { get; }
-        ControlHelper aboutView { get; }
-        ControlSite viewLicenseView { get; }
-        DomainSet contactSupportView { get; }
-        DomainEventArgs backupExistsView { get; }
-        OutlineInvoker selectBackupVMView { get; }
-        BookmarkType deviceBackupPasswordView { get; }
-        MenuItemService platform { get; }
+        SymbolScope backupPermissionsView { get; }
+        LineInfo plistEditorView { get; }
+        ServerTable preferencesView { get; }
+        norbera.services.SelectionResolver aboutView { get; }
+        BitmapToken viewLicenseView { get; }
+        ConfigTable contactSupportView { get; }
+        DriveDictionary backupExistsView { get; }
+        MemoryProvider selectBackupVMView { get; }
+        CommandSite deviceBackupPasswordView { get; }
+        norbera.services.ServerSerializer platform { get; }
     }
 }

@@ -112,9 +112,9 @@ namespace merged
 		
 		/// <summary>
 		/// Startup entry point. Error reporting is configured before createLayout runs, so
-		/// createLayout can receive BookmarkCollection.fna as its exception callback.
+		/// createLayout can receive DialogQueue.fhc as its exception callback.
 		/// </summary>
-		public static void ToggleRegistry(ProjectInvoker invoker, LineList attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<ActivatorQueue> getActivatorQueue)
+		public static void ToggleRegistry(RegistryScope invoker, LineList attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<Assistant> getActivatorQueue)
 		{
 			PluginHelper pluginHelper = new PluginHelper();
 			pluginHelper.dumpUrl = () => AssistantType.get_CloseProcess();
@@ -123,13 +123,13 @@ namespace merged
 			pluginHelper.threadHandler = invoker;
 			pluginHelper.messageFallback = attribute;
 
-			ImageCollection.ToggleRegistry(pluginHelper, true);
+			EditorOptions.FormatMenuItem(pluginHelper, true);
 			
-			aku = createLayout(BookmarkCollection.fna);
+			aku = createLayout(DialogQueue.fhc);
 			
 			// Depends on aku having been assigned on the previous line, because get_platform is
 			// dereferenced immediately.
-			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => BookmarkCollection.ToggleRegistry(message, BookmarkCollection.ActivityDictionary.cancelHandle, (Exception)null)));
+			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null)));
 			
 			// Everything in this block is deferred. It is handed to PrintAssembly and does not run
 			// inline here.
@@ -146,7 +146,7 @@ namespace merged
 
 				AssistantType.FormatMenuItem(connectionLayout);
 				
-				ImageCollection.ToggleRegistry(new TreeNodeAttribute()
+				EditorOptions.FormatMenuItem(new TreeNodeAttribute()
 				{
 					emailSupport = PartitionFactory.ToggleRegistry(23189),
 					appLongName = DeviceToken.aku.platform.get_ToggleRegistry(),
@@ -175,8 +175,8 @@ namespace merged
 				token.eku = new AssemblyToken(DeviceToken.aku.RemoveSelection);
 				token.ekn = true;
 				token.ekr = true;
-				token.versionInstance = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23731), false, null);
-				token.uriList = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23756), false, null);
+				token.versionInstance = EditorOptions.Preferences.ReduceGroup(PartitionFactory.ToggleRegistry(23731), false, null);
+				token.uriList = EditorOptions.Preferences.ReduceGroup(PartitionFactory.ToggleRegistry(23756), false, null);
 				
 				DeviceToken.alf.ToggleRegistry(DeviceToken.aku.viewLicenseView);
 				
@@ -188,7 +188,7 @@ namespace merged
 				
 				AssistantType.FormatMenuItem(token);
 				// Reads AssistantType.eih only after AssistantType has received the token.
-				ImageCollection.ToggleRegistry(AssistantType.eih);
+				EditorOptions.FormatMenuItem(AssistantType.eih);
 				
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23777), out b))
 				{
@@ -245,7 +245,7 @@ namespace merged
 				
 				// Loading runs on the thread pool and is not awaited. The continuation runs only
 				// on failure and reports the exception.
-				Task loadTask = Task.Run(MenuItemConverter.ToggleRegistry).ContinueWith(task => BookmarkCollection.ToggleRegistry(task.Exception, BookmarkCollection.ActivityDictionary.cancelHandle), TaskContinuationOptions.OnlyOnFaulted);
+				Task loadTask = Task.Run(MenuItemConverter.ToggleRegistry).ContinueWith(task => DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.versionInstance), TaskContinuationOptions.OnlyOnFaulted);
 
 				// Set once all wiring is done. It does not mean the background load has finished.
 				DeviceToken.PresentationCompleted = true;
@@ -297,7 +297,7 @@ namespace merged
 		
 		public static void ToggleRegistry()
 		{
-			ImageCollection.ToggleRegistry();
+			EditorOptions.FormatMenuItem();
 		}
 		
 		private static void BuildDisk()
@@ -308,11 +308,11 @@ namespace merged
 		/// The URL and user-agent settings are delegates, so they are evaluated each time they are
 		/// read, not once at setup.
 		/// </summary>
-		private sealed class PluginHelper : TextFileList
+		private sealed class PluginHelper : ActivityCollection
 		{
-			private ProjectInvoker invoker;
+			private RegistryScope invoker;
 			
-			public ProjectInvoker threadHandler
+			public RegistryScope threadHandler
 			{
 				get { return invoker; }
 				set { invoker = value; }
@@ -362,13 +362,13 @@ namespace merged
 			}
 		}
 		
-		private sealed class TreeNodeAttribute : ConfigHelper
+		private sealed class TreeNodeAttribute : AppService
 		{
 			public string emailSupport
 			{
 				get; set;
 			}
-			public ActivatorQueue injectedUI
+			public Assistant injectedUI
 			{
 				get; set;
 			}
