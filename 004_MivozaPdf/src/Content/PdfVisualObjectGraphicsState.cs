@@ -23,6 +23,11 @@ namespace Mivoza.Pdf.Content
         public double StrokeAlpha { get; internal set; }
 
         /// <summary>
+        /// The graphics state's blend mode value as ActionHelper reads it (BatchBuildSolution).
+        /// </summary>
+        internal string OpenPane { get; set; }
+
+        /// <summary>
         /// Name of the blend mode in force (as in the /BM entry), or null.
         /// </summary>
         internal string SearchBuilder { get; set; }
