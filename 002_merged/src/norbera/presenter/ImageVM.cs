@@ -6,7 +6,7 @@ using ExifLib;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("photo", "photos", "photos")]
-    public class ImageVM : FileVM
+    public partial class ImageVM : FileVM
     {
         uint imageWidth;
         uint imageHeight;
@@ -22,34 +22,6 @@ namespace norbera.presenter.DataViewModels
             Metadata,
             Thumbnails,
             SMS
-        }
-
-        /// <summary>
-        /// The path checks run in order and the first match wins, so a path that matches more than
-        /// one marker takes the earliest type.
-        /// </summary>
-        public ImageVM(PartitionService b) : base(b)
-        {
-            if (itemPath.Contains(SelectionScope.CopyAddin(58538)))
-            {
-                Type = ImageType.Thumbnails;
-            }
-            else if (itemPath.Contains(SelectionScope.CopyAddin(58559)))
-            {
-                Type = ImageType.Metadata;
-            }
-            else if (itemPath.Contains(SelectionScope.CopyAddin(58576)))
-            {
-                Type = ImageType.Mutations;
-            }
-            else if (itemPath.Contains(SelectionScope.CopyAddin(58595)))
-            {
-                Type = ImageType.SMS;
-            }
-            else
-            {
-                Type = ImageType.Normal;
-            }
         }
 
         public ImageVM(IconService source) : base(source)
@@ -143,7 +115,7 @@ namespace norbera.presenter.DataViewModels
                 // model strings.
                 try
                 {
-                    using (var exif = new ExifReader(file.dfk()))
+                    using (var exif = new ExifReader(native.OpenServer(System.Threading.CancellationToken.None).Result))
                     {
                         var b1 = exif.GetTagValue<uint>(ExifTags.PixelXDimension, out imageWidth);
                         var b2 = exif.GetTagValue<uint>(ExifTags.PixelYDimension, out imageHeight);

@@ -12,5 +12,12 @@ namespace norbera.presenter.DataViewModels
 		public SoundVM (merged.IconService iconService) : base(iconService)
 		{
 		}
+
+		/// <summary>
+		/// A sound whose file its owner sets later (a voicemail holds its recording apart).
+		/// </summary>
+		protected SoundVM ()
+		{
+		}
 	}
 }

@@ -24,9 +24,9 @@ namespace norbera.presenter.DataViewModels
         public string JobTitle;
         public string Note;
         public DateTime? Birthday;
-        public List<PluginHelper> Emails = new List<PluginHelper>(); public List<EditorStack> Telephones = new List<EditorStack>();
-        public List<BitmapList> Urls = new List<BitmapList>();
-        public List<ConnectionSettings> Addresses = new List<ConnectionSettings>(); public List<ComponentService> Tags = new List<ComponentService>();
+        public List<TreeNodeInfo> Emails = new List<TreeNodeInfo>(); public List<ProjectScope> Telephones = new List<ProjectScope>();
+        public List<DirectoryContext> Urls = new List<DirectoryContext>();
+        public List<BuilderToken> Addresses = new List<BuilderToken>(); public List<XmlFileHelper> Tags = new List<XmlFileHelper>();
         public string[] Categories;
 
         public Contact()
@@ -62,7 +62,7 @@ namespace norbera.presenter.DataViewModels
         /// </summary>
         public override string ToString()
         {
-            var name = PluginConverter.dnd(Forename) + SelectionScope.CopyAddin(25144) + PluginConverter.dnd(Surname);
+            var name = (Forename ?? string.Empty) + SelectionScope.CopyAddin(25144) + (Surname ?? string.Empty);
             if (name != SelectionScope.CopyAddin(25144))
                 return name;
             if (Nickname != null && Nickname != string.Empty)
@@ -70,7 +70,7 @@ namespace norbera.presenter.DataViewModels
             if (Company != null && Company != string.Empty)
                 return Company;
             if (Emails.Count > 0)
-                return Emails[0].lineAvailable.Split(new[] {'@'})[0];
+                return Emails[0].userDataHandle.Split(new[] {'@'})[0];
             return SelectionScope.CopyAddin(76886);
         }
 
@@ -78,8 +78,8 @@ namespace norbera.presenter.DataViewModels
         {
             foreach (var t in Telephones)
             {
-                if (t.activeQuery == key)
-                    return t.lineAvailable;
+                if (t.urlInitialized == key)
+                    return t.userDataHandle;
             }
             return null;
         }
@@ -91,7 +91,7 @@ namespace norbera.presenter.DataViewModels
             var c = CleanNumber(number);
             foreach (var t in Telephones)
             {
-                if (c.Equals(CleanNumber(t.lineAvailable)))
+                if (c.Equals(CleanNumber(t.userDataHandle)))
                     return true;
             }
             return false;

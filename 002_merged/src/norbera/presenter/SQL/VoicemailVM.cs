@@ -4,7 +4,7 @@ using System;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("voicemail","voicemails", "voicemail")]
-    public class VoicemailVM : SoundVM, IconTree
+    public partial class VoicemailVM : SoundVM, IconTree
     {
         public long id;
         public DateTime? date;
@@ -21,11 +21,10 @@ namespace norbera.presenter.DataViewModels
         public SoundVM recording;
 
         /// <summary>
-        /// The voicemail metadata fields are left at defaults here and filled by the caller.
+        /// A voicemail read from a data record: the caller sets its fields and its recording.
         /// </summary>
-        public VoicemailVM(PartitionService bf) : base(bf)
+        public VoicemailVM()
         {
-            recording = this;
         }
 
         /// <summary>
