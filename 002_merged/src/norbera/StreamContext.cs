@@ -12,14 +12,14 @@ namespace norbera
 	public sealed class StreamContext
 	{
 		public LineLayout PropertyChanged { get; set; }
-		public presenter.Data.AppData AsyncData { get; set; }
+		public presenter.DataViewModels.AppData AsyncData { get; set; }
 
 		public string StoreUrl { get; set; }
 		public string Name { get; set; }
 		public string Domain { get; set; }
 		public NSImage Icon { get; set; }
 
-		public StreamContext(presenter.Data.AppData appData)
+		public StreamContext(presenter.DataViewModels.AppData appData)
 		{
 			// Starts as a no-op so LoadImage can invoke it before any view has attached a handler.
 			PropertyChanged = new LineLayout(() => { });

@@ -2,18 +2,19 @@ using System;
 using System.ComponentModel;
 using merged;
 
-namespace norbera.presenter.Data
+namespace norbera.presenter.DataViewModels
 {
     /// <summary>
     /// Data object representing a single app data listing.
     /// </summary>
-    public class AppData : INotifyPropertyChanged
+    [DVMTag("app", "apps", "apps")]
+    public class AppData : DataViewModel, DeviceTree, INotifyPropertyChanged
     {
 
         /// <summary>
         /// Never null after construction unless a caller assigns null to AppIcon.
         /// </summary>
-        private ProjectStream appicon;
+        private LineQueue appicon;
         private string appName;
         private string bundleID;
         private string sellerUrl;
@@ -32,7 +33,7 @@ namespace norbera.presenter.Data
         private long? fileSize;
         private string dataInfo;
 
-        private static ProjectStream defaultAppIcon;
+        private static LineQueue defaultAppIcon;
 
         /// <summary>
         /// Interface for making property changed event invocation thread safe.
@@ -46,7 +47,7 @@ namespace norbera.presenter.Data
         {
             // One empty icon stream is created on first construction and shared by every instance.
             // Two instances built at once on different threads can each create their own.
-            if (defaultAppIcon == null) defaultAppIcon = new ProjectStream(() => new byte[] {});
+            if (defaultAppIcon == null) defaultAppIcon = new LineQueue(() => new byte[] {});
             appicon = defaultAppIcon;
             // Default runs the action inline on the calling thread. Replace it with a dispatcher
             // to the UI thread when setters are called from background threads.
@@ -55,7 +56,12 @@ namespace norbera.presenter.Data
 
         #region Properties
 
-        public ProjectStream AppIcon {
+        public string[] Related { get; set; }
+        public string[] RelatedFiles { get; set; }
+        public string[] RelatedFeeds { get; set; }
+        public string[] RelatedData { get; set; }
+
+        public LineQueue AppIcon {
             get { return appicon; }
             set { 
 				// Setters never compare old and new values, so assigning the same value still
