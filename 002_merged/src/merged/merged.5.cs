@@ -79,11 +79,6 @@ namespace merged
 		}
 	}
 
-	public enum AssemblyDesigner : int
-	{
-		activeQuery = 0, lineAvailable = 1, keywordsID = 2,
-	}
-
 }
 
 
