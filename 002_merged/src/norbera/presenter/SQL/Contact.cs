@@ -26,7 +26,7 @@ namespace norbera.presenter.DataViewModels
         public DateTime? Birthday;
         public List<TreeNodeInfo> Emails = new List<TreeNodeInfo>(); public List<ProjectScope> Telephones = new List<ProjectScope>();
         public List<DirectoryContext> Urls = new List<DirectoryContext>();
-        public List<BuilderToken> Addresses = new List<BuilderToken>(); public List<XmlFileHelper> Tags = new List<XmlFileHelper>();
+        public List<ConnectionSettings> Addresses = new List<ConnectionSettings>(); public List<XmlFileHelper> Tags = new List<XmlFileHelper>();
         public string[] Categories;
 
         public Contact()
