@@ -12,26 +12,7 @@ namespace norbera.presenter.DataViewModels
         /// </summary>
         public ImageVM(PartitionService b) : base(b)
         {
-            if (itemPath.Contains(SelectionScope.CopyAddin(58538)))
-            {
-                Type = ImageType.Thumbnails;
-            }
-            else if (itemPath.Contains(SelectionScope.CopyAddin(58559)))
-            {
-                Type = ImageType.Metadata;
-            }
-            else if (itemPath.Contains(SelectionScope.CopyAddin(58576)))
-            {
-                Type = ImageType.Mutations;
-            }
-            else if (itemPath.Contains(SelectionScope.CopyAddin(58595)))
-            {
-                Type = ImageType.SMS;
-            }
-            else
-            {
-                Type = ImageType.Normal;
-            }
+            ClassifyByPath();
         }
     }
 }

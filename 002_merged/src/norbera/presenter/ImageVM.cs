@@ -26,6 +26,35 @@ namespace norbera.presenter.DataViewModels
 
         public ImageVM(IconService source) : base(source)
         {
+            ClassifyByPath();
+        }
+
+        /// <summary>
+        /// The path checks run in order and the first match wins, so a path that matches more than
+        /// one marker takes the earliest type.
+        /// </summary>
+        void ClassifyByPath()
+        {
+            if (itemPath.Contains(SelectionScope.CopyAddin(58538)))
+            {
+                Type = ImageType.Thumbnails;
+            }
+            else if (itemPath.Contains(SelectionScope.CopyAddin(58559)))
+            {
+                Type = ImageType.Metadata;
+            }
+            else if (itemPath.Contains(SelectionScope.CopyAddin(58576)))
+            {
+                Type = ImageType.Mutations;
+            }
+            else if (itemPath.Contains(SelectionScope.CopyAddin(58595)))
+            {
+                Type = ImageType.SMS;
+            }
+            else
+            {
+                Type = ImageType.Normal;
+            }
         }
 
         #region Getters of Exif data
