@@ -28,6 +28,14 @@ namespace norbera.presenter.DataViewModels
         public List<DirectoryContext> Urls = new List<DirectoryContext>();
         public List<ConnectionSettings> Addresses = new List<ConnectionSettings>(); public List<XmlFileHelper> Tags = new List<XmlFileHelper>();
         public string[] Categories;
+        /// <summary>
+        /// The social-network profiles: each its network, then the account.
+        /// </summary>
+        public List<DirectoryLayout> Social = new List<DirectoryLayout>();
+        /// <summary>
+        /// Reads the contact's picture, as base64 text, when a view or an export asks for it.
+        /// </summary>
+        public Func<string> GetImage;
 
         public Contact()
         {
