@@ -13,7 +13,7 @@ namespace norbera.presenter.DataViewModels
         DateTime digitized;
         string cameraModel;
         string lensModel;
-        List<string> albums;
+        List<string> albumList;
 
         public enum ImageType
         {
@@ -107,6 +107,35 @@ namespace norbera.presenter.DataViewModels
         public ImageType Type { get; set; }
 
         /// <summary>
+        /// The names of the albums that hold the photo, read when asked for; null where the
+        /// source names none.
+        /// </summary>
+        public Func<string[]> albums;
+
+        /// <summary>
+        /// The photo's EXIF details as its source recorded them, read when first asked for;
+        /// without it they are read from the file.
+        /// </summary>
+        public Func<EXIF> exif;
+
+        /// <summary>
+        /// A smaller copy of the photo for the given width, where the source keeps one.
+        /// </summary>
+        public Func<int, IconService> thumbnail;
+
+        /// <summary>
+        /// The EXIF details a source records for a photo.
+        /// </summary>
+        public sealed class EXIF
+        {
+            public DateTime Digitized;
+            public string CameraModel;
+            public string LensModel;
+            public uint ImageWidth;
+            public uint ImageHeight;
+        }
+
+        /// <summary>
         /// The image is a video's still, not a photo of its own.
         /// </summary>
         public bool fake;
@@ -121,9 +150,9 @@ namespace norbera.presenter.DataViewModels
         /// </summary>
         public List<string> GetAlbums()
         {
-            if (albums == null)
-                albums = ProcessAlbums(this);
-            return albums;
+            if (albumList == null)
+                albumList = ProcessAlbums(this);
+            return albumList;
         }
         #endregion
 
@@ -140,6 +169,16 @@ namespace norbera.presenter.DataViewModels
                 return;
             lock (loadEXIFlock)
             {
+                if (exif != null)
+                {
+                    var recorded = exif();
+                    imageWidth = recorded.ImageWidth;
+                    imageHeight = recorded.ImageHeight;
+                    digitized = recorded.Digitized;
+                    cameraModel = recorded.CameraModel;
+                    lensModel = recorded.LensModel;
+                }
+                else
                 // Any read failure is swallowed, leaving zero sizes, a default date and empty
                 // model strings.
                 try
