@@ -1,0 +1,10 @@
+namespace merged
+{
+    /// <summary>
+    /// The app details side of the apps view (DockingPaneList.screen); the view controller hands
+    /// it its info view once the nib has loaded.
+    /// </summary>
+    public interface TemplateContext
+    {
+    }
+}
