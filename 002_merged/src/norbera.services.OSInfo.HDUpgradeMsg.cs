@@ -19,14 +19,6 @@ using merged;
 	public interface SelectionResolver {
         void SearchTextFile(merged.FormResolver p0, string p1, string p2, string p3, string p4);
     }
-	/// <summary>
-	/// Joins DiskService and ProjectResolver and adds BuildActivator.
-	/// </summary>
-	public interface ProcessProvider : merged.DiskService, norbera.services.ProjectResolver {
-        string BuildActivator {
-            get;
-        }
-    }
 	public interface ProjectFactory {
         string emailSupport {
             get;
