@@ -49,7 +49,7 @@ namespace merged
 	{
 	    TextFileFactory  threadHandler { get; }
 	
-	    ConnectionInvoker  QuoteBookmark { get; }
+	    EditorInvoker  QuoteBookmark { get; }
 	
 	    SymbolToken  symbolicHandling { get; }
 	
