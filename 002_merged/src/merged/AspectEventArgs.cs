@@ -522,8 +522,8 @@ public static class AspectEventArgs
 
 				contact.Addresses = UpdateMethod(json, MemoryDesigner.PublishResource(123120))
 					.Where(t => ExitGroup(t, MemoryDesigner.PublishResource(6851)) == MemoryDesigner.PublishResource(123188))
-					.Select<JToken, BuilderToken>(t =>
-						new BuilderToken() {
+					.Select<JToken, ConnectionSettings>(t =>
+						new ConnectionSettings() {
 							urlInitialized = ExitGroup(t, MemoryDesigner.PublishResource(12365)),
 							idHandle = ExitGroup(t, MemoryDesigner.PublishResource(123203)),
 							managerAvailable = ExitGroup(t, MemoryDesigner.PublishResource(123212)),

@@ -472,7 +472,7 @@ namespace merged
             {
                 get
                 {
-                    return System.Linq.Enumerable.ToList<NetworkManager.JsonAddresss>(System.Linq.Enumerable.Select<BuilderToken, NetworkManager.JsonAddresss>(Contact.Addresses, (BuilderToken x) => new NetworkManager.JsonAddresss(x)));
+                    return System.Linq.Enumerable.ToList<NetworkManager.JsonAddresss>(System.Linq.Enumerable.Select<ConnectionSettings, NetworkManager.JsonAddresss>(Contact.Addresses, (ConnectionSettings x) => new NetworkManager.JsonAddresss(x)));
                 }
             }
             public System.Collections.Generic.List<MenuSettings> Files()
@@ -507,8 +507,8 @@ namespace merged
 
         public sealed class JsonAddresss
         {
-            private readonly BuilderToken Address;
-            public JsonAddresss(BuilderToken address)
+            private readonly ConnectionSettings Address;
+            public JsonAddresss(ConnectionSettings address)
             {
                 Address = address;
             }

@@ -26,7 +26,7 @@ namespace norbera.presenter.DataViewModels
         public DateTime? Birthday;
         public List<PluginHelper> Emails = new List<PluginHelper>(); public List<EditorStack> Telephones = new List<EditorStack>();
         public List<BitmapList> Urls = new List<BitmapList>();
-        public List<ConnectionSettings> Addresses = new List<ConnectionSettings>(); public List<ComponentService> Tags = new List<ComponentService>();
+        public List<ConnectionSettings> Addresses = new List<ConnectionSettings>(); public List<XmlFileHelper> Tags = new List<XmlFileHelper>();
         public string[] Categories;
 
         public Contact()
