@@ -4,7 +4,6 @@ using CoreAnimation;
 using CoreGraphics;
 using ImageIO;
 using Foundation;
-using SceneKit;
 using System.CodeDom.Compiler;
 
 using Newtonsoft.Json;
