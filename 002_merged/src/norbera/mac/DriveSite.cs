@@ -75,7 +75,7 @@ namespace norbera.mac
 		{
 			var all = new ExtractionState();
 			all.modelParent = this;
-			var models = DriveCollection.ResolveTextFile<ComponentTree, DataViewModel>(fileVMs, vm => vm as ComponentTree);
+			var models = norbera.presenter.AssemblyConverter.AttachFile<ComponentTree, DataViewModel>(fileVMs, vm => vm as ComponentTree);
 			if (!Directory.Exists(CloneResource))
 			{
 				var dir = Directory.CreateDirectory(CloneResource);

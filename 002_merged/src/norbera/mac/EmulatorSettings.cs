@@ -39,7 +39,7 @@ namespace norbera.mac
 
 		public override void ExtractDirectory(DataViewModel[] fileVMs)
 		{
-			var models = DriveCollection.ResolveTextFile<ComponentTree, DataViewModel>(fileVMs, vm => vm as ComponentTree);
+			var models = norbera.presenter.AssemblyConverter.AttachFile<ComponentTree, DataViewModel>(fileVMs, vm => vm as ComponentTree);
 			if (!Directory.Exists(CloneResource))
 			{
 				var dir = Directory.CreateDirectory(CloneResource);

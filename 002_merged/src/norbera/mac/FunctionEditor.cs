@@ -27,7 +27,7 @@ namespace norbera.mac
 		public override void ExtractDirectory(DataViewModel[] fileVMs)
 		{
 			// Only Contact models are kept from the selection.
-			var contacts = DriveCollection.ResolveTextFile<Contact, DataViewModel>(fileVMs, vm => vm as Contact);
+			var contacts = norbera.presenter.AssemblyConverter.AttachFile<Contact, DataViewModel>(fileVMs, vm => vm as Contact);
 			if (!Directory.Exists(CloneResource))
 			{
 				var dir = Directory.CreateDirectory(CloneResource);

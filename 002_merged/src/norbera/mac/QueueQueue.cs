@@ -48,7 +48,7 @@ namespace norbera.mac
 
 		public override void ExtractDirectory(norbera.presenter.DataViewModel[] fileVMs)
 		{
-			var models = DriveCollection.ResolveTextFile<ComponentTree, norbera.presenter.DataViewModel>(fileVMs, vm => vm as ComponentTree);
+			var models = norbera.presenter.AssemblyConverter.AttachFile<ComponentTree, norbera.presenter.DataViewModel>(fileVMs, vm => vm as ComponentTree);
 			// Creates the output folder on first use so the file open below cannot fail on a
 			// missing directory.
 			if (!Directory.Exists(CloneResource)) {
