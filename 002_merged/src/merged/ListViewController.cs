@@ -42,11 +42,11 @@ namespace merged
 
 		//strongly typed view accessor
         
-        public TextFileEventArgs FillerView {
+        public VectorToken FillerView {
             // Every access resizes the view to 1×1 before returning it.
             get {
-                ((TextFileEventArgs)base.View).SetFrameSize(new CGSize(1, 1));
-                return (TextFileEventArgs)base.View;
+                ((VectorToken)base.View).SetFrameSize(new CGSize(1, 1));
+                return (VectorToken)base.View;
             }
         }
 
@@ -144,7 +144,7 @@ namespace merged
 		#region Outlets
 
 		[Outlet]
-        ProcessProvider buttonImage { get; set; }
+        QueueLayout buttonImage { get; set; }
 
 		[Outlet]
         NSImageView imgError { get; set; }

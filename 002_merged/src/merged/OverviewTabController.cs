@@ -19,7 +19,7 @@ namespace merged
 		public static string GroupLayout;
 
 		EVDANORCollectionView collectionView = new EVDANORCollectionView();
-		readonly MemoryInfo dataProvider = new MemoryInfo();
+		readonly ToolboxOptions dataProvider = new ToolboxOptions();
 		/// <summary>
 		/// HeaderHeightDelegate only supplies header heights, so every item uses the fixed 118 ×
 		/// 118 size.
@@ -62,10 +62,10 @@ namespace merged
 		}
 
 		//strongly typed view accessor
-		public new BitmapService View
+		public new ContextTable View
 		{
 			get {
-				return (BitmapService)base.View;
+				return (ContextTable)base.View;
 			}
 		}
 
@@ -83,13 +83,13 @@ namespace merged
 			collectionView.DataSource = dataProvider;
 			collectionView.CollectionViewLayout = collectionViewLayout;
 
-			collectionView.RegisterClass (new NetworkManager ().Class, (string)Constants.EVDANORCollectionViewGridLayoutHeaderKind, "Header");
-			collectionView.RegisterClass (new FileSite ().Class, "Cell");
+			collectionView.RegisterClass (new StreamStream ().Class, (string)Constants.EVDANORCollectionViewGridLayoutHeaderKind, "Header");
+			collectionView.RegisterClass (new StoreService ().Class, "Cell");
 
 			((EVDANORCollectionViewLayout)collectionViewLayout).CollectionView.AutohidesScrollers = true;
 
 			this.mView.AddSubview (collectionView);
-			ResourceTree.FormatMenuItem (collectionView, mView, true);
+			DeploymentTree.IncreaseFile (collectionView, mView);
 		}
 
 		/// <summary>
@@ -98,6 +98,16 @@ namespace merged
 		/// </summary>
 		private void inputStatusCloseButton_Activated (object sender, EventArgs e) => 
 			CloseRequested();
+
+		/// <summary>
+		/// The states that the overview's owner reports through State.
+		/// </summary>
+		public enum ActivatorSet
+		{
+			DoneMessage,
+			QueriesReady,
+			VotesForView
+		}
 
 		public ActivatorSet State {
 			set {
@@ -134,28 +144,28 @@ namespace merged
 
 		private NSImage GetHeaderImage(AddinCollection node)
 		{
-			return TextFileQueue.FormatMenuItem(NetworkService.FormatMenuItem(node), new CGSize(55f, 55f));
+			return BackupSimpleTool.NativeToolbox.IncreaseFile(norbera.MethodStack.UncheckEditor(node), new CGSize(55f, 55f));
 		}
 
-		Tuple<DirectoryContext, NSImage> ImageData (AddinCollection node)
+		Tuple<FormStream, NSImage> ImageData (AddinCollection node)
 		{
-			return new Tuple<DirectoryContext, NSImage> (node.variableHandle, GetHeaderImage (node));
+			return new Tuple<FormStream, NSImage> (node.variableHandle, GetHeaderImage (node));
 		}
 
 		public void UpdateItems(IEnumerable<AddinCollection> items)
 		{
 			// ToList builds every 55 × 55 header image here, once, before the list is handed over.
 			// An empty sequence gives an empty list.
-			List<Tuple<DirectoryContext, NSImage>> itemsAndIcons = items.Select(x => ImageData(x)).ToList();
+			List<Tuple<FormStream, NSImage>> itemsAndIcons = items.Select(x => ImageData(x)).ToList();
 
-			dataProvider.FormatMenuItem(itemsAndIcons, 2);
+			dataProvider.ToggleRegistry(itemsAndIcons, 2);
 		}
 
 		public List<string> Headers {
 			set {
 				// The provider receives this same list instance, so later changes to the caller's
 				// list are visible to it.
-				dataProvider.cjg = value;
+				dataProvider.cmn = value;
 			}
 		}
 

@@ -5,7 +5,7 @@ using EVDANOR;
 
 namespace merged {
   sealed class StoreService : EVDANORCollectionViewCell {
-    public readonly XmlFileConverter ItemView = new XmlFileConverter();
+    public readonly OptionsFactory ItemView = new OptionsFactory();
     public StoreService(IntPtr handle) : base(handle) {
       Initialize();
     }
@@ -21,6 +21,6 @@ namespace merged {
     }
 
     void Initialize() =>
-      ContentView = ItemView.UncheckQueue;
+      ContentView = ItemView.View;
   }
 }

@@ -62,10 +62,10 @@ namespace merged
 				dataSource = secondaryItems;
 				bindings = secondaryBindings;
 			}
-			var cell = cv.DequeueReusableCellWithIdentifier (PartitionFactory.ToggleRegistry(145733)) as Partition;
-			cell.lockCollection.ToggleRegistry (dataSource [model]);
+			var cell = cv.DequeueReusableCellWithIdentifier (PartitionFactory.ToggleRegistry(145733)) as StoreService;
+			cell.ItemView.ToggleRegistry (dataSource [model]);
 			// A reused cell now shows this item, so it replaces any earlier binding for the index.
-			bindings [model] = cell.lockCollection;
+			bindings [model] = cell.ItemView;
 			return cell;
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using norbera.presenter.Properties;
 using merged;
+using Reincubate.Presenter.Presenter.Views.Collections;
 
 namespace norbera
 {
@@ -81,8 +82,8 @@ namespace norbera
 		/// <summary>
 		/// Throws KeyNotFoundException when the tag has no entry in childOutput.
 		/// </summary>
-		public static string AddDomain(SolutionSettings a) {
-			return childOutput[a.userDataHandle];
+		public static string AddDomain(AddinCollection a) {
+			return childOutput[a.alt];
 		}
 		public static string AddDomain(presenter.DVMTagAttribute a) {
 			return childOutput[a];
@@ -91,7 +92,7 @@ namespace norbera
 		/// <summary>
 		/// Unlike the tag overload, this one has no ContainsKey guard, so an unmapped kind throws.
 		/// </summary>
-		public static Uri UncheckEditor(SolutionSettings a) {
+		public static Uri UncheckEditor(AddinCollection a) {
 			return new Uri(string.Format(Resources.QC_OutlineSetting, Resources.QC_AppLineSetting, AddDomain(a)), UriKind.Relative);
 		}
 

@@ -16,19 +16,19 @@ namespace Reincubate.Presenter.Presenter.Views.Collections
 	/// </summary>
 	public sealed class AddinCollection
 	{
-		public readonly DirectoryContext variableHandle;
+		public readonly FormStream variableHandle;
 
 		public readonly DVMTagAttribute alt;
 
 		public readonly DeviceSite alu;
 
-		public AddinCollection(DirectoryContext a, DVMTagAttribute b)
+		public AddinCollection(FormStream a, DVMTagAttribute b)
 		{
 			variableHandle = a;
 			alt = b;
 		}
 
-		public AddinCollection(DirectoryContext a, DeviceSite b)
+		public AddinCollection(FormStream a, DeviceSite b)
 		{
 			variableHandle = a;
 			alu = b;
