@@ -5,8 +5,6 @@ using norbera.presenter;
 
 using merged;
 
-using merged.Views;
-
 namespace merged
 {
 	public static class MenuItemInfo
