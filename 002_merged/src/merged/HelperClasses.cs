@@ -6,12 +6,9 @@ using System.Linq;
 using System.Text;
 using norbera.presenter.DataViewModels;
 using DataViewModels = norbera.presenter.DataViewModels;
-using norbera.iphonelib;
 using norbera.util;
 using Foundation;
 using System.Collections;
-using norbera.iphonelib.formats;
-using norbera.util.sqlite;
 
  
 namespace merged
@@ -68,7 +65,7 @@ namespace merged
                         // Both values are raw ticks, so the span does not depend on their
                         // DateTimeKind. For example, 09:00 to 10:30 gives 5400 seconds.
                         var diff = this.idToken.End.Value.Subtract(this.idToken.Start.Value);
-                        this.Duration = ToolboxSerializer.UncheckQueue(diff.TotalSeconds, false);
+                        this.Duration = NetworkInvoker.ResolveTextFile(diff);
                     }
                     else
                     {
@@ -162,9 +159,8 @@ namespace merged
         }
 
         /// <summary>
-        /// Lines are added in this order: location (title before address), dates, recurrence, a
-        /// blank line and the people, then a blank line and the description when it differs from
-        /// the title.
+        /// Lines are added in this order: location, dates, recurrence, then a blank line and the
+        /// description when it differs from the title.
         /// </summary>
         private static string BuildSummary(DataViewModels.Appointment appointment, string title)
         {
@@ -172,27 +168,21 @@ namespace merged
 
             if (appointment.Location != null)
             {
-                if (!string.IsNullOrEmpty(appointment.Location.Title))
+                if (!string.IsNullOrEmpty(appointment.Location))
                 {
-                    builder.AppendLine(string.Format("Location: {0}", appointment.Location.Title));
+                    builder.AppendLine(string.Format("Location: {0}", appointment.Location));
                 }
-                else if (!string.IsNullOrEmpty(appointment.Location.Address))
+                else if (!string.IsNullOrEmpty(appointment.Location))
                 {
-                    builder.AppendLine(string.Format("Location: {0}", appointment.Location.Address));
+                    builder.AppendLine(string.Format("Location: {0}", appointment.Location));
                 }
             }
 
             AppendDateLines(appointment, builder);
 
-            if (appointment.frequency != System.Calendar.FREQUENCY.NONE)
+            if (appointment.frequency != Frequency.OneTime)
             {
                 builder.AppendLine(string.Format("Recurrence: {0}", appointment.frequency));
-            }
-
-            if (appointment.Attendees.Any())
-            {
-                builder.AppendLine();
-                builder.AppendLine(string.Format("People: {0}", string.Join(", ", appointment.Attendees)));
             }
 
             if (appointment.Description != title)
@@ -267,7 +257,7 @@ namespace merged
             this.Contact = contact;
             this.Number = number;
             this.IsMissed = isMissed;
-            this.Duration = ToolboxSerializer.AddDomain(duration);
+            this.Duration = NetworkInvoker.ResolveTextFile(duration);
             // The phone icon shows only for calls that are not video.
             this.IsPhoneVisible = !isVideo;
             this.FaceTimeBandwidth = id;
@@ -366,7 +356,7 @@ namespace merged
         public ActivatorInvoker(int imageIndex, string title, TimeSpan duration,
             Func<OutlineTable> lockMap) : base(imageIndex, title)
         {
-            this.Duration = ToolboxSerializer.AddDomain(duration);
+            this.Duration = NetworkInvoker.ResolveTextFile(duration);
             this.lockMap = lockMap;
         }
 
@@ -557,75 +547,6 @@ namespace merged
                     }
                 }
             };
-        }
-    }
-    public sealed class BitmapQueue
-    {
-        private readonly VectorService _commandController;
-        private readonly ProcessEditor _masterModel = new ProcessEditor();
-
-        bool filterSelectedItemsOnly = false;
-        public BitmapQueue(VectorService commandController)
-        {
-            this._commandController = commandController;
-            // The model is registered with the controller once, when the queue is created.
-            commandController.QuoteVector(_masterModel);
-        }
-
-        /// <summary>
-        /// New items reset any explicit selection. Selection then follows the current view, and the
-        /// controller is told whether any items exist.
-        /// </summary>
-        public void QuoteBookmark(IList<BrowserHistory> items)
-        {
-            _masterModel.JoinSelection(items.ToArray());
-
-            DeleteBitmap(new BrowserHistory[] { });
-
-            _commandController.PublishEmulator(items.Any());
-        }
-
-        /// <summary>
-        /// A non-empty list switches to explicit mode, where exactly those items are selected. An
-        /// empty list selects every item whose Source appears in CloneToolbox. Items are matched by
-        /// BrowserHistory equality.
-        /// </summary>
-        public void DeleteBitmap(IEnumerable<BrowserHistory> items)
-        {
-            this.filterSelectedItemsOnly = items.Any();
-
-            var newToggle = this.filterSelectedItemsOnly ? new HashSet<BrowserHistory>(items) : new HashSet<BrowserHistory>(_masterModel.CloneToolbox.Select(x => x.Source));
-
-            foreach (var item in _masterModel.UpdateFunction)
-            {
-                item.selected = newToggle.Contains(item);
-            }
-        }
-
-        /// <summary>
-        /// A filter is applied only when it is given. An empty string or a null date leaves that
-        /// filter out.
-        /// </summary>
-        public void AddDomain(string filterString, DateTime? filterDate)
-        {
-            _masterModel.SelectFile();
-
-            if (!string.IsNullOrEmpty(filterString))
-            {
-                _masterModel.CloseConfig(filterString);
-            }
-
-            if (filterDate != null)
-            {
-                _masterModel.SearchToolbar(filterDate.Value);
-            }
-
-            // In explicit mode the selection made by the user is kept. Otherwise it is rebuilt
-            // from the filtered view.
-            if (!filterSelectedItemsOnly)
-            {
-                DeleteBitmap(new BrowserHistory[] { });
-            }
         }
     }
 }
