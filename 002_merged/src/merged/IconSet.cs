@@ -112,7 +112,7 @@ namespace merged
             }
         }
 
-        public static ConnectionInvoker JoinSelection { get { return urlInitialized.injectedUI.platform.QuoteBookmark; } }
+        public static EditorInvoker JoinSelection { get { return urlInitialized.injectedUI.platform.QuoteBookmark; } }
 
         public static string CloseConfig { get { return urlInitialized == null ? null : urlInitialized.appLongName; } }
 

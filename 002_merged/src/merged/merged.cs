@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using TemplateDictionary = norbera.services.TemplateDictionary;
+using RegistryFactory = norbera.services.RegistryFactory;
+using SymbolToken = norbera.services.SymbolToken;
 
 namespace merged
 {
@@ -49,7 +51,7 @@ namespace merged
 	{
 	    TextFileFactory  threadHandler { get; }
 	
-	    ConnectionInvoker  QuoteBookmark { get; }
+	    EditorInvoker  QuoteBookmark { get; }
 	
 	    SymbolToken  symbolicHandling { get; }
 	
@@ -97,11 +99,6 @@ namespace merged
 	    userDataHandle,
 	    childOutput,
 	    idHandle,
-	}
-	public interface VectorAttribute
-	{
-	    MethodCollection  IncreaseFile(string name, Dictionary<string, string> id, int value);
-	    MethodCollection  PublishResource(string description, int count);
 	}
 	public delegate bool VectorHelper(string name, string licenseCode);
 
