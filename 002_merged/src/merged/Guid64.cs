@@ -63,7 +63,7 @@ namespace merged
         /// </summary>
         public override string ToString()
         {
-            return RegistryManager.BuildDisk(Value);
+            return PluginSerializer.ConnectLine(Value);
         }
 
         /// <summary>

@@ -549,7 +549,7 @@ namespace merged
             private set;
         }
 
-        public static AddinDictionary SymbolicHandler
+        public static NetworkDictionary SymbolicHandler
         {
             get;
             private set;
@@ -591,7 +591,7 @@ namespace merged
                 }
                 if (service.injectedUI.platform?.symbolicHandling != null)
                 {
-                    SymbolicHandler = new AddinDictionary(service.injectedUI.platform.symbolicHandling.FormatMenuItem, service.injectedUI.platform.symbolicHandling.ConnectLine);
+                    SymbolicHandler = new NetworkDictionary(service.injectedUI.platform.symbolicHandling.IncreaseFile, service.injectedUI.platform.symbolicHandling.PublishResource);
                 }
                 if (service.injectedUI.platform?.positionAttachmentExecutor != null)
                 {

@@ -7,7 +7,7 @@ namespace merged
     {
         RegistryScope threadHandler { get; }
         EditorInvoker FormatMenuItem { get; }
-        TextFileCollection symbolicHandling { get; }
+        norbera.services.SymbolToken symbolicHandling { get; }
         PluginToken positionAttachmentExecutor { get; }
     }
 }

@@ -21,7 +21,7 @@ namespace merged
         /// </summary>
         public PcitureList managerAvailable;
 
-        public ActionSerializer outputEnabled;
+        public System.Action<string, IconHelper> outputEnabled;
 
         public OutlineAttribute()
         {

@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using norbera.services;
+using norbera.provider;
 
 namespace merged
 {

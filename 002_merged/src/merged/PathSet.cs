@@ -102,7 +102,7 @@ public static class PathSet
 					// The second callback is offered only when there are sources to choose from;
 					// otherwise it stays null.
 					if (info.urlInitialized.childOutput.Length != 0) {
-						info.userDataHandle.outputEnabled = new ActionSerializer (info.DeleteBitmap);
+						info.userDataHandle.outputEnabled = new Action<string, IconHelper> (info.DeleteBitmap);
 					} else {
 						info.userDataHandle.outputEnabled = null;
 					}
