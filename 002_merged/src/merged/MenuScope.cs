@@ -6,7 +6,6 @@ using System.Threading;
 
 using norbera.presenter;
 using System.Collections.Concurrent;
-using norbera.engine;
 using TemplateDictionary = norbera.services.TemplateDictionary;
 
 namespace merged
@@ -55,13 +54,13 @@ namespace merged
 			// Reads the view on the main thread as AppKit requires; InvokeOnMainThread waits until
 			// it has run, so buffer is set before use.
 			this.InvokeOnMainThread (() => buffer = this.outputEnabled);
-			buffer.NagAttr = type.get_attributes();
+			buffer.NagAttr = type.attributes;
 
 			// The query is lazy, so selection is cleared only when UnregisterOutline enumerates
 			// it, and again on every later enumeration.
 			var uniqueVisiblePropertyIds = type.BatchBuildStream(ActionLoader.JoinCommand(typeof(TModel)), overflowHandler).Select(d => { var model = d as TModel; model.selected = false; return model; });
 			// Keeps records with at least one attachment or a non-empty message.
-			var urlInitialized = uniqueVisiblePropertyIds.Where (model => (model != null && model.get_Attachments().Any()) || !string.IsNullOrEmpty(model.get_Message()));
+			var urlInitialized = uniqueVisiblePropertyIds.Where (model => (model != null && model.Attachments.Any()) || !string.IsNullOrEmpty(model.Message));
 			buffer.UnregisterOutline(urlInitialized, ActionLoader.JoinCommand(typeof(TModel)).Named, overflowHandler);
 		}
 

@@ -283,8 +283,8 @@ namespace merged
 
 			// A scroll view of this type raises its own event, so the frame and bounds observers
 			// below are skipped.
-			if (tableView.EnclosingScrollView is MenuHelper) {
-				(tableView.EnclosingScrollView as MenuHelper).add_FormatMenuItem(ConnectLine);
+			if (tableView.EnclosingScrollView is ActivatorScope) {
+				(tableView.EnclosingScrollView as ActivatorScope).ToggleRegistry += ConnectLine;
 				return;
 			}
 
@@ -342,7 +342,7 @@ namespace merged
 
 		public override NSTableRowView CoreGetRowView (NSTableView tableView, nint row)
 		{
-			if (variableHandle.get_CheckPage()==false)
+			if (variableHandle.CheckPage==false)
 				return new VectorEventArgs ();
 
 			return new NSTableRowView ();
@@ -368,7 +368,7 @@ namespace merged
 		{
 			var cache = source.FormatMenuItem (row);
 			// Unmeasured rows (NaN width) report the estimated height until they are measured.
-			nfloat height = nfloat.IsNaN (cache.io) ? variableHandle.get_ExtractPlugin() : cache.uriList;
+			nfloat height = nfloat.IsNaN (cache.io) ? variableHandle.ExtractPlugin : cache.uriList;
 			// Measures only rows that have a live view, which keeps off-screen rows at their
 			// estimate.
 			if (cache.io != get_FormatMenuItem ()) {
