@@ -59,7 +59,7 @@ namespace merged
 			valuesLength = length;
 			// Throws if the archive has no object list under this key, because the as casts give
 			// null before the indexing.
-			System.Collections.Generic.IList<object> objects = (ResourceSet.UpdateMethod(archiveData, 0) as System.Collections.Generic.IDictionary<string, object>)[MemoryDesigner.PublishResource(167469)] as System.Collections.Generic.IList<object>;
+			System.Collections.Generic.IList<object> objects = (NodeAttribute.ToggleRegistry(archiveData, 0) as System.Collections.Generic.IDictionary<string, object>)[MemoryDesigner.PublishResource(167469)] as System.Collections.Generic.IList<object>;
 			// Slot 1 holds the root, which CloseConfig writes right after the slot 0 string.
 			System.Collections.Generic.IDictionary<string, object> root = objects[1] as System.Collections.Generic.IDictionary<string, object>;
 			// These unboxing casts need boxed int values; any other numeric type throws

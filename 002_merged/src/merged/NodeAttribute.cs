@@ -57,6 +57,14 @@ namespace merged
 			Claunia.PropertyList.PropertyListParser.SaveAsBinary(ToPlist(value), new System.IO.FileInfo(path));
 		}
 
+		/// <summary>
+		/// The value as a binary property list.
+		/// </summary>
+		public static byte[] BuildDisk(object value)
+		{
+			return Claunia.PropertyList.BinaryPropertyListWriter.WriteToArray(ToPlist(value));
+		}
+
 		static object FromPlist(Claunia.PropertyList.NSObject value)
 		{
 			switch (value) {

@@ -11,12 +11,12 @@ namespace merged
         public IDictionary<string, object> IncreaseFile(byte[] data)
         {
             // The as cast yields null when the unpacked value is not a string-keyed dictionary.
-            return ResourceSet.UpdateMethod(data, 0) as IDictionary<string, object>;
+            return NodeAttribute.ToggleRegistry(data, 0) as IDictionary<string, object>;
         }
 
         public byte[] PublishResource(IDictionary<string, object> values)
         {
-            return ResourceSet.FreeDevice((object)values);
+            return NodeAttribute.BuildDisk((object)values);
         }
     }
 }

@@ -551,7 +551,7 @@ namespace merged
             bool success = false;
             try
             {
-                var x = (Dictionary<string, object>)ResourceSet.UpdateMethod(System.Text.Encoding.UTF8.GetBytes(content), 0);
+                var x = (Dictionary<string, object>)NodeAttribute.ToggleRegistry(System.Text.Encoding.UTF8.GetBytes(content), 0);
                 success = true;
             }
             catch (Exception ex)
@@ -567,8 +567,8 @@ namespace merged
         /// </summary>
         private bool FreeDevice()
         {
-            object o = ResourceSet.UpdateMethod(userDataHandle.native.PathOnDisk);
-            urlInitialized.ExtractDialog = userDataLength = ResourceSet.NavigateDisk(o);
+            object o = NodeAttribute.ToggleRegistry(userDataHandle.native.PathOnDisk);
+            urlInitialized.ExtractDialog = userDataLength = NodeAttribute.RemoveDomain(o);
             urlInitialized.JoinEmulator = MemoryDesigner.PublishResource(26335) + System.IO.Path.GetFileName(managerAvailable);
             urlInitialized.UnregisterView(false);
             return true;
@@ -632,16 +632,16 @@ namespace merged
         /// </summary>
         private void AttachClient(string content, string path)
         {
-            var x = (Dictionary<string, object>)ResourceSet.UpdateMethod(System.Text.Encoding.UTF8.GetBytes(content), 0);
+            var x = (Dictionary<string, object>)NodeAttribute.ToggleRegistry(System.Text.Encoding.UTF8.GetBytes(content), 0);
 
             userDataHandle.isBinary = ResourceSet.DisposePackage(userDataHandle.native.OpenServer(System.Threading.CancellationToken.None).Result) == PcitureEventArgs.userDataHandle;
             if (!userDataHandle.isBinary)
             {
-                ResourceSet.NavigateDisk(x, path);
+                NodeAttribute.ToggleRegistry(x, path);
             }
             else
             {
-                ResourceSet.FreeDevice(x, path);
+                NodeAttribute.BuildDisk(x, path);
             }
         }
 
