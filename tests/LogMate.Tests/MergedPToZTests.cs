@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Data;
+using System.Text;
 using merged;
 using Microsoft.Data.Sqlite;
 using Xunit;
@@ -29,6 +31,25 @@ namespace LogMate.Tests
 				Assert.Equal (ConnectionState.Open, connection.State);
 				Assert.Contains ("sms.db", asked);
 			}
+		}
+
+		/// <summary>
+		/// The services' settings go to a binary property list and come back as the same values
+		/// (integers as long), through the program's one property-list bridge.
+		/// </summary>
+		[Fact]
+		public void ServiceSettingsRoundTripThroughABinaryPropertyList ()
+		{
+			var converter = new RegistryEventArgs ();
+			byte[] data = converter.PublishResource (new Dictionary<string, object> {
+				{ "name", "backup" }, { "count", 3 }, { "items", new List<object> { "a", true } }
+			});
+			Assert.Equal ("bplist00", Encoding.ASCII.GetString (data, 0, 8));
+
+			IDictionary<string, object> values = converter.IncreaseFile (data);
+			Assert.Equal ("backup", values ["name"]);
+			Assert.Equal (3L, values ["count"]);
+			Assert.Equal (new List<object> { "a", true }, values ["items"]);
 		}
 	}
 }

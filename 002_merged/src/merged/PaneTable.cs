@@ -200,7 +200,7 @@ namespace merged {
         /// never share files.
         /// </summary>
         private async Task<WindowList> BuildIcon() {
-            var path = Path.Combine(IconSet.CloseEditor(), Guid.NewGuid().ToString());
+            var path = Path.Combine(EditorOptions.CheckPage(), Guid.NewGuid().ToString());
             var bestPath = Directory.CreateDirectory(path);
             var basePath = Path.GetFullPath(path);
             // The trailing separator keeps the prefix check exact: with base "/tmp/x", a target

@@ -362,9 +362,9 @@ public static class PathSet
 			string exportDirectory;
 
 			// With a toolbox, output goes to a fresh GUID-named folder under
-			// IconSet.CloseEditor(), so runs never share a folder.
+			// EditorOptions.CheckPage(), so runs never share a folder.
 			if (componentWrapper.userDataHandle.parentReason.urlInitialized !=null){
-				var rootPath = IconSet.CloseEditor();
+				var rootPath = EditorOptions.CheckPage();
 				var rootDirectory = Guid.NewGuid();
 
 				exportDirectory = Path.Combine(rootPath, rootDirectory.ToString());

@@ -225,7 +225,7 @@ namespace merged
 
         /// <summary>
         /// The result is cached in a static, so the setup runs only until it succeeds once. If
-        /// there is no base folder or access fails, a folder under IconSet.CloseEditor() is used
+        /// there is no base folder or access fails, a folder under EditorOptions.CheckPage() is used
         /// instead. That folder is deleted when IconSet.userDataHandle fires.
         /// </summary>
         public static string EditTreeNode()
@@ -266,7 +266,7 @@ namespace merged
             }
             if (err)
             {
-                reasonInitialized = Path.Combine(IconSet.CloseEditor(), PublishResource(63197));
+                reasonInitialized = Path.Combine(EditorOptions.CheckPage(), PublishResource(63197));
                 IconSet.userDataHandle += () =>
                 {
                     var directory = new DirectoryInfo(reasonInitialized);

@@ -81,7 +81,7 @@ namespace merged
 		{
 			TaskCompletionSource<string> dumpId=new TaskCompletionSource<string>();
 			BreakpadClientSharp.BreakpadClient client=new BreakpadClientSharp.BreakpadClient();
-			string folder = IconSet.CloseEditor();
+			string folder = EditorOptions.CheckPage();
 			// Only the callback passed to Dump completes dumpId, and its id picks the matching
 			// file below.
 			client.Dump(folder, dumpId.SetResult);
