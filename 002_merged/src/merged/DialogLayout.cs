@@ -3,7 +3,6 @@ namespace merged {
 	using System.IO;
 	using System.Text;
 	using Newtonsoft.Json;
-	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
 	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	

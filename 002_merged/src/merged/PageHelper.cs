@@ -6,7 +6,6 @@ namespace merged {
 	using System.Threading;
 	using System.Threading.Tasks;
 	using Newtonsoft.Json;
-	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
 	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	

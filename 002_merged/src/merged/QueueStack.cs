@@ -1,8 +1,6 @@
 namespace merged {
 	using System;
 	using System.IO;
-	using norbera.exporter;
-	using norbera.graph;
 	using norbera.presenter.DataViewModels;
 	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	

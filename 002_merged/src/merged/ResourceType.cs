@@ -3,7 +3,6 @@ namespace merged {
 	using System.Collections.Generic;
 	using System.IO;
 	using System.Security.Cryptography.X509Certificates;
-	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
 	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	

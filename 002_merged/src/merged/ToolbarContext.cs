@@ -10,7 +10,7 @@ namespace merged
     {
         public override string EditOutline => RequestCache.GetClassificationType("CallHistoryFileDesc");
 
-        public override string DisableComponent => NotationStack.GetClassificationType("CallHistoryNameSingleNotSupported");
+        public override string DisableComponent => RequestCache.GetClassificationType("CallHistoryNameSingleNotSupported");
 
         public override string TestConnection => EditOutline;
 
@@ -23,7 +23,7 @@ namespace merged
         {
             if (!Directory.Exists(JoinRegistry)) Directory.CreateDirectory(JoinRegistry);
 
-            FormCollection.PublishResource(Path.Combine(JoinRegistry, NotationStack.GetClassificationType("CallHistoryFilename")), StoreDictionary.IncreaseFile(items.Select(x => x as BrowserHistory)), Encoding.UTF8);
+            FormCollection.PublishResource(Path.Combine(JoinRegistry, RequestCache.GetClassificationType("CallHistoryFilename")), StoreDictionary.IncreaseFile(items.Select(x => x as BrowserHistory)), Encoding.UTF8);
         }
     }
 }
