@@ -81,7 +81,7 @@ namespace merged
     {
         readonly A view;
 
-        QueueEditor promise;
+        StoreScope promise;
         NSEvent mouseDownEvent;
         bool dragPending;
 
@@ -95,7 +95,7 @@ namespace merged
             ((DockingPaneToken)a).RegisterForDraggedTypes (new string [] { NSPasteboard.NSFilenamesType });
         }
 
-        public void LoadActivity (NSEvent a, QueueEditor b)
+        public void LoadActivity (NSEvent a, StoreScope b)
         {
             dragPending = true;
             mouseDownEvent = a;
@@ -136,7 +136,7 @@ namespace merged
 
         public string[] TestBuilder (NSUrl a)
         {
-            return promise.DeleteBitmap (a);
+            return promise.BuildDisk (a);
         }
 
         public void DisposePackage (NSImage a, CGPoint b) { }
@@ -145,7 +145,7 @@ namespace merged
 
         public void FreeDevice (NSImage a, CGPoint b, NSDragOperation d)
         {
-            promise.QuoteBookmark ();
+            promise.ToggleRegistry ();
             // The promise belongs to a single drag and is dropped once the drag ends.
             promise = null;
         }

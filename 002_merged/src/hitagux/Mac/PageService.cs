@@ -15,7 +15,7 @@ namespace hitagux.Mac
 	/// <summary>
 	/// Moves the selected files into a chosen destination folder.
 	/// </summary>
-	sealed class PageService : QueueEditor
+	sealed class PageService : StoreScope
 	{
 		readonly TreeNodeSerializer urlInitialized;
 		readonly Lazy<string[]> userDataHandle;
@@ -49,6 +49,10 @@ namespace hitagux.Mac
 			this.childOutput = fileUrl;
 			return userDataHandle.Value;
 		}
+
+		string[] StoreScope.BuildDisk (NSUrl fileUrl) => DeleteBitmap (fileUrl);
+
+		void StoreScope.ToggleRegistry () => QuoteBookmark ();
 
 		void UncheckEditor ()
 		{
