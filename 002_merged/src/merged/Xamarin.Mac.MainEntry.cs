@@ -67,7 +67,7 @@ namespace merged
 			}
 			// flag2 is false only when num is 6; every other value, including ones not listed,
 			// passes true.
-			dialog.FormatMenuItem(text2, AssistantType.eig.fontAvailable, text, flag2, AssistantType.fkw(), AssistantType.eig.idAvailable, EditorOptions.get_FormatMenuItem(), AssistantType.flg(), AssistantType.IncreaseServer());
+			dialog.FormatMenuItem(text2, AssistantType.eig.fontAvailable, text, flag2, AssistantType.fkw(), AssistantType.eig.idAvailable, EditorOptions.ShowMessageView, AssistantType.flg(), AssistantType.IncreaseServer());
 		}
 
 		private void OnAction(AssistantInvoker action)
@@ -82,7 +82,7 @@ namespace merged
 			}
 			case AssistantInvoker.uriList:
 			{
-				LineList actionEngine = EditorOptions.get_FormatMenuItem();
+				LineList actionEngine = EditorOptions.ShowMessageView;
 				int num = actionEngine(new DiskQueue
 				{
 					uriList = WindowSite.FormatMenuItem(34817),
