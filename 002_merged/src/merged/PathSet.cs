@@ -389,8 +389,8 @@ public static class PathSet
 				componentWrapper.userDataHandle.urlInitialized.userDataHandle) :
 				CloneToolbox(componentWrapper.userDataHandle.urlInitialized.managerAvailable,
 				componentWrapper.userDataHandle.urlInitialized.userDataHandle);
-			var singularType = componentWrapper.userDataHandle.urlInitialized.userDataHandle.Singular;
-			var pluralType = componentWrapper.userDataHandle.urlInitialized.userDataHandle.Plural;
+			var singularType = componentWrapper.userDataHandle.urlInitialized.userDataHandle.Named;
+			var pluralType = componentWrapper.userDataHandle.urlInitialized.userDataHandle.NamedPlural;
 
 			// Returning here still runs the finally block, which sets the title, message and
 			// result kind again.
@@ -1285,7 +1285,7 @@ public static class PathSet
 				var stopPresent = AssemblyConverter.CloseEditor(new Action<string>(progress.DisposeOutline), MemoryDesigner.PublishResource(18964), 
 					new []{
 						new Tuple<int,string>(180000 ,string.Format(MemoryDesigner.PublishResource(18979),
-						defaultName, this.urlInitialized.userDataHandle.Plural, saveName))
+						defaultName, this.urlInitialized.userDataHandle.NamedPlural, saveName))
 					});
 
 				string inf;
@@ -1307,7 +1307,7 @@ public static class PathSet
 				if (state) {
 					MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
 
-					editor.urlInitialized.set_nativeShowOverride (this.childOutput);
+					editor.urlInitialized.nativeShowOverride = this.childOutput;
 
 					// The DialogSite is created once and reused on later calls.
 					editor.urlInitialized.RebuildPage (this.urlInitialized.idHandle.Length != 0 , this.userDataLength ?? (this.userDataLength = new DialogSite(this.UpdateMethod)));
