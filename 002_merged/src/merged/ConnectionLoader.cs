@@ -8,6 +8,7 @@ using CoreGraphics;
 
 using norbera.presenter.DataViewModels;
 using AssemblyConverter = norbera.presenter.AssemblyConverter;
+using ClientStream = iBrowser.Mac.ClientStream;
 
 namespace merged
 {

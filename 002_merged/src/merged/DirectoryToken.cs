@@ -301,7 +301,7 @@ namespace merged
             foreach(var item in UncheckEditor(text))
             {
                 var segment=item;
-                if (!LoadActivity(segment.childOutput)) continue;
+                if (!UncheckQueue(segment.childOutput)) continue;
                 yield return segment;
             }
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
-using CalrivioLib.BackupRestore.Backup;
 
 namespace merged
 {

@@ -10,7 +10,7 @@ using MemoryDesigner = merged.MemoryDesigner;
 namespace iBrowser.Mac
 {
 	[Register ("DeviceBackupPasswordController")]
-	public sealed class NodeEditor : PackageOptions, BookmarkType {
+	public sealed class NodeEditor : PackageOptions, CommandSite {
 		#region Private Variables
 		private string password;
 		private StoreContext cancelButton;
