@@ -6,14 +6,14 @@ using ExifLib;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("photo", "photos", "photos")]
-    public class ImageVM : FileVM
+    public partial class ImageVM : FileVM
     {
         uint imageWidth;
         uint imageHeight;
         DateTime digitized;
         string cameraModel;
         string lensModel;
-        List<string> albums;
+        List<string> albumList;
 
         public enum ImageType
         {
@@ -24,11 +24,16 @@ namespace norbera.presenter.DataViewModels
             SMS
         }
 
+        public ImageVM(IconService source) : base(source)
+        {
+            ClassifyByPath();
+        }
+
         /// <summary>
         /// The path checks run in order and the first match wins, so a path that matches more than
         /// one marker takes the earliest type.
         /// </summary>
-        public ImageVM(PartitionService b) : base(b)
+        void ClassifyByPath()
         {
             if (itemPath.Contains(SelectionScope.CopyAddin(58538)))
             {
@@ -50,10 +55,6 @@ namespace norbera.presenter.DataViewModels
             {
                 Type = ImageType.Normal;
             }
-        }
-
-        public ImageVM(IconService source) : base(source)
-        {
         }
 
         #region Getters of Exif data
@@ -106,6 +107,35 @@ namespace norbera.presenter.DataViewModels
         public ImageType Type { get; set; }
 
         /// <summary>
+        /// The names of the albums that hold the photo, read when asked for; null where the
+        /// source names none.
+        /// </summary>
+        public Func<string[]> albums;
+
+        /// <summary>
+        /// The photo's EXIF details as its source recorded them, read when first asked for;
+        /// without it they are read from the file.
+        /// </summary>
+        public Func<EXIF> exif;
+
+        /// <summary>
+        /// A smaller copy of the photo for the given width, where the source keeps one.
+        /// </summary>
+        public Func<int, IconService> thumbnail;
+
+        /// <summary>
+        /// The EXIF details a source records for a photo.
+        /// </summary>
+        public sealed class EXIF
+        {
+            public DateTime Digitized;
+            public string CameraModel;
+            public string LensModel;
+            public uint ImageWidth;
+            public uint ImageHeight;
+        }
+
+        /// <summary>
         /// The image is a video's still, not a photo of its own.
         /// </summary>
         public bool fake;
@@ -120,9 +150,9 @@ namespace norbera.presenter.DataViewModels
         /// </summary>
         public List<string> GetAlbums()
         {
-            if (albums == null)
-                albums = ProcessAlbums(this);
-            return albums;
+            if (albumList == null)
+                albumList = ProcessAlbums(this);
+            return albumList;
         }
         #endregion
 
@@ -139,11 +169,21 @@ namespace norbera.presenter.DataViewModels
                 return;
             lock (loadEXIFlock)
             {
+                if (exif != null)
+                {
+                    var recorded = exif();
+                    imageWidth = recorded.ImageWidth;
+                    imageHeight = recorded.ImageHeight;
+                    digitized = recorded.Digitized;
+                    cameraModel = recorded.CameraModel;
+                    lensModel = recorded.LensModel;
+                }
+                else
                 // Any read failure is swallowed, leaving zero sizes, a default date and empty
                 // model strings.
                 try
                 {
-                    using (var exif = new ExifReader(file.dfk()))
+                    using (var exif = new ExifReader(native.OpenServer(System.Threading.CancellationToken.None).Result))
                     {
                         var b1 = exif.GetTagValue<uint>(ExifTags.PixelXDimension, out imageWidth);
                         var b2 = exif.GetTagValue<uint>(ExifTags.PixelYDimension, out imageHeight);
