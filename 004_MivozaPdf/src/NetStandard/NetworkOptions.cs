@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.NetStandard
                             d = null;
                             // Clearing d also skips the branch below, so /D is removed and nothing
                             // is rewritten.
-                            be.NavigateMenu("/D");
+                            be.ExtractCommand("/D");
                         }
                     }
 
