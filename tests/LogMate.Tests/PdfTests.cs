@@ -144,10 +144,11 @@ namespace LogMate.Tests
 			Assert.True (content.ParagraphHeights[0] > 24);
 
 			var document = new PdfFixedDocument ();
-			document.Pages.Add ().Graphics.DrawFormattedContent (content, 50, 50, 200, 0);
+			// Drawn with no layout width: the content keeps the width it was wrapped to.
+			document.Pages.Add ().Graphics.DrawFormattedContent (content, 50, 50);
 			var pdf = Save (document);
 
-			Assert.Contains ("A sentence long enough", Text (pdf));
+			Assert.Contains ("A sentence long enough to be", Text (pdf));
 			var reopened = new PdfFixedDocument (new MemoryStream (pdf));
 			Assert.NotEmpty (reopened.Pages[0].Annotations);
 		}

@@ -80,27 +80,6 @@ namespace Mivoza.Pdf.Core.Security
             }
         }
 
-        /// <summary>
-        /// The encryption dictionary of a 128-bit key: revision 4, strings and streams through the
-        /// AESV2 crypt filter.
-        /// </summary>
-        internal override PdfCosDictionaryContainer RemoveForm()
-        {
-            PdfCosDictionaryContainer dictionary = base.RemoveForm();
-            dictionary["/V"] = new PdfCosNumber(4);
-            dictionary["/R"] = new PdfCosNumber(4);
-            dictionary["/StmF"] = new PdfCosName("/StdCF");
-            dictionary["/StrF"] = new PdfCosName("/StdCF");
-            PdfCosDictionary stdCF = new PdfCosDictionary();
-            stdCF["/CFM"] = new PdfCosName("/AESV2");
-            stdCF["/AuthEvent"] = new PdfCosName("/DocOpen");
-            stdCF["/Length"] = new PdfCosNumber(16);
-            PdfCosDictionary cf = new PdfCosDictionary();
-            cf["/StdCF"] = stdCF;
-            dictionary["/CF"] = cf;
-            return dictionary;
-        }
-
         private byte[] GetKey(int objectNumber, int generation)
         {
             if (KeySize == 256)

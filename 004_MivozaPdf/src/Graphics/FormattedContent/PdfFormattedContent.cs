@@ -83,10 +83,13 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
-		/// Breaks the paragraphs into lines of at most width.
+		/// Breaks the paragraphs into lines of at most width. A width of zero (content drawn with
+		/// no layout width) keeps the width of the last wrap; content never wrapped is not broken.
 		/// </summary>
 		internal ContextSettings SplitPackage(double width)
 		{
+			if (width <= 0)
+				width = wrapWidth > 0 ? wrapWidth : double.MaxValue;
 			wrapWidth = width;
 			paragraphHeights = new List<double>();
 			ContextSettings lines = new ContextSettings();
