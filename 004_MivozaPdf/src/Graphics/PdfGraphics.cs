@@ -1718,8 +1718,8 @@ namespace Mivoza.Pdf.Graphics
                 throw new ArgumentNullException("formattedContent");
             }
 
-            // Negative sizes are rejected. A width of zero lays the content out at the width of
-            // its last wrap.
+            // Negative sizes are rejected. A width of zero is passed on to the line breaker
+            // unchanged.
             if (width < 0.0)
             {
                 throw new ArgumentOutOfRangeException("width");
@@ -1743,7 +1743,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Lays the content out into lines for the given width. With no lines, nothing is
             // written, not even a save or restore.
-            ContextSettings dl = content.SplitPackage(width > 0 ? width : content.RemoveIcon);
+            ContextSettings dl = content.SplitPackage(width);
 
             if (dl.Count <= 0)
             {
