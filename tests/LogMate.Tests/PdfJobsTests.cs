@@ -164,7 +164,7 @@ namespace LogMate.Tests
 		}
 
 		[Fact]
-		public void FlowDocumentBreaksTextAcrossPagesAndListsItsHeadings ()
+		public void FlowDocumentBreaksTextAndTablesAcrossPagesAndListsItsHeadings ()
 		{
 			var document = new PdfFlowDocument ();
 			document.AddContent (new PdfFlowHeadingContent (Formatted ("Introduction", 18)) { Level = 1, AutoNumber = true });
@@ -172,17 +172,25 @@ namespace LogMate.Tests
 			for (int i = 0; i < 4; i++)
 				document.AddContent (new PdfFlowTextContent (Formatted ("Paragraph " + i + ": " + sentences, 11)));
 			document.AddContent (new PdfFlowHeadingContent (Formatted ("Details", 18)) { Level = 2, AutoNumber = true });
+			var table = new PdfFlowTableContent (2) { Border = new PdfPen (PdfRgbColor.Black, 0.5) };
+			table.HeaderRows.AddRowWithCells ("File", "Size");
+			for (int i = 0; i < 60; i++)
+				table.Rows.AddRowWithCells ("file" + i + ".txt", (i * 1024).ToString ());
+			document.AddContent (table);
 			document.GenerateTableOfContents (new PdfFlowDocumentTOCSettings { GenerateContentsPage = true });
 			string file = TempPdf ("flow");
 			using (var output = File.Create (file))
 				document.Save (output);
 
-			Assert.Matches (@"Pages:\s+3\n", Poppler ("pdfinfo", file));
+			Assert.Matches (@"Pages:\s+4\n", Poppler ("pdfinfo", file));
 			string contents = Poppler ("pdftotext", "-f 1 -l 1 " + file + " -");
 			Assert.Contains ("1.1. Details", contents);
 			string body = Poppler ("pdftotext", "-f 2 " + file + " -");
 			Assert.Contains ("Paragraph 3: The quick brown fox", body);
 			Assert.Contains ("1.1. Details", body);
+			string last = Poppler ("pdftotext", "-f 4 -layout " + file + " -");
+			Assert.Matches (@"^\s*File\s+Size", last);
+			Assert.Contains ("file59.txt", last);
 			Assert.Equal ("1. Introduction", new PdfFixedDocument (File.OpenRead (file)).Outline[0].Title);
 		}
 	}

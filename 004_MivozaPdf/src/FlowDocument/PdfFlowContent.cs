@@ -123,6 +123,14 @@ namespace Mivoza.Pdf.FlowDocument
 		}
 
 		/// <summary>
+		/// Gets the area the content takes in a table cell.
+		/// </summary>
+		internal virtual PdfFlowContentArea GetArea ()
+		{
+			return PdfFlowContentArea.Default;
+		}
+
+		/// <summary>
 		/// Raises BeforeDraw with the bounds the layout gave.
 		/// </summary>
 		protected void OnBeforeContentDraw (PdfPage page, PdfVisualRectangle[] boxes)

@@ -239,13 +239,13 @@ namespace Mivoza.Pdf.FlowDocument
 			{
 				cell.Borders = new PdfFlowContentBorders();
 				cell.Borders.Top = m_DefaultCell.Borders.Top;
-				cell.Borders.IncreaseDrive = m_DefaultCell.Borders.IncreaseDrive;
+				cell.Borders.IgnoreTableTop = m_DefaultCell.Borders.IgnoreTableTop;
 				cell.Borders.Bottom = m_DefaultCell.Borders.Bottom;
-				cell.Borders.SplitPackage = m_DefaultCell.Borders.SplitPackage;
+				cell.Borders.IgnoreTableBottom = m_DefaultCell.Borders.IgnoreTableBottom;
 				cell.Borders.Left = m_DefaultCell.Borders.Left;
-				cell.Borders.SplitProject = m_DefaultCell.Borders.SplitProject;
+				cell.Borders.IgnoreTableLeft = m_DefaultCell.Borders.IgnoreTableLeft;
 				cell.Borders.Right = m_DefaultCell.Borders.Right;
-				cell.Borders.SelectReference = m_DefaultCell.Borders.SelectReference;
+				cell.Borders.IgnoreTableRight = m_DefaultCell.Borders.IgnoreTableRight;
 			}
 
 			return cell;
@@ -1134,7 +1134,7 @@ namespace Mivoza.Pdf.FlowDocument
 							if (partA.Cells[i].Borders.Bottom != null)
 							{
 								partA.Cells[i].Borders.Bottom = null;
-								partA.Cells[i].Borders.SplitPackage = false;
+								partA.Cells[i].Borders.IgnoreTableBottom = false;
 							}
 						}
 					}
@@ -1151,7 +1151,7 @@ namespace Mivoza.Pdf.FlowDocument
 							if (partB.Cells[i].Borders.Top != null)
 							{
 								partB.Cells[i].Borders.Top = null;
-								partB.Cells[i].Borders.IncreaseDrive = false;
+								partB.Cells[i].Borders.IgnoreTableTop = false;
 							}
 						}
 					}

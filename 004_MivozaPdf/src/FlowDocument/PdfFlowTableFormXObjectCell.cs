@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.FlowDocument
         private PdfSize m_calcXObjectSize;
         private double m_availableWidth;
 
-        public PdfFlowTableFormXObjectCell() : this(null)
+        public PdfFlowTableFormXObjectCell() : this((PdfFormXObject)null)
         {
         }
 
@@ -43,15 +43,15 @@ namespace Mivoza.Pdf.FlowDocument
             if (source.Borders != null)
             {
                 Borders = new PdfFlowContentBorders(source.Borders);
-                UseRectContentBorders = source.UseRectContentBorders;
+                ToggleDatabase = source.ToggleDatabase;
             }
 
             HorizontalAlign = source.HorizontalAlign;
             // These two flags are reset instead of copied, so a copy never inherits them from the
             // source.
-            ShowMenusInline = false;
+            ListProcess = false;
             VerticalAlign = source.VerticalAlign;
-            IgnoreBoundsOnWrite = false;
+            DisposeConfig = false;
 
             m_calcXObjectSize = new PdfSize();
             ColSpan = source.ColSpan;
@@ -254,7 +254,7 @@ namespace Mivoza.Pdf.FlowDocument
         internal override void RegisterComponent(PdfGraphics g, int rowSpan, double xLocation, double yLocation,
             double cellWidth, double cellHeight)
         {
-            DetermineCellWidth(g, rowSpan, xLocation, yLocation, cellWidth, cellHeight);
+            ChangeMenu(g, rowSpan, xLocation, yLocation, cellWidth, cellHeight);
 
             PdfPen borderTop = CloseFile();
             double topBorderHalfWidth = borderTop != null ? borderTop.Width / 2 : 0;
@@ -343,7 +343,7 @@ namespace Mivoza.Pdf.FlowDocument
                 {
                     // A bounding box is added only when drawing on a page, converted from visual
                     // to standard coordinates.
-                    PdfPage page = g.PageOrPatternSize as PdfPage;
+                    PdfPage page = g.SplitMenu as PdfPage;
                     if (page != null)
                     {
                         PdfStandardRectangle bbox = page.ConvertVisualRectangleToStandardRectangle(

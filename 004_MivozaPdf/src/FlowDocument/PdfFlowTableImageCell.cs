@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.FlowDocument
         private PdfSize m_calcImageSize;
         private double m_availableWidth;
 
-        public PdfFlowTableImageCell() : this(null)
+        public PdfFlowTableImageCell() : this((PdfImage)null)
         {
         }
 
@@ -42,13 +42,13 @@ namespace Mivoza.Pdf.FlowDocument
             if (source.Borders != null)
             {
                 Borders = new PdfFlowContentBorders(source.Borders);
-                UseRectContentBorders = source.UseRectContentBorders;
+                ToggleDatabase = source.ToggleDatabase;
             }
 
             HorizontalAlign = source.HorizontalAlign;
-            ShowMenusInline = false;
+            ListProcess = false;
             VerticalAlign = source.VerticalAlign;
-            IgnoreBoundsOnWrite = false;
+            DisposeConfig = false;
             m_calcImageSize = new PdfSize(source.m_calcImageSize.Width, source.m_calcImageSize.Height);
             ColSpan = source.ColSpan;
             RowSpan = source.RowSpan;
@@ -241,7 +241,7 @@ namespace Mivoza.Pdf.FlowDocument
         internal override void RegisterComponent(PdfGraphics g, int rowSpan, double xLocation, double yLocation,
             double cellWidth, double cellHeight)
         {
-            DetermineCellWidth(g, rowSpan, xLocation, yLocation, cellWidth, cellHeight);
+            ChangeMenu(g, rowSpan, xLocation, yLocation, cellWidth, cellHeight);
 
             PdfPen borderTop = CloseFile();
             double topBorderHalfWidth = borderTop != null ? borderTop.Width / 2 : 0;
@@ -326,7 +326,7 @@ namespace Mivoza.Pdf.FlowDocument
                 // bounding box.
                 if (beginWriteStructureElement != null)
                 {
-                    PdfPage page = g.PageOrPatternSize as PdfPage;
+                    PdfPage page = g.SplitMenu as PdfPage;
                     if (page != null)
                     {
                         PdfStandardRectangle bbox = page.ConvertVisualRectangleToStandardRectangle(
