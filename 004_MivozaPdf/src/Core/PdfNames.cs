@@ -184,6 +184,7 @@ namespace Mivoza.Pdf.Core
 		public static readonly PdfCosName FontFile2 = GetMatchingName("/FontFile2");
 		public static readonly PdfCosName FontFile3 = GetMatchingName("/FontFile3");
 		public static readonly PdfCosName FontName = GetMatchingName("/FontName");
+		public static readonly PdfCosName Footer = GetMatchingName("/Footer");
 		public static readonly PdfCosName Form = GetMatchingName("/Form");
 		public static readonly PdfCosName FormType = GetMatchingName("/FormType");
 		public static readonly PdfCosName FreeText = GetMatchingName("/FreeText");
@@ -196,6 +197,7 @@ namespace Mivoza.Pdf.Core
 		public static readonly PdfCosName GoToR = GetMatchingName("/GoToR");
 		public static readonly PdfCosName Group = GetMatchingName("/Group");
 		public static readonly PdfCosName H = GetMatchingName("/H");
+		public static readonly PdfCosName Header = GetMatchingName("/Header");
 		public static readonly PdfCosName Headers = GetMatchingName("/Headers");
 		public static readonly PdfCosName Height = GetMatchingName("/Height");
 		public static readonly PdfCosName Helvetica = GetMatchingName("/Helvetica");

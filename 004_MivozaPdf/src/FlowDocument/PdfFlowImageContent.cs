@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.FlowDocument
 
             // Assumes drawing always targets page graphics whose page is a PdfPage; the cast gives
             // null otherwise.
-            OnBeforeContentDraw((graphics as PdfPageGraphics).PdfPage as PdfPage, rectangles);
+            OnBeforeContentDraw((graphics as PdfPageGraphics).SplitMenu as PdfPage, rectangles);
 
             if (Background != null)
             {
@@ -379,8 +379,8 @@ namespace Mivoza.Pdf.FlowDocument
                 PdfObjectReference objectReference = structureElement.Children as PdfObjectReference;
                 if (objectReference != null)
                 {
-                    (graphics.PdfPage as PdfPage).Document.StructureTree.MapObjectReference(m_Image, structureElement);
-                    objectReference.Page = graphics.PdfPage as PdfPage;
+                    (graphics.SplitMenu as PdfPage).Document.StructureTree.MapObjectReference(m_Image, structureElement);
+                    objectReference.Page = graphics.SplitMenu as PdfPage;
                 }
             }
 
@@ -394,7 +394,7 @@ namespace Mivoza.Pdf.FlowDocument
                 }
             }
 
-            OnAfterContentDraw((graphics as PdfPageGraphics).PdfPage as PdfPage, rectangles);
+            OnAfterContentDraw((graphics as PdfPageGraphics).SplitMenu as PdfPage, rectangles);
         }
 
         internal override void BuildStructureElement(PdfStructureElement parent)

@@ -343,7 +343,7 @@ namespace Mivoza.Pdf.FlowDocument
                 {
                     // A bounding box is added only when drawing on a page, converted from visual
                     // to standard coordinates.
-                    PdfPage page = g.PageOrPatternSize as PdfPage;
+                    PdfPage page = g.SplitMenu as PdfPage;
                     if (page != null)
                     {
                         PdfStandardRectangle bbox = page.ConvertVisualRectangleToStandardRectangle(

@@ -326,7 +326,7 @@ namespace Mivoza.Pdf.FlowDocument
                 // bounding box.
                 if (beginWriteStructureElement != null)
                 {
-                    PdfPage page = g.PageOrPatternSize as PdfPage;
+                    PdfPage page = g.SplitMenu as PdfPage;
                     if (page != null)
                     {
                         PdfStandardRectangle bbox = page.ConvertVisualRectangleToStandardRectangle(

@@ -92,9 +92,9 @@ namespace Mivoza.Pdf.FlowDocument
                 {
                     // Spacing after the last piece of the head is dropped so it leaves no gap at
                     // the page bottom.
-                    if (formattedContent2.SplitMenu[formattedContent2.SplitMenu.Count - 1].ShowReference)
+                    if (formattedContent2.SplitMenu[formattedContent2.SplitMenu.Count - 1].DeleteSolution)
                     {
-                        formattedContent2.SplitMenu[formattedContent2.SplitMenu.Count - 1].SelectMenuItem.SpacingAfter = 0;
+                        formattedContent2.SplitMenu[formattedContent2.SplitMenu.Count - 1].AddDockingPane.SpacingAfter = 0;
                     }
 
                     result[0] = new PdfFlowTextContent(formattedContent2);

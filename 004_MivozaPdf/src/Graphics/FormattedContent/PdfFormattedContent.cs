@@ -132,17 +132,101 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		/// </summary>
 		internal int SplitProject(double height)
 		{
+			double fitHeight;
+			return SplitProject(height, out fitHeight);
+		}
+
+		/// <summary>
+		/// Number of lines that fit in height, and the height those lines take.
+		/// </summary>
+		internal int SplitProject(double height, out double fitHeight)
+		{
 			ContextSettings lines = SplitPackage(wrapWidth);
-			double used = 0;
+			fitHeight = 0;
 			int count = 0;
 			for (int i = 0; i < lines.Count; i++)
 			{
-				used += LineAdvance(lines[i]);
-				if (used > height + 0.001)
+				double advance = LineAdvance(lines[i]);
+				if (fitHeight + advance > height + 0.001)
 					break;
+				fitHeight += advance;
 				count++;
 			}
 			return count;
+		}
+
+		/// <summary>
+		/// Set when the wrap state (width and measured heights) is kept for the next layout.
+		/// </summary>
+		internal bool DisposePane { get; set; }
+
+		/// <summary>
+		/// Forgets the last wrap: its width and the measured heights.
+		/// </summary>
+		internal void ClearWordWrapState()
+		{
+			wrapWidth = 0;
+			paragraphHeights = new List<double>();
+		}
+
+		/// <summary>
+		/// The lines of the content as last wrapped.
+		/// </summary>
+		internal ContextSettings SplitMenu
+		{
+			get { return SplitPackage(wrapWidth); }
+		}
+
+		/// <summary>
+		/// Wraps to width and cuts off the lines that fit in height: they come back as new content,
+		/// wrapped to width, and this content keeps the rest. A paragraph is cut between its lines
+		/// when splitParagraphs is set, else only whole paragraphs move. Null when nothing fits.
+		/// </summary>
+		internal PdfFormattedContent SplitByBox(double width, double height, bool splitParagraphs)
+		{
+			ContextSettings lines = SplitPackage(width);
+			int count = SplitProject(height);
+			PdfFormattedContent head = new PdfFormattedContent();
+			head.StructureElement = StructureElement;
+			int line = 0;
+			while (line < count)
+			{
+				PdfFormattedParagraph paragraph = lines[line].AddDockingPane;
+				int end = line;
+				while (end < lines.Count && lines[end].AddDockingPane == paragraph)
+					end++;
+				if (end <= count)
+				{
+					head.paragraphs.Add(paragraph);
+					paragraphs.Remove(paragraph);
+					line = end;
+					continue;
+				}
+				if (!splitParagraphs)
+					break;
+				PdfFormattedParagraph first = new PdfFormattedParagraph(paragraph);
+				first.Blocks.Clear();
+				List<PdfFormattedBlock> rest = new List<PdfFormattedBlock>();
+				for (int i = line; i < end; i++)
+					foreach (PdfFormattedBlock block in lines[i].ShowControl)
+						if (block != paragraph.Bullet)
+							(i < count ? (IList<PdfFormattedBlock>)first.Blocks : rest).Add(block);
+				// The rest goes on as the same paragraph, without the space, indent and bullet of
+				// its first line.
+				paragraph.Blocks.Clear();
+				foreach (PdfFormattedBlock block in rest)
+					paragraph.Blocks.Add(block);
+				paragraph.SpacingBefore = 0;
+				paragraph.FirstLineIndent = Math.Min(0, paragraph.FirstLineIndent);
+				paragraph.Bullet = null;
+				head.paragraphs.Add(first);
+				line = count;
+			}
+			if (head.paragraphs.Count == 0)
+				return null;
+			head.SplitPackage(width);
+			SplitPackage(width);
+			return head;
 		}
 
 		private static void BreakParagraph(PdfFormattedParagraph paragraph, double width, ContextSettings lines)
