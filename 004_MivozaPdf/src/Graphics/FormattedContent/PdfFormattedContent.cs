@@ -75,6 +75,17 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
+		/// The text of the paragraphs, one a line.
+		/// </summary>
+		public override string ToString()
+		{
+			List<string> texts = new List<string>();
+			foreach (PdfFormattedParagraph paragraph in paragraphs)
+				texts.Add(paragraph.ToString());
+			return string.Join("\n", texts);
+		}
+
+		/// <summary>
 		/// Wraps the paragraphs to width and measures them (ParagraphHeights, Height).
 		/// </summary>
 		public void Wrap(double width)
@@ -137,11 +148,16 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
-		/// Number of lines that fit in height, and the height those lines take.
+		/// Number of lines that fit in height, and the height they take.
 		/// </summary>
 		internal int SplitProject(double height, out double fitHeight)
 		{
 			ContextSettings lines = SplitPackage(wrapWidth);
+			return FitLines(lines, height, out fitHeight);
+		}
+
+		private static int FitLines(ContextSettings lines, double height, out double fitHeight)
+		{
 			fitHeight = 0;
 			int count = 0;
 			for (int i = 0; i < lines.Count; i++)
@@ -156,12 +172,17 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
-		/// Set when the wrap state (width and measured heights) is kept for the next layout.
+		/// Set on content cut off by SplitByBox: its wrap is kept when flow content takes it.
 		/// </summary>
 		internal bool DisposePane { get; set; }
 
 		/// <summary>
-		/// Forgets the last wrap: its width and the measured heights.
+		/// The paragraphs of content cut off by SplitByBox, each with whether it was cut.
+		/// </summary>
+		internal List<PdfFormattedContentPiece> SplitMenu { get; } = new List<PdfFormattedContentPiece>();
+
+		/// <summary>
+		/// Forgets the last wrap.
 		/// </summary>
 		internal void ClearWordWrapState()
 		{
@@ -170,62 +191,51 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
-		/// The lines of the content as last wrapped.
+		/// Cuts off the lines that fit in width by height and returns them as new content; this
+		/// content keeps the rest. A paragraph cut between two lines is split in two. Null when
+		/// not one line fits.
 		/// </summary>
-		internal ContextSettings SplitMenu
-		{
-			get { return SplitPackage(wrapWidth); }
-		}
-
-		/// <summary>
-		/// Wraps to width and cuts off the lines that fit in height: they come back as new content,
-		/// wrapped to width, and this content keeps the rest. A paragraph is cut between its lines
-		/// when splitParagraphs is set, else only whole paragraphs move. Null when nothing fits.
-		/// </summary>
-		internal PdfFormattedContent SplitByBox(double width, double height, bool splitParagraphs)
+		internal PdfFormattedContent SplitByBox(double width, double height, bool keepWrapState)
 		{
 			ContextSettings lines = SplitPackage(width);
-			int count = SplitProject(height);
+			double fitHeight;
+			int fit = FitLines(lines, height, out fitHeight);
+			if (fit == 0)
+				return null;
+
 			PdfFormattedContent head = new PdfFormattedContent();
 			head.StructureElement = StructureElement;
-			int line = 0;
-			while (line < count)
+			head.DisposePane = keepWrapState;
+			PdfFormattedParagraph cut = fit < lines.Count && !lines[fit].ShowGroup ? lines[fit].AddDockingPane : null;
+			PdfFormattedParagraph next = fit < lines.Count ? lines[fit].AddDockingPane : null;
+			while (paragraphs.Count > 0 && paragraphs[0] != next)
 			{
-				PdfFormattedParagraph paragraph = lines[line].AddDockingPane;
-				int end = line;
-				while (end < lines.Count && lines[end].AddDockingPane == paragraph)
-					end++;
-				if (end <= count)
-				{
-					head.paragraphs.Add(paragraph);
-					paragraphs.Remove(paragraph);
-					line = end;
-					continue;
-				}
-				if (!splitParagraphs)
-					break;
-				PdfFormattedParagraph first = new PdfFormattedParagraph(paragraph);
-				first.Blocks.Clear();
-				List<PdfFormattedBlock> rest = new List<PdfFormattedBlock>();
-				for (int i = line; i < end; i++)
-					foreach (PdfFormattedBlock block in lines[i].ShowControl)
-						if (block != paragraph.Bullet)
-							(i < count ? (IList<PdfFormattedBlock>)first.Blocks : rest).Add(block);
-				// The rest goes on as the same paragraph, without the space, indent and bullet of
-				// its first line.
-				paragraph.Blocks.Clear();
-				foreach (PdfFormattedBlock block in rest)
-					paragraph.Blocks.Add(block);
-				paragraph.SpacingBefore = 0;
-				paragraph.FirstLineIndent = Math.Min(0, paragraph.FirstLineIndent);
-				paragraph.Bullet = null;
-				head.paragraphs.Add(first);
-				line = count;
+				head.paragraphs.Add(paragraphs[0]);
+				head.SplitMenu.Add(new PdfFormattedContentPiece(paragraphs[0], false));
+				paragraphs.RemoveAt(0);
 			}
-			if (head.paragraphs.Count == 0)
-				return null;
-			head.SplitPackage(width);
-			SplitPackage(width);
+			if (cut != null)
+			{
+				PdfFormattedParagraph first = new PdfFormattedParagraph(cut);
+				PdfFormattedParagraph rest = new PdfFormattedParagraph(cut);
+				first.Blocks.Clear();
+				rest.Blocks.Clear();
+				rest.SpacingBefore = 0;
+				for (int i = 0; i < lines.Count; i++)
+				{
+					if (lines[i].AddDockingPane != cut)
+						continue;
+					foreach (PdfFormattedBlock block in lines[i].ShowControl)
+						if (block != cut.Bullet)
+							(i < fit ? first : rest).Blocks.Add(block);
+				}
+				head.paragraphs.Add(first);
+				head.SplitMenu.Add(new PdfFormattedContentPiece(first, true));
+				paragraphs[0] = rest;
+			}
+			if (keepWrapState)
+				head.Wrap(width);
+			ClearWordWrapState();
 			return head;
 		}
 
