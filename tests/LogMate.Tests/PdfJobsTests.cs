@@ -193,5 +193,24 @@ namespace LogMate.Tests
 			Assert.Contains ("file59.txt", last);
 			Assert.Equal ("1. Introduction", new PdfFixedDocument (File.OpenRead (file)).Outline[0].Title);
 		}
+			[Fact]
+		public void TaggedFlowDocumentWritesAStructureTreeReadersFollow ()
+		{
+			var document = new PdfFlowDocument (new PdfFlowDocumentDefaults { EnableAutomaticTagging = true });
+			document.AddContent (new PdfFlowHeadingContent (Formatted ("Tagged heading", 18)) { Level = 1 });
+			document.AddContent (new PdfFlowTextContent (Formatted ("A tagged paragraph.", 11)));
+			var table = new PdfFlowTableContent (2);
+			table.HeaderRows.AddRowWithCells ("Name", "Size");
+			table.Rows.AddRowWithCells ("a.txt", "12");
+			document.AddContent (table);
+			string file = TempPdf ("tagged");
+			using (var output = File.Create (file))
+				document.Save (output);
+
+			string structure = Poppler ("pdfinfo", "-struct " + file);
+			Assert.Matches (@"^Document\n  Part\n    H1", structure);
+			Assert.Contains ("TH", structure);
+			Assert.Contains ("TD", structure);
+		}
 	}
 }

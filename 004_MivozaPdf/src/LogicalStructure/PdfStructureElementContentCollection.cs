@@ -52,6 +52,11 @@ namespace Mivoza.Pdf.LogicalStructure
 		{
 			base.InsertItem(index, item);
 			cosArray.Insert(index, item.CosContent);
+			// An element added to a collection that already has its owner gets it as parent, as
+			// the owner's Children setter gives the elements already in it.
+			PdfStructureElement element = item as PdfStructureElement;
+			if (element != null && ShowBitmap != null)
+				element.Parent = ShowBitmap;
 		}
 
 		protected override void RemoveItem(int index)

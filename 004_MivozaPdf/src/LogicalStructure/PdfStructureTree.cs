@@ -62,6 +62,10 @@ namespace Mivoza.Pdf.LogicalStructure
 			{
 				structureElements = value;
 				cosObject[PdfNames.K] = value == null ? null : value.CosContent;
+				// The top element's parent is the structure tree root.
+				PdfStructureElement element = value as PdfStructureElement;
+				if (element != null)
+					element.CopyResource = cosObject;
 			}
 		}
 
