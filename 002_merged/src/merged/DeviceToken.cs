@@ -21,13 +21,13 @@ namespace merged
 		
 		public static DirectoryList ala = new DirectoryList();
 		
-		public static ToolboxEditor alc = new ToolboxEditor();
+		public static TreeNodeEventArgs alc = new TreeNodeEventArgs();
 		
-		public static FileService ald = new FileService();
+		public static Obneto.VectorContext ald = new Obneto.VectorContext();
 		
 		public static StreamEditor ale = new StreamEditor();
 		
-		public static AddinType alf = new AddinType();
+		public static CommandConverter alf = new CommandConverter();
 
 		public static PartitionSet alg = new PartitionSet();
 		
@@ -49,7 +49,7 @@ namespace merged
 		
 		private static StoreTable storeTable;
 		
-		public static OptionsLoader alb;
+		public static ProcessTree alb;
 		
 		private static NodeCollection nodeCollection;
 		
@@ -67,7 +67,7 @@ namespace merged
 		}
 		
 		
-		public static MenuItemService Platform
+		public static norbera.services.ServerSerializer Platform
 		{
 			// Returns null until ToggleRegistry has assigned aku.
 			get => aku?.platform;
@@ -129,7 +129,7 @@ namespace merged
 			
 			// Depends on aku having been assigned on the previous line, because get_platform is
 			// dereferenced immediately.
-			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null)));
+			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.image_processing.IncreaseFile, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null)));
 			
 			// Everything in this block is deferred. It is handed to PrintAssembly and does not run
 			// inline here.
@@ -154,7 +154,7 @@ namespace merged
 					injectedUI = getActivatorQueue()
 				});
 				
-				DeviceToken.alb = new OptionsLoader();
+				DeviceToken.alb = new ProcessTree();
 				
 				StreamProvider token = DeviceToken.ToggleRegistry((AssistantToken)DeviceToken.aku.platform);
 				string b;
@@ -178,11 +178,11 @@ namespace merged
 				token.versionInstance = EditorOptions.Preferences.ReduceGroup(PartitionFactory.ToggleRegistry(23731), false, null);
 				token.uriList = EditorOptions.Preferences.ReduceGroup(PartitionFactory.ToggleRegistry(23756), false, null);
 				
-				DeviceToken.alf.ToggleRegistry(DeviceToken.aku.viewLicenseView);
+				DeviceToken.alf.PublishResource(DeviceToken.aku.viewLicenseView);
 				
 				// alg receives alf's handler, so alf is wired to its view first, on the line
 				// above.
-				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.ekl.BuildDisk(true, false));
+				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.JoinCommand, () => token.ekl.BuildDisk(true, false));
 				
 				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.mainView, token);
 				
@@ -200,7 +200,7 @@ namespace merged
 					BitmapTree.FormatMenuItem(PartitionFactory.ToggleRegistry(23107));
 				}
 				
-				DeviceToken.alb.ToggleRegistry(DeviceToken.aku.nagView);
+				DeviceToken.alb.LoadActivity(DeviceToken.aku.nagView);
 				
 				DeviceToken.alj.BuildDisk(DeviceToken.aku.pathRenameView, new QueueQueue(DeviceToken.aku.uiFactory.RemoveDomain));
 				
@@ -212,10 +212,10 @@ namespace merged
 				DeviceToken.stubStream = new StubStream();
 				
 				DeviceToken.ala.ToggleRegistry(DeviceToken.aku.mainView, token);
-				DeviceToken.alc.ToggleRegistry(DeviceToken.aku.plistEditorView);
-				DeviceToken.ald.ToggleRegistry(DeviceToken.aku.preferencesView, DeviceToken.aku.backupPermissionsView);
+				DeviceToken.alc.UncheckQueue(DeviceToken.aku.plistEditorView);
+				DeviceToken.ald.CloneToolbox(DeviceToken.aku.preferencesView, DeviceToken.aku.backupPermissionsView);
 				DeviceToken.ale.ToggleRegistry(DeviceToken.aku.aboutView);
-				DeviceToken.alh.ToggleRegistry(DeviceToken.aku.contactSupportView, DeviceToken.alf.ToggleRegistry);
+				DeviceToken.alh.ToggleRegistry(DeviceToken.aku.contactSupportView, DeviceToken.alf.JoinCommand);
 				
 				// Copies the layout's views into a new list, so the additions below do not change
 				// aku's own collection.
