@@ -19,7 +19,7 @@ namespace merged
 		readonly Action uriList;
 		NSApplication application;
 		ResourceQueue activatorStream;
-		NetworkDictionary assemblyService;
+		AssemblyService assemblyService;
 		/// <summary>
 		/// The default dispatcher runs the action at once on the calling thread, until a
 		/// constructor replaces it.
@@ -71,7 +71,7 @@ namespace merged
 			private set { activatorStream = value; }
 		}
 
-		public NetworkDictionary activationView
+		public AssemblyService activationView
 		{
 			get { return assemblyService; }
 			private set { assemblyService = value; }
