@@ -5,10 +5,14 @@ using Mivoza.Pdf;
 using Mivoza.Pdf.Actions;
 using Mivoza.Pdf.Core.Exceptions;
 using Mivoza.Pdf.Core.Security;
+using Mivoza.Pdf.DigitalSignatures;
+using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.FormattedContent;
 using Mivoza.Pdf.Graphics.Svg;
 using Mivoza.Pdf.Graphics.Text;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using SkiaSharp;
 using Xunit;
@@ -212,6 +216,32 @@ namespace LogMate.Tests
 			Assert.Contains ("Pages:           2", Info (pdf, "pdfinfo"));
 			var text = Text (pdf);
 			Assert.True (text.IndexOf ("First file") < text.IndexOf ("Second file"), text);
+		}
+			[Fact]
+		public void SignedAndCertifiedFilesHoldAValidSignature ()
+		{
+			// A certificate the test makes: self-signed, with its private key.
+			using (var rsa = RSA.Create (2048)) {
+				var request = new CertificateRequest ("CN=Test Signer", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				var certificate = request.CreateSelfSigned (DateTimeOffset.Now.AddDays (-1), DateTimeOffset.Now.AddDays (1));
+				foreach (bool certify in new[] { false, true }) {
+					var document = new PdfFixedDocument ();
+					var page = document.Pages.Add ();
+					page.Graphics.DrawString ("Signed text", new PdfStandardFont (PdfStandardFontFace.Helvetica, 12), Black, 50, 50);
+					var field = new PdfSignatureField ("signature");
+					field.Widgets[0].VisualRectangle = new PdfVisualRectangle (50, 100, 200, 50);
+					page.Fields.Add (field);
+					field.Signature = new PdfCmsDigitalSignature (certificate) { Reason = "Test" };
+					if (certify)
+						document.CertifyDocument (field, PdfDigitalSignatureAllowedChanges.NoChanges);
+					var pdf = Save (document);
+
+					var report = Poppler ("pdfsig", File (pdf));
+					Assert.Contains ("CN=Test Signer", report);
+					Assert.Contains ("Signature is Valid", report);
+					Assert.Equal (certify, Encoding.ASCII.GetString (pdf).Contains ("/DocMDP"));
+				}
+			}
 		}
 	}
 }

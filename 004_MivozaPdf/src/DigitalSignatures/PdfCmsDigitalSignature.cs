@@ -37,7 +37,9 @@ namespace Mivoza.Pdf.DigitalSignatures
             CmsSigner signer = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber, certificate);
             signer.DigestAlgorithm = new Oid(DigestOid(digestAlgorithm));
             signer.IncludeOption = X509IncludeOption.WholeChain;
-            signer.SignedAttributes.Add(new Pkcs9SigningTime(SignatureDate.ToUniversalTime()));
+            // The signing time is signed only when the signature has a date (/M).
+            if (SignatureDate != DateTime.MinValue)
+                signer.SignedAttributes.Add(new Pkcs9SigningTime(SignatureDate.ToUniversalTime()));
             cms.ComputeSignature(signer, true);
             return cms.Encode();
         }
