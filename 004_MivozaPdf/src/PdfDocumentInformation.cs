@@ -34,11 +34,12 @@ namespace Mivoza.Pdf
 			get { return cosDictionary; }
 		}
 
+		// A missing entry reads as empty text, as the XMP writer reads these properties.
 		private string GetText(PdfCosName key)
 		{
 			PdfCosString value = cosDictionary[key] as PdfCosString;
 			if (value == null)
-				return null;
+				return string.Empty;
 			if (value.BinaryValue != null)
 				return EditorTable.CheckActivator(value.BinaryValue, 0, value.BinaryValue.Length);
 			return value.Value;

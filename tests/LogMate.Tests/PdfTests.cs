@@ -243,5 +243,19 @@ namespace LogMate.Tests
 				}
 			}
 		}
+			[Fact]
+		public void DocumentInformationAndXmpMetadataAreWritten ()
+		{
+			var document = new PdfFixedDocument ();
+			document.Pages.Add ();
+			document.DocumentInformation = new PdfDocumentInformation { Title = "Backup report", Author = "LogMate" };
+			document.XmpMetadata = new PdfXmpMetadata ();
+			var pdf = Save (document);
+
+			var info = Info (pdf, "pdfinfo");
+			Assert.Contains ("Backup report", info);
+			Assert.Contains ("LogMate", info);
+			Assert.Contains ("<rdf:li xml:lang=\"x-default\">Backup report</rdf:li>", Info (pdf, "pdfinfo", "-meta"));
+		}
 	}
 }

@@ -127,6 +127,21 @@ namespace Mivoza.Pdf.Core.Xml
 		}
 
 		/// <summary>
+		/// The namespace a prefix stands for at this node (an empty prefix: the default namespace).
+		/// </summary>
+		private string LookupNamespace(string prefix)
+		{
+			string declaration = prefix.Length == 0 ? "xmlns" : "xmlns:" + prefix;
+			for (XmlNode node = this; node != null; node = node.ParentNode)
+			{
+				string value;
+				if (node.Attributes != null && node.Attributes.TryGetValue(new XmlName(declaration), out value))
+					return value ?? string.Empty;
+			}
+			return string.Empty;
+		}
+
+		/// <summary>
 		/// Writes the node and its children.
 		/// </summary>
 		internal virtual void Save(System.Xml.XmlWriter writer)
@@ -136,9 +151,22 @@ namespace Mivoza.Pdf.Core.Xml
 				writer.WriteString(Content ?? string.Empty);
 				return;
 			}
-			writer.WriteStartElement(Name.Value);
+			// Prefixed names are written with the namespaces their xmlns attributes declare, here
+			// or on an ancestor.
+			writer.WriteStartElement(Name.Prefix, Name.LocalName, LookupNamespace(Name.Prefix));
 			foreach (var attribute in Attributes)
-				writer.WriteAttributeString(attribute.Key.Value, attribute.Value ?? string.Empty);
+			{
+				XmlName key = attribute.Key;
+				if (key.Prefix == "xmlns" || key.Prefix == "xml")
+					writer.WriteAttributeString(key.Prefix, key.LocalName, null, attribute.Value ?? string.Empty);
+				else if (key.Prefix.Length == 0)
+				{
+					if (key.LocalName != "xmlns")
+						writer.WriteAttributeString(key.LocalName, attribute.Value ?? string.Empty);
+				}
+				else
+					writer.WriteAttributeString(key.Prefix, key.LocalName, LookupNamespace(key.Prefix), attribute.Value ?? string.Empty);
+			}
 			if (!string.IsNullOrEmpty(Content))
 				writer.WriteString(Content);
 			foreach (XmlNode child in ChildNodes)
