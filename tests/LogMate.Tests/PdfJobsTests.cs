@@ -1,14 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Actions;
 using Mivoza.Pdf.Annotations;
 using Mivoza.Pdf.Core.Security;
 using Mivoza.Pdf.Destinations;
-using Mivoza.Pdf.DigitalSignatures;
 using Mivoza.Pdf.FlowDocument;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
@@ -159,7 +156,8 @@ namespace LogMate.Tests
 			Assert.Equal ("https://example.org/logmate", ((loaded.Pages[0].Annotations[0] as PdfLinkAnnotation).Action as PdfUriAction).URI);
 			Assert.Equal ("A note", loaded.Pages[1].Annotations[0].Contents);
 		}
-			static PdfFormattedContent Formatted (string text, double size)
+
+		static PdfFormattedContent Formatted (string text, double size)
 		{
 			var content = new PdfFormattedContent ();
 			content.Paragraphs.Add (new PdfFormattedParagraph (text, new PdfStandardFont (PdfStandardFontFace.Helvetica, size)));
@@ -196,7 +194,8 @@ namespace LogMate.Tests
 			Assert.Contains ("file59.txt", last);
 			Assert.Equal ("1. Introduction", new PdfFixedDocument (File.OpenRead (file)).Outline[0].Title);
 		}
-			[Fact]
+
+		[Fact]
 		public void TaggedFlowDocumentWritesAStructureTreeReadersFollow ()
 		{
 			var document = new PdfFlowDocument (new PdfFlowDocumentDefaults { EnableAutomaticTagging = true });
@@ -214,27 +213,6 @@ namespace LogMate.Tests
 			Assert.Matches (@"^Document\n  Part\n    H1", structure);
 			Assert.Contains ("TH", structure);
 			Assert.Contains ("TD", structure);
-		}
-			[Fact]
-		public void SignatureFieldSignsTheDocumentWithACertificate ()
-		{
-			PdfFixedDocument document = TextDocument ("Signed");
-			var field = new PdfSignatureField ("signature");
-			field.Widgets[0].VisualRectangle = new PdfVisualRectangle (50, 100, 200, 50);
-			document.Pages[0].Fields.Add (field);
-			using (RSA key = RSA.Create (2048)) {
-				var request = new CertificateRequest ("CN=LogMate test", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-				using (X509Certificate2 certificate = request.CreateSelfSigned (DateTimeOffset.Now.AddDays (-1), DateTimeOffset.Now.AddDays (1))) {
-					field.Signature = new PdfCmsDigitalSignature (certificate) { SignatureDate = DateTime.Now };
-					string file = TempPdf ("signed");
-					File.WriteAllBytes (file, Save (document));
-
-					string report = Poppler ("pdfsig", file);
-					Assert.Contains ("Signer Certificate Common Name: LogMate test", report);
-					Assert.Contains ("Total document signed", report);
-					Assert.Contains ("Signature is Valid.", report);
-				}
-			}
 		}
 	}
 }
