@@ -46,6 +46,8 @@ namespace Mivoza.Pdf.Graphics
 		{
 			this.barColor = PdfRgbColor.Black;
 			this.textColor = PdfRgbColor.Black;
+			// Bars half an inch high unless a barcode type or the caller sets another height.
+			this.yDimension = 36;
 		}
 
 		/// <summary>
