@@ -241,7 +241,7 @@ namespace norbera.presenter
                     // helper is assigned from the return value and used inside the callback, so
                     // after firing the callback can call DeleteBitmap on the object its own
                     // registration returned.
-                    helper = DockingPaneSettings.userDataHandle.threadHandler.DeleteBitmap(new ContextEventArgs(() =>
+                    helper = DeviceToken.aku.threadHandler.DeleteBitmap(new ContextEventArgs(() =>
                     {
                         userDataUpdated();
                         helper.DeleteBitmap();
@@ -680,7 +680,7 @@ namespace norbera.presenter
             }
             else
             {
-                returnValue = DockingPaneSettings.userDataHandle.uiFactory.DisposeOutline(out folder, AssemblyConverter.parentReason, Resources.ChooseFolder__DialogText);
+                returnValue = DeviceToken.aku.uiFactory.DisposeOutline(out folder, AssemblyConverter.parentReason, Resources.ChooseFolder__DialogText);
             }
             // Only a forced dialog updates the remembered folder. A dialog shown because the
             // remembered folder was missing leaves it as it was.
@@ -2021,7 +2021,7 @@ namespace norbera.presenter
         {
             // The parameters go to differently named properties: val to UpdateFunction, value to
             // CloseEditor, shownFlag to CloseConfig and isSecure to SearchToolbar.
-            StoreSet s = DockingPaneSettings.userDataHandle.mainView.SelectDisk();
+            StoreSet s = DeviceToken.aku.mainView.SelectDisk();
             s.UpdateFunction = val;
             s.CloseConfig = shownFlag;
             s.SearchToolbar = isSecure;

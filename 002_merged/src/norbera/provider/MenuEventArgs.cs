@@ -115,14 +115,14 @@ namespace norbera.provider
 		/// <summary>
 		/// Loading starts as soon as the entry is built and runs on the thread pool.
 		/// </summary>
-		public TreeNodeConverter() : base(DockingPaneSettings.userDataHandle.DeleteBuilder)
+		public TreeNodeConverter() : base(DeviceToken.aku.DeleteBuilder)
 		{
 			lastTimer = Task.Run(() =>
 			{
 				var data = new System.IO.MemoryStream();
 				try
 				{
-					DockingPaneSettings.userDataHandle.platform.resources.CleanConnection()
+					DeviceToken.aku.platform.resources.CleanConnection()
 						.CopyTo(data);
 					// ToArray runs before the finally block disposes the stream.
 					return data.ToArray();
@@ -179,7 +179,7 @@ namespace norbera.provider
 		public DetailsVM details
 		{
 			// Builds a new DetailsVM on each read, all sharing the same load task.
-			get { return new DetailsVM(lastTimer, true, null, DockingPaneSettings.userDataHandle.DeleteBuilder, MenuSerializer.urlInitialized); }
+			get { return new DetailsVM(lastTimer, true, null, DeviceToken.aku.DeleteBuilder, MenuSerializer.urlInitialized); }
 		}
 
 		public bool attention
@@ -208,11 +208,11 @@ namespace norbera.provider
 
 		public void SaveStore()
 		{
-			DockingPaneSettings.userDataHandle.mainView.SplitStore = DeviceStack.urlInitialized;
+			DeviceToken.aku.mainView.SplitStore = DeviceStack.urlInitialized;
 			// The page is opened only when PresentationCompleted is true.
-			if (DockingPaneSettings.PresentationCompleted)
+			if (DeviceToken.PresentationCompleted)
 			{
-				DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(new ContextEventArgs(NavigatePane));
+				DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(NavigatePane));
 			}
 		}
 
@@ -229,7 +229,7 @@ namespace norbera.provider
 
 		void NavigatePane()
 		{
-			ServerContext.FreeBitmap(source, key => DockingPaneSettings.userDataHandle.uiFactory.PublishResource(QueueInfo.urlInitialized, key), CancellationToken.None);
+			ServerContext.FreeBitmap(source, key => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, key), CancellationToken.None);
 		}
 
 	}
