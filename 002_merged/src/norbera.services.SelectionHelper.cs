@@ -1,0 +1,3 @@
+namespace norbera.services {
+	public delegate int SelectionHelper(merged.ActivityQueue mp);
+}

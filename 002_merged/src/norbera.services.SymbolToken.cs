@@ -1,0 +1,11 @@
+using merged;
+namespace norbera.services {
+	public interface SymbolToken {
+        DirectoryAttribute IncreaseFile {
+            get;
+        }
+        merged.AddinInfo PublishResource {
+            get;
+        }
+    }
+}
