@@ -26,8 +26,8 @@ namespace norbera.presenter.Windows
         {
             foreach (var c in commands)
             {
-                c.sourceInitialized += OpenPlugin;
-                c.onClosed += GenerateComponent;
+                c.idHandle += OpenPlugin;
+                c.managerAvailable += GenerateComponent;
             }
 
             // One worker runs all tasks, so loads for different sources never overlap.
@@ -47,6 +47,13 @@ namespace norbera.presenter.Windows
         public event Action<ToolboxQueue> sourceInitialized = e => { };
 
         public event Action<ToolboxQueue> onClosed = e => { };
+
+        // The watched-source contract under its names: sources announced, withdrawn and changed,
+        // and the busy flag.
+        event Action<ToolboxQueue> BuilderAttribute.idHandle { add { sourceInitialized += value; } remove { sourceInitialized -= value; } }
+        event Action<ToolboxQueue> BuilderAttribute.managerAvailable { add { onClosed += value; } remove { onClosed -= value; } }
+        event Action<ToolboxQueue> BuilderAttribute.childOutput { add { update += value; } remove { update -= value; } }
+        event Action<bool> BuilderAttribute.urlInitialized { add { enabledChanged += value; } remove { enabledChanged -= value; } }
 
         void ReplacePartition()
         {
