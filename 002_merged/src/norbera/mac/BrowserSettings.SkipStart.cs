@@ -12,7 +12,7 @@ namespace norbera.mac
 	using FileVM = norbera.presenter.DataViewModels.FileVM;
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
-	[SymbolContext(1, true, false, 0)]
+	[ComponentStream(1, true, false, 0)]
 	sealed class TreeNodeAttribute : FormCollection
 	{
 		public TreeNodeAttribute() : base()

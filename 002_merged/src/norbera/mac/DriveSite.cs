@@ -12,8 +12,8 @@ namespace norbera.mac
 
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
-	[SymbolContext(1, false, false, 0)]
-	sealed partial class DriveSite<A> : MethodService where A : DataViewModel, ComponentTree
+	[ComponentStream(1, false, false, 0)]
+	sealed partial class DriveSite<A> : MethodService where A : DataViewModel, PackageStack
 	{
 		#region Parameters
 		private readonly string fName;
@@ -27,15 +27,15 @@ namespace norbera.mac
 
 		#region Common Imports Operations
 
-		public override string FormatView
+		public override string DisableComponent
 		{
 			get { return fName; }
 		}
 
 
-		public override string CheckOutline
+		public override string TestConnection
 		{
-			get { return ResolveTextFile; }
+			get { return EditOutline; }
 		}
 
 		private static string ExtractDirectory(string name, string path, bool isSource = false)
@@ -64,21 +64,21 @@ namespace norbera.mac
 			       path;
 		}
 
-		public override string ResolveTextFile
+		public override string EditOutline
 		{
 			get { return MenuScope.ResolveTextFile(45320); }
 		}
 
-		protected override DataVM[] SaveDisk { get { return new[] { AspectSite.ResolveTextFile(typeof(A)) }; } }
+		protected override DataVM[] UnregisterPane { get { return new[] { AspectSite.ResolveTextFile(typeof(A)) }; } }
 
-		public override void ExtractDirectory(DataViewModel[] fileVMs)
+		public override void ShowAddin(DataViewModel[] fileVMs)
 		{
 			var all = new ExtractionState();
 			all.modelParent = this;
-			var models = norbera.presenter.AssemblyConverter.AttachFile<ComponentTree, DataViewModel>(fileVMs, vm => vm as ComponentTree);
-			if (!Directory.Exists(CloneResource))
+			var models = norbera.presenter.AssemblyConverter.AttachFile<PackageStack, DataViewModel>(fileVMs, vm => vm as PackageStack);
+			if (!Directory.Exists(JoinRegistry))
 			{
-				var dir = Directory.CreateDirectory(CloneResource);
+				var dir = Directory.CreateDirectory(JoinRegistry);
 			}
 
 			// Each model's attachments become one work item; the sequence is enumerated twice,
@@ -95,21 +95,21 @@ namespace norbera.mac
 				// progress report in step; for example the 3rd of 4 files reports 0.75.
 				lock (all.errorsLock)
 				{
-					this.HideGroup(++all.oldCurrent / (float)all.totalFiles);
+					this.HideMemory(++all.oldCurrent / (float)all.totalFiles);
 				}
 			};
 
-			this.HideGroup((float)0);
-			this.HideGroup((bool)false);
+			this.HideMemory((float)0);
+			this.ViewPackage((bool)false);
 			// Blocks until every attachment is saved before transcripts are written, so progress
 			// reaches 1 only after all saves end.
 			Task.WaitAll(tasks.Select(b => all.GetErrors(b)).ToArray());
-			ResolveLine(null);
-			ToggleConnection(null);
-			this.HideGroup((float)1);
-			this.HideGroup((bool)true);
+			ReplaceEmulator(null);
+			BuildServer(null);
+			this.HideMemory((float)1);
+			this.ViewPackage((bool)true);
 			var transcripts = DriveLoader.edi(models);
-			var results = TreeNodeEventArgs.ResolveTextFile(CloneResource, transcripts, System.Text.Encoding.UTF8, e => { });
+			var results = TreeNodeEventArgs.ResolveTextFile(JoinRegistry, transcripts, System.Text.Encoding.UTF8, e => { });
 		}
 
 		private Task<Stream> ExtractTo(SolutionSet filename)

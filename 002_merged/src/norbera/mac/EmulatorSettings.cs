@@ -8,8 +8,8 @@ namespace norbera.mac
 
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
-	[SymbolContext(1, false, false, 1)]
-	sealed class EmulatorSettings<A> : MethodService where A : DataViewModel, ComponentTree
+	[ComponentStream(1, false, false, 1)]
+	sealed class EmulatorSettings<A> : MethodService where A : DataViewModel, PackageStack
 	{
 		private readonly string fName;
 
@@ -20,34 +20,34 @@ namespace norbera.mac
 			fName = a == AspectSite.ResolveTextFile(typeof(Sms)) ? a.Named : a.Named + MenuScope.ResolveTextFile(45791);
 		}
 
-		public override string FormatView
+		public override string DisableComponent
 		{
 			get { return fName; }
 		}
 
-		public override string CheckOutline
+		public override string TestConnection
 		{
-			get { return ResolveTextFile; }
+			get { return EditOutline; }
 		}
 
-		public override string ResolveTextFile
+		public override string EditOutline
 		{
 			get { return MenuScope.ResolveTextFile(45911); }
 		}
 
-		protected override DataVM[] SaveDisk { get { return new[] { AspectSite.ResolveTextFile(typeof(A)) }; } }
+		protected override DataVM[] UnregisterPane { get { return new[] { AspectSite.ResolveTextFile(typeof(A)) }; } }
 
-		public override void ExtractDirectory(DataViewModel[] fileVMs)
+		public override void ShowAddin(DataViewModel[] fileVMs)
 		{
-			var models = norbera.presenter.AssemblyConverter.AttachFile<ComponentTree, DataViewModel>(fileVMs, vm => vm as ComponentTree);
-			if (!Directory.Exists(CloneResource))
+			var models = norbera.presenter.AssemblyConverter.AttachFile<PackageStack, DataViewModel>(fileVMs, vm => vm as PackageStack);
+			if (!Directory.Exists(JoinRegistry))
 			{
-				var dir = Directory.CreateDirectory(CloneResource);
+				var dir = Directory.CreateDirectory(JoinRegistry);
 			}
 
 			// The printer takes its resources and fonts from the shared DialogEventArgs instance.
 			var printer = new IconStack(DialogEventArgs.ResolveTextFile.resources.SearchActivator, DialogEventArgs.ResolveTextFile.resources.RegisterEmulator, DialogEventArgs.ResolveTextFile.systemFonts);
-			printer.ResolveTextFile(models, CloneResource, e => { });
+			printer.ResolveTextFile(models, JoinRegistry, e => { });
 		}
 	}
 }

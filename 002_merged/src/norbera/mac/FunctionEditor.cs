@@ -8,34 +8,34 @@ namespace norbera.mac
 
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
-	[SymbolContext(1, true, false, 1)]
+	[ComponentStream(1, true, false, 1)]
 	sealed class FunctionEditor : MethodService
 	{
-		public override string FormatView { get { return MenuScope.ResolveTextFile(46002); } }
+		public override string DisableComponent { get { return MenuScope.ResolveTextFile(46002); } }
 
-		public override string CheckOutline
+		public override string TestConnection
 		{
-			get { return ResolveTextFile; }
+			get { return EditOutline; }
 		}
 
-		public override string ResolveTextFile { get { return "Save data as Excel Spreadsheet"; } }
+		public override string EditOutline { get { return "Save data as Excel Spreadsheet"; } }
 
-		protected override DataVM[] SaveDisk { get { return new[] { AspectSite.ResolveTextFile(typeof(Contact)) }; } }
+		protected override DataVM[] UnregisterPane { get { return new[] { AspectSite.ResolveTextFile(typeof(Contact)) }; } }
 
 
 
-		public override void ExtractDirectory(DataViewModel[] fileVMs)
+		public override void ShowAddin(DataViewModel[] fileVMs)
 		{
 			// Only Contact models are kept from the selection.
 			var contacts = norbera.presenter.AssemblyConverter.AttachFile<Contact, DataViewModel>(fileVMs, vm => vm as Contact);
-			if (!Directory.Exists(CloneResource))
+			if (!Directory.Exists(JoinRegistry))
 			{
-				var dir = Directory.CreateDirectory(CloneResource);
+				var dir = Directory.CreateDirectory(JoinRegistry);
 			}
 
 			// Writes a single workbook with a fixed name, replacing any earlier one in the same
 			// folder.
-			var sg = TreeNodeEventArgs.ResolveTextFile(Path.Combine(CloneResource, "AddressMirror.xlsx"),
+			var sg = TreeNodeEventArgs.ResolveTextFile(Path.Combine(JoinRegistry, "AddressMirror.xlsx"),
 				LineService.SplitCommand(contacts), ToolboxDesigner.nextLine);
 		}
 	}

@@ -3,10 +3,10 @@ namespace norbera.mac
 	using presenter;
 	
 	
-	public abstract class MethodService : ResourceSet
+	public abstract class MethodService : merged.NetworkProvider
 	{
 		/// <summary>
-		/// Starts at 1 and is returned unchanged by CheckMenu, since nothing in this class ever
+		/// Starts at 1 and is returned unchanged by SelectMemory, since nothing in this class ever
 		/// assigns it.
 		/// </summary>
 		protected int duration = 1;
@@ -16,7 +16,7 @@ namespace norbera.mac
 
 		}
 		
-		public override bool CheckRegistry
+		public override bool UnregisterOutline
 		{
 			get
 			{
@@ -24,7 +24,7 @@ namespace norbera.mac
 			}
 		}
 		
-		public override int CheckMenu
+		public override int SelectMemory
 		{
 			get
 			{

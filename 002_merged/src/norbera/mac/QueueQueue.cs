@@ -6,8 +6,8 @@ namespace norbera.mac
 	using presenter;
 	using norbera.presenter.DataViewModels;
 
-	[SymbolContext(1, false, false, 2)]
-	sealed class QueueQueue<A> : MethodService where A : norbera.presenter.DataViewModel, ComponentTree
+	[ComponentStream(1, false, false, 2)]
+	sealed class QueueQueue<A> : MethodService where A : norbera.presenter.DataViewModel, PackageStack
 	{
 		private readonly string reader;
 		private readonly string archiveName;
@@ -28,36 +28,36 @@ namespace norbera.mac
 
 		#region Common Imports Operations
 
-		public override string FormatView {
+		public override string DisableComponent {
 			get {
 				return archiveName;
 			}
 		}
 
-		public override string CheckOutline {
+		public override string TestConnection {
 			get {
-				return ResolveTextFile;
+				return EditOutline;
 			}
 		}
 
-		public override string ResolveTextFile {
+		public override string EditOutline {
 			get { return MenuScope.ResolveTextFile(45217); }
 		}
 
-		protected override DVMTagAttribute[] SaveDisk { get { return new[] { AspectSite.ResolveTextFile(typeof(A)) }; } }
+		protected override DVMTagAttribute[] UnregisterPane { get { return new[] { AspectSite.ResolveTextFile(typeof(A)) }; } }
 
-		public override void ExtractDirectory(norbera.presenter.DataViewModel[] fileVMs)
+		public override void ShowAddin(norbera.presenter.DataViewModel[] fileVMs)
 		{
-			var models = norbera.presenter.AssemblyConverter.AttachFile<ComponentTree, norbera.presenter.DataViewModel>(fileVMs, vm => vm as ComponentTree);
+			var models = norbera.presenter.AssemblyConverter.AttachFile<PackageStack, norbera.presenter.DataViewModel>(fileVMs, vm => vm as PackageStack);
 			// Creates the output folder on first use so the file open below cannot fail on a
 			// missing directory.
-			if (!Directory.Exists(CloneResource)) {
-				var dir = Directory.CreateDirectory (CloneResource);
+			if (!Directory.Exists(JoinRegistry)) {
+				var dir = Directory.CreateDirectory (JoinRegistry);
 			}
 
 			// FileMode.Create truncates any existing file of the same name, so a repeated export
 			// replaces the earlier file.
-			using (var fileStream = File.Open(Path.Combine(CloneResource, reader), FileMode.Create, FileAccess.ReadWrite))
+			using (var fileStream = File.Open(Path.Combine(JoinRegistry, reader), FileMode.Create, FileAccess.ReadWrite))
 			{
 				using (var textStreamWriter = new StreamWriter(fileStream, System.Text.Encoding.UTF8))
 				{

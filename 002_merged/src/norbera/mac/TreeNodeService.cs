@@ -8,35 +8,35 @@ namespace norbera.mac
 
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
-	[SymbolContext(1, true, false, 2)]
+	[ComponentStream(1, true, false, 2)]
 	sealed class TreeNodeService : MethodService
 	{
-		public override string FormatView { get { return MenuScope.ResolveTextFile(46002); } }
+		public override string DisableComponent { get { return MenuScope.ResolveTextFile(46002); } }
 
-		public override string CheckOutline
+		public override string TestConnection
 		{
-			get { return ResolveTextFile; }
+			get { return EditOutline; }
 		}
 
-		public override string ResolveTextFile { get { return MenuScope.ResolveTextFile(45217); } }
+		public override string EditOutline { get { return MenuScope.ResolveTextFile(45217); } }
 
-		protected override DataVM[] SaveDisk { get { return new[] { AspectSite.ResolveTextFile(typeof(Contact)) }; } }
+		protected override DataVM[] UnregisterPane { get { return new[] { AspectSite.ResolveTextFile(typeof(Contact)) }; } }
 
 
 
-		public override void ExtractDirectory(DataViewModel[] fileVMs)
+		public override void ShowAddin(DataViewModel[] fileVMs)
 		{
 			// Only the contacts in the selection are exported.
 			var contacts = norbera.presenter.AssemblyConverter.AttachFile<Contact, DataViewModel>(fileVMs, vm => vm as Contact);
 
-			if (!Directory.Exists(CloneResource))
+			if (!Directory.Exists(JoinRegistry))
 			{
-				var dir = Directory.CreateDirectory(CloneResource);
+				var dir = Directory.CreateDirectory(JoinRegistry);
 			}
 
 			// The output file name is fixed, so each run overwrites the file of the previous run
 			// in this folder.
-			var sg = TreeNodeEventArgs.ResolveTextFile(Path.Combine(CloneResource, "python_contacts.py"), LineService.ResolveTextFile(contacts), System.Text.Encoding.UTF8);
+			var sg = TreeNodeEventArgs.ResolveTextFile(Path.Combine(JoinRegistry, "python_contacts.py"), LineService.ResolveTextFile(contacts), System.Text.Encoding.UTF8);
 
 
 
