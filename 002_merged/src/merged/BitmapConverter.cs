@@ -24,7 +24,7 @@ namespace merged
 
         private readonly Comparison<BitmapConverter> comparison;
 
-        private ProjectContext attributesValue;
+        private DirectoryFactory attributesValue;
 
         private bool canOpenFolder;
 
@@ -129,7 +129,7 @@ namespace merged
                 Raise(null, MemoryDesigner.PublishResource(3666));
             }
         }
-        public ProjectContext attributes
+        public DirectoryFactory attributes
         {
             get
             {
