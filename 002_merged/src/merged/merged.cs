@@ -102,8 +102,6 @@ namespace merged
 	}
 	public delegate bool VectorHelper(string name, string licenseCode);
 
-	public delegate void VectorTable(object sender, OptionsStack args);
-
 	public interface VectorType<A>
 	{
 	    void UnregisterOutline(IList<A> query);

@@ -1,0 +1,4 @@
+namespace merged
+{
+	public delegate void VectorTable(object sender, OptionsStack args);
+}
