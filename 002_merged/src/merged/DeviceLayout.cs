@@ -21,8 +21,8 @@ namespace merged
             foreach (var x in items)
             {
                 ActionSet.PublishResource(tw, x.Timestamp?.ToUniversalTime().ToString(RequestCache.GetClassificationType("Date6")).TrimEnd('Z') ?? "", false, false);
-                ActionSet.PublishResource(tw, x.Latitude.GetValueOrDefault().ToString(CultureInfo.InvariantCulture), false, false);
-                ActionSet.PublishResource(tw, x.Longitude.GetValueOrDefault().ToString(CultureInfo.InvariantCulture), false, false);
+                ActionSet.PublishResource(tw, x.Latitude.ToString(CultureInfo.InvariantCulture), false, false);
+                ActionSet.PublishResource(tw, x.Longitude.ToString(CultureInfo.InvariantCulture), false, false);
                 ActionSet.PublishResource(tw, x.Source, false, false);
 
                 if (result.Length > 0) result.Remove(result.Length - 1, 1).Append('\n');
@@ -53,7 +53,7 @@ namespace merged
                 rdfdata.WriteElementString(RequestCache.GetClassificationType("RdfName"), string.Format(RequestCache.GetClassificationType("RdfNameFormat"), x.Timestamp, x.Source));
 
                 rdfdata.WriteStartElement(RequestCache.GetClassificationType("RdfStart"));
-                rdfdata.WriteElementString(RequestCache.GetClassificationType("RdfStartCoordinates"), string.Format(RequestCache.GetClassificationType("RdfCoordinateFormat"), x.Longitude.GetValueOrDefault().ToString(CultureInfo.InvariantCulture), x.Latitude.GetValueOrDefault().ToString(CultureInfo.InvariantCulture)));
+                rdfdata.WriteElementString(RequestCache.GetClassificationType("RdfStartCoordinates"), string.Format(RequestCache.GetClassificationType("RdfCoordinateFormat"), x.Longitude.ToString(CultureInfo.InvariantCulture), x.Latitude.ToString(CultureInfo.InvariantCulture)));
                 rdfdata.WriteEndElement();
 
                 rdfdata.WriteEndElement();
