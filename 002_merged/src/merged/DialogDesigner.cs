@@ -2,7 +2,6 @@ namespace merged {
 	using System;
 	using System.IO;
 	using System.Text;
-	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
 	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	

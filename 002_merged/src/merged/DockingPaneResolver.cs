@@ -11,7 +11,7 @@ namespace merged
 
         public override string TestConnection =>  EditOutline;
 
-        public override string EditOutline => NotationStack.GetClassificationType("ContactsNameSingleNotSupported");
+        public override string EditOutline => RequestCache.GetClassificationType("ContactsNameSingleNotSupported");
 
         protected override DVMTagAttribute[] UnregisterPane => new[]
                                                                {
