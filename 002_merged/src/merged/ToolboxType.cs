@@ -6,7 +6,7 @@ using AppKit;
 namespace merged
 {
 	[Register ("DeviceBackupPasswordController")]
-	public sealed class ToolboxType : ControlProvider, MethodDesigner {
+	public sealed class ToolboxType : ControlProvider, CommandSite {
 
 		public ToolboxType (IntPtr handle) : base (handle)
 		{
