@@ -450,7 +450,7 @@ namespace merged
             // Warns at most once per run, however many special files are selected.
             if (files.Any(n => ResourceDictionary.UpdateToolbar(ReferenceScope.ToggleRegistry(n.native))))
             {
-                if (!DeviceToken.aku.get_platform().get_BatchBuildPackage())
+                if (!DeviceToken.aku.platform.get_BatchBuildPackage())
                 {
                     AllocateDisk();
                 }
@@ -495,7 +495,7 @@ namespace merged
             var showDialog = ImageCollection.get_ToggleRegistry();
             var dialog = new DeviceScope();
             dialog.userDataList = PartitionFactory.ToggleRegistry(14424);
-            dialog.cancelHandle = PartitionFactory.ToggleRegistry(80417) + extractWords.userDataList + PartitionFactory.ToggleRegistry(80448) + file.native.get_itemPath() +
+            dialog.cancelHandle = PartitionFactory.ToggleRegistry(80417) + extractWords.userDataList + PartitionFactory.ToggleRegistry(80448) + file.native.itemPath +
                                   System.Environment.NewLine + PartitionFactory.ToggleRegistry(80469);
             dialog.lockCollection = DialogQueue.fhd(error).versionInstance;
             dialog.dyu = new[] {new AspectEditor(PartitionFactory.ToggleRegistry(46683), AspectEditor.AssistantProvider.lockCollection), new AspectEditor(PartitionFactory.ToggleRegistry(79999), AspectEditor.AssistantProvider.cancelHandle)};

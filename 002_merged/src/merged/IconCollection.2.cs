@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Reincubate.DeviceIdentifier;
 
 namespace merged
 {

@@ -5,13 +5,6 @@ using norbera.presenter.Data;
 
 using AppKit;
 
-using merged.Helpers;
-
-
-using merged.Helpers.Controls;
-
-
-using merged.Helpers.Controls.Sidebar;
 namespace merged
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using norbera.extension;
 using norbera.presenter;
 
 namespace merged {

@@ -7,7 +7,6 @@ namespace merged {
 	using System.Text;
 	using System.Threading;
 	using System.Threading.Tasks;
-	using norbera.exporter;
 	using norbera.presenter.DataViewModels;
 	using AssemblyConverter = norbera.presenter.AssemblyConverter;
 	

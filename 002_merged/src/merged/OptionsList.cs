@@ -1,5 +1,4 @@
 using norbera.presenter.DataViewModels;
-using norbera.presenter.Decoder;
 using System;
 using System.Threading;
 
