@@ -17,7 +17,7 @@ using merged;
         bool SelectFile(string p0, string p1, out string p2);
     }
 	public interface SelectionResolver {
-        void SearchTextFile(merged.FormResolver p0, string p1, string p2, string p3, string p4);
+        void SearchTextFile(merged.ContextList p0, string p1, string p2, string p3, string p4);
     }
 	/// <summary>
 	/// Joins DiskService and ProjectResolver and adds BuildActivator.
@@ -34,7 +34,7 @@ using merged;
         string appLongName {
             get;
         }
-        merged.FormResolver appIcon {
+        merged.ContextList appIcon {
             get;
         }
         DialogTable injectedUI {

@@ -7,7 +7,7 @@ namespace merged
 		/// <summary>
 		/// Nine positional parameters with adjacent strings; callers must keep this exact order.
 		/// </summary>
-		void SearchTextFile(string key, string publishedFile, string mailNickname, bool editWindow, DateTime datCreated, string description, FormResolver invoker, String md5, string filename);
+		void SearchTextFile(string key, string publishedFile, string mailNickname, bool editWindow, DateTime datCreated, string description, ContextList invoker, String md5, string filename);
 
 		void Close();
 

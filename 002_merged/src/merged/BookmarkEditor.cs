@@ -33,10 +33,10 @@ namespace merged {
 			get { return (DirectoryOptions)base.Window; }
 		}
 
-		public void SearchTextFile(FormResolver icoStream, string title, string version, string website, string user) {
+		public void SearchTextFile(ContextList icoStream, string title, string version, string website, string user) {
 			DeviceDictionary.TestBuilder(delegate {
 				UnregisterMenu.Title = MemoryDesigner.PublishResource(363) + title;
-				imgIcon.Image = NSImage.FromStream(icoStream.PublishResource());
+				imgIcon.Image = NSImage.FromStream(icoStream.ToggleRegistry());
 				lblTitle.DeleteBitmap(MemoryDesigner.PublishResource(376), title);
 				lblTitle.Alignment = NSTextAlignment.Center;
 				lblVersion.DeleteBitmap(MemoryDesigner.PublishResource(399), version);

@@ -60,7 +60,7 @@ namespace merged
 		/// UpdateTime is called once directly, so the label is filled before the timer's first
 		/// callback.
 		/// </summary>
-		public void SearchTextFile(string productName, FormResolver resolver, string details)
+		public void SearchTextFile(string productName, ContextList resolver, string details)
 		{
 			DeviceDictionary.TestBuilder(() =>
 			{

@@ -116,7 +116,7 @@ namespace merged
 
         public static string CloseConfig { get { return urlInitialized == null ? null : urlInitialized.appLongName; } }
 
-        public static FormResolver SelectFile { get { return urlInitialized.appIcon; } }
+        public static ContextList SelectFile { get { return urlInitialized.appIcon; } }
 
         public static SelectionHelper SearchToolbar
         {

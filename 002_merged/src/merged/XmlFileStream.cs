@@ -193,7 +193,7 @@ namespace merged
 		/// This clears every field, disables and hides the activate button and selects the first
 		/// tab before opening. An earlier session's input never shows.
 		/// </summary>
-		public void SearchTextFile(string caption, FormResolver component, bool relativeHeight, bool mapSeq, bool handle = true, bool prevHandled = false, bool hovering = true)
+		public void SearchTextFile(string caption, ContextList component, bool relativeHeight, bool mapSeq, bool handle = true, bool prevHandled = false, bool hovering = true)
 		{
 			DeviceDictionary.TestBuilder(delegate
 			{
