@@ -112,41 +112,41 @@ namespace merged
 		
 		/// <summary>
 		/// Startup entry point. Error reporting is configured before createLayout runs, so
-		/// createLayout can receive BookmarkCollection.fna as its exception callback.
+		/// createLayout can receive DialogQueue.fhc as its exception callback.
 		/// </summary>
-		public static void ToggleRegistry(ProjectInvoker invoker, LineList attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<ActivatorQueue> getActivatorQueue)
+		public static void ToggleRegistry(RegistryScope invoker, LineList attribute, Func<Action<Exception>, AddinLayout> createLayout, Func<EditorDictionary> getEditorDictionary, Func<Assistant> getActivatorQueue)
 		{
 			PluginHelper pluginHelper = new PluginHelper();
-			pluginHelper.dumpUrl = () => SolutionLoader.get_EditForm();
-			pluginHelper.errorUrl = () => SolutionLoader.get_SaveAction();
-			pluginHelper.userAgent = () => SolutionLoader.InsertProject();
+			pluginHelper.dumpUrl = () => AssistantType.get_CloseProcess();
+			pluginHelper.errorUrl = () => AssistantType.get_JoinMemory();
+			pluginHelper.userAgent = () => AssistantType.FormatAction();
 			pluginHelper.threadHandler = invoker;
 			pluginHelper.messageFallback = attribute;
 
-			ImageCollection.ToggleRegistry(pluginHelper, true);
+			EditorOptions.FormatMenuItem(pluginHelper, true);
 			
-			aku = createLayout(BookmarkCollection.fna);
+			aku = createLayout(DialogQueue.fhc);
 			
 			// Depends on aku having been assigned on the previous line, because get_platform is
 			// dereferenced immediately.
-			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => BookmarkCollection.ToggleRegistry(message, BookmarkCollection.ActivityDictionary.cancelHandle, (Exception)null)));
+			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.get_image_processing().ToggleRegistry, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null)));
 			
-			// Everything in this block is deferred. It is handed to UpdateToolbar and does not run
+			// Everything in this block is deferred. It is handed to PrintAssembly and does not run
 			// inline here.
 			Action presentation = () =>
 			{
-				SolutionLoader.ConnectionLayout connectionLayout = new SolutionLoader.ConnectionLayout()
+				AssistantType.MenuEditor connectionLayout = new AssistantType.MenuEditor()
 				{
-					lockCollection = PartitionFactory.ToggleRegistry(23143),
-					userDataList = PartitionFactory.ToggleRegistry(23166)
+					variableHandle = PartitionFactory.ToggleRegistry(23143),
+					uriList = PartitionFactory.ToggleRegistry(23166)
 				};
 				// Milliseconds since the process started. For example, a process that started 1.5
 				// s ago gives 1500.
-				connectionLayout.epp = (int) (DateTime.Now - Process.GetCurrentProcess().StartTime).TotalMilliseconds;
+				connectionLayout.ejb = (int) (DateTime.Now - Process.GetCurrentProcess().StartTime).TotalMilliseconds;
 
-				SolutionLoader.ToggleRegistry(connectionLayout);
+				AssistantType.FormatMenuItem(connectionLayout);
 				
-				ImageCollection.ToggleRegistry(new TreeNodeAttribute()
+				EditorOptions.FormatMenuItem(new TreeNodeAttribute()
 				{
 					emailSupport = PartitionFactory.ToggleRegistry(23189),
 					appLongName = DeviceToken.aku.platform.get_ToggleRegistry(),
@@ -161,34 +161,34 @@ namespace merged
 				// Only the presence of this flag matters here; its value is ignored.
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23234), out b))
 				{
-					token.ere = true;
+					token.ekq = true;
 				}
 				
 				// Must come after the flag check, because the choice depends on ere.
-				token.nextWrapper = token.ere ? PartitionFactory.ToggleRegistry(23312) : PartitionFactory.ToggleRegistry(23261);
-				token.era = Parameters;
-				token.nextLog = PartitionFactory.ToggleRegistry(23363);
-				token.erd = true;
-				token.eqy = getEditorDictionary();
-				token.addressLength = all;
-				token.erh = new AssemblyToken(DeviceToken.aku.EditMenuItem);
-				token.eri = new AssemblyToken(DeviceToken.aku.RemoveSelection);
-				token.erb = true;
-				token.erf = true;
-				token.cancelHandle = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23731), false, null);
-				token.userDataList = ImageCollection.get_ToggleRegistry().ExitDockingPane(PartitionFactory.ToggleRegistry(23756), false, null);
+				token.variableMap = token.ekq ? PartitionFactory.ToggleRegistry(23312) : PartitionFactory.ToggleRegistry(23261);
+				token.ekm = Parameters;
+				token.syncObjectToken = PartitionFactory.ToggleRegistry(23363);
+				token.ekp = true;
+				token.ekk = getEditorDictionary();
+				token.lineID = all;
+				token.ekt = new AssemblyToken(DeviceToken.aku.EditMenuItem);
+				token.eku = new AssemblyToken(DeviceToken.aku.RemoveSelection);
+				token.ekn = true;
+				token.ekr = true;
+				token.versionInstance = EditorOptions.Preferences.ReduceGroup(PartitionFactory.ToggleRegistry(23731), false, null);
+				token.uriList = EditorOptions.Preferences.ReduceGroup(PartitionFactory.ToggleRegistry(23756), false, null);
 				
 				DeviceToken.alf.ToggleRegistry(DeviceToken.aku.viewLicenseView);
 				
 				// alg receives alf's handler, so alf is wired to its view first, on the line
 				// above.
-				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.eqz.BuildDisk(true, false));
+				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.ToggleRegistry, () => token.ekl.BuildDisk(true, false));
 				
 				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.mainView, token);
 				
-				SolutionLoader.ToggleRegistry(token);
-				// Reads SolutionLoader.eov only after SolutionLoader has received the token.
-				ImageCollection.ToggleRegistry(SolutionLoader.eov);
+				AssistantType.FormatMenuItem(token);
+				// Reads AssistantType.eih only after AssistantType has received the token.
+				EditorOptions.FormatMenuItem(AssistantType.eih);
 				
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23777), out b))
 				{
@@ -245,16 +245,16 @@ namespace merged
 				
 				// Loading runs on the thread pool and is not awaited. The continuation runs only
 				// on failure and reports the exception.
-				Task loadTask = Task.Run(MenuItemConverter.ToggleRegistry).ContinueWith(task => BookmarkCollection.ToggleRegistry(task.Exception, BookmarkCollection.ActivityDictionary.cancelHandle), TaskContinuationOptions.OnlyOnFaulted);
+				Task loadTask = Task.Run(MenuItemConverter.ToggleRegistry).ContinueWith(task => DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.versionInstance), TaskContinuationOptions.OnlyOnFaulted);
 
 				// Set once all wiring is done. It does not mean the background load has finished.
 				DeviceToken.PresentationCompleted = true;
-				SolutionLoader.RemoveDomain();
+				AssistantType.CheckPage();
 			};
-			aku.mainView.UpdateToolbar(presentation, ConditionSet.cancelHandle);
+			aku.mainView.PrintAssembly(presentation, ConditionEventArgs.childOutput);
 			
-			// Called right after presentation is handed to UpdateToolbar. Whether presentation has
-			// already run at this point depends on UpdateToolbar.
+			// Called right after presentation is handed to PrintAssembly. Whether presentation has
+			// already run at this point depends on PrintAssembly.
 			aku.EditMenuItem();
 		}
 		
@@ -287,17 +287,17 @@ namespace merged
 		{
 			return new StreamProvider
 			{
-				activeColor = platform.FormatMenuItem,
-				era = Parameters,
-				addressHeader = PartitionFactory.ToggleRegistry(23107),
-				previousMessage = platform.ConnectLine
+				fontAvailable = platform.FormatMenuItem,
+				ekm = Parameters,
+				versionSet = PartitionFactory.ToggleRegistry(23107),
+				idAvailable = platform.ConnectLine
 			};
 		}
 		
 		
 		public static void ToggleRegistry()
 		{
-			ImageCollection.ToggleRegistry();
+			EditorOptions.FormatMenuItem();
 		}
 		
 		private static void BuildDisk()
@@ -308,11 +308,11 @@ namespace merged
 		/// The URL and user-agent settings are delegates, so they are evaluated each time they are
 		/// read, not once at setup.
 		/// </summary>
-		private sealed class PluginHelper : TextFileList
+		private sealed class PluginHelper : ActivityCollection
 		{
-			private ProjectInvoker invoker;
+			private RegistryScope invoker;
 			
-			public ProjectInvoker threadHandler
+			public RegistryScope threadHandler
 			{
 				get { return invoker; }
 				set { invoker = value; }
@@ -362,13 +362,13 @@ namespace merged
 			}
 		}
 		
-		private sealed class TreeNodeAttribute : ConfigHelper
+		private sealed class TreeNodeAttribute : AppService
 		{
 			public string emailSupport
 			{
 				get; set;
 			}
-			public ActivatorQueue injectedUI
+			public Assistant injectedUI
 			{
 				get; set;
 			}
