@@ -1,4 +1,7 @@
 using System;
+using ProjectFactory = norbera.services.ProjectFactory;
+using StoreStack = norbera.services.StoreStack;
+using SelectionHelper = norbera.services.SelectionHelper;
 
 namespace merged
 {

@@ -15,5 +15,12 @@ namespace merged
 		/// A timer that runs action every interval milliseconds once started.
 		/// </summary>
 		ToolbarSettings DeleteBitmap (ContextEventArgs action, int interval);
+
+		/// <summary>
+		/// Raised with an exception that background work threw (IconSet reports both to DialogQueue).
+		/// </summary>
+		event System.Action<System.Exception> urlInitialized;
+
+		event System.Action<System.Exception> userDataHandle;
 	}
 }
