@@ -495,12 +495,6 @@ namespace merged
             }
         }
     }
-    public sealed class AddinInvoker
-    {
-        public bool variableHandle;
-        public string dso;
-    }
-
     internal sealed class EditorScope
     {
     }

@@ -367,7 +367,7 @@ namespace merged
       return result;
     }
 
-    public static AddinInvoker FormatMenuItem(ReferenceSet reference)
+    public static MenuItemHelper FormatMenuItem(ReferenceSet reference)
     {
       return EditorOptions.FormatMenuItem.FormatMenuItem(reference.variableHandle, reference.etv);
     }
@@ -396,7 +396,7 @@ namespace merged
       EditorOptions.FormatMenuItem.SplitImage(name, data, false, WindowSite.FormatMenuItem(28418));
     }
 
-    public static AddinInvoker ezw(string name)
+    public static MenuItemHelper ezw(string name)
     {
       DeviceInvoker store = EditorOptions.FormatMenuItem;
       // The stored entry is always cleared first, so an existing item is rebuilt from scratch
@@ -407,12 +407,12 @@ namespace merged
         return store.ConnectLine(name);
       }
       // When no entry exists, a failure result is returned, with the flag false and a message set.
-      AddinInvoker result = new AddinInvoker { variableHandle = false };
-      result.dso = WindowSite.FormatMenuItem(28449);
+      MenuItemHelper result = new MenuItemHelper { urlInitialized = false };
+      result.userDataHandle = WindowSite.FormatMenuItem(28449);
       return result;
     }
 
-    public static AddinInvoker ezn(string name)
+    public static MenuItemHelper ezn(string name)
     {
       DeviceInvoker store = EditorOptions.FormatMenuItem;
       ezv(name);

@@ -1,0 +1,18 @@
+namespace merged
+{
+    /// <summary>
+    /// The platform's bundled resource files, each as its bytes (ServerSerializer.resources):
+    /// DomainSite hands them out by media type.
+    /// </summary>
+    public interface OutlineList
+    {
+        byte[] DeleteBuilder { get; }
+        byte[] RebuildBuilder { get; }
+        byte[] DeployProcess { get; }
+        byte[] BuildActivator { get; }
+        byte[] ToggleActivator { get; }
+        byte[] RebuildPath { get; }
+        byte[] ExitGroup { get; }
+        byte[] FreeCommand { get; }
+    }
+}
