@@ -49,7 +49,7 @@ namespace merged
 				name += MemoryDesigner.PublishResource(118531);
 			}
 			// Any '#' in the file name becomes '_'. The folder part is left as it is.
-			return ReferenceType.PublishResource(Path.Combine(ReferenceType.PublishResource(folder, ReferenceType.AddinToken.urlInitialized, false), ReferenceType.PublishResource(name + MemoryDesigner.PublishResource(2222) + extension, ReferenceType.AddinToken.urlInitialized, true).Replace('#', '_')), ReferenceType.AddinToken.urlInitialized, false);
+			return ContextManager.ToggleRegistry(Path.Combine(ContextManager.ToggleRegistry(folder, ContextManager.ToolbarInvoker.lockCollection, false), ContextManager.ToggleRegistry(name + MemoryDesigner.PublishResource(2222) + extension, ContextManager.ToolbarInvoker.lockCollection, true).Replace('#', '_')), ContextManager.ToolbarInvoker.lockCollection, false);
 		}
 
 		/// <summary>
@@ -91,7 +91,7 @@ namespace merged
 					DirectoryInfo createdDirectory = Directory.CreateDirectory(Path.GetDirectoryName(target));
 					// An existing target is overwritten. Each attachment is disposed after copying
 					// and reported by its full target path.
-					FileInfo copiedFile = ((FileInfo)entry.Value).CopyTo(target, true);
+					System.IO.FileInfo copiedFile = ((System.IO.FileInfo)entry.Value).CopyTo(target, true);
 					entry.Value.Dispose();
 					state.userDataHandle(target);
 				}
@@ -106,7 +106,7 @@ namespace merged
 		public static bool QuoteBookmark(string path, IEnumerable<string> lines, Encoding encoding)
 		{
 			string text;
-			FileStream stream = File.Open(path, FileMode.Create);
+			System.IO.FileStream stream = File.Open(path, FileMode.Create);
 			foreach (string line in lines)
 			{
 				text = IncreaseFile(line);
@@ -128,7 +128,7 @@ namespace merged
 				this.userDataHandle(this.childOutput);
 			}
 
-			public FileStream urlInitialized;
+			public System.IO.FileStream urlInitialized;
 
 			public Action<string> userDataHandle;
 
