@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Foundation;
 using AppKit;
 using System.Linq;
+using hitagux.Mac;
 
 namespace merged
 {

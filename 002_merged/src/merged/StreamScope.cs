@@ -221,8 +221,8 @@ namespace merged
 			}, welcomePrivacy);
 
 			logInstance = new ReferenceResolver();
-			loadingScreenView.AddSubview(logInstance.RebuildBuilder);
-			DeploymentTree.IncreaseFile(logInstance.RebuildBuilder, loadingScreenView);
+			loadingScreenView.AddSubview(logInstance.View);
+			DeploymentTree.IncreaseFile(logInstance.View, loadingScreenView);
 
 			dataList = new ActivatorContext();
 			backupDetailsView.AddSubview(dataList.GenerateComponent);
@@ -663,20 +663,20 @@ namespace merged
 			{
 				SelectionTable.DeleteBitmap(() =>
 				{
-					logInstance.ToggleActivator(openImmediately);
-					logInstance.BuildActivator = width;
+					logInstance.Start(openImmediately);
+					logInstance.Progress = width;
 				});
 				return;
 			}
 
-			SelectionTable.DeleteBitmap(() => logInstance.RebuildPath());
+			SelectionTable.DeleteBitmap(() => logInstance.Stop());
 		}
 
 		public void DisconnectMenu(string newTitle)
 		{
 			SelectionTable.DeleteBitmap(() =>
 			{
-				logInstance.DeleteBuilder = newTitle == null ? "" : newTitle;
+				logInstance.Message = newTitle == null ? "" : newTitle;
 			});
 		}
 
@@ -824,10 +824,10 @@ namespace merged
 		void ModalRegistry()
 		{
 			// This resets the overlay before each pane switch.
-			logInstance.RebuildPath();
-			logInstance.DeployProcess = true;
+			logInstance.Stop();
+			logInstance.IsHidden = true;
 		}
-		void RebuildDrive() { loadingScreenView.Hidden = false; logInstance.DeployProcess = false; logInstance.ToggleActivator(true); }
+		void RebuildDrive() { loadingScreenView.Hidden = false; logInstance.IsHidden = false; logInstance.Start(true); }
 		/// <summary>
 		/// Each panel is visible only when its value is in the list. RHSView and its title bar both
 		/// follow Details.
@@ -862,10 +862,10 @@ namespace merged
 		{
 			if (menuBackups.NavigateDisk)
 			{
-				logInstance.DeployProcess = false;
-				logInstance.DeleteBuilder = MemoryDesigner.PublishResource(137795);
-				logInstance.BuildActivator = 0;
-				logInstance.RebuildPath();
+				logInstance.IsHidden = false;
+				logInstance.Message = MemoryDesigner.PublishResource(137795);
+				logInstance.Progress = 0;
+				logInstance.Stop();
 			}
 		}
 		void DetachStub()
