@@ -683,7 +683,7 @@ namespace merged
             return OptionsConverter.list;
         }
 
-        public static EmulatorTree FormatMenuItem(string name = null)
+        public static OutlineTable FormatMenuItem(string name = null)
         {
             return OptionsConverter.GenerateShell(name);
         }

@@ -218,7 +218,7 @@ namespace merged {
                 if (!targetPath.StartsWith(basePath, StringComparison.Ordinal)) {
                     throw new InvalidDataException("Archive entry is outside the extraction folder: " + file.FullName);
                 }
-                var target = new FileInfo(targetPath);
+                var target = new System.IO.FileInfo(targetPath);
                 // Creates the parent folders of nested entries.
                 if (!target.Directory.Exists) {
                     target.Directory.Create();

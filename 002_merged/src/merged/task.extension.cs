@@ -57,7 +57,7 @@ namespace merged
             }
         }
 
-        public static EmulatorTree GenerateShell (string subfolder = null)
+        public static OutlineTable GenerateShell (string subfolder = null)
         {
             var shellPath = blockArray;
             // Without a subfolder the name is empty rather than null.

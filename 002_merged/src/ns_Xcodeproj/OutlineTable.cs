@@ -11,7 +11,7 @@ namespace merged
 
         protected abstract string QuoteBookmark { get; }
 
-        protected abstract FileInfo info { get; set; }
+        protected abstract System.IO.FileInfo info { get; set; }
 
         public abstract void Dispose();
 
@@ -23,7 +23,7 @@ namespace merged
             return img != null ? img.QuoteBookmark : null;
         }
 
-        public static implicit operator FileInfo(OutlineTable img)
+        public static implicit operator System.IO.FileInfo(OutlineTable img)
         {
             return img != null ? img.info : null;
         }
