@@ -555,7 +555,7 @@ namespace merged
             private set;
         }
 
-        public static PluginToken PositionAttachmentExecutor
+        public static GroupManager PositionAttachmentExecutor
         {
             get;
             private set;
@@ -632,7 +632,7 @@ namespace merged
                     {
                         throw new NullReferenceException();
                     }
-                    preferences = new PartitionAttribute(service.appLongName);
+                    preferences = new StreamToken(service.appLongName);
                 }
                 return preferences;
             }

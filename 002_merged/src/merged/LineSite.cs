@@ -8,6 +8,6 @@ namespace merged
         RegistryScope threadHandler { get; }
         EditorInvoker FormatMenuItem { get; }
         norbera.services.SymbolToken symbolicHandling { get; }
-        PluginToken positionAttachmentExecutor { get; }
+        GroupManager positionAttachmentExecutor { get; }
     }
 }

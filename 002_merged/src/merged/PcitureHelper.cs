@@ -71,7 +71,7 @@ namespace merged
       {
         string firstValue = matches[0].Groups[1].ToString();
         string secondValue = matches[0].Groups[2].ToString();
-        EditorOptions.PositionAttachmentExecutor.FormatMenuItem(double.Parse(firstValue), double.Parse(secondValue));
+        EditorOptions.PositionAttachmentExecutor.IncreaseFile(double.Parse(firstValue), double.Parse(secondValue));
       }
       return true;
     }
