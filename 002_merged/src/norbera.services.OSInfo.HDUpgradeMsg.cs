@@ -74,19 +74,6 @@ using merged;
         string[] DeleteBitmap();
     }
 
-	/// <summary>
-	/// Every handler has to assign shouldSelect before returning, as C# requires for out
-	/// parameters.
-	/// </summary>
-	public delegate void RegistryFactory(merged.BitmapConverter willSelect, out bool shouldSelect);
-	public interface SymbolToken {
-        DirectoryAttribute IncreaseFile {
-            get;
-        }
-        merged.AddinInfo PublishResource {
-            get;
-        }
-    }
 	public interface ServerSerializer : DeploymentStream {
         void FreeBitmap();
         System.ValueTuple<BuilderQueue, string> AttachClient();
@@ -206,5 +193,4 @@ using merged;
             get;
         }
     }
-	public delegate int SelectionHelper(merged.ActivityQueue mp);
 }

@@ -1,0 +1,12 @@
+using AppKit; using BreakpadClientSharp; using CoreGraphics; using Foundation; using norbera.presenter; using norbera.services; using Newtonsoft.Json; using System; using System.Collections.Generic; using System.Collections.Specialized; using System.ComponentModel; using System.Data; using System.Diagnostics; using System.Dynamic; using System.IO; using System.IO.Compression; using System.Linq; using System.Net.Http; using System.Net.Http.Headers; using System.Reflection; using System.Runtime.InteropServices; using System.Security.Authentication; using System.Security.Cryptography.X509Certificates; using System.Text; using System.Threading; using System.Threading.Tasks; using System.Web; using IconService = merged.IconService; namespace norbera.services {
+using merged;
+	public interface SymbolToken {
+        DirectoryAttribute IncreaseFile {
+            get;
+        }
+        merged.AddinInfo PublishResource {
+            get;
+        }
+    }
+	public delegate int SelectionHelper(merged.ActivityQueue mp);
+}
