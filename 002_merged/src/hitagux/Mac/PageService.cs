@@ -26,7 +26,7 @@ namespace hitagux.Mac
 			this.urlInitialized = treeNodeSerializer;
 			this.userDataHandle = new Lazy<string[]>(() =>
 			{
-					return this.urlInitialized.childOutput().ToArray();
+					return this.urlInitialized.ReturnItems().ToArray();
 			});
 		}
 
@@ -38,7 +38,7 @@ namespace hitagux.Mac
 			if (childOutput == null)
 				return;
 			
-			urlInitialized.idHandle(() =>
+			urlInitialized.Emit(() =>
 			{
 				UncheckEditor();
 			});
@@ -63,7 +63,7 @@ namespace hitagux.Mac
 					string destination = childOutput.Append (path, false).Path;
 					DirectoryInfo destinationDirectory
 					   = Directory.CreateDirectory (Path.GetDirectoryName (destination));
-					File.Move (urlInitialized.managerAvailable (path), destination);
+					File.Move (urlInitialized.InterfaceResult (path), destination);
 				}
 				catch
 				{
@@ -71,7 +71,7 @@ namespace hitagux.Mac
 				}
 			}
 
-			urlInitialized.outputEnabled ();
+			urlInitialized.Action ();
 		}
 	}
 }
