@@ -9,6 +9,9 @@ namespace merged
 		cancelHandle,
 		activeColor,
 		previousMessage,
-		addressHeader
+		addressHeader,
+		nextWrapper,
+		nextLog,
+		addressLength
 	}
 }

@@ -20,15 +20,15 @@ namespace OblaBex.RoomPlan.MacUI
 
         #region Public Static Methods (Native)
         /// <summary>
-        /// ret is filled only if EditMenuItem runs the block before returning. Otherwise null comes
+        /// ret is filled only if DeleteBitmap runs the block before returning. Otherwise null comes
         /// back and the alert runs app-modal.
         /// </summary>
         private NSWindow GetActiveWindow()
         {
             NSWindow ret = null;
-            ResourceType.EditMenuItem(() =>
+            SelectionTable.DeleteBitmap(() =>
             {
-                var sharedApplication = (AssistantType.eig.ekk as ResourceType).Application;
+                var sharedApplication = SelectionTable.urlInitialized.Application;
                 ret = sharedApplication.MainWindow;
             });
             return ret;
@@ -57,7 +57,7 @@ namespace OblaBex.RoomPlan.MacUI
 			{
 				var result = 0;
 
-				ResourceType.EditMenuItem(() =>
+				SelectionTable.DeleteBitmap(() =>
 				{
 					var alert = ObjectConverter(context);
 
@@ -139,7 +139,7 @@ namespace OblaBex.RoomPlan.MacUI
 				var result = 0;
 				string userPassword = "";
 
-				ResourceType.EditMenuItem(() =>
+				SelectionTable.DeleteBitmap(() =>
 				{
 					var alert = ObjectConverter(context);
 
@@ -217,7 +217,7 @@ namespace OblaBex.RoomPlan.MacUI
 
 	    public void RemoveDomain(ContextList info)
 	    {
-            ResourceType.EditMenuItem(() =>
+            SelectionTable.DeleteBitmap(() =>
 	        {
 	            _exclamation = NSImage.FromStream(info.ToggleRegistry());
 	        });
