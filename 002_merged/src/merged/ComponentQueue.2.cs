@@ -7,7 +7,7 @@ namespace merged
     /// The repeating timer that StubManager, the thread handler, hands out: QuoteBookmark schedules
     /// it on the main run loop every interval milliseconds, DeleteBitmap stops it.
     /// </summary>
-    public sealed class ComponentQueue : ToolbarSettings
+    public sealed class ComponentQueue : ToolbarSettings, Form
     {
         private readonly ContextEventArgs action;
         private readonly int interval;
@@ -33,5 +33,10 @@ namespace merged
                 timer = null;
             }
         }
+
+        // The same timer, as the thread handler's fuller form (RegistryScope) hands it out.
+        void Form.FormatMenuItem() { QuoteBookmark(); }
+
+        void Form.ConnectLine() { DeleteBitmap(); }
     }
 }

@@ -632,7 +632,7 @@ namespace merged
                     {
                         throw new NullReferenceException();
                     }
-                    preferences = new PartitionAttribute(service.appLongName);
+                    preferences = new PreferencesStore(service.appLongName);
                 }
                 return preferences;
             }

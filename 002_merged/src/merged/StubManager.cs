@@ -7,7 +7,7 @@ using BreakpadClientSharp;
 
 namespace merged
 {
-    public sealed class StubManager : TextFileFactory
+    public sealed class StubManager : TextFileFactory, RegistryScope
     {
 		public event Action<Exception> urlInitialized;
 		public event Action<Exception> userDataHandle;
@@ -91,6 +91,19 @@ namespace merged
 			return files.FirstOrDefault(s => s.Contains(dumpId.Task.Result));
 		}
 		
+		// The thread handler's fuller form (RegistryScope), as the start-up hands it on.
+		event Action<Exception> RegistryScope.FormatMenuItem { add { urlInitialized += value; } remove { urlInitialized -= value; } }
+
+		event Action<Exception> RegistryScope.ConnectLine { add { userDataHandle += value; } remove { userDataHandle -= value; } }
+
+		void RegistryScope.CheckPage(LineLayout action) { DisposeOutline(new ContextEventArgs(action)); }
+
+		Form RegistryScope.SelectXmlFile(LineLayout action, int milliseconds) { return new ComponentQueue(new ContextEventArgs(action), milliseconds); }
+
+		string RegistryScope.GenerateDockingPane() { return UncheckEditor(); }
+
+		void RegistryScope.ReduceGroup() { AddDomain(); }
+
 		private sealed class PathCollection
 		{
 			public ContextEventArgs urlInitialized;

@@ -140,6 +140,17 @@ namespace merged
 		}
 
 		/// <summary>
+		/// The password that opens this encrypted backup, once given; recovering it from the
+		/// backup's keybag isn't available here.
+		/// </summary>
+		public string NavigatePane()
+		{
+			if (password == null)
+				throw new NotImplementedException("Recovering the backup password is not available.");
+			return password;
+		}
+
+		/// <summary>
 		/// Keeps the password that opens the backup.
 		/// </summary>
 		public void ListEditor(string password)
