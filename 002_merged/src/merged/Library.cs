@@ -632,7 +632,7 @@ namespace merged
                     {
                         throw new NullReferenceException();
                     }
-                    preferences = new PreferencesStore(service.appLongName);
+                    preferences = new PartitionAttribute(service.appLongName);
                 }
                 return preferences;
             }
