@@ -17,7 +17,7 @@ using merged;
         bool SelectFile(string p0, string p1, out string p2);
     }
 	public interface SelectionResolver {
-        void SearchTextFile(merged.FormResolver p0, string p1, string p2, string p3, string p4);
+        void SearchTextFile(merged.ContextList p0, string p1, string p2, string p3, string p4);
     }
 	public interface ProjectFactory {
         string emailSupport {
@@ -26,7 +26,7 @@ using merged;
         string appLongName {
             get;
         }
-        merged.FormResolver appIcon {
+        merged.ContextList appIcon {
             get;
         }
         DialogTable injectedUI {
@@ -66,19 +66,6 @@ using merged;
         string[] DeleteBitmap();
     }
 
-	/// <summary>
-	/// Every handler has to assign shouldSelect before returning, as C# requires for out
-	/// parameters.
-	/// </summary>
-	public delegate void RegistryFactory(merged.BitmapConverter willSelect, out bool shouldSelect);
-	public interface SymbolToken {
-        DirectoryAttribute IncreaseFile {
-            get;
-        }
-        merged.AddinInfo PublishResource {
-            get;
-        }
-    }
 	public interface ServerSerializer : DeploymentStream {
         void FreeBitmap();
         System.ValueTuple<BuilderQueue, string> AttachClient();
@@ -198,5 +185,4 @@ using merged;
             get;
         }
     }
-	public delegate int SelectionHelper(merged.ActivityQueue mp);
 }
