@@ -257,5 +257,19 @@ namespace LogMate.Tests
 			Assert.Contains ("LogMate", info);
 			Assert.Contains ("<rdf:li xml:lang=\"x-default\">Backup report</rdf:li>", Info (pdf, "pdfinfo", "-meta"));
 		}
+			[Fact]
+		public void FileLoadedWithFeaturesIsSavedAsAnIncrementalUpdate ()
+		{
+			var original = OnePage ("First text");
+			var document = new PdfFixedDocument (new MemoryStream (original), new PdfDocumentFeatures { EnablePageGraphics = true });
+			document.Pages[0].Graphics.DrawString ("Added text", new PdfStandardFont (PdfStandardFontFace.Courier, 12), Black, 50, 300);
+			var pdf = Save (document);
+
+			// The loaded file stands unchanged at the start; the update follows it.
+			Assert.Equal (original, pdf[..original.Length]);
+			var text = Text (pdf);
+			Assert.Contains ("First text", text);
+			Assert.Contains ("Added text", text);
+		}
 	}
 }

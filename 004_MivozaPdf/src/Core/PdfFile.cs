@@ -17,6 +17,7 @@ namespace Mivoza.Pdf.Core
 		private SolutionStream catalog;
 		private PdfCosDictionaryContainer documentInformation;
 		private BitmapSite parser;
+		private Stream source;
 		private PdfSecurityHandler securityHandler;
 		private string version = "1.7";
 		private byte[] id;
@@ -46,6 +47,7 @@ namespace Mivoza.Pdf.Core
 		/// </summary>
 		internal PdfFile(Stream stream, string password, PdfDocumentFeatures documentFeatures)
 		{
+			source = stream;
 			parser = new BitmapSite(stream);
 			if (!parser.BatchBuildWindow())
 				throw new Exceptions.PdfInvalidDataException("The stream does not hold a readable PDF file.");
@@ -222,8 +224,44 @@ namespace Mivoza.Pdf.Core
 			context.SelectMenuItem(objectNumber);
 			context.IncreasePath = objectNumber;
 
+			// In an incremental update a loaded object is written again when it now refers to an
+			// object the update adds (a page that was drawn on refers to its new content).
+			if (context.ShowReference)
+				foreach (DomainTable item in all)
+				{
+					PdfCosDictionaryContainer container = item as PdfCosDictionaryContainer;
+					if (container != null && container.OpenSelection != 0 && RefersToNew(container))
+						container.ViewMemory = true;
+				}
+
 			foreach (DomainTable item in all)
 				item.Write(context, item.Number);
+		}
+
+		private static bool RefersToNew(PdfCosObject value)
+		{
+			PdfCosDictionary dictionary = value as PdfCosDictionary;
+			if (dictionary != null)
+			{
+				foreach (string key in dictionary.Keys)
+					if (IsNew(dictionary[key]))
+						return true;
+				return false;
+			}
+			PdfCosArray array = value as PdfCosArray;
+			if (array != null)
+				for (int i = 0; i < array.Length; i++)
+					if (IsNew(array[i]))
+						return true;
+			return false;
+		}
+
+		// A child written as a reference is new when it has no number in the loaded file; a direct
+		// child is new when something it holds is.
+		private static bool IsNew(PdfCosObject child)
+		{
+			PdfCosDictionaryContainer container = child as PdfCosDictionaryContainer;
+			return container != null ? container.OpenSelection == 0 : RefersToNew(child);
 		}
 
 		private void WriteTrailer(MenuContext context, byte[] documentID, PdfSecurityHandler handler, long previousXref)
@@ -247,15 +285,37 @@ namespace Mivoza.Pdf.Core
 
 			long size = context.IncreasePath;
 			long xrefPosition = stream.Position;
-			StreamSite.CheckActivator(stream, "xref\n0 " + size.ToString(CultureInfo.InvariantCulture) + "\n");
-			StreamSite.CheckActivator(stream, "0000000000 65535 f \n");
-			for (long i = 1; i < size; i++)
+			if (previousXref > 0)
 			{
-				long offset = i < context.SplitProject.Length ? context.SplitProject[i] : 0;
-				if (offset > 0)
-					StreamSite.CheckActivator(stream, offset.ToString("0000000000", CultureInfo.InvariantCulture) + " 00000 n \n");
-				else
-					StreamSite.CheckActivator(stream, "0000000000 00001 f \n");
+				// An incremental update lists only the objects it writes, in runs of consecutive
+				// numbers; the other objects stay as the earlier tables list them.
+				StreamSite.CheckActivator(stream, "xref\n");
+				for (long i = 1; i < size; )
+				{
+					long end = i;
+					while (end < size && end < context.SplitProject.Length && context.SplitProject[end] > 0)
+						end++;
+					if (end > i)
+					{
+						StreamSite.CheckActivator(stream, i.ToString(CultureInfo.InvariantCulture) + " " + (end - i).ToString(CultureInfo.InvariantCulture) + "\n");
+						for (long j = i; j < end; j++)
+							StreamSite.CheckActivator(stream, context.SplitProject[j].ToString("0000000000", CultureInfo.InvariantCulture) + " 00000 n \n");
+					}
+					i = end + 1;
+				}
+			}
+			else
+			{
+				StreamSite.CheckActivator(stream, "xref\n0 " + size.ToString(CultureInfo.InvariantCulture) + "\n");
+				StreamSite.CheckActivator(stream, "0000000000 65535 f \n");
+				for (long i = 1; i < size; i++)
+				{
+					long offset = i < context.SplitProject.Length ? context.SplitProject[i] : 0;
+					if (offset > 0)
+						StreamSite.CheckActivator(stream, offset.ToString("0000000000", CultureInfo.InvariantCulture) + " 00000 n \n");
+					else
+						StreamSite.CheckActivator(stream, "0000000000 00001 f \n");
+				}
 			}
 
 			StreamSite.CheckActivator(stream, "trailer\n<<\n/Size " + size.ToString(CultureInfo.InvariantCulture) + "\n/Root " + catalog.Number.ToString(CultureInfo.InvariantCulture) + " 0 R\n");
@@ -318,6 +378,18 @@ namespace Mivoza.Pdf.Core
 				ShowBitmap(stream, documentID, handler, false);
 				return;
 			}
+			// The update goes after the loaded file: at the end of the stream it was loaded from,
+			// or after a copy of it in a new stream.
+			if (stream == source)
+				stream.Seek(0, SeekOrigin.End);
+			else if (stream.Position == 0)
+			{
+				long position = source.Position;
+				source.Position = 0;
+				source.CopyTo(stream);
+				source.Position = position;
+			}
+			StreamSite.CheckActivator(stream, "\n");
 			MenuContext context = BeginWrite(stream, handler, firstObjectNumber, true);
 			WriteObjects(context);
 			WriteTrailer(context, documentID, handler, parser.RebuildMethod);
