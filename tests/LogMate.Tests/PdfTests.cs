@@ -9,6 +9,7 @@ using Mivoza.Pdf.DigitalSignatures;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.FormattedContent;
+using Mivoza.Pdf.Graphics.OptionalContent;
 using Mivoza.Pdf.Graphics.Svg;
 using Mivoza.Pdf.Graphics.Text;
 using System.Security.Cryptography;
@@ -270,6 +271,24 @@ namespace LogMate.Tests
 			var text = Text (pdf);
 			Assert.Contains ("First text", text);
 			Assert.Contains ("Added text", text);
+		}
+			[Fact]
+		public void LayerThatIsOffIsNotShown ()
+		{
+			var document = new PdfFixedDocument ();
+			document.OptionalContentProperties = new PdfOptionalContentProperties ();
+			var graphics = (PdfPageGraphics)document.Pages.Add ().Graphics;
+			var font = new PdfStandardFont (PdfStandardFontFace.Helvetica, 12);
+			graphics.BeginOptionalContentGroup (new PdfOptionalContentGroup { Name = "Shown" });
+			graphics.DrawString ("Shown layer", font, Black, 50, 50);
+			graphics.EndOptionalContentGroup ();
+			graphics.BeginOptionalContentGroup (new PdfOptionalContentGroup { Name = "Hidden", DefaultState = PdfOptionalContentGroupDefaultState.Off });
+			graphics.DrawString ("Hidden layer", font, Black, 50, 100);
+			graphics.EndOptionalContentGroup ();
+
+			var text = Text (Save (document));
+			Assert.Contains ("Shown layer", text);
+			Assert.DoesNotContain ("Hidden layer", text);
 		}
 	}
 }
