@@ -9,6 +9,7 @@ using Mivoza.Pdf.DigitalSignatures;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.FormattedContent;
+using Mivoza.Pdf.Graphics.OptionalContent;
 using Mivoza.Pdf.Graphics.Svg;
 using Mivoza.Pdf.Graphics.Text;
 using System.Security.Cryptography;
@@ -256,6 +257,38 @@ namespace LogMate.Tests
 			Assert.Contains ("Backup report", info);
 			Assert.Contains ("LogMate", info);
 			Assert.Contains ("<rdf:li xml:lang=\"x-default\">Backup report</rdf:li>", Info (pdf, "pdfinfo", "-meta"));
+		}
+			[Fact]
+		public void FileLoadedWithFeaturesIsSavedAsAnIncrementalUpdate ()
+		{
+			var original = OnePage ("First text");
+			var document = new PdfFixedDocument (new MemoryStream (original), new PdfDocumentFeatures { EnablePageGraphics = true });
+			document.Pages[0].Graphics.DrawString ("Added text", new PdfStandardFont (PdfStandardFontFace.Courier, 12), Black, 50, 300);
+			var pdf = Save (document);
+
+			// The loaded file stands unchanged at the start; the update follows it.
+			Assert.Equal (original, pdf[..original.Length]);
+			var text = Text (pdf);
+			Assert.Contains ("First text", text);
+			Assert.Contains ("Added text", text);
+		}
+			[Fact]
+		public void LayerThatIsOffIsNotShown ()
+		{
+			var document = new PdfFixedDocument ();
+			document.OptionalContentProperties = new PdfOptionalContentProperties ();
+			var graphics = (PdfPageGraphics)document.Pages.Add ().Graphics;
+			var font = new PdfStandardFont (PdfStandardFontFace.Helvetica, 12);
+			graphics.BeginOptionalContentGroup (new PdfOptionalContentGroup { Name = "Shown" });
+			graphics.DrawString ("Shown layer", font, Black, 50, 50);
+			graphics.EndOptionalContentGroup ();
+			graphics.BeginOptionalContentGroup (new PdfOptionalContentGroup { Name = "Hidden", DefaultState = PdfOptionalContentGroupDefaultState.Off });
+			graphics.DrawString ("Hidden layer", font, Black, 50, 100);
+			graphics.EndOptionalContentGroup ();
+
+			var text = Text (Save (document));
+			Assert.Contains ("Shown layer", text);
+			Assert.DoesNotContain ("Hidden layer", text);
 		}
 	}
 }
