@@ -1,5 +1,7 @@
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using norbera.provider;
+using norbera.services;
 using System;
 using System.Collections.Generic;
 using System.IO;
