@@ -17,7 +17,7 @@ using merged;
         bool SelectFile(string p0, string p1, out string p2);
     }
 	public interface SelectionResolver {
-        void SearchTextFile(merged.FormResolver p0, string p1, string p2, string p3, string p4);
+        void SearchTextFile(merged.ContextList p0, string p1, string p2, string p3, string p4);
     }
 	public interface ProjectFactory {
         string emailSupport {
@@ -26,7 +26,7 @@ using merged;
         string appLongName {
             get;
         }
-        merged.FormResolver appIcon {
+        merged.ContextList appIcon {
             get;
         }
         DialogTable injectedUI {
@@ -185,5 +185,4 @@ using merged;
             get;
         }
     }
-	public delegate int SelectionHelper(merged.ActivityQueue mp);
 }

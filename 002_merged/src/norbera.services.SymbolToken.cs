@@ -1,5 +1,4 @@
 using merged;
-
 namespace norbera.services {
 	public interface SymbolToken {
         DirectoryAttribute IncreaseFile {
