@@ -13,7 +13,7 @@ namespace norbera.mac
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
 	[ComponentStream(1, false, false, 0)]
-	sealed partial class DriveSite<A> : MethodService where A : DataViewModel, PackageStack
+	sealed partial class DriveSite<A> : MethodService where A : DataViewModel, OptionsResolver
 	{
 		#region Parameters
 		private readonly string fName;
@@ -75,7 +75,7 @@ namespace norbera.mac
 		{
 			var all = new ExtractionState();
 			all.modelParent = this;
-			var models = norbera.presenter.AssemblyConverter.AttachFile<PackageStack, DataViewModel>(fileVMs, vm => vm as PackageStack);
+			var models = norbera.presenter.AssemblyConverter.AttachFile<OptionsResolver, DataViewModel>(fileVMs, vm => vm as OptionsResolver);
 			if (!Directory.Exists(JoinRegistry))
 			{
 				var dir = Directory.CreateDirectory(JoinRegistry);
@@ -108,7 +108,7 @@ namespace norbera.mac
 			BuildServer(null);
 			this.HideMemory((float)1);
 			this.ViewPackage((bool)true);
-			var transcripts = DriveLoader.edi(models);
+			var transcripts = DomainSite.UpdateMethod(models);
 			var results = TreeNodeEventArgs.ResolveTextFile(JoinRegistry, transcripts, System.Text.Encoding.UTF8, e => { });
 		}
 

@@ -9,7 +9,7 @@ namespace norbera.mac
 	using DataVM = norbera.presenter.DVMTagAttribute;
 
 	[ComponentStream(1, false, false, 1)]
-	sealed class EmulatorSettings<A> : MethodService where A : DataViewModel, PackageStack
+	sealed class EmulatorSettings<A> : MethodService where A : DataViewModel, OptionsResolver
 	{
 		private readonly string fName;
 
@@ -39,7 +39,7 @@ namespace norbera.mac
 
 		public override void ShowAddin(DataViewModel[] fileVMs)
 		{
-			var models = norbera.presenter.AssemblyConverter.AttachFile<PackageStack, DataViewModel>(fileVMs, vm => vm as PackageStack);
+			var models = norbera.presenter.AssemblyConverter.AttachFile<OptionsResolver, DataViewModel>(fileVMs, vm => vm as OptionsResolver);
 			if (!Directory.Exists(JoinRegistry))
 			{
 				var dir = Directory.CreateDirectory(JoinRegistry);

@@ -7,7 +7,7 @@ namespace norbera.mac
 	using norbera.presenter.DataViewModels;
 
 	[ComponentStream(1, false, false, 2)]
-	sealed class QueueQueue<A> : MethodService where A : norbera.presenter.DataViewModel, PackageStack
+	sealed class QueueQueue<A> : MethodService where A : norbera.presenter.DataViewModel, OptionsResolver
 	{
 		private readonly string reader;
 		private readonly string archiveName;
@@ -48,7 +48,7 @@ namespace norbera.mac
 
 		public override void ShowAddin(norbera.presenter.DataViewModel[] fileVMs)
 		{
-			var models = norbera.presenter.AssemblyConverter.AttachFile<PackageStack, norbera.presenter.DataViewModel>(fileVMs, vm => vm as PackageStack);
+			var models = norbera.presenter.AssemblyConverter.AttachFile<OptionsResolver, norbera.presenter.DataViewModel>(fileVMs, vm => vm as OptionsResolver);
 			// Creates the output folder on first use so the file open below cannot fail on a
 			// missing directory.
 			if (!Directory.Exists(JoinRegistry)) {
@@ -61,7 +61,7 @@ namespace norbera.mac
 			{
 				using (var textStreamWriter = new StreamWriter(fileStream, System.Text.Encoding.UTF8))
 				{
-					DriveLoader.ResolveTextFile (models, textStreamWriter);
+					DomainSite.AddDomain (models, textStreamWriter);
 				}
 			}
 		}

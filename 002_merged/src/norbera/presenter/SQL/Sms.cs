@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace norbera.presenter.DataViewModels {
     [DVMTag("SMS", "SMS", "SMS")]
-    public class Sms: DataViewModel, merged.ViewDictionary, merged.PackageStack {
+    public class Sms: DataViewModel, merged.ViewDictionary {
         public bool ContainsInlineAttachments;
         public bool Undelivered;
         public bool Archived;
