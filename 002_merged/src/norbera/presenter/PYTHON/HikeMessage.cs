@@ -5,8 +5,17 @@ using System.Collections.Generic;
 namespace norbera.presenter.DataViewModels
 {
 	[DVMTag("message", "messages", "Hike")]
-	public class HikeMessage : DataViewModel, PackageStack
+	public class HikeMessage : DataViewModel, PackageStack, merged.OptionsResolver
 	{
+		/// <summary>
+		/// The address-book entry of the actor, when one was matched.
+		/// </summary>
+		public Contact contact;
+
+		bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+		Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
 		public string Id { get; set; }
 		public string Actor { get; set; }
 		public DateTime Date { get; set; }

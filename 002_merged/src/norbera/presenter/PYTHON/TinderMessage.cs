@@ -3,8 +3,17 @@ using System.Collections.Generic;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag ("message", "messages", "Tinder")]
-    public class TinderMessage:DataViewModel, merged.PackageStack
+    public class TinderMessage:DataViewModel, merged.PackageStack, merged.OptionsResolver
     {
+        /// <summary>
+        /// The address-book entry of the actor, when one was matched.
+        /// </summary>
+        public Contact contact;
+
+        bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+        Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
         public TinderMessage ()
         {
         }

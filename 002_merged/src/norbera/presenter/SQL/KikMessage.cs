@@ -9,8 +9,17 @@ namespace norbera.presenter.DataViewModels
     /// The tag gives the singular and plural display nouns and the source app for this model.
     /// </summary>
     [DVMTag("message", "messages", "Kik")]
-    public class KikMessage : DataViewModel, merged.PackageStack
+    public class KikMessage : DataViewModel, merged.PackageStack, merged.OptionsResolver
     {
+        /// <summary>
+        /// The address-book entry of the actor, when one was matched.
+        /// </summary>
+        public Contact contact;
+
+        bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+        Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
         public KikMessage()
         { }
         public string Id { get; set; }

@@ -3,7 +3,16 @@ using System.Collections.Generic;
 
 namespace norbera.presenter.DataViewModels {
     [DVMTag("SMS", "SMS", "SMS")]
-    public class Sms: DataViewModel, merged.ViewDictionary {
+    public class Sms: DataViewModel, merged.ViewDictionary, merged.OptionsResolver {
+        /// <summary>
+        /// The address-book entry of the actor, when one was matched.
+        /// </summary>
+        public Contact contact;
+
+        bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+        Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
         public bool ContainsInlineAttachments;
         public bool Undelivered;
         public bool Archived;

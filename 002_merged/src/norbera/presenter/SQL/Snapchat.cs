@@ -27,8 +27,17 @@ namespace norbera.presenter.DataViewModels
     /// Stories and messages from Snapchat carry separate tags, so each lists under its own nouns.
     /// </summary>
     [DVMTag("message", "messages", "Snapchat")]
-    public class SnapchatMessage : DataViewModel, PackageStack
+    public class SnapchatMessage : DataViewModel, PackageStack, merged.OptionsResolver
     {
+        /// <summary>
+        /// The address-book entry of the actor, when one was matched.
+        /// </summary>
+        public Contact contact;
+
+        bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+        Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
 
         public SnapchatMessage()
         {

@@ -7,8 +7,17 @@ namespace norbera.presenter.DataViewModels
 	/// Maps to the messages table of the Viber data.
 	/// </summary>
 	[DVMTag("message", "messages", "Viber")]
-	public class ViberMessage :  DataViewModel, merged.PackageStack
+	public class ViberMessage :  DataViewModel, merged.PackageStack, merged.OptionsResolver
 	{
+		/// <summary>
+		/// The address-book entry of the actor, when one was matched.
+		/// </summary>
+		public Contact contact;
+
+		bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+		Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
 		public ViberMessage() {}
 
 		public string Id { get; set; }

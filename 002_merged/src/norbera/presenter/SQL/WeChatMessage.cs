@@ -6,8 +6,17 @@ using merged;
 namespace norbera.presenter.DataViewModels
 {
     [DVMTag("message", "messages", "WeChat")]
-    public class WeChatMessage : DataViewModel, merged.PackageStack
+    public class WeChatMessage : DataViewModel, merged.PackageStack, merged.OptionsResolver
     {
+        /// <summary>
+        /// The address-book entry of the actor, when one was matched.
+        /// </summary>
+        public Contact contact;
+
+        bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+        Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
 
         public WeChatMessage()
         {
