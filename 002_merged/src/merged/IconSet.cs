@@ -1,4 +1,7 @@
 using System;
+using ProjectFactory = norbera.services.ProjectFactory;
+using StoreStack = norbera.services.StoreStack;
+using SelectionHelper = norbera.services.SelectionHelper;
 
 namespace merged
 {
@@ -116,7 +119,7 @@ namespace merged
 
         public static string CloseConfig { get { return urlInitialized == null ? null : urlInitialized.appLongName; } }
 
-        public static FormResolver SelectFile { get { return urlInitialized.appIcon; } }
+        public static ContextList SelectFile { get { return urlInitialized.appIcon; } }
 
         public static SelectionHelper SearchToolbar
         {

@@ -495,12 +495,6 @@ namespace merged
             }
         }
     }
-    public sealed class AddinInvoker
-    {
-        public bool variableHandle;
-        public string dso;
-    }
-
     internal sealed class EditorScope
     {
     }
@@ -555,7 +549,7 @@ namespace merged
             private set;
         }
 
-        public static PluginToken PositionAttachmentExecutor
+        public static GroupManager PositionAttachmentExecutor
         {
             get;
             private set;
@@ -632,7 +626,7 @@ namespace merged
                     {
                         throw new NullReferenceException();
                     }
-                    preferences = new PartitionAttribute(service.appLongName);
+                    preferences = new StreamToken(service.appLongName);
                 }
                 return preferences;
             }
@@ -683,7 +677,7 @@ namespace merged
             return OptionsConverter.list;
         }
 
-        public static EmulatorTree FormatMenuItem(string name = null)
+        public static OutlineTable FormatMenuItem(string name = null)
         {
             return OptionsConverter.GenerateShell(name);
         }
