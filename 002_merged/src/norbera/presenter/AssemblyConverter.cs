@@ -19,6 +19,7 @@ using FileInfo = System.IO.FileInfo;
 using FileStream = System.IO.FileStream;
 using Bitmap = System.Drawing.Bitmap;
 using IconService = merged.IconService;
+using StoreStack = norbera.services.StoreStack;
 
 namespace norbera.presenter
 {
