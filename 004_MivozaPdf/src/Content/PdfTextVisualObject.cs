@@ -176,6 +176,11 @@ namespace Mivoza.Pdf.Content
             }
         }
 
+        /// <summary>
+        /// Resource name of the font the text is shown in.
+        /// </summary>
+        internal string FontDictionaryID { get; set; }
+
         private Core.Cos.PdfCosDictionary _xObject;
         internal Core.Cos.PdfCosDictionary Form
         {

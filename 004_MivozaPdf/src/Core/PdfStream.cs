@@ -31,6 +31,17 @@ namespace Mivoza.Pdf.Core
 			Position = position;
 		}
 
+		/// <summary>
+		/// A copy of the whole content, with its own position at the start.
+		/// </summary>
+		public virtual PdfStream Clone()
+		{
+			PdfBlockStream copy = new PdfBlockStream();
+			WriteTo(copy);
+			copy.Position = 0;
+			return copy;
+		}
+
 		public override bool CanRead
 		{
 			get { return true; }

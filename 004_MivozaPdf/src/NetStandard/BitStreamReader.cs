@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Reads from stream from now on (buffered bits are kept).
 		/// </summary>
-		internal void BatchBuildConnection(Stream stream)
+		internal virtual void BatchBuildConnection(Stream stream)
 		{
 			this.stream = stream;
 		}
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// True when no buffered bits are left.
 		/// </summary>
-		internal bool NoMoreData
+		internal virtual bool NoMoreData
 		{
 			get { return bitsInBuffer == 0; }
 		}
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// The next count bits as a number; -1 when the stream ends first.
 		/// </summary>
-		internal int ReadBits(int count)
+		internal virtual int ReadBits(int count)
 		{
 			while (bitsInBuffer < count)
 			{

@@ -325,7 +325,7 @@ namespace Mivoza.Pdf.NetStandard
                 string subtype = null;
                 PdfCosName name = objectOperands[0] as PdfCosName;
                 PdfContentStreamContainer container = context as PdfContentStreamContainer;
-                PdfCosStream xobject = container.GetXObjectResource(name);
+                PdfCosStream xobject = container.GetXObjectResource(name) as PdfCosStream;
                 if (xobject != null)
                 {
                     subtype = xobject.ExtractRegistry("/Subtype", null);
@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.NetStandard
                 fontOperator.Context = context as PdfContentStreamContainer;
                 if (font != null)
                 {
-                    nextLine = new EmulatorInfo(font.UncheckDevice, null);
+                    nextLine = new EmulatorInfo(font.RegisterComponent, null);
                 }
                 else
                 {
@@ -403,7 +403,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             else if (operatorType == PdfContentStreamOperatorType.BeginImage)
             {
-                PdfCosDictionary imageDictionary = wrapperCount.ShowControl(workBuffer, 0, 0);
+                PdfCosDictionary imageDictionary = categoryMap.DisposePane(workBuffer, 0, 0);
                 PdfVisualImage image = HandleInlineImage(context as PdfContentStreamContainer, imageDictionary, true);
                 byte[] buffer = new byte[image.ImageStream.Length];
                 System.IO.MemoryStream stream = new System.IO.MemoryStream(buffer);

@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.NetStandard
                         pdfObject.GraphicsState.FillAlpha = state.FillAlpha;
                         pdfObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
                         pdfObject.GraphicsState.SearchBuilder = state.RebuildMethod;
-                        pdfObject.DisableDisk = filterID;
+                        pdfObject.MCID = filterID;
                         pdfObject.OptionalContentGroup = JoinContext;
                         handlerID.Add(pdfObject);
                     }
@@ -440,7 +440,7 @@ namespace Mivoza.Pdf.NetStandard
                                 pdfObject.TransparencyGroup = PdfGroupXObject.ReduceTreeNode(group);
                             }
 
-                            pdfObject.DisableDisk = filterID;
+                            pdfObject.MCID = filterID;
                             pdfObject.OptionalContentGroup = JoinContext;
                             handlerID.Add(pdfObject);
                         }
@@ -496,7 +496,7 @@ namespace Mivoza.Pdf.NetStandard
                 pdfObject.GraphicsState.FillAlpha = state.FillAlpha;
                 pdfObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
                 pdfObject.GraphicsState.SearchBuilder = state.RebuildMethod;
-                pdfObject.DisableDisk = filterID;
+                pdfObject.MCID = filterID;
                 pdfObject.OptionalContentGroup = JoinContext;
                 handlerID.Add(pdfObject);
                 //end inline image
@@ -593,7 +593,7 @@ namespace Mivoza.Pdf.NetStandard
                         pdfObject.GraphicsState.FillAlpha = state.FillAlpha;
                         pdfObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
                         pdfObject.GraphicsState.SearchBuilder = state.RebuildMethod;
-                        pdfObject.DisableDisk = filterID;
+                        pdfObject.MCID = filterID;
                         pdfObject.OptionalContentGroup = JoinContext;
                         handlerID.Add(pdfObject);
                     }
@@ -673,9 +673,9 @@ namespace Mivoza.Pdf.NetStandard
                     pdfObject.HorizontalScaling = state.HorizontalScaling;
                     pdfObject.TextLeading = state.TextLeading;
                     pdfObject.TextRise = state.TextRise;
-                    pdfObject.RemoveForm = state.FontDictionary;
-                    pdfObject.TestDialog = state.FontDictionaryID;
-                    pdfObject.DisableDisk = filterID;
+                    pdfObject.Form = state.FontDictionary;
+                    pdfObject.FontDictionaryID = state.FontDictionaryID;
+                    pdfObject.MCID = filterID;
                     pdfObject.OptionalContentGroup = JoinContext;
                     handlerID.Add(pdfObject);
                 }
@@ -743,7 +743,7 @@ namespace Mivoza.Pdf.NetStandard
             pdfObject.GraphicsState.FillAlpha = handler.FillAlpha;
             pdfObject.GraphicsState.StrokeAlpha = handler.StrokeAlpha;
             pdfObject.GraphicsState.SearchBuilder = handler.RebuildMethod;
-            pdfObject.DisableDisk = filterID;
+            pdfObject.MCID = filterID;
             pdfObject.OptionalContentGroup = JoinContext;
             handlerID.Add(pdfObject);
             // Every painting operator ends the current path, so the next construction operator
@@ -773,7 +773,7 @@ namespace Mivoza.Pdf.NetStandard
             pdfObject.GraphicsState.FillAlpha = handler.FillAlpha;
             pdfObject.GraphicsState.StrokeAlpha = handler.StrokeAlpha;
             pdfObject.GraphicsState.SearchBuilder = handler.RebuildMethod;
-            pdfObject.DisableDisk = filterID;
+            pdfObject.MCID = filterID;
             pdfObject.OptionalContentGroup = JoinContext;
             handlerID.Add(pdfObject);
             previousWrapper = new List<PdfPathItem>();
@@ -801,7 +801,7 @@ namespace Mivoza.Pdf.NetStandard
             pdfObject.GraphicsState.FillAlpha = handler.FillAlpha;
             pdfObject.GraphicsState.StrokeAlpha = handler.StrokeAlpha;
             pdfObject.GraphicsState.SearchBuilder = handler.RebuildMethod;
-            pdfObject.DisableDisk = filterID;
+            pdfObject.MCID = filterID;
             pdfObject.OptionalContentGroup = JoinContext;
             handlerID.Add(pdfObject);
             previousWrapper = new List<PdfPathItem>();
@@ -825,7 +825,7 @@ namespace Mivoza.Pdf.NetStandard
             pdfObject.GraphicsState.FillAlpha = handler.FillAlpha;
             pdfObject.GraphicsState.StrokeAlpha = handler.StrokeAlpha;
             pdfObject.GraphicsState.SearchBuilder = handler.RebuildMethod;
-            pdfObject.DisableDisk = filterID;
+            pdfObject.MCID = filterID;
             pdfObject.OptionalContentGroup = JoinContext;
             handlerID.Add(pdfObject);
             // The clip becomes the current clipping path of this state. Objects drawn later in the
@@ -868,7 +868,7 @@ namespace Mivoza.Pdf.NetStandard
             pdfObject.GraphicsState.FillAlpha = handler.FillAlpha;
             pdfObject.GraphicsState.StrokeAlpha = handler.StrokeAlpha;
             pdfObject.GraphicsState.SearchBuilder = handler.RebuildMethod;
-            pdfObject.DisableDisk = filterID;
+            pdfObject.MCID = filterID;
             pdfObject.OptionalContentGroup = JoinContext;
             handlerID.Add(pdfObject);
             previousWrapper = new List<PdfPathItem>();

@@ -252,7 +252,7 @@ namespace Mivoza.Pdf.NetStandard
 
 						PdfMatrix matrix = new PdfMatrix(state.CTM);
 						matrix.Multiply(state.Tm);
-						PdfPoint scale = matrix.SelectReference();
+						PdfPoint scale = matrix.GetUnitScales();
 
 						PdfTextFragment result = new PdfTextFragment();
 						result.FontSize = state.FontSize;
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.NetStandard
 					List<PdfTextGlyph> result = helper.SelectMenuItem[state.FontDictionary].ReduceTreeNode(bytes);
 					PdfMatrix matrix = new PdfMatrix(state.CTM);
 					matrix.Multiply(state.Tm);
-					PdfPoint scale = matrix.SelectReference();
+					PdfPoint scale = matrix.GetUnitScales();
 					PdfTextFragment result1 = new PdfTextFragment();
 					result1.FontSize = state.FontSize;
 					result1.TransformedFontSize = state.FontSize * scale.Y;
@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.NetStandard
 			for (int i = 0; i < collection.Count; i++)
 			{
 				corners = collection[i].GlyphCorners;
-				displacement = metrics.CopyResource(collection[i].SearchBuilder);
+				displacement = metrics.ExtractPciture(collection[i].SearchBuilder);
 
 				// word spacing for the space character
 				if (collection[i].SearchBuilder == 32)
@@ -386,9 +386,9 @@ namespace Mivoza.Pdf.NetStandard
 
 			if (options != null)
 			{
-				if (options.BatchBuildConnection != null)
+				if (options.StandardExtractionBounds != null)
 				{
-					px = DeployDialog(collection, options.BatchBuildConnection, options.IncludePartialMatches, px);
+					px = DeployDialog(collection, options.StandardExtractionBounds, options.IncludePartialMatches, px);
 				}
 			}
 

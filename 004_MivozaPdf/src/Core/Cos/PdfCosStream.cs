@@ -42,6 +42,12 @@ namespace Mivoza.Pdf.Core.Cos
 		}
 
 		/// <summary>
+		/// True for an inline image: the data is read from the content stream at its current
+		/// position, with no length known beforehand.
+		/// </summary>
+		internal bool SplitComponent { get; set; }
+
+		/// <summary>
 		/// True when the data was changed and must be written out.
 		/// </summary>
 		internal bool OpenPartition

@@ -1,0 +1,89 @@
+// Missing from the tree; written from its caller, the content stream operator parser
+// (NetStandard/ControlHelper), in the form of the other operator classes.
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.NetStandard;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+    /// <summary>
+    /// Writes the "v" operator, a cubic Bezier segment whose first control point is the current point.
+    /// </summary>
+    public class PdfVCurveToOperator : PdfContentStreamOperator
+    {
+        private double x2;
+        private double y2;
+        private double x3;
+        private double y3;
+
+        public PdfVCurveToOperator()
+            : base(PdfContentStreamOperatorType.VCurveTo)
+        {
+        }
+
+        public PdfVCurveToOperator(double x2, double y2, double x3, double y3)
+            : base(PdfContentStreamOperatorType.VCurveTo)
+        {
+            this.x2 = x2;
+            this.y2 = y2;
+            this.x3 = x3;
+            this.y3 = y3;
+        }
+
+        public double X2
+        {
+            get
+            {
+                return x2;
+            }
+            set
+            {
+                x2 = value;
+            }
+        }
+
+        public double Y2
+        {
+            get
+            {
+                return y2;
+            }
+            set
+            {
+                y2 = value;
+            }
+        }
+
+        public double X3
+        {
+            get
+            {
+                return x3;
+            }
+            set
+            {
+                x3 = value;
+            }
+        }
+
+        public double Y3
+        {
+            get
+            {
+                return y3;
+            }
+            set
+            {
+                y3 = value;
+            }
+        }
+
+        internal override void FindAction(System.IO.Stream stream)
+        {
+            StreamSite.BatchBuildConnection(stream, new double[4]
+            {
+                x2, y2, x3, y3
+            });
+            base.FindAction(stream);
+        }
+    }
+}
