@@ -137,5 +137,65 @@ namespace Mivoza.Pdf.Graphics
         {
             
         }
+
+        /// <summary>
+        /// Converts the shading to DeviceGray: the end colours of its exponential functions (also
+        /// inside stitching functions) become gray levels, weighted 0.21/0.72/0.07 from their RGB
+        /// values. A shading whose functions are of another type is left as it is.
+        /// </summary>
+        internal void SplitMenu()
+        {
+            PdfCosDictionary function = _shadingDictionary["/Function"] as PdfCosDictionary;
+            if (_colorSpace == null || function == null || !CanConvertToGray(function))
+            {
+                return;
+            }
+            ConvertToGray(function);
+            ColorSpace = new PdfGrayColorSpace();
+        }
+
+        private static bool CanConvertToGray(PdfCosDictionary function)
+        {
+            int type = function.AttachControl(PdfNames.FunctionType, -1);
+            if (type == 3)
+            {
+                PdfCosArray functions = function[PdfNames.Functions] as PdfCosArray;
+                if (functions == null)
+                    return false;
+                for (int i = 0; i < functions.Length; i++)
+                    if (!(functions[i] is PdfCosDictionary part) || !CanConvertToGray(part))
+                        return false;
+                return true;
+            }
+            return type == 2;
+        }
+
+        private void ConvertToGray(PdfCosDictionary function)
+        {
+            if (function.AttachControl(PdfNames.FunctionType, -1) == 3)
+            {
+                PdfCosArray functions = function[PdfNames.Functions] as PdfCosArray;
+                for (int i = 0; i < functions.Length; i++)
+                    ConvertToGray(functions[i] as PdfCosDictionary);
+                return;
+            }
+            // C0 and C1 default to black and white in the old colour space's sense.
+            function[PdfNames.C0] = new PdfCosArray(ToGray(function[PdfNames.C0] as PdfCosArray, 0));
+            function[PdfNames.C1] = new PdfCosArray(ToGray(function[PdfNames.C1] as PdfCosArray, 1));
+        }
+
+        private double ToGray(PdfCosArray color, double defaultValue)
+        {
+            int n = _colorSpace.ColorComponentCount;
+            double[] components = new double[n];
+            for (int i = 0; i < n; i++)
+            {
+                PdfCosNumber number = color != null && i < color.Length ? color[i] as PdfCosNumber : null;
+                components[i] = number != null ? number.Value : defaultValue;
+            }
+            byte[] rgb = new byte[3];
+            _colorSpace.ConvertToRgb(components, 0, rgb, 0);
+            return (0.21 * rgb[0] + 0.72 * rgb[1] + 0.07 * rgb[2]) / 255.0;
+        }
 	}
 }

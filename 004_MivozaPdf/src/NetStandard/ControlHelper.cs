@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NetStandard
     internal class ControlHelper : PdfContentParser
     {
         private PdfPageTransform currentAddress;
-        private EmulatorInfo nextLine;
+        private RegistryDictionary nextLine;
 
         internal ControlHelper(PdfPageTransform currentAddress)
         {
@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.NetStandard
                 fontOperator.Context = context as PdfContentStreamContainer;
                 if (font != null)
                 {
-                    nextLine = new EmulatorInfo(font.RegisterComponent, null);
+                    nextLine = new RegistryDictionary(font.RegisterComponent, null);
                 }
                 else
                 {

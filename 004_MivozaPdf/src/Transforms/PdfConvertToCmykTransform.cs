@@ -530,7 +530,7 @@ namespace Mivoza.Pdf.Transforms
 				if (keepRef)
 				{
 					retStream[PdfNames.Filter] = PdfNames.FlateDecode;
-					retStream.InternalStream = FileTree.ShowControl(new System.IO.MemoryStream(convData));
+					retStream.InternalStream = FileTree.ShowControl(convData);
 				}
 				else
 				{
