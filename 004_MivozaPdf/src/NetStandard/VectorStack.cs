@@ -135,26 +135,26 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				// Inline image data is raw bytes that cannot be tokenized, so the stream is
 				// scanned by hand for an EI that ends it.
-				base.wrapperCount.ShowControl(this.workBuffer, 0L, 0);
-				int num2 = base.wrapperCount.HideStream.ReadByte();
+				base.categoryMap.DisposePane(this.workBuffer, 0L, 0);
+				int num2 = base.categoryMap.BatchBuildConnection.ReadByte();
 				// Skips the CRLF pair that follows the ID operator.
-				if (num2 == 13 && base.wrapperCount.HideStream.Peek() == 10)
+				if (num2 == 13 && base.categoryMap.BatchBuildConnection.Peek() == 10)
 				{
-					num2 = base.wrapperCount.HideStream.ReadByte();
+					num2 = base.categoryMap.BatchBuildConnection.ReadByte();
 				}
 				int num3 = 0;
 				while (num2 != -1)
 				{
 					if (num2 == 69)
 					{
-						num2 = base.wrapperCount.HideStream.ReadByte();
-						if (num2 == 73 && IconSettings.DeleteQueue(base.wrapperCount.HideStream.Peek()) && (IconSettings.DeleteQueue(num3) || num3 == 62 || num3 == 126))
+						num2 = base.categoryMap.BatchBuildConnection.ReadByte();
+						if (num2 == 73 && OutlineResolver.ReduceTreeNode(base.categoryMap.BatchBuildConnection.Peek()) && (OutlineResolver.ReduceTreeNode(num3) || num3 == 62 || num3 == 126))
 						{
 							break;
 						}
 					}
 					num3 = num2;
-					num2 = base.wrapperCount.HideStream.ReadByte();
+					num2 = base.categoryMap.BatchBuildConnection.ReadByte();
 				}
 			}
 			else if (currentAddress == Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType.BeginMarkedContentPropertyList && userDataSet.Count > 1)
@@ -224,11 +224,11 @@ namespace Mivoza.Pdf.NetStandard
 					base.HandleOperator(currentAddress, nextLine, userDataSet);
 					// Rewinds to the operator's start and copies its raw bytes, operands included,
 					// in chunks no larger than the 16384-byte buffer.
-					base.wrapperCount.HideStream.Position = base.operatorStartIndex;
+					base.categoryMap.BatchBuildConnection.Position = base.operatorStartIndex;
 					while (num > 0)
 					{
 						int num2 = (int)Math.Min(num, this.activeLock.Length);
-						num2 = base.wrapperCount.HideStream.Read(this.activeLock, 0, num2);
+						num2 = base.categoryMap.BatchBuildConnection.Read(this.activeLock, 0, num2);
 						this.lineLength.Write(this.activeLock, 0, num2);
 						num -= num2;
 					}
