@@ -202,13 +202,13 @@ public static class PathSet
 	{
 		// The main view's PublishEmulator stays off for the whole export and is switched back on
 		// in finally, even if the export throws.
-		DeviceToken.aku.mainView.set_PublishEmulator(false);
+		DeviceToken.aku.mainView.PublishEmulator = false;
 
 		try {
 			FreeDevice(packageContext, packageName, undoInitKind, undoEvent);
 		}
 		finally {
-			DeviceToken.aku.mainView.set_PublishEmulator(true);
+			DeviceToken.aku.mainView.PublishEmulator = true;
 		}
 	}
 

@@ -50,6 +50,11 @@ namespace merged
 
 		bool showPurchase { get; set; }
 
+		/// <summary>
+		/// Switches the main menu's SearchToolbar item on or off; an export turns it off while it runs.
+		/// </summary>
+		bool PublishEmulator { set; }
+
 		void PrintAssembly (Action action, ConditionEventArgs stage);
 
 		void QuoteVector (TextFileList level, string backupName, string testString);
