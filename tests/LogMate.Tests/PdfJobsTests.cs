@@ -1,13 +1,18 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Actions;
 using Mivoza.Pdf.Annotations;
 using Mivoza.Pdf.Core.Security;
 using Mivoza.Pdf.Destinations;
+using Mivoza.Pdf.DigitalSignatures;
+using Mivoza.Pdf.FlowDocument;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.FormattedContent;
 using Mivoza.Pdf.Utilities;
 using Xunit;
 
@@ -153,6 +158,83 @@ namespace LogMate.Tests
 			Assert.Equal ("Second chapter", loaded.Outline[0].Title);
 			Assert.Equal ("https://example.org/logmate", ((loaded.Pages[0].Annotations[0] as PdfLinkAnnotation).Action as PdfUriAction).URI);
 			Assert.Equal ("A note", loaded.Pages[1].Annotations[0].Contents);
+		}
+			static PdfFormattedContent Formatted (string text, double size)
+		{
+			var content = new PdfFormattedContent ();
+			content.Paragraphs.Add (new PdfFormattedParagraph (text, new PdfStandardFont (PdfStandardFontFace.Helvetica, size)));
+			return content;
+		}
+
+		[Fact]
+		public void FlowDocumentBreaksTextAndTablesAcrossPagesAndListsItsHeadings ()
+		{
+			var document = new PdfFlowDocument ();
+			document.AddContent (new PdfFlowHeadingContent (Formatted ("Introduction", 18)) { Level = 1, AutoNumber = true });
+			string sentences = string.Join (" ", System.Linq.Enumerable.Repeat ("The quick brown fox jumps over the lazy dog.", 40));
+			for (int i = 0; i < 4; i++)
+				document.AddContent (new PdfFlowTextContent (Formatted ("Paragraph " + i + ": " + sentences, 11)));
+			document.AddContent (new PdfFlowHeadingContent (Formatted ("Details", 18)) { Level = 2, AutoNumber = true });
+			var table = new PdfFlowTableContent (2) { Border = new PdfPen (PdfRgbColor.Black, 0.5) };
+			table.HeaderRows.AddRowWithCells ("File", "Size");
+			for (int i = 0; i < 60; i++)
+				table.Rows.AddRowWithCells ("file" + i + ".txt", (i * 1024).ToString ());
+			document.AddContent (table);
+			document.GenerateTableOfContents (new PdfFlowDocumentTOCSettings { GenerateContentsPage = true });
+			string file = TempPdf ("flow");
+			using (var output = File.Create (file))
+				document.Save (output);
+
+			Assert.Matches (@"Pages:\s+4\n", Poppler ("pdfinfo", file));
+			string contents = Poppler ("pdftotext", "-f 1 -l 1 " + file + " -");
+			Assert.Contains ("1.1. Details", contents);
+			string body = Poppler ("pdftotext", "-f 2 " + file + " -");
+			Assert.Contains ("Paragraph 3: The quick brown fox", body);
+			Assert.Contains ("1.1. Details", body);
+			string last = Poppler ("pdftotext", "-f 4 -layout " + file + " -");
+			Assert.Matches (@"^\s*File\s+Size", last);
+			Assert.Contains ("file59.txt", last);
+			Assert.Equal ("1. Introduction", new PdfFixedDocument (File.OpenRead (file)).Outline[0].Title);
+		}
+			[Fact]
+		public void TaggedFlowDocumentWritesAStructureTreeReadersFollow ()
+		{
+			var document = new PdfFlowDocument (new PdfFlowDocumentDefaults { EnableAutomaticTagging = true });
+			document.AddContent (new PdfFlowHeadingContent (Formatted ("Tagged heading", 18)) { Level = 1 });
+			document.AddContent (new PdfFlowTextContent (Formatted ("A tagged paragraph.", 11)));
+			var table = new PdfFlowTableContent (2);
+			table.HeaderRows.AddRowWithCells ("Name", "Size");
+			table.Rows.AddRowWithCells ("a.txt", "12");
+			document.AddContent (table);
+			string file = TempPdf ("tagged");
+			using (var output = File.Create (file))
+				document.Save (output);
+
+			string structure = Poppler ("pdfinfo", "-struct " + file);
+			Assert.Matches (@"^Document\n  Part\n    H1", structure);
+			Assert.Contains ("TH", structure);
+			Assert.Contains ("TD", structure);
+		}
+			[Fact]
+		public void SignatureFieldSignsTheDocumentWithACertificate ()
+		{
+			PdfFixedDocument document = TextDocument ("Signed");
+			var field = new PdfSignatureField ("signature");
+			field.Widgets[0].VisualRectangle = new PdfVisualRectangle (50, 100, 200, 50);
+			document.Pages[0].Fields.Add (field);
+			using (RSA key = RSA.Create (2048)) {
+				var request = new CertificateRequest ("CN=LogMate test", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				using (X509Certificate2 certificate = request.CreateSelfSigned (DateTimeOffset.Now.AddDays (-1), DateTimeOffset.Now.AddDays (1))) {
+					field.Signature = new PdfCmsDigitalSignature (certificate) { SignatureDate = DateTime.Now };
+					string file = TempPdf ("signed");
+					File.WriteAllBytes (file, Save (document));
+
+					string report = Poppler ("pdfsig", file);
+					Assert.Contains ("Signer Certificate Common Name: LogMate test", report);
+					Assert.Contains ("Total document signed", report);
+					Assert.Contains ("Signature is Valid.", report);
+				}
+			}
 		}
 	}
 }
