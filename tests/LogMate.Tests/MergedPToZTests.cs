@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Text;
 using merged;
 using Microsoft.Data.Sqlite;
@@ -50,6 +51,22 @@ namespace LogMate.Tests
 			Assert.Equal ("backup", values ["name"]);
 			Assert.Equal (3L, values ["count"]);
 			Assert.Equal (new List<object> { "a", true }, values ["items"]);
+		}
+
+		/// <summary>
+		/// The thread handler's crash dump goes through 001's client into the program's working
+		/// folder, and the handler answers with the path of the dump named with the id it was
+		/// called back with.
+		/// </summary>
+		[Fact]
+		public void CrashDumpIsWrittenIntoTheWorkingFolder ()
+		{
+			string path = new StubManager ().UncheckEditor ();
+
+			Assert.NotNull (path);
+			Assert.Equal (EditorOptions.CheckPage (), Path.GetDirectoryName (path));
+			Assert.Matches ("^desktop-.+-with-.+-dump\\.dmp$", Path.GetFileName (path));
+			Assert.Contains ("modules:", File.ReadAllText (path));
 		}
 	}
 }
