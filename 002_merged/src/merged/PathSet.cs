@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.IO;
 using System.Diagnostics;
 using System.Collections.Concurrent;
-using norbera.data;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using Mono.Data.Sqlite;

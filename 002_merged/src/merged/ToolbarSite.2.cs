@@ -1,11 +1,8 @@
 namespace merged {
     using System;
     using System.Collections.Generic;
-    using norbera.common;
-    using norbera.domain;
     using norbera.presenter;
     using System.Diagnostics;
-    using norbera.Model;
     using TemplateDictionary = norbera.services.TemplateDictionary;
     
     

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Security;
-using System.Web.Services;
 using System.Xml.Serialization;
 using System.Net.Http;
 using System.Net.Http.Headers;
