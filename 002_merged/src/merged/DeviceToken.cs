@@ -35,7 +35,7 @@ namespace merged
 
 		public static DeploymentSettings ali = new DeploymentSettings();
 		
-		public static BookmarkDesigner alj = new BookmarkDesigner();
+		public static BuilderManager alj = new BuilderManager();
 
 		public static string all = PartitionFactory.ToggleRegistry(23116);
 		
@@ -149,8 +149,8 @@ namespace merged
 				EditorOptions.FormatMenuItem(new TreeNodeAttribute()
 				{
 					emailSupport = PartitionFactory.ToggleRegistry(23189),
-					appLongName = DeviceToken.aku.platform.get_ToggleRegistry(),
-					appIcon = new ContextList(DeviceToken.aku.platform.get_resources().get_ToggleRegistry()),
+					appLongName = DeviceToken.aku.platform.ToggleRegistry,
+					appIcon = new ContextList(DeviceToken.aku.platform.resources.ToggleRegistry),
 					injectedUI = getActivatorQueue()
 				});
 				
@@ -182,7 +182,7 @@ namespace merged
 				
 				// alg receives alf's handler, so alf is wired to its view first, on the line
 				// above.
-				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.get_AttachStore(), DeviceToken.alf.JoinCommand, () => token.ekl.BuildDisk(true, false));
+				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.AttachStore, DeviceToken.alf.JoinCommand, () => token.ekl.BuildDisk(true, false));
 				
 				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.mainView, token);
 				
@@ -202,7 +202,7 @@ namespace merged
 				
 				DeviceToken.alb.LoadActivity(DeviceToken.aku.nagView);
 				
-				DeviceToken.alj.BuildDisk(DeviceToken.aku.pathRenameView, new QueueQueue(DeviceToken.aku.uiFactory.RemoveDomain));
+				DeviceToken.alj.UncheckQueue(DeviceToken.aku.pathRenameView, new AssemblyQueue(DeviceToken.aku.uiFactory.DisposeOutline));
 				
 				// These four views must exist before the dataViews list is built and before
 				// ReduceAssistant runs on them.

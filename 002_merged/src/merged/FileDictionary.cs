@@ -199,10 +199,10 @@ namespace merged
                     if (DeviceToken.alj != null)
                         if (!((Enum)this.options).HasFlag(ClientAttribute.nextLog))
                         {
-                            var choice = DeviceToken.alj.BuildDisk(ref targetDirectory, paths,
+                            var choice = DeviceToken.alj.TestBuilder(ref targetDirectory, paths,
                                 this.get_AllocateDisk());
                             // A default choice ends the run before anything is extracted.
-                            if (choice == default(BookmarkDesigner.Network))
+                            if (choice == default(BuilderManager.PathEventArgs))
                             {
                                 finish.Invoke();
                                 return;
