@@ -154,7 +154,7 @@ namespace merged
             variableHandle = new DialogContext(registry);
 
             variableHandle.mainView.PrintAssembly(() => crashReporter.AttachClient(AssistantType.FormatAction() + "-" + AssistantType.IncreaseServer()), ConditionEventArgs.userDataHandle);
-            variableHandle.mainView.PrintAssembly(() => variableHandle.backupPermissionsView.GenerateAspect(), ConditionEventArgs.urlInitialized);
+            variableHandle.mainView.PrintAssembly(() => variableHandle.backupPermissionsView.DetachConnection(), ConditionEventArgs.urlInitialized);
 
             // On this event the reporter's ConnectLine runs first; a failure there is passed to
             // DialogQueue rather than thrown, so DeviceToken.ToggleRegistry still runs.

@@ -84,6 +84,12 @@ namespace merged
 		{
 			CreateChildControllers();
 		}
+
+		// Made in code by the application delegate (DialogContext): there are no nib files.
+		public StreamScope() : base("MainWindow")
+		{
+			CreateChildControllers();
+		}
 		#endregion
 
 		void CreateChildControllers()
