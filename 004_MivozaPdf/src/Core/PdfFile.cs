@@ -56,10 +56,10 @@ namespace Mivoza.Pdf.Core
 			parser.QuoteNode();
 			parser.DisposeEmulator();
 			parser.ExitImage();
-			// Every object is read and every reference resolved, so the catalog, the page tree and
-			// what they hold are objects that merging, changing and writing work on.
+			// Every object is read and every reference resolved, so the catalog's form, outline and
+			// names and the pages' annotations are objects when the document reads them.
 			parser.RebuildPane();
-			parser.RebuildAssistant();
+			ResolveLoadedObjects();
 			catalog = parser.BuildSymbol;
 			documentInformation = parser.Join;
 			securityHandler = parser.GenerateAssistant;
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Core
 		/// still hold by number is first replaced by the object it points to. The parser resolves
 		/// the loaded objects; objects loaded meanwhile are resolved in the next round.
 		/// </summary>
-		private void ResolveLoadedObjects()
+		internal void ResolveLoadedObjects()
 		{
 			if (parser == null)
 				return;
