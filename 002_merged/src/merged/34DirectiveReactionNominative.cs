@@ -30,5 +30,5 @@ namespace merged
     /// written back.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    internal delegate void DirectoryLoader(ref ControlQueue callback_info);
+    public delegate void DirectoryLoader(ref ControlQueue callback_info);
 }

@@ -8,7 +8,7 @@ namespace merged
     /// Reordering or resizing a field breaks interop.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    internal struct ControlQueue
+    public struct ControlQueue
     {
         /// <summary>
         /// Marshaled inline as exactly 8 bytes.

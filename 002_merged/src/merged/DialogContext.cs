@@ -41,6 +41,7 @@ namespace merged
 			recoverRestrictionsPinView = new ViewManager(mainWindow);
 			usbBackupView = new BackupSimpleTool.UsbBackupWindowController(mainWindow);
 			usbPasswordView = new obnovex.ClientTree(mainWindow);
+			preferencesView = new PelreVo.DuplicateFileFinder.MemoryResolver();
 			aboutView = new BookmarkEditor();
 			contactSupportView = new EditorLayout();
 			backupExistsView = new PageStream();
