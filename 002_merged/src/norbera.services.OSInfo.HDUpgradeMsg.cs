@@ -16,9 +16,6 @@ using merged;
         bool UpdateFunction(string[] p0, string p1, merged.DialogType p2, out string p3);
         bool SelectFile(string p0, string p1, out string p2);
     }
-	public interface SelectionResolver {
-        void SearchTextFile(merged.ContextList p0, string p1, string p2, string p3, string p4);
-    }
 	public interface ProjectFactory {
         string emailSupport {
             get;

@@ -5,7 +5,7 @@ using AppKit;
 using System.Linq; using System.Collections.Specialized;
 namespace merged {
 	[Register ("SDKAboutViewController")]
-	public sealed class BookmarkEditor : PackageOptions, SelectionResolver {
+	public sealed class BookmarkEditor : PackageOptions, norbera.services.SelectionResolver {
 		public BookmarkEditor (IntPtr handle) : base (handle)
 		{
 		}

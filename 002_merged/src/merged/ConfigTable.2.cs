@@ -9,7 +9,7 @@ namespace merged
 	/// </summary>
 	public interface ConfigTable
 	{
-		void SearchTextFile(string productName, FormResolver resolver, string details);
+		void SearchTextFile(string productName, ContextList resolver, string details);
 
 		Action<EditorEditor> action { set; }
 	}

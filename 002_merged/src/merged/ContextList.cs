@@ -5,7 +5,7 @@ namespace merged
 	/// <summary>
 	/// The application's icon, kept as the image file's bytes; each read opens a new stream.
 	/// </summary>
-	public sealed class ContextList : FormResolver
+	public sealed class ContextList
 	{
 		readonly byte[] lockCollection;
 
@@ -17,11 +17,6 @@ namespace merged
 		public Stream ToggleRegistry()
 		{
 			return new MemoryStream(lockCollection, false);
-		}
-
-		Stream FormResolver.PublishResource()
-		{
-			return ToggleRegistry();
 		}
 	}
 }
