@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using QueueAttribute = norbera.services.QueueAttribute;
+using ReferenceStack = norbera.services.ReferenceStack;
 
 namespace merged {
     #pragma warning disable 0436
