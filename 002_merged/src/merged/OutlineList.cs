@@ -14,5 +14,9 @@ namespace merged
         byte[] RebuildPath { get; }
         byte[] ExitGroup { get; }
         byte[] FreeCommand { get; }
+        /// <summary>
+        /// The application's icon (DeviceToken hands it to EditorOptions as the app icon).
+        /// </summary>
+        byte[] ToggleRegistry { get; }
     }
 }
