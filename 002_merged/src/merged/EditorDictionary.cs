@@ -10,6 +10,6 @@ namespace merged
         void RemoveDomain();
 
         ResourceQueue updateView { get; }
-        NetworkDictionary activationView { get; }
+        AssemblyService activationView { get; }
     }
 }

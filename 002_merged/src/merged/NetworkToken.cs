@@ -32,7 +32,7 @@ namespace merged
 			// Replaces the dispatcher for every caller, because the field is static.
 			NetworkToken.dispatcher = invoker;
 			updateView = new DriveSettings();
-			activationView = new PageConverter();
+			activationView = new PackageSettings();
 			checkPageCallback = checkPage;
 			uriList = connectLine;
 		}

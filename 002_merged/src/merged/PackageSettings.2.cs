@@ -10,7 +10,7 @@ namespace merged
     /// renaming it stops the XIB from binding to this class.
     /// </summary>
     [Register("SDKActivationViewController")]
-    public sealed class PackageSettings : AddinTable, NetworkDictionary
+    public sealed class PackageSettings : AddinTable, AssemblyService
     {
         #region Constructors
 
