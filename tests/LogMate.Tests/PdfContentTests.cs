@@ -5,6 +5,7 @@ using System.Linq;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Operators;
 using Mivoza.Pdf.Transforms;
 using SkiaSharp;
 using Xunit;
@@ -153,6 +154,66 @@ namespace LogMate.Tests
 			Assert.Equal ("LM-0008", PdfBatesNumber.ReadBatesNumber (document.Pages[1]));
 			PdfBatesNumber.RemoveBatesNumber (document.Pages[1]);
 			Assert.DoesNotContain ("LM-0008", Poppler ("pdftotext", File (document), "-"));
+		}
+		[Fact]
+		public void VisualObjectsAndOperatorsAreExtracted ()
+		{
+			var document = new PdfFixedDocument ();
+			var graphics = document.Pages.Add ().Graphics;
+			graphics.DrawString ("Label", new PdfStandardFont (PdfStandardFontFace.Helvetica, 12), Black, 50, 50);
+			graphics.DrawRectangle (new PdfBrush (new PdfRgbColor (0, 0, 255)), 50, 100, 40, 20);
+			graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 200, 80, 60);
+			var extractor = new PdfContentExtractor (Reopened (document).Pages[0]);
+
+			var types = extractor.ExtractVisualObjects (false).Select (o => o.Type).ToList ();
+			Assert.Contains (PdfVisualObjectType.Text, types);
+			Assert.Contains (PdfVisualObjectType.Path, types);
+			Assert.Contains (PdfVisualObjectType.Image, types);
+
+			var operators = extractor.ExtractContentStreamOperators ();
+			Assert.Contains (operators, o => o is PdfShowText2Operator);
+			Assert.Contains (operators, o => o is PdfSetFillColorOperator fill && fill.ColorComponents.SequenceEqual (new double[] { 0, 0, 1 }));
+		}
+
+		[Fact]
+		public void PageConvertedToCmykFillsWithCmyk ()
+		{
+			var document = new PdfFixedDocument ();
+			document.Pages.Add ().Graphics.DrawRectangle (new PdfBrush (new PdfRgbColor (255, 0, 0)), 0, 0, 1000, 1000);
+			document = Reopened (document);
+			new PdfPageTransformer (document.Pages[0]).ApplyTransform (new PdfConvertToCmykTransform ());
+			document = Reopened (document);
+
+			var operators = new PdfContentExtractor (document.Pages[0]).ExtractContentStreamOperators ();
+			var fills = operators.OfType<PdfSetFillColorOperator> ().ToList ();
+			Assert.NotEmpty (fills);
+			Assert.All (fills, fill => Assert.Equal (4, fill.ColorComponents.Length));
+			Assert.Contains (fills, fill => fill.ColorComponents.SequenceEqual (new double[] { 0, 1, 1, 0 }));
+
+			string png = Path.Combine (Path.GetTempPath (), "pdfcontent-cmyk-" + Guid.NewGuid ().ToString ("N"));
+			Poppler ("pdftoppm", "-png", "-r", "10", "-singlefile", File (document), png);
+			using (var bitmap = SKBitmap.Decode (png + ".png")) {
+				var pixel = bitmap.GetPixel (bitmap.Width / 2, bitmap.Height / 2);
+				Assert.True (pixel.Red > 200 && pixel.Green < 100 && pixel.Blue < 100, pixel.ToString ());
+			}
+		}
+
+		[Fact]
+		public void ImagesConvertedToGrayKeepTheirSize ()
+		{
+			var document = new PdfFixedDocument ();
+			document.Pages.Add ().Graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 50, 80, 60);
+			document = Reopened (document);
+			new PdfPageTransformer (document.Pages[0]).ApplyTransform (new PdfConvertImagesToGrayTransform ());
+			document = Reopened (document);
+
+			var image = new PdfContentExtractor (document.Pages[0]).ExtractImages (true)[0];
+			Assert.Equal (PdfColorSpaceType.Gray, image.ColorSpace.Type);
+			Assert.Equal (8, image.Width);
+			var raw = new MemoryStream ();
+			image.Save (raw, PdfVisualImageSaveFormat.Raw);
+			Assert.Equal (8 * 6, raw.Length);
+			Assert.Equal (54, raw.ToArray ()[0]);
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Missing from the tree; written from its callers.
+// Missing from the tree; written from its callers. Path comes first: PdfPathVisualObject's
+// constructor sets no type, so a path object carries the default value.
 namespace Mivoza.Pdf.Content
 {
 	/// <summary>
@@ -6,9 +7,9 @@ namespace Mivoza.Pdf.Content
 	/// </summary>
 	public enum PdfVisualObjectType
 	{
+		Path,
 		Text,
 		Image,
-		Path,
 		Shading,
 		FormXObject,
 	}
