@@ -88,7 +88,7 @@ namespace Obneto
 			// that value is not written back to the store.
 			MenuQueue.userDataHandle.activeLog += delegate (string bookmarkId, int updatedBookmarks, bool firstUpdate)
 			{
-				DockingPaneSettings.queryHandle.ViewMenu(AssemblyConverter.CloneOutline(), false);
+				DeviceToken.ald.ViewMenu(AssemblyConverter.CloneOutline(), false);
 			};
 			// For each extraction type, the view first gets the current value and its choices. Its
 			// change event then goes through the private setter, which persists the value and
@@ -332,7 +332,7 @@ namespace Obneto
 			if (this.SelectFile(text))
 			{
 				string path;
-				if (DockingPaneSettings.userDataHandle.uiFactory.DisposeOutline(out path, AssemblyConverter.parentReason, MemoryDesigner.PublishResource(40110)))
+				if (DeviceToken.aku.uiFactory.DisposeOutline(out path, AssemblyConverter.parentReason, MemoryDesigner.PublishResource(40110)))
 				{
 					PluginHelper moved = IconSet.SymbolicHandler.AddDomain(new DirectoryInfo(text), new DirectoryInfo(path));
 					// The dialog appears only when the result of AddDomain has a null
@@ -390,7 +390,7 @@ namespace Obneto
 		{
 			// Each BuilderQueue value needs a case here; any other value throws
 			// ArgumentOutOfRangeException.
-			var tuple = DockingPaneSettings.userDataHandle.platform.AttachClient();
+			var tuple = DeviceToken.aku.platform.AttachClient();
 			var buildTarget = tuple.Item1;
 			var path = tuple.Item2;
 			ActivityQueue item;
@@ -430,7 +430,7 @@ namespace Obneto
 		public void CloseComponent()
 		{
 			string path;
-			if (!DockingPaneSettings.userDataHandle.uiFactory.DisposeOutline(out path, AssemblyConverter.parentReason, MemoryDesigner.PublishResource(25537)))
+			if (!DeviceToken.aku.uiFactory.DisposeOutline(out path, AssemblyConverter.parentReason, MemoryDesigner.PublishResource(25537)))
 			{
 				return;
 			}

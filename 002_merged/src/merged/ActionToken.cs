@@ -30,14 +30,14 @@ namespace merged
 
 			formView.activeLog += NavigateDisk;
 
-			thumbView.childOutput += DockingPaneSettings.idToken.JoinCommand;
-			thumbView.idHandle += DockingPaneSettings.dataList.QuoteBookmark;
+			thumbView.childOutput += DeviceToken.alf.JoinCommand;
+			thumbView.idHandle += DeviceToken.alh.ToggleRegistry;
 			thumbView.userDataLength += UncheckQueue;
 			thumbView.outputEnabled += TestBuilder;
 			thumbView.managerAvailable += formView.idToken.DisposeOutline;
-			thumbView.rootAddress += DockingPaneSettings.parentReason.TestBuilder;
+			thumbView.rootAddress += DeviceToken.alc.TestBuilder;
 
-			thumbView.parentReason += () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.urlInitialized);
+			thumbView.parentReason += () => DeviceToken.ald.ReplacePartition(AssemblyType.urlInitialized);
 
 			thumbView.queryHandle += () =>
 			{
@@ -48,7 +48,7 @@ namespace merged
 			thumbView.idToken += () =>
 			{
 				MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
-				DockingPaneSettings.rootAddress.idHandle.UpdateMethod();
+				DeviceToken.ala.alv.ToggleRegistry();
 			};
 
 			urlInitialized.UpdateLine(thumbView.expertMode);
@@ -112,7 +112,7 @@ namespace merged
 
 		void NavigateDisk(string timeout, int misses, bool reloading)
 		{
-			DockingPaneSettings.previousFont.UncheckEditor(MenuQueue.CopyForm());
+			DeviceToken.aku.uiFactory.UncheckEditor(MenuQueue.CopyForm());
 
 			string parameters = "";
 			string role = MemoryDesigner.PublishResource(25317);

@@ -102,7 +102,7 @@ namespace merged
 			// Captured once; the prompt title, message and last list are built only when the
 			// device is untrusted at this point.
 			var outputEnabled = activeWindow.outputHandle.Trusted;
-			var valuesOffsetMap = DockingPaneSettings.rootAddress.childOutput;
+			var valuesOffsetMap = DeviceToken.ala.alu;
 			valuesOffsetMap.OrderPane(
 				new List<TextFileList> { TextFileList.userDataHandle, TextFileList.outputEnabled },
 				new List<PageLoader> { PageLoader.urlInitialized, ServerContext.UpdateMethod(activeWindow.outputHandle.DisableGroup), PageLoader.userDataHandle, PageLoader.childOutput, PageLoader.idHandle },
@@ -121,7 +121,7 @@ namespace merged
 					SaveStore();
 				}, !outputEnabled ? new List<TextFileList> { TextFileList.userDataHandle } : null);
 
-			DockingPaneSettings.rootAddress.userDataHandle.OrderPane(PathStream.AddDomain, MemoryDesigner.PublishResource(8381),
+			DeviceToken.ala.lockCollection.OrderPane(PathStream.AddDomain, MemoryDesigner.PublishResource(8381),
 				MemoryDesigner.PublishResource(15573));
 
 			ServerContext.FreeBitmap(OptionsLayout.urlInitialized, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);

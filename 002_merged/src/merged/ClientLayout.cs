@@ -299,10 +299,10 @@ namespace merged
                     string targetDirectory = extractDirectory;
                     // Picking a directory is skipped under userDataLength. Cancelling the picker
                     // reports the summary and stops the run.
-                    if (DockingPaneSettings.valuesLength != null && !options.HasFlag(EmulatorTree.userDataLength))
+                    if (DeviceToken.alj != null && !options.HasFlag(EmulatorTree.userDataLength))
                     {
                         string newDirectory = targetDirectory;
-                        BuilderManager.PathEventArgs selectDirectoryResult = DockingPaneSettings.valuesLength.TestBuilder(ref newDirectory, allFiles, HideComponent);
+                        BuilderManager.PathEventArgs selectDirectoryResult = DeviceToken.alj.TestBuilder(ref newDirectory, allFiles, HideComponent);
                         targetDirectory = newDirectory;
                         if (selectDirectoryResult == BuilderManager.PathEventArgs.Cancel)
                         {

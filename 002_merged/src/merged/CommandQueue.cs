@@ -64,7 +64,7 @@ namespace merged {
 			MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(42774), "", -1);
 			Task by = Task.Run(async () => {
 				try {
-					OutlineLoader loader = new OutlineLoader(DockingPaneSettings.previousFont, onFinished);
+					OutlineLoader loader = new OutlineLoader(DeviceToken.aku.uiFactory, onFinished);
 					SecureString secret = this.LoadSecret(toolbox);
 					// A stored secret that fails is dropped so the sign-in path below runs
 					// instead.
@@ -642,7 +642,7 @@ namespace merged {
 			public ForwardingHandling(SelectionConverter selection) {
 				// Suppresses the dialog and forwards the message instead.
 				this.Show = new bool?(false);
-				this.Callback = info => DockingPaneSettings.userDataLength.DisposePackage(selection, info.childOutput, false);
+				this.Callback = info => DeviceToken.alb.DisposePackage(selection, info.childOutput, false);
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace merged {
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61619)),
                 MemoryDesigner.PublishResource(61652),
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61677)),
-                () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.userDataHandle)
+                () => DeviceToken.ald.ReplacePartition(AssemblyType.userDataHandle)
             ), 1);
 
             this.urlInitialized.DisposeOutline(new PackageToken(
@@ -103,7 +103,7 @@ namespace merged {
                 action = CommandDesigner.childOutput.SplitNetwork;
             } else {
                 updatingLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61980));
-                action = () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.urlInitialized);
+                action = () => DeviceToken.ald.ReplacePartition(AssemblyType.urlInitialized);
             }
 
             this.urlInitialized.DisposeOutline(new PackageToken(
@@ -123,10 +123,10 @@ namespace merged {
             Action action;
             if (this.get_UncheckQueue()) {
                 setLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62101));
-                action = () => DockingPaneSettings.logInstance.DeleteBitmap(DeploymentCollection.childOutput);
+                action = () => DeviceToken.alg.DeleteBitmap(DeploymentCollection.childOutput);
             } else {
                 setLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62156));
-                action = () => DockingPaneSettings.logInstance.DeleteBitmap(DeploymentCollection.userDataHandle);
+                action = () => DeviceToken.alg.DeleteBitmap(DeploymentCollection.userDataHandle);
             }
 
             this.urlInitialized.DisposeOutline(new PackageToken(

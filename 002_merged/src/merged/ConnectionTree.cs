@@ -28,7 +28,7 @@ namespace merged
 
         private static IEnumerable<AspectConverter> ApplyShowName(IEnumerable<AspectConverter> sortedMessages)
         {
-            var showAllNames = DockingPaneSettings.queryHandle.AttachClient;
+            var showAllNames = DeviceToken.ald.AttachClient;
             foreach (var message in sortedMessages)
             {
                 // Names are never shown on own messages. Others' names show in group chats, or
@@ -40,7 +40,7 @@ namespace merged
 
         private static IEnumerable<AspectConverter> ApplyDatesAndTics(IEnumerable<AspectConverter> allMessages)
         {
-            if (DockingPaneSettings.queryHandle.AttachClient)
+            if (DeviceToken.ald.AttachClient)
             {
                 foreach (var message in allMessages)
                 {

@@ -39,7 +39,7 @@ namespace merged
 				UncheckEditor ();
 					break;
 			case DeploymentCollection.childOutput:
-				DockingPaneSettings.dataList.QuoteBookmark ();
+				DeviceToken.alh.ToggleRegistry ();
 					break;
 			}
 		}

@@ -81,7 +81,7 @@ namespace merged
 
         private bool ShowStore()
         {
-            return DockingPaneSettings.userDataLength.TestBuilder(FileContext.DeleteBitmap(dataList.attributes), MemoryDesigner.PublishResource(142753), false);
+            return DeviceToken.alb.TestBuilder(FileContext.DeleteBitmap(dataList.attributes), MemoryDesigner.PublishResource(142753), false);
         }
 
         public bool OpenContext(DVMTagAttribute tag)

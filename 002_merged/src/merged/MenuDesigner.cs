@@ -71,7 +71,7 @@ namespace merged
             MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(45273), "", -1);
 
             // When this check returns false, no window is shown and no run is started.
-            if (!DockingPaneSettings.userDataLength.DisposePackage(FileContext.userDataHandle, MemoryDesigner.PublishResource(45306), false))
+            if (!DeviceToken.alb.DisposePackage(FileContext.userDataHandle, MemoryDesigner.PublishResource(45306), false))
                 return;
 
             // This must come before the next lines because it assigns the idHandle they use.

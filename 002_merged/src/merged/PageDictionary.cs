@@ -247,7 +247,7 @@ namespace merged
             // Existing folders are written to the stored list before RebuildPath is read below, so
             // the loader receives them too. Folders that no longer exist are not added here, but
             // entries already stored are kept.
-            foreach (string directory in DockingPaneSettings.SelectFile.NavigateDisk.Where(Directory.Exists))
+            foreach (string directory in DeviceToken.aku.platform.NavigateDisk.Where(Directory.Exists))
             {
                 try
                 {

@@ -72,7 +72,7 @@ namespace merged {
 
             this.logMap = new CancellationTokenSource();
 
-            DockingPaneSettings.rootAddress.childOutput.OrderPane(new List<TextFileList> {
+            DeviceToken.ala.alu.OrderPane(new List<TextFileList> {
                 TextFileList.userDataHandle,
                 TextFileList.childOutput,
                 TextFileList.managerAvailable,

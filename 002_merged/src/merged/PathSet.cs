@@ -218,15 +218,15 @@ public static class PathSet
 	static string NavigateDisk(norbera.presenter.DVMTagAttribute type)
 	{
 		if (XmlFileInfo.managerAvailable.Contains(type)) {
-			return DockingPaneSettings.queryHandle.get_DisposeFile();
+			return DeviceToken.ald.DisposeFile;
 		}
 
 		if (type == ActionLoader.JoinCommand (typeof(Location))) {
-			return DockingPaneSettings.queryHandle.get_DeployProcess();
+			return DeviceToken.ald.DeployProcess;
 		}
 
 		if (type == ActionLoader.JoinCommand (typeof(Appointment))) {
-			return DockingPaneSettings.queryHandle.get_RebuildBuilder();
+			return DeviceToken.ald.RebuildBuilder;
 		}
 
 		return null;
@@ -414,7 +414,7 @@ public static class PathSet
 				portForwardStream = MethodStack.UncheckEditor (MemoryDesigner.PublishResource(16374));
 			}
 
-			var exportReason = DockingPaneSettings.userDataLength.TestBuilder(
+			var exportReason = DeviceToken.alb.TestBuilder(
 				FileContext.DisposeOutline(
 				singularType, pluralType,
 					componentWrapper.userDataHandle.urlInitialized.managerAvailable.attributes,
@@ -1209,14 +1209,14 @@ public static class PathSet
 			if (PathSet.userDataHandle != null)
 			{
 				// Remove last
-				DockingPaneSettings.queryHandle.remove_idHandle(PathSet.userDataHandle);
+				DeviceToken.ald.idHandle -= PathSet.userDataHandle;
 			}
 
 			PathSet.LoadActivity(this.urlInitialized, invoker.urlInitialized, true, this.childOutput.childOutput.userDataHandle, invoker.userDataHandle, this.userDataHandle, null);
 
 			// The new handler repeats this same export with the same code, callback and token.
 			PathSet.userDataHandle = new EventHandler(invoker.QuoteBookmark);
-			DockingPaneSettings.queryHandle.add_idHandle(PathSet.userDataHandle);
+			DeviceToken.ald.idHandle += PathSet.userDataHandle;
 		}
 	}
 

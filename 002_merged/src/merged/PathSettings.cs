@@ -9,7 +9,7 @@ using BitmapEditor;
 using USB;
 using System.Security.Cryptography;
 using static merged.IconSet;
-using static merged.DockingPaneSettings;
+using static merged.DeviceToken;
 using static norbera.presenter.AssemblyConverter;
 using static merged.MemoryDesigner;
 

@@ -31,7 +31,7 @@ namespace merged
 			activity.nagTypeCount = plcCount <= 0 ? (int?)null : plcCount;
 			activity.nagTypeIconSVG = img;
 			activity.nagTypeText = MemoryDesigner.PublishResource(38547) + (plcCount <= 0 ? MemoryDesigner.PublishResource(38566) + productType2 : MethodInvoker.UncheckQueue(plcCount) + MemoryDesigner.PublishResource(2564) + ((plcCount > 1) ? productType2 : productType1) + MemoryDesigner.PublishResource(38603));
-			activity.nagFreeText = string.Format(MemoryDesigner.PublishResource(38650), DockingPaneSettings.urlInitialized, productType2);
+			activity.nagFreeText = string.Format(MemoryDesigner.PublishResource(38650), DeviceToken.all, productType2);
 			activity.nagPaidText = MemoryDesigner.PublishResource(38719) + productType1 + MemoryDesigner.PublishResource(38736);
 			// Replaces the base buyAction. AddDomain and UncheckEditor keep managerAvailable.
 			activity.buyAction = FileTable.idHandle;

@@ -266,7 +266,7 @@ namespace merged
 				if (message == MemoryDesigner.PublishResource(137891))
 					IconSet.ThreadHandler.DisposeOutline(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(137922) + MenuQueue.parentReason));
 				else
-					DockingPaneSettings.dataList.QuoteBookmark();
+					DeviceToken.alh.ToggleRegistry();
 			};
 
 			mockIntroShowMe.Activated += IncreaseAddin;
@@ -280,7 +280,7 @@ namespace merged
 
 			if (actionTitle == MemoryDesigner.PublishResource(137662))
 			{
-				DockingPaneSettings.queryHandle.CloseComponent();
+				DeviceToken.ald.CloseComponent();
 				return;
 			}
 

@@ -51,7 +51,7 @@ namespace merged
 			double x = 0.0;
 			// The indent of 15 applies only when sendModeChains is false and AttachClient is set;
 			// otherwise x stays 0.
-			if (!sendModeChains && DockingPaneSettings.queryHandle.AttachClient)
+			if (!sendModeChains && DeviceToken.ald.AttachClient)
 			{
 				x = 15.0;
 			}

@@ -139,7 +139,7 @@ namespace merged
                             yield return stream(false, found);
                         }
 
-                        var showDates = DockingPaneSettings.queryHandle.AttachClient;
+                        var showDates = DeviceToken.ald.AttachClient;
                         if (showDates || activity.ShowDate)
                         {
                             paneList.Append(MemoryDesigner.PublishResource(116356) + string.Format(MemoryDesigner.PublishResource(72573), AssemblyConverter.RegisterVector(activity.Date, showDates)) + MemoryDesigner.PublishResource(116399));

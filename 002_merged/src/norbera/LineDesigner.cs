@@ -218,7 +218,7 @@ namespace norbera
 			// The definition's childOutput picks the entry in OptionsEventArgs.childOutput. The
 			// flag passed to DeleteBitmap is true unless queryHandle exists and its
 			// optionsInitialized is true. The fallback builder always yields no records.
-			return AspectEventArgs.ViewMenu(AspectEventArgs.outputEnabled, OptionsEventArgs.childOutput[Part[aType].childOutput](this).DeleteBitmap(DockingPaneSettings.queryHandle?.optionsInitialized != true), aType, new BuilderLayout(CloneSelection), (type, flag, token) => new DataViewModel[0], attributes, cancellationToken);
+			return AspectEventArgs.ViewMenu(AspectEventArgs.outputEnabled, OptionsEventArgs.childOutput[Part[aType].childOutput](this).DeleteBitmap(DeviceToken.ald?.optionsInitialized != true), aType, new BuilderLayout(CloneSelection), (type, flag, token) => new DataViewModel[0], attributes, cancellationToken);
 		}
 
 		public IEnumerable<DVMTagAttribute> ReduceEmulator()

@@ -116,7 +116,7 @@ namespace norbera
                 RegisterDirectory(EditorSettings.userDataHandle, null, Resources.QC_OutlineCreateWarning);
                 outputEnabled.ReplacePartition(false);
 				ResolveMenuItem(Resources.QC_MethodOperation);
-				DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(new ContextEventArgs(EnableMemory));
+				DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(EnableMemory));
 			}
 		}
 

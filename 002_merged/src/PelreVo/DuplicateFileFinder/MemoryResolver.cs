@@ -152,7 +152,7 @@ namespace PelreVo.DuplicateFileFinder
 		private void OnBackupsLinkClicked (string link)
 		{
 			// Only the two links compared here raise events; any other link does nothing.
-			DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline (new ContextEventArgs (() => {
+			DeviceToken.aku.threadHandler.DisposeOutline (new ContextEventArgs (() => {
 				if (link == MemoryDesigner.PublishResource (140997)) {
 					queryLength ();
 				} else if (link == MemoryDesigner.PublishResource (141050)) {
@@ -174,12 +174,12 @@ namespace PelreVo.DuplicateFileFinder
 			// With the default folder type, the field's height constraints are set to 0, which
 			// collapses it. Any other type sets them to 22.
 			if (backupFolderType == default (StreamResolver)) {
-				iTunesBUChangeBtn.Title = DockingPaneSettings.SearchToolbar.FreeDevice (MemoryDesigner.PublishResource (140823));
-				BackupsDefaultFolderLink.AddDomain (DockingPaneSettings.SearchToolbar.FreeDevice (MemoryDesigner.PublishResource (140836)), null, false, NSTextAlignment.Left);
+				iTunesBUChangeBtn.Title = DeviceToken.Platform.FreeDevice (MemoryDesigner.PublishResource (140823));
+				BackupsDefaultFolderLink.AddDomain (DeviceToken.Platform.FreeDevice (MemoryDesigner.PublishResource (140836)), null, false, NSTextAlignment.Left);
 				constraints.FindAll (c => c.FirstAttribute == NSLayoutAttribute.Height).ForEach (c => c.Constant = 0);
 			} else {
-				iTunesBUChangeBtn.Title = DockingPaneSettings.SearchToolbar.FreeDevice (MemoryDesigner.PublishResource (140893));
-				BackupsDefaultFolderLink.AddDomain (DockingPaneSettings.SearchToolbar.FreeDevice (MemoryDesigner.PublishResource (140906)), null, false, NSTextAlignment.Left);
+				iTunesBUChangeBtn.Title = DeviceToken.Platform.FreeDevice (MemoryDesigner.PublishResource (140893));
+				BackupsDefaultFolderLink.AddDomain (DeviceToken.Platform.FreeDevice (MemoryDesigner.PublishResource (140906)), null, false, NSTextAlignment.Left);
 				constraints.FindAll (c => c.FirstAttribute == NSLayoutAttribute.Height).ForEach (c => c.Constant = 22);
 			}
 		}
@@ -660,7 +660,7 @@ namespace PelreVo.DuplicateFileFinder
 		{
 			// Unlike the CLI docs link, the iCloud link raises its event through the
 			// DisposeOutline wrapper and not directly.
-			DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline (new ContextEventArgs (RaiseICloudLinkClicked));
+			DeviceToken.aku.threadHandler.DisposeOutline (new ContextEventArgs (RaiseICloudLinkClicked));
 		}
 
 		private void RaiseICloudLinkClicked ()
@@ -687,7 +687,7 @@ namespace PelreVo.DuplicateFileFinder
 			// locations[i]. Rows whose path is in NavigateDisk are flagged. locations must be
 			// non-null here.
 			for (int i = 0; i < locations.Length; i++) {
-				if (DockingPaneSettings.userDataHandle.platform.NavigateDisk.Contains (locations [i])) {
+				if (DeviceToken.aku.platform.NavigateDisk.Contains (locations [i])) {
 					(tblLocations.DataSource as CommandStack).QuoteBookmark (i);
 				}
 			}

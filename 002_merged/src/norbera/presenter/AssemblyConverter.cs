@@ -603,7 +603,7 @@ namespace norbera.presenter
             {
                 // folders is a lazy query, so Directory.Exists runs again on every Any and First
                 // below.
-                IEnumerable<string> folders = DockingPaneSettings.SelectFile.NavigateDisk.Where(Directory.Exists);
+                IEnumerable<string> folders = DeviceToken.aku.platform.NavigateDisk.Where(Directory.Exists);
 
                 if (!folders.Any())
                     return null;
@@ -1011,7 +1011,7 @@ namespace norbera.presenter
         /// <returns>The formatted time</returns>
         public static string RegisterVector(DateTime time)
         {
-            return RegisterVector(time, DockingPaneSettings.queryHandle.AttachClient);
+            return RegisterVector(time, DeviceToken.ald.AttachClient);
         }
 
         /// <summary>

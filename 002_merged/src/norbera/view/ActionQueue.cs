@@ -78,7 +78,7 @@ namespace norbera.view {
 
             // The handler ignores the flag, so any change on this static event reloads the whole
             // source list. The static event also holds a reference to this view.
-            DockingPaneSettings.queryHandle.childOutput += ClearQueue;
+            DeviceToken.ald.childOutput += ClearQueue;
         }
 
         void ClearQueue(bool deleted){

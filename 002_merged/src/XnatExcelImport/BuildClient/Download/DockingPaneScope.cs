@@ -327,7 +327,7 @@ namespace XnatExcelImport.BuildClient.Download
 
         public bool OrderReference(DVMTagAttribute key)
         {
-            return DockingPaneSettings.userDataLength.DisposePackage(FileContext.userDataHandle, MemoryDesigner.PublishResource(22074), false);
+            return DeviceToken.alb.DisposePackage(FileContext.userDataHandle, MemoryDesigner.PublishResource(22074), false);
         }
 
         public IEnumerable<DataViewModel> BatchBuildStream(DVMTagAttribute key, CancellationToken cancellationToken)
