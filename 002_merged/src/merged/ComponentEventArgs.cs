@@ -294,7 +294,7 @@ namespace merged
             if (ToggleActivator == null || FreeCommand == null || CleanConnection == null ||
                 DisableGroup == null || AddDomain == null)
             {
-                OutlineSet.IncreaseFile(MemoryDesigner.PublishResource(158695), string.Format(MemoryDesigner.PublishResource(163226), ToggleActivator == null, FreeCommand == null, CleanConnection == null, DisableGroup == null, AddDomain == null), true);
+                EditorContext.FormatMenuItem(MemoryDesigner.PublishResource(158695), string.Format(MemoryDesigner.PublishResource(163226), ToggleActivator == null, FreeCommand == null, CleanConnection == null, DisableGroup == null, AddDomain == null), true);
                 errorAction(new ActivatorStack(USB.BackupFailure.ERROR_WITH_MESSAGE, MemoryDesigner.PublishResource(163331), null));
                 return false;
             }
@@ -596,7 +596,7 @@ namespace merged
             USB.USBMessageException ex = exbase as USB.USBMessageException;
             if (ex != null)
             {
-                OutlineSet.IncreaseFile("", exbase);
+                EditorContext.FormatMenuItem("", exbase);
                 USB.BackupFailure exCode = ex.Warning ? USB.BackupFailure.ERROR_WITH_WARNING : USB.BackupFailure.ERROR_WITH_MESSAGE;
                 string message = exbase.Message;
                 if (!ex.Warning)

@@ -8,9 +8,9 @@ namespace USB
 	{
 		public USBMessageException () { }
 		public USBMessageException (string message) : base (message) { }
-		public USBMessageException (string message, bool report) : base (message) { Report = report; }
+		public USBMessageException (string message, bool warning) : base (message) { Warning = warning; }
 		public USBMessageException (string message, Exception inner) : base (message, inner) { }
-		public bool Report { get; }
+		public bool Warning { get; }
 	}
 
 	public class DeviceDisconnectedException : Exception
