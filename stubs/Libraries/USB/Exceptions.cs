@@ -41,17 +41,20 @@ namespace USB
 	{
 		Success = 0,
 		ObjectNotFound = 8,
+		ServiceNotConnected,
+		EmptyResponse,
 	}
 
 	public class AFCException : Exception
 	{
-		public AFCException (AFCError error) : base (error.ToString ()) { Error = error; }
-		public AFCException (AFCError error, string message) : base (message) { Error = error; }
-		public AFCError Error { get; }
+		public AFCException (AFCError error) : base (error.ToString ()) { ErrorCode = error; }
+		public AFCException (AFCError error, string message) : base (message) { ErrorCode = error; }
+		public AFCError ErrorCode { get; }
 	}
 
 	public enum BackupFailure
 	{
+		SUCCESS,
 		CANCELLED,
 		DISCONNECTED,
 		NOT_TRUSTED,
@@ -65,6 +68,7 @@ namespace USB
 	{
 		USB,
 		WiFi,
+		Connected_UnknownType,
 	}
 
 	public enum SetEncryptionResult
