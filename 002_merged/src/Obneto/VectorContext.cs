@@ -86,7 +86,7 @@ namespace Obneto
 			this.idToken = AssemblyConverter.ListForm();
 			// The handler ignores its arguments and re-reads the stored value. It passes false so
 			// that value is not written back to the store.
-			MenuQueue.userDataHandle.activeLog += delegate (string bookmarkId, int updatedBookmarks, bool firstUpdate)
+			AssistantType.eig.ToggleRegistry += delegate (string bookmarkId, int updatedBookmarks, bool firstUpdate)
 			{
 				DockingPaneSettings.queryHandle.ViewMenu(AssemblyConverter.CloneOutline(), false);
 			};

@@ -41,13 +41,13 @@ namespace merged
 
 			thumbView.queryHandle += () =>
 			{
-				MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25351), "", -1);
+				AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25351), "", -1);
 				CommandDesigner.childOutput.propStoreDisposed.CheckConnection();
 			};
 
 			thumbView.idToken += () =>
 			{
-				MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
+				AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
 				DockingPaneSettings.rootAddress.idHandle.UpdateMethod();
 			};
 
@@ -67,14 +67,14 @@ namespace merged
 
 		void UncheckQueue()
 		{
-			string value = MenuQueue.DisableDomain(MenuQueue.ShowEditor());
+			string value = AssistantType.ConnectLine(AssistantType.fkt());
 			// A null ListForm replaces the formatted count with fixed text.
-			if (MenuQueue.ListForm() == null)
+			if (AssistantType.FormatMenuItem() == null)
 				value = MemoryDesigner.PublishResource(25062);
 
 			ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(25087) + MenuQueue.parentReason + MemoryDesigner.PublishResource(25166) + value);
 
-			MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
+			AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
 		}
 
 		string UpdateMethod()
@@ -122,7 +122,7 @@ namespace merged
 			if (misses > 1 || reloading)
 			{
 				role = timeout;
-				parameters = string.Format(MemoryDesigner.PublishResource(25342), MenuQueue.DisableDomain(misses));
+				parameters = string.Format(MemoryDesigner.PublishResource(25342), AssistantType.ConnectLine(misses));
 			}
 
 			rootAddress.SaveDisk = parameters;
@@ -130,7 +130,7 @@ namespace merged
 
 			// True whenever misses is 0 or 1, whatever ClearStore returns; for example, misses 2
 			// gives false.
-			rootAddress.showPurchase = (MenuQueue.ClearStore() && misses <= 1) || (misses <= 1);
+			rootAddress.showPurchase = (AssistantType.fld() && misses <= 1) || (misses <= 1);
 		}
 
 		void FreeDevice()
@@ -141,18 +141,18 @@ namespace merged
 
 			// Enabled only when count is at least 1 and the flag is set.
 			ResourceDesigner<string, int, bool> handler = (text, count, enabled) => CommandDesigner.userDataHandle.CloseConfig = count >= 1 && enabled;
-			MenuQueue.userDataHandle.activeLog += handler;
+			AssistantType.eig.ToggleRegistry += handler;
 			// Runs once now so the state matches current values before the first activeLog event.
-			handler("", MenuQueue.ShowEditor(), MenuQueue.ClearStore());
+			handler("", AssistantType.fkt(), AssistantType.fld());
 		}
 
 		void FreeBitmap()
 		{
 			// A null result becomes an empty string, so the role text set by NavigateDisk is never
 			// null.
-			string control = MenuQueue.FreeControl() ?? "";
+			string control = AssistantType.flg() ?? "";
 
-			NavigateDisk(control, MenuQueue.ShowEditor(), MenuQueue.ClearStore());
+			NavigateDisk(control, AssistantType.fkt(), AssistantType.fld());
 
 			FreeDevice();
 		}

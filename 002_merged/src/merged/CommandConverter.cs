@@ -25,13 +25,13 @@ namespace merged
 
         public void JoinCommand()
         {
-            MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22428));
+            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22428));
 
-            int choice = MenuQueue.ShowEditor();
+            int choice = AssistantType.fkt();
 
-            bool metricDefinitions = MenuQueue.userDataHandle.optionsInitialized.Count > 1 && choice == 2;
+            bool metricDefinitions = AssistantType.eig.ekm.Count > 1 && choice == 2;
 
-            string appName = MenuQueue.DisableDomain(choice);
+            string appName = AssistantType.ConnectLine(choice);
             string type = MenuQueue.userDataHandle.userDataLength;
 
             // Every message starts with the text around appName; the branches below only append to
@@ -74,7 +74,7 @@ namespace merged
             }
 
             urlInitialized.SearchTextFile(message, MenuQueue.userDataHandle.idHandle, appName, hyperLinkEnabled, MenuQueue.UnregisterComponent(),
-                MenuQueue.userDataHandle.managerAvailable, IconSet.SelectFile, MenuQueue.FreeControl(), MenuQueue.SelectDisk());
+                MenuQueue.userDataHandle.managerAvailable, IconSet.SelectFile, AssistantType.flg(), MenuQueue.SelectDisk());
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace merged
             switch (t)
             {
                 case MenuLoader.urlInitialized:
-                    MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36519));
+                    AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36519));
                     AssistantTable.IncreaseFile();
                     break;
                 case MenuLoader.userDataHandle:
@@ -95,7 +95,7 @@ namespace merged
                         // closed last, after AttachFile and CloneSelection.
                         if (IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = MenuQueue.userDataHandle.previousFont ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
                         {
-                            MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
+                            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
                             MenuQueue.AttachFile();
                             MenuQueue.CloneSelection();
                             urlInitialized.Close();
@@ -103,18 +103,18 @@ namespace merged
                     }
                     break;
                 case MenuLoader.childOutput:
-                    MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36867));
+                    AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36867));
                     MenuQueue.PublishEmulator();
                     break;
                 case MenuLoader.idHandle:
-                    MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36886));
-                    if (MenuQueue.ResolveContext() == true)
-                        MenuQueue.Sort(MemoryDesigner.PublishResource(36913));
+                    AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36886));
+                    if (AssistantType.fkv() == true)
+                        AssistantType.fkz(MemoryDesigner.PublishResource(36913));
                     else
-                        ControlDictionary.QuoteBookmark(MenuQueue.urlPurchase.PublishResource);
+                        ControlDictionary.QuoteBookmark(AssistantType.urlPurchase.get_FormatMenuItem());
                     break;
                 case MenuLoader.managerAvailable:
-                    MenuQueue.childOutput.LoadActivity(MemoryDesigner.PublishResource(22428));
+                    AssistantType.eih.CheckPage(MemoryDesigner.PublishResource(22428));
                     break;
             }
         }

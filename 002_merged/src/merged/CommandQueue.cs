@@ -61,7 +61,7 @@ namespace merged {
 		#region GetAppInfo
 
 		public void LoadActivity(ToolboxAttribute toolbox, QueueType queueType, Func<ToolboxAttribute, List<DeploymentTable>, OutlineLoader, Task> onLoaded, Func<string, string, bool, Task> onMessage, Action onFinished, CancellationToken token, bool abort) {
-			MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(42774), "", -1);
+			AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(42774), "", -1);
 			Task by = Task.Run(async () => {
 				try {
 					OutlineLoader loader = new OutlineLoader(DockingPaneSettings.previousFont, onFinished);
@@ -369,7 +369,7 @@ namespace merged {
 						hadTrouble = true;
 						text = string.Format(MemoryDesigner.PublishResource(38427), text, Environment.NewLine + Environment.NewLine, MemoryDesigner.PublishResource(44681) + Environment.NewLine + error.childOutput);
 					}
-					MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(44798), "", -1);
+					AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(44798), "", -1);
 					onDone(folder, text, hadTrouble);
 				}
 				onFinished();
@@ -579,10 +579,10 @@ namespace merged {
 						StringBuilder stringBuilder = new StringBuilder();
 						stringBuilder.Append(MemoryDesigner.PublishResource(44951) + HttpUtility.UrlEncode(text2));
 						stringBuilder.Append(MemoryDesigner.PublishResource(44976) + HttpUtility.UrlEncode(MenuQueue.ListForm().userDataHandle));
-						stringBuilder.Append(MemoryDesigner.PublishResource(44995) + HttpUtility.UrlEncode(MenuQueue.RegisterVector(MenuQueue.ShowEditor())));
-						ControlDictionary.QuoteBookmark(MenuQueue.urlPurchase.DisposeOutline(stringBuilder.ToString()));
+						stringBuilder.Append(MemoryDesigner.PublishResource(44995) + HttpUtility.UrlEncode(MenuQueue.RegisterVector(AssistantType.fkt())));
+						ControlDictionary.QuoteBookmark(AssistantType.urlPurchase.ConnectLine(stringBuilder.ToString()));
 					} else if (num == 1) {
-						MenuQueue.Sort(text2);
+						AssistantType.fkz(text2);
 					}
 				};
 			}
@@ -633,7 +633,7 @@ namespace merged {
 					handling.Callback(info);
 				}
 			}
-			MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(7444), context + MemoryDesigner.PublishResource(44032), info.childOutput, -1);
+			AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(7444), context + MemoryDesigner.PublishResource(44032), info.childOutput, -1);
 			return result;
 		}
 

@@ -48,9 +48,9 @@ namespace merged
 		{
 			// ClearStore runs only if ResolveContext is false. If both are false, only onFailure
 			// runs.
-			if (((MenuQueue.ResolveContext () || MenuQueue.ClearStore ())))
+			if (((AssistantType.fkv () || AssistantType.fld ())))
 			{
-				MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource (22417), MemoryDesigner.PublishResource (22428), "", -1);
+				AssistantType.eih.ConnectLine (MemoryDesigner.PublishResource (22417), MemoryDesigner.PublishResource (22428), "", -1);
 				userDataHandle ();
 			}
 			else
@@ -61,8 +61,8 @@ namespace merged
 
 		private void UncheckEditor ()
 		{
-			ControlDictionary.QuoteBookmark (MenuQueue.urlPurchase.DeleteBitmap (MemoryDesigner.PublishResource(22443) + MenuQueue.TestDockingPane()));
-			MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
+			ControlDictionary.QuoteBookmark (AssistantType.urlPurchase.FormatMenuItem (MemoryDesigner.PublishResource(22443) + MenuQueue.TestDockingPane()));
+			AssistantType.eih.ConnectLine (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
 		}
 
 		public void LoadActivity ( ToolboxStack item )

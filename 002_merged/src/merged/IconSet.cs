@@ -26,7 +26,7 @@ namespace merged
         public static Func<string> DumpUrl { get; private set; }
         public static Func<string> UserAgent { get; private set; }
         public static SelectionHelper FallbackShowMessageView { get; private set; }
-        internal static PaneDictionary Tracker { get; private set; }
+        internal static AppTracker Tracker { get; private set; }
 
         public static NetworkDictionary SymbolicHandler { get; private set; }
 
@@ -60,7 +60,7 @@ namespace merged
             {
                 if (urlInitialized.injectedUI.messageView != null)
                 {
-                    urlInitialized.injectedUI.messageView.DisposeOutline(SelectFile);
+                    urlInitialized.injectedUI.messageView.CheckPage(SelectFile);
                 }
 
                 if (urlInitialized.injectedUI.platform?.threadHandler != null)
@@ -87,7 +87,7 @@ namespace merged
             }
         }
 
-        public static void FreeBitmap(PaneDictionary a)
+        public static void FreeBitmap(AppTracker a)
         {
             Tracker = a;
         }
@@ -130,19 +130,19 @@ namespace merged
             }
         }
 
-        public static string CloseEditor() { return DomainTree.userDataHandle; }
-        public static string UncheckSelection() { return DomainTree.childOutput; }
-        public static OutlineTable JoinWindow(string a = null) { return DomainTree.DeleteBitmap(a); }
+        public static string CloseEditor() { return OptionsConverter.blockArray; }
+        public static string UncheckSelection() { return OptionsConverter.list; }
+        public static OutlineTable JoinWindow(string a = null) { return OptionsConverter.GenerateShell(a); }
 
         public static void ReplacePartition()
         {
-            // Subscribers run first, then DomainTree, then Tracker, which FreeBitmap must have
+            // Subscribers run first, then OptionsConverter, then Tracker, which FreeBitmap must have
             // set.
             userDataHandle();
-            DomainTree.QuoteBookmark();
+            OptionsConverter.ClearArtifacts();
 
-            Tracker.UncheckEditor(MemoryDesigner.PublishResource(24242), MemoryDesigner.PublishResource(151995), "", -1);
-            Tracker.UncheckQueue();
+            Tracker.ConnectLine(MemoryDesigner.PublishResource(24242), MemoryDesigner.PublishResource(151995), "", -1);
+            Tracker.ExtractPlugin();
         }
     }
 }

@@ -92,7 +92,7 @@ namespace merged {
 			BuildServer (null);
 			OpenProcess (1);
 			ViewPackage (true);
-			var d = DomainSite.UpdateMethod (AssemblyConverter.AttachFile <RegistryDictionary, norbera.presenter.DataViewModel> (a, x => x as RegistryDictionary));
+			var d = DomainSite.UpdateMethod (AssemblyConverter.AttachFile <DialogList, norbera.presenter.DataViewModel> (a, x => x as DialogList));
 			var bd = FormCollection.DisposeOutline (JoinRegistry, d, Encoding.UTF8, u => { });
 		}
 		/// <summary>

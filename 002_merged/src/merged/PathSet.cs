@@ -678,7 +678,7 @@ public static class PathSet
 			userDataHandle.SelectMemory == -1 ? MemoryDesigner.PublishResource(17249) :
 			MemoryDesigner.PublishResource(17208);
 
-		MenuQueue.childOutput.UncheckEditor(emulatorEvent.urlInitialized.ToLower () +
+		AssistantType.eih.ConnectLine(emulatorEvent.urlInitialized.ToLower () +
 			(packageName == null ? "" : MemoryDesigner.PublishResource(17274) + packageName), registryCode, result, -1);
 	}
 
@@ -1305,7 +1305,7 @@ public static class PathSet
 				progress.urlInitialized (false, null);
 
 				if (state) {
-					MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
+					AssistantType.eih.ConnectLine (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
 
 					editor.urlInitialized.nativeShowOverride = this.childOutput;
 
@@ -1366,7 +1366,7 @@ public static class PathSet
 		internal void DisposeOutline()
 		{
 			using (var store = new PathSet.BitmapEventArgs (this.urlInitialized)) {
-				var sceneDirectory = MenuQueue.ShowEditor ();
+				var sceneDirectory = AssistantType.fkt ();
 				bool dockActive = false;
 				// dockActive is set when ShowEditor returns 3 or more, or 2 while the source lacks
 				// DirectoryFactory.userDataHandle.

@@ -40,24 +40,24 @@ namespace merged {
         /// </summary>
         private void OnCommand(FileTable type) {
             // Stays null unless a case sets it, and then no page or document is opened.
-            MenuQueue.MemoryTree.NetworkSite opener = null;
-            string extension = MenuQueue.RegisterVector(MenuQueue.ShowEditor());
+            AssistantType.DiskHelper.CommandCollection opener = null;
+            string extension = MenuQueue.RegisterVector(AssistantType.fkt());
 
             string subdir;
             Action<string> web = s => {
-                opener = MenuQueue.urlPurchase.AddDomain(MemoryDesigner.PublishResource(44995) + s);
+                opener = AssistantType.urlPurchase.fls(MemoryDesigner.PublishResource(44995) + s);
             };
             // This default ignores both arguments. It is replaced below only when ListForm returns
             // a document.
             Action<string, string> file = (username, path) => {
-                opener = new MenuQueue.MemoryTree.NetworkSite(s => MenuQueue.managerAvailable + s);
+                opener = new AssistantType.DiskHelper.CommandCollection(s => MenuQueue.managerAvailable + s);
             };
             var doc = MenuQueue.ListForm();
             if (doc != null) {
                 // We can also read patch files entirely locally.
                 string encodedPath = System.Web.HttpUtility.UrlEncode(doc.userDataHandle);
                 file = (username, path) => {
-                    opener = MenuQueue.urlPurchase.AddDomain(MemoryDesigner.PublishResource(192721) + username + MemoryDesigner.PublishResource(44995) + path + MemoryDesigner.PublishResource(192754) + encodedPath);
+                    opener = AssistantType.urlPurchase.fls(MemoryDesigner.PublishResource(192721) + username + MemoryDesigner.PublishResource(44995) + path + MemoryDesigner.PublishResource(192754) + encodedPath);
                 };
             }
             switch (type) {
@@ -91,7 +91,7 @@ namespace merged {
                 }
                 break;
             case FileTable.childOutput:
-                opener = MenuQueue.urlPurchase.DeleteBitmap;
+                opener = AssistantType.urlPurchase.FormatMenuItem;
                 subdir = MemoryDesigner.PublishResource(192000);
                 break;
             case FileTable.idHandle:
@@ -137,7 +137,7 @@ namespace merged {
         }
 
         private void ReportCommand(string browsingMode) {
-            MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(192292), browsingMode, "", -1);
+            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(192292), browsingMode, "", -1);
         }
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace merged {
                 timer.QuoteBookmark();
             }
 
-            MenuQueue.childOutput.LoadActivity(MemoryDesigner.PublishResource(192350));
+            AssistantType.eih.CheckPage(MemoryDesigner.PublishResource(192350));
             // Both flags must be cleared before ChangeProcess. Any OnCommand that runs in between
             // sets them again.
             succeeded = handled = false;
@@ -204,7 +204,7 @@ namespace merged {
             if (!success) {
                 return success;
             }
-            if (MenuQueue.ShowEditor() == 2) {
+            if (AssistantType.fkt() == 2) {
                 SelectionHelper adapter = IconSet.SearchToolbar;
 
                 var request = new ActivityQueue() {

@@ -37,9 +37,9 @@ namespace merged {
 		}
 		public override void ShowAddin (norbera.presenter.DataViewModel [] a)
 		{
-			// The selector always builds a NodeList. An item that isn't a RegistryDictionary
+			// The selector always builds a NodeList. An item that isn't a DialogList
 			// reaches the constructor as null.
-			var z = AssemblyConverter.AttachFile <ConnectionTree.NodeList, norbera.presenter.DataViewModel> (a, x => new ConnectionTree.NodeList (x as RegistryDictionary));
+			var z = AssemblyConverter.AttachFile <ConnectionTree.NodeList, norbera.presenter.DataViewModel> (a, x => new ConnectionTree.NodeList (x as DialogList));
 			if (!Directory.Exists (JoinRegistry)) {
 				var dz = Directory.CreateDirectory (JoinRegistry);
 			}

@@ -17,7 +17,7 @@ namespace merged
 					continueButtonText = MemoryDesigner.PublishResource(38489),
 					continueAction = FileTable.urlInitialized,
 					buyAction = FileTable.managerAvailable,
-					topEditionSubTitle = !MenuQueue.ResolveContext() ? (MemoryDesigner.PublishResource(38506)) : ""
+					topEditionSubTitle = !AssistantType.fkv() ? (MemoryDesigner.PublishResource(38506)) : ""
 				};
 			}
 		}

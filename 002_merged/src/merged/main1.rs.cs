@@ -90,7 +90,7 @@ namespace merged
             return activities.Select(groupKey).Distinct().ToDictionary(key => key, key => activities.Where(activity => groupKey(activity) == key));
         }
 
-        public static IEnumerable<DeploymentStack> UpdateMethod(IEnumerable<RegistryDictionary> activities)
+        public static IEnumerable<DeploymentStack> UpdateMethod(IEnumerable<DialogList> activities)
         {
             try
             {
@@ -107,7 +107,7 @@ namespace merged
                     var items = new List<AspectConverter>();
                     foreach (var item in groups[groupKey])
                     {
-                        items.Add(new ConnectionTree.NodeList(item as RegistryDictionary));
+                        items.Add(new ConnectionTree.NodeList(item as DialogList));
                     }
 
                     var conversation = ConnectionTree.PublishResource(items);

@@ -8,7 +8,7 @@ using Foundation;
 namespace merged
 {
     static class OptionsConverter {
-        static string blockArray;
+        internal static string blockArray;
         public static string list;
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace norbera
 		}
 
 		public void LoadClient() {
-            MenuQueue.childOutput.UncheckEditor(Resources.QC_AltValue, Resources.QC_ImageFunction, "");
+            AssistantType.eih.ConnectLine(Resources.QC_AltValue, Resources.QC_ImageFunction, "");
 
             IncreaseVector();
             outputEnabled.OpenPlugin();
@@ -167,7 +167,7 @@ namespace norbera
 				strStatus = previousWindow.sourceName;
 			}
 
-			MenuQueue.childOutput.UncheckEditor(Resources.QC_ParamStory, a, strStatus);
+			AssistantType.eih.ConnectLine(Resources.QC_ParamStory, a, strStatus);
         }
 
 		/// <summary>

@@ -651,7 +651,7 @@ namespace norbera.presenter
         /// </summary>
         public static void BatchBuildStream()
         {
-            MenuQueue.childOutput.UncheckEditor(Resources.CheckPackages__CallbackLabel__0, Resources.CheckPackages__Downloading,"",-1);
+            AssistantType.eih.ConnectLine(Resources.CheckPackages__CallbackLabel__0, Resources.CheckPackages__Downloading,"",-1);
             string tempReferenceFolderPath = OrderReference(false);
             if (tempReferenceFolderPath != null)
             {
