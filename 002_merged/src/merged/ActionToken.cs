@@ -41,13 +41,13 @@ namespace merged
 
 			thumbView.queryHandle += () =>
 			{
-				AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25351), "", -1);
+				EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25351), "", -1);
 				CommandDesigner.childOutput.propStoreDisposed.CheckConnection();
 			};
 
 			thumbView.idToken += () =>
 			{
-				AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
+				EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
 				DockingPaneSettings.rootAddress.idHandle.UpdateMethod();
 			};
 
@@ -74,7 +74,7 @@ namespace merged
 
 			ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(25087) + MenuQueue.parentReason + MemoryDesigner.PublishResource(25166) + value);
 
-			AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
+			EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
 		}
 
 		string UpdateMethod()

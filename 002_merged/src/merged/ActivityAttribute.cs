@@ -359,7 +359,7 @@ namespace merged
                         // The click first reports the operation and then loads the activity for
                         // its state string.
                         b.QuoteVector(originalOp, svgName, lineName);
-                        AssistantType.eih.CheckPage(state);
+                        EditorOptions.Tracker.CheckPage(state);
                     }
                 );
             }

@@ -25,7 +25,7 @@ namespace merged
 
         public void JoinCommand()
         {
-            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22428));
+            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22428));
 
             int choice = AssistantType.fkt();
 
@@ -86,7 +86,7 @@ namespace merged
             switch (t)
             {
                 case MenuLoader.urlInitialized:
-                    AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36519));
+                    EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36519));
                     AssistantTable.IncreaseFile();
                     break;
                 case MenuLoader.userDataHandle:
@@ -95,7 +95,7 @@ namespace merged
                         // closed last, after AttachFile and CloneSelection.
                         if (IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = MenuQueue.userDataHandle.previousFont ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
                         {
-                            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
+                            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
                             MenuQueue.AttachFile();
                             MenuQueue.CloneSelection();
                             urlInitialized.Close();
@@ -103,18 +103,18 @@ namespace merged
                     }
                     break;
                 case MenuLoader.childOutput:
-                    AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36867));
+                    EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36867));
                     MenuQueue.PublishEmulator();
                     break;
                 case MenuLoader.idHandle:
-                    AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36886));
+                    EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36886));
                     if (AssistantType.fkv() == true)
                         AssistantType.fkz(MemoryDesigner.PublishResource(36913));
                     else
                         ControlDictionary.QuoteBookmark(AssistantType.urlPurchase.get_FormatMenuItem());
                     break;
                 case MenuLoader.managerAvailable:
-                    AssistantType.eih.CheckPage(MemoryDesigner.PublishResource(22428));
+                    EditorOptions.Tracker.CheckPage(MemoryDesigner.PublishResource(22428));
                     break;
             }
         }

@@ -61,7 +61,7 @@ namespace merged {
 		#region GetAppInfo
 
 		public void LoadActivity(ToolboxAttribute toolbox, QueueType queueType, Func<ToolboxAttribute, List<DeploymentTable>, OutlineLoader, Task> onLoaded, Func<string, string, bool, Task> onMessage, Action onFinished, CancellationToken token, bool abort) {
-			AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(42774), "", -1);
+			EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(42774), "", -1);
 			Task by = Task.Run(async () => {
 				try {
 					OutlineLoader loader = new OutlineLoader(DockingPaneSettings.previousFont, onFinished);
@@ -369,7 +369,7 @@ namespace merged {
 						hadTrouble = true;
 						text = string.Format(MemoryDesigner.PublishResource(38427), text, Environment.NewLine + Environment.NewLine, MemoryDesigner.PublishResource(44681) + Environment.NewLine + error.childOutput);
 					}
-					AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(44798), "", -1);
+					EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(44798), "", -1);
 					onDone(folder, text, hadTrouble);
 				}
 				onFinished();
@@ -633,7 +633,7 @@ namespace merged {
 					handling.Callback(info);
 				}
 			}
-			AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(7444), context + MemoryDesigner.PublishResource(44032), info.childOutput, -1);
+			EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(7444), context + MemoryDesigner.PublishResource(44032), info.childOutput, -1);
 			return result;
 		}
 

@@ -50,7 +50,7 @@ namespace merged
 			// runs.
 			if (((AssistantType.fkv () || AssistantType.fld ())))
 			{
-				AssistantType.eih.ConnectLine (MemoryDesigner.PublishResource (22417), MemoryDesigner.PublishResource (22428), "", -1);
+				EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource (22417), MemoryDesigner.PublishResource (22428), "", -1);
 				userDataHandle ();
 			}
 			else
@@ -62,7 +62,7 @@ namespace merged
 		private void UncheckEditor ()
 		{
 			ControlDictionary.QuoteBookmark (AssistantType.urlPurchase.FormatMenuItem (MemoryDesigner.PublishResource(22443) + MenuQueue.TestDockingPane()));
-			AssistantType.eih.ConnectLine (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
+			EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
 		}
 
 		public void LoadActivity ( ToolboxStack item )

@@ -68,7 +68,7 @@ namespace merged
             this.urlInitialized.DetachConnection();
 
 
-            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(45273), "", -1);
+            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(7444), MemoryDesigner.PublishResource(45273), "", -1);
 
             // When this check returns false, no window is shown and no run is started.
             if (!DockingPaneSettings.userDataLength.DisposePackage(FileContext.userDataHandle, MemoryDesigner.PublishResource(45306), false))

@@ -278,7 +278,7 @@ namespace merged
                 }),
                 RefreshTree,
                 ClearLoading,
-                () => AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(21422), MemoryDesigner.PublishResource(21439), "", count),
+                () => EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(21422), MemoryDesigner.PublishResource(21439), "", count),
                 message => IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241), message, null, null, null)),
                 new List<string> { PathSettings.EditTreeNode() },
                 MethodAttribute.QuoteBookmark);

@@ -677,7 +677,7 @@ public static class PathSet
 			userDataHandle.SelectMemory == -1 ? MemoryDesigner.PublishResource(17249) :
 			MemoryDesigner.PublishResource(17208);
 
-		AssistantType.eih.ConnectLine(emulatorEvent.urlInitialized.ToLower () +
+		EditorOptions.Tracker.ConnectLine(emulatorEvent.urlInitialized.ToLower () +
 			(packageName == null ? "" : MemoryDesigner.PublishResource(17274) + packageName), registryCode, result, -1);
 	}
 
@@ -1304,7 +1304,7 @@ public static class PathSet
 				progress.urlInitialized (false, null);
 
 				if (state) {
-					AssistantType.eih.ConnectLine (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
+					EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
 
 					editor.urlInitialized.nativeShowOverride = this.childOutput;
 

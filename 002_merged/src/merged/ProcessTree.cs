@@ -137,7 +137,7 @@ namespace merged {
         }
 
         private void ReportCommand(string browsingMode) {
-            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(192292), browsingMode, "", -1);
+            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(192292), browsingMode, "", -1);
         }
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace merged {
                 timer.QuoteBookmark();
             }
 
-            AssistantType.eih.CheckPage(MemoryDesigner.PublishResource(192350));
+            EditorOptions.Tracker.CheckPage(MemoryDesigner.PublishResource(192350));
             // Both flags must be cleared before ChangeProcess. Any OnCommand that runs in between
             // sets them again.
             succeeded = handled = false;

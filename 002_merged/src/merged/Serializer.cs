@@ -450,7 +450,7 @@ namespace merged
         /// </summary>
         public void UpdateMethod(norbera.presenter.DataViewModels.PlistVM dirVm_s, CommandType open = null)
         {
-            AssistantType.eih.CheckPage(MemoryDesigner.PublishResource(25546));
+            EditorOptions.Tracker.CheckPage(MemoryDesigner.PublishResource(25546));
 
             rootAddress = false;
             OutlineTable handleAsTempDirForSubMenus = null;
@@ -504,7 +504,7 @@ namespace merged
 
         public void TestBuilder()
         {
-            AssistantType.eih.CheckPage(MemoryDesigner.PublishResource(25849));
+            EditorOptions.Tracker.CheckPage(MemoryDesigner.PublishResource(25849));
 
             string path;
             if (!DeviceToken.aku.uiFactory.QuoteBookmark(out path, MemoryDesigner.PublishResource(25888), MemoryDesigner.PublishResource(25915)))
@@ -519,7 +519,7 @@ namespace merged
         /// </summary>
         public void DisposePackage()
         {
-            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25960), "", -1);
+            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25960), "", -1);
 
             if (childOutput)
             {
@@ -578,7 +578,7 @@ namespace merged
         /// </summary>
         public void FreeBitmap(string content)
         {
-            AssistantType.eih.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(26372), "", -1);
+            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(26372), "", -1);
 
             Exception whateverError;
             if (!NavigateDisk(content, out whateverError))

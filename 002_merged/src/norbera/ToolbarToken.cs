@@ -98,7 +98,7 @@ namespace norbera
 		}
 
 		public void LoadClient() {
-            AssistantType.eih.ConnectLine(Resources.QC_AltValue, Resources.QC_ImageFunction, "");
+            EditorOptions.Tracker.ConnectLine(Resources.QC_AltValue, Resources.QC_ImageFunction, "");
 
             IncreaseVector();
             outputEnabled.OpenPlugin();
@@ -167,7 +167,7 @@ namespace norbera
 				strStatus = previousWindow.sourceName;
 			}
 
-			AssistantType.eih.ConnectLine(Resources.QC_ParamStory, a, strStatus);
+			EditorOptions.Tracker.ConnectLine(Resources.QC_ParamStory, a, strStatus);
         }
 
 		/// <summary>

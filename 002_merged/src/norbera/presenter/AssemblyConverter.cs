@@ -238,14 +238,14 @@ namespace norbera.presenter
             {
                 if (values.Length > current_idx)
                 {
-                    ToolbarSettings helper = null;
+                    Form helper = null;
                     // helper is assigned from the return value and used inside the callback, so
-                    // after firing the callback can call DeleteBitmap on the object its own
+                    // after firing the callback can call ConnectLine (stop) on the object its own
                     // registration returned.
-                    helper = DeviceToken.aku.threadHandler.DeleteBitmap(new ContextEventArgs(() =>
+                    helper = DeviceToken.aku.threadHandler.SelectXmlFile(new LineLayout(() =>
                     {
                         userDataUpdated();
-                        helper.DeleteBitmap();
+                        helper.ConnectLine();
                     }), values[current_idx].Item1);
                 }
             };
@@ -651,7 +651,7 @@ namespace norbera.presenter
         /// </summary>
         public static void BatchBuildStream()
         {
-            AssistantType.eih.ConnectLine(Resources.CheckPackages__CallbackLabel__0, Resources.CheckPackages__Downloading,"",-1);
+            EditorOptions.Tracker.ConnectLine(Resources.CheckPackages__CallbackLabel__0, Resources.CheckPackages__Downloading,"",-1);
             string tempReferenceFolderPath = OrderReference(false);
             if (tempReferenceFolderPath != null)
             {
