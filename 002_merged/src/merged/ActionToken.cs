@@ -72,7 +72,7 @@ namespace merged
 			if (AssistantType.FormatMenuItem() == null)
 				value = MemoryDesigner.PublishResource(25062);
 
-			ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(25087) + MenuQueue.parentReason + MemoryDesigner.PublishResource(25166) + value);
+			ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(25087) + AssistantType.versionSet + MemoryDesigner.PublishResource(25166) + value);
 
 			EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
 		}
@@ -103,7 +103,7 @@ namespace merged
 
 		void TestBuilder() 
 		{
-			ControlDictionary.QuoteBookmark(MenuQueue.outputEnabled);
+			ControlDictionary.QuoteBookmark(AssistantType.versionInstance);
 		}
 		void DisposePackage()
 		{

@@ -594,7 +594,7 @@ namespace merged
             // The dialog result is not used.
             if (ControlManager.IncreaseFile() is ControlManager.DomainAttribute.userDataHandle)
             {
-                string temporaryFile = MemoryDesigner.PublishResource(72690) + MenuQueue.parentReason.Replace(MemoryDesigner.PublishResource(30207), MemoryDesigner.PublishResource(72834));
+                string temporaryFile = MemoryDesigner.PublishResource(72690) + AssistantType.versionSet.Replace(MemoryDesigner.PublishResource(30207), MemoryDesigner.PublishResource(72834));
                 IconSet.ThreadHandler.DisposeOutline(new ContextEventArgs(() =>
                 {
                     var notifierResult = IconSet.SearchToolbar.Invoke(new ActivityQueue()

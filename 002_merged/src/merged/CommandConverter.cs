@@ -73,8 +73,8 @@ namespace merged
                 message += $@"{MemoryDesigner.PublishResource(36392)}";
             }
 
-            urlInitialized.SearchTextFile(message, MenuQueue.userDataHandle.idHandle, appName, hyperLinkEnabled, MenuQueue.UnregisterComponent(),
-                MenuQueue.userDataHandle.managerAvailable, IconSet.SelectFile, AssistantType.flg(), MenuQueue.SelectDisk());
+            urlInitialized.SearchTextFile(message, AssistantType.eig.fontAvailable, appName, hyperLinkEnabled, MenuQueue.UnregisterComponent(),
+                AssistantType.eig.idAvailable, IconSet.SelectFile, AssistantType.flg(), MenuQueue.SelectDisk());
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace merged {
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61712)),
                 MemoryDesigner.PublishResource(61751),
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61788)),
-                () => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62281) + MenuQueue.parentReason)
+                () => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62281) + AssistantType.versionSet)
             ), 2);
 
             this.TestBuilder();
@@ -46,7 +46,7 @@ namespace merged {
                 null
             ), 4);
 
-            this.urlInitialized.QuoteBookmark(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62400) + MenuQueue.parentReason + MemoryDesigner.PublishResource(62493)));
+            this.urlInitialized.QuoteBookmark(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62400) + AssistantType.versionSet + MemoryDesigner.PublishResource(62493)));
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace merged
             args = optionSet.Parse(args).ToArray<string>();
             if (showVersion)
             {
-                this.userDataHandle.IncreaseFile.WriteLine(MenuQueue.userDataHandle.idHandle + MemoryDesigner.PublishResource(2564) + MenuQueue.userDataHandle.managerAvailable);
+                this.userDataHandle.IncreaseFile.WriteLine(AssistantType.eig.fontAvailable + MemoryDesigner.PublishResource(2564) + AssistantType.eig.idAvailable);
                 return 0;
             }
             // The help keyword is consumed before the group lookup. It may therefore come ahead of

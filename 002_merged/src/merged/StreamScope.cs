@@ -264,7 +264,7 @@ namespace merged
 			lowerTextPassword.managerAvailable += (message) =>
 			{
 				if (message == MemoryDesigner.PublishResource(137891))
-					IconSet.ThreadHandler.DisposeOutline(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(137922) + MenuQueue.parentReason));
+					IconSet.ThreadHandler.DisposeOutline(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(137922) + AssistantType.versionSet));
 				else
 					DockingPaneSettings.dataList.QuoteBookmark();
 			};
