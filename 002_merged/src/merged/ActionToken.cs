@@ -68,7 +68,7 @@ namespace merged
 		void UncheckQueue()
 		{
 			string value = AssistantType.ConnectLine(AssistantType.fkt());
-			// A null ListForm replaces the formatted count with fixed text.
+			// A null FormatMenuItem() replaces the formatted count with fixed text.
 			if (AssistantType.FormatMenuItem() == null)
 				value = MemoryDesigner.PublishResource(25062);
 
@@ -128,7 +128,7 @@ namespace merged
 			rootAddress.SaveDisk = parameters;
 			rootAddress.ResolveImage = role;
 
-			// True whenever misses is 0 or 1, whatever ClearStore returns; for example, misses 2
+			// True whenever misses is 0 or 1, whatever fld returns; for example, misses 2
 			// gives false.
 			rootAddress.showPurchase = (AssistantType.fld() && misses <= 1) || (misses <= 1);
 		}

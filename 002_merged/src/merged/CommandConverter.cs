@@ -73,8 +73,8 @@ namespace merged
                 message += $@"{MemoryDesigner.PublishResource(36392)}";
             }
 
-            urlInitialized.SearchTextFile(message, AssistantType.eig.fontAvailable, appName, hyperLinkEnabled, MenuQueue.UnregisterComponent(),
-                AssistantType.eig.idAvailable, IconSet.SelectFile, AssistantType.flg(), MenuQueue.SelectDisk());
+            urlInitialized.SearchTextFile(message, AssistantType.eig.fontAvailable, appName, hyperLinkEnabled, AssistantType.fkw(),
+                AssistantType.eig.idAvailable, IconSet.SelectFile, AssistantType.flg(), AssistantType.IncreaseServer());
         }
 
         /// <summary>
@@ -92,19 +92,19 @@ namespace merged
                 case MenuLoader.userDataHandle:
                     {
                         // The closing steps run only when SearchToolbar returns 0. The token is
-                        // closed last, after AttachFile and CloneSelection.
-                        if (IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = MenuQueue.userDataHandle.previousFont ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
+                        // closed last, after ExtractDeployment and BuildControl.
+                        if (IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = AssistantType.eig.ekr ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
                         {
                             EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
-                            MenuQueue.AttachFile();
-                            MenuQueue.CloneSelection();
+                            AssistantType.ExtractDeployment();
+                            AssistantType.BuildControl();
                             urlInitialized.Close();
                         }
                     }
                     break;
                 case MenuLoader.childOutput:
                     EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36867));
-                    MenuQueue.PublishEmulator();
+                    AssistantType.SavePage();
                     break;
                 case MenuLoader.idHandle:
                     EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36886));

@@ -46,7 +46,7 @@ namespace merged
 
 		private void AddDomain ()
 		{
-			// ClearStore runs only if ResolveContext is false. If both are false, only onFailure
+			// fld runs only if fkv is false. If both are false, only onFailure
 			// runs.
 			if (((AssistantType.fkv () || AssistantType.fld ())))
 			{

@@ -1367,7 +1367,7 @@ public static class PathSet
 			using (var store = new PathSet.BitmapEventArgs (this.urlInitialized)) {
 				var sceneDirectory = AssistantType.fkt ();
 				bool dockActive = false;
-				// dockActive is set when ShowEditor returns 3 or more, or 2 while the source lacks
+				// dockActive is set when fkt returns 3 or more, or 2 while the source lacks
 				// DirectoryFactory.userDataHandle.
 				if (sceneDirectory >= 2) {
 					if (!VectorConverter.IncreaseFile(this.userDataHandle.urlInitialized.managerAvailable, DirectoryFactory.userDataHandle) 

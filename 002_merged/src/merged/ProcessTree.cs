@@ -47,7 +47,7 @@ namespace merged {
             Action<string> web = s => {
                 opener = AssistantType.urlPurchase.fls(MemoryDesigner.PublishResource(44995) + s);
             };
-            // This default ignores both arguments. It is replaced below only when ListForm returns
+            // This default ignores both arguments. It is replaced below only when FormatMenuItem() returns
             // a document.
             Action<string, string> file = (username, path) => {
                 opener = new AssistantType.DiskHelper.CommandCollection(s => MenuQueue.managerAvailable + s);
@@ -196,7 +196,7 @@ namespace merged {
         }
 
         /// <summary>
-        /// Returns false whenever the ShowEditor() == 2 branch runs, even after the prompt is
+        /// Returns false whenever the fkt() == 2 branch runs, even after the prompt is
         /// shown.
         /// </summary>
         public bool DisposePackage(SelectionConverter idType, string jsonView, bool transitionMapping = true) {

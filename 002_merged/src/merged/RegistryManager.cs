@@ -109,7 +109,7 @@ namespace merged
 			{
 				Activity addDomain = this.AddDomain;
 				addDomain.nagFreeText = MemoryDesigner.PublishResource(39666);
-				// Reads a new BaseActivity to undo AddDomain's subtitle, so ResolveContext is
+				// Reads a new BaseActivity to undo AddDomain's subtitle, so fkv is
 				// called again here.
 				addDomain.topEditionSubTitle = this.BaseActivity.topEditionSubTitle;
 				addDomain.continueButtonText = MemoryDesigner.PublishResource(39033);
