@@ -578,7 +578,7 @@ namespace merged {
 					if (num == 0) {
 						StringBuilder stringBuilder = new StringBuilder();
 						stringBuilder.Append(MemoryDesigner.PublishResource(44951) + HttpUtility.UrlEncode(text2));
-						stringBuilder.Append(MemoryDesigner.PublishResource(44976) + HttpUtility.UrlEncode(MenuQueue.ListForm().userDataHandle));
+						stringBuilder.Append(MemoryDesigner.PublishResource(44976) + HttpUtility.UrlEncode(AssistantType.FormatMenuItem().uriList));
 						stringBuilder.Append(MemoryDesigner.PublishResource(44995) + HttpUtility.UrlEncode(MenuQueue.RegisterVector(AssistantType.fkt())));
 						ControlDictionary.QuoteBookmark(AssistantType.urlPurchase.ConnectLine(stringBuilder.ToString()));
 					} else if (num == 1) {

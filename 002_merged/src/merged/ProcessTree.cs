@@ -53,10 +53,10 @@ namespace merged {
             Action<string, string> file = (username, path) => {
                 opener = new AssistantType.DiskHelper.CommandCollection(s => MenuQueue.managerAvailable + s);
             };
-            var doc = MenuQueue.ListForm();
+            var doc = AssistantType.FormatMenuItem();
             if (doc != null) {
                 // We can also read patch files entirely locally.
-                string encodedPath = System.Web.HttpUtility.UrlEncode(doc.userDataHandle);
+                string encodedPath = System.Web.HttpUtility.UrlEncode(doc.uriList);
                 file = (username, path) => {
                     opener = AssistantType.urlPurchase.fls(MemoryDesigner.PublishResource(192721) + username + MemoryDesigner.PublishResource(44995) + path + MemoryDesigner.PublishResource(192754) + encodedPath);
                 };
