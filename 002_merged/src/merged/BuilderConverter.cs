@@ -14,7 +14,7 @@ namespace merged
 		/// </summary>
 		public static string EditMenuItem(VoicemailVM voicemail)
 		{
-			string text = PaneDictionary.ToggleRegistry(voicemail.contact);
+			string text = EmulatorQueue.ResolveTextFile(voicemail.contact);
 			if (text == null) {
 				if (!string.IsNullOrWhiteSpace(voicemail.sender)) {
 					return voicemail.sender;

@@ -32,7 +32,7 @@ namespace merged
 			int index = 0;
 			// Newest first; calls without a start time map to DateTime.MinValue and sort last.
 			foreach (Call call in calls.OrderByDescending(contact => contact.Start ?? DateTime.MinValue)) {
-				BookmarkSettings item = new BookmarkSettings(index, DirectoryCollection.ToggleRegistry(call.Start), PaneDictionary.ToggleRegistry(call.contact) ?? PartitionFactory.ToggleRegistry(74059), call.Actor, !call.Connected, call.Duration, call.Incoming, call.BandwidthUsage);
+				BookmarkSettings item = new BookmarkSettings(index, DirectoryCollection.ToggleRegistry(call.Start), EmulatorQueue.ResolveTextFile(call.contact) ?? PartitionFactory.ToggleRegistry(74059), call.Actor, !call.Connected, call.Duration, call.Incoming, call.BandwidthUsage);
 				Items.Add(item);
 				index++;
 			}

@@ -38,7 +38,7 @@ namespace merged
         private string GetContactName(Call call)
         {
             // Falls back to the caller when the contact lookup returns null.
-            var title = PaneDictionary.ToggleRegistry(call.contact) ?? call.Actor;
+            var title = EmulatorQueue.ResolveTextFile(call.contact) ?? call.Actor;
             return title;
         }
 
