@@ -142,7 +142,7 @@ namespace merged
 			// Enabled only when count is at least 1 and the flag is set.
 			ResourceDesigner<string, int, bool> handler = (text, count, enabled) => CommandDesigner.userDataHandle.CloseConfig = count >= 1 && enabled;
 			AssistantType.eig.ToggleRegistry += handler;
-			// Runs once now so the state matches current values before the first activeLog event.
+			// Runs once now so the state matches current values before the first ToggleRegistry event.
 			handler("", AssistantType.fkt(), AssistantType.fld());
 		}
 
