@@ -677,7 +677,7 @@ public static class PathSet
 			userDataHandle.SelectMemory == -1 ? MemoryDesigner.PublishResource(17249) :
 			MemoryDesigner.PublishResource(17208);
 
-		MenuQueue.childOutput.UncheckEditor(emulatorEvent.urlInitialized.ToLower () +
+		EditorOptions.Tracker.ConnectLine(emulatorEvent.urlInitialized.ToLower () +
 			(packageName == null ? "" : MemoryDesigner.PublishResource(17274) + packageName), registryCode, result, -1);
 	}
 
@@ -1304,7 +1304,7 @@ public static class PathSet
 				progress.urlInitialized (false, null);
 
 				if (state) {
-					MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
+					EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
 
 					editor.urlInitialized.nativeShowOverride = this.childOutput;
 
@@ -1365,9 +1365,9 @@ public static class PathSet
 		internal void DisposeOutline()
 		{
 			using (var store = new PathSet.BitmapEventArgs (this.urlInitialized)) {
-				var sceneDirectory = MenuQueue.ShowEditor ();
+				var sceneDirectory = AssistantType.fkt ();
 				bool dockActive = false;
-				// dockActive is set when ShowEditor returns 3 or more, or 2 while the source lacks
+				// dockActive is set when fkt returns 3 or more, or 2 while the source lacks
 				// DirectoryFactory.userDataHandle.
 				if (sceneDirectory >= 2) {
 					if (!VectorConverter.IncreaseFile(this.userDataHandle.urlInitialized.managerAvailable, DirectoryFactory.userDataHandle) 
