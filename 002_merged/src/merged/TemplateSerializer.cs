@@ -58,5 +58,10 @@ namespace merged
 		void PrintAssembly (Action action, ConditionEventArgs stage);
 
 		void QuoteVector (TextFileList level, string backupName, string testString);
+
+		/// <summary>
+		/// The progress sheet, made ready for a new run.
+		/// </summary>
+		StoreSet SelectDisk ();
 	}
 }
