@@ -340,15 +340,15 @@ public static class PathSet
 			var componentWrapper = new ResourceStream ();
 			componentWrapper.userDataHandle = componentSet;
 
-			componentWrapper.userDataHandle.userDataHandle.set_CloseConfig(true);
+			componentWrapper.userDataHandle.userDataHandle.CloseConfig = true;
 
 			componentWrapper.urlInitialized = MemoryDesigner.PublishResource(16741);
 
-			componentWrapper.userDataHandle.userDataHandle.set_CloseEditor(emulatorType.userDataHandle + MemoryDesigner.PublishResource(2564) + 
-				TestBuilder (componentWrapper.userDataHandle.managerAvailable));
-			componentWrapper.userDataHandle.userDataHandle.set_AttachClient(new[] {
+			componentWrapper.userDataHandle.userDataHandle.CloseEditor = emulatorType.userDataHandle + MemoryDesigner.PublishResource(2564) + 
+				TestBuilder (componentWrapper.userDataHandle.managerAvailable);
+			componentWrapper.userDataHandle.userDataHandle.AttachClient = new[] {
 				dockOption
-			}.Concat (componentWrapper.userDataHandle.idHandle.SelectMany (x => x)).ToArray ());
+			}.Concat (componentWrapper.userDataHandle.idHandle.SelectMany (x => x)).ToArray ();
 			var action = new ContextType (componentWrapper.DisposeOutline);
 			action (null, new SelectionList{
 				userDataHandle = true,
@@ -395,14 +395,14 @@ public static class PathSet
 			// result kind again.
 			if (totalOverType == 0) {
 				// quit, finished with resource.
-				componentWrapper.userDataHandle.userDataHandle.set_CloseEditor(MemoryDesigner.PublishResource(16883) + emulatorType.urlInitialized.ToLower ());
+				componentWrapper.userDataHandle.userDataHandle.CloseEditor = MemoryDesigner.PublishResource(16883) + emulatorType.urlInitialized.ToLower ();
 
 				// Show popup
 				componentWrapper.userDataHandle.userDataHandle.UncheckSelection(MemoryDesigner.PublishResource(16906) + pluralType + MemoryDesigner.PublishResource(16935) + 
 					emulatorType.urlInitialized.ToLower () + MemoryDesigner.PublishResource(16944) + componentWrapper.userDataHandle.urlInitialized.managerAvailable.sourceName , "");
 
-				componentWrapper.userDataHandle.userDataHandle.set_JoinWindow(QueueAttribute.userDataHandle);
-				componentWrapper.userDataHandle.userDataHandle.set_SelectFile(true);
+				componentWrapper.userDataHandle.userDataHandle.JoinWindow = QueueAttribute.userDataHandle;
+				componentWrapper.userDataHandle.userDataHandle.SelectFile = true;
 				return;
 			}
 
@@ -438,9 +438,9 @@ public static class PathSet
 				}
 
 				// Allow dock
-				componentWrapper.userDataHandle.userDataHandle.set_SearchToolbar(true);
+				componentWrapper.userDataHandle.userDataHandle.SearchToolbar = true;
 				
-				componentWrapper.userDataHandle.userDataHandle.add_rootAddress(new Action (componentWrapper.userDataHandle.DisposePackage));
+				componentWrapper.userDataHandle.userDataHandle.rootAddress += new Action (componentWrapper.userDataHandle.DisposePackage);
 			}
 
 			action (null, new SelectionList {
@@ -560,7 +560,7 @@ public static class PathSet
 				writingCode = MemoryDesigner.PublishResource(17099);
 				resultKind = QueueAttribute.userDataHandle;
 				registerFont = new List<string> ();
-				componentSet.userDataHandle.set_JoinSelection(100f);
+				componentSet.userDataHandle.JoinSelection = 100f;
 
 			} else if (userQueue.TrueForAll (x => x == 1)) {
 				writingCode = MemoryDesigner.PublishResource(17118);
@@ -578,13 +578,13 @@ public static class PathSet
 			lock(componentSet.outputEnabled) {
 				componentSet.rootAddress = true;
 
-				componentSet.userDataHandle.set_SearchToolbar(false);
+				componentSet.userDataHandle.SearchToolbar = false;
 
-				componentSet.userDataHandle.set_CloseEditor(emulatorType.idHandle + MemoryDesigner.PublishResource(2564) + writingCode);
+				componentSet.userDataHandle.CloseEditor = emulatorType.idHandle + MemoryDesigner.PublishResource(2564) + writingCode;
 				componentSet.userDataHandle.UncheckSelection(String.Join(MemoryDesigner.PublishResource(17203) , registerFont.ToArray()) , "");
-				componentSet.userDataHandle.set_JoinWindow(resultKind);
+				componentSet.userDataHandle.JoinWindow = resultKind;
 
-				componentSet.userDataHandle.set_SelectFile(true);
+				componentSet.userDataHandle.SelectFile = true;
 			}
 		}
 	}
@@ -1507,14 +1507,14 @@ public static class PathSet
 			else {
 				architectureType = 0;
 			}
-			resourceType.set_CloneToolbox(architectureType);
+			resourceType.CloneToolbox = architectureType;
 
 			var completeFrame = options.userDataHandle;
-			this.userDataHandle.userDataHandle.set_CloseConfig(completeFrame);
+			this.userDataHandle.userDataHandle.CloseConfig = completeFrame;
 			if (!completeFrame) {
 				// Overall fraction across converters. With 3 converters, the second one (index 1)
 				// at p gives (p + 1) / 3.
-				this.userDataHandle.userDataHandle.set_JoinSelection((options.urlInitialized + this.userDataHandle.childOutput) / this.userDataHandle.managerAvailable.Count);
+				this.userDataHandle.userDataHandle.JoinSelection = (options.urlInitialized + this.userDataHandle.childOutput) / this.userDataHandle.managerAvailable.Count;
 			}
 			// Once the run is finished or cancelled, rootAddress is set under this lock, and
 			// status updates still arriving from export threads are dropped.

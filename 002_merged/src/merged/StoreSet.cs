@@ -37,6 +37,9 @@ namespace merged
 		/// <summary>The kinds of items the run works on.</summary>
 		string[] AttachClient { set; }
 
+		/// <summary>The entry of AttachClient's list that is chosen.</summary>
+		int CloneToolbox { set; }
+
 		/// <summary>Sets the two detail lines under the status line.</summary>
 		void UncheckSelection (string title, string details);
 
