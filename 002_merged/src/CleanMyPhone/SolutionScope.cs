@@ -8,11 +8,12 @@ using CoreAnimation;
 using System.Runtime.CompilerServices;
 using merged;
 using MenuScope = merged.MenuScope;
+using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace CleanMyPhone
 {
 	[Register("ProgressNotificationController")]
-	public sealed class SolutionScope : NSWindowController, AssemblyContext
+	public sealed class SolutionScope : NSWindowController, StoreSet
 	{
 		// Private members
 		private nfloat _remainingHeight = 0;
@@ -75,9 +76,9 @@ namespace CleanMyPhone
 				// currentStep holds.
 				var isFinished = currentStep > i || this.AttachBitmap;
 
-				var enabledForegroundColor = FunctionToken.dzq(48, 180, 180, 255);
-				var finishedForegroudColor = FunctionToken.dzq(128, 180, 180, 255);
-				var disabledForegroundColor = FunctionToken.dzq(174, 174, 174, 255);
+				var enabledForegroundColor = BitmapOptions.JoinCommand(48, 180, 180, 255);
+				var finishedForegroudColor = BitmapOptions.JoinCommand(128, 180, 180, 255);
+				var disabledForegroundColor = BitmapOptions.JoinCommand(174, 174, 174, 255);
 
 				var textLayer = new CATextLayer
 				{
@@ -200,7 +201,7 @@ namespace CleanMyPhone
 			}
 		}
 
-		public new IconSet Window => (IconSet)base.Window;
+		public new NSWindow Window => base.Window;
 
 		/// <summary>
 		/// Resets the window to a fresh state each time it is shown. WillClose is subscribed again
@@ -375,6 +376,32 @@ namespace CleanMyPhone
 		{
 			IconStream.ResolveTextFile(Close);
 		}
+
+		// StoreSet: the sheet as the main window hands it out, under its callers' names.
+		event Action StoreSet.rootAddress {
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add {
+				_cancelled += value;
+			}
+
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove {
+				_cancelled -= value;
+			}
+		}
+
+		string StoreSet.UpdateFunction { set { EditProject = value; } }
+		string StoreSet.CloseEditor { set { UncheckSelection = value; } }
+		bool StoreSet.CloseConfig { set { UncheckPlugin = value; } }
+		bool StoreSet.SearchToolbar { set { AttachBitmap = value; } }
+		bool StoreSet.SelectFile { set { PrintDatabase = value; } }
+		float StoreSet.JoinSelection { set { CheckRegistry = value; } }
+		QueueAttribute StoreSet.JoinWindow { set { FormatView = (FormToken)value; } }
+		string[] StoreSet.AttachClient { set { ResolveTextFile = value; } }
+		int StoreSet.CloneToolbox { set { SplitCommand = value; } }
+		void StoreSet.UncheckSelection(string title, string details) { CheckMenu(title, details); }
+		void StoreSet.ReplacePartition(Action closed) { CheckOutline += closed; }
+		void StoreSet.OpenPlugin() { ViewEditor(); }
 		// End of user defined methods.
 
 		[Outlet]

@@ -43,7 +43,7 @@ namespace merged
 
 		ReferenceResolver logInstance;
 		ActivatorContext dataList;
-		ComponentTree fontAvailable;
+		CleanMyPhone.SolutionScope fontAvailable;
 		public DiskResolver valuesLength;
 		StubContext previousFont;
 		SymbolScope previousWindow;
@@ -102,7 +102,7 @@ namespace merged
 			previousFont = new StubContext();
 			icloud2FAChallenge = new AssistantManager();
 			activeWindow = new BitmapLayout();
-			fontAvailable = new ComponentTree();
+			fontAvailable = new CleanMyPhone.SolutionScope();
 			childId = new ConditionSite(this);
 
 			Func<DetailsVM, object>[] detailSelectors = new Func<DetailsVM, object>[] {
@@ -659,7 +659,7 @@ namespace merged
 		}
 		public StoreSet SelectDisk()
 		{
-			fontAvailable.RebuildBuilder();
+			fontAvailable.ListCondition();
 			return fontAvailable;
 		}
 
