@@ -31,8 +31,8 @@ namespace merged
         /// <summary>
         /// dataViews and staticDataViews are separate arrays of the same interface type.
         /// </summary>
-        XmlFileSet[] dataViews { get; }
-        XmlFileSet[] staticDataViews { get; }
+        BookmarkSite[] dataViews { get; }
+        BookmarkSite[] staticDataViews { get; }
         AddinOptions recoverRestrictionsPinView { get; }
         ResourceManager enableECGView { get; }
         XmlFileEditor usbBackupView { get; }

@@ -29,7 +29,7 @@ namespace merged
 		
 		public static CommandConverter alf = new CommandConverter();
 
-		public static PartitionSet alg = new PartitionSet();
+		public static ControlTable alg = new ControlTable();
 		
 		public static ImageTable alh = new ImageTable();
 
@@ -129,7 +129,7 @@ namespace merged
 			
 			// Depends on aku having been assigned on the previous line, because get_platform is
 			// dereferenced immediately.
-			MenuItemConverter.ToggleRegistry(new AssistantHelper(aku.platform.image_processing.IncreaseFile, () => PackageResolver.BuildDisk(ImageCollection.ToggleRegistry((string)null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null)));
+			PackageSet.AddDomain = new WindowFactory(aku.platform.image_processing.IncreaseFile, () => OutlineTable.DeleteBitmap(IconSet.JoinWindow(null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null));
 			
 			// Everything in this block is deferred. It is handed to PrintAssembly and does not run
 			// inline here.
@@ -149,7 +149,7 @@ namespace merged
 				EditorOptions.FormatMenuItem(new TreeNodeAttribute()
 				{
 					emailSupport = PartitionFactory.ToggleRegistry(23189),
-					appLongName = DeviceToken.aku.platform.ToggleRegistry,
+					appLongName = DeviceToken.aku.platform.UpdateFunction,
 					appIcon = new ContextList(DeviceToken.aku.platform.resources.ToggleRegistry),
 					injectedUI = getActivatorQueue()
 				});
@@ -182,7 +182,7 @@ namespace merged
 				
 				// alg receives alf's handler, so alf is wired to its view first, on the line
 				// above.
-				DeviceToken.alg.ToggleRegistry(DeviceToken.aku.mainView.AttachStore, DeviceToken.alf.JoinCommand, () => token.ekl.BuildDisk(true, false));
+				DeviceToken.alg.QuoteBookmark(DeviceToken.aku.mainView.FindBookmark, DeviceToken.alf.JoinCommand, () => token.ekl.BuildDisk(true, false));
 				
 				DeviceToken.ali.ToggleRegistry(DeviceToken.aku.mainView, token);
 				
@@ -241,11 +241,11 @@ namespace merged
 				// Unlike the three views above, storeTable gets no contact-support callback.
 				DeviceToken.storeTable.ReduceAssistant(DeviceToken.aku, DeviceToken.ala.alu);
 				
-				BuilderInvoker.ToggleRegistry(new DiskOptions(), new StubLayout(), new ViewList());
+				PartitionToken.IncreaseFile(new RegistryEventArgs(), new MethodDictionary(), new ViewList());
 				
 				// Loading runs on the thread pool and is not awaited. The continuation runs only
 				// on failure and reports the exception.
-				Task loadTask = Task.Run(MenuItemConverter.ToggleRegistry).ContinueWith(task => DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.versionInstance), TaskContinuationOptions.OnlyOnFaulted);
+				Task loadTask = Task.Run(PackageSet.UncheckQueue).ContinueWith(task => DialogQueue.FormatMenuItem(task.Exception, DialogQueue.MenuItemList.versionInstance), TaskContinuationOptions.OnlyOnFaulted);
 
 				// Set once all wiring is done. It does not mean the background load has finished.
 				DeviceToken.PresentationCompleted = true;

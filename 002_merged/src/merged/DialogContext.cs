@@ -121,8 +121,8 @@ namespace merged
 		public BookmarkList message { get; private set; }
 		public DatabaseLoader messageSheetView { get; private set; }
 		public FunctionOptions pathRenameView { get; private set; }
-		public XmlFileSet[] dataViews { get; private set; }
-		public XmlFileSet[] staticDataViews { get; private set; }
+		public BookmarkSite[] dataViews { get; private set; }
+		public BookmarkSite[] staticDataViews { get; private set; }
 		public AddinOptions recoverRestrictionsPinView { get; private set; }
 		public ResourceManager enableECGView { get; private set; }
 		public XmlFileEditor usbBackupView { get; private set; }

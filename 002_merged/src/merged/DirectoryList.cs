@@ -12,7 +12,7 @@ namespace merged
 	/// </summary>
 	public sealed class DirectoryList
 	{
-		public ResourceEventArgs lockCollection = new ResourceEventArgs();
+		public ComponentResolver lockCollection = new ComponentResolver();
 		
 		public SymbolTable alu = new SymbolTable();
 		
@@ -31,43 +31,43 @@ namespace merged
 			connectionManager = view;
 			
 			// Reads DeviceToken.aku, so this must run after the layout has been created.
-			connectionManager.set_DeleteDomain(((NodeCollection)DeviceToken.aku.platform).get_BuildDisk());
+			connectionManager.DeleteDomain = ((NodeCollection)DeviceToken.aku.platform).get_BuildDisk();
 			
 			token.ToggleRegistry += ToggleRegistry;
-			view.add_RemoveOptions(DeviceToken.ale.ToggleRegistry);
-			view.add_EnableStore(DeviceToken.alh.ToggleRegistry);
-			view.add_SplitQueue(ToggleRegistry);
-			view.add_SaveAction(BuildDisk);
-			view.add_BatchBuildPackage(token.ekl.ToggleRegistry);
-			view.add_EditForm(DeviceToken.alc.ToggleRegistry);
-			view.add_ReplaceConfig(() => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection));
+			view.RemoveOptions += DeviceToken.ale.ToggleRegistry;
+			view.EnableStore += DeviceToken.alh.ToggleRegistry;
+			view.SplitQueue += ToggleRegistry;
+			view.SaveAction += BuildDisk;
+			view.BatchBuildPackage += token.ekl.ToggleRegistry;
+			view.EditForm += DeviceToken.alc.ToggleRegistry;
+			view.ReplaceConfig += () => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection);
 			// Each of these four menu actions sends a different usage event through
 			// AssistantType.eih.
-			view.add_ToggleRegistry(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24120)));
-			view.add_EditMenuItem(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24147)));
-			view.add_BuildDisk(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24172)));
-			view.add_RemoveDomain(() => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24195)));
-			view.add_InsertProject(() =>
+			view.ToggleRegistry += () => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24120));
+			view.EditMenuItem += () => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24147));
+			view.BuildDisk += () => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24172));
+			view.RemoveDomain += () => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24195));
+			view.InsertProject += () =>
 			{
 				AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318),
 					PartitionFactory.ToggleRegistry(24220),
 					"",
 					-1);
 				AspectStream.ajy.lockCollection.fhk();
-			});
-			view.add_CopyPage(() =>
+			};
+			view.CopyPage += () =>
 			{
 				AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318),
 					PartitionFactory.ToggleRegistry(24279),
 					"",
 					-1);
 				DeviceToken.ala.alv.ToggleRegistry();
-			});
+			};
 			
-			lockCollection.ReduceAssistant(view.get_expertMode());
-			alu.ReduceAssistant(view.get_InsertActivator());
-			alx.RemoveSelection(view.get_backupPermissionsView(), alu);
-			aly.ToggleRegistry(view.get_icloudReminder());
+			lockCollection.ReduceAssistant(view.expertMode);
+			alu.ReduceAssistant(view.InsertActivator);
+			alx.RemoveSelection(view.backupPermissionsView, alu);
+			aly.ToggleRegistry(view.icloudReminder);
 			// The same five resolvers, in the same order, are given to both alw and alv.
 			alw = new PluginTree(new BookmarkResolver[]
 			{
@@ -77,7 +77,7 @@ namespace merged
 				AspectStream.ajy,
 				AspectStream.aka
 			});
-			alw.add_ToggleRegistry(enabled => view.set_IncreasePlugin(enabled));
+			alw.add_ToggleRegistry(enabled => view.IncreasePlugin = enabled);
 			alv.ToggleRegistry(view.get_backupMenu(), new BookmarkResolver[]
 			{
 				AspectStream.lockCollection,
@@ -86,12 +86,12 @@ namespace merged
 				AspectStream.ajy,
 				AspectStream.aka
 			});
-			view.set_FreeEmulator(NetworkLayout.lockCollection);
+			view.FreeEmulator = NetworkLayout.lockCollection;
 			// Both items start disabled.
-			connectionManager.get_BuildStore().set_ToggleRegistry(OptionsSerializer.nextWrapper, false);
-			connectionManager.get_BuildStore().set_ToggleRegistry(OptionsSerializer.lockCollection, false);
-			// RemoveDomain is queued through UpdateToolbar rather than called inline.
-			view.UpdateToolbar(RemoveDomain, ConditionSet.userDataList);
+			connectionManager.BuildStore[OptionsSerializer.nextWrapper] = false;
+			connectionManager.BuildStore[OptionsSerializer.lockCollection] = false;
+			// RemoveDomain is queued through PrintAssembly rather than called inline.
+			view.PrintAssembly(RemoveDomain, ConditionEventArgs.userDataHandle);
 		}
 		
 		private void ToggleRegistry()
@@ -119,7 +119,7 @@ namespace merged
 			WindowLayout details;
 			try
 			{
-				details = connectionManager.get_backupMenu().get_EditMenuItem().ItemIcon;
+				details = connectionManager.backupMenu.get_EditMenuItem().ItemIcon;
 			}
 			catch
 			{
@@ -160,12 +160,12 @@ namespace merged
 				detail = string.Format(PartitionFactory.ToggleRegistry(24111), AssistantType.ConnectLine(level));
 			}
 			
-			connectionManager.set_ShowConfig(detail);
-			connectionManager.set_UncheckNetwork(title);
+			connectionManager.ShowConfig = detail;
+			connectionManager.UncheckNetwork = title;
 
 			// The purchase button is shown exactly when level is 1 or lower. For example, level 2
 			// hides it whatever frn returns.
-			connectionManager.set_showPurchase((AssistantType.fld() && level <= 1) || level <= 1);
+			connectionManager.showPurchase = (AssistantType.fld() && level <= 1) || level <= 1;
 		}
 		
 		private void EditMenuItem()

@@ -6,7 +6,7 @@ namespace merged
 	/// The main window as the start-up code wires it: its menu and view parts, the labels it sets
 	/// and the events its buttons raise.
 	/// </summary>
-	public interface TemplateSerializer
+	public interface TemplateSerializer : ConnectionManager
 	{
 		event FunctionAttribute childOutput;
 
@@ -30,15 +30,14 @@ namespace merged
 
 		TemplateSettings ListIcon { get; }
 
-		SymbolScope backupPermissionsView { get; set; }
-
-		PluginInvoker expertMode { get; }
-
-		TextFile backupMenu { get; }
-
 		NodeHelper deviceTextView { get; }
 
 		DeviceStack SplitStore { get; set; }
+
+		/// <summary>
+		/// The SDK actions' stack (activate, buy, ...), whose presenter is ControlTable (DeviceToken.alg).
+		/// </summary>
+		SolutionStack FindBookmark { get; }
 
 		string ToggleVector { set; }
 
@@ -48,14 +47,10 @@ namespace merged
 
 		string ResolveImage { set; }
 
-		bool showPurchase { get; set; }
-
 		/// <summary>
 		/// Switches the main menu's SearchToolbar item on or off; an export turns it off while it runs.
 		/// </summary>
 		bool PublishEmulator { set; }
-
-		void PrintAssembly (Action action, ConditionEventArgs stage);
 
 		void QuoteVector (TextFileList level, string backupName, string testString);
 	}

@@ -7,13 +7,13 @@ using System.Xml.Serialization;
 
 namespace merged
 {
-	public sealed class ViewList : ViewLayout
+	public sealed class ViewList : DiskOptions
 	{
 				public ViewList()
 		{
 		}
 
-		public void ToggleRegistry(string input, out string first, out string second, out string third)
+		public void IncreaseFile(string input, out string first, out string second, out string third)
 		{
 			PartitionType.ToggleRegistry(input, out first, out second, out third);
 		}
@@ -22,14 +22,14 @@ namespace merged
 		/// The caller owns the returned resolver and must dispose it. Result is read from the
 		/// resolver before it is handed back.
 		/// </summary>
-		public IDisposable BuildDisk(out string result)
+		public IDisposable PublishResource(out string result)
 		{
 			PackageResolver packageResolver = ImageCollection.ToggleRegistry((string)null);
 			result = PackageResolver.BuildDisk(packageResolver);
 			return packageResolver;
 		}
 
-		public Stream RemoveDomain()
+		public Stream JoinCommand()
 		{
 			return PluginAttribute.ToggleRegistry(ImageCollection.ToggleRegistry((string)null));
 		}
