@@ -61,12 +61,12 @@ namespace LogMate.Tests
 			return document;
 		}
 
-		static byte[] RedPicture ()
+		static byte[] RedPicture (SKEncodedImageFormat format = SKEncodedImageFormat.Png)
 		{
 			using (var bitmap = new SKBitmap (8, 6)) {
 				using (var canvas = new SKCanvas (bitmap))
 					canvas.Clear (SKColors.Red);
-				using (var data = bitmap.Encode (SKEncodedImageFormat.Png, 100))
+				using (var data = bitmap.Encode (format, 100))
 					return data.ToArray ();
 			}
 		}
@@ -99,21 +99,28 @@ namespace LogMate.Tests
 		}
 
 		[Fact]
-		public void ImageIsExtractedWithItsPixels ()
+		public void ImagesAreExtractedWithTheirPixels ()
 		{
 			var document = new PdfFixedDocument ();
-			document.Pages.Add ().Graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 50, 80, 60);
+			var graphics = document.Pages.Add ().Graphics;
+			graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 50, 80, 60);
+			graphics.DrawImage (new PdfJpegImage (new MemoryStream (RedPicture (SKEncodedImageFormat.Jpeg))), 50, 200, 80, 60);
 			var images = new PdfContentExtractor (Reopened (document).Pages[0]).ExtractImages (true);
 
-			Assert.Equal (1, images.Count);
-			var image = images[0];
-			Assert.Equal (8, image.Width);
-			Assert.Equal (6, image.Height);
+			Assert.Equal (2, images.Count);
 			var raw = new MemoryStream ();
-			image.Save (raw, PdfVisualImageSaveFormat.Raw);
-			byte[] pixels = raw.ToArray ();
-			Assert.Equal (8 * 6 * 3, pixels.Length);
-			Assert.Equal (new byte[] { 255, 0, 0 }, pixels.Take (3).ToArray ());
+			images[0].Save (raw, PdfVisualImageSaveFormat.Raw);
+			Assert.Equal (8 * 6 * 3, raw.Length);
+			Assert.Equal (new byte[] { 255, 0, 0 }, raw.ToArray ().Take (3).ToArray ());
+			// The JPEG one goes through the library's DCT decoder, then out as PNG.
+			Assert.Equal (8, images[1].Width);
+			var png = new MemoryStream ();
+			images[1].Save (png, PdfVisualImageSaveFormat.Png);
+			using (var bitmap = SKBitmap.Decode (png.ToArray ())) {
+				Assert.Equal (6, bitmap.Height);
+				var pixel = bitmap.GetPixel (4, 3);
+				Assert.True (pixel.Red > 240 && pixel.Green < 15 && pixel.Blue < 15, pixel.ToString ());
+			}
 		}
 
 		[Fact]

@@ -72,6 +72,18 @@ namespace Mivoza.Pdf.Imaging
 				for (int i = 0; i < filters.Length; i++)
 					parameters.Add(single != null && i == 0 ? (PdfCosObject)single : PdfCosNull.Instance);
 			}
+			if (filters != null)
+			{
+				// The JPEG decoder takes its colour space and row count from the parameters it is
+				// handed, which are keys of the image dictionary.
+				PdfCosArray imageParameters = new PdfCosArray();
+				for (int i = 0; i < filters.Length; i++)
+				{
+					string name = filters[i].ToString();
+					imageParameters.Add(name == "/DCTDecode" || name == "/DCT" ? image : parameters[i]);
+				}
+				parameters = imageParameters;
+			}
 			string last = filters != null && filters.Length > 0 ? filters[filters.Length - 1].ToString() : "";
 			if (last == "/JPXDecode" || last == "/JPX")
 			{
