@@ -222,5 +222,80 @@ namespace LogMate.Tests
 			Assert.Equal (8 * 6, raw.Length);
 			Assert.Equal (54, raw.ToArray ()[0]);
 		}
+		/// <summary>The value of one tag of a little-endian TIFF's first directory.</summary>
+		static int TiffTag (byte[] tiff, int tag)
+		{
+			int ifd = BitConverter.ToInt32 (tiff, 4);
+			for (int i = 0; i < BitConverter.ToInt16 (tiff, ifd); i++) {
+				int entry = ifd + 2 + 12 * i;
+				if (BitConverter.ToUInt16 (tiff, entry) == tag)
+					return BitConverter.ToUInt16 (tiff, entry + 2) == 3 ? BitConverter.ToUInt16 (tiff, entry + 8) : BitConverter.ToInt32 (tiff, entry + 8);
+			}
+			return -1;
+		}
+
+		/// <summary>TIFF LZW (codes most significant bit first, early change); fails on a strip without the end code.</summary>
+		static byte[] Lzw (byte[] data)
+		{
+			var table = new System.Collections.Generic.List<byte[]> ();
+			var output = new System.Collections.Generic.List<byte> ();
+			int width = 9, bits = 0, buffer = 0, position = 0;
+			byte[] previous = null;
+			while (true) {
+				while (bits < width) {
+					Assert.True (position < data.Length, "no end code");
+					buffer = (buffer << 8) | data[position++];
+					bits += 8;
+				}
+				int code = (buffer >> (bits - width)) & ((1 << width) - 1);
+				bits -= width;
+				if (code == 257)
+					return output.ToArray ();
+				if (code == 256) {
+					table.Clear ();
+					for (int i = 0; i < 258; i++)
+						table.Add (new[] { (byte)i });
+					width = 9;
+					previous = null;
+					continue;
+				}
+				byte[] entry = code < table.Count ? table[code] : previous.Concat (new[] { previous[0] }).ToArray ();
+				if (previous != null)
+					table.Add (previous.Concat (new[] { entry[0] }).ToArray ());
+				output.AddRange (entry);
+				previous = entry;
+				width = table.Count + 1 >= 4096 ? 12 : table.Count + 1 >= 2048 ? 12 : table.Count + 1 >= 1024 ? 11 : table.Count + 1 >= 512 ? 10 : 9;
+			}
+		}
+
+		[Fact]
+		public void ImageIsSavedAsTiffWithTheChosenCompression ()
+		{
+			var document = new PdfFixedDocument ();
+			document.Pages.Add ().Graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 50, 80, 60);
+			var image = new PdfContentExtractor (Reopened (document).Pages[0]).ExtractImages (true)[0];
+			byte[] Save (PdfVisualImageSaveFormat format)
+			{
+				var stream = new MemoryStream ();
+				image.Save (stream, format);
+				return stream.ToArray ();
+			}
+
+			byte[] plain = Save (PdfVisualImageSaveFormat.Tiff);
+			Assert.Equal (1, TiffTag (plain, 259));
+			Assert.Equal (8 * 6 * 3, TiffTag (plain, 279));
+			Assert.Equal (new byte[] { 255, 0, 0 }, plain.Skip (TiffTag (plain, 273)).Take (3).ToArray ());
+
+			byte[] zip = Save (PdfVisualImageSaveFormat.TiffZipCompressed);
+			Assert.Equal (32946, TiffTag (zip, 259));
+			var pixels = new MemoryStream ();
+			using (var inflate = new System.IO.Compression.ZLibStream (new MemoryStream (zip, TiffTag (zip, 273), TiffTag (zip, 279)), System.IO.Compression.CompressionMode.Decompress))
+				inflate.CopyTo (pixels);
+			Assert.Equal (plain.Skip (TiffTag (plain, 273)).Take (8 * 6 * 3).ToArray (), pixels.ToArray ());
+
+			byte[] lzw = Save (PdfVisualImageSaveFormat.TiffLzwCompressed);
+			Assert.Equal (5, TiffTag (lzw, 259));
+			Assert.Equal (pixels.ToArray (), Lzw (lzw.Skip (TiffTag (lzw, 273)).Take (TiffTag (lzw, 279)).ToArray ()));
+		}
 	}
 }

@@ -1,4 +1,5 @@
-// Missing from the tree; written from its callers.
+// Missing from the tree; written from its callers. The TIFF members come first: SaveAsTiff hands
+// the value on to TiffEncoder.EncodeFrame as its compression (0 none, 1 zip, other LZW).
 namespace Mivoza.Pdf.Content
 {
 	/// <summary>
@@ -6,11 +7,11 @@ namespace Mivoza.Pdf.Content
 	/// </summary>
 	public enum PdfVisualImageSaveFormat
 	{
-		Native,
-		Raw,
-		Png,
 		Tiff,
-		TiffLzwCompressed,
 		TiffZipCompressed,
+		TiffLzwCompressed,
+		Png,
+		Raw,
+		Native,
 	}
 }

@@ -252,7 +252,8 @@ namespace Mivoza.Pdf.NetStandard
         internal void ShowReference(PdfStream handler, Stream syncObjectLength)
         {
             byte[] buffer = new byte[1048576];
-            var encoder = new DeploymentList(new BookmarkSettings(syncObjectLength), "");
+            var output = new BookmarkSettings(syncObjectLength);
+            var encoder = new DeploymentList(output, "");
             encoder.RebuildMethod();
             encoder.ListProcess();
             // The input is passed to the encoder in chunks of 1 MiB until a read returns 0.
@@ -262,6 +263,8 @@ namespace Mivoza.Pdf.NetStandard
             }
 
             encoder.DisposeConfig();
+            // The end code is left in the buffer: it is written out here.
+            output.SplitMenu();
         }
     }
 }

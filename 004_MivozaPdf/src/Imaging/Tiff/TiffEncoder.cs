@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Imaging.Tiff
             // 0 leaves the data unfiltered; 1 and other values pick the two compressing paths
             // below.
             DeviceContext compressionFilter = compression == 0 ?
-                DeviceContext.handler : compression == 1 ? DeviceContext.firstVersion : DeviceContext.firstName;
+                DeviceContext.handler : compression == 1 ? DeviceContext.firstVersion : DeviceContext.containerAvailable;
 
             BinaryWriter headerWriter = new BinaryWriter(outputStream);
             // Bit 2 marks the first frame, which carries the file header; bit 1 marks the last
