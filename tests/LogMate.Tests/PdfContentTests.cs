@@ -6,6 +6,7 @@ using Mivoza.Pdf;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Operators;
+using Mivoza.Pdf.Graphics.OptionalContent;
 using Mivoza.Pdf.Transforms;
 using SkiaSharp;
 using Xunit;
@@ -296,6 +297,27 @@ namespace LogMate.Tests
 			byte[] lzw = Save (PdfVisualImageSaveFormat.TiffLzwCompressed);
 			Assert.Equal (5, TiffTag (lzw, 259));
 			Assert.Equal (pixels.ToArray (), Lzw (lzw.Skip (TiffTag (lzw, 273)).Take (TiffTag (lzw, 279)).ToArray ()));
+		}
+		[Fact]
+		public void OptionalContentGroupIsExtractedAlone ()
+		{
+			var document = new PdfFixedDocument ();
+			document.OptionalContentProperties = new PdfOptionalContentProperties ();
+			var graphics = (PdfPageGraphics)document.Pages.Add ().Graphics;
+			var font = new PdfStandardFont (PdfStandardFontFace.Helvetica, 12);
+			graphics.DrawString ("Always there", font, Black, 50, 50);
+			graphics.BeginOptionalContentGroup (new PdfOptionalContentGroup { Name = "Notes" });
+			graphics.DrawString ("Layer text", font, Black, 50, 100);
+			graphics.EndOptionalContentGroup ();
+			var extractor = new PdfContentExtractor (Reopened (document).Pages[0]);
+
+			Assert.Null (extractor.ExtractOptionalContentGroup ("Missing"));
+			var layer = extractor.ExtractOptionalContentGroup ("Notes");
+			var copy = new PdfFixedDocument ();
+			copy.Pages.Add ().Graphics.DrawFormXObject (layer, 0, 0, layer.Width, layer.Height);
+			string text = Poppler ("pdftotext", File (copy), "-");
+			Assert.Contains ("Layer text", text);
+			Assert.DoesNotContain ("Always there", text);
 		}
 	}
 }
