@@ -30,25 +30,25 @@ namespace merged
 
 			formView.activeLog += NavigateDisk;
 
-			thumbView.childOutput += DockingPaneSettings.idToken.JoinCommand;
-			thumbView.idHandle += DockingPaneSettings.dataList.QuoteBookmark;
+			thumbView.childOutput += DeviceToken.alf.JoinCommand;
+			thumbView.idHandle += DeviceToken.alh.ToggleRegistry;
 			thumbView.userDataLength += UncheckQueue;
 			thumbView.outputEnabled += TestBuilder;
 			thumbView.managerAvailable += formView.idToken.DisposeOutline;
-			thumbView.rootAddress += DockingPaneSettings.parentReason.TestBuilder;
+			thumbView.rootAddress += DeviceToken.alc.TestBuilder;
 
-			thumbView.parentReason += () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.urlInitialized);
+			thumbView.parentReason += () => DeviceToken.ald.ReplacePartition(AssemblyType.urlInitialized);
 
 			thumbView.queryHandle += () =>
 			{
-				MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25351), "", -1);
+				EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25351), "", -1);
 				CommandDesigner.childOutput.propStoreDisposed.CheckConnection();
 			};
 
 			thumbView.idToken += () =>
 			{
-				MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
-				DockingPaneSettings.rootAddress.idHandle.UpdateMethod();
+				EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(25410), "", -1);
+				DeviceToken.ala.alv.ToggleRegistry();
 			};
 
 			urlInitialized.UpdateLine(thumbView.expertMode);
@@ -67,14 +67,14 @@ namespace merged
 
 		void UncheckQueue()
 		{
-			string value = MenuQueue.DisableDomain(MenuQueue.ShowEditor());
-			// A null ListForm replaces the formatted count with fixed text.
-			if (MenuQueue.ListForm() == null)
+			string value = AssistantType.ConnectLine(AssistantType.fkt());
+			// A null FormatMenuItem() replaces the formatted count with fixed text.
+			if (AssistantType.FormatMenuItem() == null)
 				value = MemoryDesigner.PublishResource(25062);
 
-			ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(25087) + MenuQueue.parentReason + MemoryDesigner.PublishResource(25166) + value);
+			ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(25087) + AssistantType.versionSet + MemoryDesigner.PublishResource(25166) + value);
 
-			MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
+			EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(25237), MemoryDesigner.PublishResource(25256), "", -1);
 		}
 
 		string UpdateMethod()
@@ -103,7 +103,7 @@ namespace merged
 
 		void TestBuilder() 
 		{
-			ControlDictionary.QuoteBookmark(MenuQueue.outputEnabled);
+			ControlDictionary.QuoteBookmark(AssistantType.versionInstance);
 		}
 		void DisposePackage()
 		{
@@ -112,7 +112,7 @@ namespace merged
 
 		void NavigateDisk(string timeout, int misses, bool reloading)
 		{
-			DockingPaneSettings.previousFont.UncheckEditor(MenuQueue.CopyForm());
+			DeviceToken.aku.uiFactory.UncheckEditor(MenuQueue.CopyForm());
 
 			string parameters = "";
 			string role = MemoryDesigner.PublishResource(25317);
@@ -122,15 +122,15 @@ namespace merged
 			if (misses > 1 || reloading)
 			{
 				role = timeout;
-				parameters = string.Format(MemoryDesigner.PublishResource(25342), MenuQueue.DisableDomain(misses));
+				parameters = string.Format(MemoryDesigner.PublishResource(25342), AssistantType.ConnectLine(misses));
 			}
 
 			rootAddress.SaveDisk = parameters;
 			rootAddress.ResolveImage = role;
 
-			// True whenever misses is 0 or 1, whatever ClearStore returns; for example, misses 2
+			// True whenever misses is 0 or 1, whatever fld returns; for example, misses 2
 			// gives false.
-			rootAddress.showPurchase = (MenuQueue.ClearStore() && misses <= 1) || (misses <= 1);
+			rootAddress.showPurchase = (AssistantType.fld() && misses <= 1) || (misses <= 1);
 		}
 
 		void FreeDevice()
@@ -141,18 +141,18 @@ namespace merged
 
 			// Enabled only when count is at least 1 and the flag is set.
 			ResourceDesigner<string, int, bool> handler = (text, count, enabled) => CommandDesigner.userDataHandle.CloseConfig = count >= 1 && enabled;
-			MenuQueue.userDataHandle.activeLog += handler;
-			// Runs once now so the state matches current values before the first activeLog event.
-			handler("", MenuQueue.ShowEditor(), MenuQueue.ClearStore());
+			AssistantType.eig.ToggleRegistry += handler;
+			// Runs once now so the state matches current values before the first ToggleRegistry event.
+			handler("", AssistantType.fkt(), AssistantType.fld());
 		}
 
 		void FreeBitmap()
 		{
 			// A null result becomes an empty string, so the role text set by NavigateDisk is never
 			// null.
-			string control = MenuQueue.FreeControl() ?? "";
+			string control = AssistantType.flg() ?? "";
 
-			NavigateDisk(control, MenuQueue.ShowEditor(), MenuQueue.ClearStore());
+			NavigateDisk(control, AssistantType.fkt(), AssistantType.fld());
 
 			FreeDevice();
 		}

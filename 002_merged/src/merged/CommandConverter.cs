@@ -25,13 +25,13 @@ namespace merged
 
         public void JoinCommand()
         {
-            MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22428));
+            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22428));
 
-            int choice = MenuQueue.ShowEditor();
+            int choice = AssistantType.fkt();
 
-            bool metricDefinitions = MenuQueue.userDataHandle.optionsInitialized.Count > 1 && choice == 2;
+            bool metricDefinitions = AssistantType.eig.ekm.Count > 1 && choice == 2;
 
-            string appName = MenuQueue.DisableDomain(choice);
+            string appName = AssistantType.ConnectLine(choice);
             string type = MenuQueue.userDataHandle.userDataLength;
 
             // Every message starts with the text around appName; the branches below only append to
@@ -73,8 +73,8 @@ namespace merged
                 message += $@"{MemoryDesigner.PublishResource(36392)}";
             }
 
-            urlInitialized.SearchTextFile(message, MenuQueue.userDataHandle.idHandle, appName, hyperLinkEnabled, MenuQueue.UnregisterComponent(),
-                MenuQueue.userDataHandle.managerAvailable, IconSet.SelectFile, MenuQueue.FreeControl(), MenuQueue.SelectDisk());
+            urlInitialized.SearchTextFile(message, AssistantType.eig.fontAvailable, appName, hyperLinkEnabled, AssistantType.fkw(),
+                AssistantType.eig.idAvailable, IconSet.SelectFile, AssistantType.flg(), AssistantType.IncreaseServer());
         }
 
         /// <summary>
@@ -86,35 +86,35 @@ namespace merged
             switch (t)
             {
                 case MenuLoader.urlInitialized:
-                    MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36519));
+                    EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36519));
                     AssistantTable.IncreaseFile();
                     break;
                 case MenuLoader.userDataHandle:
                     {
                         // The closing steps run only when SearchToolbar returns 0. The token is
-                        // closed last, after AttachFile and CloneSelection.
-                        if (IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = MenuQueue.userDataHandle.previousFont ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
+                        // closed last, after ExtractDeployment and BuildControl.
+                        if (IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = AssistantType.eig.ekr ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
                         {
-                            MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
-                            MenuQueue.AttachFile();
-                            MenuQueue.CloneSelection();
+                            EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
+                            AssistantType.ExtractDeployment();
+                            AssistantType.BuildControl();
                             urlInitialized.Close();
                         }
                     }
                     break;
                 case MenuLoader.childOutput:
-                    MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36867));
-                    MenuQueue.PublishEmulator();
+                    EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36867));
+                    AssistantType.SavePage();
                     break;
                 case MenuLoader.idHandle:
-                    MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36886));
-                    if (MenuQueue.ResolveContext() == true)
-                        MenuQueue.Sort(MemoryDesigner.PublishResource(36913));
+                    EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36886));
+                    if (AssistantType.fkv() == true)
+                        AssistantType.fkz(MemoryDesigner.PublishResource(36913));
                     else
-                        ControlDictionary.QuoteBookmark(MenuQueue.urlPurchase.PublishResource);
+                        ControlDictionary.QuoteBookmark(AssistantType.urlPurchase.get_FormatMenuItem());
                     break;
                 case MenuLoader.managerAvailable:
-                    MenuQueue.childOutput.LoadActivity(MemoryDesigner.PublishResource(22428));
+                    EditorOptions.Tracker.CheckPage(MemoryDesigner.PublishResource(22428));
                     break;
             }
         }
