@@ -132,7 +132,7 @@ public static class PathSet
 	static Action<bool, string> UncheckQueue(IconHelper iconHelper)
 	{
 		if (iconHelper == null) {
-			return new Action<bool, string> (XmlFileInfo.urlInitialized.get_mainView().SaveNetwork);
+			return new Action<bool, string> (DeviceToken.aku.mainView.SaveNetwork);
 		}
 		return new Action<bool, string> (iconHelper.LoadMenuItem);
 	}
@@ -333,7 +333,7 @@ public static class PathSet
 		componentSet.childOutput = -1;
 		componentSet.userDataLength = new CancellationTokenSource ();
 
-		componentSet.userDataHandle = XmlFileInfo.urlInitialized.get_mainView().SelectDisk();
+		componentSet.userDataHandle = DeviceToken.aku.mainView.SelectDisk();
 		var userQueue = new List<int> ();
 		var registerFont = new List<string> ();
 		try {

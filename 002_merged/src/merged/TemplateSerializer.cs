@@ -60,6 +60,11 @@ namespace merged
 		void QuoteVector (TextFileList level, string backupName, string testString);
 
 		/// <summary>
+		/// Opens (zoomIn) or closes the loading overlay; renderMenuName, when given, is its title.
+		/// </summary>
+		void SaveNetwork (bool zoomIn, string renderMenuName = null);
+
+		/// <summary>
 		/// The progress sheet, made ready for a new run.
 		/// </summary>
 		StoreSet SelectDisk ();
