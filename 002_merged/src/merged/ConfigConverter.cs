@@ -26,14 +26,14 @@ namespace merged {
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61619)),
                 MemoryDesigner.PublishResource(61652),
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61677)),
-                () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.userDataHandle)
+                () => DeviceToken.ald.ReplacePartition(AssemblyType.userDataHandle)
             ), 1);
 
             this.urlInitialized.DisposeOutline(new PackageToken(
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61712)),
                 MemoryDesigner.PublishResource(61751),
                 DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61788)),
-                () => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62281) + MenuQueue.parentReason)
+                () => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62281) + AssistantType.versionSet)
             ), 2);
 
             this.TestBuilder();
@@ -46,7 +46,7 @@ namespace merged {
                 null
             ), 4);
 
-            this.urlInitialized.QuoteBookmark(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62400) + MenuQueue.parentReason + MemoryDesigner.PublishResource(62493)));
+            this.urlInitialized.QuoteBookmark(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(62400) + AssistantType.versionSet + MemoryDesigner.PublishResource(62493)));
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace merged {
                 action = CommandDesigner.childOutput.SplitNetwork;
             } else {
                 updatingLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(61980));
-                action = () => DockingPaneSettings.queryHandle.ReplacePartition(AssemblyType.urlInitialized);
+                action = () => DeviceToken.ald.ReplacePartition(AssemblyType.urlInitialized);
             }
 
             this.urlInitialized.DisposeOutline(new PackageToken(
@@ -123,10 +123,10 @@ namespace merged {
             Action action;
             if (this.get_UncheckQueue()) {
                 setLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62101));
-                action = () => DockingPaneSettings.logInstance.DeleteBitmap(DeploymentCollection.childOutput);
+                action = () => DeviceToken.alg.DeleteBitmap(DeploymentCollection.childOutput);
             } else {
                 setLabel = DeviceToken.Platform.FreeDevice(MemoryDesigner.PublishResource(62156));
-                action = () => DockingPaneSettings.logInstance.DeleteBitmap(DeploymentCollection.userDataHandle);
+                action = () => DeviceToken.alg.DeleteBitmap(DeploymentCollection.userDataHandle);
             }
 
             this.urlInitialized.DisposeOutline(new PackageToken(

@@ -217,15 +217,15 @@ public static class PathSet
 	static string NavigateDisk(norbera.presenter.DVMTagAttribute type)
 	{
 		if (XmlFileInfo.managerAvailable.Contains(type)) {
-			return DockingPaneSettings.queryHandle.get_DisposeFile();
+			return DeviceToken.ald.DisposeFile;
 		}
 
 		if (type == ActionLoader.JoinCommand (typeof(Location))) {
-			return DockingPaneSettings.queryHandle.get_DeployProcess();
+			return DeviceToken.ald.DeployProcess;
 		}
 
 		if (type == ActionLoader.JoinCommand (typeof(Appointment))) {
-			return DockingPaneSettings.queryHandle.get_RebuildBuilder();
+			return DeviceToken.ald.RebuildBuilder;
 		}
 
 		return null;
@@ -413,7 +413,7 @@ public static class PathSet
 				portForwardStream = MethodStack.UncheckEditor (MemoryDesigner.PublishResource(16374));
 			}
 
-			var exportReason = DockingPaneSettings.userDataLength.TestBuilder(
+			var exportReason = DeviceToken.alb.TestBuilder(
 				FileContext.DisposeOutline(
 				singularType, pluralType,
 					componentWrapper.userDataHandle.urlInitialized.managerAvailable.attributes,
@@ -677,7 +677,7 @@ public static class PathSet
 			userDataHandle.SelectMemory == -1 ? MemoryDesigner.PublishResource(17249) :
 			MemoryDesigner.PublishResource(17208);
 
-		MenuQueue.childOutput.UncheckEditor(emulatorEvent.urlInitialized.ToLower () +
+		EditorOptions.Tracker.ConnectLine(emulatorEvent.urlInitialized.ToLower () +
 			(packageName == null ? "" : MemoryDesigner.PublishResource(17274) + packageName), registryCode, result, -1);
 	}
 
@@ -1208,14 +1208,14 @@ public static class PathSet
 			if (PathSet.userDataHandle != null)
 			{
 				// Remove last
-				DockingPaneSettings.queryHandle.remove_idHandle(PathSet.userDataHandle);
+				DeviceToken.ald.idHandle -= PathSet.userDataHandle;
 			}
 
 			PathSet.LoadActivity(this.urlInitialized, invoker.urlInitialized, true, this.childOutput.childOutput.userDataHandle, invoker.userDataHandle, this.userDataHandle, null);
 
 			// The new handler repeats this same export with the same code, callback and token.
 			PathSet.userDataHandle = new EventHandler(invoker.QuoteBookmark);
-			DockingPaneSettings.queryHandle.add_idHandle(PathSet.userDataHandle);
+			DeviceToken.ald.idHandle += PathSet.userDataHandle;
 		}
 	}
 
@@ -1304,7 +1304,7 @@ public static class PathSet
 				progress.urlInitialized (false, null);
 
 				if (state) {
-					MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
+					EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource(19062), MemoryDesigner.PublishResource(19077), this.urlInitialized.userDataHandle.Named, -1);
 
 					editor.urlInitialized.nativeShowOverride = this.childOutput;
 
@@ -1365,9 +1365,9 @@ public static class PathSet
 		internal void DisposeOutline()
 		{
 			using (var store = new PathSet.BitmapEventArgs (this.urlInitialized)) {
-				var sceneDirectory = MenuQueue.ShowEditor ();
+				var sceneDirectory = AssistantType.fkt ();
 				bool dockActive = false;
-				// dockActive is set when ShowEditor returns 3 or more, or 2 while the source lacks
+				// dockActive is set when fkt returns 3 or more, or 2 while the source lacks
 				// DirectoryFactory.userDataHandle.
 				if (sceneDirectory >= 2) {
 					if (!VectorConverter.IncreaseFile(this.userDataHandle.urlInitialized.managerAvailable, DirectoryFactory.userDataHandle) 

@@ -98,7 +98,7 @@ namespace norbera
 		}
 
 		public void LoadClient() {
-            MenuQueue.childOutput.UncheckEditor(Resources.QC_AltValue, Resources.QC_ImageFunction, "");
+            EditorOptions.Tracker.ConnectLine(Resources.QC_AltValue, Resources.QC_ImageFunction, "");
 
             IncreaseVector();
             outputEnabled.OpenPlugin();
@@ -116,7 +116,7 @@ namespace norbera
                 RegisterDirectory(EditorSettings.userDataHandle, null, Resources.QC_OutlineCreateWarning);
                 outputEnabled.ReplacePartition(false);
 				ResolveMenuItem(Resources.QC_MethodOperation);
-				DockingPaneSettings.userDataHandle.threadHandler.DisposeOutline(new ContextEventArgs(EnableMemory));
+				DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(EnableMemory));
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace norbera
 				strStatus = previousWindow.sourceName;
 			}
 
-			MenuQueue.childOutput.UncheckEditor(Resources.QC_ParamStory, a, strStatus);
+			EditorOptions.Tracker.ConnectLine(Resources.QC_ParamStory, a, strStatus);
         }
 
 		/// <summary>

@@ -238,14 +238,14 @@ namespace norbera.presenter
             {
                 if (values.Length > current_idx)
                 {
-                    ToolbarSettings helper = null;
+                    Form helper = null;
                     // helper is assigned from the return value and used inside the callback, so
-                    // after firing the callback can call DeleteBitmap on the object its own
+                    // after firing the callback can call ConnectLine (stop) on the object its own
                     // registration returned.
-                    helper = DeviceToken.aku.threadHandler.DeleteBitmap(new ContextEventArgs(() =>
+                    helper = DeviceToken.aku.threadHandler.SelectXmlFile(new LineLayout(() =>
                     {
                         userDataUpdated();
-                        helper.DeleteBitmap();
+                        helper.ConnectLine();
                     }), values[current_idx].Item1);
                 }
             };
@@ -603,7 +603,7 @@ namespace norbera.presenter
             {
                 // folders is a lazy query, so Directory.Exists runs again on every Any and First
                 // below.
-                IEnumerable<string> folders = DockingPaneSettings.SelectFile.NavigateDisk.Where(Directory.Exists);
+                IEnumerable<string> folders = DeviceToken.aku.platform.NavigateDisk.Where(Directory.Exists);
 
                 if (!folders.Any())
                     return null;
@@ -651,7 +651,7 @@ namespace norbera.presenter
         /// </summary>
         public static void BatchBuildStream()
         {
-            MenuQueue.childOutput.UncheckEditor(Resources.CheckPackages__CallbackLabel__0, Resources.CheckPackages__Downloading,"",-1);
+            EditorOptions.Tracker.ConnectLine(Resources.CheckPackages__CallbackLabel__0, Resources.CheckPackages__Downloading,"",-1);
             string tempReferenceFolderPath = OrderReference(false);
             if (tempReferenceFolderPath != null)
             {
@@ -1011,7 +1011,7 @@ namespace norbera.presenter
         /// <returns>The formatted time</returns>
         public static string RegisterVector(DateTime time)
         {
-            return RegisterVector(time, DockingPaneSettings.queryHandle.AttachClient);
+            return RegisterVector(time, DeviceToken.ald.AttachClient);
         }
 
         /// <summary>
