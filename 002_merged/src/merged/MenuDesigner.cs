@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using QueueAttribute = norbera.services.QueueAttribute;
 using DockingPaneScope = XnatExcelImport.BuildClient.Download.DockingPaneScope;
+using FileContext = Obneto.FileContext;
 
 namespace merged
 {
@@ -31,7 +32,7 @@ namespace merged
         {
 
             // FreeBitmap starts a sync run each time this event fires.
-            _active.userDataHandle += FreeBitmap;
+            _active.add_userDataHandle(FreeBitmap);
             this.urlInitialized = system;
         }
 
