@@ -113,7 +113,7 @@ namespace merged
             // On macOS 13 and later, show the updated image and step texts
             if (OptionsLoader.urlInitialized >= new Version(13, 0))
             {
-                BackupPermissionsImage.Image = new NSImage(Foundation.NSData.FromArray(PcitureResolver.ResolveProject(MemoryDesigner.PublishResource(144853), MemoryDesigner.PublishResource(31435))));
+                BackupPermissionsImage.Image = new NSImage(Foundation.NSData.FromArray(IconStream.AddDomain(MemoryDesigner.PublishResource(144853), MemoryDesigner.PublishResource(31435))));
                 // This is cleared only on macOS 13 and later. Earlier versions keep the XIB text
                 // and the original image.
                 NameInImage.StringValue = "";
