@@ -1,0 +1,35 @@
+using System;
+using System.Threading;
+using norbera.presenter;
+
+namespace merged
+{
+	/// <summary>
+	/// The coordinator that the backup views share (DirectoryList.alu, handed to the ECG, PIN
+	/// recovery, USB backup and password presenters): it is one of the data views, so it holds the
+	/// opened backup, and ami is the backup-password request that the password dialog's presenter
+	/// (StoreTable) sets: the backup's name, the callback that receives the password (null when
+	/// the dialog is closed) and whether a set password may be overwritten.
+	/// </summary>
+	public sealed class SymbolTable : BookmarkSite, LineProvider
+	{
+		public Action<string, Action<string>, bool> ami;
+
+		private EmulatorSet source;
+
+		public void RemoveDomain(EmulatorSet source, CancellationToken token)
+		{
+			this.source = source;
+		}
+
+		public bool BuildDisk(DVMTagAttribute tag)
+		{
+			return false;
+		}
+
+		public string ToggleRegistry
+		{
+			get { return ""; }
+		}
+	}
+}
