@@ -47,6 +47,10 @@ namespace merged
 			backupExistsView = new PageStream();
 			selectBackupVMView = new MemoryType();
 			deviceBackupPasswordView = new ToolboxType();
+			// The window holds no data views of its own: DeviceToken adds the program's (the expert
+			// mode's tree, the coordinator and the backup views) to these.
+			dataViews = new BookmarkSite[0];
+			staticDataViews = new BookmarkSite[0];
 			// The licence manager reports a paid licence through the first callback and none through
 			// the second: the main window's purchase button hides or shows.
 			context = new NetworkToken(action => InvokeOnMainThread(() => action()), NSApplication.SharedApplication, () => InvokeOnMainThread(() => mainWindow.showPurchase = false), () => InvokeOnMainThread(() => mainWindow.showPurchase = true));
