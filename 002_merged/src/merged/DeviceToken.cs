@@ -149,7 +149,7 @@ namespace merged
 				EditorOptions.FormatMenuItem(new TreeNodeAttribute()
 				{
 					emailSupport = PartitionFactory.ToggleRegistry(23189),
-					appLongName = DeviceToken.aku.platform.UpdateFunction,
+					appLongName = DeviceToken.aku.platform.ToggleRegistry,
 					appIcon = new ContextList(DeviceToken.aku.platform.resources.ToggleRegistry),
 					injectedUI = getActivatorQueue()
 				});

@@ -172,7 +172,7 @@ namespace merged
 		{
 			AspectStream.aka.set_ToggleRegistry(true);
 			AspectStream.lockCollection.set_ToggleRegistry(true);
-			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.get_RemoveOptions());
+			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.RemoveOptions);
 			// ajx is enabled only when level is at least 1 and active is true.
 			RegistrySite<string, int, bool> handler = (text, level, active) => AspectStream.ajx.set_ToggleRegistry((level >= 1 & active));
 			AssistantType.eig.ToggleRegistry += handler;

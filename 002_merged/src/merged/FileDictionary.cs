@@ -450,7 +450,7 @@ namespace merged
             // Warns at most once per run, however many special files are selected.
             if (files.Any(n => ResourceDictionary.UpdateToolbar(ReferenceScope.ToggleRegistry(n.native))))
             {
-                if (!DeviceToken.aku.platform.get_BatchBuildPackage())
+                if (!DeviceToken.aku.platform.BatchBuildPackage)
                 {
                     AllocateDisk();
                 }
