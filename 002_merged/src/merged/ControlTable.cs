@@ -39,18 +39,18 @@ namespace merged
 				UncheckEditor ();
 					break;
 			case DeploymentCollection.childOutput:
-				DockingPaneSettings.dataList.QuoteBookmark ();
+				DeviceToken.alh.ToggleRegistry ();
 					break;
 			}
 		}
 
 		private void AddDomain ()
 		{
-			// ClearStore runs only if ResolveContext is false. If both are false, only onFailure
+			// fld runs only if fkv is false. If both are false, only onFailure
 			// runs.
-			if (((MenuQueue.ResolveContext () || MenuQueue.ClearStore ())))
+			if (((AssistantType.fkv () || AssistantType.fld ())))
 			{
-				MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource (22417), MemoryDesigner.PublishResource (22428), "", -1);
+				EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource (22417), MemoryDesigner.PublishResource (22428), "", -1);
 				userDataHandle ();
 			}
 			else
@@ -61,8 +61,8 @@ namespace merged
 
 		private void UncheckEditor ()
 		{
-			ControlDictionary.QuoteBookmark (MenuQueue.urlPurchase.DeleteBitmap (MemoryDesigner.PublishResource(22443) + MenuQueue.TestDockingPane()));
-			MenuQueue.childOutput.UncheckEditor (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
+			ControlDictionary.QuoteBookmark (AssistantType.urlPurchase.FormatMenuItem (MemoryDesigner.PublishResource(22443) + MenuQueue.TestDockingPane()));
+			EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
 		}
 
 		public void LoadActivity ( ToolboxStack item )

@@ -247,7 +247,7 @@ namespace merged
             // Existing folders are written to the stored list before RebuildPath is read below, so
             // the loader receives them too. Folders that no longer exist are not added here, but
             // entries already stored are kept.
-            foreach (string directory in DockingPaneSettings.SelectFile.NavigateDisk.Where(Directory.Exists))
+            foreach (string directory in DeviceToken.aku.platform.NavigateDisk.Where(Directory.Exists))
             {
                 try
                 {
@@ -278,7 +278,7 @@ namespace merged
                 }),
                 RefreshTree,
                 ClearLoading,
-                () => MenuQueue.childOutput.UncheckEditor(MemoryDesigner.PublishResource(21422), MemoryDesigner.PublishResource(21439), "", count),
+                () => EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(21422), MemoryDesigner.PublishResource(21439), "", count),
                 message => IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241), message, null, null, null)),
                 new List<string> { PathSettings.EditTreeNode() },
                 MethodAttribute.QuoteBookmark);

@@ -43,7 +43,7 @@ namespace merged
 
 		ReferenceResolver logInstance;
 		ActivatorContext dataList;
-		ComponentTree fontAvailable;
+		CleanMyPhone.SolutionScope fontAvailable;
 		public DiskResolver valuesLength;
 		StubContext previousFont;
 		SymbolScope previousWindow;
@@ -102,7 +102,7 @@ namespace merged
 			previousFont = new StubContext();
 			icloud2FAChallenge = new AssistantManager();
 			activeWindow = new BitmapLayout();
-			fontAvailable = new ComponentTree();
+			fontAvailable = new CleanMyPhone.SolutionScope();
 			childId = new ConditionSite(this);
 
 			Func<DetailsVM, object>[] detailSelectors = new Func<DetailsVM, object>[] {
@@ -270,9 +270,9 @@ namespace merged
 			lowerTextPassword.managerAvailable += (message) =>
 			{
 				if (message == MemoryDesigner.PublishResource(137891))
-					IconSet.ThreadHandler.DisposeOutline(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(137922) + MenuQueue.parentReason));
+					IconSet.ThreadHandler.DisposeOutline(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(137922) + AssistantType.versionSet));
 				else
-					DockingPaneSettings.dataList.QuoteBookmark();
+					DeviceToken.alh.ToggleRegistry();
 			};
 
 			mockIntroShowMe.Activated += IncreaseAddin;
@@ -286,7 +286,7 @@ namespace merged
 
 			if (actionTitle == MemoryDesigner.PublishResource(137662))
 			{
-				DockingPaneSettings.queryHandle.CloseComponent();
+				DeviceToken.ald.CloseComponent();
 				return;
 			}
 
@@ -659,7 +659,7 @@ namespace merged
 		}
 		public StoreSet SelectDisk()
 		{
-			fontAvailable.RebuildBuilder();
+			fontAvailable.ListCondition();
 			return fontAvailable;
 		}
 

@@ -53,5 +53,10 @@ namespace merged
 		bool PublishEmulator { set; }
 
 		void QuoteVector (TextFileList level, string backupName, string testString);
+
+		/// <summary>
+		/// The progress sheet, made ready for a new run.
+		/// </summary>
+		StoreSet SelectDisk ();
 	}
 }
