@@ -6,6 +6,7 @@ using Mivoza.Pdf;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Operators;
+using Mivoza.Pdf.Graphics.OptionalContent;
 using Mivoza.Pdf.Transforms;
 using SkiaSharp;
 using Xunit;
@@ -61,12 +62,12 @@ namespace LogMate.Tests
 			return document;
 		}
 
-		static byte[] RedPicture ()
+		static byte[] RedPicture (SKEncodedImageFormat format = SKEncodedImageFormat.Png)
 		{
 			using (var bitmap = new SKBitmap (8, 6)) {
 				using (var canvas = new SKCanvas (bitmap))
 					canvas.Clear (SKColors.Red);
-				using (var data = bitmap.Encode (SKEncodedImageFormat.Png, 100))
+				using (var data = bitmap.Encode (format, 100))
 					return data.ToArray ();
 			}
 		}
@@ -99,21 +100,28 @@ namespace LogMate.Tests
 		}
 
 		[Fact]
-		public void ImageIsExtractedWithItsPixels ()
+		public void ImagesAreExtractedWithTheirPixels ()
 		{
 			var document = new PdfFixedDocument ();
-			document.Pages.Add ().Graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 50, 80, 60);
+			var graphics = document.Pages.Add ().Graphics;
+			graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 50, 80, 60);
+			graphics.DrawImage (new PdfJpegImage (new MemoryStream (RedPicture (SKEncodedImageFormat.Jpeg))), 50, 200, 80, 60);
 			var images = new PdfContentExtractor (Reopened (document).Pages[0]).ExtractImages (true);
 
-			Assert.Equal (1, images.Count);
-			var image = images[0];
-			Assert.Equal (8, image.Width);
-			Assert.Equal (6, image.Height);
+			Assert.Equal (2, images.Count);
 			var raw = new MemoryStream ();
-			image.Save (raw, PdfVisualImageSaveFormat.Raw);
-			byte[] pixels = raw.ToArray ();
-			Assert.Equal (8 * 6 * 3, pixels.Length);
-			Assert.Equal (new byte[] { 255, 0, 0 }, pixels.Take (3).ToArray ());
+			images[0].Save (raw, PdfVisualImageSaveFormat.Raw);
+			Assert.Equal (8 * 6 * 3, raw.Length);
+			Assert.Equal (new byte[] { 255, 0, 0 }, raw.ToArray ().Take (3).ToArray ());
+			// The JPEG one goes through the library's DCT decoder, then out as PNG.
+			Assert.Equal (8, images[1].Width);
+			var png = new MemoryStream ();
+			images[1].Save (png, PdfVisualImageSaveFormat.Png);
+			using (var bitmap = SKBitmap.Decode (png.ToArray ())) {
+				Assert.Equal (6, bitmap.Height);
+				var pixel = bitmap.GetPixel (4, 3);
+				Assert.True (pixel.Red > 240 && pixel.Green < 15 && pixel.Blue < 15, pixel.ToString ());
+			}
 		}
 
 		[Fact]
@@ -214,6 +222,102 @@ namespace LogMate.Tests
 			image.Save (raw, PdfVisualImageSaveFormat.Raw);
 			Assert.Equal (8 * 6, raw.Length);
 			Assert.Equal (54, raw.ToArray ()[0]);
+		}
+		/// <summary>The value of one tag of a little-endian TIFF's first directory.</summary>
+		static int TiffTag (byte[] tiff, int tag)
+		{
+			int ifd = BitConverter.ToInt32 (tiff, 4);
+			for (int i = 0; i < BitConverter.ToInt16 (tiff, ifd); i++) {
+				int entry = ifd + 2 + 12 * i;
+				if (BitConverter.ToUInt16 (tiff, entry) == tag)
+					return BitConverter.ToUInt16 (tiff, entry + 2) == 3 ? BitConverter.ToUInt16 (tiff, entry + 8) : BitConverter.ToInt32 (tiff, entry + 8);
+			}
+			return -1;
+		}
+
+		/// <summary>TIFF LZW (codes most significant bit first, early change); fails on a strip without the end code.</summary>
+		static byte[] Lzw (byte[] data)
+		{
+			var table = new System.Collections.Generic.List<byte[]> ();
+			var output = new System.Collections.Generic.List<byte> ();
+			int width = 9, bits = 0, buffer = 0, position = 0;
+			byte[] previous = null;
+			while (true) {
+				while (bits < width) {
+					Assert.True (position < data.Length, "no end code");
+					buffer = (buffer << 8) | data[position++];
+					bits += 8;
+				}
+				int code = (buffer >> (bits - width)) & ((1 << width) - 1);
+				bits -= width;
+				if (code == 257)
+					return output.ToArray ();
+				if (code == 256) {
+					table.Clear ();
+					for (int i = 0; i < 258; i++)
+						table.Add (new[] { (byte)i });
+					width = 9;
+					previous = null;
+					continue;
+				}
+				byte[] entry = code < table.Count ? table[code] : previous.Concat (new[] { previous[0] }).ToArray ();
+				if (previous != null)
+					table.Add (previous.Concat (new[] { entry[0] }).ToArray ());
+				output.AddRange (entry);
+				previous = entry;
+				width = table.Count + 1 >= 4096 ? 12 : table.Count + 1 >= 2048 ? 12 : table.Count + 1 >= 1024 ? 11 : table.Count + 1 >= 512 ? 10 : 9;
+			}
+		}
+
+		[Fact]
+		public void ImageIsSavedAsTiffWithTheChosenCompression ()
+		{
+			var document = new PdfFixedDocument ();
+			document.Pages.Add ().Graphics.DrawImage (new PdfPngImage (new MemoryStream (RedPicture ())), 50, 50, 80, 60);
+			var image = new PdfContentExtractor (Reopened (document).Pages[0]).ExtractImages (true)[0];
+			byte[] Save (PdfVisualImageSaveFormat format)
+			{
+				var stream = new MemoryStream ();
+				image.Save (stream, format);
+				return stream.ToArray ();
+			}
+
+			byte[] plain = Save (PdfVisualImageSaveFormat.Tiff);
+			Assert.Equal (1, TiffTag (plain, 259));
+			Assert.Equal (8 * 6 * 3, TiffTag (plain, 279));
+			Assert.Equal (new byte[] { 255, 0, 0 }, plain.Skip (TiffTag (plain, 273)).Take (3).ToArray ());
+
+			byte[] zip = Save (PdfVisualImageSaveFormat.TiffZipCompressed);
+			Assert.Equal (32946, TiffTag (zip, 259));
+			var pixels = new MemoryStream ();
+			using (var inflate = new System.IO.Compression.ZLibStream (new MemoryStream (zip, TiffTag (zip, 273), TiffTag (zip, 279)), System.IO.Compression.CompressionMode.Decompress))
+				inflate.CopyTo (pixels);
+			Assert.Equal (plain.Skip (TiffTag (plain, 273)).Take (8 * 6 * 3).ToArray (), pixels.ToArray ());
+
+			byte[] lzw = Save (PdfVisualImageSaveFormat.TiffLzwCompressed);
+			Assert.Equal (5, TiffTag (lzw, 259));
+			Assert.Equal (pixels.ToArray (), Lzw (lzw.Skip (TiffTag (lzw, 273)).Take (TiffTag (lzw, 279)).ToArray ()));
+		}
+		[Fact]
+		public void OptionalContentGroupIsExtractedAlone ()
+		{
+			var document = new PdfFixedDocument ();
+			document.OptionalContentProperties = new PdfOptionalContentProperties ();
+			var graphics = (PdfPageGraphics)document.Pages.Add ().Graphics;
+			var font = new PdfStandardFont (PdfStandardFontFace.Helvetica, 12);
+			graphics.DrawString ("Always there", font, Black, 50, 50);
+			graphics.BeginOptionalContentGroup (new PdfOptionalContentGroup { Name = "Notes" });
+			graphics.DrawString ("Layer text", font, Black, 50, 100);
+			graphics.EndOptionalContentGroup ();
+			var extractor = new PdfContentExtractor (Reopened (document).Pages[0]);
+
+			Assert.Null (extractor.ExtractOptionalContentGroup ("Missing"));
+			var layer = extractor.ExtractOptionalContentGroup ("Notes");
+			var copy = new PdfFixedDocument ();
+			copy.Pages.Add ().Graphics.DrawFormXObject (layer, 0, 0, layer.Width, layer.Height);
+			string text = Poppler ("pdftotext", File (copy), "-");
+			Assert.Contains ("Layer text", text);
+			Assert.DoesNotContain ("Always there", text);
 		}
 	}
 }
