@@ -78,7 +78,7 @@ namespace merged
 				AspectStream.aka
 			});
 			alw.add_ToggleRegistry(enabled => view.IncreasePlugin = enabled);
-			alv.ToggleRegistry(view.get_backupMenu(), new BookmarkResolver[]
+			alv.ToggleRegistry(view.backupMenu, new BookmarkResolver[]
 			{
 				AspectStream.lockCollection,
 				AspectStream.ajx,
