@@ -39,7 +39,7 @@ namespace merged
 			view.SplitQueue += ToggleRegistry;
 			view.SaveAction += BuildDisk;
 			view.BatchBuildPackage += token.ekl.ToggleRegistry;
-			view.EditForm += DeviceToken.alc.ToggleRegistry;
+			view.EditForm += DeviceToken.alc.TestBuilder;
 			view.ReplaceConfig += () => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection);
 			// Each of these four menu actions sends a different usage event through
 			// AssistantType.eih.
