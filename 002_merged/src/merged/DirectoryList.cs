@@ -39,7 +39,7 @@ namespace merged
 			view.SplitQueue += ToggleRegistry;
 			view.SaveAction += BuildDisk;
 			view.BatchBuildPackage += token.ekl.ToggleRegistry;
-			view.EditForm += DeviceToken.alc.ToggleRegistry;
+			view.EditForm += DeviceToken.alc.TestBuilder;
 			view.ReplaceConfig += () => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection);
 			// Each of these four menu actions sends a different usage event through
 			// AssistantType.eih.
@@ -78,7 +78,7 @@ namespace merged
 				AspectStream.aka
 			});
 			alw.add_ToggleRegistry(enabled => view.IncreasePlugin = enabled);
-			alv.ToggleRegistry(view.get_backupMenu(), new BookmarkResolver[]
+			alv.ToggleRegistry(view.backupMenu, new BookmarkResolver[]
 			{
 				AspectStream.lockCollection,
 				AspectStream.ajx,
@@ -172,7 +172,7 @@ namespace merged
 		{
 			AspectStream.aka.set_ToggleRegistry(true);
 			AspectStream.lockCollection.set_ToggleRegistry(true);
-			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.get_RemoveOptions());
+			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.RemoveOptions);
 			// ajx is enabled only when level is at least 1 and active is true.
 			RegistrySite<string, int, bool> handler = (text, level, active) => AspectStream.ajx.set_ToggleRegistry((level >= 1 & active));
 			AssistantType.eig.ToggleRegistry += handler;
