@@ -179,7 +179,7 @@ namespace Obneto
 						serverController.LoadVector = AssemblyConverter.FreeCommand();
 						return;
 					}
-					IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(42048), root, null, null, null));
+					EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(42048), root, null, null, null));
 				});
 			};
 		}
@@ -229,7 +229,7 @@ namespace Obneto
 				this.managerAvailable = true;
 				return null;
 			}
-			PluginHelper pluginHelper = IconSet.SymbolicHandler.UncheckEditor(new DirectoryInfo(text));
+			PluginHelper pluginHelper = EditorOptions.SymbolicHandler.UncheckEditor(new DirectoryInfo(text));
 			// With a null userDataHandle the stored path is shown as is; otherwise the shown path
 			// comes from LoadActivity.
 			this.managerAvailable = (pluginHelper.userDataHandle == null);
@@ -237,7 +237,7 @@ namespace Obneto
 			{
 				return text;
 			}
-			return IconSet.SymbolicHandler.LoadActivity(pluginHelper).FullName;
+			return EditorOptions.SymbolicHandler.LoadActivity(pluginHelper).FullName;
 		}
 
 		/// <summary>
@@ -264,7 +264,7 @@ namespace Obneto
 			{
 				// A dialog result of 0 calls DeleteBitmap with the path, both here and after a
 				// failed delete.
-				if (IconSet.SearchToolbar.Invoke(this.rootAddress) == 0)
+				if (EditorOptions.ShowMessageView.Invoke(this.rootAddress) == 0)
 				{
 					ControlDictionary.DeleteBitmap(path);
 				}
@@ -279,7 +279,7 @@ namespace Obneto
 			catch (IOException ex2)
 			{
 				BuilderScope.FreeBitmap(MemoryDesigner.PublishResource(39959), BuilderScope.ResourceManager.childOutput, ex2);
-				if (IconSet.SearchToolbar.Invoke(this.outputEnabled) == 0)
+				if (EditorOptions.ShowMessageView.Invoke(this.outputEnabled) == 0)
 				{
 					ControlDictionary.DeleteBitmap(path);
 				}
@@ -334,12 +334,12 @@ namespace Obneto
 				string path;
 				if (DeviceToken.aku.uiFactory.DisposeOutline(out path, AssemblyConverter.parentReason, MemoryDesigner.PublishResource(40110)))
 				{
-					PluginHelper moved = IconSet.SymbolicHandler.AddDomain(new DirectoryInfo(text), new DirectoryInfo(path));
+					PluginHelper moved = EditorOptions.SymbolicHandler.AddDomain(new DirectoryInfo(text), new DirectoryInfo(path));
 					// The dialog appears only when the result of AddDomain has a null
 					// userDataHandle. Choice 0 calls DeleteBitmap with fallbackPath.
 					if (moved.userDataHandle == null)
 					{
-						if (IconSet.SearchToolbar.Invoke(this.parentReason) == 0)
+						if (EditorOptions.ShowMessageView.Invoke(this.parentReason) == 0)
 						{
 							ControlDictionary.DeleteBitmap(this.fallbackPath);
 						}
@@ -356,9 +356,9 @@ namespace Obneto
 				this.JoinWindow(MemoryDesigner.PublishResource(40123), null);
 				return;
 			}
-			PluginHelper helper = IconSet.SymbolicHandler.UncheckEditor(new DirectoryInfo(text));
+			PluginHelper helper = EditorOptions.SymbolicHandler.UncheckEditor(new DirectoryInfo(text));
 			// Passed by ref so QuoteBookmark can replace helper.
-			IconSet.SymbolicHandler.QuoteBookmark(ref helper);
+			EditorOptions.SymbolicHandler.QuoteBookmark(ref helper);
 		}
 
 		private void JoinWindow(string message, Exception ex = null)
@@ -367,7 +367,7 @@ namespace Obneto
 			if (!this.parameterDataMap.DetachConnection())
 			{
 				BuilderScope.FreeBitmap(message + MemoryDesigner.PublishResource(40164), BuilderScope.ResourceManager.childOutput, ex);
-				IconSet.SearchToolbar.Invoke(this.userDataLength);
+				EditorOptions.ShowMessageView.Invoke(this.userDataLength);
 			}
 		}
 
@@ -424,7 +424,7 @@ namespace Obneto
 				default:
 					throw new ArgumentOutOfRangeException(nameof(buildTarget));
 			}
-			IconSet.SearchToolbar.Invoke(item);
+			EditorOptions.ShowMessageView.Invoke(item);
 		}
 
 		public void CloseComponent()
@@ -442,7 +442,7 @@ namespace Obneto
 			}
 			catch (Exception ex)
 			{
-				IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(40588), MemoryDesigner.PublishResource(40639) + ex.ToString(), new QueueAttribute?(QueueAttribute.outputEnabled), null, null));
+				EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(40588), MemoryDesigner.PublishResource(40639) + ex.ToString(), new QueueAttribute?(QueueAttribute.outputEnabled), null, null));
 				return;
 			}
 			// The source list refreshes only when DeleteBuilder accepts the path. Otherwise the
@@ -452,7 +452,7 @@ namespace Obneto
 				this.queryHandle.BuildComponent = PageDictionary.RebuildPath();
 				return;
 			}
-			IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(40724), MemoryDesigner.PublishResource(40759) + path + MemoryDesigner.PublishResource(40778), new QueueAttribute?(QueueAttribute.outputEnabled), null, null));
+			EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(40724), MemoryDesigner.PublishResource(40759) + path + MemoryDesigner.PublishResource(40778), new QueueAttribute?(QueueAttribute.outputEnabled), null, null));
 		}
 
 		private void ExitGroup(string name)

@@ -361,7 +361,7 @@ namespace merged
                             {
                                 SplitNetwork(true);
                                 AttachmentImage.AlphaValue = 0.25f;
-                                IconSet.ThreadHandler.DisposeOutline(() =>
+                                EditorOptions.ThreadHandler.DisposeOutline(() =>
                                     DirectoryHelper.DisposePackage(device, previousObj)
                                         .ContinueWith(saved => InvokeOnMainThread(() =>
                                         {

@@ -339,7 +339,7 @@ namespace merged
                             return;
                         }
 
-                        OutlineTable imageById = IconSet.JoinWindow(null);
+                        OutlineTable imageById = EditorOptions.FormatMenuItem(null);
                         // extractedPerFile and ignoredExceptions are plain dictionaries shared by
                         // parallel iterations, so they are only written under lockObject.
                         // bookmarkErrors is concurrent and needs no lock.
@@ -595,9 +595,9 @@ namespace merged
             if (ControlManager.IncreaseFile() is ControlManager.DomainAttribute.userDataHandle)
             {
                 string temporaryFile = MemoryDesigner.PublishResource(72690) + AssistantType.versionSet.Replace(MemoryDesigner.PublishResource(30207), MemoryDesigner.PublishResource(72834));
-                IconSet.ThreadHandler.DisposeOutline(new ContextEventArgs(() =>
+                EditorOptions.ThreadHandler.DisposeOutline(new ContextEventArgs(() =>
                 {
-                    var notifierResult = IconSet.SearchToolbar.Invoke(new ActivityQueue()
+                    var notifierResult = EditorOptions.ShowMessageView.Invoke(new ActivityQueue()
                     {
                         userDataHandle = MemoryDesigner.PublishResource(73149),
                         idHandle = MemoryDesigner.PublishResource(73184) + temporaryFile + MemoryDesigner.PublishResource(73458),
@@ -608,7 +608,7 @@ namespace merged
 
         private bool PrintDevice(Exception error, norbera.presenter.DataViewModels.FileVM file)
         {
-            SelectionHelper notifier = IconSet.SearchToolbar;
+            SelectionHelper notifier = EditorOptions.ShowMessageView;
             ActivityQueue info;
 
             info = new ActivityQueue()

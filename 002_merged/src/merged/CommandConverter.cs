@@ -74,7 +74,7 @@ namespace merged
             }
 
             urlInitialized.SearchTextFile(message, AssistantType.eig.fontAvailable, appName, hyperLinkEnabled, AssistantType.fkw(),
-                AssistantType.eig.idAvailable, IconSet.SelectFile, AssistantType.flg(), AssistantType.IncreaseServer());
+                AssistantType.eig.idAvailable, EditorOptions.AppIcon, AssistantType.flg(), AssistantType.IncreaseServer());
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace merged
                     {
                         // The closing steps run only when SearchToolbar returns 0. The token is
                         // closed last, after ExtractDeployment and BuildControl.
-                        if (IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = AssistantType.eig.ekr ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
+                        if (EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = MemoryDesigner.PublishResource(36542), idHandle = AssistantType.eig.ekr ? MemoryDesigner.PublishResource(36682) : MemoryDesigner.PublishResource(36563), managerAvailable = ActivityQueue.AddDomain(MemoryDesigner.PublishResource(36818), MemoryDesigner.PublishResource(36827)), childOutput = QueueAttribute.managerAvailable}) == 0)
                         {
                             EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36834));
                             AssistantType.ExtractDeployment();

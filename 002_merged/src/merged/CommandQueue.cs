@@ -484,7 +484,7 @@ namespace merged {
 						try {
 							Directory.Delete(folder, true);
 						} catch {
-							IconSet.SearchToolbar(new ActivityQueue(MemoryDesigner.PublishResource(43013), MemoryDesigner.PublishResource(43044), QueueAttribute.outputEnabled, null, null));
+							EditorOptions.ShowMessageView(new ActivityQueue(MemoryDesigner.PublishResource(43013), MemoryDesigner.PublishResource(43044), QueueAttribute.outputEnabled, null, null));
 							return this.ChooseFolder(root, name, out folder);
 						}
 						break;
@@ -573,7 +573,7 @@ namespace merged {
 				};
 				ActivityQueue MB_LIMIT_EXCEEDED2 = MB_LIMIT_EXCEEDED;
 				return delegate {
-					int num = IconSet.SearchToolbar(MB_LIMIT_EXCEEDED2);
+					int num = EditorOptions.ShowMessageView(MB_LIMIT_EXCEEDED2);
 					string text2 = string.Format(MemoryDesigner.PublishResource(44928), code);
 					if (num == 0) {
 						StringBuilder stringBuilder = new StringBuilder();

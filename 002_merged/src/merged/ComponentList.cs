@@ -81,7 +81,7 @@ namespace merged
 		void OnLinkClicked (string url)
 		{
 			// The clicked URL is not passed on; the stored callback takes no arguments.
-			IconSet.ThreadHandler.DisposeOutline (new ContextEventArgs (InvokeLinkCallback));
+			EditorOptions.ThreadHandler.DisposeOutline (new ContextEventArgs (InvokeLinkCallback));
 		}
 
 		public BackupSimpleTool.RHSTextView TestBuilder {

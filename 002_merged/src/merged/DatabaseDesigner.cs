@@ -15,7 +15,7 @@ namespace merged
 					throw new System.Exception(MemoryDesigner.PublishResource(66662));
 				}
 
-				var tempFile = IconSet.JoinWindow(ConnectionManager.IncreaseFile(item.native));
+				var tempFile = EditorOptions.FormatMenuItem(ConnectionManager.IncreaseFile(item.native));
 				item.native.RegisterDisk(OutlineTable.DeleteBitmap(tempFile), System.Threading.CancellationToken.None).Wait();
 				return tempFile;
 			});

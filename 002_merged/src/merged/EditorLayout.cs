@@ -66,7 +66,7 @@ namespace merged
 			{
 				this.UnregisterMenu.Title = MemoryDesigner.PublishResource(1347) + productName + MemoryDesigner.PublishResource(1388);
 				this.UpdateTime();
-				this.Timer = IconSet.ThreadHandler.DeleteBitmap(this.UpdateTime, 500);
+				this.Timer = EditorOptions.ThreadHandler.DeleteBitmap(this.UpdateTime, 500);
 				this.Timer.QuoteBookmark();
 				this.QuoteNode();
 			});

@@ -212,7 +212,7 @@ namespace merged
 
 			btnExtract.Enabled = false;
 			CleanConnection(false);
-			IconSet.ThreadHandler.DisposeOutline(delegate {
+			EditorOptions.ThreadHandler.DisposeOutline(delegate {
 				// Only these two link values change the checked state; any other link still gets a
 				// refreshed count.
 				if (obj == MemoryDesigner.PublishResource(138478)) {

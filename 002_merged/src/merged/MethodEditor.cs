@@ -917,7 +917,7 @@ namespace merged
 				{
 					listener.userDataHandle += new VectorTable(OnDeviceAdded);
 					listener.childOutput += (sender, args) => { };
-					IconSet.ThreadHandler.DisposeOutline(new ContextEventArgs(() => listener.FreeDevice(connectionMode, message => { })));
+					EditorOptions.ThreadHandler.DisposeOutline(new ContextEventArgs(() => listener.FreeDevice(connectionMode, message => { })));
 				}
 				catch (TextFileProvider e)
 				{

@@ -110,7 +110,7 @@ namespace merged
         /// </summary>
         void SetContext()
         {
-            IconSet.ThreadHandler.DisposeOutline(new ContextEventArgs(OnLoad));
+            EditorOptions.ThreadHandler.DisposeOutline(new ContextEventArgs(OnLoad));
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace merged
         public static string[] RebuildPath()
         {
             // A missing stored list gives an empty array.
-            List<string> paths = IconSet.UpdateFunction.NavigateDisk(MemoryDesigner.PublishResource(21375), false, null) ?? new List<string>();
+            List<string> paths = EditorOptions.Preferences.NavigateDisk(MemoryDesigner.PublishResource(21375), false, null) ?? new List<string>();
             return paths.ToArray();
         }
 
@@ -210,7 +210,7 @@ namespace merged
         /// <returns>True if the path was removed, false if it was not stored.</returns>
         bool Test(string path)
         {
-            StoreStack store = IconSet.UpdateFunction;
+            StoreStack store = EditorOptions.Preferences;
             // A missing stored list counts as empty. Contains is case-sensitive, so paths that
             // differ only in case are separate entries.
             List<string> paths = store.NavigateDisk(MemoryDesigner.PublishResource(21375), false, null) ?? new List<string>();
@@ -229,7 +229,7 @@ namespace merged
         /// <returns>True if the path was added, false if it was already stored.</returns>
         bool FreeCommand(string path)
         {
-            StoreStack store = IconSet.UpdateFunction;
+            StoreStack store = EditorOptions.Preferences;
             List<string> paths = store.NavigateDisk(MemoryDesigner.PublishResource(21375), false, null) ?? new List<string>();
             if (paths.Contains(path))
                 return false;
@@ -279,7 +279,7 @@ namespace merged
                 RefreshTree,
                 ClearLoading,
                 () => EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(21422), MemoryDesigner.PublishResource(21439), "", count),
-                message => IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241), message, null, null, null)),
+                message => EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241), message, null, null, null)),
                 new List<string> { PathSettings.EditTreeNode() },
                 MethodAttribute.QuoteBookmark);
         }

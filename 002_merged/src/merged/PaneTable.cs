@@ -100,7 +100,7 @@ namespace merged {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
                         var errors = DialogQueue.fgz(task.Exception);
-                        var result = IconSet.SearchToolbar.Invoke(new ActivityQueue(
+                        var result = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(
                             MemoryDesigner.PublishResource(61566),
                             string.Join(Environment.NewLine, errors),
                             QueueAttribute.outputEnabled,

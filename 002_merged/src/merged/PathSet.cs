@@ -654,7 +654,7 @@ public static class PathSet
 			icons.Add(BitmapEditor.DockingPaneInvoker.urlInitialized);
 		}
 
-		var outlineStream = IconSet.SearchToolbar;
+		var outlineStream = EditorOptions.ShowMessageView;
 
 		var chosenQueue = outlineStream.Invoke(new ActivityQueue("", tipName, default(QueueAttribute?), titles.ToArray(), icons.ToArray()));
 		if (chosenQueue < 0) {
@@ -1312,7 +1312,7 @@ public static class PathSet
 					editor.urlInitialized.RebuildPage (this.urlInitialized.idHandle.Length != 0 , this.userDataLength ?? (this.userDataLength = new DialogSite(this.UpdateMethod)));
 				} else {
 					// Stop - Result not saved
-					var completionStatus = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241) , inf, default(QueueAttribute?), null, null));
+					var completionStatus = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241) , inf, default(QueueAttribute?), null, null));
 				}
 			} else {
 				// Finish

@@ -8,7 +8,7 @@ using System.Threading;
 using BitmapEditor;
 using USB;
 using System.Security.Cryptography;
-using static merged.IconSet;
+using static merged.EditorOptions;
 using static merged.DeviceToken;
 using static norbera.presenter.AssemblyConverter;
 using static merged.MemoryDesigner;
@@ -188,7 +188,7 @@ namespace merged
                 // exception's text contains this resource string. Any other one is rethrown.
                 if ((e.InnerException).ToString().Contains(PublishResource(19379)))
                 {
-                    var display = IconSet.SearchToolbar(new ActivityQueue(PublishResource(62561), PublishResource(62612) + e.Message));
+                    var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(62561), PublishResource(62612) + e.Message));
                     DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
                 }
                 else
@@ -206,17 +206,17 @@ namespace merged
                 // generic one.
                 if (e.ErrorCode == AFCError.ServiceNotConnected || e.ErrorCode == AFCError.EmptyResponse)
                 {
-                    var display = IconSet.SearchToolbar(new ActivityQueue(PublishResource(63116), e.IncreaseFile(outputHandle)));
+                    var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(63116), e.IncreaseFile(outputHandle)));
                 }
                 else
                 {
-                    var display = IconSet.SearchToolbar(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.IncreaseFile(outputHandle)));
+                    var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.IncreaseFile(outputHandle)));
                 }
                 DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
             }
             catch (Exception e)
             {
-                var display = IconSet.SearchToolbar(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.Message));
+                var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.Message));
                 DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
             }
         }
@@ -226,7 +226,7 @@ namespace merged
         /// <summary>
         /// The result is cached in a static, so the setup runs only until it succeeds once. If
         /// there is no base folder or access fails, a folder under EditorOptions.CheckPage() is used
-        /// instead. That folder is deleted when IconSet.userDataHandle fires.
+        /// instead. That folder is deleted when EditorOptions.ShuttingDown fires.
         /// </summary>
         public static string EditTreeNode()
         {
@@ -267,7 +267,7 @@ namespace merged
             if (err)
             {
                 reasonInitialized = Path.Combine(EditorOptions.CheckPage(), PublishResource(63197));
-                IconSet.userDataHandle += () =>
+                EditorOptions.ShuttingDown += () =>
                 {
                     var directory = new DirectoryInfo(reasonInitialized);
                     if (directory.Exists)
@@ -305,20 +305,20 @@ namespace merged
                 case BackupFailure.CANCELLED:
                     if (!disconnected)
                     {
-                        var display = IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = PublishResource(29083), idHandle = PublishResource(63214) });
+                        var display = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(29083), idHandle = PublishResource(63214) });
                     }
                     break;
                 case BackupFailure.PASSCODE_PROTECTED:
-                    var display2 = IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = PublishResource(28789), idHandle = PublishResource(28840) });
+                    var display2 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(28789), idHandle = PublishResource(28840) });
                     break;
                 case BackupFailure.NOT_TRUSTED:
-                    var display3 = IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = PublishResource(28921), idHandle = PublishResource(28960) });
+                    var display3 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(28921), idHandle = PublishResource(28960) });
                     break;
                 case BackupFailure.ERROR_WITH_MESSAGE:
-                    var display4 = IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = PublishResource(14241), idHandle = res.userDataHandle });
+                    var display4 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(14241), idHandle = res.userDataHandle });
                     break;
                 case BackupFailure.WARNING_WITH_MESSAGE:
-                    var display5 = IconSet.SearchToolbar(new ActivityQueue() { userDataHandle = PublishResource(14720), idHandle = res.userDataHandle });
+                    var display5 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(14720), idHandle = res.userDataHandle });
                     break;
             }
         }
@@ -337,7 +337,7 @@ namespace merged
             {
                 if (!addressCount.IsCancellationRequested)
                 {
-                    var UiView = IconSet.SearchToolbar(new ActivityQueue(PublishResource(14720), e.Message, null, new string[] { PublishResource(45409) }));
+                    var UiView = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(14720), e.Message, null, new string[] { PublishResource(45409) }));
                 }
             }
         }

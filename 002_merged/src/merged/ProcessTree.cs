@@ -164,7 +164,7 @@ namespace merged {
 
             // Runs every 1000 ms. For a count of 3 the ticks show 3, 2 and 1, and the fourth tick
             // stops the timer and enables continuing.
-            timer = IconSet.ThreadHandler.DeleteBitmap(new ContextEventArgs(delegate () {
+            timer = EditorOptions.ThreadHandler.DeleteBitmap(new ContextEventArgs(delegate () {
                 if (pendingCount == 0) {
                     timer.DeleteBitmap();
                     addressBar.EnableAssistant(true, activity.continueButtonText);
@@ -206,7 +206,7 @@ namespace merged {
                 return success;
             }
             if (AssistantType.fkt() == 2) {
-                SelectionHelper adapter = IconSet.SearchToolbar;
+                SelectionHelper adapter = EditorOptions.ShowMessageView;
 
                 var request = new ActivityQueue() {
                     userDataHandle = MemoryDesigner.PublishResource(192371),
@@ -220,7 +220,7 @@ namespace merged {
                 // Only a result of 0 schedules identity setup. Setup is queued on the thread
                 // handler rather than run inline.
                 if (adapter.Invoke(request) == 0) {
-                    IconSet.ThreadHandler.DisposeOutline(new ContextEventArgs(OpenIdentitySetup));
+                    EditorOptions.ThreadHandler.DisposeOutline(new ContextEventArgs(OpenIdentitySetup));
                 }
                 return false;
             }

@@ -462,13 +462,13 @@ namespace merged
 
                 if (idHandle)
                 {
-                    var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25571), MemoryDesigner.PublishResource(25638), QueueAttribute.outputEnabled));
+                    var result1 = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25571), MemoryDesigner.PublishResource(25638), QueueAttribute.outputEnabled));
                     return;
                 }
 
                 if (childOutput)
                 {
-                    handleAsTempDirForSubMenus = IconSet.JoinWindow();
+                    handleAsTempDirForSubMenus = EditorOptions.FormatMenuItem();
                     dirVm_s.native.RegisterDisk(OutlineTable.DeleteBitmap(handleAsTempDirForSubMenus), System.Threading.CancellationToken.None).Wait();
                     this.userDataHandle = new norbera.presenter.DataViewModels.PlistVM(new DirectoryType(OutlineTable.DeleteBitmap(handleAsTempDirForSubMenus)));
                 }
@@ -487,7 +487,7 @@ namespace merged
             }
             catch (Exception e)
             {
-                var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25800), e.Message, QueueAttribute.outputEnabled));
+                var result1 = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25800), e.Message, QueueAttribute.outputEnabled));
 
                 DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.versionInstance);
                 return;
@@ -523,14 +523,14 @@ namespace merged
 
             if (childOutput)
             {
-                var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25571), MemoryDesigner.PublishResource(25981), QueueAttribute.outputEnabled));
+                var result1 = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(25571), MemoryDesigner.PublishResource(25981), QueueAttribute.outputEnabled));
                 return;
             }
 
             if (!rootAddress)
             {
                 string result3 = MemoryDesigner.PublishResource(26050);
-                var output = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(26308), result3,
+                var output = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(26308), result3,
                     QueueAttribute.managerAvailable, new[] { MemoryDesigner.PublishResource(26323), MemoryDesigner.PublishResource(26330) },
                     new[] { BitmapEditor.DockingPaneInvoker.urlInitialized, BitmapEditor.DockingPaneInvoker.childOutput }));
                 if (output != 0)
@@ -583,7 +583,7 @@ namespace merged
             Exception whateverError;
             if (!NavigateDisk(content, out whateverError))
             {
-                var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(26407), whateverError.Message, QueueAttribute.outputEnabled));
+                var result1 = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(26407), whateverError.Message, QueueAttribute.outputEnabled));
                 return;
             }
             string targetPath;
@@ -598,12 +598,12 @@ namespace merged
             // of the same path takes the direct branch.
             if (outputEnabled != null && (managerAvailable == targetPath))
             {
-                using (OutlineTable tempDirSt = IconSet.JoinWindow())
+                using (OutlineTable tempDirSt = EditorOptions.FormatMenuItem())
                 {
                     AttachClient(content, OutlineTable.DeleteBitmap(tempDirSt));
                     if (!outputEnabled.ListTextFile.AddDomain(userDataHandle.native, OutlineTable.DeleteBitmap(tempDirSt), out error))
                     {
-                        var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(string.Format(MemoryDesigner.PublishResource(26518), error), error, QueueAttribute.outputEnabled));
+                        var result1 = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(string.Format(MemoryDesigner.PublishResource(26518), error), error, QueueAttribute.outputEnabled));
                         return;
                     }
                 }
@@ -657,7 +657,7 @@ namespace merged
                 Exception whateverError;
                 if (NavigateDisk(content, out whateverError))
                 {
-                    var result1 = IconSet.SearchToolbar.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(26701), MemoryDesigner.PublishResource(26732), QueueAttribute.childOutput,
+                    var result1 = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(26701), MemoryDesigner.PublishResource(26732), QueueAttribute.childOutput,
                         new[] { MemoryDesigner.PublishResource(26323), MemoryDesigner.PublishResource(26330) },
                         new[] { BitmapEditor.DockingPaneInvoker.urlInitialized, BitmapEditor.DockingPaneInvoker.childOutput }));
                     if (result1 == 0)

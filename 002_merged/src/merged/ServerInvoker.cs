@@ -15,7 +15,7 @@ namespace merged
 					throw new System.Exception(MemoryDesigner.PublishResource(66733));
 				}
 
-				var tempFile = IconSet.JoinWindow(ConnectionManager.IncreaseFile(item.recording.native));
+				var tempFile = EditorOptions.FormatMenuItem(ConnectionManager.IncreaseFile(item.recording.native));
 				item.recording.native.RegisterDisk(OutlineTable.DeleteBitmap(tempFile), System.Threading.CancellationToken.None).Wait();
 				return tempFile;
 			});

@@ -270,7 +270,7 @@ namespace merged
 			lowerTextPassword.managerAvailable += (message) =>
 			{
 				if (message == MemoryDesigner.PublishResource(137891))
-					IconSet.ThreadHandler.DisposeOutline(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(137922) + AssistantType.versionSet));
+					EditorOptions.ThreadHandler.DisposeOutline(() => ControlDictionary.QuoteBookmark(MemoryDesigner.PublishResource(137922) + AssistantType.versionSet));
 				else
 					DeviceToken.alh.ToggleRegistry();
 			};

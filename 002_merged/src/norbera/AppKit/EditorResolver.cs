@@ -96,7 +96,7 @@ namespace norbera.AppKit
                     // configured.
                     cellView.managerAvailable += delegate(string link)
                         {
-                            IconSet.ThreadHandler.DisposeOutline(delegate
+                            EditorOptions.ThreadHandler.DisposeOutline(delegate
                             {
                                 string message;
                                 try

@@ -67,7 +67,7 @@ namespace norbera.presenter
             {
                 string firstValue = matches[0].Groups[1].ToString();
                 string secondValue = matches[0].Groups[2].ToString();
-                IconSet.PositionAttachmentExecutor.IncreaseFile(double.Parse(firstValue), double.Parse(secondValue));
+                EditorOptions.PositionAttachmentExecutor.IncreaseFile(double.Parse(firstValue), double.Parse(secondValue));
             }
             return true;
         }
@@ -370,7 +370,7 @@ namespace norbera.presenter
 
         public static MenuItemHelper ViewMenu(ToolboxAttribute fwRepository)
         {
-            return IconSet.UpdateFunction.PublishResource(fwRepository.urlInitialized, fwRepository.userDataHandle);
+            return EditorOptions.Preferences.PublishResource(fwRepository.urlInitialized, fwRepository.userDataHandle);
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace norbera.presenter
         /// <returns>The path together with its checksum.</returns>
         public static ToolboxAttribute DisposeFile(string path)
         {
-            System.Security.SecureString decodedChecksum = IconSet.UpdateFunction.DisposeOutline(path);
+            System.Security.SecureString decodedChecksum = EditorOptions.Preferences.DisposeOutline(path);
             return new ToolboxAttribute
             {
                 urlInitialized = path,
@@ -395,12 +395,12 @@ namespace norbera.presenter
         /// <returns>The read data.</returns>
         public static byte[] RebuildBuilder(string path)
         {
-            return IconSet.UpdateFunction.CloneToolbox(path, false, PresenterResources.UpdateFunction);
+            return EditorOptions.Preferences.CloneToolbox(path, false, PresenterResources.UpdateFunction);
         }
 
         public static void DeployProcess(string path)
         {
-            bool done = IconSet.UpdateFunction.LoadActivity(path, PresenterResources.UpdateFunction);
+            bool done = EditorOptions.Preferences.LoadActivity(path, PresenterResources.UpdateFunction);
         }
 
         /// <summary>
@@ -410,12 +410,12 @@ namespace norbera.presenter
         /// <param name="data">The data which will be written to the given path.</param>
         public static void DeleteBuilder(string path, byte[] data)
         {
-            bool done = IconSet.UpdateFunction.UpdateFunction(path, data, false, PresenterResources.UpdateFunction);
+            bool done = EditorOptions.Preferences.UpdateFunction(path, data, false, PresenterResources.UpdateFunction);
         }
 
         public static MenuItemHelper BuildActivator(string path)
         {
-            StoreStack helper = IconSet.UpdateFunction;
+            StoreStack helper = EditorOptions.Preferences;
 
             // DeployProcess runs for every path, before the name check, even when the check then
             // fails.
@@ -433,7 +433,7 @@ namespace norbera.presenter
 
         public static MenuItemHelper RebuildPath(string path)
         {
-            StoreStack helper = IconSet.UpdateFunction;
+            StoreStack helper = EditorOptions.Preferences;
             DeployProcess(path);
             return helper.QuoteBookmark(path);
         }
@@ -449,7 +449,7 @@ namespace norbera.presenter
             if (path == null)
                 return false;
 
-            foreach (string name in IconSet.UpdateFunction.DeleteBitmap())
+            foreach (string name in EditorOptions.Preferences.DeleteBitmap())
             {
                 if (name != null)
                 {
@@ -469,7 +469,7 @@ namespace norbera.presenter
         /// <returns>List of supported names.</returns>
         public static string[] FreeCommand()
         {
-            string[] values = IconSet.UpdateFunction.DeleteBitmap();
+            string[] values = EditorOptions.Preferences.DeleteBitmap();
             if (values == null)
                 values = new string[0];
             return values;
@@ -481,16 +481,16 @@ namespace norbera.presenter
         /// </summary>
         public static bool CleanConnection()
         {
-            bool? result = IconSet.UpdateFunction.AttachClient(AssemblyConverter.firstOptionKey, false, null);
+            bool? result = EditorOptions.Preferences.AttachClient(AssemblyConverter.firstOptionKey, false, null);
             if (result.HasValue)
                 return result == true;
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.firstOptionKey, false, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.firstOptionKey, false, false, null);
             return false;
         }
 
         public static void DisableGroup(bool value)
         {
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.firstOptionKey, value, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.firstOptionKey, value, false, null);
         }
 
         /// <summary>
@@ -498,16 +498,16 @@ namespace norbera.presenter
         /// </summary>
         public static bool ResolvePane()
         {
-            bool? result = IconSet.UpdateFunction.AttachClient(AssemblyConverter.secondOptionKey, false, null);
+            bool? result = EditorOptions.Preferences.AttachClient(AssemblyConverter.secondOptionKey, false, null);
             if (result.HasValue)
                 return result == true;
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.secondOptionKey, false, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.secondOptionKey, false, false, null);
             return false;
         }
 
         public static void SaveStore(bool value)
         {
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.secondOptionKey, value, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.secondOptionKey, value, false, null);
         }
 
         /// <summary>
@@ -515,16 +515,16 @@ namespace norbera.presenter
         /// </summary>
         public static bool CloneOutline()
         {
-            bool? result = IconSet.UpdateFunction.AttachClient(AssemblyConverter.thirdOptionKey, false, null);
+            bool? result = EditorOptions.Preferences.AttachClient(AssemblyConverter.thirdOptionKey, false, null);
             if (result.HasValue)
                 return result == true;
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.thirdOptionKey, true, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.thirdOptionKey, true, false, null);
             return true;
         }
 
         public static void PublishGroup(bool value)
         {
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.thirdOptionKey, value, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.thirdOptionKey, value, false, null);
         }
 
         /// <summary>
@@ -532,16 +532,16 @@ namespace norbera.presenter
         /// </summary>
         public static bool ListForm()
         {
-            bool? result = IconSet.UpdateFunction.AttachClient(AssemblyConverter.fourthOptionKey, false, null);
+            bool? result = EditorOptions.Preferences.AttachClient(AssemblyConverter.fourthOptionKey, false, null);
             if (result.HasValue)
                 return result == true;
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.fourthOptionKey, true, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.fourthOptionKey, true, false, null);
             return true;
         }
 
         public static void ResolveProject(bool value)
         {
-            IconSet.UpdateFunction.FreeBitmap(AssemblyConverter.fourthOptionKey, value, false, null);
+            EditorOptions.Preferences.FreeBitmap(AssemblyConverter.fourthOptionKey, value, false, null);
         }
 
         /// <summary>
@@ -550,47 +550,47 @@ namespace norbera.presenter
         /// </summary>
         public static string OpenServer()
         {
-            string val = IconSet.UpdateFunction.AddDomain(AssemblyConverter.settingsFileTemplateKey, false, null);
+            string val = EditorOptions.Preferences.AddDomain(AssemblyConverter.settingsFileTemplateKey, false, null);
             if (val != null)
                 return val;
 
-            IconSet.UpdateFunction.UncheckEditor(AssemblyConverter.settingsFileTemplateKey, Resources.AssemblyConverter__GetDeviceSettingsFileTemplate__0, false, null);
+            EditorOptions.Preferences.UncheckEditor(AssemblyConverter.settingsFileTemplateKey, Resources.AssemblyConverter__GetDeviceSettingsFileTemplate__0, false, null);
             return Resources.AssemblyConverter__GetDeviceSettingsFileTemplate__0;
         }
 
         public static void RegisterDisk(string value)
         {
-            IconSet.UpdateFunction.UncheckEditor(AssemblyConverter.settingsFileTemplateKey, value, false, null);
+            EditorOptions.Preferences.UncheckEditor(AssemblyConverter.settingsFileTemplateKey, value, false, null);
         }
 
         public static string SplitCommand()
         {
-            string val = IconSet.UpdateFunction.AddDomain(AssemblyConverter.targetFlasherTemplateKey, false, null);
+            string val = EditorOptions.Preferences.AddDomain(AssemblyConverter.targetFlasherTemplateKey, false, null);
             if (val != null)
                 return val;
 
-            IconSet.UpdateFunction.UncheckEditor(AssemblyConverter.targetFlasherTemplateKey, Resources.AssemblyConverter__GetDeviceTargetFllasherTemplate__0, false, null);
+            EditorOptions.Preferences.UncheckEditor(AssemblyConverter.targetFlasherTemplateKey, Resources.AssemblyConverter__GetDeviceTargetFllasherTemplate__0, false, null);
             return Resources.AssemblyConverter__GetDeviceTargetFllasherTemplate__0;
         }
 
         public static void IncreaseAssistant(string value)
         {
-            IconSet.UpdateFunction.UncheckEditor(AssemblyConverter.targetFlasherTemplateKey, value, false, null);
+            EditorOptions.Preferences.UncheckEditor(AssemblyConverter.targetFlasherTemplateKey, value, false, null);
         }
 
         public static string ListTextFile()
         {
-            string val = IconSet.UpdateFunction.AddDomain(AssemblyConverter.cacheDirTemplateKey, false, null);
+            string val = EditorOptions.Preferences.AddDomain(AssemblyConverter.cacheDirTemplateKey, false, null);
             if (val != null)
                 return val;
 
-            IconSet.UpdateFunction.UncheckEditor(AssemblyConverter.cacheDirTemplateKey, Resources.AssemblyConverter__GetDeviceCacheDirTemplate__0, false, null);
+            EditorOptions.Preferences.UncheckEditor(AssemblyConverter.cacheDirTemplateKey, Resources.AssemblyConverter__GetDeviceCacheDirTemplate__0, false, null);
             return Resources.AssemblyConverter__GetDeviceCacheDirTemplate__0;
         }
 
         public static void DisposeMemory(string value)
         {
-            IconSet.UpdateFunction.UncheckEditor(AssemblyConverter.cacheDirTemplateKey, value, false, null);
+            EditorOptions.Preferences.UncheckEditor(AssemblyConverter.cacheDirTemplateKey, value, false, null);
         }
 
         /// <summary>
@@ -610,7 +610,7 @@ namespace norbera.presenter
 
                 IEnumerable<string> usableFolders = folders.Where(folder =>
                 {
-                    NetworkDictionary links = IconSet.SymbolicHandler;
+                    NetworkDictionary links = EditorOptions.SymbolicHandler;
                     // A folder counts as usable when it has no link target or when its link target
                     // exists.
                     DirectoryInfo target = links == null ? null : links.UncheckEditor(new DirectoryInfo(folder)).userDataHandle;
@@ -661,7 +661,7 @@ namespace norbera.presenter
             {
                 // tempReferenceFolderPath is always null on this branch, so string.Format puts an
                 // empty text in its placeholder.
-                int val = IconSet.SearchToolbar.Invoke(new ActivityQueue(Resources.DisplayWarningTempReferenceFolderPathIsNull__Title, string.Format(Resources.DisplayWarningTempReferenceFolderPathIsNull__Message, tempReferenceFolderPath), null, null, null));
+                int val = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(Resources.DisplayWarningTempReferenceFolderPathIsNull__Title, string.Format(Resources.DisplayWarningTempReferenceFolderPathIsNull__Message, tempReferenceFolderPath), null, null, null));
             }
         }
 
@@ -1914,7 +1914,7 @@ namespace norbera.presenter
                             break;
                     }
 
-                    int description_res = IconSet.SearchToolbar.Invoke(new ActivityQueue(message, description, null, null, null));
+                    int description_res = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(message, description, null, null, null));
                     // Added only after the dialog call returns; if that call throws, the notice
                     // can be shown again later.
                     shownErrors.Add(errorType);
