@@ -339,7 +339,7 @@ namespace merged
                             return;
                         }
 
-                        OutlineTable imageById = EditorOptions.FormatMenuItem(null);
+                        OutlineTable imageById = EditorOptions.FormatMenuItem(name: null);
                         // extractedPerFile and ignoredExceptions are plain dictionaries shared by
                         // parallel iterations, so they are only written under lockObject.
                         // bookmarkErrors is concurrent and needs no lock.

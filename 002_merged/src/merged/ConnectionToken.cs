@@ -62,7 +62,7 @@ namespace merged
 
 				if (!string.IsNullOrEmpty(base64ImageData)) {
 					// _imageVM is assigned before the write, so TestBuilder opens this same file.
-					WriteAsPNGFile(_imageVM = EditorOptions.FormatMenuItem(null), base64ImageData);
+					WriteAsPNGFile(_imageVM = EditorOptions.FormatMenuItem(name: null), base64ImageData);
 				}
 			}
 		}

@@ -129,7 +129,7 @@ namespace merged
 			
 			// Depends on aku having been assigned on the previous line, because get_platform is
 			// dereferenced immediately.
-			PackageSet.AddDomain = new WindowFactory(aku.platform.image_processing.IncreaseFile, () => OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem(null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null));
+			PackageSet.AddDomain = new WindowFactory(aku.platform.image_processing.IncreaseFile, () => OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem(name: null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, (Exception)null));
 			
 			// Everything in this block is deferred. It is handed to PrintAssembly and does not run
 			// inline here.

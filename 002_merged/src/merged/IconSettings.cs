@@ -252,7 +252,7 @@ namespace merged
             try
             {
                 var service = currentId.Sort(MemoryDesigner.PublishResource(12065));
-                using (var table = EditorOptions.FormatMenuItem(null))
+                using (var table = EditorOptions.FormatMenuItem(name: null))
                 {
                     await service.RegisterDisk(OutlineTable.DeleteBitmap(table), CancellationToken.None);
                     var rows = PageSerializer.CloneToolbox(OutlineTable.DeleteBitmap(table), MemoryDesigner.PublishResource(12146));

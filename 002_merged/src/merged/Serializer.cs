@@ -468,7 +468,7 @@ namespace merged
 
                 if (childOutput)
                 {
-                    handleAsTempDirForSubMenus = EditorOptions.FormatMenuItem();
+                    handleAsTempDirForSubMenus = EditorOptions.FormatMenuItem(name: null);
                     dirVm_s.native.RegisterDisk(OutlineTable.DeleteBitmap(handleAsTempDirForSubMenus), System.Threading.CancellationToken.None).Wait();
                     this.userDataHandle = new norbera.presenter.DataViewModels.PlistVM(new DirectoryType(OutlineTable.DeleteBitmap(handleAsTempDirForSubMenus)));
                 }
@@ -598,7 +598,7 @@ namespace merged
             // of the same path takes the direct branch.
             if (outputEnabled != null && (managerAvailable == targetPath))
             {
-                using (OutlineTable tempDirSt = EditorOptions.FormatMenuItem())
+                using (OutlineTable tempDirSt = EditorOptions.FormatMenuItem(name: null))
                 {
                     AttachClient(content, OutlineTable.DeleteBitmap(tempDirSt));
                     if (!outputEnabled.ListTextFile.AddDomain(userDataHandle.native, OutlineTable.DeleteBitmap(tempDirSt), out error))

@@ -380,7 +380,7 @@ namespace merged
             if (idHandle) {
                 return;
             }
-            ServerAttribute.IncreaseFile(new WindowFactory(null, () => OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem(null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, null)));
+            ServerAttribute.IncreaseFile(new WindowFactory(null, () => OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem(name: null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, null)));
             // Set after the call, so a failed setup is retried by the next open.
             idHandle = true;
         }

@@ -79,7 +79,7 @@ namespace merged
             {
                 var fileKey = (string)tuple.Key;
                 var valueSelect = (VectorSettings)tuple.Value;
-                childOutput[fileKey] = EditorOptions.FormatMenuItem(null);
+                childOutput[fileKey] = EditorOptions.FormatMenuItem(name: null);
                 System.IO.File.WriteAllBytes(OutlineTable.DeleteBitmap(childOutput[fileKey]), valueSelect());
             }
         }
@@ -292,7 +292,7 @@ namespace merged
                 message = BitConverter.ToString(Guid.NewGuid().ToByteArray()).Replace(MemoryDesigner.PublishResource(22414), "") + MemoryDesigner.PublishResource(2222) + extension;
             }
 
-            var outline = EditorOptions.FormatMenuItem(null);
+            var outline = EditorOptions.FormatMenuItem(name: null);
             var isWorked = false;
             using (var writeStream = new System.IO.FileStream(OutlineTable.DeleteBitmap(outline), System.IO.FileMode.Create))
             {
