@@ -179,7 +179,7 @@ namespace Obneto
 						serverController.LoadVector = AssemblyConverter.FreeCommand();
 						return;
 					}
-					EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(42048), root, null, null, null));
+					EditorOptions.ShowMessageView.Invoke(new DiskQueue(MemoryDesigner.PublishResource(42048), root, null, null, null));
 				});
 			};
 		}

@@ -70,7 +70,7 @@ namespace merged
 		private void ShowError(Exception error)
 		{
 			var symbols = DialogQueue.FormatMenuItem(error);
-			EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(146677), string.Join(Environment.NewLine, symbols.Select(symbol => symbol.variableHandle + MemoryDesigner.PublishResource(2567) + symbol.uriList)), null, null, null));
+			EditorOptions.ShowMessageView.Invoke(new DiskQueue(MemoryDesigner.PublishResource(146677), string.Join(Environment.NewLine, symbols.Select(symbol => symbol.variableHandle + MemoryDesigner.PublishResource(2567) + symbol.uriList)), null, null, null));
 		}
 
 		private void StartPlaying(ActivatorInvoker item)

@@ -279,7 +279,7 @@ namespace merged
                 RefreshTree,
                 ClearLoading,
                 () => EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(21422), MemoryDesigner.PublishResource(21439), "", count),
-                message => EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241), message, null, null, null)),
+                message => EditorOptions.ShowMessageView.Invoke(new DiskQueue(MemoryDesigner.PublishResource(14241), message, null, null, null)),
                 new List<string> { PathSettings.EditTreeNode() },
                 MethodAttribute.QuoteBookmark);
         }

@@ -1312,7 +1312,7 @@ public static class PathSet
 					editor.urlInitialized.RebuildPage (this.urlInitialized.idHandle.Length != 0 , this.userDataLength ?? (this.userDataLength = new DialogSite(this.UpdateMethod)));
 				} else {
 					// Stop - Result not saved
-					var completionStatus = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(MemoryDesigner.PublishResource(14241) , inf, default(QueueAttribute?), null, null));
+					var completionStatus = EditorOptions.ShowMessageView.Invoke(new DiskQueue(MemoryDesigner.PublishResource(14241) , inf, null, null, null));
 				}
 			} else {
 				// Finish

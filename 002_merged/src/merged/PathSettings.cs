@@ -188,7 +188,7 @@ namespace merged
                 // exception's text contains this resource string. Any other one is rethrown.
                 if ((e.InnerException).ToString().Contains(PublishResource(19379)))
                 {
-                    var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(62561), PublishResource(62612) + e.Message));
+                    var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(62561), PublishResource(62612) + e.Message, null, null, null));
                     DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
                 }
                 else
@@ -206,17 +206,17 @@ namespace merged
                 // generic one.
                 if (e.ErrorCode == AFCError.ServiceNotConnected || e.ErrorCode == AFCError.EmptyResponse)
                 {
-                    var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(63116), e.IncreaseFile(outputHandle)));
+                    var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(63116), e.IncreaseFile(outputHandle), null, null, null));
                 }
                 else
                 {
-                    var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.IncreaseFile(outputHandle)));
+                    var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(20395), PublishResource(20428) + e.IncreaseFile(outputHandle), null, null, null));
                 }
                 DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
             }
             catch (Exception e)
             {
-                var display = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(20395), PublishResource(20428) + e.Message));
+                var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(20395), PublishResource(20428) + e.Message, null, null, null));
                 DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
             }
         }
@@ -305,20 +305,20 @@ namespace merged
                 case BackupFailure.CANCELLED:
                     if (!disconnected)
                     {
-                        var display = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(29083), idHandle = PublishResource(63214) });
+                        var display = EditorOptions.ShowMessageView(new DiskQueue() { uriList = PublishResource(29083), versionInstance = PublishResource(63214) });
                     }
                     break;
                 case BackupFailure.PASSCODE_PROTECTED:
-                    var display2 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(28789), idHandle = PublishResource(28840) });
+                    var display2 = EditorOptions.ShowMessageView(new DiskQueue() { uriList = PublishResource(28789), versionInstance = PublishResource(28840) });
                     break;
                 case BackupFailure.NOT_TRUSTED:
-                    var display3 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(28921), idHandle = PublishResource(28960) });
+                    var display3 = EditorOptions.ShowMessageView(new DiskQueue() { uriList = PublishResource(28921), versionInstance = PublishResource(28960) });
                     break;
                 case BackupFailure.ERROR_WITH_MESSAGE:
-                    var display4 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(14241), idHandle = res.userDataHandle });
+                    var display4 = EditorOptions.ShowMessageView(new DiskQueue() { uriList = PublishResource(14241), versionInstance = res.userDataHandle });
                     break;
                 case BackupFailure.WARNING_WITH_MESSAGE:
-                    var display5 = EditorOptions.ShowMessageView(new ActivityQueue() { userDataHandle = PublishResource(14720), idHandle = res.userDataHandle });
+                    var display5 = EditorOptions.ShowMessageView(new DiskQueue() { uriList = PublishResource(14720), versionInstance = res.userDataHandle });
                     break;
             }
         }

@@ -206,7 +206,7 @@ namespace merged {
                 return success;
             }
             if (AssistantType.fkt() == 2) {
-                SelectionHelper adapter = EditorOptions.ShowMessageView;
+                LineList adapter = EditorOptions.ShowMessageView;
 
                 var request = new ActivityQueue() {
                     userDataHandle = MemoryDesigner.PublishResource(192371),

@@ -130,19 +130,19 @@ namespace norbera
 				RemoveAspect(true);
 				break;
 			case USB.BackupFailure.PASSCODE_PROTECTED:
-                EditorOptions.ShowMessageView.Invoke(new ActivityQueue { userDataHandle = Resources.QC_OutlineAutomation, idHandle = Resources.QC_PublishCheck});
+                EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = Resources.QC_OutlineAutomation, versionInstance = Resources.QC_PublishCheck});
                 IncreaseVector();
 				break;
 			case USB.BackupFailure.NOT_TRUSTED:
-                EditorOptions.ShowMessageView.Invoke(new ActivityQueue { userDataHandle = Resources.QC_OutlineActionStep, idHandle = Resources.QC_PublishGui});
+                EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = Resources.QC_OutlineActionStep, versionInstance = Resources.QC_PublishGui});
                 IncreaseVector();
 				break;
 			case USB.BackupFailure.ERROR_WITH_MESSAGE:
-                EditorOptions.ShowMessageView.Invoke(new ActivityQueue { userDataHandle = Resources.QC_OutlineStatusTable, idHandle = b});
+                EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = Resources.QC_OutlineStatusTable, versionInstance = b});
                 IncreaseVector();
 				break;
 			case USB.BackupFailure.WARNING_WITH_MESSAGE:
-                EditorOptions.ShowMessageView.Invoke(new ActivityQueue { userDataHandle = Resources.QC_OutlineStatus, idHandle = b});
+                EditorOptions.ShowMessageView.Invoke(new DiskQueue { uriList = Resources.QC_OutlineStatus, versionInstance = b});
                 IncreaseVector();
 				break;
 

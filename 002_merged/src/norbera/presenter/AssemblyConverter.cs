@@ -661,7 +661,7 @@ namespace norbera.presenter
             {
                 // tempReferenceFolderPath is always null on this branch, so string.Format puts an
                 // empty text in its placeholder.
-                int val = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(Resources.DisplayWarningTempReferenceFolderPathIsNull__Title, string.Format(Resources.DisplayWarningTempReferenceFolderPathIsNull__Message, tempReferenceFolderPath), null, null, null));
+                int val = EditorOptions.ShowMessageView.Invoke(new DiskQueue(Resources.DisplayWarningTempReferenceFolderPathIsNull__Title, string.Format(Resources.DisplayWarningTempReferenceFolderPathIsNull__Message, tempReferenceFolderPath), null, null, null));
             }
         }
 
@@ -1914,7 +1914,7 @@ namespace norbera.presenter
                             break;
                     }
 
-                    int description_res = EditorOptions.ShowMessageView.Invoke(new ActivityQueue(message, description, null, null, null));
+                    int description_res = EditorOptions.ShowMessageView.Invoke(new DiskQueue(message, description, null, null, null));
                     // Added only after the dialog call returns; if that call throws, the notice
                     // can be shown again later.
                     shownErrors.Add(errorType);
