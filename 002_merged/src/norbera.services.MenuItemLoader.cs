@@ -1,0 +1,7 @@
+namespace norbera.services {
+	/// <summary>
+	/// The platform's native file access (ServerSerializer.nativeIO); no caller uses a member of it.
+	/// </summary>
+	public interface MenuItemLoader {
+	}
+}
