@@ -21,10 +21,10 @@ namespace merged
 	sealed class AssemblyHelper : EVDANORCollectionViewDataSource
 	{
 		#region Computed Properties
-		List<Tuple<AssistantSerializer, AppKit.NSImage>> primaryItems = new List<Tuple<AssistantSerializer, AppKit.NSImage>>();
+		List<Tuple<FormStream, AppKit.NSImage>> primaryItems = new List<Tuple<FormStream, AppKit.NSImage>>();
 		Dictionary<int, XmlFileConverter> primaryCells = new Dictionary<int, XmlFileConverter>();
 
-		List<Tuple<AssistantSerializer, NSImage>> secondaryItems = new List<Tuple<AssistantSerializer, NSImage>>();
+		List<Tuple<FormStream, NSImage>> secondaryItems = new List<Tuple<FormStream, NSImage>>();
 		Dictionary<int, XmlFileConverter> secondaryCells = new Dictionary<int, XmlFileConverter>();
 		public List<string> Data = new List<string>();
 
@@ -32,7 +32,7 @@ namespace merged
 		/// section is 1 for the primary list and 2 for the secondary list. Any other value throws
 		/// NullReferenceException. Only cells already built are refreshed in place.
 		/// </summary>
-		public void SetItems(List<Tuple<AssistantSerializer, AppKit.NSImage>> v, int section)
+		public void SetItems(List<Tuple<FormStream, AppKit.NSImage>> v, int section)
 		{
 			Dictionary<int, XmlFileConverter> items = null;
 
@@ -67,7 +67,7 @@ namespace merged
 			int index = (int)paths[1];
 
 			Dictionary<int, XmlFileConverter> items = null;
-			List<Tuple<AssistantSerializer, AppKit.NSImage>> v = null;
+			List<Tuple<FormStream, AppKit.NSImage>> v = null;
 
 			// Only sections 0 and 1 have items. numberOfItemsInSection returns 0 beyond them, so v
 			// is never null here.

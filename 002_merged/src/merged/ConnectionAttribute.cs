@@ -6,7 +6,7 @@ namespace merged
     /// </summary>
     public interface ConnectionAttribute
     {
-        void AddDomain(System.Collections.Generic.IEnumerable<SolutionSettings> p0, bool p1);
+        void AddDomain(System.Collections.Generic.IEnumerable<Reincubate.Presenter.Presenter.Views.Collections.AddinCollection> p0, bool p1);
         System.Collections.Generic.List<string> UncheckEditor { set; }
     }
 }

@@ -51,7 +51,7 @@ namespace merged
 
             lock (parentReason)
             {
-                var d = new List<SolutionSettings>();
+                var d = new List<Reincubate.Presenter.Presenter.Views.Collections.AddinCollection>();
                 b.ThrowIfCancellationRequested();
 
                 bool e = false;
@@ -102,7 +102,7 @@ namespace merged
                         };
                     }
 
-                    d.Add(new SolutionSettings(new PathAttribute(f, "", action), f.descriptor));
+                    d.Add(new Reincubate.Presenter.Presenter.Views.Collections.AddinCollection(new PathAttribute(f, "", action), f.descriptor));
 
                 }, new WindowOptions[] { ActionConfigOverride ?? PathStream.DeleteBitmap }, b);
                 outputEnabled.AddDomain(d, e);
@@ -114,7 +114,7 @@ namespace merged
             return true;
         }
 
-        private sealed class PathAttribute : AssistantSerializer
+        private sealed class PathAttribute : FormStream
         {
             private readonly OutlineAttribute urlInitialized;
             private readonly string userDataHandle;
@@ -130,7 +130,7 @@ namespace merged
             {
                 // userDataHandle is empty for every item built in PublishDisk, and Trim removes
                 // whitespace the format leaves around it.
-                get { if (!LoadActivity) return string.Format(MemoryDesigner.PublishResource(25490), (object)userDataHandle, (object)urlInitialized.descriptor.Named).Trim(); else return MemoryDesigner.PublishResource(25505) + urlInitialized.descriptor.Named; }
+                get { if (!ToggleRegistry) return string.Format(MemoryDesigner.PublishResource(25490), (object)userDataHandle, (object)urlInitialized.descriptor.Named).Trim(); else return MemoryDesigner.PublishResource(25505) + urlInitialized.descriptor.Named; }
             }
             public string Detail
             {
@@ -138,9 +138,9 @@ namespace merged
                 get { int n = urlInitialized.exCount; if (n == -1 || n == -2 || n == -4) return ""; else return MemoryDesigner.PublishResource(25518) + string.Format(MemoryDesigner.PublishResource(25521), n) + MemoryDesigner.PublishResource(25534); }
             }
             public bool Enabled { get { return urlInitialized.exCount != 0; } }
-            public bool LoadActivity { get { return urlInitialized.exCount == -4; } }
-            public bool UncheckQueue { get { return urlInitialized.exCount == -2; } }
-            public void UpdateMethod()
+            public bool ToggleRegistry { get { return urlInitialized.exCount == -4; } }
+            public bool BuildDisk { get { return urlInitialized.exCount == -2; } }
+            public void RemoveDomain()
             {
                 childOutput();
             }
@@ -151,7 +151,7 @@ namespace merged
     /// A fixed entry whose text and enabled state come from the constructor. It never reports the
     /// -4 or -2 states.
     /// </summary>
-    public sealed class AspectTable : AssistantSerializer
+    public sealed class AspectTable : FormStream
     {
         private readonly System.Action rootAddress;
         public AspectTable(string n, string path, Action GenerateDisk, bool controlEnabled = true)
@@ -164,9 +164,9 @@ namespace merged
         public string Title { get; private set; }
         public string Detail { get; private set; }
         public bool Enabled { get; private set; }
-        public bool LoadActivity { get { return false; } }
-        public bool UncheckQueue { get { return false; } }
-        public void UpdateMethod()
+        public bool ToggleRegistry { get { return false; } }
+        public bool BuildDisk { get { return false; } }
+        public void RemoveDomain()
         {
             rootAddress();
         }
