@@ -3,10 +3,10 @@ using System.Resources;
 using System.Runtime.InteropServices;
 namespace merged
 {
-    public sealed class QueueSite : ControlInvoker
+    public sealed class QueueSite
     {
         EditorDictionary eula;
-        ActivatorConverter lockCollection = new ActivatorConverter();
+        ActivationPresenter lockCollection = new ActivationPresenter();
 
         public QueueSite()
         {
@@ -39,14 +39,14 @@ namespace merged
             }
         }
 
-        void RemoveDomain(PluginManager a)
+        void RemoveDomain(ActivatorToken a)
         {
             switch (a)
             {
-                case PluginManager.lockCollection:
+                case ActivatorToken.lockCollection:
                     Template.ToggleRegistry();
                     break;
-                case PluginManager.userDataList:
+                case ActivatorToken.userDataList:
                     bool flag = ImageCollection.ToggleRegistry.GenerateConfig(PartitionFactory.ToggleRegistry(299218), true.ToString(), false, out string _, out string _);
                     break;
             }
@@ -59,7 +59,7 @@ namespace merged
         public void BuildDisk(bool ask = true, bool thirdParty = false)
         {
             AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(308339));
-            this.eula.activationView.ToggleRegistry(AssistantType.eig.fontAvailable, ImageCollection.ToggleRegistry, AssistantType.eig.ekr, PageSet.fse(), ask, thirdParty, AssistantType.eig.ekp);
+            this.eula.activationView.ToggleRegistry(AssistantType.eig.fontAvailable, EditorOptions.AppIcon, AssistantType.eig.ekr, PageSet.fse(), ask, thirdParty, AssistantType.eig.ekp);
         }
 
         public void RemoveDomain()
@@ -74,7 +74,7 @@ namespace merged
         public void ToggleRegistry()
         {
             AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(21318), PartitionFactory.ToggleRegistry(136905), "", -1);
-            bool flag = DockingPaneResolver.fmr(AssistantType.idAvailable);
+            bool flag = UrlLauncher.fmr(AssistantType.idAvailable);
         }
     }
 }

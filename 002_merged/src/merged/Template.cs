@@ -11,7 +11,7 @@ namespace merged
             bool flag = false;
             try
             {
-                flag = DockingPaneResolver.fmr(AssistantType.versionInstance);
+                flag = UrlLauncher.fmr(AssistantType.versionInstance);
             }
             catch
             {
