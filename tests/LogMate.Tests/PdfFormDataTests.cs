@@ -1,14 +1,17 @@
+using System.Diagnostics;
 using System.IO;
+using System.Text;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Standards;
 using Xunit;
 
 namespace LogMate.Tests
 {
 	/// <summary>
-	/// 004_MivozaPdf's form data exchange: a filled form's values are exported and imported into
-	/// another copy of the same form.
+	/// 004_MivozaPdf's form data exchange (a filled form's values are exported and imported into
+	/// another copy of the same form) and PDF/A output.
 	/// </summary>
 	public class PdfFormDataTests
 	{
@@ -41,6 +44,31 @@ namespace LogMate.Tests
 			fresh.Save (saved);
 			var loaded = new PdfFixedDocument (new MemoryStream (saved.ToArray ()));
 			Assert.Equal ("Ada Lovelace", (loaded.Form.Fields["name"] as PdfTextBoxField).Text);
+		}
+
+		[Fact]
+		public void PdfADocumentIdentifiesItsPartAndHasAnOutputIntent ()
+		{
+			var document = new PdfFixedDocument ();
+			document.Pages.Add ();
+			var stream = new MemoryStream ();
+			document.BeginSave (stream, new PdfAFormatter (PdfAFormat.PdfA2b));
+			document.EndSave ();
+			string file = Path.Combine (Path.GetTempPath (), "pdfa-" + System.Guid.NewGuid ().ToString ("N") + ".pdf");
+			File.WriteAllBytes (file, stream.ToArray ());
+
+			var info = new ProcessStartInfo ("pdfinfo", "-meta " + file) { RedirectStandardOutput = true };
+			string meta;
+			using (var p = Process.Start (info)) {
+				meta = p.StandardOutput.ReadToEnd ();
+				p.WaitForExit ();
+				Assert.Equal (0, p.ExitCode);
+			}
+			Assert.Contains ("<pdfaid:part>2</pdfaid:part>", meta);
+			Assert.Contains ("<pdfaid:conformance>B</pdfaid:conformance>", meta);
+			string text = Encoding.ASCII.GetString (stream.ToArray ());
+			Assert.Contains ("/OutputIntents", text);
+			Assert.Contains ("/GTS_PDFA1", text);
 		}
 	}
 }
