@@ -47,7 +47,7 @@ namespace merged
                     Template.ToggleRegistry();
                     break;
                 case ActivatorToken.userDataList:
-                    bool flag = ImageCollection.ToggleRegistry.GenerateConfig(PartitionFactory.ToggleRegistry(299218), true.ToString(), false, out string _, out string _);
+                    bool flag = EditorOptions.ShowMessageView.Invoke(new DiskQueue(PartitionFactory.ToggleRegistry(299218), true.ToString(), null, null, null)) >= 0;
                     break;
             }
         }

@@ -3,8 +3,8 @@ namespace merged
     public sealed class Template
     {
         /// <summary>
-        /// Tries fmr first. On any exception it falls back to TryInvoke with two names plus
-        /// AssistantType.versionInstance, and skips that when ImageCollection.ToggleRegistry is null.
+        /// Tries fmr first. On any exception it falls back to the message view with two names plus
+        /// AssistantType.versionInstance, and skips that when EditorOptions.ShowMessageView is null.
         /// </summary>
         public static void ToggleRegistry()
         {
@@ -15,11 +15,11 @@ namespace merged
             }
             catch
             {
-                bool isReady = ImageCollection.ToggleRegistry == null || !ImageCollection.ToggleRegistry.TryInvoke(new DeviceScope()
+                bool isReady = EditorOptions.ShowMessageView == null || EditorOptions.ShowMessageView.Invoke(new DiskQueue()
                 {
-                    userDataList = PartitionFactory.ToggleRegistry(307111),
-                    cancelHandle = PartitionFactory.ToggleRegistry(307150) + AssistantType.versionInstance
-                }, out string _, out string _);
+                    uriList = PartitionFactory.ToggleRegistry(307111),
+                    versionInstance = PartitionFactory.ToggleRegistry(307150) + AssistantType.versionInstance
+                }) < 0;
             }
         }
     }
