@@ -12,8 +12,8 @@ namespace merged
         /// </summary>
         public static bool ToggleRegistry(string s1, string s2)
         {
-            string[] strArray1 = ReferenceFactory.ToggleRegistry(s1).Split('.');
-            string[] strArray2 = ReferenceFactory.ToggleRegistry(s2).Split('.');
+            string[] strArray1 = PluginSerializer.FormatMenuItem(s1).Split('.');
+            string[] strArray2 = PluginSerializer.FormatMenuItem(s2).Split('.');
             List<int> intList1 = new List<int>();
             List<int> intList2 = new List<int>();
             foreach (string s in strArray1)
