@@ -17,7 +17,7 @@ namespace merged
 			// The status text must be set before ListForm runs, because the header is built from
 			// propStoreDisposed.
 			propStoreDisposed = ServerContext.UncheckQueue(details, activeWindow.outputHandle.FreeCommand);
-			details = new DetailsVM(lastTimer, true, ListForm(), DeviceToken.aku.DeployProcess, icon);
+			details = new DetailsVM(lastTimer, true, ListForm(), DeviceToken.aku.ToggleRegistry, icon);
 			// True only on the first call, before a helper is assigned; later helpers' callbacks
 			// skip the status refresh below.
 			var isFirstHelper = containerCollection == null;

@@ -185,7 +185,7 @@ namespace merged {
             get {
                 var detailsHeader = DetailsHeader.CreateBackupHeader(MemoryDesigner.PublishResource(61458), MemoryDesigner.PublishResource(12672), PaneTable.MOCK_DATE, MemoryDesigner.PublishResource(37405), MemoryDesigner.PublishResource(61553), false, false);
                 // Each read builds a new view model.
-                return new DetailsVM(this.lastTimer, true, detailsHeader, DeviceToken.aku.DeleteBuilder, this.icon) {
+                return new DetailsVM(this.lastTimer, true, detailsHeader, DeviceToken.aku.BuildDisk, this.icon) {
                     { MemoryDesigner.PublishResource(7991), MemoryDesigner.PublishResource(37405), null, null, null },
                     { MemoryDesigner.PublishResource(8014), MemoryDesigner.PublishResource(61553), null, null, null },
                     { MemoryDesigner.PublishResource(8390), 8133848L, null, null, null },

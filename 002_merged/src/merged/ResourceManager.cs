@@ -13,7 +13,7 @@ namespace merged
         /// strings.
         /// </summary>
         void EditMenuItem(
-            BookmarkTable p0,
+            ContextList p0,
             string p1, string p2, string p3, string p4, string p5,
               string p6, System.Action p7, ActivityTable p8
         );

@@ -115,7 +115,7 @@ namespace norbera.provider
 		/// <summary>
 		/// Loading starts as soon as the entry is built and runs on the thread pool.
 		/// </summary>
-		public TreeNodeConverter() : base(DeviceToken.aku.DeleteBuilder)
+		public TreeNodeConverter() : base(DeviceToken.aku.BuildDisk)
 		{
 			lastTimer = Task.Run(() =>
 			{
@@ -179,7 +179,7 @@ namespace norbera.provider
 		public DetailsVM details
 		{
 			// Builds a new DetailsVM on each read, all sharing the same load task.
-			get { return new DetailsVM(lastTimer, true, null, DeviceToken.aku.DeleteBuilder, MenuSerializer.urlInitialized); }
+			get { return new DetailsVM(lastTimer, true, null, DeviceToken.aku.BuildDisk, MenuSerializer.urlInitialized); }
 		}
 
 		public bool attention
