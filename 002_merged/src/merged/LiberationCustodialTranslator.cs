@@ -7,7 +7,7 @@ namespace merged
         bool LoadActivity();
         void UncheckQueue();
         void UpdateMethod();
-        TreeNodeLayout updateView { get; }
+        ResourceQueue updateView { get; }
         DockingPaneTable activationView { get; }
     }
 

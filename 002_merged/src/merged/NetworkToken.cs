@@ -31,7 +31,7 @@ namespace merged
 			Application = app;
 			// Replaces the dispatcher for every caller, because the field is static.
 			NetworkToken.dispatcher = invoker;
-			updateView = new DriveSettings();
+			updateView = new SolutionAttribute();
 			activationView = new PackageSettings();
 			checkPageCallback = checkPage;
 			uriList = connectLine;

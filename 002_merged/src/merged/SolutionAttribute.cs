@@ -6,14 +6,14 @@ using Foundation;
 namespace merged
 {
 	/// <summary>
-	/// Window controller registered as SDKUpdateViewController. Callers receive BitmapLoader values
-	/// through action when the window loads and when a title is set.
+	/// Window controller registered as SDKUpdateViewController. Callers receive AspectCollection values
+	/// through action when the window closes and when a title is set.
 	/// </summary>
 	[Register("SDKUpdateViewController")]
-	public sealed class SolutionAttribute : PackageOptions, TreeNodeLayout
+	public sealed class SolutionAttribute : PackageOptions, ResourceQueue
 	{
 		// Actions
-		private Action<BitmapLoader> optionsInitialized;
+		private Action<AspectCollection> optionsInitialized;
 
 		#region Constructors
 
@@ -40,34 +40,34 @@ namespace merged
 		{
 			base.AwakeFromNib ();
 
-			// Once the window is loaded, PublishDrive reports BitmapLoader.urlInitialized through
+			// When the window closes, PublishDrive reports AspectCollection.lockCollection through
 			// action.
-			windowHeader += new ContextEventArgs (PublishDrive);
+			Window.WillClose += delegate { PublishDrive (); };
 		}
 
-		public bool parentAddress {
+		public bool EnableFile {
 			get {
 				return false;
 			}
 		}
 
-		public void SearchTextFile (string text) {
+		public void ToggleRegistry (string text) {
 			DeviceDictionary.TestBuilder (new ContextEventArgs (() => {
 				UnregisterMenu.Title = text;
 				// action must be assigned before this runs, because the delegate is invoked with
 				// no null check.
-				action (BitmapLoader.userDataHandle);
+				action (AspectCollection.userDataList);
 			}));
 			UpdateToolbox();
 		}
 
-		public void LoadEditor (string text) {
+		public void ConnectPath (string text) {
 			DeviceDictionary.TestBuilder (new ContextEventArgs (() => {
 				txtMessage.StringValue = text;
 			}));
 		}
 
-		public void LoadEditor (float progress) {
+		public void ConnectPath (float progress) {
 			DeviceDictionary.TestBuilder (new ContextEventArgs (() => {
 				// A negative progress switches the bar to indeterminate. Otherwise progress is a
 				// fraction, so 0.42 shows as 42 on the bar.
@@ -84,7 +84,7 @@ namespace merged
 			DeviceDictionary.TestBuilder (new ContextEventArgs (NavigatePciture));
 		}
 
-		public Action<BitmapLoader> action {
+		public Action<AspectCollection> action {
 			private get {
 				return optionsInitialized;
 			}
@@ -120,7 +120,7 @@ namespace merged
 		}
 
 		void PublishDrive() {
-			action (BitmapLoader.urlInitialized);
+			action (AspectCollection.lockCollection);
 		}
 
 		void NavigatePciture() {
