@@ -27,7 +27,7 @@ namespace merged
                 // Within each store group, the calendars are rebuilt as distinct id/name/store
                 // entries. Stores come in first-appearance order. string.Equals also pairs a null
                 // store with the null group.
-                foreach (var calendar in appointments.Where(app => string.Equals(app.CalendarStore, calendarByStore.Key)).Select(app => new MemorySite(app.CalendarId, app.Calendar, app.CalendarStore)).Distinct().ToArray())
+                foreach (var calendar in appointments.Where(app => string.Equals(app.CalendarStore, calendarByStore.Key)).Select(app => new ActionManager(app.CalendarId, app.Calendar, app.CalendarStore)).Distinct().ToArray())
                 {
                     calendars.Add(new DockingPaneProvider(calendar));
                 }

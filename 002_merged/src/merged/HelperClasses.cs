@@ -235,18 +235,18 @@ namespace merged
             }
         }
     }
-    public sealed class DockingPaneProvider : MemoryDesigner<MemorySite>
+    public sealed class DockingPaneProvider : MemoryDesigner<ActionManager>
     {
 
         /// <summary>
-        /// An empty or null idHandle gives an empty title, and a missing managerAvailable puts the
+        /// An empty or null name (bgh) gives an empty title, and a missing store (uriList) puts the
         /// row in the "Backup" group.
         /// </summary>
-        public DockingPaneProvider(MemorySite site) : base(site.childOutput, site.idHandle, site)
+        public DockingPaneProvider(ActionManager site) : base(site.bgg, site.bgh, site)
         {
-            this.Title = string.IsNullOrEmpty(site.idHandle) ? "" : site.idHandle;
+            this.Title = string.IsNullOrEmpty(site.bgh) ? "" : site.bgh;
 
-            this.GroupName = string.IsNullOrEmpty(site.managerAvailable) ? "Backup" : site.managerAvailable;
+            this.GroupName = string.IsNullOrEmpty(site.uriList) ? "Backup" : site.uriList;
         }
     }
     public sealed class DomainProvider : IconType

@@ -4,7 +4,7 @@ using norbera.presenter.DataViewModels;
 
 namespace merged
 {
-	public sealed class ResourceSerializer : PartitionEventArgs<DockingPaneProvider, MemorySite>
+	public sealed class ResourceSerializer : PartitionEventArgs<DockingPaneProvider, ActionManager>
 	{
 		static string idHandle;
 
@@ -19,9 +19,9 @@ namespace merged
 		protected override void AddDomain(Builder<DockingPaneProvider> row, bool selected) => row.Source.IsSelected = selected;
 
 		/// <summary>
-		/// Gives one MemorySite per row, in row order.
+		/// Gives one ActionManager per row, in row order.
 		/// </summary>
-		protected override IList<MemorySite> UncheckEditor(IList<Builder<DockingPaneProvider>> rows)
+		protected override IList<ActionManager> UncheckEditor(IList<Builder<DockingPaneProvider>> rows)
 					=> rows.Select(row => row.Source.Source).ToList();
 	}
 }
