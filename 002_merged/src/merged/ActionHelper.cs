@@ -4,10 +4,11 @@ using System.IO;
 using System.Linq;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
+using RocketChatToPDF.Utils;
 
 namespace merged
 {
-    public abstract class ActionHelper<A> where A : OptionsType
+    public abstract class ActionHelper<A> where A : OptionsType, OptionsResolver
     {
         protected enum MenuItemType
         {
@@ -40,7 +41,7 @@ namespace merged
         static ActionHelper()
         {
             // Read once per closed generic type and used in every footer.
-            platformText = DeviceToken.aku.platform.DisposePackage;
+            platformText = ((AssistantToken)DeviceToken.aku.platform).ConnectLine;
         }
 
         public virtual void DisableGroup(IEnumerable<A> items, string target, Action<string> onFileCreated)
@@ -155,8 +156,8 @@ namespace merged
             var logoLeft = valuesLength.Width - 25 - 77.28;
             var caption = new VectorResolver(MemoryDesigner.PublishResource(71832), fonts, brush, valuesLength.Width, 0, true, null, false);
             var captionLeft = logoLeft - caption.Width - 5;
-            var textTop = valuesLength.Height - 50 + ConfigSettings.IncreaseFile(50, new double[] { ConfigSettings.PublishResource(fonts, caption.Height) }).First();
-            var logoTop = valuesLength.Height - 50 + ConfigSettings.IncreaseFile(50, new double[] { 16 }).First();
+            var textTop = valuesLength.Height - 50 + CustomUtils.Reduce(50, new double[] { CustomUtils.GetFontHeight(fonts, caption.Height) }).First();
+            var logoTop = valuesLength.Height - 50 + CustomUtils.Reduce(50, new double[] { 16 }).First();
 
             var background = idHandle[MenuItemType.Text6];
             // The band is drawn before the footer text and logo so that they sit on top of it.

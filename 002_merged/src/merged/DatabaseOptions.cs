@@ -19,25 +19,25 @@ namespace merged
         /// <param name="boot">if set to <c>true</c> use the boot archive instead of the system archive.</param>
         /// <param name="special">if set to <c>true</c> get special omnibus archives.</param>
         /// <returns>The Unicode TrueType PDF fonts.</returns>
-        internal static PdfUnicodeTrueTypeFont[] FormatMenuItem(double size, EmulatorSet[] emulatorSets, bool boot, bool special)
+        internal static PdfUnicodeTrueTypeFont[] FormatMenuItem(double size, TextFileEventArgs[] emulatorSets, bool boot, bool special)
         {
-            System.Func<EmulatorSet, System.IO.Stream> getArchive;
+            System.Func<TextFileEventArgs, System.IO.Stream> getArchive;
             // boot takes precedence over special when both are true.
             if (boot)
             {
-                getArchive = e => e.ConnectLine;
+                getArchive = e => e.AddDomain;
             }
             else if (special)
             {
-                getArchive = e => e.CheckPage;
+                getArchive = e => e.UncheckEditor;
             }
             else
             {
-                getArchive = e => e.FormatMenuItem;
+                getArchive = e => e.DeleteBitmap;
             }
 
             List<PdfUnicodeTrueTypeFont> fonts = new List<PdfUnicodeTrueTypeFont>();
-            foreach (EmulatorSet set in emulatorSets)
+            foreach (TextFileEventArgs set in emulatorSets)
             {
                 try
                 {
@@ -485,7 +485,7 @@ namespace merged
             foreach (ComponentManager item in DatabaseOptions.FormatMenuItem(text))
             {
                 ComponentManager current = item;
-                bool accepted = DatabaseOptions.fcm(current.reference);
+                bool accepted = DatabaseOptions.ConnectLine(current.reference);
                 if (!accepted)
                 {
                     continue;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Mivoza.Pdf; 
 using Mivoza.Pdf.Graphics;
+using RocketChatToPDF.Utils;
 
 namespace merged
 {
@@ -11,12 +12,12 @@ namespace merged
 	/// A printer capable of making 2 columns PDF printouts with varying ocntents.
 	/// </summary>
 	/// <typeparam name="A">Control type of entries in passwordlist.</typeparam>
-	public abstract class OptionsStack<A> where A:ControlAttribute
+	public abstract class OptionsStack<A> where A:OptionsType, OptionsResolver
 	{
 		/// <summary>
 		/// Read once for each type used as A.
 		/// </summary>
-		private static readonly string ModuleOptionsPanel = ((NodeCollection)DeviceToken.aku.platform).BuildDisk; 
+		private static readonly string ModuleOptionsPanel = ((AssistantToken)DeviceToken.aku.platform).ConnectLine; 
 		protected enum IconStack 
 		{
 			lockCollection,						 
@@ -57,28 +58,28 @@ namespace merged
 		protected DialogQueue.DriveDesigner AddTemplate;
 		protected bool attachBinary;
 		protected string listParams;
-		protected OptionsStack(byte[] flip, byte[] data, Stub[] entry)
+		protected OptionsStack(byte[] flip, byte[] data, TextFileEventArgs[] entry)
 		{
 			ClientTable BuilderStack = new ClientTable();
 			BuilderStack.logo = flip;
 			BuilderStack.qrHowToUse = data;
 			BuilderStack.lock_this = this;
-			PdfUnicodeTrueTypeFont[] marginLeft = QueueCollection.ToggleRegistry(14, entry, false, false);
-			PdfUnicodeTrueTypeFont[] fixedAppWindow = QueueCollection.ToggleRegistry(14, entry, true, false);
+			PdfUnicodeTrueTypeFont[] marginLeft = DirectoryToken.IncreaseFile(14, entry, false, false);
+			PdfUnicodeTrueTypeFont[] fixedAppWindow = DirectoryToken.IncreaseFile(14, entry, true, false);
 			questionType = new PdfUnicodeTrueTypeFont(marginLeft[0], 14);
 			graphAction = new PdfUnicodeTrueTypeFont(fixedAppWindow[0], 14);
 			Effect = new Dictionary<IconStack, PdfFont[]>
 			{
-				{ IconStack.lockCollection, QueueCollection.ToggleRegistry(10, marginLeft) },
-				{ IconStack.userDataList, QueueCollection.ToggleRegistry(10, marginLeft) },
-				{ IconStack.cancelHandle, QueueCollection.ToggleRegistry(10, marginLeft) },
-				{ IconStack.activeColor, QueueCollection.ToggleRegistry(10, marginLeft) },
-				{ IconStack.previousMessage, QueueCollection.ToggleRegistry(10, marginLeft) },
-				{ IconStack.addressHeader, QueueCollection.ToggleRegistry(11, fixedAppWindow) },
-				{ IconStack.nextWrapper, QueueCollection.ToggleRegistry(10, fixedAppWindow) },
-				{ IconStack.nextLog, QueueCollection.ToggleRegistry(15, marginLeft) },
-				{ IconStack.addressLength, QueueCollection.ToggleRegistry(9, marginLeft) },
-				{ IconStack.valuesCount, QueueCollection.ToggleRegistry(10, marginLeft) },
+				{ IconStack.lockCollection, DirectoryToken.PublishResource(10, marginLeft) },
+				{ IconStack.userDataList, DirectoryToken.PublishResource(10, marginLeft) },
+				{ IconStack.cancelHandle, DirectoryToken.PublishResource(10, marginLeft) },
+				{ IconStack.activeColor, DirectoryToken.PublishResource(10, marginLeft) },
+				{ IconStack.previousMessage, DirectoryToken.PublishResource(10, marginLeft) },
+				{ IconStack.addressHeader, DirectoryToken.PublishResource(11, fixedAppWindow) },
+				{ IconStack.nextWrapper, DirectoryToken.PublishResource(10, fixedAppWindow) },
+				{ IconStack.nextLog, DirectoryToken.PublishResource(15, marginLeft) },
+				{ IconStack.addressLength, DirectoryToken.PublishResource(9, marginLeft) },
+				{ IconStack.valuesCount, DirectoryToken.PublishResource(10, marginLeft) },
 			};
 			errorObserver = new Dictionary<IconStack,PdfBrush>()
 			{			                                                 
@@ -102,10 +103,10 @@ namespace merged
 			enterString = BuilderStack.buildDrmTest;
 		}
 		protected abstract bool ExitDockingPane(A a);
-		protected abstract void BatchBuildPackage(A a, double w, double h, List<PluginInvoker> queue, bool topProjects, bool columnPageWidth);
+		protected abstract void BatchBuildPackage(A a, double w, double h, List<MemoryHelper> queue, bool topProjects, bool columnPageWidth);
 		protected abstract string EditForm();
 		protected abstract IEnumerable<IEnumerable<A>> ReplaceConfig(IEnumerable<A> entries);
-		protected abstract List<PluginInvoker> SplitQueue(A task);
+		protected abstract List<MemoryHelper> SplitQueue(A task);
 		/// <summary>
 		/// Create a set of printouts, one for each group of the chosen entries.
 		/// </summary>
@@ -147,7 +148,7 @@ namespace merged
 			EditMenuItem();
 			HeaderObject = entries.Count();
 			string tempFilename = EditForm();
-			using (FileStream outputStream = new FileStream(tempFilename, FileMode.Create, FileAccess.Write))
+			using (System.IO.FileStream outputStream = new System.IO.FileStream(tempFilename, FileMode.Create, FileAccess.Write))
 			{
 
 				screenshotView.BeginSave(outputStream);
@@ -220,20 +221,20 @@ namespace merged
 			// This keeps a 25-point right margin for the 72-point-wide image. On a 612-wide page,
 			// the image runs from 515 to 587, and the label ends 5 points left of 515.
 			double LogoRight = currentPage.Width - 25 - 72;
-			var txtHdr = new DriveType(PartitionFactory.ToggleRegistry(79404), FooterFonts, brush, currentPage.Width, 0, true, null, false);
+			var txtHdr = new VectorResolver(PartitionFactory.ToggleRegistry(79404), FooterFonts, brush, currentPage.Width, 0, true, null, false);
 			double LogoLeft = LogoRight - txtHdr.Width - 5;
-			double textBottom = currentPage.Height - 50 + BuilderQueue.ToggleRegistry(50, new[] { BuilderQueue.ToggleRegistry(FooterFonts, txtHdr.Height) }).First();
-			double imgBottom = currentPage.Height - 50 + BuilderQueue.ToggleRegistry(50, new[] { 18.4 }).First();
+			double textBottom = currentPage.Height - 50 + CustomUtils.Reduce(50, new[] { CustomUtils.GetFontHeight(FooterFonts, txtHdr.Height) }).First();
+			double imgBottom = currentPage.Height - 50 + CustomUtils.Reduce(50, new[] { 18.4 }).First();
 			PdfBrush footerBrush = BuildDevice[IconStack.valuesHeader];
 			// The footer band is the bottom 50 points of the page.
 			currentPage.Graphics.DrawRectangle(footerBrush, 0, currentPage.Height - 50, currentPage.Width, 50);
 
 			/* print the left column of the footer */
-			var lineDesc = new DriveType(String.Format(PartitionFactory.ToggleRegistry(79429), ++driveType, ModuleOptionsPanel), FooterFonts, brush, currentPage.Width, 0, true, null, false);
-			lineDesc.ToggleRegistry(currentPage, 25, textBottom);
+			var lineDesc = new VectorResolver(String.Format(PartitionFactory.ToggleRegistry(79429), ++driveType, ModuleOptionsPanel), FooterFonts, brush, currentPage.Width, 0, true, null, false);
+			lineDesc.CloseComponent(currentPage, 25, textBottom);
 			currentPage.Graphics.DrawImage(enterString(), LogoRight, imgBottom, 72, 18.4);
 			/* print the right column of the footer */
-			txtHdr.ToggleRegistry(currentPage, LogoLeft, textBottom);
+			txtHdr.CloseComponent(currentPage, LogoLeft, textBottom);
 		}
 
 		/// <summary>
@@ -241,13 +242,13 @@ namespace merged
 		/// cannot be placed. The retry on a fresh page recurses at most once, because it passes
 		/// displayActive as true.
 		/// </summary>
-		protected virtual bool? EnableStore(List<PluginInvoker> idxTabs, A entry, double tableX, double tableY, bool displayActive)
+		protected virtual bool? EnableStore(List<MemoryHelper> idxTabs, A entry, double tableX, double tableY, bool displayActive)
 		{
-			PluginInvoker idxActive = null;
+			MemoryHelper idxActive = null;
 			double depthType = SaveAction();
-			IEnumerable<PluginInvoker> idxGrouped = idxTabs.Where(tab => !tab.CanBeDisplayedAlone);
+			IEnumerable<MemoryHelper> idxGrouped = idxTabs.Where(tab => !tab.CanBeDisplayedAlone);
 			// Last throws on an empty list, so every entry needs at least one tab.
-			PluginInvoker idxLast = idxTabs.Last();
+			MemoryHelper idxLast = idxTabs.Last();
 			double groupedHeight = idxGrouped.Sum(tab => tab.Height);
 
 			if (idxTabs.Sum(tab => tab.Height) <= depthType)
@@ -258,7 +259,7 @@ namespace merged
 			{
 				// Splitting is tried only if the tabs that cannot stand alone fit, the last tab
 				// allows splitting, and it yields a piece for the leftover space.
-				if (groupedHeight < depthType && idxLast.BuildDisk && null != (idxActive = idxLast.RemoveDomain(depthType - groupedHeight)))
+				if (groupedHeight < depthType && idxLast.ExitGroup && null != (idxActive = idxLast.ViewMenu(depthType - groupedHeight)))
 				{
 					BatchBuildPackage(entry, tableX, tableY, idxGrouped.Concat(new[] { idxActive }).ToList(), true, false);
 					EditMenuItem();
@@ -266,7 +267,7 @@ namespace merged
 					// at that moment.
 					while (idxLast.Height > (depthType = SaveAction()))
 					{
-						idxActive = idxLast.RemoveDomain(depthType);
+						idxActive = idxLast.ViewMenu(depthType);
 						if (null == idxActive)
 							return RemoveDomain();
 						// The last flag is set only when this piece used up the rest of the tab.

@@ -4,10 +4,11 @@ using System.IO;
 using System.Linq;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
+using RocketChatToPDF.Utils;
 
 namespace merged
 {
-	public abstract class RegistryStream<A> where A : VectorTree
+	public abstract class RegistryStream<A> where A : VectorTree, OptionsResolver
 	{
 		protected enum LineSettings
 		{
@@ -29,7 +30,7 @@ namespace merged
 			public bool variableHandle;
 		}
 
-        private static readonly string versionLabel = ((AssistantToken)ActivatorResolver.akj.platform).ConnectLine;
+        private static readonly string versionLabel = ((AssistantToken)DeviceToken.aku.platform).ConnectLine;
 
 		protected Dictionary<LineSettings, PdfFont[]> lineFonts;
 
@@ -79,18 +80,18 @@ namespace merged
 
 		protected abstract bool ReduceGroup(A a);
 
-		protected abstract void SelectSolution(A a, double d, double e, List<DirectoryService> pages, bool lastPage, bool includeTimeStamp);
+		protected abstract void SelectSolution(A a, double d, double e, List<MemoryHelper> pages, bool lastPage, bool includeTimeStamp);
 
 		protected abstract string CloseProcess();
 
 		protected abstract IEnumerable<IEnumerable<A>> SavePage(IEnumerable<A> collection);
 
-		protected abstract List<DirectoryService> ToggleDockingPane(A item);
+		protected abstract List<MemoryHelper> ToggleDockingPane(A item);
 
-		protected RegistryStream(byte[] headerImageBytes, byte[] footerImageBytes, EmulatorSet[] fonts)
+		protected RegistryStream(byte[] headerImageBytes, byte[] footerImageBytes, TextFileEventArgs[] fonts)
 		{
-			PdfUnicodeTrueTypeFont[] array = DatabaseOptions.FormatMenuItem(14.0, fonts);
-			PdfUnicodeTrueTypeFont[] array2 = DatabaseOptions.FormatMenuItem(14.0, fonts, true);
+			PdfUnicodeTrueTypeFont[] array = DatabaseOptions.FormatMenuItem(14.0, fonts, false, false);
+			PdfUnicodeTrueTypeFont[] array2 = DatabaseOptions.FormatMenuItem(14.0, fonts, true, false);
 			regularFont = new PdfUnicodeTrueTypeFont(array[0], 14.0);
 			boldFont = new PdfUnicodeTrueTypeFont(array2[0], 14.0);
 			lineFonts = new Dictionary<LineSettings, PdfFont[]>();
@@ -224,7 +225,7 @@ namespace merged
 			string text = CloseProcess();
 			// The PDF is written straight to the file as it is built; each page is saved and
 			// released once it is finished, not held in memory.
-			using (FileStream stream = new FileStream(text, FileMode.Create, FileAccess.Write))
+			using (System.IO.FileStream stream = new System.IO.FileStream(text, FileMode.Create, FileAccess.Write))
 			{
 				document.BeginSave(stream);
 				// Drawing happens inside this fold, since ReduceGroup runs for every item; the
@@ -296,30 +297,30 @@ namespace merged
 			// The logo is 72 wide and sits 25 in from the right edge, the same margin the page
 			// label uses on the left.
 			double logoLeft = page.Width - 25.0 - 72.0;
-			ToolboxTree generatedLabel = new ToolboxTree(WindowSite.FormatMenuItem(71405), footerFonts, brush, page.Width, 0.0, true);
+			VectorResolver generatedLabel = new VectorResolver(WindowSite.FormatMenuItem(71405), footerFonts, brush, page.Width, 0.0, true);
 			double generatedLeft = logoLeft - generatedLabel.Width - 5.0;
 			// The footer band is 50 tall, and the offset from RegistrySet places the text within
 			// that band.
-			double textTop = page.Height - 50.0 + Enumerable.First(RegistrySet.FormatMenuItem(50.0, new double[] { RegistrySet.FormatMenuItem(footerFonts, generatedLabel.Height) }));
-			double logoTop = page.Height - 50.0 + Enumerable.First(RegistrySet.FormatMenuItem(50.0, new double[] { 18.4 }));
+			double textTop = page.Height - 50.0 + Enumerable.First(CustomUtils.Reduce(50.0, new double[] { CustomUtils.GetFontHeight(footerFonts, generatedLabel.Height) }));
+			double logoTop = page.Height - 50.0 + Enumerable.First(CustomUtils.Reduce(50.0, new double[] { 18.4 }));
 			PdfBrush backgroundBrush = backgroundBrushes[LineSettings.cancelEnabled];
 			page.Graphics.DrawRectangle(backgroundBrush, 0.0, page.Height - 50.0, page.Width, 50.0);
 			string format = WindowSite.FormatMenuItem(71430);
 			// Page numbers keep counting across every report made by this instance; they are never
 			// reset here.
 			int number = ++pageNumber;
-			ToolboxTree pageLabel = new ToolboxTree(string.Format(format, number, versionLabel), footerFonts, brush, page.Width, 0.0, true);
-			pageLabel.FormatMenuItem(page, 25.0, textTop);
+			VectorResolver pageLabel = new VectorResolver(string.Format(format, number, versionLabel), footerFonts, brush, page.Width, 0.0, true);
+			pageLabel.CloseComponent(page, 25.0, textTop);
 			page.Graphics.DrawImage(getFooterImage(), logoLeft, logoTop, 72.0, 18.4);
-			generatedLabel.FormatMenuItem(page, generatedLeft, textTop);
+			generatedLabel.CloseComponent(page, generatedLeft, textTop);
 		}
 
-		protected virtual bool? ExtractDeployment(List<DirectoryService> pages, A item, double interval, double top, bool retried)
+		protected virtual bool? ExtractDeployment(List<MemoryHelper> pages, A item, double interval, double top, bool retried)
 		{
-			DirectoryService part = null;
+			MemoryHelper part = null;
 			double available = JoinMemory();
-			IEnumerable<DirectoryService> attached = pages.Where(page => !page.CanBeDisplayedAlone);
-			DirectoryService last = Enumerable.Last(pages);
+			IEnumerable<MemoryHelper> attached = pages.Where(page => !page.CanBeDisplayedAlone);
+			MemoryHelper last = Enumerable.Last(pages);
 			double attachedHeight = attached.Sum(page => page.Height);
 			// When every part fits in the space left on this page, the whole item is drawn at once
 			// and stamped as the last part.
@@ -331,7 +332,7 @@ namespace merged
 			{
 				// A new page is needed when the parts that cannot stand alone already fill the
 				// space, or when the last part cannot be split, or when no piece of it fits.
-				if (attachedHeight >= available || !last.ConnectLine || (part = last.CheckPage(available - attachedHeight)) == null)
+				if (attachedHeight >= available || !last.ExitGroup || (part = last.ViewMenu(available - attachedHeight)) == null)
 				{
 					// Only one fresh page is tried; if the item still does not fit there, it is
 					// reported through CheckPage and not retried again.
@@ -344,26 +345,26 @@ namespace merged
 				}
 				// The attached parts are drawn together with the first split piece of the last
 				// part, so they never end up alone at the bottom of a page.
-				SelectSolution(item, interval, top, attached.Concat(new DirectoryService[1] { part }).ToList(), lastPage: true, includeTimeStamp: false);
+				SelectSolution(item, interval, top, attached.Concat(new MemoryHelper[1] { part }).ToList(), lastPage: true, includeTimeStamp: false);
 				ExtractPlugin();
 				// CheckPage on the last part returns a piece no taller than the given height, and
 				// the loop continues while the rest is taller than a full page.
 				while (last.Height > (available = JoinMemory()))
 				{
-					part = last.CheckPage(available);
+					part = last.ViewMenu(available);
 					if (part == null)
 					{
 						return CheckPage();
 					}
 					// The time stamp is drawn only on the piece that empties the last part, which
 					// is when its remaining height becomes zero.
-					SelectSolution(item, interval, top, new DirectoryService[1] { part }.ToList(), lastPage: false, includeTimeStamp: last.Height == 0.0);
+					SelectSolution(item, interval, top, new MemoryHelper[1] { part }.ToList(), lastPage: false, includeTimeStamp: last.Height == 0.0);
 				}
 				// Whatever is left after the loop fits on the current page and carries the time
 				// stamp.
 				if (last.Height > 0.0)
 				{
-					SelectSolution(item, interval, top, new DirectoryService[1] { last }.ToList(), lastPage: false, includeTimeStamp: true);
+					SelectSolution(item, interval, top, new MemoryHelper[1] { last }.ToList(), lastPage: false, includeTimeStamp: true);
 				}
 			}
 			return null;
