@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.NetStandard
                 string result = stream.ExtractRegistry("/Subtype", "");
                 if (result.Length > 0)
                 {
-                    result = IconSettings.ExtractDomain(result.Substring(1));
+                    result = OutlineResolver.SplitMenu(result.Substring(1));
                 }
                 return result;
             }
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 // This runs before the entry is written, so if it throws, /Subtype is left
                 // unchanged.
-                IconSettings.OpenPane(value);
+                OutlineResolver.SearchBuilder(value);
                 stream[PdfNames.Subtype] = new PdfCosName("/" + value);
             }
         }
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.NetStandard
                     string text = parameters.ExtractRegistry("/CreationDate", "");
                     if (text != "")
                     {
-                        result = DatabaseHelper.DeployContext(text);
+                        result = EditorTable.RemoveIcon(text);
                     }
                 }
                 return result;
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.NetStandard
                     parameters = new PdfCosDictionary();
                     stream[PdfNames.Params] = parameters;
                 }
-                parameters[PdfNames.CreationDate] = new PdfCosString(DatabaseHelper.ExtractDomain(value));
+                parameters[PdfNames.CreationDate] = new PdfCosString(EditorTable.SplitMenu(value));
             }
         }
 
@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.NetStandard
                     string text = parameters.ExtractRegistry("/ModDate", "");
                     if (text != "")
                     {
-                        result = DatabaseHelper.DeployContext(text);
+                        result = EditorTable.RemoveIcon(text);
                     }
                 }
                 return result;
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.NetStandard
                     parameters = new PdfCosDictionary();
                     stream[PdfNames.Params] = parameters;
                 }
-                parameters[PdfNames.ModDate] = new PdfCosString(DatabaseHelper.ExtractDomain(value));
+                parameters[PdfNames.ModDate] = new PdfCosString(EditorTable.SplitMenu(value));
             }
         }
     }

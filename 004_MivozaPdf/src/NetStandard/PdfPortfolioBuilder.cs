@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     if (this.sort != null)
                     {
-                        this.cosDictionary[PdfNames.Sort] = this.sort.CosDictionary;
+                        this.cosDictionary[PdfNames.Sort] = this.sort.CheckActivator;
                     }
                     else
                     {

@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // Lookups use the same slash-prefixed COS name as the setter, so callers pass
                 // plain names.
-                key = '/' + CosName.ConvertToCosName(key);
+                key = '/' + OutlineResolver.SearchBuilder(key);
 
                 if (this.attributeDefinitions.ContainsKey(key))
                 {
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Portfolios
                     throw new System.ArgumentException("'Type' is a reserved key.", "key");
                 }
 
-                key = '/' + CosName.ConvertToCosName(key);
+                key = '/' + OutlineResolver.SearchBuilder(key);
 
                 // A null value removes the definition from both the table and the COS dictionary,
                 // keeping them in step.
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Portfolios
                         bool ret = this.attributeDefinitions.Remove(key);
                     }
 
-                    this.cosDictionary.Remove(key);
+                    this.cosDictionary[key] = null;
                 }
             }
         }
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Portfolios
                 {
                     // Strips the leading slash and converts back, so Keys returns the same plain
                     // names callers passed in.
-                    keys[i] = CosName.ConvertToRegularName(keys[i].Substring(1));//remove '/'
+                    keys[i] = OutlineResolver.SplitMenu(keys[i].Substring(1));//remove '/'
                 }
 
                 return keys;

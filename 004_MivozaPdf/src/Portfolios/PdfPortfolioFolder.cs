@@ -128,14 +128,14 @@ namespace Mivoza.Pdf.Portfolios
                 string resultString = this.cosDictionary.ExtractRegistry("/CreationDate", "");
                 if (resultString != "")
                 {
-                    dt = OutlineManager.ConvertPdfDateTime(resultString);
+                    dt = EditorTable.RemoveIcon(resultString);
                 }
 
                 return dt;
             }
             set
             {
-                this.cosDictionary[PdfNames.CreationDate] = new PdfCosString(OutlineManager.ConvertDateTime(value));
+                this.cosDictionary[PdfNames.CreationDate] = new PdfCosString(EditorTable.SplitMenu(value));
             }
         }
 
@@ -151,14 +151,14 @@ namespace Mivoza.Pdf.Portfolios
 
                 if (resultString != "")
                 {
-                    dt = OutlineManager.ConvertPdfDateTime(resultString);
+                    dt = EditorTable.RemoveIcon(resultString);
                 }
 
                 return dt;
             }
             set
             {
-                this.cosDictionary[PdfNames.ModDate] = new PdfCosString(OutlineManager.ConvertDateTime(value));
+                this.cosDictionary[PdfNames.ModDate] = new PdfCosString(EditorTable.SplitMenu(value));
             }
         }
 
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Portfolios
 
                     if (this.thumbnail != null)
                     {
-                        this.cosDictionary[PdfNames.Thumb] = this.thumbnail.Content;
+                        this.cosDictionary[PdfNames.Thumb] = this.thumbnail.SplitProject;
                     }
                     else
                     {

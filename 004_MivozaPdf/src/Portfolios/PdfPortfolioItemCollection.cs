@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Portfolios
             for (int i = 0; i < this.handler.Length; i += 2)
             {
                 var item = new PdfPortfolioItem(this.handler[i + 1] as PdfCosDictionary);
-                item.SplitMenu = this.handler[i] as PdfCosString;
+                item.CosDescription = this.handler[i] as PdfCosString;
                 base.InsertItem(i / 2, item);
             }
         }
@@ -102,15 +102,15 @@ namespace Mivoza.Pdf.Portfolios
 
                 // An empty name gets one built from the current tick count plus the item count,
                 // e.g. ticks 638000000000000000 with 3 items gives "6380000000000000003".
-                if (String.IsNullOrEmpty(newItem.SplitMenu.Value))
+                if (String.IsNullOrEmpty(newItem.CosDescription.Value))
                 {
-                    newItem.SplitMenu.Value = DateTime.Now.Ticks.ToString() + Count.ToString();
+                    newItem.CosDescription.Value = DateTime.Now.Ticks.ToString() + Count.ToString();
                 }
 
                 // The name is inserted before the value, so the two array inserts land at 2i and
                 // 2i+1.
-                this.handler.Insert(index * 2, newItem.SplitMenu);
-                this.handler.Insert((index * 2) + 1, newItem.SearchBuilder.ReduceTreeNode);
+                this.handler.Insert(index * 2, newItem.CosDescription);
+                this.handler.Insert((index * 2) + 1, newItem.FileReference.DeleteQueue);
             }
         }
 
@@ -118,8 +118,8 @@ namespace Mivoza.Pdf.Portfolios
         {
             base.SetItem(index, newItem);
 
-            this.handler[index * 2] = newItem.SplitMenu;
-            this.handler[(index * 2) + 1] = newItem.SearchBuilder.ReduceTreeNode;
+            this.handler[index * 2] = newItem.CosDescription;
+            this.handler[(index * 2) + 1] = newItem.FileReference.DeleteQueue;
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Portfolios
             var settings = StoreSettings.SaveStore;
             for (int i = 0; i < Count; i++)
             {
-                this[i].SplitMenu.Value = settings.IncreasePath(settings.SplitProject(this[i].SplitMenu.Value));
+                this[i].CosDescription.Value = settings.IncreasePath(settings.SplitProject(this[i].CosDescription.Value));
             }
 
             bool isSorted = false;
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Portfolios
                 isSorted = true;
                 for (int i = 0; i < Count - 1; i++)
                 {
-                    if (String.CompareOrdinal(this[i].SplitMenu.Value, this[i + 1].SplitMenu.Value) > 0)
+                    if (String.CompareOrdinal(this[i].CosDescription.Value, this[i + 1].CosDescription.Value) > 0)
                     {
                         var item0 = this[i];
                         this[i] = this[i + 1];
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Portfolios
                 PdfPortfolioItem result = null;
                 for (int i = 0; i < Count; i++)
                 {
-                    if (this[i].SplitMenu.Value == name)
+                    if (this[i].CosDescription.Value == name)
                     {
                         result = this[i];
                         break;
