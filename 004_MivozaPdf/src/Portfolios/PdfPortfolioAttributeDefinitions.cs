@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // Lookups use the same slash-prefixed COS name as the setter, so callers pass
                 // plain names.
-                key = '/' + OutlineResolver.SearchBuilder(key);
+                key = '/' + key;
 
                 if (this.attributeDefinitions.ContainsKey(key))
                 {
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Portfolios
                     throw new System.ArgumentException("'Type' is a reserved key.", "key");
                 }
 
-                key = '/' + OutlineResolver.SearchBuilder(key);
+                key = '/' + key;
 
                 // A null value removes the definition from both the table and the COS dictionary,
                 // keeping them in step.
@@ -129,9 +129,9 @@ namespace Mivoza.Pdf.Portfolios
 
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    // Strips the leading slash and converts back, so Keys returns the same plain
+                    // Strips the leading slash (names are kept unescaped; PdfCosName escapes them on save), so Keys returns the same plain
                     // names callers passed in.
-                    keys[i] = OutlineResolver.SplitMenu(keys[i].Substring(1));//remove '/'
+                    keys[i] = keys[i].Substring(1);//remove '/'
                 }
 
                 return keys;

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Portfolios
                     throw new System.ArgumentNullException("attributeKey", "Attribute key cannot be null or empty.");
                 }
 
-                attributeKey = "/" + OutlineResolver.SearchBuilder(attributeKey);
+                attributeKey = "/" + attributeKey;
 
                 // Keys are converted to slash-prefixed COS names, matching the form used by the
                 // schema.
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Portfolios
                     throw new System.ArgumentException("'Type' is a reserved key, it cannot be used as an attribute key.", "attributeKey");
                 }
 
-                attributeKey = "/" + OutlineResolver.SearchBuilder(attributeKey);
+                attributeKey = "/" + attributeKey;
 
                 if (value != null)
                 {
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Portfolios
                     // /Type is hidden so Keys lists only custom attribute names.
                     if (dicKeys[i] != "/Type")
                     {
-                        string key = OutlineResolver.SplitMenu(dicKeys[i].Substring(1));//remove '/'
+                        string key = dicKeys[i].Substring(1);//remove '/'
                         keys.Add(key);
                     }
                 }
