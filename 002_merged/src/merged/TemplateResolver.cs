@@ -366,7 +366,7 @@ namespace merged
             if (childOutput) {
                 return;
             }
-            PartitionToken.IncreaseFile(new RegistryEventArgs(), new MethodDictionary(), new EditorList());
+            PartitionToken.IncreaseFile(new RegistryEventArgs(), new MethodDictionary(), new ViewList());
             // The flag is set only after the setup call returns, so a setup that throws is
             // attempted again on the next call.
             childOutput = true;
@@ -380,7 +380,7 @@ namespace merged
             if (idHandle) {
                 return;
             }
-            ServerAttribute.IncreaseFile(new WindowFactory(null, () => OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem(name: null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, null)));
+            PackageSet.AddDomain = new WindowFactory(null, () => OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem(name: null)), message => DialogQueue.FormatMenuItem(message, DialogQueue.MenuItemList.versionInstance, null));
             // Set after the call, so a failed setup is retried by the next open.
             idHandle = true;
         }
