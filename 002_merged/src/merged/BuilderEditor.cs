@@ -19,7 +19,7 @@ namespace merged
         event System.Action DetachMemory;
         void FormatConnection(bool p0);
         void GenerateDirectory(bool p0);
-        void ExtractAction(DockingPaneToken p0);
+        void ExtractAction(DockingPaneOptions p0);
         void FormatAssembly(string p0);
     }
 }

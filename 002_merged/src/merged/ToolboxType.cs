@@ -6,7 +6,7 @@ using AppKit;
 namespace merged
 {
 	[Register ("DeviceBackupPasswordController")]
-	public sealed class ToolboxType : ControlProvider, CommandSite {
+	public sealed class ToolboxType : PackageOptions, CommandSite {
 
 		public ToolboxType (IntPtr handle) : base (handle)
 		{
@@ -41,7 +41,7 @@ namespace merged
 			state.owner = this;
 			state.done = new AutoResetEvent (false);
 
-			AspectEditor.CloseDisk(state.CloseDisk);
+			BeginInvokeOnMainThread(state.CloseDisk);
 
 			// Waits for state.done; calling this from the thread AspectEditor dispatches to would
 			// never return if it queues the work.
@@ -56,18 +56,18 @@ namespace merged
 		void GenerateDomain ()
 		{
 			keywordsID = null;
-			ListDomain ();
+			CloseDevice ();
 		}
 
 		void DeletePackage ()
 		{
 			// An empty field gives an empty string, not null.
 			keywordsID = txtBackupPassword.StringValue;
-			ListDomain ();
+			CloseDevice ();
 		}
 
-		new public LineTable Window {
-			get { return (LineTable)base.Window; }
+		new public NSWindow Window {
+			get { return base.Window; }
 		}
 
 		[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -161,7 +161,7 @@ namespace merged
 			{
 				owner.Window.Title = DriveTree.CloseDisk(7974);
 				owner.lblBackupPassword.StringValue = keywordsID;
-				owner.RemoveCondition ();
+				owner.QuoteNode ();
 				// Signalled only after the title, label and RemoveCondition have run, which
 				// releases the waiting BuildStream.
 				done.Set ();

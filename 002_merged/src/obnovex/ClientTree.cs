@@ -259,7 +259,7 @@ namespace obnovex {
         /// The entries are editable only in urlInitialized. The spinner shows and animates only in
         /// userDataHandle. childOutput swaps the button views for CloseButton.
         /// </summary>
-        public void ReduceLine(DockingPaneOptions p)
+        public void ExtractAction(DockingPaneOptions p)
         {
             // This returns without change when the outlets are not connected, either before the
             // nib loads or after ReleaseDesignerOutlets.
@@ -304,7 +304,7 @@ namespace obnovex {
 
         public void FormatAssembly(string s)
         {
-            // This uses the same outlet guard as ReduceLine, so calls made before load or after
+            // This uses the same outlet guard as ExtractAction, so calls made before load or after
             // release are dropped.
             if (Status == null)
             {
@@ -368,7 +368,7 @@ namespace obnovex {
             Close();
         }
         /// <summary>
-        /// Each outlet is disposed and nulled, which makes the null guards in ReduceLine and
+        /// Each outlet is disposed and nulled, which makes the null guards in ExtractAction and
         /// FormatAssembly turn later calls into no-ops.
         /// </summary>
         void ReleaseDesignerOutlets()
