@@ -7,6 +7,7 @@ using Foundation;
 using ObjCRuntime;
 using CoreGraphics;
 using OptionsLoader = norbera.AppKit.OptionsLoader;
+using QueueType = norbera.services.QueueType;
 
 namespace merged
 {
@@ -299,7 +300,7 @@ namespace merged
 		{
 			// The image is built before dispatching to the main thread. A null backupName yields
 			// no image, which hides the title image and its line.
-			NSImage backupImage = backupName != null ? FileEventArgs.IncreaseFile(backupName, new CGSize(52f, 52f)) : null;
+			NSImage backupImage = backupName != null ? BackupSimpleTool.NativeToolbox.IncreaseFile(backupName, new CGSize(52f, 52f)) : null;
 
 			BeginInvokeOnMainThread(() =>
 			{

@@ -119,7 +119,7 @@ namespace PelreVo.DuplicateFileFinder
 
 		private void InitializeBackupsTab ()
 		{
-			tblLocations.DataSource = new CommandStack ();
+			tblLocations.DataSource = new BitmapTable ();
 			tblLocations.Delegate = new BookmarkQueue (tblLocations, btnAddLocation, btnRemoveLocation, false);
 			(tblLocations.Delegate as BookmarkQueue).urlInitialized += OnAddLocation;
 			(tblLocations.Delegate as BookmarkQueue).userDataHandle += OnLocationRemoved;
@@ -134,7 +134,7 @@ namespace PelreVo.DuplicateFileFinder
 
 		private void InitializeICloudTab ()
 		{
-			tblAccounts.DataSource = new CommandStack ();
+			tblAccounts.DataSource = new BitmapTable ();
 			tblAccounts.Delegate = new BookmarkQueue (tblAccounts, btnAddAccount, btnRemoveAccount, true);
 			(tblAccounts.Delegate as BookmarkQueue).urlInitialized += OnAddAccount;
 			(tblAccounts.Delegate as BookmarkQueue).userDataHandle += OnAccountRemoved;
@@ -474,7 +474,7 @@ namespace PelreVo.DuplicateFileFinder
 		{
 			// The close action runs only for a key press, so a mouse click on this hidden button
 			// does nothing.
-			if (UnregisterMenu.CurrentEvent ().Type == NSEventType.KeyDown) {
+			if (UnregisterMenu.CurrentEvent.Type == NSEventType.KeyDown) {
 				Close ();
 			}
 		}
@@ -680,15 +680,15 @@ namespace PelreVo.DuplicateFileFinder
 
 		private void ReloadLocations ()
 		{
-			var dataSource = (CommandStack)tblLocations.DataSource;
-			dataSource.LoadActivity ();
-			dataSource.UncheckEditor (locations);
+			var dataSource = (BitmapTable)tblLocations.DataSource;
+			dataSource.ToggleRegistry ();
+			dataSource.ToggleRegistry (locations);
 			// Row indices follow the order of locations, so index i marks the row for
 			// locations[i]. Rows whose path is in NavigateDisk are flagged. locations must be
 			// non-null here.
 			for (int i = 0; i < locations.Length; i++) {
 				if (DeviceToken.aku.platform.NavigateDisk.Contains (locations [i])) {
-					(tblLocations.DataSource as CommandStack).QuoteBookmark (i);
+					(tblLocations.DataSource as BitmapTable).ToggleRegistry ((nint) i);
 				}
 			}
 			tblLocations.ReloadData ();
@@ -696,10 +696,10 @@ namespace PelreVo.DuplicateFileFinder
 
 		private void ReloadAccounts ()
 		{
-			var dataSource = (CommandStack)tblAccounts.DataSource;
-			dataSource.LoadActivity ();
+			var dataSource = (BitmapTable)tblAccounts.DataSource;
+			dataSource.ToggleRegistry ();
 			// Accounts get no per-row marking, unlike locations.
-			dataSource.UncheckEditor (accounts);
+			dataSource.ToggleRegistry (accounts);
 			tblAccounts.ReloadData ();
 		}
 	}
