@@ -6,7 +6,7 @@ using AppKit;
 namespace merged
 {
 	[Register ("iCloudLoginController")]
-	public sealed class FunctionService : ControlProvider, MemorySettings {
+	public sealed class FunctionService : PackageOptions, ConditionInvoker {
 
 		public FunctionService (IntPtr handle) : base (handle)
 		{
@@ -22,9 +22,9 @@ namespace merged
 		}
 
 		[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-		GroupFactory<PluginAttribute, bool> keywordsID;
+		PcitureConverter<ToolboxAttribute, bool> keywordsID;
 
-		public GroupFactory<PluginAttribute, bool> Login {
+		public PcitureConverter<ToolboxAttribute, bool> Login {
 			private get {
 				return keywordsID;
 			}
@@ -34,9 +34,9 @@ namespace merged
 		}
 
 		[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-		ReferenceTree requestClose;
+		FunctionAttribute requestClose;
 
-		public ReferenceTree RequestClose {
+		public FunctionAttribute RequestClose {
 			get {
 				return requestClose;
 			}
@@ -57,19 +57,19 @@ namespace merged
 
 			// Hooked after the outlets are wired, so SearchSolution can run once the window is
 			// built.
-			base.GenerateDomain += new PluginQueue (SearchSolution);
+			Window.WillClose += (sender, e) => SearchSolution ();
 		}
 
 		void GenerateDomain ()
 		{
-			ActivityFactory.cgv.CloseDisk (DriveTree.CloseDisk(7291), DriveTree.CloseDisk(7304), string.Empty, -1);
+			AssistantType.eih.ConnectLine (DriveTree.CloseDisk(7291), DriveTree.CloseDisk(7304), string.Empty, -1);
 			System.Diagnostics.Process.Start (DriveTree.CloseDisk(7371));
 		}
 
 		void DeletePackage ()
 		{
 			// Any edit drops the preset account, so Account only reflects the value passed to
-			// BatchBuildBookmark until the user types.
+			// SearchTextFile until the user types.
 			Account = null;
 			string appleId = txtAppleId.StringValue;
 			string password = txtPassword.StringValue;
@@ -113,7 +113,7 @@ namespace merged
 			// field.
 			txtPassword.StringValue = string.Empty;
 
-			var loginInfo = new PluginAttribute { keywordsID = txtAppleId.StringValue, aty = password };
+			var loginInfo = new ToolboxAttribute { urlInitialized = txtAppleId.StringValue, userDataHandle = password };
 			bool isRemmberLogin = checkRemember.State == NSCellStateValue.On;
 
 			Login (loginInfo, isRemmberLogin);
@@ -125,15 +125,15 @@ namespace merged
 		}
 
 		/// <summary>
-		/// Stores the account and callback, then resets the form via AspectEditor; a null account
+		/// Stores the account and callback, then resets the form on the main thread; a null account
 		/// shows an empty Apple ID field.
 		/// </summary>
-		public void BatchBuildBookmark (string account = null, ReferenceTree f2a_callback = null)
+		public void SearchTextFile (string account = null, FunctionAttribute f2a_callback = null)
 		{
 			Account = account;
 			idMap = f2a_callback;
 
-			AspectEditor.CloseDisk(LoadActivator);
+			BeginInvokeOnMainThread(LoadActivator);
 		}
 
 		void LoadActivator ()
@@ -144,13 +144,13 @@ namespace merged
 			DeletePackage ();
 			// Fields are filled before DeletePackage runs, so the login button state matches the
 			// restored Apple ID and blank password.
-			RegisterPackage (null);
+			QuoteNode ();
 		}
 
-		ReferenceTree idMap;
+		FunctionAttribute idMap;
 		/// <summary>
-		/// Runs the callback given to BatchBuildBookmark, if any, when the base raises
-		/// GenerateDomain.
+		/// Runs the callback given to SearchTextFile, if any, when the window
+		/// closes.
 		/// </summary>
 		void SearchSolution ()
 		{
@@ -175,16 +175,16 @@ namespace merged
 
 		public void Close ()
 		{
-			AspectEditor.CloseDisk(AttachProject);
+			BeginInvokeOnMainThread(AttachProject);
 		}
 
 		void AttachProject ()
 		{
-			ViewConnection ();
+			CloseDevice ();
 		}
 
 		/// <summary>
-		/// Carries the busy flag and the owner into the AspectEditor callback, so the setter needs
+		/// Carries the busy flag and the owner into the main-thread callback, so the setter needs
 		/// no closure over its value.
 		/// </summary>
 		sealed class ComponentEventArgs
@@ -213,20 +213,20 @@ namespace merged
 		}
 
 		/// <summary>
-		/// Write-only; each assignment queues one busy-state update through AspectEditor.
+		/// Write-only; each assignment queues one busy-state update on the main thread.
 		/// </summary>
-		public bool IncreaseFunction {
+		public bool PrintTemplate {
 			set {
 				var componentEventArgs = new ComponentEventArgs { 
 					keywordsID = value,
 					owner = this,
 				};
-				AspectEditor.CloseDisk (componentEventArgs.CloseDisk);
+				BeginInvokeOnMainThread (componentEventArgs.CloseDisk);
 			}
 		}
 
-		new public TemplateProvider Window {
-			get { return (TemplateProvider)base.Window; }
+		new public NSWindow Window {
+			get { return base.Window; }
 		}
 
 		void FindAssistant ()

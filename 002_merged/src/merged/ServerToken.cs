@@ -30,7 +30,7 @@ namespace merged
         /// choice.
         /// </summary>
         public bool parentAddress;
-        private SolutionManager _dataSource;
+        private MenuItemQueue _dataSource;
 
         public string SelectedDevice { get => _deviceSelected; set => _deviceSelected = value; }
 
@@ -45,20 +45,20 @@ namespace merged
 
             // Outlets are connected only by the time AwakeFromNib runs, so tableDevices can be
             // used here and not in the constructors.
-            DataSource = new SolutionManager();
+            DataSource = new MenuItemQueue();
             tableDevices.DataSource = DataSource;
         }
 
-        private SolutionManager DataSource
+        private MenuItemQueue DataSource
         {
             get { return _dataSource; }
             set { _dataSource = value; }
         }
 
         /// <summary>
-        /// Throws InvalidCastException if the window is not a MenuHelper.
+        /// Throws InvalidCastException if the window is not an obnovex.MenuHelper.
         /// </summary>
-        public MenuHelper UnregisterMenu => (MenuHelper)Window;
+        public obnovex.MenuHelper UnregisterMenu => (obnovex.MenuHelper)Window;
 
         private NSScrollView deviceListView;
         [Outlet]

@@ -423,11 +423,11 @@ namespace merged
 			{
 				// The result is non-null only if DeleteBitmap has run the callback before
 				// returning.
-				IconFactory localProjectManager = null;
+				FunctionService localProjectManager = null;
 
 				SelectionTable.DeleteBitmap(() =>
 				{
-					localProjectManager = new IconFactory();
+					localProjectManager = new FunctionService();
 				});
 
 				return localProjectManager;

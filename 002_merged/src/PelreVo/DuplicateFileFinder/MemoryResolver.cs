@@ -65,7 +65,7 @@ namespace PelreVo.DuplicateFileFinder
 		void Initialize ()
 		{
 			// The login view must exist first because the challenge view is built from it.
-			iCloudLoginView = new IconFactory ();
+			iCloudLoginView = new FunctionService ();
 			iCloudChallengeView = new DriveScope (iCloudLoginView);
 		}
 		#endregion
