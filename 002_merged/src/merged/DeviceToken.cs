@@ -192,7 +192,7 @@ namespace merged
 				
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23777), out b))
 				{
-					ContextStream.lockCollection = new DirectoryQueue(new ConfigService());
+					ContextStream.lockCollection = new MenuItemLayout(new ConfigService());
 				}
 				
 				if (TryGetArgument(PartitionFactory.ToggleRegistry(23800), out b))

@@ -1,7 +1,16 @@
 namespace merged
 {
     /// <summary>
-    /// Builds the view model that shows one backup file.
+    /// Stand-in: the menu group set up at start when its switch is given (DeviceToken); it keeps
+    /// the group it was made with.
     /// </summary>
-    public delegate norbera.presenter.DataViewModel MenuItemLayout(EmulatorStream file);
+    public class MenuItemLayout
+    {
+        public readonly ConfigService menuGroup;
+
+        public MenuItemLayout(ConfigService menuGroup)
+        {
+            this.menuGroup = menuGroup;
+        }
+    }
 }

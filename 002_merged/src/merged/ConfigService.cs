@@ -1,0 +1,24 @@
+using System;
+using AppKit;
+
+namespace merged
+{
+    /// <summary>
+    /// Stand-in: a group of menu items (the main menu's file and extract menus are outlets of
+    /// this type); hiding the group hides each of its items.
+    /// </summary>
+    public class ConfigService : NSMenu
+    {
+        public ConfigService() { }
+
+        public ConfigService(IntPtr handle) : base(handle) { }
+
+        public void HideGroup(bool hidden)
+        {
+            foreach (var item in ItemArray())
+            {
+                item.Hidden = hidden;
+            }
+        }
+    }
+}
