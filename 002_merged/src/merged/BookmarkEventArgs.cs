@@ -7,9 +7,9 @@ namespace merged
 	/// text passes the check in UpdateResetButton.
 	/// </summary>
 	[Foundation.Register("SDKResetAccountController")]
-	public sealed class BookmarkEventArgs : ControlProvider
+	public sealed class BookmarkEventArgs : ChildDialog
 	{
-		private OutlineCollection resetEmail;
+		private LineType resetEmail;
 		private NSButton resetButton;
 		private NSTextField emailField;
 		public BookmarkEventArgs(IntPtr handle) : base(handle)
@@ -42,10 +42,10 @@ namespace merged
 			get
 			{
 				var email = string.Empty;
-				// The field is read inside the callback passed to CheckFile; email keeps
+				// The field is read inside the callback passed to TestBuilder; email keeps
 				// string.Empty unless that callback runs before the return.
-				FunctionToken.CheckFile(
-					new PluginQueue(
+				DeviceDictionary.TestBuilder(
+					new ContextEventArgs(
 					() =>
 					{
 						email = this.txtEmail.StringValue;
@@ -59,22 +59,22 @@ namespace merged
 		{
 			// Runs before the reset call, so the dialog is dismissed whether or not the reset
 			// succeeds; the result is not used.
-			ViewConnection();
+			ConnectRegistry();
 			var sent = ResetEmail(GenerateDomain);
 		}
 		[Foundation.Action("CancelClicked:")]
 		private void CancelClicked(Foundation.NSObject sender)
 		{
-			ViewConnection();
+			ConnectRegistry();
 		}
-		public ConfigEventArgs ResetWindow
+		public MemoryTable ResetWindow
 		{
 			get
 			{
-				return (ConfigEventArgs)this.Window;
+				return (MemoryTable)this.Window;
 			}
 		}
-		public OutlineCollection ResetEmail
+		public LineType ResetEmail
 		{
 			private get
 			{

@@ -15,7 +15,7 @@ namespace merged
             var password = this.CleanDirectory;
             var confirmPassword = this.RepeatPassword;
 
-            var isValidEmail = DriveResolver.QuoteBookmark(email);
+            var isValidEmail = TreeNode.dbr(email);
             var isValidPassword = password != string.Empty;
             // A non-empty password is only part of this check. Example: "abc" and "abd" leave the
             // password label black but the repeat label red, and the button off.

@@ -7,7 +7,7 @@ namespace merged
 	/// <summary>
 	/// Implements functionality that implements the CreateAccount view in MVC.
 	/// </summary>
-	public sealed partial class ControlAttribute : PackageOptions
+	public sealed partial class ControlAttribute : ChildDialog
 	{
 	    private XmlFileTree createAccount;
 	    private ContextEventArgs goTerms;

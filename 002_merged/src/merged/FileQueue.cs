@@ -58,8 +58,6 @@ namespace merged
 
 	public delegate A[] TreeNodeProvider <out A> (IEnumerable frompy, StoreSettings src);
 
-	public delegate void XmlFileTree (string email, string pass, Action<bool> returnCallback);
-
 	public interface PcitureProvider<out A>
 	{
 		RegistrySettings<A>[] creators { get; }

@@ -10,7 +10,7 @@ namespace merged
     /// renaming it stops the XIB from binding to this class.
     /// </summary>
     [Register("SDKActivationViewController")]
-    public sealed class PackageSettings : AddinTable, AssemblyService
+    public sealed class PackageSettings : PackageOptions, AssemblyService
     {
         #region Constructors
 
@@ -31,7 +31,7 @@ namespace merged
         #endregion
 
         /// <summary>
-        /// Raised with true from RemoveDomain and with false from EditMenuItem, in both cases
+        /// Raised with true from QuoteNode and with false from CloseDevice, in both cases
         /// before the base implementation runs.
         /// </summary>
         public event Action<bool> BuildDisk;
@@ -40,33 +40,33 @@ namespace merged
         {
             base.AwakeFromNib();
 
-            linkCopy.ToggleRegistry += delegate {
+            linkCopy.urlInitialized += delegate {
                 PublishURL();
             };
 
-            linkPurchase.ToggleRegistry += delegate {
+            linkPurchase.urlInitialized += delegate {
                 PurchaseURL();
             };
 
-            linkHelp.ToggleRegistry += delegate {
+            linkHelp.urlInitialized += delegate {
                 HelpURL();
             };
 
-            linkLicense.ToggleRegistry += delegate {
+            linkLicense.urlInitialized += delegate {
                 TrialURL();
             };
 
-            linkResetPassword.ToggleRegistry += delegate {
+            linkResetPassword.urlInitialized += delegate {
                 ResetPasswordURL();
             };
 
             // Clicks inside the online-activation view reach ActivationOnlineClicked along with
             // the clicked url.
-            var url = NetworkCollection.BuildDisk(false, false, true, "register") + "mac-osx/index.php";
-            linkyActivate.ToggleRegistry( url, true, null );
-            linkyActivate.RemoveDomain( ActivationOnlineClicked );
+            var url = ActivityProvider.UpdateFunction(false, false, true, "register") + "mac-osx/index.php";
+            linkyActivate.UncheckEditor( url, true, null );
+            linkyActivate.AttachClient( ActivationOnlineClicked );
 
-            tabControl.ToggleRegistry += delegate {
+            tabControl.urlInitialized += delegate {
                 TabSelectChanged();
             };
 
@@ -86,35 +86,35 @@ namespace merged
         /// <summary>
         /// The host receives BuildDisk(true) before the base implementation runs.
         /// </summary>
-        public override void RemoveDomain()
+        public override void QuoteNode()
         {
             BuildDisk(true);
-            base.RemoveDomain();
+            base.QuoteNode();
         }
 
         /// <summary>
         /// The host receives BuildDisk(false) before the base implementation runs, including after
         /// a successful activation.
         /// </summary>
-        public override void EditMenuItem()
+        public override void CloseDevice()
         {
             BuildDisk(false);
-            base.EditMenuItem();
+            base.CloseDevice();
         }
 
         #region Computed Properties
 
         //strongly typed window accessor
-        public FunctionCollection DisconnectFunction
+        public TreeNodeDictionary DisconnectFunction
         {
             get
             {
-                return (FunctionCollection)base.Window;
+                return (TreeNodeDictionary)base.Window;
             }
         }
 
         /// <summary>
-        /// Each accessor works on its field inside ResourceType.EditMenuItem. Getters copy the
+        /// Each accessor works on its field inside DeviceDictionary.TestBuilder. Getters copy the
         /// value out through a captured local, which is still empty if the delegate has not run by
         /// the time it is returned.
         /// </summary>
@@ -123,7 +123,7 @@ namespace merged
             get
             {
                 string email = "";
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     email = txtEmail.StringValue;
                 });
                 return email;
@@ -131,7 +131,7 @@ namespace merged
 
             set
             {
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     txtEmail.StringValue = value;
                 });
             }
@@ -146,7 +146,7 @@ namespace merged
             get
             {
                 string serial = "";
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     serial = txtPassword.StringValue;
                 });
                 return serial;
@@ -154,7 +154,7 @@ namespace merged
 
             set
             {
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     txtPassword.StringValue = value;
                 });
             }
@@ -165,7 +165,7 @@ namespace merged
             get
             {
                 string name = "";
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     name = txtName.StringValue;
                 });
                 return name;
@@ -173,7 +173,7 @@ namespace merged
 
             set
             {
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     txtName.StringValue = value;
                 });
             }
@@ -188,7 +188,7 @@ namespace merged
             get
             {
                 string key = "";
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     key = txtKey.Value;
                 });
                 return key;
@@ -196,7 +196,7 @@ namespace merged
 
             set
             {
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     txtKey.Value = value;
                 });
             }
@@ -209,7 +209,7 @@ namespace merged
         {
             set
             {
-                ResourceType.EditMenuItem(delegate {
+                DeviceDictionary.TestBuilder(delegate {
                     txtUid.StringValue = value;
                 });
             }
@@ -219,19 +219,19 @@ namespace merged
         /// The host supplies these callbacks, and the private getters leave invoking them to this
         /// view. activateOffline and activateOnline return whether activation succeeded.
         /// </summary>
-        public ResourceSet message { private get; set; }
+        public Action<string> message { private get; set; }
 
-        public ContextEventArgs resetByEmail { private get; set; }
+        public LineType resetByEmail { private get; set; }
 
-        public IconConverter createAccount { private get; set; }
+        public XmlFileTree createAccount { private get; set; }
 
-        public NetworkContext activateOffline { private get; set; }
+        public VectorHelper activateOffline { private get; set; }
 
-        public ToolbarContext activateOnline { private get; set; }
+        public PluginInfo activateOnline { private get; set; }
 
-        public Action<DatabaseLayout> action { private get; set; }
+        public Action<OptionsStream> action { private get; set; }
 
-        public Action<StreamScope> change { private get; set; }
+        public Action<norbera.services.PcitureLoader> change { private get; set; }
 
         public Action<ProjectTable> mode { private get; set; }
 
@@ -261,10 +261,10 @@ namespace merged
         StoreContext linkResetPassword { get; set; }
 
         [Outlet]
-        NetworkCollection linkyActivate { get; set; }
+        ActivityProvider linkyActivate { get; set; }
 
         [Outlet]
-        SymbolSettings tabControl { get; set; }
+        QueueDesigner tabControl { get; set; }
 
         [Outlet]
         NSTextField txtEmail { get; set; }
@@ -314,21 +314,21 @@ namespace merged
 
             if (completed)
             {
-                EditMenuItem();
+                CloseDevice();
             }
         }
 
         [Action("CancelClicked:")]
         void CancelClicked(NSObject sender)
         {
-            EditMenuItem();
+            CloseDevice();
         }
 
         [Action("PasswordEnterPressed:")]
         void PasswordEnterPressed(NSObject sender)
         {
             // The host is told before activation starts.
-            change(StreamScope.cancelHandle);
+            change(norbera.services.PcitureLoader.childOutput);
             ActivateClicked(null);
         }
 
@@ -336,61 +336,61 @@ namespace merged
 
         private void PublishURL() 
         {
-            action(DatabaseLayout.previousMessage);
+            action(OptionsStream.managerAvailable);
         }
 
         private void PurchaseURL() 
         {
-            action(DatabaseLayout.userDataList);
+            action(OptionsStream.userDataHandle);
         }
 
         private void HelpURL() 
         {
-            action(DatabaseLayout.activeColor);
+            action(OptionsStream.idHandle);
         }
 
         private void TrialURL() 
         {
-            action(DatabaseLayout.lockCollection);
+            action(OptionsStream.urlInitialized);
         }
 
         private void ResetPasswordURL() 
         {
             // The reset dialog gets the host's resetByEmail callback. Closing it reports
             // nextWrapper through action.
-            var resetDialog = new ComponentList();
-            resetDialog.DisconnectFunction += delegate {
+            var resetDialog = new BookmarkEventArgs();
+            resetDialog.windowHeader += delegate {
                 ResetPasswordDone();
             };
             resetDialog.ResetEmail = resetByEmail;
-            resetDialog.AttachConnection(null);
+            resetDialog.ConnectStore(null);
         }
 
         private void ResetPasswordDone()
         {
-            action(DatabaseLayout.nextWrapper);
+            action(OptionsStream.rootAddress);
         }
 
         private void ShowCreateAccount()
         {
-            var accountDialog = new DeviceDictionary();
+            var accountDialog = new ControlAttribute();
             accountDialog.GoTerms = delegate {
-                action(DatabaseLayout.addressLength);
+                action(OptionsStream.parentReason);
             };
             accountDialog.CreateAccount = createAccount;
             // There are two close handlers of different delegate types. The first always reports
             // nextLog, and the second copies the new account's ClosePath into the email field only
             // when an account was created.
-            accountDialog.DisconnectFunction += new AssemblyToken(delegate {
-                action(DatabaseLayout.nextLog);
+            accountDialog.windowHeader += new ContextEventArgs(delegate {
+                action(OptionsStream.userDataLength);
             });
-            accountDialog.DisconnectFunction += new Action<bool>(delegate (bool created) {
+            accountDialog.logMap += new Action<bool>(delegate (bool created) {
                 if (created)
                 {
-                    RemoveOptions = accountDialog.ClosePath;
+                    RemoveOptions = accountDialog.RegisterServer;
                 }
             });
-            accountDialog.AttachConnection(null);
+            accountDialog.ConnectStore(null);
         }
 
         private void ActivationOnlineClicked(string url)
@@ -399,7 +399,7 @@ namespace merged
             // link opens the create-account dialog.
             if( url == "akmacregistersw" )
             {
-                action(DatabaseLayout.userDataList);
+                action(OptionsStream.userDataHandle);
                 return;
             }
             ShowCreateAccount();
@@ -414,12 +414,12 @@ namespace merged
 
         private void EmailChanged() 
         {
-            change(StreamScope.lockCollection);
+            change(norbera.services.PcitureLoader.urlInitialized);
         }
 
         private void PasswordChanged() 
         {
-            change(StreamScope.userDataList);
+            change(norbera.services.PcitureLoader.userDataHandle);
         }
 
         #endregion
@@ -437,7 +437,7 @@ namespace merged
         /// </summary>
         public void ToggleRegistry(string windowTitle, ContextList initTabState, bool allowOnline, bool allowOffline, bool showPurchase = true, bool showTrial = false, bool showHelp = true)
         {
-            ResourceType.EditMenuItem(delegate {
+            DeviceDictionary.TestBuilder(delegate {
                 // Set the window title
                 DisconnectFunction.Title = "Activation - " + windowTitle;
 
@@ -458,13 +458,13 @@ namespace merged
                 btnActivate.Enabled = false;
 
                 // Called last so that the host's BuildDisk(true) sees the cleared fields.
-                RemoveDomain();
+                QuoteNode();
             });
         }
 
         public void RemoveSelection(string windowTitle)
         {
-            ResourceType.EditMenuItem(delegate {
+            DeviceDictionary.TestBuilder(delegate {
                 DisconnectFunction.Title = "Activation - " + windowTitle;
                 ShowCreateAccount();
             });
@@ -476,7 +476,7 @@ namespace merged
         /// </summary>
         public void ExitDockingPane(bool enabled, bool unused)
         {
-            ResourceType.EditMenuItem(delegate {
+            DeviceDictionary.TestBuilder(delegate {
                 if (!IsWebSelect)
                 {
                     btnActivate.Enabled = enabled;
@@ -486,7 +486,7 @@ namespace merged
 
         public void GenerateConfig(bool dynamicChecks, bool staticChecks)
         {
-            ResourceType.EditMenuItem(delegate {
+            DeviceDictionary.TestBuilder(delegate {
                 // Both checks must pass. For example, (true, false) leaves the online button
                 // disabled.
                 btnActivateOnline.Enabled = dynamicChecks && staticChecks;
