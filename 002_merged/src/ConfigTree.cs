@@ -33,6 +33,11 @@ public sealed class ConfigTree : PackageOptions
     {
     }
 
+    public ConfigTree()
+        : base("SleepyiCloud")
+    {
+    }
+
     public override void AwakeFromNib()
     {
         base.AwakeFromNib();

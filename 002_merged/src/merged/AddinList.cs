@@ -83,11 +83,11 @@ namespace merged
 		}
 
 		/// <summary>
-		/// Requires SelectionTable.urlInitialized.threadHandler to be a StubManager.
+		/// Requires DeviceToken.aku.threadHandler to be a StubManager.
 		/// </summary>
 		private Task UncheckEditor(ContextEventArgs action)
 		{
-			return (SelectionTable.urlInitialized.threadHandler as StubManager).LoadActivity(action);
+			return (DeviceToken.aku.threadHandler as StubManager).LoadActivity(action);
 		}
 		
 		private void LoadActivity()

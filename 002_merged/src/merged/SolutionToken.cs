@@ -15,7 +15,7 @@ namespace merged
 		/// PublishResource needs an ActivityTable. For any other serializer type the as cast leaves
 		/// the field null.
 		/// </summary>
-		public SolutionToken(AssemblySerializer serializer)
+		public SolutionToken(DatabaseLoader serializer)
 		{
 			urlInitialized=serializer as ActivityTable;
 		}
@@ -24,8 +24,8 @@ namespace merged
 		{
 			SelectionTable.DeleteBitmap(() =>
 			                         {
-				                         var config=new ConfigStream();
-				                         config.cancelCollection += (SelectionTable.urlInitialized.mainView as StreamScope).UnregisterOutline;
+				                         var config=new ConfigTree();
+				                         config.QuoteConfig += (DeviceToken.aku.mainView as StreamScope).UnregisterOutline;
 				                         config.QuoteNode();
 			                         });
 		}
