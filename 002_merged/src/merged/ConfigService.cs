@@ -5,7 +5,8 @@ namespace merged
 {
     /// <summary>
     /// Stand-in: a group of menu items (the main menu's file and extract menus are outlets of
-    /// this type); hiding the group hides each of its items.
+    /// this type); hiding the group hides each of its items. Another version's menu group is
+    /// ExpressExec/PresenterMenu.cs's AssistantDesigner, which is left out.
     /// </summary>
     public class ConfigService : NSMenu
     {
