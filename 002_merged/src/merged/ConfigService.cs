@@ -14,6 +14,15 @@ namespace merged
 
         public ConfigService(IntPtr handle) : base(handle) { }
 
+        public Dialog Configuration { get; set; }
+
+        /// <summary>
+        /// The name the group's actions report as their origin.
+        /// </summary>
+        public string OriginatorName { get; set; }
+
+        public bool BlockActionsWhenNoSelection { get; set; }
+
         public void HideGroup(bool hidden)
         {
             foreach (var item in ItemArray())

@@ -90,7 +90,7 @@ namespace merged
 		{
 			// Hiding is deferred to the main thread, so it happens after this call returns and
 			// callers may invoke it from any thread.
-			IconStream.nextLine.BeginInvokeOnMainThread(() => desc.HideGroup(b));
+			BeginInvokeOnMainThread(() => desc.HideGroup(b));
 		}
 
 		public bool MenusEnabled
