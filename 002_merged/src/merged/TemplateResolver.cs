@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using norbera.logger;
 
 namespace merged
 {

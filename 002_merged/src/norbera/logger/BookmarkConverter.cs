@@ -1,17 +1,14 @@
-using System.Linq;
-using merged;
+using System;
+using System.IO;
 
 namespace norbera.logger
 {
 	/// <summary>
-	/// Stand-in written from its callers (ConnectionFactory, TemplateResolver): idHandle is the
-	/// configured backup folder, the first of the platform's backup locations.
+	/// Written from its callers (ConnectionFactory, TemplateResolver): the folder where Finder and
+	/// iTunes keep device backups, which the program may need Full Disk Access to read.
 	/// </summary>
 	public static class BookmarkConverter
 	{
-		public static string idHandle
-		{
-			get { return ((AssistantToken)DeviceToken.aku.platform).NavigateDisk.First(); }
-		}
+		public static readonly string idHandle = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Library", "Application Support", "MobileSync", "Backup");
 	}
 }
