@@ -10,6 +10,7 @@ using Mivoza.Pdf.FlowDocument;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.FormattedContent;
+using Mivoza.Pdf.Portfolios;
 using Mivoza.Pdf.Utilities;
 using Xunit;
 
@@ -213,6 +214,38 @@ namespace LogMate.Tests
 			Assert.Matches (@"^Document\n  Part\n    H1", structure);
 			Assert.Contains ("TH", structure);
 			Assert.Contains ("TD", structure);
+		}
+
+		[Fact]
+		public void PortfolioEmbedsItsFilesWithSchemaAndFolders ()
+		{
+			var portfolio = new PdfPortfolio ();
+			portfolio.Pages.Add ();
+			var notes = new PdfPortfolioItem { FileName = "notes.txt", MimeType = "text/plain", Description = "Some notes" };
+			notes.Payload = System.Text.Encoding.ASCII.GetBytes ("hello portfolio");
+			portfolio.Items.Add (notes);
+			var second = new PdfPortfolioItem { FileName = "a.txt" };
+			second.Payload = System.Text.Encoding.ASCII.GetBytes ("second");
+			portfolio.Items.Add (second);
+			portfolio.DisplayMode = PdfPortfolioDisplayMode.Tile;
+			var schema = new PdfPortfolioAttributeDefinitions ();
+			schema ["Case Id"] = new PdfPortfolioAttributeDefinition (PdfPortfolioAttributeDefinitionType.String, "Case Id");
+			portfolio.Schema = schema;
+			var attributes = new PdfPortfolioItemAttributes ();
+			attributes ["Case Id"] = new Mivoza.Pdf.Core.Cos.PdfCosString ("A-17");
+			notes.Attributes = attributes;
+			portfolio.RootFolder.Folders.Add (new PdfPortfolioFolder ("Logs"));
+			string file = TempPdf ("portfolio");
+			using (var output = File.Create (file))
+				portfolio.Save (output);
+
+			Assert.Contains ("2 embedded files", Poppler ("pdfdetach", "-list " + file));
+			var loaded = new PdfPortfolio (new MemoryStream (File.ReadAllBytes (file)));
+			Assert.Equal (PdfPortfolioDisplayMode.Tile, loaded.DisplayMode);
+			Assert.Equal ("text/plain", loaded.Items ["notes.txt"].MimeType);
+			Assert.Equal ("hello portfolio", System.Text.Encoding.ASCII.GetString (loaded.Items ["notes.txt"].Payload));
+			Assert.Contains ("Case Id", loaded.Schema.Keys);
+			Assert.Equal ("Logs", loaded.RootFolder.Folders [0].Name);
 		}
 	}
 }
