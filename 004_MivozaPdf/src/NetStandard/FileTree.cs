@@ -139,8 +139,8 @@ namespace Mivoza.Pdf.NetStandard
 							{
 								try
 								{
-									// The JPEG 2000 decoder (ContextFactory) is not built: this filter alone is not supported (empty output).
-									throw new PdfInvalidDataException("The JPXDecode filter is not supported.");
+									ContextFactory jpxDecoder = new ContextFactory();
+									jpxDecoder.CheckActivator(current, true, ref jpxResult1, ref jpxResult2).CopyTo(next);
 								}
 								catch (Exception)
 								{
