@@ -5,9 +5,10 @@ namespace merged
 	/// <summary>
 	/// The program's preference store (EditorOptions.Preferences), one per application name: records
 	/// and texts by key, each kept either as secure or as plain (the flag), within an optional group.
-	/// Written from its callers, the licence manager AssistantType and DeviceToken.
+	/// Written from its callers, the licence manager AssistantType and DeviceToken. The norbera
+	/// version's callers name the same store StoreStack, with its typed members.
 	/// </summary>
-	public interface DeviceInvoker
+	public interface DeviceInvoker : norbera.services.StoreStack
 	{
 		/// <summary>
 		/// Stores the record under the key, replacing what was there; true once it is written.
