@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using norbera.mac;
 
 namespace merged {
     
