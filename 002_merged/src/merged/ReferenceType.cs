@@ -10,7 +10,7 @@ namespace merged
 	/// The command that lists the files of one device's backup; it hands itself to
 	/// ConnectionStream.LoadActivity. JoinCommand makes one path segment safe to write.
 	/// </summary>
-	internal sealed partial class ReferenceType : ContextSite, GroupQueue
+	internal sealed class ReferenceType : ContextSite, GroupQueue
 	{
 		private List<string> locations = new List<string> ();
 
