@@ -396,7 +396,7 @@ namespace Obneto
 			ActivityQueue item;
 			switch (buildTarget)
 			{
-				case BuilderQueue.urlInitialized:
+				case BuilderQueue.apply:
 					item = new ActivityQueue()
 					{
 						userDataHandle = MemoryDesigner.PublishResource(40304),
@@ -405,7 +405,7 @@ namespace Obneto
 					};
 					break;
 				// This dialog sets only idHandle, with no userDataHandle text.
-				case BuilderQueue.userDataHandle:
+				case BuilderQueue.return_:
 					item = new ActivityQueue()
 					{
 						idHandle = MemoryDesigner.PublishResource(40491),
@@ -413,7 +413,7 @@ namespace Obneto
 						childOutput = QueueAttribute.userDataHandle
 					};
 					break;
-				case BuilderQueue.childOutput:
+				case BuilderQueue.rerender:
 					item = new ActivityQueue()
 					{
 						userDataHandle = MemoryDesigner.PublishResource(14241),

@@ -109,7 +109,7 @@ namespace norbera.mac
 			this.HideMemory((float)1);
 			this.ViewPackage((bool)true);
 			var transcripts = DomainSite.UpdateMethod(models);
-			var results = TreeNodeEventArgs.ResolveTextFile(JoinRegistry, transcripts, System.Text.Encoding.UTF8, e => { });
+			var results = FormCollection.DisposeOutline(JoinRegistry, transcripts, System.Text.Encoding.UTF8, e => { });
 		}
 
 		private Task<Stream> ExtractTo(SolutionSet filename)

@@ -36,7 +36,7 @@ namespace norbera.mac
 
 			// The output file name is fixed, so each run overwrites the file of the previous run
 			// in this folder.
-			var sg = TreeNodeEventArgs.ResolveTextFile(Path.Combine(JoinRegistry, "python_contacts.py"), LineService.ResolveTextFile(contacts), System.Text.Encoding.UTF8);
+			var sg = FormCollection.PublishResource(Path.Combine(JoinRegistry, "python_contacts.py"), LineService.ResolveTextFile(contacts), System.Text.Encoding.UTF8);
 
 
 
