@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using merged;
 using IconService = merged.IconService;
 using MemoryDesigner = merged.MemoryDesigner;
+using FileContext = Obneto.FileContext;
 
 namespace XnatExcelImport.BuildClient.Download
 {
@@ -193,7 +194,7 @@ namespace XnatExcelImport.BuildClient.Download
                     }
 
                     if (report)
-                        BuilderScope.QuoteBookmark(error, "");
+                        DialogQueue.FormatMenuItem(error, "");
                     // Callers cannot tell a failed fetch from an empty listing.
                     return new JObject[0];
                 }
