@@ -124,6 +124,43 @@ namespace LogMate.Tests
 			}
 		}
 
+		// An 8×8 lossless JPEG 2000 codestream: left half (10,20,230), right half (200,10,10).
+		const string Jpx8x8 = "/0//UQAvAAAAAAAIAAAACAAAAAAAAAAAAAAACAAAAAgAAAAAAAAAAAADBwEBBwEBBwEB/1IADAAAAAEBAQQEAAH/XAAHQEBISFD/ZAAlAAFDcmVhdGVkIGJ5IE9wZW5KUEVHIHZlcnNpb24gMi41LjD/kAAKAAAAAABcAAH/k8+0PBxHCbYKYLEG7RH0gl4zPd+AaBP/SOBky6929yfQFU3fgHgc8txe9G+SVz4E72gIfR/AfCGAF9e3x9oMABfXy1Q0f8faCgAXK86yB//Z";
+
+		static byte[] JpxPdf (byte[] jpx)
+		{
+			var pdf = new MemoryStream ();
+			var offsets = new long[6];
+			void Put (string s) => pdf.Write (System.Text.Encoding.ASCII.GetBytes (s));
+			string content = "q 80 0 0 80 50 50 cm /Im1 Do Q";
+			Put ("%PDF-1.5\n");
+			offsets[1] = pdf.Position; Put ("1 0 obj\n<< /Type /Catalog /Pages 2 0 R >>\nendobj\n");
+			offsets[2] = pdf.Position; Put ("2 0 obj\n<< /Type /Pages /Kids [3 0 R] /Count 1 >>\nendobj\n");
+			offsets[3] = pdf.Position; Put ("3 0 obj\n<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] /Resources << /XObject << /Im1 4 0 R >> >> /Contents 5 0 R >>\nendobj\n");
+			offsets[4] = pdf.Position; Put ("4 0 obj\n<< /Type /XObject /Subtype /Image /Width 8 /Height 8 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /JPXDecode /Length " + jpx.Length + " >>\nstream\n");
+			pdf.Write (jpx); Put ("\nendstream\nendobj\n");
+			offsets[5] = pdf.Position; Put ("5 0 obj\n<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream\nendobj\n");
+			long xref = pdf.Position;
+			Put ("xref\n0 6\n0000000000 65535 f \n" + string.Concat (offsets.Skip (1).Select (o => o.ToString ("D10") + " 00000 n \n")));
+			Put ("trailer\n<< /Size 6 /Root 1 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
+			return pdf.ToArray ();
+		}
+
+		[Fact]
+		public void Jpeg2000ImageIsExtractedWithItsPixels ()
+		{
+			var document = new PdfFixedDocument (new MemoryStream (JpxPdf (Convert.FromBase64String (Jpx8x8))));
+			var images = new PdfContentExtractor (document.Pages[0]).ExtractImages (true);
+			Assert.Equal (1, images.Count);
+			Assert.Equal (8, images[0].Width);
+			var raw = new MemoryStream ();
+			images[0].Save (raw, PdfVisualImageSaveFormat.Raw);
+			byte[] pixels = raw.ToArray ();
+			Assert.Equal (8 * 8 * 3, pixels.Length);
+			Assert.Equal (new byte[] { 10, 20, 230 }, pixels.Take (3).ToArray ());
+			Assert.Equal (new byte[] { 200, 10, 10 }, pixels.Skip (4 * 3).Take (3).ToArray ());
+		}
+
 		[Fact]
 		public void PageConvertedToGrayRendersWithoutColour ()
 		{

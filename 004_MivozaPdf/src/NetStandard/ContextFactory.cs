@@ -1,12 +1,12 @@
 using System;
 using System.IO;
-using Mivoza.Pdf.Imaging;
+using BitMiracle.Jpeg2k;
 using Mivoza.Pdf.Core;
 
 namespace Mivoza.Pdf.NetStandard
 {
     /// <summary>
-    /// Decodes JPEG 2000 images into PDF image streams.
+    /// Decodes JPEG 2000 images with BitMiracle Jpeg2k into PDF image streams.
     /// </summary>
     internal class ContextFactory
     {
@@ -20,6 +20,8 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         internal void GenerateEmulator(Stream handler, out int syncObjectLength, out int firstName, out int uriCollection)
         {
+            // The licence is set on every call, before the image is opened.
+            BitMiracle.Jpeg2k.LicenseManager.SetLicense("LICENSE-KEY-PLACEHOLDER", "licensee@vendor.example");
             using (var image = new J2kImage(handler))
             {
                 J2kDecodingOptions options = new J2kDecodingOptions();
@@ -43,6 +45,7 @@ namespace Mivoza.Pdf.NetStandard
 
         internal void CheckActivator(Stream handler, PdfImageStream syncObjectLength, bool firstName, ref int uriCollection, ref int containerAvailable)
         {
+            BitMiracle.Jpeg2k.LicenseManager.SetLicense("LICENSE-KEY-PLACEHOLDER", "licensee@vendor.example");
             J2kOpenOptions openOptions = new J2kOpenOptions();
             openOptions.IgnoreColorInformation = true;
             using (var image = new J2kImage(handler, openOptions))

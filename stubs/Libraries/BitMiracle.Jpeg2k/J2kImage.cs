@@ -1,14 +1,27 @@
-// Stand-in: the JPEG 2000 image types ContextFactory calls (once BitMiracle Jpeg2k's, not served), over
-// Sdcb.SimdCodecs.Jpeg2000.
+// Stand-in for BitMiracle.Jpeg2k (not served): the JPEG 2000 types that 004's ContextFactory calls,
+// handed on to Sdcb.SimdCodecs.Jpeg2000.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Sdcb.SimdCodecs.Jpeg2000;
 
-namespace Mivoza.Pdf.Imaging
+namespace BitMiracle.Jpeg2k
 {
-	internal enum J2kColorSpace
+	/// <summary>
+	/// The decoder handed on to needs no licence: the key is only kept.
+	/// </summary>
+	public static class LicenseManager
+	{
+		public static string Key { get; private set; }
+
+		public static void SetLicense(string key, string owner)
+		{
+			Key = key;
+		}
+	}
+
+	public enum J2kColorSpace
 	{
 		Unknown,
 		Srgb,
@@ -17,35 +30,35 @@ namespace Mivoza.Pdf.Imaging
 		Cmyk
 	}
 
-	internal class J2kOpenOptions
+	public class J2kOpenOptions
 	{
 		/// <summary>
 		/// The decoder never applies the file's colour specification, so this changes nothing.
 		/// </summary>
-		internal bool IgnoreColorInformation { get; set; }
+		public bool IgnoreColorInformation { get; set; }
 	}
 
-	internal class J2kDecodingOptions
+	public class J2kDecodingOptions
 	{
 		/// <summary>
 		/// The decoder always returns every component at full size.
 		/// </summary>
-		internal bool UpsampleComponents { get; set; }
+		public bool UpsampleComponents { get; set; }
 	}
 
 	/// <summary>
 	/// A JPEG 2000 codestream or JP2 file, read from the stream's position to its end.
 	/// </summary>
-	internal class J2kImage : IDisposable
+	public class J2kImage : IDisposable
 	{
 		private readonly byte[] data;
 		private readonly Jpeg2000Info info;
 
-		internal J2kImage(Stream stream) : this(stream, null)
+		public J2kImage(Stream stream) : this(stream, null)
 		{
 		}
 
-		internal J2kImage(Stream stream, J2kOpenOptions options)
+		public J2kImage(Stream stream, J2kOpenOptions options)
 		{
 			MemoryStream buffer = new MemoryStream();
 			stream.CopyTo(buffer);
@@ -53,16 +66,16 @@ namespace Mivoza.Pdf.Imaging
 			info = Jpeg2000Decoder.ReadInfo(data);
 		}
 
-		internal int Width => info.Width;
+		public int Width => info.Width;
 
-		internal int Height => info.Height;
+		public int Height => info.Height;
 
 		/// <summary>
 		/// The precision of each component.
 		/// </summary>
-		internal IReadOnlyList<int> ComponentsInfo => Enumerable.Repeat(info.BitDepth, info.Components).ToArray();
+		public IReadOnlyList<int> ComponentsInfo => Enumerable.Repeat(info.BitDepth, info.Components).ToArray();
 
-		internal J2kColorSpace ColorSpace
+		public J2kColorSpace ColorSpace
 		{
 			get
 			{
@@ -76,7 +89,7 @@ namespace Mivoza.Pdf.Imaging
 			}
 		}
 
-		internal J2kImageData Decode(J2kDecodingOptions options)
+		public J2kImageData Decode(J2kDecodingOptions options)
 		{
 			return new J2kImageData(Jpeg2000Decoder.Decode(data, default));
 		}
@@ -89,28 +102,28 @@ namespace Mivoza.Pdf.Imaging
 	/// <summary>
 	/// The decoded samples, one entry per component.
 	/// </summary>
-	internal class J2kImageData
+	public class J2kImageData
 	{
-		internal J2kImageData(Jpeg2000Image image)
+		public J2kImageData(Jpeg2000Image image)
 		{
 			Components = Enumerable.Range(0, image.Components).Select(c => new J2kComponent(image, c)).ToArray();
 		}
 
-		internal IReadOnlyList<J2kComponent> Components { get; }
+		public IReadOnlyList<J2kComponent> Components { get; }
 	}
 
-	internal class J2kComponent
+	public class J2kComponent
 	{
 		private readonly Jpeg2000Image image;
 		private readonly int index;
 
-		internal J2kComponent(Jpeg2000Image image, int index)
+		public J2kComponent(Jpeg2000Image image, int index)
 		{
 			this.image = image;
 			this.index = index;
 		}
 
-		internal J2kPixels GetPixels()
+		public J2kPixels GetPixels()
 		{
 			return new J2kPixels(image, index);
 		}
@@ -119,19 +132,19 @@ namespace Mivoza.Pdf.Imaging
 	/// <summary>
 	/// One component's samples, row by row.
 	/// </summary>
-	internal class J2kPixels
+	public class J2kPixels
 	{
 		private readonly Jpeg2000Image image;
 		private readonly int index;
 
-		internal J2kPixels(Jpeg2000Image image, int index)
+		public J2kPixels(Jpeg2000Image image, int index)
 		{
 			this.image = image;
 			this.index = index;
 		}
 
-		internal int Count => image.Width * image.Height;
+		public int Count => image.Width * image.Height;
 
-		internal int this[int n] => image.Samples[n * image.Components + index];
+		public int this[int n] => image.Samples[n * image.Components + index];
 	}
 }
