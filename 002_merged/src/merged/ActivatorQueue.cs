@@ -9,7 +9,7 @@ namespace merged
     {
         BuilderStream clipboard { get; }
         WindowQueue messageView { get; }
-        PageEditor platform { get; }
+        LineSite platform { get; }
         Func<string, System.Data.IDbConnection> openSqliteDatabase { get; }
         Action<string> createSqliteDatabase { get; }
     }
