@@ -3,7 +3,7 @@ using norbera.presenter.DataViewModels;
 
 namespace merged
 {
-	public sealed class BuilderHelper : DirectoryOptions
+	public sealed class BuilderHelper : ConfigLoader
 	{
 		bool isDefault;
 		bool isAll;

@@ -143,7 +143,7 @@ namespace merged {
       // call.
       if (nextLine == null)
       {
-        throw new QueueLayout(MenuScope.ResolveTextFile(116190));
+        throw new ReferenceCollection(MenuScope.ResolveTextFile(116190));
       }
 
       // The caller's value is wrapped with a fixed prefix and suffix before it reaches the
@@ -159,7 +159,7 @@ namespace merged {
       } catch (Exception applicationInfoException) {
         if (applicationInfoException.GetType().Name == MenuScope.ResolveTextFile(116339))
         {
-          throw new QueueLayout(MenuScope.ResolveTextFile(116370), applicationInfoException);
+          throw new ReferenceCollection(MenuScope.ResolveTextFile(116370), applicationInfoException);
         }
         throw;
       }
@@ -197,7 +197,7 @@ namespace merged {
       } catch (Exception applicationInfoException) {
         if (applicationInfoException.GetType().Name == MenuScope.ResolveTextFile(116339))
         {
-          throw new QueueLayout(MenuScope.ResolveTextFile(116473), applicationInfoException);
+          throw new ReferenceCollection(MenuScope.ResolveTextFile(116473), applicationInfoException);
         }
         throw;
       }
@@ -250,7 +250,7 @@ namespace merged {
     {
       using (IDbCommand dbCmd = connection.CreateCommand()) {
         dbCmd.CommandText = command;
-        // Each reader step is wrapped so provider errors surface as QueueLayout, with the same
+        // Each reader step is wrapped so provider errors surface as ReferenceCollection, with the same
         // translation as non-query commands.
         using (IDataReader reader = ResolveTextFile(() => dbCmd.ExecuteReader())) {
           int index = 0;
@@ -314,7 +314,7 @@ namespace merged {
     }
 
     /// <summary>
-    /// Runs f and rethrows provider errors of the matching type name as QueueLayout, keeping the
+    /// Runs f and rethrows provider errors of the matching type name as ReferenceCollection, keeping the
     /// original as the inner exception.
     /// </summary>
     static A ResolveTextFile<A>(Func<A> f) {
@@ -324,7 +324,7 @@ namespace merged {
       catch (Exception applicationInfoException) {
         if (applicationInfoException.GetType().Name == MenuScope.ResolveTextFile(116339))
         {
-          throw new QueueLayout(MenuScope.ResolveTextFile(116473), applicationInfoException);
+          throw new ReferenceCollection(MenuScope.ResolveTextFile(116473), applicationInfoException);
         }
         throw;
       }
@@ -446,7 +446,7 @@ namespace merged {
       } catch (Exception applicationInfoException) {
         if (applicationInfoException.GetType().Name == MenuScope.ResolveTextFile(116339))
         {
-          throw new QueueLayout(MenuScope.ResolveTextFile(116473), applicationInfoException);
+          throw new ReferenceCollection(MenuScope.ResolveTextFile(116473), applicationInfoException);
         }
         throw;
       }
