@@ -8,7 +8,7 @@ namespace merged
     /// A read-only text view that holds a single click action, set by the cell that owns it.
     /// </summary>
     [Register("MetadataTextView")]
-	public sealed class Bitmap : ActivityLoader
+	public sealed class Bitmap : ResourceService
 	{
 		public Action lockCollection;
 
@@ -65,7 +65,7 @@ namespace merged
 
 		public void RemoveDomain()
 		{
-			EditMenuItem(true, false);
+			DisposePackage(true, false);
 		}
     }
 }

@@ -8,6 +8,6 @@ namespace merged
 		/// <summary>
 		/// Write-only: the callback can be set but not read back.
 		/// </summary>
-		System.Action<AspectInvoker> action { set; }
+		System.Action<AssistantInvoker> action { set; }
 	}
 }
