@@ -7,6 +7,6 @@ namespace merged
         /// <summary>
         /// Returns an AssistantSite; p2 is an out string, p3 filters strings.
         /// </summary>
-        AssistantSite ToggleRegistry(string p0, string p1, out string p2, Predicate<string> p3);
+        IconList ToggleRegistry(string p0, string p1, out string p2, Predicate<string> p3);
     }
 }
