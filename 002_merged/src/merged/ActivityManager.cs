@@ -6,7 +6,7 @@ using System.Linq;
 namespace merged
 {
 	/// <summary>
-	/// Observes one current object and calls onChanged through OptionsOptions.ToggleRegistry
+	/// Observes one current object and calls onChanged through DeviceDictionary.TestBuilder
 	/// whenever it is replaced or raises a change event.
 	/// </summary>
 	public sealed class ActivityManager<A> where A : class
@@ -37,7 +37,7 @@ namespace merged
 
 		public void ToggleRegistry(A value)
 		{
-			OptionsOptions.ToggleRegistry(() =>
+			DeviceDictionary.TestBuilder(() =>
 			{
 				// Handlers are removed by running the extractors again on the old value. They must
 				// return the same objects they returned at subscribe time, or the handlers stay
@@ -104,7 +104,7 @@ namespace merged
 
         void ScheduleNotify()
 		{
-			OptionsOptions.ToggleRegistry(Notify);
+			DeviceDictionary.TestBuilder(Notify);
 		}
 
 		/// <summary>
