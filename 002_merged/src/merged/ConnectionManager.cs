@@ -57,5 +57,11 @@ namespace merged
 		string UncheckNetwork { set; }
 
 		void PrintAssembly (Action action, ConditionEventArgs stage);
+
+		/// <summary>
+		/// The file's extension with its dot: the suffix of its temporary copy, and the kind that
+		/// AssemblyConverter.LoadComponent tests. Written from its callers.
+		/// </summary>
+		static string IncreaseFile (IconService file) => System.IO.Path.GetExtension (file.name);
 	}
 }
