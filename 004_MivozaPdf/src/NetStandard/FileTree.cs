@@ -108,8 +108,8 @@ namespace Mivoza.Pdf.NetStandard
 						case "/JBIG2":
 							try
 							{
-								// No JBIG2 decoder in the library: this filter alone is not supported (empty output).
-								throw new PdfInvalidDataException("The JBIG2Decode filter is not supported.");
+								EmulatorStack jbig2Decoder = new EmulatorStack(decodeParameters[i] as PdfCosDictionary);
+								jbig2Decoder.CheckActivator(current, next);
 							}
 							catch
 							{
