@@ -100,8 +100,8 @@ namespace Mivoza.Pdf.NetStandard
 							break;
 						case "/CCITTFaxDecode":
 						case "/CCF":
-							// No CCITT fax decoder in the library: this filter alone is not supported.
-							throw new PdfInvalidDataException("The CCITTFaxDecode filter is not supported.");
+							CcittFaxDecoder faxDecoder = new CcittFaxDecoder(decodeParameters[i] as PdfCosDictionary);
+							faxDecoder.ToggleServer(current, next);
 							found = true;
 							break;
 						case "/JBIG2Decode":
