@@ -127,7 +127,8 @@ namespace LogMate.Tests
 		// An 8×8 lossless JPEG 2000 codestream: left half (10,20,230), right half (200,10,10).
 		const string Jpx8x8 = "/0//UQAvAAAAAAAIAAAACAAAAAAAAAAAAAAACAAAAAgAAAAAAAAAAAADBwEBBwEBBwEB/1IADAAAAAEBAQQEAAH/XAAHQEBISFD/ZAAlAAFDcmVhdGVkIGJ5IE9wZW5KUEVHIHZlcnNpb24gMi41LjD/kAAKAAAAAABcAAH/k8+0PBxHCbYKYLEG7RH0gl4zPd+AaBP/SOBky6929yfQFU3fgHgc8txe9G+SVz4E72gIfR/AfCGAF9e3x9oMABfXy1Q0f8faCgAXK86yB//Z";
 
-		static byte[] JpxPdf (byte[] jpx)
+		// A one-page file that draws one image XObject: its dictionary entries and its encoded data.
+		static byte[] ImagePdf (string image, byte[] data)
 		{
 			var pdf = new MemoryStream ();
 			var offsets = new long[6];
@@ -137,8 +138,8 @@ namespace LogMate.Tests
 			offsets[1] = pdf.Position; Put ("1 0 obj\n<< /Type /Catalog /Pages 2 0 R >>\nendobj\n");
 			offsets[2] = pdf.Position; Put ("2 0 obj\n<< /Type /Pages /Kids [3 0 R] /Count 1 >>\nendobj\n");
 			offsets[3] = pdf.Position; Put ("3 0 obj\n<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] /Resources << /XObject << /Im1 4 0 R >> >> /Contents 5 0 R >>\nendobj\n");
-			offsets[4] = pdf.Position; Put ("4 0 obj\n<< /Type /XObject /Subtype /Image /Width 8 /Height 8 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /JPXDecode /Length " + jpx.Length + " >>\nstream\n");
-			pdf.Write (jpx); Put ("\nendstream\nendobj\n");
+			offsets[4] = pdf.Position; Put ("4 0 obj\n<< /Type /XObject /Subtype /Image " + image + " /Length " + data.Length + " >>\nstream\n");
+			pdf.Write (data); Put ("\nendstream\nendobj\n");
 			offsets[5] = pdf.Position; Put ("5 0 obj\n<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream\nendobj\n");
 			long xref = pdf.Position;
 			Put ("xref\n0 6\n0000000000 65535 f \n" + string.Concat (offsets.Skip (1).Select (o => o.ToString ("D10") + " 00000 n \n")));
@@ -149,7 +150,7 @@ namespace LogMate.Tests
 		[Fact]
 		public void Jpeg2000ImageIsExtractedWithItsPixels ()
 		{
-			var document = new PdfFixedDocument (new MemoryStream (JpxPdf (Convert.FromBase64String (Jpx8x8))));
+			var document = new PdfFixedDocument (new MemoryStream (ImagePdf ("/Width 8 /Height 8 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /JPXDecode", Convert.FromBase64String (Jpx8x8))));
 			var images = new PdfContentExtractor (document.Pages[0]).ExtractImages (true);
 			Assert.Equal (1, images.Count);
 			Assert.Equal (8, images[0].Width);
@@ -159,6 +160,31 @@ namespace LogMate.Tests
 			Assert.Equal (8 * 8 * 3, pixels.Length);
 			Assert.Equal (new byte[] { 10, 20, 230 }, pixels.Take (3).ToArray ());
 			Assert.Equal (new byte[] { 200, 10, 10 }, pixels.Skip (4 * 3).Take (3).ToArray ());
+		}
+
+		// 8×8 bilevel images: rows 0-3 white 2, black 4, white 2; rows 4-7 white. Raw output is 1 bit a pixel, 0 = black.
+		static byte[] BilevelPixels (string filter, string data)
+		{
+			var document = new PdfFixedDocument (new MemoryStream (ImagePdf ("/Width 8 /Height 8 /ColorSpace /DeviceGray /BitsPerComponent 1 " + filter, Convert.FromBase64String (data))));
+			var images = new PdfContentExtractor (document.Pages[0]).ExtractImages (true);
+			var raw = new MemoryStream ();
+			images[0].Save (raw, PdfVisualImageSaveFormat.Raw);
+			return raw.ToArray ();
+		}
+
+		[Fact]
+		public void Jbig2ImageIsExtractedWithItsPixels ()
+		{
+			const string Jbig2 = "AAAAADAAAQAAABMAAAAIAAAACAAAAAAAAAAAAAAAAAAAASYAAQAAABoAAAAIAAAACAAAAAAAAAAAAAEu//H/wAQAQAAAAAIxAAEAAAAA";
+			Assert.Equal (new byte[] { 0xC3, 0xC3, 0xC3, 0xC3, 0xFF, 0xFF, 0xFF, 0xFF }, BilevelPixels ("/Filter /JBIG2Decode", Jbig2));
+		}
+
+		[Fact]
+		public void CcittFaxImagesAreExtractedInBothGroupsAndPolarities ()
+		{
+			Assert.Equal (new byte[] { 0xC3, 0xC3, 0xC3, 0xC3, 0xFF, 0xFF, 0xFF, 0xFF }, BilevelPixels ("/Filter /CCITTFaxDecode /DecodeParms << /K -1 /Columns 8 /Rows 8 >>", "Lv/x/8AEAEA="));
+			Assert.Equal (new byte[] { 0x3C, 0x3C, 0x3C, 0x3C, 0x00, 0x00, 0x00, 0x00 }, BilevelPixels ("/Filter /CCITTFaxDecode /DecodeParms << /K -1 /Columns 8 /Rows 8 /BlackIs1 true >>", "Lv/x/8AEAEA="));
+			Assert.Equal (new byte[] { 0xC3, 0xC3, 0xC3, 0xC3, 0xFF, 0xFF, 0xFF, 0xFF }, BilevelPixels ("/Filter /CCITTFaxDecode /DecodeParms << /K 0 /Columns 8 /Rows 8 /EncodedByteAlign true >>", "duB24HbgduCYmJiY"));
 		}
 
 		[Fact]
