@@ -10,7 +10,7 @@ namespace merged
 	/// <summary>
 	/// Table delegate whose group rows show titles but can never be selected.
 	/// </summary>
-	public abstract class PartitionEventArgs<A, T1> : NSTableViewDelegate, SymbolStream<A>
+	public abstract class PartitionEventArgs<A, T1> : NSTableViewDelegate, norbera.services.SymbolStream<A>
 	{
 		EventHandler<LineResolver<IList<T1>>> urlInitializedHandlers;
 		protected IEnumerable<Builder<A>> userDataHandle;

@@ -7,7 +7,7 @@ namespace merged
 	public abstract class ProjectManager<TSource>
 		:
 			ConfigLoader,
-			ActionSerializer
+			StubCollection
 	{
 		#region Fields
 

@@ -282,7 +282,7 @@ namespace merged
 
         public static void FreeDevice(string initial, IconService service, Dictionary<string, int> idCounts, Dictionary<string, OutlineTable> mediaLookup, string output, ref string colon)
         {
-            var message = ReferenceType.PublishResource(initial, ReferenceType.AddinToken.urlInitialized, false);
+            var message = ContextManager.ToggleRegistry(initial, ContextManager.ToolbarInvoker.lockCollection, false);
             string baseName;
             string colons;
             string extension;
