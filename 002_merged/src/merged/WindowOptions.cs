@@ -5,7 +5,7 @@ namespace merged
 {
     public sealed class WindowOptions
     {
-        public CommandService urlInitialized;
+        public DirectorySettings urlInitialized;
 
         public string userDataHandle = "";
 
@@ -34,7 +34,7 @@ namespace merged
         {
             // The default delegate returns an empty string for any pair of arguments, so it can be
             // called without a null check.
-            this.urlInitialized = new CommandService((first, second) => "");
+            this.urlInitialized = new DirectorySettings((first, second) => "");
         }
 
         /// <summary>
