@@ -70,14 +70,14 @@ public sealed class FunctionStream {
 	/// </summary>
 	public IEnumerable<DataViewModel> FreeBitmap(DVMTagAttribute managerId, bool asynchronous, CancellationToken ct)
 	{
-		PcitureSet.userDataHandle.DisposeOutline(log => log.Invoke(MemoryDesigner.PublishResource(119043), new object[] { managerId.Named }));
+		BitmapTree.drz.FormatMenuItem(log => log.Invoke(MemoryDesigner.PublishResource(119043), new object[] { managerId.Named }));
 		lock (NavigateDisk(managerId)) {
-			PcitureSet.userDataHandle.DisposeOutline(log => log.Invoke(MemoryDesigner.PublishResource(119114), new object[] { managerId.Named }));
+			BitmapTree.drz.FormatMenuItem(log => log.Invoke(MemoryDesigner.PublishResource(119114), new object[] { managerId.Named }));
 
 			// A cache hit needs only the live list when not asynchronous; asynchronous calls also
 			// need the deleted list.
 			if (childOutput.ContainsKey(managerId) && (!asynchronous || idHandle.ContainsKey(managerId))) {
-				PcitureSet.userDataHandle.DisposeOutline(log => log.Invoke(MemoryDesigner.PublishResource(119217), new object[] { managerId.Named }));
+				BitmapTree.drz.FormatMenuItem(log => log.Invoke(MemoryDesigner.PublishResource(119217), new object[] { managerId.Named }));
 				foreach (var view in childOutput[managerId])
 					yield return view;
 
@@ -88,7 +88,7 @@ public sealed class FunctionStream {
 				yield break;
 			}
 
-			PcitureSet.userDataHandle.DisposeOutline(log => log.Invoke(MemoryDesigner.PublishResource(119379), new object[] { managerId.Named }));
+			BitmapTree.drz.FormatMenuItem(log => log.Invoke(MemoryDesigner.PublishResource(119379), new object[] { managerId.Named }));
 			bool templatesAvailable = false;
 			// The live items are already cached, so they are served first, and the fresh load
 			// below adds only its deleted items to avoid duplicates.
@@ -110,7 +110,7 @@ public sealed class FunctionStream {
 				}
 			}
 
-			PcitureSet.userDataHandle.DisposeOutline(log => log.Invoke(MemoryDesigner.PublishResource(119541), new object[] { managerId.Named }));
+			BitmapTree.drz.FormatMenuItem(log => log.Invoke(MemoryDesigner.PublishResource(119541), new object[] { managerId.Named }));
 			// The caches hold deferred Where filters over childViews, re-evaluated on each
 			// enumeration.
 			if (!templatesAvailable)

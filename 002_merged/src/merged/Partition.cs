@@ -16,7 +16,7 @@ namespace merged
 
 		public int PublishResource(DVMTagAttribute key, Func<DVMTagAttribute, bool, CancellationToken, int> compute, Action<bool, DVMTagAttribute> completed, CancellationToken cancellationToken)
 		{
-			PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+			BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 			{
 				log.Invoke(MemoryDesigner.PublishResource(123760), new object[]
 				{
@@ -28,7 +28,7 @@ namespace merged
 			// start a task for the same key.
 			lock (this.results)
 			{
-				PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+				BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 				{
 					log.Invoke(MemoryDesigner.PublishResource(123849), new object[]
 					{
@@ -38,7 +38,7 @@ namespace merged
 				int result;
 				if (!this.results.TryGetValue(key, out result))
 				{
-					PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+					BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 					{
 						log.Invoke(MemoryDesigner.PublishResource(123928), new object[]
 						{
@@ -50,7 +50,7 @@ namespace merged
 					this.results[key] = -2;
 					Task task = Task.Factory.StartNew(delegate ()
 					{
-						PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+						BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 						{
 							log.Invoke(MemoryDesigner.PublishResource(124114), new object[]
 							{
@@ -67,7 +67,7 @@ namespace merged
 						{
 							if (ex is OperationCanceledException || ex.GetBaseException() is OperationCanceledException)
 							{
-								PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+								BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 								{
 									log.Invoke(MemoryDesigner.PublishResource(124231), new object[]
 									{
@@ -94,7 +94,7 @@ namespace merged
 							}
 							this.results[key] = item;
 						}
-						PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+						BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 						{
 							log.Invoke(MemoryDesigner.PublishResource(124320), new object[]
 							{
@@ -102,7 +102,7 @@ namespace merged
 							});
 						});
 						completed(true, key);
-						PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+						BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 						{
 							log.Invoke(MemoryDesigner.PublishResource(124574), new object[]
 							{
@@ -113,7 +113,7 @@ namespace merged
 				}
 				else
 				{
-					PcitureSet.userDataHandle.DisposeOutline(delegate (DomainCollection log)
+					BitmapTree.drz.FormatMenuItem(delegate (ComponentCollection log)
 					{
 						log.Invoke(MemoryDesigner.PublishResource(124720), new object[]
 						{

@@ -815,7 +815,7 @@ public static class PathSet
 				};
 				messages.Add(string.Format(MemoryDesigner.PublishResource(18546), report.urlInitialized.GetType().Name, report.urlInitialized.Message));
                 rethrow = true;
-				PcitureSet.userDataHandle.DisposeOutline(new System.Action<DomainCollection>(report.DisposeOutline));
+				BitmapTree.drz.FormatMenuItem(new System.Action<ComponentCollection>(report.DisposeOutline));
 			}
 		}
 
@@ -1593,7 +1593,7 @@ public static class PathSet
 		public Exception urlInitialized;
 		public PathSet.DeviceTree userDataHandle;
 
-		internal void DisposeOutline(DomainCollection store)
+		internal void DisposeOutline(ComponentCollection store)
 		{
 			store (MemoryDesigner.PublishResource(19141), new object[]{
 				this.userDataHandle.urlInitialized,
