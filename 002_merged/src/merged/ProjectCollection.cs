@@ -6,7 +6,7 @@ namespace merged
     /// <summary>
     /// Notes grouped under headers; selection is kept on each entry's source.
     /// </summary>
-    public sealed class ProjectCollection : ProjectEventArgs<ToolbarStack, Note>
+    public sealed class ProjectCollection : ProjectEventArgs<ProjectToken, Note>
     {
 		private static string variableHandle;
 
@@ -15,14 +15,14 @@ namespace merged
 		{
 		}
 
-		protected override bool FormatMenuItem (GroupHelper<ToolbarStack> dvm)
+		protected override bool FormatMenuItem (GroupHelper<ProjectToken> dvm)
 		{
 			// Reads Source, so group headers, whose source is the default value, must not reach
 			// this.
 			return dvm.Source.IsSelected;
 		}
 
-		protected override void ConnectLine (GroupHelper<ToolbarStack> dvm, bool isSelected)
+		protected override void ConnectLine (GroupHelper<ProjectToken> dvm, bool isSelected)
 		{
 			dvm.Source.IsSelected = isSelected;
 		}
@@ -30,7 +30,7 @@ namespace merged
 		/// <summary>
 		/// Maps each entry to its note, in the same order as the input.
 		/// </summary>
-		protected override IList<Note> CheckPage (IList<GroupHelper<ToolbarStack>> dvms)
+		protected override IList<Note> CheckPage (IList<GroupHelper<ProjectToken>> dvms)
 		{
 			return dvms.Select (x => x.Source.Source).ToList ();
 		}
