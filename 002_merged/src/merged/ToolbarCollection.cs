@@ -10,7 +10,7 @@ namespace merged
     public sealed class ToolbarCollection : MemoryDesigner<VoicemailVM[]>
     {
         public ToolbarCollection(int index, VoicemailVM[] data)
-            : base(index, ViewLoader.UncheckPlugin(data[0]), data)
+            : base(index, ActivatorSet.FreeDevice(data[0]), data)
         {
             this.PropertyChanged += OnPropertyChanged;
         }

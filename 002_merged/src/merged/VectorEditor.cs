@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace merged {
 	internal sealed class VectorEditor : IconService, ConditionSet {
-		public readonly AddinLoader previousWindow;
+		public readonly EditorLoader previousWindow;
 		public string ManifestHash { get; set;
 		}
 		public ulong Size { get; set
@@ -17,7 +17,7 @@ namespace merged {
 		public string itemPath { get; set; }
 		public string domain { get; set; }
 		public string PathOnDisk { get; set; }
-		public VectorEditor(AddinLoader source, DirectoryFactory attributes) {
+		public VectorEditor(EditorLoader source, DirectoryFactory attributes) {
 			previousWindow = source;
 			Attributes = attributes;
 		}
@@ -25,7 +25,7 @@ namespace merged {
 			get; set;
 		}
 		public async Task<Stream> OpenServer(CancellationToken cancellationToken) {
-			Stream stream = await previousWindow.DeleteBitmap(cancellationToken).ConfigureAwait(false);
+			Stream stream = await previousWindow.FormatMenuItem(cancellationToken).ConfigureAwait(false);
 			return stream;
 		}
 		/// <summary>
@@ -40,9 +40,9 @@ namespace merged {
 			}
 		}
 	}
-	internal sealed class SelectionSerializer : AddinLoader {
+	internal sealed class SelectionSerializer : EditorLoader {
 		public readonly Func<IconService> urlInitialized;
-		public async Task<Stream> DeleteBitmap(CancellationToken cancellationToken) {
+		public async Task<Stream> FormatMenuItem(CancellationToken cancellationToken) {
 			// The provider is invoked on every call, so each open may read from a different item.
 			Stream stream = await urlInitialized().OpenServer(cancellationToken).ConfigureAwait(false);
 			return stream;
@@ -51,7 +51,7 @@ namespace merged {
 		public SelectionSerializer(Func<IconService> provider) {
 			urlInitialized = provider;
 		}
-		public void AddDomain(ulong id)
+		public void ConnectLine(ulong id)
 		{
 			domainId = id;
 		}
