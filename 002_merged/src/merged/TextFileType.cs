@@ -27,7 +27,7 @@ namespace merged
 		{
 			// This joined string is both registered before drawing and passed to the primary
 			// block, so the two always match.
-			bindingsInitialized = FormCollection.JoinCommand(language, strType, MemoryDesigner.PublishResource(71295));
+			bindingsInitialized = FormCollection.JoinCommand(language, strType, MemoryDesigner.PublishResource(71295), false);
 			agentQuery = rendererSettings;
 			extensionsCount = new VectorResolver(MemoryDesigner.PublishResource(71302), bindingsInitialized, fontFamily, brush, y, dpi, account: false, (Mivoza.Pdf.Graphics.PdfStringLayoutOptions)null, waiting: true);
 			// Fallback font and brush default to the primary ones when none are given.
