@@ -44,7 +44,7 @@ namespace merged
 		{
 			Activity activity = this.BaseActivity;
 			activity.nagTypeCount = null;
-			activity.nagTypeIconSVG = MethodStack.UncheckEditor(MemoryDesigner.PublishResource(1626));
+			activity.nagTypeIconSVG = norbera.MethodStack.UncheckEditor(MemoryDesigner.PublishResource(1626));
 			activity.nagTypeText = MemoryDesigner.PublishResource(38826);
 			activity.nagFreeText = MemoryDesigner.PublishResource(38941);
 			activity.nagPaidText = MemoryDesigner.PublishResource(38968);
@@ -58,7 +58,7 @@ namespace merged
 		{
 			Activity activity = this.BaseActivity;
 			activity.nagTypeCount = null;
-			activity.nagTypeIconSVG = MethodStack.UncheckEditor(MemoryDesigner.PublishResource(39046));
+			activity.nagTypeIconSVG = norbera.MethodStack.UncheckEditor(MemoryDesigner.PublishResource(39046));
 			activity.nagTypeText = MemoryDesigner.PublishResource(39183);
 			activity.nagFreeText = MemoryDesigner.PublishResource(38941);
 			activity.nagPaidText = MemoryDesigner.PublishResource(39280);
@@ -72,7 +72,7 @@ namespace merged
 		{
 			Activity activity = this.BaseActivity;
 			activity.nagTypeCount = null;
-			activity.nagTypeIconSVG = MethodStack.UncheckEditor(MemoryDesigner.PublishResource(39046));
+			activity.nagTypeIconSVG = norbera.MethodStack.UncheckEditor(MemoryDesigner.PublishResource(39046));
 			activity.nagTypeText = MemoryDesigner.PublishResource(39065);
 			activity.nagFreeText = MemoryDesigner.PublishResource(38941);
 			activity.nagPaidText = MemoryDesigner.PublishResource(39144);
@@ -90,7 +90,7 @@ namespace merged
 				// buyAction at the base value.
 				Activity activity = this.BaseActivity;
 				activity.nagTypeCount = null;
-				activity.nagTypeIconSVG = MethodStack.UncheckEditor(MemoryDesigner.PublishResource(39325));
+				activity.nagTypeIconSVG = norbera.MethodStack.UncheckEditor(MemoryDesigner.PublishResource(39325));
 				activity.nagTypeText = MemoryDesigner.PublishResource(39338);
 				activity.topEditionSubTitle = MemoryDesigner.PublishResource(39419);
 				activity.nagFreeText = MemoryDesigner.PublishResource(39472);
