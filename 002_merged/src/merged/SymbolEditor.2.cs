@@ -11,7 +11,7 @@ namespace merged
     /// </summary>
     public sealed class SymbolEditor : PackageScope<Appointment, AspectTree>
     {
-        protected override AspectTree[] FormatMenuItem(IEnumerable<Appointment> input, FunctionDesigner stack)
+        protected override AspectTree[] CreateItems(IEnumerable<Appointment> input, FunctionDesigner stack)
         {
             // A null filter or the "all" entry shows every appointment; any other entry narrows by
             // store first.
@@ -52,7 +52,7 @@ namespace merged
                                  }));
         }
 
-        protected override FunctionDesigner[] ConnectLine(IEnumerable<Appointment> input)
+        protected override FunctionDesigner[] CreateGroups(IEnumerable<Appointment> input)
             {
             List<FunctionDesigner> result = new List<FunctionDesigner>()
                 {
@@ -74,7 +74,7 @@ namespace merged
         /// <summary>
         /// Text filtering is not applied to appointments; every item passes.
         /// </summary>
-        protected override bool CheckPage(string textToFilter, Appointment item)
+        protected override bool Matches(string textToFilter, Appointment item)
         {
             return true;
         }
