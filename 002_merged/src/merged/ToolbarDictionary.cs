@@ -129,7 +129,7 @@ namespace merged
         private static bool WriteDictionary(Dictionary<string, object> values, string folder, string fileName)
         {
             var path = Path.Combine(folder, fileName);
-            SolutionDesigner.ConnectLine(values, path);
+            NodeAttribute.ToggleRegistry(values, path);
             return File.Exists(path);
         }
         public sealed class ContextQueue
