@@ -1,25 +1,29 @@
 using System;
 using AppKit;
-using Foundation;
 
 namespace merged
 {
-	/// <summary>
-	/// Written from its callers (XmlFileStream, SymbolLoader): a tab view that raises urlInitialized
-	/// with each tab its delegate SymbolLoader reports selected.
-	/// </summary>
-	public sealed class QueueDesigner : NSTabView
-	{
-		public event Action<NSTabViewItem> urlInitialized = delegate { };
+    /// <summary>
+    /// The licence window's tab view: its delegate SymbolLoader hands each newly selected tab to
+    /// JoinCommand, which raises urlInitialized with it.
+    /// </summary>
+    public class QueueDesigner : NSTabView
+    {
+        public event Action<NSTabViewItem> urlInitialized = delegate { };
 
-		public QueueDesigner (IntPtr handle) : base (handle) { Delegate = new SymbolLoader (this); }
+        public QueueDesigner(IntPtr handle) : base(handle)
+        {
+            Delegate = new SymbolLoader(this);
+        }
 
-		[Export ("initWithCoder:")]
-		public QueueDesigner (NSCoder coder) : base (coder) { Delegate = new SymbolLoader (this); }
+        public QueueDesigner()
+        {
+            Delegate = new SymbolLoader(this);
+        }
 
-		public void JoinCommand (NSTabViewItem item)
-		{
-			urlInitialized (item);
-		}
-	}
+        public void JoinCommand(NSTabViewItem item)
+        {
+            urlInitialized(item);
+        }
+    }
 }

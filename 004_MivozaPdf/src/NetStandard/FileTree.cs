@@ -100,16 +100,16 @@ namespace Mivoza.Pdf.NetStandard
 							break;
 						case "/CCITTFaxDecode":
 						case "/CCF":
-							// No CCITT fax decoder in the library: this filter alone is not supported.
-							throw new PdfInvalidDataException("The CCITTFaxDecode filter is not supported.");
+							CcittFaxDecoder faxDecoder = new CcittFaxDecoder(decodeParameters[i] as PdfCosDictionary);
+							faxDecoder.ToggleServer(current, next);
 							found = true;
 							break;
 						case "/JBIG2Decode":
 						case "/JBIG2":
 							try
 							{
-								// No JBIG2 decoder in the library: this filter alone is not supported (empty output).
-								throw new PdfInvalidDataException("The JBIG2Decode filter is not supported.");
+								EmulatorStack jbig2Decoder = new EmulatorStack(decodeParameters[i] as PdfCosDictionary);
+								jbig2Decoder.CheckActivator(current, next);
 							}
 							catch
 							{
@@ -139,8 +139,8 @@ namespace Mivoza.Pdf.NetStandard
 							{
 								try
 								{
-									// The JPEG 2000 decoder (ContextFactory) is not built: this filter alone is not supported (empty output).
-									throw new PdfInvalidDataException("The JPXDecode filter is not supported.");
+									ContextFactory jpxDecoder = new ContextFactory();
+									jpxDecoder.CheckActivator(current, true, ref jpxResult1, ref jpxResult2).CopyTo(next);
 								}
 								catch (Exception)
 								{
