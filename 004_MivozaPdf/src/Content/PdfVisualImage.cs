@@ -345,7 +345,8 @@ namespace Mivoza.Pdf.Content
 
 				TiffEncoder tiffEncoder = new TiffEncoder(this.width, this.height, input)
 				{ BitsPerComponent = this.bitsPerComponent, PhotometricInterpretation = photometricInterpretation };
-				tiffEncoder.EncodeFrame(outputStream, 3, imageSaveFormat);
+				// The CCITT data goes in unfiltered: TiffEncoder tags 1-bit gray as compression 4 whatever the format.
+				tiffEncoder.EncodeFrame(outputStream, 3, 0);
 			}
 			else
 			{
