@@ -188,6 +188,29 @@ namespace LogMate.Tests
 		}
 
 		[Fact]
+		public void OneBitImageIsSavedAsCcittTiff ()
+		{
+			byte[] rows = { 0x81, 0x42, 0x24, 0x18, 0xF0, 0x0F, 0xAA, 0x00 };
+			var document = new PdfFixedDocument (new MemoryStream (ImagePdf ("/Width 8 /Height 8 /ColorSpace /DeviceGray /BitsPerComponent 1", rows)));
+			var image = new PdfContentExtractor (document.Pages[0]).ExtractImages (true)[0];
+			foreach (var format in new[] { PdfVisualImageSaveFormat.Tiff, PdfVisualImageSaveFormat.TiffZipCompressed, PdfVisualImageSaveFormat.TiffLzwCompressed }) {
+				var data = new MemoryStream ();
+				image.Save (data, format);
+				data.Position = 0;
+				using (var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen ("", "r", data, new BitMiracle.LibTiff.Classic.TiffStream ())) {
+					Assert.Equal (BitMiracle.LibTiff.Classic.Compression.CCITTFAX4, tiff.GetField (BitMiracle.LibTiff.Classic.TiffTag.COMPRESSION)[0].Value);
+					var back = new byte[8];
+					for (int y = 0; y < 8; y++) {
+						var row = new byte[1];
+						tiff.ReadScanline (row, y);
+						back[y] = row[0];
+					}
+					Assert.Equal (rows, back);
+				}
+			}
+		}
+
+		[Fact]
 		public void PageConvertedToGrayRendersWithoutColour ()
 		{
 			var document = new PdfFixedDocument ();
