@@ -10,7 +10,7 @@ namespace merged
 	/// with the interface files.
 	/// </summary>
 	[Register ("BrowserPreviewViewController")]
-	public sealed class Solution : Toolbox <PageDesigner, norbera.presenter.DataViewModels.BrowserHistory>
+	public sealed class Solution : OutlineEventArgs <norbera.AppKit.DirectoryEventArgs, norbera.presenter.DataViewModels.BrowserHistory>
 	{
  		public Solution (IntPtr handle) : base (handle) { Initialize (); }
  
@@ -24,13 +24,13 @@ namespace merged
 		}
  
 		/// <summary>
-		/// Typed view of View; the cast throws if the loaded view is not a PageDesigner.
+		/// Typed view of View; the cast throws if the loaded view is not a DirectoryEventArgs.
 		/// </summary>
-		public new PageDesigner SearchCommand {
-			get { return (PageDesigner) View; }
+		public norbera.AppKit.DirectoryEventArgs SearchCommand {
+			get { return (norbera.AppKit.DirectoryEventArgs) View; }
 		}
 
-		protected override PageDesigner DeleteAddin ()
+		protected override norbera.AppKit.DirectoryEventArgs ExitRegistry ()
 		{
 			return SearchCommand;
 		}

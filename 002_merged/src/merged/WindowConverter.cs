@@ -11,13 +11,13 @@ namespace merged
 	/// Builder.
 	/// </summary>
 	[Register ("NotesPreviewViewController")]
-	public sealed class WindowConverter : Toolbox<ServerLoader, norbera.presenter.DataViewModels.Note>
+	public sealed class WindowConverter : OutlineEventArgs<norbera.view.ActionQueue, norbera.presenter.DataViewModels.Note>
 	{
 		static WindowConverter ()
 		{
 			// Set in the static constructor so the nib name is in place before any instance
 			// exists.
-			variableHandle = "SortedNotes";
+			nextCategory = "SortedNotes";
 		}
 
 		public WindowConverter (IntPtr handle) : base (handle)
@@ -43,15 +43,15 @@ namespace merged
         #region Overrides
 
         /// <summary>
-        /// Cast throws when the loaded view is not a ServerLoader.
+        /// Cast throws when the loaded view is not an ActionQueue.
         /// </summary>
-        public ServerLoader SearchCommand {
+        public norbera.view.ActionQueue SearchCommand {
             get {
-                return (ServerLoader) View;
+                return (norbera.view.ActionQueue) View;
             }
         }
 
-        protected override ServerLoader DeleteAddin()
+        protected override norbera.view.ActionQueue ExitRegistry()
         {
             return SearchCommand;
         }
