@@ -7,7 +7,7 @@ namespace merged
 	/// and texts by key, each kept either as secure or as plain (the flag), within an optional group.
 	/// Written from its callers, the licence manager AssistantType and DeviceToken.
 	/// </summary>
-	public interface DeviceInvoker
+	public interface DeviceInvoker : norbera.services.StoreStack
 	{
 		/// <summary>
 		/// Stores the record under the key, replacing what was there; true once it is written.

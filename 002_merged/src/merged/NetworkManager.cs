@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using XamarinComponentManager;
 namespace merged
 {
     /// <summary>
@@ -579,7 +580,7 @@ namespace merged
             {
                 get
                 {
-                    return PackageAttribute.IncreaseFile(Appointment.Location);
+                    return Appointment.Location;
                 }
             }
             public string Description
@@ -787,28 +788,20 @@ namespace merged
             }
             /// <summary>
             /// Invariant culture keeps the decimal point fixed across locales. For example, 51.5
-            /// never becomes "51,5". A missing coordinate is exported as null rather than 0.
+            /// never becomes "51,5".
             /// </summary>
             public string Latitude
             {
                 get
                 {
-                    if (!Location.Latitude.HasValue)
-                    {
-                        return null;
-                    }
-                    return Location.Latitude.Value.ToString(CultureInfo.InvariantCulture);
+                    return Location.Latitude.ToString(CultureInfo.InvariantCulture);
                 }
             }
             public string Longitude
             {
                 get
                 {
-                    if (!Location.Longitude.HasValue)
-                    {
-                        return null;
-                    }
-                    return Location.Longitude.Value.ToString(CultureInfo.InvariantCulture);
+                    return Location.Longitude.ToString(CultureInfo.InvariantCulture);
                 }
             }
             public string Source

@@ -11,7 +11,7 @@ namespace merged
 	/// it apart from plain ones under their own names, as there is no keychain here. Written from
 	/// its callers.
 	/// </summary>
-	public sealed class StreamToken : DeviceInvoker
+	public sealed partial class StreamToken : DeviceInvoker
 	{
 		readonly string path;
 		readonly object gate = new object ();
