@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
-using BitmapEditor;
 using USB;
 using System.Security.Cryptography;
 using static merged.EditorOptions;
@@ -41,7 +40,7 @@ namespace merged
         public event SolutionQueue propStoreDisposed;
         static string reasonInitialized;
 
-        public PathSettings(ComponentEventArgs handle, DiskSet type = DiskSet.Normal)
+        public PathSettings(ComponentEventArgs handle, DiskSet type = DiskSet.urlInitialized)
         {
             // An empty handler lets propStoreDisposed be raised without a null check.
             propStoreDisposed = (success, model) => { };
@@ -51,7 +50,7 @@ namespace merged
             // Runs once at construction with no success action, only to set the userDataHandle
             // flag from the device's current answer.
             DisableCondition(null, res => { });
-            if (type == DiskSet.Normal)
+            if (type == DiskSet.urlInitialized)
             {
                 attributes |= DirectoryFactory.childOutput;
                 generatorHeader = new ConditionAttribute(this, outputHandle);
@@ -99,7 +98,7 @@ namespace merged
         /// </summary>
         public int DisposeMemory(DVMTagAttribute outputText, CancellationToken token)
         {
-            if (rootKeywords == DiskSet.Normal)
+            if (rootKeywords == DiskSet.urlInitialized)
             {
                 if (generatorHeader == null)
                 {
@@ -121,14 +120,14 @@ namespace merged
         {
             if (windowCount != null)
             {
-                return windowCount.logMap.FreeBitmap(templateWindow, false, value);
+                return windowCount.DisposeMemory(templateWindow, value);
             }
             return -1;
         }
 
         public IEnumerable<DataViewModel> BatchBuildStream(DVMTagAttribute outputText, CancellationToken token)
         {
-            if (rootKeywords == DiskSet.Normal)
+            if (rootKeywords == DiskSet.urlInitialized)
             {
                 return generatorHeader.AttachClient(outputText, false, token);
             }
@@ -144,12 +143,12 @@ namespace merged
             {
                 return new List<DataViewModel>();
             }
-            return windowCount.logMap.AttachClient(templateWindow, false, value);
+            return windowCount.BatchBuildStream(templateWindow, value);
         }
 
         public IEnumerable<DVMTagAttribute> ReduceEmulator()
         {
-            return rootKeywords != DiskSet.Backup ? DeleteProcess() : windowCount.ReduceEmulator();
+            return rootKeywords != DiskSet.userDataHandle ? DeleteProcess() : windowCount.ReduceEmulator();
         }
 
         public void ListEditor(DVMTagAttribute outputText)
@@ -170,7 +169,7 @@ namespace merged
 
         public void CopyDeployment(CancellationToken token)
         {
-            if (rootKeywords != DiskSet.Normal)
+            if (rootKeywords != DiskSet.urlInitialized)
             {
                 return;
             }
@@ -206,11 +205,11 @@ namespace merged
                 // generic one.
                 if (e.ErrorCode == AFCError.ServiceNotConnected || e.ErrorCode == AFCError.EmptyResponse)
                 {
-                    var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(63116), e.IncreaseFile(outputHandle), null, null, null));
+                    var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(63116), e.Message, null, null, null));
                 }
                 else
                 {
-                    var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(20395), PublishResource(20428) + e.IncreaseFile(outputHandle), null, null, null));
+                    var display = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(20395), PublishResource(20428) + e.Message, null, null, null));
                 }
                 DialogQueue.FormatMenuItem(e, DialogQueue.MenuItemList.uriList);
             }
@@ -337,7 +336,7 @@ namespace merged
             {
                 if (!addressCount.IsCancellationRequested)
                 {
-                    var UiView = EditorOptions.ShowMessageView(new ActivityQueue(PublishResource(14720), e.Message, null, new string[] { PublishResource(45409) }));
+                    var UiView = EditorOptions.ShowMessageView(new DiskQueue(PublishResource(14720), e.Message, null, new string[] { PublishResource(45409) }, null));
                 }
             }
         }
@@ -389,7 +388,7 @@ namespace merged
             var model = outputHandle.ReplacePartition;
             // The model is appended only when known. With an unknown type the line is just the
             // prefix plus ToggleActivator.
-            Err = model != ConnectionType.Connected_UnknownType ? Err + PublishResource(63655) + model : Err;
+            Err = model != USB.ConnectionType.Connected_UnknownType ? Err + PublishResource(63655) + model : Err;
             log.IncreaseFile.WriteLine(Err);
             if (outputHandle.DisposePackage(sourcePath, res => connected(res.urlInitialized, res.userDataHandle), progress, message => { }, success, FreeControl))
             {
@@ -528,7 +527,7 @@ namespace merged
             var workingBackups = CommandDesigner.urlInitialized.DisposeFile(outputHandle.AddDomain);
             if (addendum)
             {
-                workingBackups = workingBackups.Concat(XmlFileToken.JoinSelection(EditTreeNode(), MethodAttribute.QuoteBookmark, false).Where(res => res.lineSet == outputHandle.AddDomain));
+                workingBackups = workingBackups.Concat(XmlFileToken.JoinSelection(EditTreeNode(), null, false).Where(res => res.lineSet == outputHandle.AddDomain));
             }
             return workingBackups.Where(r => r.lastTimer);
         }

@@ -24,14 +24,15 @@ namespace merged
 		/// </summary>
 		public IDisposable PublishResource(out string result)
 		{
-			PackageResolver packageResolver = ImageCollection.ToggleRegistry((string)null);
-			result = PackageResolver.BuildDisk(packageResolver);
+			OutlineTable packageResolver = EditorOptions.FormatMenuItem((string)null);
+			result = OutlineTable.DeleteBitmap(packageResolver);
 			return packageResolver;
 		}
 
 		public Stream JoinCommand()
 		{
-			return PluginAttribute.ToggleRegistry(ImageCollection.ToggleRegistry((string)null));
+			// The temporary file goes when the stream is closed.
+			return new System.IO.FileStream(OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem((string)null)), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, FileOptions.DeleteOnClose);
 		}
 	}
 }
