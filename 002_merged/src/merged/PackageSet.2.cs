@@ -15,6 +15,9 @@ namespace merged
 	{
 		sealed partial class XmlFileEventArgs
 		{
+			/// <summary>The module, or the member of it reached so far.</summary>
+			internal object urlInitialized;
+
 			internal object lh(string s)
 			{
 				// A ScriptScope takes the key as an argument to a single member call. Any other
@@ -163,14 +166,14 @@ namespace merged
 		private sealed partial class BitmapDictionary
 		{
 			/// <summary>
-			/// The first string argument is the level. The four methods below differ only in the
+			/// The first string argument is the level. The five methods below differ only in the
 			/// constant each one passes for it, followed by module name, message, variables and
 			/// extra.
 			/// </summary>
 			public Func<string, string, string, object, PythonDictionary, bool> urlInitialized;
 
 			/// <summary>
-			/// This is one of four level entry points for script logging. Each has its own pair of
+			/// This is one of five level entry points for script logging. Each has its own pair of
 			/// sites, one to invoke the handler and one to convert its result to bool.
 			/// </summary>
 			internal bool li(string module_name, string message, object variables, PythonDictionary extra)
@@ -257,6 +260,26 @@ namespace merged
 					}));
 				}
 				return stubHelper(dataList, PackageSet.PaneToken.logInstance.Target(PackageSet.PaneToken.logInstance, urlInitialized, MemoryDesigner.PublishResource(198631), module_name, message, variables, extra));
+			}
+
+			internal bool lm(string module_name, string message, object variables, PythonDictionary extra)
+			{
+				if (PackageSet.PaneToken.windowCount == null) {
+					PackageSet.PaneToken.windowCount = CallSite<Func<CallSite, object, bool>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(bool), typeof(PackageSet)));
+				}
+				Func<CallSite, object, bool> stubHelper = PackageSet.PaneToken.windowCount.Target;
+				CallSite<Func<CallSite, object, bool>> windowCount = PackageSet.PaneToken.windowCount;
+				if (PackageSet.PaneToken.lastTimer == null) {
+					PackageSet.PaneToken.lastTimer = CallSite<Func<CallSite, Func<string, string, string, object, PythonDictionary, bool>, string, string, string, object, PythonDictionary, object>>.Create(Binder.Invoke(CSharpBinderFlags.None, typeof(PackageSet), new CSharpArgumentInfo[] {
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.Constant | CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null)
+					}));
+				}
+				return stubHelper(windowCount, PackageSet.PaneToken.lastTimer.Target(PackageSet.PaneToken.lastTimer, urlInitialized, MemoryDesigner.PublishResource(195653), module_name, message, variables, extra));
 			}
 		}
 	}

@@ -76,5 +76,48 @@ namespace merged
 			public static CallSite<Action<CallSite, ObjectOperations, object, string, Func<object, object>>> outputEnabled;
 			public static CallSite<Action<CallSite, ObjectOperations, object, string, Func<object, object>>> rootAddress;
 		}
+			/// <summary>
+		/// The sites of the script logger: per level a bool conversion and an invoke of the
+		/// logger, then the members NavigateDisk attaches to the filter object.
+		/// </summary>
+		static class PaneToken {
+			public static CallSite<Func<CallSite, object, bool>> userDataLength;
+			public static CallSite<Func<CallSite, object, bool>> queryHandle;
+			public static CallSite<Func<CallSite, object, bool>> optionsInitialized;
+			public static CallSite<Func<CallSite, object, bool>> dataList;
+			public static CallSite<Func<CallSite, object, bool>> windowCount;
+			public static CallSite<Func<CallSite, Func<string, string, string, object, PythonDictionary, bool>, string, string, string, object, PythonDictionary, object>> rootAddress;
+			public static CallSite<Func<CallSite, Func<string, string, string, object, PythonDictionary, bool>, string, string, string, object, PythonDictionary, object>> parentReason;
+			public static CallSite<Func<CallSite, Func<string, string, string, object, PythonDictionary, bool>, string, string, string, object, PythonDictionary, object>> idToken;
+			public static CallSite<Func<CallSite, Func<string, string, string, object, PythonDictionary, bool>, string, string, string, object, PythonDictionary, object>> logInstance;
+			public static CallSite<Func<CallSite, Func<string, string, string, object, PythonDictionary, bool>, string, string, string, object, PythonDictionary, object>> lastTimer;
+			public static CallSite<Action<CallSite, ObjectOperations, object, string, MethodType>> previousFont;
+			public static CallSite<Action<CallSite, ObjectOperations, object, string, PaneEventArgs>> previousWindow;
+			public static CallSite<Action<CallSite, ObjectOperations, object, string, PaneEventArgs>> propStoreDisposed;
+			public static CallSite<Action<CallSite, ObjectOperations, object, string, PaneEventArgs>> currentId;
+			public static CallSite<Action<CallSite, ObjectOperations, object, string, PaneEventArgs>> childId;
+			public static CallSite<Action<CallSite, ObjectOperations, object, string, PaneEventArgs>> activeLog;
+		}
+
+		/// <summary>
+		/// The two sites GetPyBackupObject builds for each reader type DT.
+		/// </summary>
+		static class DiskProvider<DT> {
+			public static CallSite<Func<CallSite, Type, string, string, object, IDictionary<string, object>, object>> urlInitialized;
+			public static CallSite<Func<CallSite, Type, object, DiskQueue, ToolbarSite<DT>>> userDataHandle;
+		}
+
+		/// <summary>
+		/// The script logger at a fixed level, and the logger itself (level first).
+		/// </summary>
+		delegate bool PaneEventArgs(string module_name, string message, object variables, PythonDictionary extra);
+		delegate bool MethodType(string level, string module_name, string message, object variables, PythonDictionary extra);
+
+		/// <summary>
+		/// A script could not be loaded or run.
+		/// </summary>
+		sealed class NetworkLoader : Exception {
+			public NetworkLoader(string message, Exception inner = null) : base(message, inner) { }
+		}
 	}
 }

@@ -210,7 +210,7 @@ namespace merged
         /// <returns>True if the path was removed, false if it was not stored.</returns>
         bool Test(string path)
         {
-            StoreStack store = EditorOptions.Preferences;
+            norbera.services.StoreStack store = EditorOptions.Preferences;
             // A missing stored list counts as empty. Contains is case-sensitive, so paths that
             // differ only in case are separate entries.
             List<string> paths = store.NavigateDisk(MemoryDesigner.PublishResource(21375), false, null) ?? new List<string>();
@@ -229,7 +229,7 @@ namespace merged
         /// <returns>True if the path was added, false if it was already stored.</returns>
         bool FreeCommand(string path)
         {
-            StoreStack store = EditorOptions.Preferences;
+            norbera.services.StoreStack store = EditorOptions.Preferences;
             List<string> paths = store.NavigateDisk(MemoryDesigner.PublishResource(21375), false, null) ?? new List<string>();
             if (paths.Contains(path))
                 return false;
@@ -281,7 +281,7 @@ namespace merged
                 () => EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(21422), MemoryDesigner.PublishResource(21439), "", count),
                 message => EditorOptions.ShowMessageView.Invoke(new DiskQueue(MemoryDesigner.PublishResource(14241), message, null, null, null)),
                 new List<string> { PathSettings.EditTreeNode() },
-                MethodAttribute.QuoteBookmark);
+                null);
         }
 
         void RefreshTree(string folder, TextFileTree tree)
