@@ -8,6 +8,8 @@ using Microsoft.CSharp.RuntimeBinder;
 using Foundation;
 using System.IO;
 using System.Threading;
+using System.Data;
+using System.Linq;
 
 namespace merged
 {
@@ -280,6 +282,88 @@ namespace merged
 					}));
 				}
 				return stubHelper(windowCount, PackageSet.PaneToken.lastTimer.Target(PackageSet.PaneToken.lastTimer, urlInitialized, MemoryDesigner.PublishResource(195653), module_name, message, variables, extra));
+			}
+		}
+			/// <summary>
+		/// The engine every caller shares (made once, by idHandle) and the logger the scripts
+		/// write to.
+		/// </summary>
+		sealed class ih
+		{
+			public static readonly ih urlInitialized = new ih();
+
+			internal ScriptEngine CloseEditor()
+			{
+				return Python.CreateEngine();
+			}
+
+			/// <summary>
+			/// A script's log line goes to the program's trace, under its level and module.
+			/// </summary>
+			internal bool ln(string level, string module_name, string message, object variables, PythonDictionary extra)
+			{
+				System.Diagnostics.Trace.WriteLine(message, level + " " + module_name);
+				return true;
+			}
+		}
+			/// <summary>
+		/// A database of the backup as the scripts query it: the file is copied to a temporary
+		/// path (PackageSet.AddDomain) and opened there on first use.
+		/// </summary>
+		sealed class ConnectionDesigner
+		{
+			readonly DomainInfo file;
+			readonly CancellationToken token;
+			IDisposable copy;
+			IDbConnection connection;
+			string path;
+
+			public ConnectionDesigner(DomainInfo file, CancellationToken token)
+			{
+				this.file = file;
+				this.token = token;
+			}
+
+			public string TempPath
+			{
+				get { Open(); return path; }
+			}
+
+			IDbConnection Open()
+			{
+				if (connection == null && file != null) {
+					copy = PackageSet.AddDomain.UncheckEditor(out path);
+					file.ResolveProject(path, token);
+					connection = PackageSet.AddDomain.UpdateMethod(path);
+				}
+				return connection;
+			}
+
+			public IEnumerable<IList<object>> Execute(string query)
+			{
+				token.ThrowIfCancellationRequested();
+				return PackageSet.AddDomain.TestBuilder(Open(), query).Select(row => (IList<object>)row);
+			}
+
+			public bool TableExists(string name)
+			{
+				using (IDbCommand command = Open().CreateCommand()) {
+					command.CommandText = "SELECT count(*) FROM sqlite_master WHERE type = 'table' AND name = @name";
+					IDbDataParameter parameter = command.CreateParameter();
+					parameter.ParameterName = "@name";
+					parameter.Value = name;
+					command.Parameters.Add(parameter);
+					return Convert.ToInt64(command.ExecuteScalar()) > 0;
+				}
+			}
+
+			/// <summary>
+			/// Seconds past 1970 (or 2001) as the date's ticks; no date gives 0.
+			/// </summary>
+			public static long ParseDate(object value, bool sinceReferenceDate)
+			{
+				DateTime? date = PackageSet.AddDomain.DisposePackage(value, sinceReferenceDate);
+				return date.HasValue ? date.Value.Ticks : 0;
 			}
 		}
 	}

@@ -231,8 +231,8 @@ namespace merged
             locals.urlInitialized.userDataHandle = idHandle.Value.Execute(MemoryDesigner.PublishResource(195105));
 
             PackageSet.UpdateMethod.Operations.SetMember<PackageDesigner>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195200), new PackageDesigner(locals.urlInitialized.get_file));
-            PackageSet.UpdateMethod.Operations.SetMember<BuilderResolver>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195217), new BuilderResolver(locals.PublishResource));
-            PackageSet.UpdateMethod.Operations.SetMember<ImageSet>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195248), new ImageSet(locals.JoinCommand));
+            PackageSet.UpdateMethod.Operations.SetMember<Func<DomainInfo, object>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195217), new Func<DomainInfo, object>(locals.PublishResource));
+            PackageSet.UpdateMethod.Operations.SetMember<Func<string, string, bool, string>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195248), new Func<string, string, bool, string>(locals.JoinCommand));
             PackageSet.UpdateMethod.Operations.SetMember<Func<IDictionary<object, object>>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195267), new Func<IDictionary<object, object>>(locals.urlInitialized.get_file_list));
             PackageSet.UpdateMethod.Operations.SetMember<Func<LineToken>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195294), new Func<LineToken>(locals.urlInitialized.get_location_mode));
             PackageSet.UpdateMethod.Operations.SetMember<EditorOptions>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195329), new EditorOptions(locals.urlInitialized.read_or_ref));
