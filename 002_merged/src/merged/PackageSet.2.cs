@@ -366,5 +366,36 @@ namespace merged
 				return date.HasValue ? date.Value.Ticks : 0;
 			}
 		}
+			/// <summary>
+		/// The files object the scripts get: its members (set by TestBuilder) read the backup's
+		/// files through childOutput.
+		/// </summary>
+		sealed class PackageScope
+		{
+			public object userDataHandle;
+			public TreeNodeStack childOutput;
+
+			public DomainInfo get_file(string path)
+			{
+				return childOutput.Sort(path);
+			}
+
+			/// <summary>
+			/// The backup's files by path.
+			/// </summary>
+			public IDictionary<object, object> get_file_list()
+			{
+				var files = new PythonDictionary();
+				foreach (DomainInfo file in childOutput.ClearOutline())
+					if (file != null)
+						files[file.Path] = file;
+				return files;
+			}
+
+			public LineToken get_location_mode()
+			{
+				return childOutput.LocationMode;
+			}
+		}
 	}
 }

@@ -208,6 +208,16 @@ namespace merged
             }
         }
  
+        /// <summary>
+        /// The files object for one backup reader, as the script sees it.
+        /// </summary>
+        static object CreateHandlers(TreeNodeStack handlers)
+        {
+            PackageScope scope = TestBuilder();
+            scope.childOutput = handlers;
+            return scope.userDataHandle;
+        }
+
         public static ScriptEngine UpdateMethod
         {
             get
@@ -230,7 +240,7 @@ namespace merged
             // it.
             locals.urlInitialized.userDataHandle = idHandle.Value.Execute(MemoryDesigner.PublishResource(195105));
 
-            PackageSet.UpdateMethod.Operations.SetMember<PackageDesigner>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195200), new PackageDesigner(locals.urlInitialized.get_file));
+            PackageSet.UpdateMethod.Operations.SetMember<Func<string, DomainInfo>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195200), new Func<string, DomainInfo>(locals.urlInitialized.get_file));
             PackageSet.UpdateMethod.Operations.SetMember<Func<DomainInfo, object>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195217), new Func<DomainInfo, object>(locals.PublishResource));
             PackageSet.UpdateMethod.Operations.SetMember<Func<string, string, bool, string>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195248), new Func<string, string, bool, string>(locals.JoinCommand));
             PackageSet.UpdateMethod.Operations.SetMember<Func<IDictionary<object, object>>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195267), new Func<IDictionary<object, object>>(locals.urlInitialized.get_file_list));
