@@ -5,7 +5,8 @@ namespace merged
 	/// <summary>
 	/// The program's preference store (EditorOptions.Preferences), one per application name: records
 	/// and texts by key, each kept either as secure or as plain (the flag), within an optional group.
-	/// Written from its callers, the licence manager AssistantType and DeviceToken.
+	/// Written from its callers, the licence manager AssistantType and DeviceToken. It is norbera's
+	/// StoreStack (AssemblyConverter's settings), whose fuller set of members StreamToken also keeps.
 	/// </summary>
 	public interface DeviceInvoker : norbera.services.StoreStack
 	{
