@@ -4,7 +4,7 @@ namespace merged
     /// The section names under which a backup source lists each kind of data, one per view model
     /// type; a source and its reader use the same name for a kind.
     /// </summary>
-    public static class OptionsEventArgs
+    public static partial class OptionsEventArgs
     {
         public const string idHandle = "Files";
         public const string managerAvailable = "Folders";

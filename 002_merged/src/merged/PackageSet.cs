@@ -203,8 +203,8 @@ namespace merged
             var engine = idHandle.Value;
             foreach (var entry in OptionsEventArgs.childOutput)
             {
-                // Each entry gets its own new ClientInvoker, and whatever it returns is dropped.
-                var handler = entry.Value(new ClientInvoker());
+                // Each reader is made once, over no files, and whatever it returns is dropped.
+                var handler = entry.Value(null);
             }
         }
  
