@@ -104,7 +104,7 @@ namespace merged
                 {
                     return -1;
                 }
-                if (!generatorHeader.CloseConfig)
+                if (!generatorHeader.get_CloseConfig())
                 {
                     return -2;
                 }
