@@ -314,7 +314,6 @@ namespace merged
 		{
 			readonly DomainInfo file;
 			readonly CancellationToken token;
-			IDisposable copy;
 			IDbConnection connection;
 			string path;
 
@@ -332,7 +331,9 @@ namespace merged
 			IDbConnection Open()
 			{
 				if (connection == null && file != null) {
-					copy = PackageSet.AddDomain.UncheckEditor(out path);
+					// The copy stays for the session: the working folder is emptied at start and at
+					// exit (OptionsConverter.ClearArtifacts).
+					PackageSet.AddDomain.UncheckEditor(out path);
 					file.ResolveProject(path, token);
 					connection = PackageSet.AddDomain.UpdateMethod(path);
 				}
@@ -370,7 +371,7 @@ namespace merged
 		/// The files object the scripts get: its members (set by TestBuilder) read the backup's
 		/// files through childOutput.
 		/// </summary>
-		sealed class PackageScope
+		internal sealed partial class PackageScope
 		{
 			public object userDataHandle;
 			public TreeNodeStack childOutput;

@@ -113,6 +113,15 @@ namespace merged
 		delegate bool PaneEventArgs(string module_name, string message, object variables, PythonDictionary extra);
 		delegate bool MethodType(string level, string module_name, string message, object variables, PythonDictionary extra);
 
+		internal sealed partial class PackageScope {
+			/// <summary>
+			/// A marker the script-facing types carry (ControlList); nothing reads it.
+			/// </summary>
+			[AttributeUsage(AttributeTargets.Class)]
+			internal sealed class BuilderProvider : Attribute {
+			}
+		}
+
 		/// <summary>
 		/// A script could not be loaded or run.
 		/// </summary>
