@@ -8,6 +8,8 @@ using Microsoft.CSharp.RuntimeBinder;
 using Foundation;
 using System.IO;
 using System.Threading;
+using System.Data;
+using System.Linq;
 
 namespace merged
 {
@@ -15,6 +17,9 @@ namespace merged
 	{
 		sealed partial class XmlFileEventArgs
 		{
+			/// <summary>The module, or the member of it reached so far.</summary>
+			internal object urlInitialized;
+
 			internal object lh(string s)
 			{
 				// A ScriptScope takes the key as an argument to a single member call. Any other
@@ -163,14 +168,14 @@ namespace merged
 		private sealed partial class BitmapDictionary
 		{
 			/// <summary>
-			/// The first string argument is the level. The four methods below differ only in the
+			/// The first string argument is the level. The five methods below differ only in the
 			/// constant each one passes for it, followed by module name, message, variables and
 			/// extra.
 			/// </summary>
 			public Func<string, string, string, object, PythonDictionary, bool> urlInitialized;
 
 			/// <summary>
-			/// This is one of four level entry points for script logging. Each has its own pair of
+			/// This is one of five level entry points for script logging. Each has its own pair of
 			/// sites, one to invoke the handler and one to convert its result to bool.
 			/// </summary>
 			internal bool li(string module_name, string message, object variables, PythonDictionary extra)
@@ -257,6 +262,140 @@ namespace merged
 					}));
 				}
 				return stubHelper(dataList, PackageSet.PaneToken.logInstance.Target(PackageSet.PaneToken.logInstance, urlInitialized, MemoryDesigner.PublishResource(198631), module_name, message, variables, extra));
+			}
+
+			internal bool lm(string module_name, string message, object variables, PythonDictionary extra)
+			{
+				if (PackageSet.PaneToken.windowCount == null) {
+					PackageSet.PaneToken.windowCount = CallSite<Func<CallSite, object, bool>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(bool), typeof(PackageSet)));
+				}
+				Func<CallSite, object, bool> stubHelper = PackageSet.PaneToken.windowCount.Target;
+				CallSite<Func<CallSite, object, bool>> windowCount = PackageSet.PaneToken.windowCount;
+				if (PackageSet.PaneToken.lastTimer == null) {
+					PackageSet.PaneToken.lastTimer = CallSite<Func<CallSite, Func<string, string, string, object, PythonDictionary, bool>, string, string, string, object, PythonDictionary, object>>.Create(Binder.Invoke(CSharpBinderFlags.None, typeof(PackageSet), new CSharpArgumentInfo[] {
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.Constant | CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null)
+					}));
+				}
+				return stubHelper(windowCount, PackageSet.PaneToken.lastTimer.Target(PackageSet.PaneToken.lastTimer, urlInitialized, MemoryDesigner.PublishResource(195653), module_name, message, variables, extra));
+			}
+		}
+			/// <summary>
+		/// The engine every caller shares (made once, by idHandle) and the logger the scripts
+		/// write to.
+		/// </summary>
+		sealed class ih
+		{
+			public static readonly ih urlInitialized = new ih();
+
+			internal ScriptEngine CloseEditor()
+			{
+				return Python.CreateEngine();
+			}
+
+			/// <summary>
+			/// A script's log line goes to the program's trace, under its level and module.
+			/// </summary>
+			internal bool ln(string level, string module_name, string message, object variables, PythonDictionary extra)
+			{
+				System.Diagnostics.Trace.WriteLine(message, level + " " + module_name);
+				return true;
+			}
+		}
+			/// <summary>
+		/// A database of the backup as the scripts query it: the file is copied to a temporary
+		/// path (PackageSet.AddDomain) and opened there on first use.
+		/// </summary>
+		sealed class ConnectionDesigner
+		{
+			readonly DomainInfo file;
+			readonly CancellationToken token;
+			IDbConnection connection;
+			string path;
+
+			public ConnectionDesigner(DomainInfo file, CancellationToken token)
+			{
+				this.file = file;
+				this.token = token;
+			}
+
+			public string TempPath
+			{
+				get { Open(); return path; }
+			}
+
+			IDbConnection Open()
+			{
+				if (connection == null && file != null) {
+					// The copy stays for the session: the working folder is emptied at start and at
+					// exit (OptionsConverter.ClearArtifacts).
+					PackageSet.AddDomain.UncheckEditor(out path);
+					file.ResolveProject(path, token);
+					connection = PackageSet.AddDomain.UpdateMethod(path);
+				}
+				return connection;
+			}
+
+			public IEnumerable<IList<object>> Execute(string query)
+			{
+				token.ThrowIfCancellationRequested();
+				return PackageSet.AddDomain.TestBuilder(Open(), query).Select(row => (IList<object>)row);
+			}
+
+			public bool TableExists(string name)
+			{
+				using (IDbCommand command = Open().CreateCommand()) {
+					command.CommandText = "SELECT count(*) FROM sqlite_master WHERE type = 'table' AND name = @name";
+					IDbDataParameter parameter = command.CreateParameter();
+					parameter.ParameterName = "@name";
+					parameter.Value = name;
+					command.Parameters.Add(parameter);
+					return Convert.ToInt64(command.ExecuteScalar()) > 0;
+				}
+			}
+
+			/// <summary>
+			/// Seconds past 1970 (or 2001) as the date's ticks; no date gives 0.
+			/// </summary>
+			public static long ParseDate(object value, bool sinceReferenceDate)
+			{
+				DateTime? date = PackageSet.AddDomain.DisposePackage(value, sinceReferenceDate);
+				return date.HasValue ? date.Value.Ticks : 0;
+			}
+		}
+			/// <summary>
+		/// The files object the scripts get: its members (set by TestBuilder) read the backup's
+		/// files through childOutput.
+		/// </summary>
+		internal sealed partial class PackageScope
+		{
+			public object userDataHandle;
+			public TreeNodeStack childOutput;
+
+			public DomainInfo get_file(string path)
+			{
+				return childOutput.Sort(path);
+			}
+
+			/// <summary>
+			/// The backup's files by path.
+			/// </summary>
+			public IDictionary<object, object> get_file_list()
+			{
+				var files = new PythonDictionary();
+				foreach (DomainInfo file in childOutput.ClearOutline())
+					if (file != null)
+						files[file.Path] = file;
+				return files;
+			}
+
+			public LineToken get_location_mode()
+			{
+				return childOutput.LocationMode;
 			}
 		}
 	}
