@@ -8,8 +8,7 @@ namespace merged
     /// <summary>
     /// Routes per-item flags to the converter registered for each item.
     /// </summary>
-    [DefaultMember("Item")]
-    public sealed class LineResolver : DriveConverter<OptionsSerializer>
+    public sealed class LineResolver : DriveConverter<OptionsSerializer>, StubLayout<OptionsSerializer>
     {
         #region Fields
 
@@ -82,6 +81,15 @@ namespace merged
             {
                 this.lockCollection[set].set_ToggleRegistry(set, value);
             }
+        }
+
+        /// <summary>
+        /// The same flags as the main window's switches (StreamScope.BuildStore).
+        /// </summary>
+        public bool this[OptionsSerializer key]
+        {
+            get { return get_ToggleRegistry(key); }
+            set { set_ToggleRegistry(key, value); }
         }
 
         #endregion

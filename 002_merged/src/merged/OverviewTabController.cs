@@ -12,7 +12,7 @@ using norbera.services;
 namespace merged
 {
 	[Register("OverviewTabController")]
-	public sealed class OverviewTabController : NSViewController, PcitureDictionary
+	public sealed class OverviewTabController : NSViewController, PcitureDictionary, ConnectionAttribute
 	{
 		public event Action CloseRequested;
 
@@ -168,6 +168,11 @@ namespace merged
 				dataProvider.cmn = value;
 			}
 		}
+
+		// The main window's apps presenter (DirectoryStream) fills it under these names.
+		void ConnectionAttribute.AddDomain(IEnumerable<AddinCollection> items, bool firstFromSource) => UpdateItems(items);
+
+		List<string> ConnectionAttribute.UncheckEditor { set { Headers = value; } }
 
 		[Outlet]
 		NSBox boxWait { get; set; }

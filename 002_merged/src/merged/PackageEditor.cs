@@ -157,7 +157,7 @@ namespace merged
                         list.Add(new ProcessEventArgs
                         {
                             urlInitialized = text,
-                            childOutput = FileEventArgs.IncreaseFile(MethodStack.AddDomain(action.descriptor), new CGSize(24f, 24f)),
+                            childOutput = BackupSimpleTool.NativeToolbox.IncreaseFile(norbera.MethodStack.AddDomain(action.descriptor), new CGSize(24f, 24f)),
                             idHandle = action.exCount == -2,
                             userDataHandle = ((action.exCount <= 0) ? ((Action)null) : delegate
                             {

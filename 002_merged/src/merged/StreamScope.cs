@@ -42,6 +42,22 @@ namespace merged
 		public event FunctionAttribute idToken = delegate { };
 		public event BitmapSettings<string> optionsInitialized;
 
+		// The menu events that DirectoryList wires (ConnectionManager); OpenContext raises those the
+		// main menu controller has items for.
+		public event Action RemoveOptions = delegate { };
+		public event Action EnableStore = delegate { };
+		public event Action SplitQueue = delegate { };
+		public event Action SaveAction = delegate { };
+		public event Action BatchBuildPackage = delegate { };
+		public event Action EditForm = delegate { };
+		public event Action ReplaceConfig = delegate { };
+		public event Action ToggleRegistry = delegate { };
+		public event Action EditMenuItem = delegate { };
+		public event Action BuildDisk = delegate { };
+		public event Action RemoveDomain = delegate { };
+		public event Action InsertProject = delegate { };
+		public event Action CopyPage = delegate { };
+
 		ReferenceResolver logInstance;
 		ActivatorContext dataList;
 		CleanMyPhone.SolutionScope fontAvailable;
@@ -97,7 +113,7 @@ namespace merged
 		{
 			expertMode = new EmulatorContext();
 			deviceTextView = new ComponentList();
-			extractView = new ProcessType();
+			extractView = new OverviewTabController();
 			previewView = new PackageEditor();
 			backupMenu = new BitmapStack();
 			previousFont = new StubContext();
@@ -236,7 +252,7 @@ namespace merged
 			DeploymentTree.IncreaseFile(dataList.GenerateComponent, backupDetailsView);
 
 			var packageEditorView = (previewView as PackageEditor).outputEnabled;
-			var processView = extractView.UncheckQueue;
+			var processView = extractView.View;
 			var emulatorView = (expertMode as EmulatorContext).RebuildBuilder;
 			// valuesLength is read here, so it must be non-null before AwakeFromNib.
 			var resolverView = valuesLength.UpdateMethod;
@@ -249,15 +265,22 @@ namespace merged
 
 			childId.AddDomain();
 
-			MainMenuController.urlInitialized += ResolveMenuItem;
-			MainMenuController.userDataHandle += RegisterDirectory;
-			MainMenuController.childOutput += EnableMemory;
-			MainMenuController.idHandle += AllocateActivator;
-			MainMenuController.managerAvailable += DisposeMenu;
-			MainMenuController.outputEnabled += EnableFile;
-			MainMenuController.rootAddress += FindVector;
-			MainMenuController.parentReason += FindView;
-			MainMenuController.queryHandle += SdkActions.QuoteBookmark;
+			MainMenuController.EditPlistRequested += ResolveMenuItem;
+			MainMenuController.AboutRequested += RegisterDirectory;
+			MainMenuController.OnlineHelpRequested += EnableMemory;
+			MainMenuController.RateUsRequested += AllocateActivator;
+			MainMenuController.PreferencesRequested += DisposeMenu;
+			MainMenuController.ContactSupportRequested += EnableFile;
+			MainMenuController.RecoverPinRequested += FindVector;
+			MainMenuController.SpecialistDataServicesRequested += FindView;
+			MainMenuController.ViewLicenseRequested += SdkActions.QuoteBookmark;
+			MainMenuController.AboutRequested += () => RemoveOptions();
+			MainMenuController.ContactSupportRequested += () => EnableStore();
+			MainMenuController.OnlineHelpRequested += () => SplitQueue();
+			MainMenuController.RateUsRequested += () => SaveAction();
+			MainMenuController.ViewLicenseRequested += () => BatchBuildPackage();
+			MainMenuController.EditPlistRequested += () => EditForm();
+			MainMenuController.PreferencesRequested += () => ReplaceConfig();
 
 			btnPurchase.Activated += AllocatePartition;
 			btnLicenseActivate.Activated += UnregisterAction;
@@ -323,7 +346,7 @@ namespace merged
 						toAdd = this.previousFont.UncheckEditor;
 						break;
 					case TextFileList.userDataHandle:
-						toAdd = this.extractView.UncheckQueue;
+						toAdd = this.extractView.View;
 						break;
 					case TextFileList.childOutput:
 						toAdd = ((PackageEditor)this.previewView).outputEnabled;
@@ -378,9 +401,9 @@ namespace merged
 			get { return (ActivatorHelper)base.Window; }
 		}
 
-		EmulatorInfo pathCollection;
+		SelectionSite pathCollection;
 
-		public EmulatorInfo MainMenuController
+		public SelectionSite MainMenuController
 		{
 			get { return pathCollection; }
 			set { pathCollection = value; }
@@ -447,9 +470,9 @@ namespace merged
 			private set { pathToken = value; }
 		}
 
-		ProcessType firstOutput;
+		OverviewTabController firstOutput;
 
-		public ProcessType extractView
+		public OverviewTabController extractView
 		{
 			get { return firstOutput; }
 			private set { firstOutput = value; }
@@ -480,7 +503,7 @@ namespace merged
 
 		public bool PublishEmulator {
 			set {
-				MainMenuController.UpdateFunction(MainMenuController.SearchToolbar, value);
+				MainMenuController.HideMenuGroup(MainMenuController.ExtractMenu, !value);
 			}
 		}
 
@@ -553,10 +576,33 @@ namespace merged
 			set { isFindCmdEnable = value; }
 		}
 		public bool DeleteDomain {
-			set { MainMenuController.UncheckSelection = value; }
+			set { MainMenuController.RecoverPinEnabled = value; }
 		}
 		public bool JoinDrive {
-			set { MainMenuController.JoinWindow = value; }
+			set { MainMenuController.ResetPinEnabled = value; }
+		}
+		public bool IncreasePlugin {
+			set { MainMenuController.HideMenuGroup(MainMenuController.FileMenu, !value); }
+		}
+
+		NetworkLayout backupMenuIcon;
+
+		public NetworkLayout FreeEmulator {
+			set { backupMenuIcon = value; }
+		}
+
+		readonly LineResolver buildStore = new LineResolver();
+
+		public StubLayout<OptionsSerializer> BuildStore {
+			get { return buildStore; }
+		}
+
+		public string ShowConfig {
+			set { IncreaseRegistry = value; }
+		}
+
+		public string UncheckNetwork {
+			set { ResolveImage = value; }
 		}
 
 		DeviceStack currentWindowStub;
@@ -878,15 +924,15 @@ namespace merged
 		void DetachStub()
 		{
 			// Both flags are set false together. ConnectToolbar sets them true together.
-			MainMenuController.JoinSelection = backupMenu.UncheckQueue = false;
+			MainMenuController.MenusEnabled = backupMenu.UncheckQueue = false;
 		}
 		void ConnectToolbar()
 		{
-			MainMenuController.JoinSelection = backupMenu.UncheckQueue = true;
+			MainMenuController.MenusEnabled = backupMenu.UncheckQueue = true;
 		}
 		void PrintSelection()
 		{
-			MainMenuController.CloseConfig();
+			MainMenuController.MenusEnabled = false;
 			backupMenu.UncheckQueue = true;
 		}
 		#region Pane1 Button Logic
@@ -940,13 +986,13 @@ namespace merged
 		{
 			CopyFunction();
 			btnLicenseActivate.Title = MemoryDesigner.PublishResource(137830);
-			MainMenuController.SelectFile = MemoryDesigner.PublishResource(137845);
+			MainMenuController.LicenseMenuTitle = MemoryDesigner.PublishResource(137845);
 		}
 		void ShowControl()
 		{
 			CopyFunction(true);
 			btnLicenseActivate.Title = MemoryDesigner.PublishResource(1115);
-			MainMenuController.SelectFile = MemoryDesigner.PublishResource(1115);
+			MainMenuController.LicenseMenuTitle = MemoryDesigner.PublishResource(1115);
 		}
 
 	}
