@@ -347,7 +347,7 @@ namespace CleanMyPhone
 			set {
 				// nextLine uses a fixed image name; every other token is mapped by
 				// BookmarkDesigner.
-				var imageName = value == FormToken.nextLine ? MenuScope.ResolveTextFile(113537) : BookmarkDesigner.CheckRegistry(value);
+				var imageName = value == FormToken.nextLine ? MenuScope.ResolveTextFile(113537) : FormTokenIcon.CheckRegistry(value);
 				IconStream.ResolveTextFile(() => imgIcon.Image = NSBundle.MainBundle.ImageForResource(imageName));
 			}
 		}

@@ -59,14 +59,14 @@ namespace merged
 		public event Action CopyPage = delegate { };
 
 		ReferenceResolver logInstance;
-		ActivatorContext dataList;
+		TileBoard dataList;
 		CleanMyPhone.SolutionScope fontAvailable;
 		public DiskResolver valuesLength;
 		StubContext previousFont;
 		SymbolScope previousWindow;
 		ToolboxStack? propStoreDisposed;
 		AspectAttribute currentId;
-		ConditionSite childId;
+		PaneSelector childId;
 		PageInfo activeLog;
 		bool lockMap;
 
@@ -120,7 +120,7 @@ namespace merged
 			icloud2FAChallenge = new AssistantManager();
 			activeWindow = new BitmapLayout();
 			fontAvailable = new CleanMyPhone.SolutionScope();
-			childId = new ConditionSite(this);
+			childId = new PaneSelector(this);
 
 			Func<DetailsVM, object>[] detailSelectors = new Func<DetailsVM, object>[] {
 				data => data.Details
@@ -247,7 +247,7 @@ namespace merged
 			loadingScreenView.AddSubview(logInstance.View);
 			DeploymentTree.IncreaseFile(logInstance.View, loadingScreenView);
 
-			dataList = new ActivatorContext();
+			dataList = new TileBoard();
 			backupDetailsView.AddSubview(dataList.GenerateComponent);
 			DeploymentTree.IncreaseFile(dataList.GenerateComponent, backupDetailsView);
 
