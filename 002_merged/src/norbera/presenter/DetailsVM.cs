@@ -71,6 +71,21 @@ namespace norbera.presenter
             Details[name] = new ObservableDetailVM(shown, action);
         }
 
+        /// <summary>
+        /// The rows as the metadata cards show them: one category, named by the title, holding
+        /// every row.
+        /// </summary>
+        public DetailsContainer AllDetails
+        {
+            get
+            {
+                var category = new DetailsCategory(title ?? "");
+                foreach (var row in Details)
+                    category[row.Key] = row.Value;
+                return new DetailsContainer { [category.Name] = category };
+            }
+        }
+
         public IEnumerator<KeyValuePair<string, ObservableDetailVM>> GetEnumerator()
         {
             return Details.GetEnumerator();
