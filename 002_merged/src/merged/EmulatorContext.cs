@@ -13,7 +13,7 @@ using norbera.presenter;
 namespace merged
 {
 	[Register ("ExpertModeTabController")]
-	public sealed class EmulatorContext : NSViewController, PluginInvoker, ClientToken
+	public sealed class EmulatorContext : NSViewController, PluginInvoker
 	{
 		#region Interface
 		public void CloseComponent()
@@ -123,9 +123,9 @@ namespace merged
 			CleanConnection(true);
 		}
 
-		public GroupDictionary RebuildBuilder
+		public ExpertModeTab RebuildBuilder
 		{
-			get { return (GroupDictionary)base.View; }
+			get { return (ExpertModeTab)base.View; }
 		}
 
 		public override void AwakeFromNib()
@@ -147,7 +147,7 @@ namespace merged
 			// This is plain assignment, so it replaces any handler set before.
 			fileTree.InterfaceResult = SaveStore;
 
-			bottomLink.LinkClicked += DeleteBuilder;
+			bottomLink.userDataHandle += DeleteBuilder;
 
 			// custom popup menu
 			var popup = (ServerLayout)fileTree.Menu;
@@ -408,16 +408,16 @@ namespace merged
 				var task = new TaskCompletionSource <SelectionLayout>();
 				SelectedObject.Invoke (urls, progress => task.SetResult (progress));
 				selection = task.Task.Result;
-				return rawArgs = selection.Results.ToArray ();
+				return rawArgs = selection.urlInitialized.ToArray ();
 			};
 			// Emit, InterfaceResult and Action all use the selection captured by ReturnItems, so
 			// ReturnItems must run first. Prepare always runs before next.
 			loader.Emit = (next) => DeviceToken.aku.threadHandler.DisposeOutline(delegate {
-				selection.Prepare ();
+				selection.userDataHandle ();
 				next ();
 			});
-			loader.InterfaceResult = (loaded) => selection.OpenCommand (loaded);
-			loader.Action = () => selection.LogInstance ();
+			loader.InterfaceResult = (loaded) => selection.childOutput (loaded);
+			loader.Action = () => selection.idHandle ();
 		}
 		#endregion
 

@@ -111,6 +111,7 @@ namespace merged
 
 		void CreateChildControllers()
 		{
+			MainMenuController = new SelectionSite();
 			expertMode = new EmulatorContext();
 			deviceTextView = new ComponentList();
 			extractView = new OverviewTabController();

@@ -9,8 +9,17 @@ namespace norbera.presenter.DataViewModels
 	/// text and file names.
 	/// </summary>
 	[DVMTag("message", "messages", "Facebook")]
-	public class FacebookMessage : DataViewModel, PackageStack
+	public class FacebookMessage : DataViewModel, PackageStack, merged.OptionsResolver
 	{
+		/// <summary>
+		/// The address-book entry of the actor, when one was matched.
+		/// </summary>
+		public Contact contact;
+
+		bool merged.OptionsResolver.deleted { get { return deleted; } set { deleted = value; } }
+
+		Contact merged.IconTree.contact { get { return contact; } set { contact = value; } }
+
 		public string Id { get; set; }
 		public string Actor { get; set; }
 		public DateTime Date { get; set; }
