@@ -305,12 +305,12 @@ namespace merged
 			Paused.Invoke ();
 		}
 
-		private void RebuildPath(RegistrySettings group)
+		private void RebuildPath(OutlineContext group)
 		{
 			Callback.Invoke (group.Backup);
 		}
 
-		private void ToggleActivator(RegistrySettings obj)
+		private void ToggleActivator(OutlineContext obj)
 		{
 			FreeCommand(CancellationToken.None);
 		}
@@ -372,7 +372,7 @@ namespace merged
 		/// Pre-order depth-first walk where a parent is yielded before its children. A null root
 		/// yields nothing.
 		/// </summary>
-		private IEnumerable<RegistrySettings> CheckIntegrity(RegistrySettings root)
+		private IEnumerable<OutlineContext> CheckIntegrity(OutlineContext root)
 		{
 			if (root == null)
 				yield break;
@@ -421,11 +421,11 @@ namespace merged
 		}
 		#endregion
 
-		private Action<string[]> SaveStore (RegistrySettings reason)
+		private Action<string[]> SaveStore (OutlineContext reason)
 		{
 			// No drop handler is given for a null node, for info items, or when adding was not
 			// allowed by the last GenerateComponent call.
-			if (reason == null || reason.Backup.type == BackupItemType.info || !propStoreDisposed)
+			if (reason == null || reason.Backup.type == NetworkOptions.variableHandle || !propStoreDisposed)
 				return null;
 			return DisposeMemory;
 		}

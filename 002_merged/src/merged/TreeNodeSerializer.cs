@@ -9,6 +9,7 @@ namespace merged
     /// </summary>
     public sealed class TreeNodeSerializer
     {
+        public System.Collections.Generic.IEnumerable<OutlineContext> TreeNodes { get; set; }
         public bool HasItems { get; set; }
 
         public Func<string[]> ReturnItems { get; set; }

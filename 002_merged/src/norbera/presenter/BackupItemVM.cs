@@ -6,5 +6,14 @@ namespace norbera.presenter
     /// </summary>
     public class BackupItemVM : BackupVM
     {
+        /// <summary>
+        /// As the expert mode's file tree shows the item (merged.OutlineContext): its name, its
+        /// kind (which picks its icon; files are the versionInstance kind) and whether it is ticked.
+        /// </summary>
+        public string DisplayName { get; set; }
+
+        public merged.NetworkOptions type { get; set; }
+
+        public bool selected { get; set; }
     }
 }
