@@ -267,12 +267,12 @@ namespace merged
 			childId.AddDomain();
 
 			MainMenuController.EditPlistRequested += ResolveMenuItem;
-			MainMenuController.AboutRequested += RegisterDirectory;
-			MainMenuController.OnlineHelpRequested += EnableMemory;
-			MainMenuController.RateUsRequested += AllocateActivator;
+			MainMenuController.RecoverPinRequested += RegisterDirectory;
+			MainMenuController.ResetPinRequested += EnableMemory;
+			MainMenuController.AboutRequested += AllocateActivator;
 			MainMenuController.PreferencesRequested += DisposeMenu;
 			MainMenuController.ContactSupportRequested += EnableFile;
-			MainMenuController.RecoverPinRequested += FindVector;
+			MainMenuController.OnlineHelpRequested += FindVector;
 			MainMenuController.SpecialistDataServicesRequested += FindView;
 			MainMenuController.ViewLicenseRequested += SdkActions.QuoteBookmark;
 			MainMenuController.AboutRequested += () => RemoveOptions();
