@@ -32,12 +32,11 @@ namespace merged
         public Func<OutlineContext, Action<string[]>> InterfaceResult { get; set; }
 
         /// <summary>
-        /// A node's tick box was clicked (its cell, hitagux StubStream, calls this): the node and
-        /// everything below it take the other state, and UpdateWrapper tells of it.
+        /// A node's tick box was clicked: its cell (hitagux StubStream) has ticked or unticked the
+        /// node and everything below it; the tree shows it and UpdateWrapper tells of it.
         /// </summary>
         public void TestBuilder(OutlineContext node)
         {
-            node.UpdateChildren(!node.Selected);
             ReloadItem(node, true);
             UpdateWrapper(node);
         }

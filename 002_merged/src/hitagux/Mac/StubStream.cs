@@ -47,7 +47,7 @@ namespace hitagux.Mac
 		NSImageView userDataHandle;
 		NSButton childOutput;
 		BookmarkDictionary idHandle;
-		RegistrySettings managerAvailable;
+		OutlineContext managerAvailable;
 
 		#endregion
 
@@ -75,7 +75,7 @@ namespace hitagux.Mac
 		public BookmarkDictionary Tree { get => this.idHandle;
 									 set => this.idHandle = value; }
 
-		public RegistrySettings LoadActivity { get => this.managerAvailable;
+		public OutlineContext LoadActivity { get => this.managerAvailable;
 												 set {
 													 this.managerAvailable = value;
 
@@ -84,7 +84,7 @@ namespace hitagux.Mac
 													 // state are copied into them here.
 													 lblName.StringValue = (string)this.managerAvailable.Name;
 													 pbxIcon.Image = this.managerAvailable.Icon;
-													 chboxSelected.State = this.managerAvailable.LoadActivity;
+													 chboxSelected.State = this.managerAvailable.Checked;
 												 }
 											   }
 		/// <summary>
@@ -120,9 +120,9 @@ namespace hitagux.Mac
 			if (chboxSelected.State == NSCellStateValue.On || (long)chboxSelected.State == -1)
 				// The reason why we have "chboxSelected.State == -1" above because it's the
 				// 'mixed' state, where a checkbox has a dash "-" in it.
-				LoadActivity.FreeBitmap (true);
+				LoadActivity.UpdateChildren (true);
 			else
-				LoadActivity.FreeBitmap (false);
+				LoadActivity.UpdateChildren (false);
 
 			// The model is updated before the node is passed to the tree, so the tree sees the new
 			// check state.
