@@ -32,6 +32,17 @@ namespace merged
         public Func<OutlineContext, Action<string[]>> InterfaceResult { get; set; }
 
         /// <summary>
+        /// The selection changed (the tree's delegate, FileTreeDataDelegate, calls this with null):
+        /// RefreshUI tells of the node, or of the selected one; nothing when none is selected.
+        /// </summary>
+        public void BuildDisk(OutlineContext node)
+        {
+            var item = node ?? ItemAtRow(SelectedRow) as OutlineContext;
+            if (item != null)
+                RefreshUI(item);
+        }
+
+        /// <summary>
         /// A node's tick box was clicked: its cell (hitagux StubStream) has ticked or unticked the
         /// node and everything below it; the tree shows it and UpdateWrapper tells of it.
         /// </summary>

@@ -14,44 +14,24 @@ sealed class ImageQueue :NSOutlineViewDelegate
     
     public override NSView GetView (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item)
     {
-        var view = (ServerService)outlineView.MakeView (PartitionFactory.ToggleRegistry(145642), outlineView);
-        var node = (Activity)item;
-        // Fails with InvalidCastException unless the outline view is a PackageCollection.
-        var cv = (PackageCollection)outlineView;
+        var view = (hitagux.Mac.StubStream)outlineView.MakeView (PartitionFactory.ToggleRegistry(145642), outlineView);
+        var node = (OutlineContext)item;
+        // Fails with InvalidCastException unless the outline view is a BookmarkDictionary.
+        var cv = (BookmarkDictionary)outlineView;
 
-        view.set_ToggleRegistry (node);
+        view.LoadActivity = node;
         view.Tree = cv;
         // Copied on every call because MakeView may return a reused cell holding an earlier state.
-        view.set_ToggleRegistry (outlineView.Enabled);
+        view.UncheckQueue = outlineView.Enabled;
         
         return view;
     }
 
     public override void SelectionDidChange (NSNotification notification)
     {
-        var outlineView = (PackageCollection)notification.Object;
+        var outlineView = (BookmarkDictionary)notification.Object;
        
         // Rebuilds on every selection change, empty selection included.
         outlineView.BuildDisk(null);
-    }
-}
-
-[Register ("LoadingScreen")]
-public sealed class QueueTree : NSView
-{
-   public QueueTree(IntPtr a) : base (a)
-    {
-       ToggleRegistry ();
-    }
-
-    [Export ("initWithCoder:")]
-    public QueueTree (NSCoder a) : base (a)
-    {
-       ToggleRegistry ();
-    }
-
-    void ToggleRegistry()
-    {
-       
     }
 }
