@@ -13,7 +13,7 @@ using norbera.presenter;
 namespace merged
 {
 	[Register ("ExpertModeTabController")]
-	public sealed class EmulatorContext : NSViewController, PluginInvoker, ClientToken
+	public sealed class EmulatorContext : NSViewController, PluginInvoker
 	{
 		#region Interface
 		public void CloseComponent()
@@ -123,9 +123,9 @@ namespace merged
 			CleanConnection(true);
 		}
 
-		public GroupDictionary RebuildBuilder
+		public ExpertModeTab RebuildBuilder
 		{
-			get { return (GroupDictionary)base.View; }
+			get { return (ExpertModeTab)base.View; }
 		}
 
 		public override void AwakeFromNib()
@@ -147,7 +147,7 @@ namespace merged
 			// This is plain assignment, so it replaces any handler set before.
 			fileTree.InterfaceResult = SaveStore;
 
-			bottomLink.LinkClicked += DeleteBuilder;
+			bottomLink.userDataHandle += DeleteBuilder;
 
 			// custom popup menu
 			var popup = (ServerLayout)fileTree.Menu;
@@ -305,12 +305,12 @@ namespace merged
 			Paused.Invoke ();
 		}
 
-		private void RebuildPath(RegistrySettings group)
+		private void RebuildPath(OutlineContext group)
 		{
 			Callback.Invoke (group.Backup);
 		}
 
-		private void ToggleActivator(RegistrySettings obj)
+		private void ToggleActivator(OutlineContext obj)
 		{
 			FreeCommand(CancellationToken.None);
 		}
@@ -372,7 +372,7 @@ namespace merged
 		/// Pre-order depth-first walk where a parent is yielded before its children. A null root
 		/// yields nothing.
 		/// </summary>
-		private IEnumerable<RegistrySettings> CheckIntegrity(RegistrySettings root)
+		private IEnumerable<OutlineContext> CheckIntegrity(OutlineContext root)
 		{
 			if (root == null)
 				yield break;
@@ -408,24 +408,24 @@ namespace merged
 				var task = new TaskCompletionSource <SelectionLayout>();
 				SelectedObject.Invoke (urls, progress => task.SetResult (progress));
 				selection = task.Task.Result;
-				return rawArgs = selection.Results.ToArray ();
+				return rawArgs = selection.urlInitialized.ToArray ();
 			};
 			// Emit, InterfaceResult and Action all use the selection captured by ReturnItems, so
 			// ReturnItems must run first. Prepare always runs before next.
 			loader.Emit = (next) => DeviceToken.aku.threadHandler.DisposeOutline(delegate {
-				selection.Prepare ();
+				selection.userDataHandle ();
 				next ();
 			});
-			loader.InterfaceResult = (loaded) => selection.OpenCommand (loaded);
-			loader.Action = () => selection.LogInstance ();
+			loader.InterfaceResult = (loaded) => selection.childOutput (loaded);
+			loader.Action = () => selection.idHandle ();
 		}
 		#endregion
 
-		private Action<string[]> SaveStore (RegistrySettings reason)
+		private Action<string[]> SaveStore (OutlineContext reason)
 		{
 			// No drop handler is given for a null node, for info items, or when adding was not
 			// allowed by the last GenerateComponent call.
-			if (reason == null || reason.Backup.type == BackupItemType.info || !propStoreDisposed)
+			if (reason == null || reason.Backup.type == NetworkOptions.variableHandle || !propStoreDisposed)
 				return null;
 			return DisposeMemory;
 		}
