@@ -32,7 +32,7 @@ namespace merged
             bool metricDefinitions = AssistantType.eig.ekm.Count > 1 && choice == 2;
 
             string appName = AssistantType.ConnectLine(choice);
-            string type = MenuQueue.userDataHandle.userDataLength;
+            string type = AssistantType.eig.syncObjectToken;
 
             // Every message starts with the text around appName; the branches below only append to
             // it.
@@ -87,7 +87,7 @@ namespace merged
             {
                 case MenuLoader.urlInitialized:
                     EditorOptions.Tracker.ConnectLine(MemoryDesigner.PublishResource(22428), MemoryDesigner.PublishResource(36519));
-                    AssistantTable.IncreaseFile();
+                    AssistantType.eig.ekl.BuildDisk();
                     break;
                 case MenuLoader.userDataHandle:
                     {

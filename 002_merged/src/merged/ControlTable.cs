@@ -61,7 +61,7 @@ namespace merged
 
 		private void UncheckEditor ()
 		{
-			ControlDictionary.QuoteBookmark (AssistantType.urlPurchase.FormatMenuItem (MemoryDesigner.PublishResource(22443) + MenuQueue.TestDockingPane()));
+			ControlDictionary.QuoteBookmark (AssistantType.urlPurchase.FormatMenuItem (MemoryDesigner.PublishResource(22443) + AssistantType.fku()));
 			EditorOptions.Tracker.ConnectLine (MemoryDesigner.PublishResource(22417), MemoryDesigner.PublishResource(22514), "", -1);
 		}
 

@@ -29,6 +29,10 @@ namespace merged {
         public ProcessTree () {
         }
 
+        private void NavigateDisk(string link) {
+            ControlDictionary.QuoteBookmark(link);
+        }
+
         public void LoadActivity(ReferenceStack type) {
             addressBar = type;
             addressBar.LinkAction = NavigateDisk;
@@ -42,7 +46,7 @@ namespace merged {
         private void OnCommand(FileTable type) {
             // Stays null unless a case sets it, and then no page or document is opened.
             AssistantType.DiskHelper.CommandCollection opener = null;
-            string extension = MenuQueue.RegisterVector(AssistantType.fkt());
+            string extension = AssistantType.ConnectLine(AssistantType.fkt());
 
             string subdir;
             Action<string> web = s => {
@@ -51,7 +55,7 @@ namespace merged {
             // This default ignores both arguments. It is replaced below only when FormatMenuItem() returns
             // a document.
             Action<string, string> file = (username, path) => {
-                opener = new AssistantType.DiskHelper.CommandCollection(s => MenuQueue.managerAvailable + s);
+                opener = new AssistantType.DiskHelper.CommandCollection(s => AssistantType.uriList + s);
             };
             var doc = AssistantType.FormatMenuItem();
             if (doc != null) {
@@ -79,7 +83,7 @@ namespace merged {
                 subdir = MemoryDesigner.PublishResource(191983);
                 break;
             case FileTable.idToken:
-                MenuQueue.propStoreDisposed.QuoteBookmark(true, false);
+                AssistantType.eig.ekl.BuildDisk(true, false);
                 subdir = MemoryDesigner.PublishResource(191295);
                 Activity activity;
                 int? pending;

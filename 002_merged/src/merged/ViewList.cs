@@ -24,14 +24,14 @@ namespace merged
 		/// </summary>
 		public IDisposable PublishResource(out string result)
 		{
-			PackageResolver packageResolver = ImageCollection.ToggleRegistry((string)null);
-			result = PackageResolver.BuildDisk(packageResolver);
+			OutlineTable packageResolver = EditorOptions.FormatMenuItem((string)null);
+			result = OutlineTable.DeleteBitmap(packageResolver);
 			return packageResolver;
 		}
 
 		public Stream JoinCommand()
 		{
-			return PluginAttribute.ToggleRegistry(ImageCollection.ToggleRegistry((string)null));
+			return norbera.PaneConverter.IncreaseFile(EditorOptions.FormatMenuItem((string)null));
 		}
 	}
 }

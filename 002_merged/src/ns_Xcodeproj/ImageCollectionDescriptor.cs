@@ -5,7 +5,7 @@ using QueueAttribute = norbera.services.QueueAttribute;
 
 namespace merged
 {
-    public sealed class ActivityQueue
+    public sealed partial class ActivityQueue
     {
 
         public string urlInitialized = "";
