@@ -22,9 +22,21 @@ public sealed class FileEditor
     public static int idHandle;
 }
 
-public sealed class DirectoryType : ReferenceDictionary
+public sealed class DirectoryType : ReferenceDictionary, IconService
 {
     private readonly string valuesLength;
+
+    public ulong Size => File.Exists(valuesLength) ? (ulong)new System.IO.FileInfo(valuesLength).Length : 0;
+    public int Mode => (int)File.GetUnixFileMode(valuesLength);
+    /// <summary>
+    /// A folder carries the userDataHandle flag.
+    /// </summary>
+    public DirectoryFactory Attributes => Directory.Exists(valuesLength) ? DirectoryFactory.userDataHandle : DirectoryFactory.urlInitialized;
+    public DateTime lastModified => File.GetLastWriteTime(valuesLength);
+    public string name => Path.GetFileName(valuesLength);
+    public string? itemPath { get; set; }
+    public string? domain { get; set; }
+    public string? ManifestHash => null;
 
     public DirectoryType(string path)
     {

@@ -34,6 +34,21 @@ namespace merged
 		}
 
 		/// <summary>
+		/// Whether the property list read from stream is binary (it starts with "bplist"). The
+		/// stream is closed.
+		/// </summary>
+		public static bool DisposePackage(Stream stream)
+		{
+			using (stream) {
+				byte[] head = new byte[6];
+				int count = 0, read;
+				while (count < head.Length && (read = stream.Read(head, count, head.Length - count)) > 0)
+					count += read;
+				return count == head.Length && System.Text.Encoding.ASCII.GetString(head) == "bplist";
+			}
+		}
+
+		/// <summary>
 		/// The value as XML property list text.
 		/// </summary>
 		public static string RemoveDomain(object value)

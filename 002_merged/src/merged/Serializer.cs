@@ -176,7 +176,7 @@ namespace merged
     {
         private FunctionOptions urlInitialized;
         private AssemblyQueue userDataHandle;
-        private ClientSettings childOutput = new ClientSettings();
+        private SymbolDesigner childOutput = new SymbolDesigner();
         public event Action<bool> idHandle = (bool _) => { };
         private bool managerAvailable;
         private bool outputEnabled;
@@ -189,7 +189,7 @@ namespace merged
             urlInitialized = NamePane;
             userDataHandle = handle;
             NamePane.Action = UpdateMethod;
-            childOutput.managerAvailable += FreeDevice;
+            childOutput.add_BuildDisk(FreeDevice);
         }
         /// <summary>
         /// The urlInitialized case closes with no flag set, which LoadActivity reports as quit.
@@ -213,7 +213,7 @@ namespace merged
                     break;
                 case MenuItemSettings.idHandle:
                     string destPath;
-                    urlInitialized.ShowStore = childOutput.AttachClient(urlInitialized.Process, urlInitialized.ReplaceVector, managerAvailable, out destPath);
+                    urlInitialized.ShowStore = childOutput.BuildDisk(urlInitialized.Process, urlInitialized.ReplaceVector, managerAvailable, out destPath);
                     urlInitialized.DeletePane = destPath;
                     break;
                 case MenuItemSettings.managerAvailable:
@@ -285,7 +285,7 @@ namespace merged
                 }
                 // csv is passed by ref to the dialog, so a changed csv is used for every check
                 // after it.
-                if (!childOutput.AttachClient(csv, ot, false))
+                if (!childOutput.BuildDisk(csv, ot, false))
                 {
                     Aspect ibdRes = LoadActivity(ref csv, ref ot, false);
                     // Closing with neither flag set means the user quit. The run stops before
@@ -304,7 +304,7 @@ namespace merged
                         // over nulls.
                         fileList[i] = null;
                         childOutput.UncheckQueue();
-                        childOutput.UpdateMethod();
+                        childOutput.RemoveSelection();
                     }
                     else
                     {
@@ -312,7 +312,7 @@ namespace merged
                         // loop moves to the next entry.
                         if (ot == fileList[i])
                         {
-                            childOutput.UncheckEditor();
+                            childOutput.BuildDisk();
                             continue;
                         }
                         // ot holds the path left by the dialog and NormalizedNormal the entry as
@@ -350,12 +350,12 @@ namespace merged
                         // already checked, must be checked again. The loop's i++ turns -1 into 0.
                         i = -1;
                     }
-                    childOutput.UncheckEditor();
+                    childOutput.BuildDisk();
                 }
             }
             childOutput.UncheckQueue();
-            childOutput.UpdateMethod();
-            childOutput.LoadActivity();
+            childOutput.RemoveSelection();
+            childOutput.RemoveDomain();
             if (!cachedEd)
             {
                 return PathEventArgs.childOutput;
@@ -634,7 +634,7 @@ namespace merged
         {
             var x = (Dictionary<string, object>)NodeAttribute.ToggleRegistry(System.Text.Encoding.UTF8.GetBytes(content), 0);
 
-            userDataHandle.isBinary = ResourceSet.DisposePackage(userDataHandle.native.OpenServer(System.Threading.CancellationToken.None).Result) == PcitureEventArgs.userDataHandle;
+            userDataHandle.isBinary = NodeAttribute.DisposePackage(userDataHandle.native.OpenServer(System.Threading.CancellationToken.None).Result);
             if (!userDataHandle.isBinary)
             {
                 NodeAttribute.ToggleRegistry(x, path);

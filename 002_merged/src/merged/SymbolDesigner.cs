@@ -41,6 +41,22 @@ namespace merged
 			BuildDisk();
 		}
 
+		/// <summary>
+		/// Deletes the files recorded since the last BuildDisk(); the records are kept.
+		/// </summary>
+		public void UncheckQueue()
+		{
+			DeleteFiles(recentFiles.Keys);
+		}
+
+		/// <summary>
+		/// Tells the BuildDisk handlers the given result.
+		/// </summary>
+		public void AddDomain(bool changed)
+		{
+			changedHandlers(changed);
+		}
+
 		public void RemoveSelection()
 		{
 			// Only recorded folders are deleted, recursively, so anything inside them goes too,
