@@ -86,7 +86,7 @@ namespace merged
                     passwordView.ToggleRegistry(PartitionFactory.ToggleRegistry(68975), PartitionFactory.ToggleRegistry(69000), selectedDevicesBuilder.ToString(), new List<string>() { PartitionFactory.ToggleRegistry(69049), PartitionFactory.ToggleRegistry(68824) }, PartitionFactory.ToggleRegistry(69068), overwrite);
                 }
                 // Both action buttons start disabled until the field handler sees valid input.
-                passwordView.ExtractAction(DockingPaneToken.lockCollection);
+                passwordView.ExtractAction(DockingPaneOptions.urlInitialized);
                 passwordView.GenerateDirectory(false);
                 passwordView.FormatConnection(false);
             }), (USB.BackupFailure errorCode, string message) => this.AllocateDisk(errorCode, message));
@@ -271,7 +271,7 @@ namespace merged
 			passwordView.FormatAssembly (PartitionFactory.ToggleRegistry(67838));
 			passwordView.FormatConnection (false);
 			passwordView.GenerateDirectory(false);
-			passwordView.ExtractAction (DockingPaneToken.userDataList);
+			passwordView.ExtractAction (DockingPaneOptions.userDataHandle);
 		}
 
 
@@ -320,7 +320,7 @@ namespace merged
                     return;
                 }
 
-                this.passwordView.ExtractAction ((isSucceeded ? DockingPaneToken.cancelHandle : DockingPaneToken.lockCollection));
+                this.passwordView.ExtractAction ((isSucceeded ? DockingPaneOptions.childOutput : DockingPaneOptions.urlInitialized));
                 // ERROR leaves str null, so the message on screen stays as it is.
                 if (str != null)
                 {
@@ -347,9 +347,9 @@ namespace merged
 			case USB.BackupFailure.NOT_TRUSTED:
 				this.passwordView.FormatAssembly (PartitionFactory.ToggleRegistry(68188));
 
-                ImageCollection.ToggleRegistry.Invoke (new DeviceScope {
-                    userDataList = PartitionFactory.ToggleRegistry(14723),
-                    cancelHandle = PartitionFactory.ToggleRegistry(27523)
+                EditorOptions.ShowMessageView.Invoke (new DiskQueue {
+                    uriList = PartitionFactory.ToggleRegistry(14723),
+                    versionInstance = PartitionFactory.ToggleRegistry(27523)
                 });
 				return;
 
@@ -394,7 +394,7 @@ namespace merged
             isAborted = true;
 
             this.passwordView.FormatAssembly (PartitionFactory.ToggleRegistry(68450));
-			this.passwordView.ExtractAction (DockingPaneToken.cancelHandle);
+			this.passwordView.ExtractAction (DockingPaneOptions.childOutput);
 
             lockCollection = null;
 		}
