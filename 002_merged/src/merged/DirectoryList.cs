@@ -16,7 +16,7 @@ namespace merged
 		
 		public SymbolTable alu = new SymbolTable();
 		
-		public PluginTree alw;
+		public ClientService.PluginTree alw;
 		
 		public TreeNodeScope alv = new TreeNodeScope();
 		
@@ -69,7 +69,7 @@ namespace merged
 			alx.RemoveSelection(view.backupPermissionsView, alu);
 			aly.ToggleRegistry(view.icloudReminder);
 			// The same five resolvers, in the same order, are given to both alw and alv.
-			alw = new PluginTree(new BookmarkResolver[]
+			alw = new ClientService.PluginTree(new BookmarkResolver[]
 			{
 				AspectStream.lockCollection,
 				AspectStream.ajx,
@@ -77,7 +77,7 @@ namespace merged
 				AspectStream.ajy,
 				AspectStream.aka
 			});
-			alw.add_ToggleRegistry(enabled => view.IncreasePlugin = enabled);
+			alw.ToggleRegistry += enabled => view.IncreasePlugin = enabled;
 			alv.ToggleRegistry(view.backupMenu, new BookmarkResolver[]
 			{
 				AspectStream.lockCollection,
@@ -102,7 +102,7 @@ namespace merged
 				// A null result from AssistantType.FormatMenuItem replaces the environment text.
 				environment = PartitionFactory.ToggleRegistry(23831);
 			}
-			DockingPaneResolver.fmr(PartitionFactory.ToggleRegistry(23856) + AssistantType.versionSet + PartitionFactory.ToggleRegistry(23935) + environment);
+			UrlLauncher.fmr(PartitionFactory.ToggleRegistry(23856) + AssistantType.versionSet + PartitionFactory.ToggleRegistry(23935) + environment);
 			
 			AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(24006),
 				PartitionFactory.ToggleRegistry(24025),
@@ -116,21 +116,21 @@ namespace merged
 		/// </summary>
 		private string fer()
 		{
-			WindowLayout details;
+			MenuSerializer details;
 			try
 			{
-				details = connectionManager.backupMenu.get_EditMenuItem().ItemIcon;
+				details = connectionManager.backupMenu.LoadActivity.ItemIcon;
 			}
 			catch
 			{
 				return PartitionFactory.ToggleRegistry(24032);
 			}
 			
-			if (details == WindowLayout.activeColor || details == WindowLayout.addressLength || details == WindowLayout.valuesHeader)
+			if (details == MenuSerializer.idHandle || details == MenuSerializer.parentReason || details == MenuSerializer.queryHandle)
 			{
 				return PartitionFactory.ToggleRegistry(7539);
 			}
-			if (details == WindowLayout.userDataList || details == WindowLayout.cancelHandle)
+			if (details == MenuSerializer.userDataHandle || details == MenuSerializer.childOutput)
 			{
 				return PartitionFactory.ToggleRegistry(12367);
 			}
@@ -139,13 +139,13 @@ namespace merged
 		
 		private void BuildDisk()
 		{
-			DockingPaneResolver.fmr(AssistantType.versionInstance);
+			UrlLauncher.fmr(AssistantType.versionInstance);
 		}
 		
 		private void RemoveDomain()
 		{
 			// Runs RemoveSelection through the layout's thread handler.
-			DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(RemoveSelection));
+			DeviceToken.aku.threadHandler.CheckPage(new LineLayout(RemoveSelection));
 		}
 		
 		private void ToggleRegistry(string text, int level, bool active)
