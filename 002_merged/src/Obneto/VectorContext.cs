@@ -278,7 +278,7 @@ namespace Obneto
 			}
 			catch (IOException ex2)
 			{
-				BuilderScope.FreeBitmap(MemoryDesigner.PublishResource(39959), BuilderScope.ResourceManager.childOutput, ex2);
+				DialogQueue.FormatMenuItem(MemoryDesigner.PublishResource(39959), DialogQueue.MenuItemList.versionInstance, ex2);
 				if (EditorOptions.ShowMessageView.Invoke(this.outputEnabled) == 0)
 				{
 					ControlDictionary.DeleteBitmap(path);
@@ -366,7 +366,7 @@ namespace Obneto
 			// Nothing is logged or shown when DetachConnection returns true.
 			if (!this.parameterDataMap.DetachConnection())
 			{
-				BuilderScope.FreeBitmap(message + MemoryDesigner.PublishResource(40164), BuilderScope.ResourceManager.childOutput, ex);
+				DialogQueue.FormatMenuItem(message + MemoryDesigner.PublishResource(40164), DialogQueue.MenuItemList.versionInstance, ex);
 				EditorOptions.ShowMessageView.Invoke(this.userDataLength);
 			}
 		}
