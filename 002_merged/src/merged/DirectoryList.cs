@@ -16,7 +16,7 @@ namespace merged
 		
 		public SymbolTable alu = new SymbolTable();
 		
-		public ClientService.PluginTree alw;
+		public PackageResolver alw;
 		
 		public TreeNodeScope alv = new TreeNodeScope();
 		
@@ -53,7 +53,7 @@ namespace merged
 					PartitionFactory.ToggleRegistry(24220),
 					"",
 					-1);
-				AspectStream.ajy.lockCollection.fhk();
+				CommandDesigner.childOutput.propStoreDisposed.CheckConnection();
 			};
 			view.CopyPage += () =>
 			{
@@ -69,22 +69,22 @@ namespace merged
 			alx.RemoveSelection(view.backupPermissionsView, alu);
 			aly.ToggleRegistry(view.icloudReminder);
 			// The same five resolvers, in the same order, are given to both alw and alv.
-			alw = new ClientService.PluginTree(new BookmarkResolver[]
+			alw = new PackageResolver(new BuilderAttribute[]
 			{
-				AspectStream.lockCollection,
-				AspectStream.ajx,
-				AspectStream.ajz,
-				AspectStream.ajy,
-				AspectStream.aka
+				CommandDesigner.urlInitialized,
+				CommandDesigner.userDataHandle,
+				CommandDesigner.idHandle,
+				CommandDesigner.childOutput,
+				CommandDesigner.managerAvailable
 			});
-			alw.ToggleRegistry += enabled => view.IncreasePlugin = enabled;
-			alv.ToggleRegistry(view.backupMenu, new BookmarkResolver[]
+			alw.urlInitialized += enabled => view.IncreasePlugin = enabled;
+			alv.ToggleRegistry(view.backupMenu, new BuilderAttribute[]
 			{
-				AspectStream.lockCollection,
-				AspectStream.ajx,
-				AspectStream.ajz,
-				AspectStream.ajy,
-				AspectStream.aka
+				CommandDesigner.urlInitialized,
+				CommandDesigner.userDataHandle,
+				CommandDesigner.idHandle,
+				CommandDesigner.childOutput,
+				CommandDesigner.managerAvailable
 			});
 			view.FreeEmulator = NetworkLayout.lockCollection;
 			// Both items start disabled.
@@ -145,7 +145,7 @@ namespace merged
 		private void RemoveDomain()
 		{
 			// Runs RemoveSelection through the layout's thread handler.
-			DeviceToken.aku.threadHandler.CheckPage(new LineLayout(RemoveSelection));
+			DeviceToken.aku.threadHandler.DisposeOutline(RemoveSelection);
 		}
 		
 		private void ToggleRegistry(string text, int level, bool active)
@@ -170,11 +170,11 @@ namespace merged
 		
 		private void EditMenuItem()
 		{
-			AspectStream.aka.set_ToggleRegistry(true);
-			AspectStream.lockCollection.set_ToggleRegistry(true);
-			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.RemoveOptions);
-			// ajx is enabled only when level is at least 1 and active is true.
-			RegistrySite<string, int, bool> handler = (text, level, active) => AspectStream.ajx.set_ToggleRegistry((level >= 1 & active));
+			CommandDesigner.managerAvailable.CloseConfig = true;
+			CommandDesigner.urlInitialized.CloseConfig = true;
+			CommandDesigner.idHandle.CloseConfig = DeviceToken.aku.platform.RemoveOptions;
+			// userDataHandle is enabled only when level is at least 1 and active is true.
+			RegistrySite<string, int, bool> handler = (text, level, active) => CommandDesigner.userDataHandle.CloseConfig = (level >= 1 & active);
 			AssistantType.eig.ToggleRegistry += handler;
 			// Invoked once right away so the menu matches the current status before the first
 			// change event arrives.
