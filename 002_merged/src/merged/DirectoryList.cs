@@ -40,7 +40,7 @@ namespace merged
 			view.SaveAction += BuildDisk;
 			view.BatchBuildPackage += token.ekl.ToggleRegistry;
 			view.EditForm += DeviceToken.alc.TestBuilder;
-			view.ReplaceConfig += () => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection);
+			view.ReplaceConfig += () => DeviceToken.ald.ReplacePartition(AssemblyType.urlInitialized);
 			// Each of these four menu actions sends a different usage event through
 			// AssistantType.eih.
 			view.ToggleRegistry += () => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24120));
