@@ -1,3 +1,5 @@
+using norbera.presenter.Windows;
+
 namespace merged
 {
 	public static class CommandDesigner
