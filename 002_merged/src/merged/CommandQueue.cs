@@ -468,9 +468,9 @@ namespace merged {
 		/// </summary>
 		private bool ChooseFolder(string root, string name, out string folder) {
 			folder = (root != null) ? Path.Combine(root, name.Trim()) : null;
-			ClientSettings clientState = new ClientSettings();
+			SymbolDesigner clientState = new SymbolDesigner();
 			if (folder == null || Directory.Exists(folder)) {
-				IconList searchResult = DeviceToken.aku.backupExistsView.SearchTextFile(root, name.Trim(), out string serverTitle, candidate => clientState.AttachClient(root, candidate, true) && this.IsDirectChild(root, candidate));
+				IconList searchResult = DeviceToken.aku.backupExistsView.SearchTextFile(root, name.Trim(), out string serverTitle, candidate => clientState.BuildDisk(root, candidate, true) && this.IsDirectChild(root, candidate));
 				clientState.AddDomain(false);
 				switch (searchResult) {
 					case IconList.urlInitialized:
@@ -579,7 +579,7 @@ namespace merged {
 						StringBuilder stringBuilder = new StringBuilder();
 						stringBuilder.Append(MemoryDesigner.PublishResource(44951) + HttpUtility.UrlEncode(text2));
 						stringBuilder.Append(MemoryDesigner.PublishResource(44976) + HttpUtility.UrlEncode(AssistantType.FormatMenuItem().uriList));
-						stringBuilder.Append(MemoryDesigner.PublishResource(44995) + HttpUtility.UrlEncode(MenuQueue.RegisterVector(AssistantType.fkt())));
+						stringBuilder.Append(MemoryDesigner.PublishResource(44995) + HttpUtility.UrlEncode(AssistantType.ConnectLine(AssistantType.fkt())));
 						ControlDictionary.QuoteBookmark(AssistantType.urlPurchase.ConnectLine(stringBuilder.ToString()));
 					} else if (num == 1) {
 						AssistantType.fkz(text2);
