@@ -17,18 +17,18 @@ namespace merged
         /// </summary>
         public static WindowOptions IncreaseFile => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38115),
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>
+            userDataHandle = MemoryDesigner.PublishResource(38115),
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(ImageVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(VideoVM))
             },
-            PostProcessingActions = new List<DVMTagAttribute>
+            userDataLength = new List<DVMTagAttribute>
             {
             },
-            AllowRoot = false,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
+            childOutput = false,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
         };
 
         /// <summary>
@@ -40,18 +40,18 @@ namespace merged
         {
             return new WindowOptions
             {
-                Title = MemoryDesigner.PublishResource(38178),
-                DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-                PreProcessingActions = new List<DVMTagAttribute>
+                userDataHandle = MemoryDesigner.PublishResource(38178),
+                urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+                rootAddress = new List<DVMTagAttribute>
                 {
                     DataViewModelReflectionUtils.GetDVMTag(typeof(PhotoLibraryItemVM)),
                     DataViewModelReflectionUtils.GetDVMTag(typeof(Contact))
                 },
-                PostProcessingActions = new List<DVMTagAttribute>
+                userDataLength = new List<DVMTagAttribute>
                 {
                 },
-                Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled | EmulatorTree.parentReason,
-                ItemToken = headerText
+                queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled | EmulatorTree.parentReason,
+                idToken = headerText
             };
         }
 
@@ -64,15 +64,15 @@ namespace merged
         {
             return new WindowOptions
             {
-                Title = MemoryDesigner.PublishResource(38178),
-                DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-                PreProcessingActions = new List<DVMTagAttribute>
+                userDataHandle = MemoryDesigner.PublishResource(38178),
+                urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+                rootAddress = new List<DVMTagAttribute>
                 {
                     DataViewModelReflectionUtils.GetDVMTag(typeof(Contact))
                 },
-                AllowRoot = false,
-                Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.parentReason,
-                ItemToken = headerText
+                childOutput = false,
+                queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.parentReason,
+                idToken = headerText
             };
         }
 
@@ -82,9 +82,9 @@ namespace merged
         /// </summary>
         public static WindowOptions DisposeOutline => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38223),
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>
+            userDataHandle = MemoryDesigner.PublishResource(38223),
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(ImageVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Contact)),
@@ -99,11 +99,11 @@ namespace merged
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Location)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(BrowserHistory))
             },
-            PostProcessingActions = new List<DVMTagAttribute>
+            userDataLength = new List<DVMTagAttribute>
             {
             },
-            AllowRoot = false,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
+            childOutput = false,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
         };
 
         /// <summary>
@@ -113,9 +113,9 @@ namespace merged
         /// </summary>
         public static WindowOptions QuoteBookmark => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38268),
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>
+            userDataHandle = MemoryDesigner.PublishResource(38268),
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Sms)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(WhatsAppMessage)),
@@ -134,8 +134,8 @@ namespace merged
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Appointment)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(BrowserHistory))
             },
-            AllowRoot = false,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable
+            childOutput = false,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable
         };
 
         /// <summary>
@@ -144,9 +144,9 @@ namespace merged
         /// </summary>
         public static WindowOptions DeleteBitmap => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38115),
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>
+            userDataHandle = MemoryDesigner.PublishResource(38115),
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(ImageVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Contact)),
@@ -161,11 +161,11 @@ namespace merged
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Location)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(BrowserHistory))
             },
-            PostProcessingActions = new List<DVMTagAttribute>
+            userDataLength = new List<DVMTagAttribute>
             {
             },
-            AllowRoot = false,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
+            childOutput = false,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
         };
 
         /// <summary>
@@ -173,19 +173,19 @@ namespace merged
         /// </summary>
         public static WindowOptions AddDomain => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38115),
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>
+            userDataHandle = MemoryDesigner.PublishResource(38115),
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(ImageVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(RecordingVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(VideoVM))
             },
-            PostProcessingActions = new List<DVMTagAttribute>()
+            userDataLength = new List<DVMTagAttribute>()
             {
             },
-            AllowRoot = false,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
+            childOutput = false,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
         };
 
         /// <summary>
@@ -194,9 +194,9 @@ namespace merged
         /// </summary>
         public static WindowOptions UncheckEditor => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38178),
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>
+            userDataHandle = MemoryDesigner.PublishResource(38178),
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(ImageVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Sms)),
@@ -216,8 +216,8 @@ namespace merged
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Appointment)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(BrowserHistory))
             },
-            AllowRoot = false,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable
+            childOutput = false,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable
         };
 
         /// <summary>
@@ -226,13 +226,13 @@ namespace merged
         /// </summary>
         public static WindowOptions LoadActivity => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38327),
-            DialogTextFunc = (typeName, detail) => string.Format(
+            userDataHandle = MemoryDesigner.PublishResource(38327),
+            urlInitialized = (typeName, detail) => string.Format(
                 MemoryDesigner.PublishResource(38427),
                 AssemblyConverter.GenerateComponent(typeName),
                 !string.IsNullOrEmpty(detail) ? MemoryDesigner.PublishResource(16629) : "",
                 detail),
-            PreProcessingActions = new List<DVMTagAttribute>
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Contact)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Appointment)),
@@ -255,11 +255,11 @@ namespace merged
                 DataViewModelReflectionUtils.GetDVMTag(typeof(HikeMessage)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(TinderMessage))
             },
-            PostProcessingActions = new List<DVMTagAttribute>(),
-            AllowRoot = false,
-            ShowTimeline = true,
-            GroupByDay = true,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
+            userDataLength = new List<DVMTagAttribute>(),
+            childOutput = false,
+            idHandle = true,
+            managerAvailable = true,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
         };
 
         /// <summary>
@@ -268,9 +268,9 @@ namespace merged
         /// </summary>
         public static WindowOptions UncheckQueue => new WindowOptions
         {
-            Title = MemoryDesigner.PublishResource(38380),
-            DialogTextFunc = (typeName, detail) => string.Format(MemoryDesigner.PublishResource(38446), typeName, detail),
-            PreProcessingActions = new List<DVMTagAttribute>
+            userDataHandle = MemoryDesigner.PublishResource(38380),
+            urlInitialized = (typeName, detail) => string.Format(MemoryDesigner.PublishResource(38446), typeName, detail),
+            rootAddress = new List<DVMTagAttribute>
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Contact)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(Appointment)),
@@ -290,11 +290,11 @@ namespace merged
                 DataViewModelReflectionUtils.GetDVMTag(typeof(HikeMessage)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(TinderMessage)),
             },
-            PostProcessingActions = new List<DVMTagAttribute>(),
-            AllowRoot = false,
-            ShowTimeline = true,
-            GroupByDay = true,
-            Features = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.outputEnabled
+            userDataLength = new List<DVMTagAttribute>(),
+            childOutput = false,
+            idHandle = true,
+            managerAvailable = true,
+            queryHandle = EmulatorTree.childOutput | EmulatorTree.idHandle | EmulatorTree.outputEnabled
         };
 
         /// <summary>
@@ -306,11 +306,11 @@ namespace merged
         {
             return new WindowOptions
             {
-                DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-                PreProcessingActions = new List<DVMTagAttribute>(),
-                PostProcessingActions = new List<DVMTagAttribute>(),
-                AllowRoot = true,
-                Features = EmulatorTree.childOutput | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
+                urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+                rootAddress = new List<DVMTagAttribute>(),
+                userDataLength = new List<DVMTagAttribute>(),
+                childOutput = true,
+                queryHandle = EmulatorTree.childOutput | EmulatorTree.managerAvailable | EmulatorTree.outputEnabled
             };
         }
 
@@ -330,23 +330,23 @@ namespace merged
                 var sqliteVm = DataViewModelReflectionUtils.GetDVMTag(typeof(SqliteDatabaseVM));
 
                 var testOption1 = UpdateMethod();
-                testOption1.PreProcessingActions = new List<DVMTagAttribute> { fileVm };
-                testOption1.AllowRoot = false;
+                testOption1.rootAddress = new List<DVMTagAttribute> { fileVm };
+                testOption1.childOutput = false;
                 var testOption2 = UpdateMethod();
-                testOption2.PreProcessingActions = new List<DVMTagAttribute> { imageVm };
-                testOption2.AllowRoot = false;
+                testOption2.rootAddress = new List<DVMTagAttribute> { imageVm };
+                testOption2.childOutput = false;
                 // urlInitialized is OR-ed onto the base flags, so entries two and four keep
                 // childOutput, managerAvailable and outputEnabled as well.
-                testOption2.Features |= EmulatorTree.urlInitialized;
+                testOption2.queryHandle |= EmulatorTree.urlInitialized;
                 var testOption3 = UpdateMethod();
-                testOption3.PreProcessingActions = new List<DVMTagAttribute> { plistVm, sqliteVm };
-                testOption3.AllowRoot = false;
+                testOption3.rootAddress = new List<DVMTagAttribute> { plistVm, sqliteVm };
+                testOption3.childOutput = false;
                 var testOption4 = UpdateMethod();
                 // Only the fourth entry keeps AllowRoot true from UpdateMethod. Its pre-processing
                 // list is empty, and all four tags go into PostProcessingActions instead.
-                testOption4.PreProcessingActions = new List<DVMTagAttribute> ();
-                testOption4.Features |= EmulatorTree.urlInitialized;
-                testOption4.PostProcessingActions = new List<DVMTagAttribute> { imageVm, plistVm, sqliteVm, fileVm };
+                testOption4.rootAddress = new List<DVMTagAttribute> ();
+                testOption4.queryHandle |= EmulatorTree.urlInitialized;
+                testOption4.userDataLength = new List<DVMTagAttribute> { imageVm, plistVm, sqliteVm, fileVm };
 
                 return new[]
                 {
@@ -364,15 +364,15 @@ namespace merged
         /// </summary>
         public static WindowOptions DisposePackage => new WindowOptions
         {
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>()
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>()
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(FileVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(DirectoryVM))
             },
-            PostProcessingActions = new List<DVMTagAttribute>(),
-            AllowRoot = false,
-            Features = EmulatorTree.urlInitialized
+            userDataLength = new List<DVMTagAttribute>(),
+            childOutput = false,
+            queryHandle = EmulatorTree.urlInitialized
         };
 
         /// <summary>
@@ -381,15 +381,15 @@ namespace merged
         /// </summary>
         public static WindowOptions NavigateDisk => new WindowOptions
         {
-            DialogTextFunc = DataViewModelReflectionUtils.GetDialogText,
-            PreProcessingActions = new List<DVMTagAttribute>()
+            urlInitialized = DataViewModelReflectionUtils.GetDialogText,
+            rootAddress = new List<DVMTagAttribute>()
             {
                 DataViewModelReflectionUtils.GetDVMTag(typeof(FileVM)),
                 DataViewModelReflectionUtils.GetDVMTag(typeof(DirectoryVM))
             },
-            PostProcessingActions = new List<DVMTagAttribute>(),
-            AllowRoot = false,
-            Features = EmulatorTree.outputEnabled | EmulatorTree.rootAddress | EmulatorTree.userDataLength
+            userDataLength = new List<DVMTagAttribute>(),
+            childOutput = false,
+            queryHandle = EmulatorTree.outputEnabled | EmulatorTree.rootAddress | EmulatorTree.userDataLength
         };
     }
 }
