@@ -31,7 +31,8 @@ namespace merged
 
 		public Stream JoinCommand()
 		{
-			return norbera.PaneConverter.IncreaseFile(EditorOptions.FormatMenuItem((string)null));
+			// The temporary file goes when the stream is closed.
+			return new System.IO.FileStream(OutlineTable.DeleteBitmap(EditorOptions.FormatMenuItem((string)null)), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, FileOptions.DeleteOnClose);
 		}
 	}
 }
