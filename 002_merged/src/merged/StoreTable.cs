@@ -19,7 +19,7 @@ namespace merged
 			SetPassword
 		}
 
-		private ActivityQueue lockCollection;
+		private PathSettings lockCollection;
 		private BuilderEditor passwordView;
 		private string currentPassword;
 		private string newPassword;
@@ -71,9 +71,9 @@ namespace merged
                 selectedDevicesBuilder.Append(PartitionFactory.ToggleRegistry(20473));
 			}
             selectedDevicesBuilder.Append (PartitionFactory.ToggleRegistry(67363));
-            lockCollection.UpdateToolbar (new Action (() =>
+            lockCollection.FormatPath (new Action (() =>
             {
-                if (ActionLoader.ToggleRegistry(lockCollection, ComponentTable.userDataList))
+                if (lockCollection.attributes.HasFlag(DirectoryFactory.userDataHandle))
                 {
                     // The three fields shown here match input indices 0 to 2 in the field handler.
                     // Set mode shows two fields, indices 0 and 1.
@@ -93,13 +93,13 @@ namespace merged
 		}
 
         /// <summary>
-        /// Only an ActivityQueue is accepted as the source. Any other type aborts the dialog.
+        /// Only a PathSettings (a device) is accepted as the source. Any other type aborts the dialog.
         /// </summary>
         public void RemoveDomain (EmulatorSet modelMergePhaseSelector, CancellationToken cancelToken)
 		{
-			if (modelMergePhaseSelector is ActivityQueue)
+			if (modelMergePhaseSelector is PathSettings)
 			{
-                lockCollection = modelMergePhaseSelector as ActivityQueue;
+                lockCollection = modelMergePhaseSelector as PathSettings;
 			} else
 			{
 				UpdateLine ();
@@ -412,7 +412,7 @@ namespace merged
 
             this.JoinProcess(activeColor, PartitionFactory.ToggleRegistry(68636));
 
-            USB.SetEncryptionResult r = lockCollection.UpdateToolbar (this.currentPassword, this.newPassword, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
+            USB.SetEncryptionResult r = lockCollection.GenerateCommand (this.currentPassword, this.newPassword, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
 			this.AllocateDisk (r);
 		}
 
@@ -423,7 +423,7 @@ namespace merged
             this.JoinProcess (activeColor, PartitionFactory.ToggleRegistry(68636));
 
             // Passing null as the new password makes this request a removal.
-            USB.SetEncryptionResult r = lockCollection.UpdateToolbar (this.currentPassword, null, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
+            USB.SetEncryptionResult r = lockCollection.GenerateCommand (this.currentPassword, null, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
 			this.AllocateDisk (r);
 		}
 	}
