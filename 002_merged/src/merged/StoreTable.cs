@@ -19,7 +19,7 @@ namespace merged
 			SetPassword
 		}
 
-		private ActivityQueue lockCollection;
+		private PathSettings lockCollection;
 		private BuilderEditor passwordView;
 		private string currentPassword;
 		private string newPassword;
@@ -71,9 +71,9 @@ namespace merged
                 selectedDevicesBuilder.Append(PartitionFactory.ToggleRegistry(20473));
 			}
             selectedDevicesBuilder.Append (PartitionFactory.ToggleRegistry(67363));
-            lockCollection.UpdateToolbar (new Action (() =>
+            lockCollection.FormatPath (new Action (() =>
             {
-                if (ActionLoader.ToggleRegistry(lockCollection, ComponentTable.userDataList))
+                if (lockCollection.attributes.HasFlag(DirectoryFactory.userDataHandle))
                 {
                     // The three fields shown here match input indices 0 to 2 in the field handler.
                     // Set mode shows two fields, indices 0 and 1.
@@ -86,20 +86,20 @@ namespace merged
                     passwordView.ToggleRegistry(PartitionFactory.ToggleRegistry(68975), PartitionFactory.ToggleRegistry(69000), selectedDevicesBuilder.ToString(), new List<string>() { PartitionFactory.ToggleRegistry(69049), PartitionFactory.ToggleRegistry(68824) }, PartitionFactory.ToggleRegistry(69068), overwrite);
                 }
                 // Both action buttons start disabled until the field handler sees valid input.
-                passwordView.ExtractAction(DockingPaneToken.lockCollection);
+                passwordView.ExtractAction(DockingPaneOptions.urlInitialized);
                 passwordView.GenerateDirectory(false);
                 passwordView.FormatConnection(false);
             }), (USB.BackupFailure errorCode, string message) => this.AllocateDisk(errorCode, message));
 		}
 
         /// <summary>
-        /// Only an ActivityQueue is accepted as the source. Any other type aborts the dialog.
+        /// Only a PathSettings (a device) is accepted as the source. Any other type aborts the dialog.
         /// </summary>
         public void RemoveDomain (EmulatorSet modelMergePhaseSelector, CancellationToken cancelToken)
 		{
-			if (modelMergePhaseSelector is ActivityQueue)
+			if (modelMergePhaseSelector is PathSettings)
 			{
-                lockCollection = modelMergePhaseSelector as ActivityQueue;
+                lockCollection = modelMergePhaseSelector as PathSettings;
 			} else
 			{
 				UpdateLine ();
@@ -271,7 +271,7 @@ namespace merged
 			passwordView.FormatAssembly (PartitionFactory.ToggleRegistry(67838));
 			passwordView.FormatConnection (false);
 			passwordView.GenerateDirectory(false);
-			passwordView.ExtractAction (DockingPaneToken.userDataList);
+			passwordView.ExtractAction (DockingPaneOptions.userDataHandle);
 		}
 
 
@@ -320,7 +320,7 @@ namespace merged
                     return;
                 }
 
-                this.passwordView.ExtractAction ((isSucceeded ? DockingPaneToken.cancelHandle : DockingPaneToken.lockCollection));
+                this.passwordView.ExtractAction ((isSucceeded ? DockingPaneOptions.childOutput : DockingPaneOptions.urlInitialized));
                 // ERROR leaves str null, so the message on screen stays as it is.
                 if (str != null)
                 {
@@ -347,9 +347,9 @@ namespace merged
 			case USB.BackupFailure.NOT_TRUSTED:
 				this.passwordView.FormatAssembly (PartitionFactory.ToggleRegistry(68188));
 
-                ImageCollection.ToggleRegistry.Invoke (new DeviceScope {
-                    userDataList = PartitionFactory.ToggleRegistry(14723),
-                    cancelHandle = PartitionFactory.ToggleRegistry(27523)
+                EditorOptions.ShowMessageView.Invoke (new DiskQueue {
+                    uriList = PartitionFactory.ToggleRegistry(14723),
+                    versionInstance = PartitionFactory.ToggleRegistry(27523)
                 });
 				return;
 
@@ -394,7 +394,7 @@ namespace merged
             isAborted = true;
 
             this.passwordView.FormatAssembly (PartitionFactory.ToggleRegistry(68450));
-			this.passwordView.ExtractAction (DockingPaneToken.cancelHandle);
+			this.passwordView.ExtractAction (DockingPaneOptions.childOutput);
 
             lockCollection = null;
 		}
@@ -412,7 +412,7 @@ namespace merged
 
             this.JoinProcess(activeColor, PartitionFactory.ToggleRegistry(68636));
 
-            USB.SetEncryptionResult r = lockCollection.UpdateToolbar (this.currentPassword, this.newPassword, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
+            USB.SetEncryptionResult r = lockCollection.GenerateCommand (this.currentPassword, this.newPassword, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
 			this.AllocateDisk (r);
 		}
 
@@ -423,7 +423,7 @@ namespace merged
             this.JoinProcess (activeColor, PartitionFactory.ToggleRegistry(68636));
 
             // Passing null as the new password makes this request a removal.
-            USB.SetEncryptionResult r = lockCollection.UpdateToolbar (this.currentPassword, null, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
+            USB.SetEncryptionResult r = lockCollection.GenerateCommand (this.currentPassword, null, (USB.BackupFailure err, string message) => this.AllocateDisk (err, message));
 			this.AllocateDisk (r);
 		}
 	}
