@@ -151,7 +151,7 @@ namespace Obneto
 			this.queryHandle.keywordsMap += this.OpenPlugin;
 			this.queryHandle.handlerCollection += delegate ()
 			{
-				ControlDictionary.QuoteBookmark(MenuQueue.dataList);
+				ControlDictionary.QuoteBookmark(AssistantType.childSyncObject);
 			};
 			this.queryHandle.colorID += this.GenerateComponent;
 			this.queryHandle.categoryCollection += this.JoinSelection;
@@ -383,7 +383,7 @@ namespace Obneto
 
 		private void OpenPlugin()
 		{
-			ControlDictionary.QuoteBookmark(MenuQueue.logInstance);
+			ControlDictionary.QuoteBookmark(AssistantType.cancelEnabled);
 		}
 
 		private void GenerateComponent()

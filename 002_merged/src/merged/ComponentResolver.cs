@@ -16,7 +16,7 @@ namespace merged
     {
         
 
-        private PluginContext context;
+        private PluginInvoker context;
 
         
 
@@ -68,7 +68,7 @@ namespace merged
         private Dictionary<string, norbera.presenter.BackupItemVM> cancelHandle = new Dictionary<string, norbera.presenter.BackupItemVM>();
         
 
-        private List<CommandStack> nodes = new List<CommandStack>();
+        private List<SolutionInfo> nodes = new List<SolutionInfo>();
 
         private object syncRoot = new object();    
 
@@ -78,7 +78,7 @@ namespace merged
 
         private object rebuildLock = new object();
 
-        public virtual void ReduceAssistant(PluginContext pluginContext)
+        public virtual void ReduceAssistant(PluginInvoker pluginContext)
         {
             context = pluginContext;
         }
@@ -87,23 +87,23 @@ namespace merged
         /// Records a node in every lookup. Domain nodes at the root pass a null parent, so only
         /// nodes and the data-model map get them.
         /// </summary>
-        private void AllocateDisk(CommandStack node, norbera.presenter.DataViewModels.FSBase source)
+        private void AllocateDisk(SolutionInfo node, norbera.presenter.DataViewModels.FSBase source)
         {
             if (node == null)
             {
                 throw new ArgumentNullException();
             }
-            if (node.lockCollection != null && node.userDataList != null)
+            if (node.urlInitialized != null && node.userDataHandle != null)
             {
-                if (!axy.ContainsKey(node.lockCollection))
+                if (!axy.ContainsKey(node.urlInitialized))
                 {
-                    axy[node.lockCollection] = new List<norbera.presenter.BackupItemVM>();
+                    axy[node.urlInitialized] = new List<norbera.presenter.BackupItemVM>();
                 }
-                axy[node.lockCollection].Add(node.userDataList);
-                axx[node.userDataList] = node.lockCollection;
+                axy[node.urlInitialized].Add(node.userDataHandle);
+                axx[node.userDataHandle] = node.urlInitialized;
             }
             nodes.Add(node);
-            axz[node.userDataList] = source;
+            axz[node.userDataHandle] = source;
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace merged
                 {
                     return;
                 }
-                context.ReduceAssistant(true);
+                context.ViewMenu(true);
                 // Publishes an empty tree first, so the old tree is cleared while the real load
                 // runs.
                 AllocateDisk(new List<norbera.presenter.DataViewModels.DirectoryVM>(), new List<norbera.presenter.DataViewModels.FileVM>(), token);
@@ -167,7 +167,7 @@ namespace merged
             lock (rebuildLock)
             {
                 token.ThrowIfCancellationRequested();
-                context.CopyPage();
+                context.CloseComponent();
                 axx.Clear();
                 axy.Clear();
                 nodesByPath.Clear();
@@ -211,9 +211,9 @@ namespace merged
             }
         }
 
-        protected virtual void EnableFile(List<CommandStack> items)
+        protected virtual void EnableFile(List<SolutionInfo> items)
         {
-            context.UpdateToolbar(items.ToArray());
+            context.ExitGroup(items.ToArray());
         }
 
         /// <summary>
@@ -318,10 +318,10 @@ namespace merged
                         type = XmlFileDesigner.activeColor
                     };
                     nodesByPath[key] = folder;
-                    CommandStack node = new CommandStack
+                    SolutionInfo node = new SolutionInfo
                     {
-                        lockCollection = parent,
-                        userDataList = folder
+                        urlInitialized = parent,
+                        userDataHandle = folder
                     };
                     AllocateDisk(node, new norbera.presenter.DataViewModels.DirectoryVM(new FunctionLoader
                     {
@@ -332,10 +332,10 @@ namespace merged
                 parent = nodesByPath[key];
             }
             AllocateDisk(source.domain, source.itemPath, out key, out parentKey);
-            AllocateDisk(new CommandStack
+            AllocateDisk(new SolutionInfo
             {
-                lockCollection = parent,
-                userDataList = (nodesByPath[key] = CreateItem(source))
+                urlInitialized = parent,
+                userDataHandle = (nodesByPath[key] = CreateItem(source))
             }, source);
         }
 
@@ -412,10 +412,10 @@ namespace merged
             else if (nodesByPath.ContainsKey(parentKey))
             {
                 item = CreateItem(source);
-                AllocateDisk(new CommandStack
+                AllocateDisk(new SolutionInfo
                 {
-                    lockCollection = nodesByPath[parentKey],
-                    userDataList = item
+                    urlInitialized = nodesByPath[parentKey],
+                    userDataHandle = item
                 }, source);
             }
             if (item != null)
@@ -451,8 +451,8 @@ namespace merged
                     {
                         depth = index
                     };
-                    node.lockCollection = parent;
-                    node.userDataList = current;
+                    node.urlInitialized = parent;
+                    node.userDataHandle = current;
                     AllocateDisk(node, null);
                 }
                 parent = current;
@@ -537,7 +537,7 @@ namespace merged
             }
         }
 
-        private sealed class DiskLoader : CommandStack
+        private sealed class DiskLoader : SolutionInfo
         {
             public int depth;
         }
@@ -578,7 +578,7 @@ namespace merged
                 List<norbera.presenter.DataViewModels.FileVM> files = System.Linq.Enumerable.ToList<norbera.presenter.DataViewModels.FileVM>(System.Linq.Enumerable.Cast<norbera.presenter.DataViewModels.FileVM>((System.Collections.IEnumerable)emulatorSet.ExitDockingPane(lockCollection.fileTag, token)));
                 lockCollection.AllocateDisk(directories, files, token);
                 token.ThrowIfCancellationRequested();
-                lockCollection.context.ReduceAssistant(false);
+                lockCollection.context.ViewMenu(false);
             }
         }
 
@@ -591,7 +591,7 @@ namespace merged
             /// so a DiskLoader sorts after a node that is not a DiskLoader. A null left name
             /// compares as equal.
             /// </summary>
-            internal int CompareNodes(CommandStack left, CommandStack right)
+            internal int CompareNodes(SolutionInfo left, SolutionInfo right)
             {
                 DiskLoader leftLoader = left as DiskLoader;
                 DiskLoader rightLoader = right as DiskLoader;
@@ -609,7 +609,7 @@ namespace merged
                 {
                     return byDepth;
                 }
-                return left?.userDataList?.DisplayName?.CompareTo(right?.userDataList?.DisplayName) ?? 0;
+                return left?.userDataHandle?.DisplayName?.CompareTo(right?.userDataHandle?.DisplayName) ?? 0;
             }
 
             internal int CompareDirectories(norbera.presenter.DataViewModels.DirectoryVM left, norbera.presenter.DataViewModels.DirectoryVM right)

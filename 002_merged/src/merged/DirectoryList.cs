@@ -22,7 +22,7 @@ namespace merged
 		
 		private ConnectionManager connectionManager;
 		
-		public ToolbarOptions alx = new ToolbarOptions();
+		public MenuDesigner alx = new MenuDesigner();
 		
 		public FunctionAttribute aly = new FunctionAttribute();
 		
@@ -66,7 +66,7 @@ namespace merged
 			
 			lockCollection.ReduceAssistant(view.expertMode);
 			alu.ReduceAssistant(view.InsertActivator);
-			alx.RemoveSelection(view.backupPermissionsView, alu);
+			alx.DisposePackage(view.backupPermissionsView, alu);
 			aly.ToggleRegistry(view.icloudReminder);
 			// The same five resolvers, in the same order, are given to both alw and alv.
 			alw = new PackageResolver(new BuilderAttribute[]

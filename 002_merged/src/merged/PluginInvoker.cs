@@ -5,5 +5,10 @@ namespace merged
 	/// </summary>
 	public interface PluginInvoker
 	{
+		void ViewMenu(bool showSpinner);
+
+		void CloseComponent();
+
+		void ExitGroup(SolutionInfo[] container);
 	}
 }

@@ -1,29 +1,6 @@
 namespace merged
 {
     /// <summary>
-    /// Специальный объект, в котором собирается вся информация о запросе
-    /// </summary>
-    /// <remarks>Named NetworkContext in the version it comes from; nothing uses it, and the program
-    /// uses that name for its parameterless callback.</remarks>
-    public sealed class NetworkRequest
-    {
-        /// <summary>
-        /// Вид запроса
-        /// </summary>
-        public CommandType urlInitialized;
-
-        /// <summary>
-        /// Тип запроса
-        /// </summary>
-        public MenuTree userDataHandle;
-
-        /// <summary>
-        /// Данные приложения, переданные в качестве входного параметра для запроса
-        /// </summary>
-        public norbera.presenter.DataViewModels.AppData childOutput;
-    }
-
-    /// <summary>
     /// Вспомогательный класс, в котором собирается основная информация о запросах на загрузку и обновление
     /// </summary>
     public class SolutionInfo
