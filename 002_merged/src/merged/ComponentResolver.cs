@@ -28,7 +28,7 @@ namespace merged
 
         private bool loaded;
 
-        private FileTable changeHandler;
+        private Action<bool, norbera.presenter.DVMTagAttribute> changeHandler;
 
         private HashSet<string> selectedHashes;
 
@@ -129,7 +129,7 @@ namespace merged
                 {
                     ayf.BuildDisk -= changeHandler;
                 }
-                changeHandler = new FileTable(state.ToggleRegistry);
+                changeHandler = new Action<bool, norbera.presenter.DVMTagAttribute>(state.ToggleRegistry);
                 set.BuildDisk += changeHandler;
                 ayf = set;
                 // Nothing more is done for an AddinAttribute set or a set that is already loaded.
@@ -315,7 +315,7 @@ namespace merged
                     {
                         error = true,
                         DisplayName = segments[depth],
-                        type = XmlFileDesigner.activeColor
+                        type = NetworkOptions.fontAvailable
                     };
                     nodesByPath[key] = folder;
                     SolutionInfo node = new SolutionInfo
@@ -387,7 +387,7 @@ namespace merged
             binding.item = new norbera.presenter.BackupItemVM
             {
                 DisplayName = binding.lockCollection.name,
-                type = binding.lockCollection is norbera.presenter.DataViewModels.FileVM ? XmlFileDesigner.cancelHandle : XmlFileDesigner.activeColor
+                type = binding.lockCollection is norbera.presenter.DataViewModels.FileVM ? NetworkOptions.versionInstance : NetworkOptions.fontAvailable
             };
             binding.item.PropertyChanged += binding.ToggleRegistry;
             return binding.item;
@@ -443,7 +443,7 @@ namespace merged
                 {
                     current = new norbera.presenter.BackupItemVM
                     {
-                        type = (index == parts.Length - 1) ? XmlFileDesigner.userDataList : XmlFileDesigner.lockCollection,
+                        type = (index == parts.Length - 1) ? NetworkOptions.uriList : NetworkOptions.variableHandle,
                         DisplayName = part
                     };
                     cancelHandle[path] = current;
@@ -468,7 +468,7 @@ namespace merged
             }
         }
 
-        private sealed class FunctionLoader : ActionConverter
+        private sealed class FunctionLoader : ConditionSet
         {
             private string lockCollection;
             private string userDataList;
