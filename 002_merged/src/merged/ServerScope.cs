@@ -109,7 +109,7 @@ namespace merged
         /// lastModification is null. extraDates must not be null.
         /// </summary>
         public static string QuoteBookmark(DateTime creationDate, DateTime? lastModification,
-            string summary, Location location, string description, string timezone, bool allDay,
+            string summary, string location, string description, string timezone, bool allDay,
             Frequency frequency, int count, int interval, DateTime? until, List<DateTime> extraDates, string uid)
         {
             StringBuilder output = new StringBuilder();
@@ -120,7 +120,7 @@ namespace merged
             // Always written as a full date and clock, even for all-day events.
             output.Append(JoinCommand(MemoryDesigner.PublishResource(77538), creationDate, "", false));
 
-            if (frequency != Frequency.Never)
+            if (frequency != Frequency.OneTime)
             {
                 output.Append(MemoryDesigner.PublishResource(77553)).Append(Appointment.GetFrequencyString(frequency));
 
@@ -157,7 +157,7 @@ namespace merged
 
             // Every text field goes through the folding, so long values wrap in the same way.
             output.Append(String.Format(MemoryDesigner.PublishResource(77658), IncreaseFile(summary)));
-            output.Append(String.Format(MemoryDesigner.PublishResource(77683), IncreaseFile(PackageAttribute.IncreaseFile(location))));
+            output.Append(String.Format(MemoryDesigner.PublishResource(77683), IncreaseFile(location)));
             output.Append(String.Format(MemoryDesigner.PublishResource(77710), IncreaseFile(description)));
             output.Append(String.Format(MemoryDesigner.PublishResource(77743), IncreaseFile(uid)));
 
@@ -203,7 +203,7 @@ namespace merged
                 if (bitmap.Start.HasValue)
                 {
                     ActionSet.PublishResource(writer, bitmap.Summary);
-                    ActionSet.PublishResource(writer, PackageAttribute.IncreaseFile(bitmap.Location));
+                    ActionSet.PublishResource(writer, bitmap.Location);
                     ActionSet.PublishResource(writer, bitmap.Description);
                     ActionSet.PublishResource(writer, bitmap.Start);
                     // When End is missing, the start time is used in its place.

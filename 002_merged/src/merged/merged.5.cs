@@ -124,15 +124,6 @@ namespace merged
 
 	public delegate void ConnectionResolver<T>(T a1);
 
-	public interface ContextScope<T, T1>
-	{
-		void CopyAddin(T p0, T1 p1);
-		System.nfloat GenerateTemplate(T p0, System.nfloat p1);
-		bool OrderImage { get; }
-		System.nfloat DisconnectTreeNode { get; }
-		AppKit.NSView DisconnectComponent(AppKit.NSTableView p0, AppKit.NSTableColumn p1, Foundation.NSObject p2);
-	}
-
 	public interface ControlScope
 	{
 		void CopyAddin(string p0, string p1, string p2, System.Drawing.Image p3, ActionConverter p4);
