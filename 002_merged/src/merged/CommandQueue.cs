@@ -579,7 +579,7 @@ namespace merged {
 						StringBuilder stringBuilder = new StringBuilder();
 						stringBuilder.Append(MemoryDesigner.PublishResource(44951) + HttpUtility.UrlEncode(text2));
 						stringBuilder.Append(MemoryDesigner.PublishResource(44976) + HttpUtility.UrlEncode(AssistantType.FormatMenuItem().uriList));
-						stringBuilder.Append(MemoryDesigner.PublishResource(44995) + HttpUtility.UrlEncode(MenuQueue.RegisterVector(AssistantType.fkt())));
+						stringBuilder.Append(MemoryDesigner.PublishResource(44995) + HttpUtility.UrlEncode(AssistantType.ConnectLine(AssistantType.fkt())));
 						ControlDictionary.QuoteBookmark(AssistantType.urlPurchase.ConnectLine(stringBuilder.ToString()));
 					} else if (num == 1) {
 						AssistantType.fkz(text2);

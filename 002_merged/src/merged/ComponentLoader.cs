@@ -101,7 +101,7 @@ namespace merged
 		unsafe public static IntPtr IncreaseFile (string[] keys, IntPtr[] values) {
 			IntPtr[] keysPtr = new IntPtr[keys.Length];
 			for (int i = 0; i < keys.Length; i++) {
-				keysPtr [i] = new IntPtr (DomainEditor.QuoteBookmark (DomainEditor.UncheckPartition (keys [i])));
+				keysPtr [i] = new IntPtr (Store.CFStringMakeConstantString (Store.ToCString (keys [i])));
 			}
 
 			IntPtr nsdictTypeId = NetworkStack.JoinCommand (MemoryDesigner.PublishResource (156605), 0);
