@@ -287,7 +287,7 @@ namespace merged {
                     string value = string.Format(MemoryDesigner.PublishResource(76818), address.userDataHandle, address.idHandle, address.childOutput, address.rootAddress, address.managerAvailable);
 
                     result.AppendFormat(MemoryDesigner.PublishResource(76861));
-                    result.Append(ActivityList.JoinCommand(address.urlInitialized).ToUpper());
+                    result.Append(ConnectionLayout.ConnectLine(address.urlInitialized).ToUpper());
                     result.Append(MemoryDesigner.PublishResource(61158));
                     result.AppendLine(QuoteBookmark(value));
                 }
@@ -306,7 +306,7 @@ namespace merged {
                     } else
                     {
                         result.Append(MemoryDesigner.PublishResource(76921));
-                        result.Append(ActivityList.JoinCommand(email.urlInitialized).ToUpper());
+                        result.Append(ConnectionLayout.ConnectLine(email.urlInitialized).ToUpper());
                         result.Append(MemoryDesigner.PublishResource(61158));
                         result.AppendLine(QuoteBookmark(email.userDataHandle));
                     }
@@ -318,7 +318,7 @@ namespace merged {
                 bool phonePlusUsed = false;
                 foreach (var telephone in person.Telephones)
                 {
-                    var telephoneType = ActivityList.JoinCommand(telephone.urlInitialized).ToUpper();
+                    var telephoneType = ConnectionLayout.ConnectLine(telephone.urlInitialized).ToUpper();
 
                     if (telephoneType.IndexOf(MemoryDesigner.PublishResource(76972)) >= 0 || telephoneType.IndexOf(MemoryDesigner.PublishResource(76983)) >= 0)
                     {
@@ -422,7 +422,7 @@ namespace merged {
 
             // The encoding's header name goes into the output next to the value encoded with that
             // same encoding, so the two always agree.
-            return string.Format(MemoryDesigner.PublishResource(77193), encoding.HeaderName, ActivityList.PublishResource(addr, encoding));
+            return string.Format(MemoryDesigner.PublishResource(77193), encoding.HeaderName, ConnectionLayout.FormatMenuItem(addr, encoding));
         }
     }
 }
