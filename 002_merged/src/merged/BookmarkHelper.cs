@@ -1,4 +1,6 @@
 using OptionsLoader = norbera.AppKit.OptionsLoader;
+using ReferenceStack = norbera.services.ReferenceStack;
+using NativeToolbox = BackupSimpleTool.NativeToolbox;
 namespace merged
 {
 	using System;
@@ -23,7 +25,7 @@ namespace merged
 
         private Action<FileTable> addressCount;
 
-        private PcitureType<string> reasonInitialized;
+        private norbera.services.PcitureType<string> reasonInitialized;
 
         private NSButton nextLock;
 
@@ -122,7 +124,7 @@ namespace merged
         /// </summary>
         private NSImage CloseStub(string fileName)
         {
-            NSImage image = FileEventArgs.IncreaseFile(Path.Combine(MemoryDesigner.PublishResource(1743), fileName), new CGSize(90f, 90f));
+            NSImage image = NativeToolbox.IncreaseFile(Path.Combine(MemoryDesigner.PublishResource(1743), fileName), new CGSize(90f, 90f));
             return image;
         }
 
@@ -148,7 +150,7 @@ namespace merged
         private void ExtractRegistry(Activity activity)
         {
             // The type icon is drawn at 45 by 45, half the size of the grid icons.
-            this.imgType.Image = FileEventArgs.IncreaseFile(activity.nagTypeIconSVG, new CGSize(45f, 45f));
+            this.imgType.Image = NativeToolbox.IncreaseFile(activity.nagTypeIconSVG, new CGSize(45f, 45f));
             // The count badge hides when there is no count, or when OptionsLoader.urlInitialized
             // is below the version parsed from resource 1750. new Version throws if that string is
             // not a valid version.
@@ -202,7 +204,7 @@ namespace merged
             }
         }
 
-        public PcitureType<string> LinkAction
+        public norbera.services.PcitureType<string> LinkAction
         {
             private get
             {
