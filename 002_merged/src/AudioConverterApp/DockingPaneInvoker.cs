@@ -22,9 +22,9 @@ namespace AudioConverterApp
         {
         }
 
-        public ControlEventArgs[] Items { get; private set; }
+        public ConnectionLoader[] Items { get; private set; }
 
-        public void ToggleRegistry(ControlEventArgs[] items)
+        public void ToggleRegistry(ConnectionLoader[] items)
         {
             Items = items;
             NeedsDisplay = true;

@@ -45,7 +45,7 @@ namespace AudioConverterApp
             base.AwakeFromNib();
         }
 
-        public void ToggleRegistry(ControlEventArgs[] items)
+        public void ToggleRegistry(ConnectionLoader[] items)
         {
             // Items may come from any thread, and AppKit views must only be changed on the main
             // thread.
