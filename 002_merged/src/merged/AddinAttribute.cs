@@ -68,8 +68,8 @@ namespace merged
 			// 10x10 frame at 2x scale yields a 20x20 image.
 			CGRect cgRect = this.DisclosureExpander.ConvertRectToBacking(this.DisclosureExpander.Frame);
 			this.DisclosureExpander.urlInitialized += new Action(this.OnDisclosureClicked);
-			NSImage image = FileEventArgs.JoinCommand(MemoryDesigner.PublishResource(140000), new CGSize(cgRect.Width, cgRect.Height), null);
-			this.DisclosureExpander.Image = MenuManager.IncreaseFile(image, MenuItemLayout.propStoreDisposed);
+			NSImage image = BackupSimpleTool.NativeToolbox.JoinCommand(MemoryDesigner.PublishResource(140000), new CGSize(cgRect.Width, cgRect.Height), null);
+			this.DisclosureExpander.Image = BackupSimpleTool.MenuManager.IncreaseFile(image, MenuItemLayout.propStoreDisposed);
 		}
 
 		private void OnDisclosureClicked()

@@ -339,7 +339,7 @@ public static class AspectEventArgs
 
 				// Icon sources are tried in order: the lookup by id, then the bundled table, then
 				// a lazy download from the record's URL with a default image as fallback.
-				string appIconUrl = MethodStack.DeleteBitmap(appData.Id);
+				string appIconUrl = norbera.MethodStack.DeleteBitmap(appData.Id);
 				if (appIconUrl != null)
 				{
 					appData.AppIcon = new LineQueue(appIconUrl);
@@ -1298,7 +1298,7 @@ public static class AspectEventArgs
 			var thumbnail = TextFileScope.IncreaseFile(urlInitialized(String.Join(MemoryDesigner.PublishResource(7865) , userDataHandle ,
 				MemoryDesigner.PublishResource(123543) , MemoryDesigner.PublishResource(47028) ,
 				MemoryDesigner.PublishResource(123552) , MemoryDesigner.PublishResource(120065) )));
-			var extractor = thumbnail as StoreSerializer;
+			var extractor = thumbnail as norbera.services.StoreSerializer;
 			if (extractor != null)
 			{
 				extractor.SplitCommand(childOutput);
@@ -1667,10 +1667,10 @@ public static class AspectEventArgs
 
 			// A thumbnail store is linked to its main file. When both are stores, they share a
 			// placeholder that carries the display name and the item path instead.
-			var thumbStore = fsu as StoreSerializer;
+			var thumbStore = fsu as norbera.services.StoreSerializer;
 			if (thumbStore != null)
 			{
-				var mainStore = fso as StoreSerializer;
+				var mainStore = fso as norbera.services.StoreSerializer;
 				if (mainStore != null)
 				{
 					OptionsEditor outpane = new OptionsEditor(new Byte[0], src);
