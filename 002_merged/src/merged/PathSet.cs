@@ -16,6 +16,9 @@ using Mono.Data.Sqlite;
 using USB;
 using QueueAttribute = norbera.services.QueueAttribute;
 using TemplateDictionary = norbera.services.TemplateDictionary;
+using PcitureList = norbera.services.PcitureList;
+using MethodStack = norbera.MethodStack;
+using FileContext = Obneto.FileContext;
 
 public static class PathSet
 {
@@ -1370,7 +1373,7 @@ public static class PathSet
 				// dockActive is set when fkt returns 3 or more, or 2 while the source lacks
 				// DirectoryFactory.userDataHandle.
 				if (sceneDirectory >= 2) {
-					if (!VectorConverter.IncreaseFile(this.userDataHandle.urlInitialized.managerAvailable, DirectoryFactory.userDataHandle) 
+					if (!this.userDataHandle.urlInitialized.managerAvailable.attributes.HasFlag (DirectoryFactory.userDataHandle) 
 						|| sceneDirectory >= 3) {
 						dockActive = true;
 					}
