@@ -24,7 +24,7 @@ namespace merged
 				                                              // branch; every other value takes this one.
 				                                              if (queue == QueueInfo.urlInitialized || queue != QueueInfo.userDataHandle)
 				                                              {
-					                                              result = new ImageToken(new CGRect(0, 0, 330, 253), (command, output) => { PathSet.UncheckEditor(command, output, PathStream.TestBuilder, CancellationToken.None); }, (command, registry, index, token) => ContextScope.PublishResource(command, registry, token));
+					                                              result = new ImageToken(new CGRect(0, 0, 330, 253), (command, output) => { PathSet.UncheckEditor(command, output, PathStream.TestBuilder, CancellationToken.None); }, (command, registry, index, token) => MenuItemInfo.IncreaseFile(command, registry, token));
 				                                              }
 				                                              else
 				                                              {
@@ -65,10 +65,10 @@ namespace merged
 					                                                        new DriveSite(){valuesCache= PaneResolver.userDataHandle},
 					                                                        new DriveSite(){valuesCache= PaneResolver.childOutput},
 					                                                        new DockingPaneDesigner(),
-					                                                        new PageQueue(),
+					                                                        new WindowConverter(),
 					                                                        new EditorStack(),
-					                                                        new PageOptions(),
-					                                                        new SolutionLayout()
+					                                                        new DriveService(),
+					                                                        new Solution()
 				                                                        };
 			                                              }
 				);
