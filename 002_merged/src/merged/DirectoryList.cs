@@ -16,13 +16,13 @@ namespace merged
 		
 		public SymbolTable alu = new SymbolTable();
 		
-		public PluginTree alw;
+		public PackageResolver alw;
 		
 		public TreeNodeScope alv = new TreeNodeScope();
 		
 		private ConnectionManager connectionManager;
 		
-		public ToolbarOptions alx = new ToolbarOptions();
+		public MenuDesigner alx = new MenuDesigner();
 		
 		public FunctionAttribute aly = new FunctionAttribute();
 		
@@ -40,7 +40,7 @@ namespace merged
 			view.SaveAction += BuildDisk;
 			view.BatchBuildPackage += token.ekl.ToggleRegistry;
 			view.EditForm += DeviceToken.alc.TestBuilder;
-			view.ReplaceConfig += () => DeviceToken.ald.ToggleRegistry(PackageInfo.lockCollection);
+			view.ReplaceConfig += () => DeviceToken.ald.ReplacePartition(AssemblyType.urlInitialized);
 			// Each of these four menu actions sends a different usage event through
 			// AssistantType.eih.
 			view.ToggleRegistry += () => AssistantType.eih.CheckPage(PartitionFactory.ToggleRegistry(24120));
@@ -53,7 +53,7 @@ namespace merged
 					PartitionFactory.ToggleRegistry(24220),
 					"",
 					-1);
-				AspectStream.ajy.lockCollection.fhk();
+				CommandDesigner.childOutput.propStoreDisposed.CheckConnection();
 			};
 			view.CopyPage += () =>
 			{
@@ -66,25 +66,25 @@ namespace merged
 			
 			lockCollection.ReduceAssistant(view.expertMode);
 			alu.ReduceAssistant(view.InsertActivator);
-			alx.RemoveSelection(view.backupPermissionsView, alu);
+			alx.DisposePackage(view.backupPermissionsView, alu);
 			aly.ToggleRegistry(view.icloudReminder);
 			// The same five resolvers, in the same order, are given to both alw and alv.
-			alw = new PluginTree(new BookmarkResolver[]
+			alw = new PackageResolver(new BuilderAttribute[]
 			{
-				AspectStream.lockCollection,
-				AspectStream.ajx,
-				AspectStream.ajz,
-				AspectStream.ajy,
-				AspectStream.aka
+				CommandDesigner.urlInitialized,
+				CommandDesigner.userDataHandle,
+				CommandDesigner.idHandle,
+				CommandDesigner.childOutput,
+				CommandDesigner.managerAvailable
 			});
-			alw.add_ToggleRegistry(enabled => view.IncreasePlugin = enabled);
-			alv.ToggleRegistry(view.backupMenu, new BookmarkResolver[]
+			alw.urlInitialized += enabled => view.IncreasePlugin = enabled;
+			alv.ToggleRegistry(view.backupMenu, new BuilderAttribute[]
 			{
-				AspectStream.lockCollection,
-				AspectStream.ajx,
-				AspectStream.ajz,
-				AspectStream.ajy,
-				AspectStream.aka
+				CommandDesigner.urlInitialized,
+				CommandDesigner.userDataHandle,
+				CommandDesigner.idHandle,
+				CommandDesigner.childOutput,
+				CommandDesigner.managerAvailable
 			});
 			view.FreeEmulator = NetworkLayout.lockCollection;
 			// Both items start disabled.
@@ -102,7 +102,7 @@ namespace merged
 				// A null result from AssistantType.FormatMenuItem replaces the environment text.
 				environment = PartitionFactory.ToggleRegistry(23831);
 			}
-			DockingPaneResolver.fmr(PartitionFactory.ToggleRegistry(23856) + AssistantType.versionSet + PartitionFactory.ToggleRegistry(23935) + environment);
+			UrlLauncher.fmr(PartitionFactory.ToggleRegistry(23856) + AssistantType.versionSet + PartitionFactory.ToggleRegistry(23935) + environment);
 			
 			AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(24006),
 				PartitionFactory.ToggleRegistry(24025),
@@ -116,21 +116,21 @@ namespace merged
 		/// </summary>
 		private string fer()
 		{
-			WindowLayout details;
+			MenuSerializer details;
 			try
 			{
-				details = connectionManager.backupMenu.get_EditMenuItem().ItemIcon;
+				details = connectionManager.backupMenu.LoadActivity.ItemIcon;
 			}
 			catch
 			{
 				return PartitionFactory.ToggleRegistry(24032);
 			}
 			
-			if (details == WindowLayout.activeColor || details == WindowLayout.addressLength || details == WindowLayout.valuesHeader)
+			if (details == MenuSerializer.idHandle || details == MenuSerializer.parentReason || details == MenuSerializer.queryHandle)
 			{
 				return PartitionFactory.ToggleRegistry(7539);
 			}
-			if (details == WindowLayout.userDataList || details == WindowLayout.cancelHandle)
+			if (details == MenuSerializer.userDataHandle || details == MenuSerializer.childOutput)
 			{
 				return PartitionFactory.ToggleRegistry(12367);
 			}
@@ -139,13 +139,13 @@ namespace merged
 		
 		private void BuildDisk()
 		{
-			DockingPaneResolver.fmr(AssistantType.versionInstance);
+			UrlLauncher.fmr(AssistantType.versionInstance);
 		}
 		
 		private void RemoveDomain()
 		{
 			// Runs RemoveSelection through the layout's thread handler.
-			DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(RemoveSelection));
+			DeviceToken.aku.threadHandler.DisposeOutline(RemoveSelection);
 		}
 		
 		private void ToggleRegistry(string text, int level, bool active)
@@ -170,11 +170,11 @@ namespace merged
 		
 		private void EditMenuItem()
 		{
-			AspectStream.aka.set_ToggleRegistry(true);
-			AspectStream.lockCollection.set_ToggleRegistry(true);
-			AspectStream.ajz.set_ToggleRegistry(DeviceToken.aku.platform.RemoveOptions);
-			// ajx is enabled only when level is at least 1 and active is true.
-			RegistrySite<string, int, bool> handler = (text, level, active) => AspectStream.ajx.set_ToggleRegistry((level >= 1 & active));
+			CommandDesigner.managerAvailable.CloseConfig = true;
+			CommandDesigner.urlInitialized.CloseConfig = true;
+			CommandDesigner.idHandle.CloseConfig = DeviceToken.aku.platform.RemoveOptions;
+			// userDataHandle is enabled only when level is at least 1 and active is true.
+			RegistrySite<string, int, bool> handler = (text, level, active) => CommandDesigner.userDataHandle.CloseConfig = (level >= 1 & active);
 			AssistantType.eig.ToggleRegistry += handler;
 			// Invoked once right away so the menu matches the current status before the first
 			// change event arrives.
