@@ -14,6 +14,32 @@ namespace LogMate.Tests
 	public class MergedPToZTests
 	{
 		/// <summary>
+		/// The preference store keeps typed values, lists and secrets in its JSON file: a second store
+		/// of the same name reads them back, secrets apart from plain values.
+		/// </summary>
+		[Fact]
+		public void PreferencesKeepTypedValuesAndSecretsAcrossStores ()
+		{
+			string name = "LogMateTests-" + System.Guid.NewGuid ().ToString ("N");
+			DeviceInvoker first = new StreamToken (name);
+			first.FreeDevice ("folders", new List<string> { "a", "b" });
+			first.FreeBitmap ("enabled", true);
+			var secret = new System.Security.SecureString ();
+			foreach (char c in "pw")
+				secret.AppendChar (c);
+			Assert.True (first.PublishResource ("account", secret).urlInitialized);
+
+			DeviceInvoker second = new StreamToken (name);
+			Assert.Equal (new List<string> { "a", "b" }, second.NavigateDisk ("folders"));
+			Assert.True (second.AttachClient ("enabled"));
+			Assert.Null (second.AttachClient ("missing"));
+			Assert.Equal ("pw", second.JoinCommand ("account").userDataHandle);
+			Assert.False (second.QuoteBookmark ("account").urlInitialized);
+			Assert.Equal (new[] { "account" }, second.DeleteBitmap ());
+			Directory.Delete (Path.Combine (System.Environment.GetFolderPath (System.Environment.SpecialFolder.ApplicationData), name), true);
+		}
+
+		/// <summary>
 		/// A database opens only through the factory that start-up sets: before it is set the open
 		/// fails with the program's own error, after it the connection comes back open.
 		/// </summary>
