@@ -153,7 +153,7 @@ namespace merged
 
 		void AttachStore (bool t)
 		{
-			ImageCollection.ThreadHandler.RemoveDomain (new AssemblyToken (DeleteDomain));
+			EditorOptions.ThreadHandler.DisposeOutline (new ContextEventArgs (DeleteDomain));
 		}
 
 		public override void RemoveFromSuperview ()

@@ -153,7 +153,7 @@ namespace merged
                 ayd = ConditionEventArgs.ToggleRegistry(set, SymbolFactory.BatchBuildPackage)[0];
                 // The actual load runs through the thread handler and ends in
                 // SelectionStack.ToggleRegistry().
-                ImageCollection.ThreadHandler.RemoveDomain(new AssemblyToken(state.ToggleRegistry), token);
+                EditorOptions.ThreadHandler.DisposeOutline(new ContextEventArgs(state.ToggleRegistry), token);
             }
         }
 

@@ -161,7 +161,7 @@ namespace merged
             // finish runs UpdateResult from the finally below, so the outcome is set even on
             // cancellation or error.
             var finish = new AssemblyToken(() => UpdateResult(files.Count));
-            var archives = new Dictionary<FileVM, PackageResolver>();
+            var archives = new Dictionary<FileVM, OutlineTable>();
             var fileStates = new ConcurrentDictionary<FileVM, int>();
             var failures = new Dictionary<FileVM, Exception>();
             base.AllocateDisk(0);
@@ -225,9 +225,9 @@ namespace merged
                     var tasks = new List<Task>();
                     foreach (var file in extracted.Keys)
                     {
-                        var archive = archives[file] = ImageCollection.ToggleRegistry((string)null);
+                        var archive = archives[file] = EditorOptions.FormatMenuItem((string)null);
                         var completion = new TaskCompletionSource<EventArgs>();
-                        ContextManager.ToggleRegistry(extractWords, file.native, PackageResolver.BuildDisk(archive),
+                        ContextManager.ToggleRegistry(extractWords, file.native, OutlineTable.DeleteBitmap(archive),
                             this.get_AllocateDisk())
                             .ContinueWith(task =>
                             {
@@ -246,7 +246,7 @@ namespace merged
                                             fileStates[file] = 2;
                                             try
                                             {
-                                                File.Copy(file.native.get_PathOnDisk(), PackageResolver.BuildDisk(archive), true);
+                                                File.Copy(file.native.get_PathOnDisk(), OutlineTable.DeleteBitmap(archive), true);
                                                 lock (sync)
                                                 {
                                                     if (file.deleted)
@@ -260,7 +260,7 @@ namespace merged
                                             {
                                                 // If even the raw copy fails, the completion faults
                                                 // and WaitAll below throws, ending the run.
-                                                completion.SetException(new DeviceAttribute(PartitionFactory.ToggleRegistry(80624) + targetDirectory + PartitionFactory.ToggleRegistry(80667) + PackageResolver.BuildDisk(archive) +
+                                                completion.SetException(new DeviceAttribute(PartitionFactory.ToggleRegistry(80624) + targetDirectory + PartitionFactory.ToggleRegistry(80667) + OutlineTable.DeleteBitmap(archive) +
                                                                                             PartitionFactory.ToggleRegistry(80670)));
                                             }
                                         }
@@ -357,7 +357,7 @@ namespace merged
                                 path.TrimStart(Path.DirectorySeparatorChar));
                             try
                             {
-                                ContextManager.ToggleRegistry(PackageResolver.BuildDisk(archives[entry.Key]), destination, isLast);
+                                ContextManager.ToggleRegistry(OutlineTable.DeleteBitmap(archives[entry.Key]), destination, isLast);
                             }
                             catch (DeviceAttribute ex)
                             {
@@ -461,12 +461,12 @@ namespace merged
         {
             if (PageSet.ToggleRegistry() != PageSet.StreamProvider.userDataList) return;
             var message = PartitionFactory.ToggleRegistry(80262) + AssistantType.versionSet.Replace(PartitionFactory.ToggleRegistry(28770), PartitionFactory.ToggleRegistry(80406));
-            ImageCollection.ThreadHandler.RemoveDomain(new AssemblyToken(() =>
+            EditorOptions.ThreadHandler.DisposeOutline(new ContextEventArgs(() =>
             {
-                ImageCollection.get_ToggleRegistry()(new DeviceScope
+                EditorOptions.ShowMessageView(new DiskQueue
                 {
-                    userDataList = PartitionFactory.ToggleRegistry(80721),
-                    cancelHandle = PartitionFactory.ToggleRegistry(80756) + message + PartitionFactory.ToggleRegistry(81030)
+                    uriList = PartitionFactory.ToggleRegistry(80721),
+                    versionInstance = PartitionFactory.ToggleRegistry(80756) + message + PartitionFactory.ToggleRegistry(81030)
                 });
             }));
         }
@@ -492,14 +492,14 @@ namespace merged
         /// </summary>
         bool AskAboutError(Exception error, FileVM file)
         {
-            var showDialog = ImageCollection.get_ToggleRegistry();
-            var dialog = new DeviceScope();
-            dialog.userDataList = PartitionFactory.ToggleRegistry(14424);
-            dialog.cancelHandle = PartitionFactory.ToggleRegistry(80417) + extractWords.userDataList + PartitionFactory.ToggleRegistry(80448) + file.native.itemPath +
+            var showDialog = EditorOptions.ShowMessageView;
+            var dialog = new DiskQueue();
+            dialog.uriList = PartitionFactory.ToggleRegistry(14424);
+            dialog.versionInstance = PartitionFactory.ToggleRegistry(80417) + extractWords.userDataList + PartitionFactory.ToggleRegistry(80448) + file.native.itemPath +
                                   System.Environment.NewLine + PartitionFactory.ToggleRegistry(80469);
-            dialog.lockCollection = DialogQueue.fhd(error).versionInstance;
-            dialog.dyu = new[] {new AspectEditor(PartitionFactory.ToggleRegistry(46683), AspectEditor.AssistantProvider.lockCollection), new AspectEditor(PartitionFactory.ToggleRegistry(79999), AspectEditor.AssistantProvider.cancelHandle)};
-            dialog.dyt = DeploymentOptions.previousMessage;
+            dialog.variableHandle = DialogQueue.fhd(error).versionInstance;
+            dialog.dur = new[] {new QueueSettings(PartitionFactory.ToggleRegistry(46683), QueueSettings.DialogDictionary.variableHandle), new QueueSettings(PartitionFactory.ToggleRegistry(79999), QueueSettings.DialogDictionary.versionInstance)};
+            dialog.duq = VectorContext.idAvailable;
             return showDialog(dialog) == 1;
         }
     }

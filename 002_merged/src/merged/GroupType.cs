@@ -12,7 +12,7 @@ namespace merged {
 		/// e is registered with DeviceToken first, because ClientInfo is built from
 		/// DeviceToken.get_ToggleRegistry() and must see that value.
 		/// </summary>
-		public GroupType (string a, Func<string, IDbConnection> b, Action<string> d, NodeCollection e, ProjectInvoker i, ResourceCollection s = null) {
+		public GroupType (string a, Func<string, IDbConnection> b, Action<string> d, NodeCollection e, RegistryScope i, ResourceCollection s = null) {
 			workingDirectory = a;
 			DeviceToken.set_ToggleRegistry (e);
 			// When no ResourceCollection is passed, output goes to Console.Out and errors to
@@ -20,13 +20,13 @@ namespace merged {
 			var c = s ?? new ProjectService ();
 			console = c;
 			ReferenceResolver q = new ReferenceResolver ();
-			ImageCollection.ToggleRegistry (q, false);
+			EditorOptions.FormatMenuItem (q, false);
 			// The handler is attached to the whole AppDomain, so unhandled exceptions on any
 			// thread reach it. Each new GroupType attaches it once more, and a repeated handler
 			// runs once per attachment.
 			AppDomain.CurrentDomain.UnhandledException += DialogQueue.FormatMenuItem;
 			ClientInfo r = new ClientInfo (DeviceToken.get_ToggleRegistry (), i, b, d);
-			ImageCollection.ToggleRegistry (r);
+			EditorOptions.FormatMenuItem (r);
 			AssistantType.eig = DeviceToken.ToggleRegistry (e);
 		}
 
@@ -60,12 +60,12 @@ namespace merged {
 		/// Null accessors mean the option is not set. The URL and agent providers are delegates, so
 		/// SolutionLoader is read each time they are invoked, not when this object is built.
 		/// </summary>
-		sealed class ReferenceResolver : TextFileList {
-			public ProjectInvoker threadHandler { 
+		sealed class ReferenceResolver : ActivityCollection {
+			public RegistryScope threadHandler { 
 				get { return null; }
 			}
 
-			public ServerAttribute messageFallback {
+			public LineList messageFallback {
 				get { return null; }
 			}
 
@@ -86,10 +86,10 @@ namespace merged {
 			}
 		}
 
-		sealed class ClientInfo : ConfigHelper {
+		sealed class ClientInfo : AppService {
 			string appLongName1;
-			ActivatorQueue injectedUI1;
-			public ClientInfo (NodeCollection a, ProjectInvoker b, Func<string, IDbConnection> d, Action<string> e) {
+			Assistant injectedUI1;
+			public ClientInfo (NodeCollection a, RegistryScope b, Func<string, IDbConnection> d, Action<string> e) {
 				appLongName = a.get_ToggleRegistry ();
 				injectedUI = new PageSettings (b, d, e);
 			}
@@ -111,7 +111,7 @@ namespace merged {
 				get { return null; }
 			}
 
-			public ActivatorQueue injectedUI {
+			public Assistant injectedUI {
 				get {
 					return injectedUI1;
 				}
@@ -120,21 +120,21 @@ namespace merged {
 				}
 			}
 
-			sealed class PageSettings : ActivatorQueue {
-				public PageSettings (ProjectInvoker a, Func<string, IDbConnection> b, Action<string> d) {
+			sealed class PageSettings : Assistant {
+				public PageSettings (RegistryScope a, Func<string, IDbConnection> b, Action<string> d) {
 					openSqliteDatabase = b;
 					createSqliteDatabase = d;
 					platform = new AddinScope (a);
 				}
 
-				public BuilderStream clipboard { get { return null; } }
+				public AppClipboard clipboard { get { return null; } }
 				/// <summary>
 				/// Each read creates a new ResourceService.
 				/// </summary>
-				public WindowQueue messageView { get { return new ResourceService (); } }
-				PageEditor platform1;
+				public OptionsInvoker messageView { get { return new ResourceService (); } }
+				LineSite platform1;
 
-				public PageEditor platform {
+				public LineSite platform {
 					get {
 						return platform1;
 					}
@@ -165,37 +165,37 @@ namespace merged {
 					}
 				}
 
-				sealed class ResourceService : WindowQueue {
+				sealed class ResourceService : OptionsInvoker {
 					/// <summary>
 					/// This mode does not support BuildDisk; it always throws.
 					/// </summary>
-					public Tuple<int, string> BuildDisk (DeviceScope a) {
+					public Tuple<int, string> ConnectLine (DiskQueue a) {
 						throw new NotSupportedException ();
 					}
 
-					public void RemoveDomain (ContextList a) { }
+					public void CheckPage (ContextList a) { }
 
 					/// <summary>
-					/// At most one item in dyu is supported; more than one throws. If userDataList
-					/// is null or empty, only cancelHandle is printed and the separator is left
+					/// At most one item in dur is supported; more than one throws. If uriList
+					/// is null or empty, only versionInstance is printed and the separator is left
 					/// out. Always returns 0.
 					/// </summary>
-					public int ToggleRegistry (DeviceScope a) {
-						if (a.dyu.Count () > 1)
+					public int FormatMenuItem (DiskQueue a) {
+						if (a.dur.Count () > 1)
 							throw new NotSupportedException ();
-						Console.WriteLine ((String.IsNullOrEmpty (a.userDataList) ? "" : a.userDataList + PartitionFactory.ToggleRegistry (2651)) + a.cancelHandle);
+						Console.WriteLine ((String.IsNullOrEmpty (a.uriList) ? "" : a.uriList + PartitionFactory.ToggleRegistry (2651)) + a.versionInstance);
 						return 0;
 					}
 				}
 
-				sealed class AddinScope : PageEditor {
-					ProjectInvoker threadHandler1;
+				sealed class AddinScope : LineSite {
+					RegistryScope threadHandler1;
 
-					public AddinScope (ProjectInvoker a) {
+					public AddinScope (RegistryScope a) {
 						threadHandler = a;
 					}
 
-					public ProjectInvoker threadHandler {
+					public RegistryScope threadHandler {
 						get {
 							return threadHandler1;
 						}
@@ -204,15 +204,15 @@ namespace merged {
 						}
 					}
 
-					public DirectoryFactory ToggleRegistry {
+					public EditorInvoker FormatMenuItem {
 						get { return null; }
 					}
 
-					public PackageConverter symbolicHandling {
+					public norbera.services.SymbolToken symbolicHandling {
 						get { return null; }
 					}
 
-					public PackageContext positionAttachmentExecutor {
+					public GroupManager positionAttachmentExecutor {
 						get { return null; }
 					}
 				}

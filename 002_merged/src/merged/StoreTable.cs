@@ -230,9 +230,9 @@ namespace merged
 			}
 
             StopUI ();
-			// DeployForm is handed to ImageCollection.ThreadHandler rather than run inline, after
+			// DeployForm is handed to EditorOptions.ThreadHandler rather than run inline, after
 			// the UI has been switched to its busy state.
-			ImageCollection.ThreadHandler.RemoveDomain (new AssemblyToken (DeployForm));
+			EditorOptions.ThreadHandler.DisposeOutline (new ContextEventArgs (DeployForm));
 		}
 
 		private void RegisterEditor ()
@@ -260,7 +260,7 @@ namespace merged
 			}
 
             StopUI ();
-			ImageCollection.ThreadHandler.RemoveDomain (new AssemblyToken (BuildReference));
+			EditorOptions.ThreadHandler.DisposeOutline (new ContextEventArgs (BuildReference));
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace merged
 
         /// <summary>
         /// Also a single file, but built by CommandProvider.BuildDisk. File.WriteAllText replaces
-        /// any existing file of that name, using ReferenceFactory.lockCollection as the encoding.
+        /// any existing file of that name, using PluginSerializer.variableHandle as the encoding.
         /// </summary>
         public override void ConnectPath ( norbera.presenter.DataViewModel [ ] dvms )
         {
@@ -40,7 +40,7 @@ namespace merged
                                              , PartitionFactory.ToggleRegistry ( 82043 )
                                              )
                               , CommandProvider.BuildDisk ( vcfs )
-                              , ReferenceFactory.lockCollection 
+                              , PluginSerializer.variableHandle 
                               );
         }
     }

@@ -44,11 +44,11 @@ namespace merged
             {
 
                 // Each contact's path comes from AllocateDisk and then passes through
-                // ReferenceFactory.ToggleRegistry before the write.
+                // PluginSerializer.FormatMenuItem before the write.
                 var temp = CommandTree.ToggleRegistry ( 
-                                                ReferenceFactory.ToggleRegistry ( AllocateDisk ( folder , vcf ) )
+                                                PluginSerializer.FormatMenuItem ( AllocateDisk ( folder , vcf ) )
                                               , CommandProvider.ToggleRegistry ( vcf )
-                                              , ReferenceFactory.lockCollection
+                                              , PluginSerializer.variableHandle
                                               );  
             }
         }
@@ -62,13 +62,13 @@ namespace merged
 
             string name = "";
             // One non-blank name part is enough, but both parts are then joined, so the blank or
-            // null one still goes through ReferenceFactory.
+            // null one still goes through PluginSerializer.
             if (    !AllocateDisk ( contact.Forename ) 
                  || !AllocateDisk ( contact.Surname  ) 
                )
             {
 
-                name = ReferenceFactory.ToggleRegistry ( (object) contact.Forename ) +PartitionFactory.ToggleRegistry ( 2648 ) + ReferenceFactory.ToggleRegistry ( (object) contact.Surname );
+                name = PluginSerializer.FormatMenuItem ( (object) contact.Forename ) +PartitionFactory.ToggleRegistry ( 2648 ) + PluginSerializer.FormatMenuItem ( (object) contact.Surname );
             }
             else if ( !AllocateDisk ( contact.Nickname ) )
             {
@@ -94,7 +94,7 @@ namespace merged
 
             // The default name passes through this call too, so every name is treated alike before
             // the suffix is added.
-            name = ReferenceFactory.ToggleRegistry ( name , 50 );
+            name = PluginSerializer.FormatMenuItem ( name , 50 );
             return directory +Path.DirectorySeparatorChar + name +PartitionFactory.ToggleRegistry ( 82094 );
         }
         /// <summary>
