@@ -15,7 +15,7 @@ namespace merged
 	{
 		private readonly Action<string, Action<string>, bool> requestPassword;
 		private ResourceManager view;
-		private EmulatorSet source;
+		private CommandType source;
 
 		public ActionDesigner(Action<string, Action<string>, bool> requestPassword)
 		{
@@ -29,7 +29,7 @@ namespace merged
 			view.RemoveDomain += view.ExitDockingPane;
 		}
 
-		public void RemoveDomain(EmulatorSet source, CancellationToken token)
+		public void RemoveDomain(CommandType source, CancellationToken token)
 		{
 			this.source = source;
 		}

@@ -12,52 +12,50 @@ namespace merged
 	/// </summary>
 	public static class FileSite
 	{
-		public static EmulatorSet ToggleRegistry(AddinLayout layout)
+		public static CommandType ToggleRegistry(AddinLayout layout)
 		{
 			return new StartSource();
 		}
 
-		private sealed class StartSource : EmulatorSet
+		private sealed class StartSource : CommandType
 		{
-			public event Action<bool, DVMTagAttribute> BuildDisk = delegate { };
+			public event SolutionQueue propStoreDisposed = delegate { };
 
 			public string sourceName
 			{
 				get { return EditorOptions.AppLongName; }
 			}
 
-			public void SaveAction(DVMTagAttribute tag)
+			public void ListEditor(DVMTagAttribute tag)
 			{
 			}
 
-			public int EditMenuItem(DVMTagAttribute tag, CancellationToken token)
+			public int DisposeMemory(DVMTagAttribute tag, CancellationToken token)
 			{
 				return 0;
 			}
 
-			public bool RemoveSelection(DVMTagAttribute tag)
+			public bool OrderReference(DVMTagAttribute tag)
 			{
 				return false;
 			}
 
-			public IEnumerable<DataViewModel> ExitDockingPane(DVMTagAttribute tag, CancellationToken token)
+			public IEnumerable<DataViewModel> BatchBuildStream(DVMTagAttribute tag, CancellationToken token)
 			{
 				return Enumerable.Empty<DataViewModel>();
 			}
 
-			public IEnumerable<DVMTagAttribute> GenerateConfig()
+			public IEnumerable<DVMTagAttribute> ReduceEmulator()
 			{
 				return Enumerable.Empty<DVMTagAttribute>();
 			}
 
-			public ComponentTable attributes
+			public DirectoryFactory attributes
 			{
-				get { return default(ComponentTable); }
+				get { return default(DirectoryFactory); }
 			}
 
-			public MenuItemInfo config { get; set; }
-
-			public StubEditor ToggleRegistry
+			public AspectDesigner ListTextFile
 			{
 				get { return null; }
 			}

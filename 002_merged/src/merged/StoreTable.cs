@@ -95,7 +95,7 @@ namespace merged
         /// <summary>
         /// Only a PathSettings (a device) is accepted as the source. Any other type aborts the dialog.
         /// </summary>
-        public void RemoveDomain (EmulatorSet modelMergePhaseSelector, CancellationToken cancelToken)
+        public void RemoveDomain (CommandType modelMergePhaseSelector, CancellationToken cancelToken)
 		{
 			if (modelMergePhaseSelector is PathSettings)
 			{

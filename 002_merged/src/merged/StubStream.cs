@@ -12,7 +12,7 @@ namespace merged
 	public sealed class StubStream : BookmarkSite, LineProvider
 	{
 		private XmlFileEditor view;
-		private EmulatorSet source;
+		private CommandType source;
 
 		public void ReduceAssistant(AddinLayout layout, SymbolTable coordinator, Action contactSupport)
 		{
@@ -20,7 +20,7 @@ namespace merged
 			view.childOutput += Cancel;
 		}
 
-		public void RemoveDomain(EmulatorSet source, CancellationToken token)
+		public void RemoveDomain(CommandType source, CancellationToken token)
 		{
 			this.source = source;
 		}

@@ -15,9 +15,9 @@ namespace merged
 	{
 		public Action<string, Action<string>, bool> ami;
 
-		private EmulatorSet source;
+		private CommandType source;
 
-		public void RemoveDomain(EmulatorSet source, CancellationToken token)
+		public void RemoveDomain(CommandType source, CancellationToken token)
 		{
 			this.source = source;
 		}
