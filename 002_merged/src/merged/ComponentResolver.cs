@@ -24,11 +24,11 @@ namespace merged
 
         protected TreeNodeLayout ayd;
 
-        protected EmulatorSet ayf;
+        protected CommandType ayf;
 
         private bool loaded;
 
-        private Action<bool, norbera.presenter.DVMTagAttribute> changeHandler;
+        private SolutionQueue changeHandler;
 
         private HashSet<string> selectedHashes;
 
@@ -110,13 +110,13 @@ namespace merged
         /// Binds to a new set. The change handler moves from the old set to this one, so only the
         /// current set triggers reloads.
         /// </summary>
-        public virtual void RemoveDomain(EmulatorSet set, CancellationToken token)
+        public virtual void RemoveDomain(CommandType set, CancellationToken token)
         {
             SelectionStack state = new SelectionStack();
             state.lockCollection = this;
             state.emulatorSet = set;
             state.token = token;
-            if (set is DiskStack.AddinAttribute)
+            if (set is FileSite.StartSource)
             {
                 loaded = false;
             }
@@ -127,14 +127,14 @@ namespace merged
                 token.ThrowIfCancellationRequested();
                 if (ayf != null)
                 {
-                    ayf.BuildDisk -= changeHandler;
+                    ayf.propStoreDisposed -= changeHandler;
                 }
-                changeHandler = new Action<bool, norbera.presenter.DVMTagAttribute>(state.ToggleRegistry);
-                set.BuildDisk += changeHandler;
+                changeHandler = new SolutionQueue(state.ToggleRegistry);
+                set.propStoreDisposed += changeHandler;
                 ayf = set;
                 // Nothing more is done for an AddinAttribute set or a set that is already loaded.
                 // The set is still subscribed.
-                if (set is DiskStack.AddinAttribute || loaded)
+                if (set is FileSite.StartSource || loaded)
                 {
                     return;
                 }
@@ -144,7 +144,7 @@ namespace merged
                 AllocateDisk(new List<norbera.presenter.DataViewModels.DirectoryVM>(), new List<norbera.presenter.DataViewModels.FileVM>(), token);
                 // A negative result for either tag leaves the set unloaded, so the next call tries
                 // again.
-                if (set.EditMenuItem(directoryTag, token) < 0 || set.EditMenuItem(fileTag, token) < 0)
+                if (set.DisposeMemory(directoryTag, token) < 0 || set.DisposeMemory(fileTag, token) < 0)
                 {
                     return;
                 }
@@ -546,7 +546,7 @@ namespace merged
         {
             public ComponentResolver lockCollection;
 
-            public EmulatorSet emulatorSet;
+            public CommandType emulatorSet;
 
             public CancellationToken token;
 
@@ -574,8 +574,8 @@ namespace merged
             /// </summary>
             internal void ToggleRegistry()
             {
-                List<norbera.presenter.DataViewModels.DirectoryVM> directories = System.Linq.Enumerable.ToList<norbera.presenter.DataViewModels.DirectoryVM>(System.Linq.Enumerable.Cast<norbera.presenter.DataViewModels.DirectoryVM>((System.Collections.IEnumerable)emulatorSet.ExitDockingPane(lockCollection.directoryTag, token)));
-                List<norbera.presenter.DataViewModels.FileVM> files = System.Linq.Enumerable.ToList<norbera.presenter.DataViewModels.FileVM>(System.Linq.Enumerable.Cast<norbera.presenter.DataViewModels.FileVM>((System.Collections.IEnumerable)emulatorSet.ExitDockingPane(lockCollection.fileTag, token)));
+                List<norbera.presenter.DataViewModels.DirectoryVM> directories = System.Linq.Enumerable.ToList<norbera.presenter.DataViewModels.DirectoryVM>(System.Linq.Enumerable.Cast<norbera.presenter.DataViewModels.DirectoryVM>((System.Collections.IEnumerable)emulatorSet.BatchBuildStream(lockCollection.directoryTag, token)));
+                List<norbera.presenter.DataViewModels.FileVM> files = System.Linq.Enumerable.ToList<norbera.presenter.DataViewModels.FileVM>(System.Linq.Enumerable.Cast<norbera.presenter.DataViewModels.FileVM>((System.Collections.IEnumerable)emulatorSet.BatchBuildStream(lockCollection.fileTag, token)));
                 lockCollection.AllocateDisk(directories, files, token);
                 token.ThrowIfCancellationRequested();
                 lockCollection.context.ViewMenu(false);

@@ -17,7 +17,7 @@ namespace merged
 			return new StartSource();
 		}
 
-		private sealed class StartSource : CommandType
+		internal sealed class StartSource : CommandType
 		{
 			public event SolutionQueue propStoreDisposed = delegate { };
 
