@@ -2,11 +2,11 @@ namespace merged
 {
     
     /// <summary>
-    /// Pairs an EmulatorSet with an info value of type A.
+    /// Pairs a CommandType with an info value of type A.
     /// </summary>
     public interface DatabaseProvider<A>
     {
-        EmulatorSet ToggleRegistry { get; }
+        CommandType ToggleRegistry { get; }
         A info { get; }
     }
 }

@@ -10,8 +10,8 @@ namespace merged {
     internal static class ToolboxProvider {
         static CancellationTokenSource stopDbWorker = null;
 
-        static EmulatorSet databaseContext = null;
-        static Action<bool, DVMTagAttribute> localePos = null;
+        static CommandType databaseContext = null;
+        static SolutionQueue localePos = null;
         static IEnumerable<ToolbarEditor<AppData>> editors = null;
 
         static object lockCollection = new object();
@@ -47,18 +47,18 @@ namespace merged {
             return textOverview;
         }
 
-        public static ulong ToggleRegistry(this EmulatorSet unit) {
+        public static ulong ToggleRegistry(this CommandType unit) {
             // An empty set gives 0.
             ulong fileSize = 0L;
 
-            foreach(DataViewModel file in unit.ExitDockingPane(ActionLoader.JoinCommand(typeof(FileVM)), CancellationToken.None)) {
+            foreach(DataViewModel file in unit.BatchBuildStream(ActionLoader.JoinCommand(typeof(FileVM)), CancellationToken.None)) {
                 fileSize += ((FileVM)file).fileSize;
             }
 
             return fileSize;
         }
 
-        public static void ToggleRegistry(EmulatorSet files, AddinLayout mainWindow, DetailsVM detailsVM, string amount, Action<CancellationToken> action) {
+        public static void ToggleRegistry(CommandType files, AddinLayout mainWindow, DetailsVM detailsVM, string amount, Action<CancellationToken> action) {
             XmlFileResolver variables = new XmlFileResolver();
             variables.action = action;
 
@@ -104,7 +104,7 @@ namespace merged {
             return WindowLayout.nextWrapper;
         }
 
-        public static void ToggleRegistry(EmulatorSet unit, Func<string, LineHelper> resolver, CancellationToken token) {
+        public static void ToggleRegistry(CommandType unit, Func<string, LineHelper> resolver, CancellationToken token) {
             // Calls are serialized. Cancellation is checked after each site, so it stops before
             // the next site and before the menu reload.
             lock (userDataList) {
@@ -117,7 +117,7 @@ namespace merged {
             }
         }
 
-        static void ToggleRegistry(ConnectionContext contextDB, EmulatorSet unit, Func<string, LineHelper> resolver, CancellationToken token) {
+        static void ToggleRegistry(ConnectionContext contextDB, CommandType unit, Func<string, LineHelper> resolver, CancellationToken token) {
             PaneHelper variables = new PaneHelper();
             variables.contextDB = contextDB;
             variables.token = token;
@@ -139,7 +139,7 @@ namespace merged {
         private sealed class PaneHelper {
             public ConnectionContext contextDB;
             public CancellationToken token;
-            public EmulatorSet unit;
+            public CommandType unit;
             public Func<string, LineHelper> resolver;
 
             internal void ToggleRegistry() {
@@ -168,7 +168,7 @@ namespace merged {
                 state.tag = ActionLoader.JoinCommand(typeof(AppData));
                 state.loaded = new TaskCompletionSource<EventArgs>();
 
-                Action<bool, DVMTagAttribute> handler = null;
+                SolutionQueue handler = null;
                 bool reattached = false;
                 token.ThrowIfCancellationRequested();
 
@@ -187,15 +187,15 @@ namespace merged {
                     if (databaseContext != unit) {
                         reattached = true;
                         if (databaseContext != null) {
-                            databaseContext.BuildDisk -= localePos;
+                            databaseContext.propStoreDisposed -= localePos;
                         }
-                        handler = localePos = new Action<bool, DVMTagAttribute>(state.ToggleRegistry);
-                        (databaseContext = unit).BuildDisk += localePos;
+                        handler = localePos = new SolutionQueue(state.ToggleRegistry);
+                        (databaseContext = unit).propStoreDisposed += localePos;
                     }
                 }
 
                 // Only a newly attached handler is run once by hand. On cancellation it marks
-                // loaded as cancelled and rethrows from this call. If EditMenuItem returns -2,
+                // loaded as cancelled and rethrows from this call. If DisposeMemory returns -2,
                 // loaded stays pending, and the wait lasts until a later event with a matching or
                 // null tag completes it.
                 if (reattached) {
@@ -203,7 +203,7 @@ namespace merged {
                     state.loaded.Task.Wait();
                 }
 
-                editors = ToolbarEditor<AppData>.BuildDisk(unit, ComponentTable.lockCollection);
+                editors = ToolbarEditor<AppData>.BuildDisk(unit, DirectoryFactory.urlInitialized);
                 int count = 0;
                 state.setCount(count);
 
@@ -301,7 +301,7 @@ namespace merged {
                     // A null tag counts as a match, so a context-wide change also completes the
                     // load.
                     if (changedTag == tag || changedTag == null) {
-                        if (databaseContext.EditMenuItem(tag, owner.token) != -2) {
+                        if (databaseContext.DisposeMemory(tag, owner.token) != -2) {
                             loaded.TrySetResult(new EventArgs());
                         }
                     }

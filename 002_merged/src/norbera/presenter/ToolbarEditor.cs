@@ -8,7 +8,7 @@ using System.Collections;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using merged;
-using FileTable = System.Action<bool, norbera.presenter.DVMTagAttribute>;
+using FileTable = merged.SolutionQueue;
 
 namespace norbera.presenter
 {
@@ -26,7 +26,7 @@ namespace norbera.presenter
             lockCollection = itemActionContext;
         }
 
-        public EmulatorSet ToggleRegistry
+        public CommandType ToggleRegistry
         {
             get
             {
@@ -53,7 +53,7 @@ namespace norbera.presenter
         /// <summary>
         ///   <para>Factory method for creating a <see cref="T:ToolbarEditor`1"/></para>
         /// </summary>
-        public static System.Collections.Generic.IEnumerable<ToolbarEditor<A>> BuildDisk(EmulatorSet hmdeviceManager, ComponentTable iptgroupDeviceManager= ComponentTable.lockCollection) {
+        public static System.Collections.Generic.IEnumerable<ToolbarEditor<A>> BuildDisk(CommandType hmdeviceManager, DirectoryFactory iptgroupDeviceManager= DirectoryFactory.urlInitialized) {
             // State -2 marks an enumerable that has not yet been enumerated. The arguments are
             // stored as parameters and copied into the enumerator on each GetEnumerator call.
             DiskService editors = new DiskService(-2);
@@ -63,20 +63,20 @@ namespace norbera.presenter
         }
 
 
-        private sealed class ToolboxAttribute : EmulatorSet, IDisposable
+        private sealed class ToolboxAttribute : CommandType, IDisposable
         {
             public readonly HashSet<Type> registeredTypes = new HashSet<Type>();
-            private readonly EmulatorSet lockCollection;
+            private readonly CommandType lockCollection;
             private readonly FileTable changeHandler;
             private HashSet<DVMTagAttribute> registeredTags = new HashSet<DVMTagAttribute>();
 
             private Dictionary<DVMTagAttribute, List<Func<IEnumerable<DataViewModel>>>> itemProviders = new Dictionary<DVMTagAttribute, List<Func<IEnumerable<DataViewModel>>>>();
             private Dictionary<DVMTagAttribute, List<Func<int>>> countProviders = new Dictionary<DVMTagAttribute, List<Func<int>>>();
-            public ComponentTable extraAttributes;
+            public DirectoryFactory extraAttributes;
 
             private string sourceNameValue;
 
-            public ToolboxAttribute(EmulatorSet renderContext) {
+            public ToolboxAttribute(CommandType renderContext) {
                 // Starts with a no-op handler, so raising the event needs no null check. Outside
                 // callers never hold this delegate, so they cannot remove it.
                 userDataList = (a, b) => { };
@@ -84,15 +84,15 @@ namespace norbera.presenter
                 lockCollection              = renderContext;
                 // Subscribes to the wrapped source's change event. Dispose must run to
                 // unsubscribe, or the source keeps this wrapper alive and keeps forwarding to it.
-                lockCollection.BuildDisk += changeHandler;
+                lockCollection.propStoreDisposed += changeHandler;
             }
             private FileTable userDataList;
 
             public void Dispose() {
-                lockCollection.BuildDisk -= changeHandler;
+                lockCollection.propStoreDisposed -= changeHandler;
             }
 
-            public ComponentTable attributes
+            public DirectoryFactory attributes
             {
                 get
                 {
@@ -102,22 +102,11 @@ namespace norbera.presenter
                 }
             }
 
-            public MenuItemInfo config
+            public AspectDesigner ListTextFile
             {
                 get
                 {
-                    return lockCollection.config;
-                }
-                set
-                {
-                    lockCollection.config = value;
-                }
-            }
-            public StubEditor ToggleRegistry
-            {
-                get
-                {
-                    return lockCollection.ToggleRegistry;
+                    return lockCollection.ListTextFile;
                 }
             }
             public string sourceName
@@ -133,7 +122,7 @@ namespace norbera.presenter
                 }
             }
 
-            public event FileTable BuildDisk
+            public event FileTable propStoreDisposed
             {
                 add { 
                     FileTable userDataList1 = userDataList;
@@ -162,7 +151,7 @@ namespace norbera.presenter
             }
 
 
-            public int EditMenuItem(DVMTagAttribute hmdeviceManager, CancellationToken ct) {
+            public int DisposeMemory(DVMTagAttribute hmdeviceManager, CancellationToken ct) {
                 if (!countProviders.ContainsKey(hmdeviceManager))
                     return 0;
                 // A provider that throws is mapped to -4 instead of propagating, so one failing
@@ -189,7 +178,7 @@ namespace norbera.presenter
                 return iptgroupDeviceManager.Where(ccc1 => ccc1 > 0).Sum();
             }
 
-            public IEnumerable<DataViewModel> ExitDockingPane(DVMTagAttribute hmdeviceManager, CancellationToken ct) {
+            public IEnumerable<DataViewModel> BatchBuildStream(DVMTagAttribute hmdeviceManager, CancellationToken ct) {
                 // Each provider function is called here in registration order, but the items
                 // themselves are pulled only when the result is enumerated. An unregistered tag
                 // yields an empty sequence.
@@ -197,16 +186,16 @@ namespace norbera.presenter
                            (ccc, ddd) => ccc.Concat(ddd())) : Enumerable.Empty<DataViewModel>();
             }
 
-            public IEnumerable<DVMTagAttribute> GenerateConfig() {
+            public IEnumerable<DVMTagAttribute> ReduceEmulator() {
                 return registeredTags;
             }
 
-            public bool RemoveSelection(DVMTagAttribute hmdeviceManager) {
-                return lockCollection.RemoveSelection(hmdeviceManager);
+            public bool OrderReference(DVMTagAttribute hmdeviceManager) {
+                return lockCollection.OrderReference(hmdeviceManager);
             }
 
-            public void SaveAction(DVMTagAttribute hmdeviceManager) {
-                lockCollection.SaveAction(hmdeviceManager);
+            public void ListEditor(DVMTagAttribute hmdeviceManager) {
+                lockCollection.ListEditor(hmdeviceManager);
             }
 
             public void UpdateToolbar(Type hmdeviceManager, IEnumerable<string> argsDeviceManager, Func<DataViewModel, DataViewModel> descendantDeviceManager, HashSet<string> manifestHashes) {
@@ -245,7 +234,7 @@ namespace norbera.presenter
                 Func<IEnumerable<DataViewModel>> provider = () => {
                     // The source is queried each time the provider runs, so the view reflects the
                     // current source rather than a snapshot taken at registration.
-                    IEnumerable<DataViewModel> ddd = lockCollection.ExitDockingPane(sourceTag, CancellationToken.None).Select(descendantDeviceManager);
+                    IEnumerable<DataViewModel> ddd = lockCollection.BatchBuildStream(sourceTag, CancellationToken.None).Select(descendantDeviceManager);
                     return filter == null ? ddd : ddd.Where(filter);
                 };
                 itemProviders[targetTag].Add(provider);
@@ -253,8 +242,8 @@ namespace norbera.presenter
                 // own count is reused. With a filter, the count enumerates everything currently
                 // registered under the target tag, not just this provider.
                 countProviders[targetTag].Add(countProvider ?? (() => filter == null
-                    ? lockCollection.EditMenuItem(sourceTag, CancellationToken.None)
-                    : ExitDockingPane(targetTag, CancellationToken.None).Count()));
+                    ? lockCollection.DisposeMemory(sourceTag, CancellationToken.None)
+                    : BatchBuildStream(targetTag, CancellationToken.None).Count()));
             }
 
             /// <summary>
@@ -275,12 +264,12 @@ namespace norbera.presenter
                     countProviders[sourceTag] = new List<Func<int>>();
 
                 itemProviders[sourceTag].Add(getFilesDeviceManager ?? (() => {
-                    IEnumerable<DataViewModel> ddd = lockCollection.ExitDockingPane(sourceTag, CancellationToken.None);
+                    IEnumerable<DataViewModel> ddd = lockCollection.BatchBuildStream(sourceTag, CancellationToken.None);
                     return filter == null ? ddd : ddd.Where(filter);
                 }));
                 countProviders[sourceTag].Add(countProvider ?? (() => filter == null
-               ? lockCollection.EditMenuItem(sourceTag, CancellationToken.None)
-               : ExitDockingPane(sourceTag, CancellationToken.None).Count()));
+               ? lockCollection.DisposeMemory(sourceTag, CancellationToken.None)
+               : BatchBuildStream(sourceTag, CancellationToken.None).Count()));
             }
 
             private void UpdateToolbar(bool torb, DVMTagAttribute ccc) {
@@ -292,11 +281,11 @@ namespace norbera.presenter
             private int state;
             private ToolbarEditor<A> current;
             private int initialThreadId;
-            private EmulatorSet device;
-            public EmulatorSet deviceParameter;
+            private CommandType device;
+            public CommandType deviceParameter;
             private ToolbarEditor<A>.ToolboxList toolboxList;
-            private ComponentTable attributes;
-            public ComponentTable attributesParameter;
+            private DirectoryFactory attributes;
+            public DirectoryFactory attributesParameter;
 
             private Type currentType;
             private Type targetType;
@@ -362,7 +351,7 @@ namespace norbera.presenter
         private sealed class ToolboxList
         {
             public IEnumerable<A> lockCollection;
-            public EmulatorSet emulator;
+            public CommandType emulator;
             public DVMTagAttribute tag;
             public Dictionary<string, A> itemsById;
             public Func<string, System.Collections.Generic.IEnumerable<string>> relatedFilesLookup;
@@ -373,7 +362,7 @@ namespace norbera.presenter
             internal void ToggleRegistry() {
                 // A deferred query: the source is read again on every enumeration, and items that
                 // are not of type A are dropped.
-                this.lockCollection = from ddd in emulator.ExitDockingPane(tag, CancellationToken.None) select ddd as A into ccc
+                this.lockCollection = from ddd in emulator.BatchBuildStream(tag, CancellationToken.None) select ddd as A into ccc
                                       where ccc != null
                                       select ccc;
             }
@@ -447,7 +436,7 @@ namespace norbera.presenter
             }
 
             internal IEnumerable<DataViewModel> ExitDockingPane() {
-                return ClientService.ToggleRegistry(aspect.owner.viewManager.EditForm, lockCollection(), tag, new BookmarkContext(aspect.owner.viewManager.EnableStore), aspect.owner.toolbox.ExitDockingPane, aspect.owner.toolboxList.emulator.attributes, CancellationToken.None);
+                return ClientService.ToggleRegistry(aspect.owner.viewManager.EditForm, lockCollection(), tag, new BookmarkContext(aspect.owner.viewManager.EnableStore), aspect.owner.toolbox.BatchBuildStream, aspect.owner.toolboxList.emulator.attributes, CancellationToken.None);
             }
         }
         private sealed class StubStack
@@ -475,7 +464,7 @@ namespace norbera.presenter
             }
 
             internal IEnumerable<DataViewModel> ExitDockingPane() {
-                return ClientService.ToggleRegistry(stack.owner.viewManager.EditForm, lockCollection(), tag, new BookmarkContext(stack.owner.viewManager.EnableStore), stack.owner.toolbox.ExitDockingPane, stack.owner.toolboxList.emulator.attributes, CancellationToken.None);
+                return ClientService.ToggleRegistry(stack.owner.viewManager.EditForm, lockCollection(), tag, new BookmarkContext(stack.owner.viewManager.EnableStore), stack.owner.toolbox.BatchBuildStream, stack.owner.toolboxList.emulator.attributes, CancellationToken.None);
             }
         }
         private sealed class ItemConverters
