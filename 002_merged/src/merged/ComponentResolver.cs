@@ -20,9 +20,9 @@ namespace merged
 
         
 
-        protected TreeNodeLayout ayc;
+        protected OutlineInvoker ayc;
 
-        protected TreeNodeLayout ayd;
+        protected OutlineInvoker ayd;
 
         protected CommandType ayf;
 
@@ -149,8 +149,8 @@ namespace merged
                     return;
                 }
                 loaded = true;
-                ayc = ConditionEventArgs.ToggleRegistry(set, SymbolFactory.EnableStore)[0];
-                ayd = ConditionEventArgs.ToggleRegistry(set, SymbolFactory.BatchBuildPackage)[0];
+                ayc = PathSet.CloseEditor(set, PathStream.DisposePackage)[0];
+                ayd = PathSet.CloseEditor(set, PathStream.NavigateDisk)[0];
                 // The actual load runs through the thread handler and ends in
                 // SelectionStack.ToggleRegistry().
                 ImageCollection.ThreadHandler.RemoveDomain(new AssemblyToken(state.ToggleRegistry), token);
