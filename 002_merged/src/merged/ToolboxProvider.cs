@@ -76,7 +76,7 @@ namespace merged {
 
             // The previous run is cancelled even on this early return, so its action sees a
             // cancelled token.
-            if (files == DiskStack.lockCollection) {
+            if (files is FileSite.StartSource) {
                 mainWindow.mainView.FreeEmulator = NetworkLayout.lockCollection;
                 return;
             }
