@@ -132,7 +132,7 @@ namespace merged
                 changeHandler = new SolutionQueue(state.ToggleRegistry);
                 set.propStoreDisposed += changeHandler;
                 ayf = set;
-                // Nothing more is done for an AddinAttribute set or a set that is already loaded.
+                // Nothing more is done for the start-up source or a set that is already loaded.
                 // The set is still subscribed.
                 if (set is FileSite.StartSource || loaded)
                 {
