@@ -355,7 +355,7 @@ namespace merged
 				checkpointer.ToggleRegistry (new ImageAttribute[0], new SymbolTree.TreeNodeResolver (new Sms ()));
 			}
 
-			OptionsOptions.ToggleRegistry (FreeEmulator);
+			DriveQueue.FormatMenuItem (FreeEmulator);
 		}
 
 		void FreeEmulator ()
