@@ -7,13 +7,13 @@ namespace merged
 {
 	#region User Controls
 	[Register ("CalendarsPreviewViewController")]
-	public sealed class DriveService : Toolbox <PartitionSite, norbera.presenter.DataViewModels.Appointment>
+	public sealed class DriveService : OutlineEventArgs <PartitionSite, norbera.presenter.DataViewModels.Appointment>
 	{
 		static DriveService ()
 		{
-			// Sets a static on the shared generic base, so it applies to every Toolbox with these
-			// same type arguments, not only this instance.
-			Toolbox <PartitionSite, norbera.presenter.DataViewModels.Appointment>.variableHandle = WindowSite.FormatMenuItem (144471);
+			// Sets a static on the shared generic base, so it applies to every OutlineEventArgs with
+			// these same type arguments, not only this instance.
+			nextCategory = WindowSite.FormatMenuItem (144471);
 		}
  		
 		IconOptions variableHandle;
@@ -35,17 +35,17 @@ namespace merged
 			SearchCommand.RebuildDialog (variableHandle);
 		}
 
-		protected override void ClearMemory(IEnumerable<norbera.presenter.DataViewModel> items)
+		protected override void ExtractEditor(IEnumerable<norbera.presenter.DataViewModel> items)
 		{
 			// Every item must be an Appointment; any other view model makes the cast throw.
 			variableHandle.FormatMenuItem (items.Select (x => (norbera.presenter.DataViewModels.Appointment) x).ToList ());
 		}
  
-		public new PartitionSite SearchCommand {
+		public PartitionSite SearchCommand {
 			get { return (PartitionSite) View; }
 		}
 
-		protected override PartitionSite DeleteAddin ()
+		protected override PartitionSite ExitRegistry ()
 		{
 			return SearchCommand;
 		}
