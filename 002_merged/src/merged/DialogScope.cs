@@ -5,7 +5,7 @@ using norbera.presenter.DataViewModels;
 
 namespace merged
 {
-    public sealed class DialogScope : PartitionEventArgs<DiskManager, Contact>
+    public sealed class DialogScope : PartitionEventArgs<BookmarkInvoker, Contact>
 	{
 		public DialogScope() : base(MemoryDesigner.PublishResource(147045))
 		{
@@ -14,12 +14,12 @@ namespace merged
 		/// <summary>
 		/// Selection state is read from and written to each row's source object.
 		/// </summary>
-		protected override bool DeleteBitmap(Builder<DiskManager> item)
+		protected override bool DeleteBitmap(Builder<BookmarkInvoker> item)
 		{
 			return item.Source.IsSelected;
 		}
 
-		protected override void AddDomain(Builder<DiskManager> item, bool value)
+		protected override void AddDomain(Builder<BookmarkInvoker> item, bool value)
 		{
 			item.Source.IsSelected = value;
 		}
@@ -27,7 +27,7 @@ namespace merged
 		/// <summary>
 		/// Returns the contact under each given row, in list order.
 		/// </summary>
-		protected override IList<Contact> UncheckEditor(IList<Builder<DiskManager>> list)
+		protected override IList<Contact> UncheckEditor(IList<Builder<BookmarkInvoker>> list)
 		{
 			return (from item in list
 				select item.Source.Source).ToList<Contact>();

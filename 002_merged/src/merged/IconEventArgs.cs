@@ -5,11 +5,11 @@ using System.Linq;
 
 namespace merged
 {
-    public sealed class IconEventArgs : DirectoryEditor<Contact, DiskManager>
+    public sealed class IconEventArgs : DirectoryEditor<Contact, BookmarkInvoker>
     {
         protected override bool AddDomain(string query, Contact couch)
         {
-            string path = DiskManager.SplitCommand(couch);
+            string path = BookmarkInvoker.RebuildPath(couch);
             if (!string.IsNullOrEmpty(path))
             {
                 // The match ignores case. Contacts with an empty path never match.
@@ -34,7 +34,7 @@ namespace merged
             return filters.ToArray();
         }
 
-        protected override DiskManager[] QuoteBookmark(IEnumerable<Contact> bookmarks, FormEventArgs calendarFilter)
+        protected override BookmarkInvoker[] QuoteBookmark(IEnumerable<Contact> bookmarks, FormEventArgs calendarFilter)
         {
             // A non-default filter needs an exact category match. The default filter keeps only
             // contacts without categories. Ordering uses the path's first character, with empty
@@ -53,16 +53,16 @@ namespace merged
                 {
                     return f.Categories.Length == 0;
                 }
-            }).OrderBy(a => string.IsNullOrEmpty(DiskManager.SplitCommand(a)) ? 0 : DiskManager.SplitCommand(a)[0]);
+            }).OrderBy(a => string.IsNullOrEmpty(BookmarkInvoker.RebuildPath(a)) ? 0 : BookmarkInvoker.RebuildPath(a)[0]);
 
 
-            List<DiskManager> bookmarkVisibleModelList = new List<DiskManager>();
+            List<BookmarkInvoker> bookmarkVisibleModelList = new List<BookmarkInvoker>();
             int idVisible = 0;
 
             foreach (var cat in categories)
             {
                 // Ids follow the sorted order, starting at 0.
-                bookmarkVisibleModelList.Add(new DiskManager(idVisible, cat));
+                bookmarkVisibleModelList.Add(new BookmarkInvoker(idVisible, cat));
                 idVisible++;
             }
             return bookmarkVisibleModelList.ToArray();
