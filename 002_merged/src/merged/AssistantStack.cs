@@ -28,7 +28,7 @@ namespace merged
 			return list;
 		}
 
-		public static IEnumerable<Builder<T>> PublishResource<T>(IEnumerable<T> userConfiguration) where T : StubCollection
+		public static IEnumerable<Builder<T>> PublishResource<T>(this IEnumerable<T> userConfiguration) where T : StubCollection
 		{
 			List<Builder<T>> list = new List<Builder<T>>();
 			bool flag = true;

@@ -3,7 +3,7 @@ namespace merged
     /// <summary>
     /// A grouped list entry whose group name is the first character of its title.
     /// </summary>
-    public abstract class MemoryDesigner<A> : IconType
+    public abstract class MemoryDesigner<A> : IconType, StubCollection
     {
         #region Properties
         A source;

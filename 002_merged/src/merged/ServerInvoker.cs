@@ -1,4 +1,5 @@
 using norbera.presenter;
+using norbera.presenter.DataViewModels;
 
 namespace merged
 {
