@@ -291,10 +291,10 @@ namespace merged
             {
                 throw new DeviceAttribute(PartitionFactory.ToggleRegistry(77385), ide);
             }
-            catch (DirectoryContext dce)
+            catch (USB.AFCException dce)
             {
-                // A DirectoryContext with any other ezk is rethrown with its original stack.
-                if (dce.ezk == XmlFileStack.activeColor)
+                // An AFCException with any other ErrorCode is rethrown with its original stack.
+                if (dce.ErrorCode == USB.AFCError.ObjectNotFound)
                     throw new DeviceAttribute(PartitionFactory.ToggleRegistry(77448), dce);
                 else
                     throw;
@@ -303,7 +303,7 @@ namespace merged
             {
                 throw new DeviceAttribute(PartitionFactory.ToggleRegistry(77519), fnfe);
             }
-            catch (EmulatorHelper ehe)
+            catch (USB.USBMessageException ehe)
             {
                 throw new DeviceAttribute(PartitionFactory.ToggleRegistry(77592), ehe);
             }
@@ -311,7 +311,7 @@ namespace merged
             {
                 throw new DeviceAttribute(PartitionFactory.ToggleRegistry(77592), ioe);
             }
-            catch (LineConverter lce)
+            catch (USB.DeviceDisconnectedException lce)
             {
                 throw new DeviceAttribute(PartitionFactory.ToggleRegistry(77715), lce);
             }
@@ -384,8 +384,8 @@ namespace merged
 
         public static void ToggleRegistry(Exception exception)
         {
-            BookmarkCollection.ToggleRegistry(exception, BookmarkCollection.ActivityDictionary.userDataList);
-            BookmarkCollection.ToggleRegistry(exception, PartitionFactory.ToggleRegistry(77260));
+            DialogQueue.FormatMenuItem(exception, DialogQueue.MenuItemList.uriList);
+            DialogQueue.FormatMenuItem(exception, PartitionFactory.ToggleRegistry(77260));
         }
 
         sealed class MappingTable : IEnumerable<MappingTable.Mapping>

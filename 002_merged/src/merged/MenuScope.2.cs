@@ -117,7 +117,7 @@ namespace merged
 
         public static string BuildDisk()
         {
-            return ImageCollection.EditMenuItem();
+            return EditorOptions.CheckPage();
         }
 
         /// <summary>
