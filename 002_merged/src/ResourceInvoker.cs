@@ -4,11 +4,11 @@ using CoreGraphics;
 using System.Collections.Generic;
 using Foundation;
 
-internal sealed class ResourceInvoker : NSTableViewDataSource
+internal sealed class ResourceInvoker<A> : NSTableViewDataSource
 {
-    public Dictionary<string, Comparison<DirectoryProvider>> variableHandle = new Dictionary<string, Comparison<DirectoryProvider>>();
+    public Dictionary<string, Comparison<A>> variableHandle = new Dictionary<string, Comparison<A>>();
 
-    public List<DirectoryProvider> dcx = new List<DirectoryProvider>();
+    public List<A> dcx = new List<A>();
 
     public override nint GetRowCount(NSTableView tableView)
     {
@@ -21,7 +21,7 @@ internal sealed class ResourceInvoker : NSTableViewDataSource
         NSSortDescriptor descriptor = tableView.SortDescriptors[0];
         // The sign multiplies the comparer's result, so each comparer must already order rows the
         // way the code treats as ascending. A column key absent from variableHandle throws.
-        dcx.Sort((DirectoryProvider a, DirectoryProvider b) => (descriptor.Ascending ? 1 : (-1)) * this.variableHandle[descriptor.Key](a, b));
+        dcx.Sort((A a, A b) => (descriptor.Ascending ? 1 : (-1)) * this.variableHandle[descriptor.Key](a, b));
         // Rows are read by index, so the table must reload after the list is reordered.
         tableView.ReloadData();
     }

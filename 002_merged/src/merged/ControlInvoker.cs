@@ -45,10 +45,10 @@ namespace merged
 
         public void QuoteBookmark(ConnectionLoader[] syncData)
         {
-            // Only valid after AwakeFromNib has installed the SolutionType data source. The array
+            // Only valid after AwakeFromNib has installed the ResourceInvoker data source. The array
             // is copied into a new list.
-            var data = tblDetails.DataSource as SolutionType;
-            data.userDataHandle = new List<ConnectionLoader>(syncData);
+            var data = tblDetails.DataSource as ResourceInvoker<ConnectionLoader>;
+            data.dcx = new List<ConnectionLoader>(syncData);
             tblDetails.ReloadData();
         }
         #endregion
@@ -58,7 +58,7 @@ namespace merged
             base.AwakeFromNib();
             var dg = new ConnectionList();
             tblDetails.Delegate = dg;
-            var ds = new SolutionType();
+            var ds = new ResourceInvoker<ConnectionLoader>();
             tblDetails.DataSource = ds;
             // ForwardRowEvent reads urlInitialized on each call, so the owner may replace it after
             // this point.
@@ -66,12 +66,12 @@ namespace merged
 
             // Comparer keys must equal column identifiers, because only matching columns get a
             // sort descriptor below.
-            ds.urlInitialized[MemoryDesigner.PublishResource(10664)] = (ndx, ndy) => ndx.rootAddress.name.CompareTo(ndy.rootAddress.name);
-            ds.urlInitialized[MemoryDesigner.PublishResource(67408)] = (a, b) => a.DisposePackage.CompareTo(b.DisposePackage);
-            ds.urlInitialized[MemoryDesigner.PublishResource(142931)] = (a, b) => a.rootAddress.fileSize.CompareTo(b.rootAddress.fileSize);
+            ds.variableHandle[MemoryDesigner.PublishResource(10664)] = (ndx, ndy) => ndx.rootAddress.name.CompareTo(ndy.rootAddress.name);
+            ds.variableHandle[MemoryDesigner.PublishResource(67408)] = (a, b) => a.DisposePackage.CompareTo(b.DisposePackage);
+            ds.variableHandle[MemoryDesigner.PublishResource(142931)] = (a, b) => a.rootAddress.fileSize.CompareTo(b.rootAddress.fileSize);
             foreach (var item in tblDetails.TableColumns())
             {
-                if (ds.urlInitialized.ContainsKey(item.Identifier))
+                if (ds.variableHandle.ContainsKey(item.Identifier))
                 {
                     item.SortDescriptorPrototype = new NSSortDescriptor(item.Identifier, true);
                 }
@@ -86,6 +86,33 @@ namespace merged
         void ForwardRowEvent (nint row)
 		{
 			urlInitialized (row);
+		}
+
+		/// <summary>
+		/// Written from AwakeFromNib's use: a text cell per column for the data source's row, and
+		/// the selected row passed on through urlInitialized.
+		/// </summary>
+		sealed class ConnectionList : NSTableViewDelegate
+		{
+			public Action<nint> urlInitialized = delegate { };
+
+			public override NSView GetViewForItem (NSTableView tableView, NSTableColumn tableColumn, nint row)
+			{
+				var item = ((ResourceInvoker<ConnectionLoader>)tableView.DataSource).dcx[(int)row];
+				var view = (NSTableCellView)tableView.MakeView (tableColumn.Identifier, this);
+				if (tableColumn.Identifier == MemoryDesigner.PublishResource(10664))
+					view.TextField.StringValue = item.rootAddress.name;
+				else if (tableColumn.Identifier == MemoryDesigner.PublishResource(67408))
+					view.TextField.StringValue = item.DisposePackage.ToShortDateString ();
+				else if (tableColumn.Identifier == MemoryDesigner.PublishResource(142931))
+					view.TextField.StringValue = norbera.presenter.AssemblyConverter.DisableCondition (item.rootAddress.fileSize);
+				return view;
+			}
+
+			public override void SelectionDidChange (NSNotification notification)
+			{
+				urlInitialized (((NSTableView)notification.Object).SelectedRow);
+			}
 		}
     }
 }
