@@ -13,6 +13,9 @@ namespace merged
     internal class ClientLayout : NetworkProvider
     {
         private int optionsPosition;
+
+        // The export's labels, which PathSet.CloseConfig gives alike for every run.
+        AssistantProvider extractWords => PathSet.CloseConfig(default(DirectoryFactory));
         public override bool UnregisterOutline
         {
             get
@@ -166,7 +169,7 @@ namespace merged
         {
             List<string> selectedPointers = new List<string>();
 
-            selectedPointers.Add(ReferenceType.LoadActivity(itemPath, domain, extractDirectory, PublishPartition, options.IncreaseFile(EmulatorTree.userDataHandle), options.IncreaseFile(EmulatorTree.childOutput), relatingToCap, ignorabilityChecker));
+            selectedPointers.Add(ContextManager.ToggleRegistry(itemPath, domain, extractDirectory, PublishPartition, options.IncreaseFile(EmulatorTree.userDataHandle), options.IncreaseFile(EmulatorTree.childOutput), relatingToCap, ignorabilityChecker));
 
             return selectedPointers;
         }
@@ -304,7 +307,7 @@ namespace merged
                         string newDirectory = targetDirectory;
                         BuilderManager.PathEventArgs selectDirectoryResult = DeviceToken.alj.TestBuilder(ref newDirectory, allFiles, HideComponent);
                         targetDirectory = newDirectory;
-                        if (selectDirectoryResult == BuilderManager.PathEventArgs.Cancel)
+                        if (selectDirectoryResult == BuilderManager.PathEventArgs.urlInitialized)
                         {
                             notificationContext.Invoke();
                             return;
@@ -350,13 +353,13 @@ namespace merged
                         {
                             // Wait wraps failures in AggregateException, which is why the handler
                             // below unwraps them with GetBaseException.
-                            ReferenceType.UncheckQueue(extractWords, file.native, OutlineTable.DeleteBitmap(imageById), HideComponent).Wait();
+                            ContextManager.ToggleRegistry(extractWords, file.native, OutlineTable.DeleteBitmap(imageById), HideComponent).Wait();
                             bookmarkErrors[file] = 0; // No error
                         }
                         catch (Exception e)
                         {
                             Exception b = e.GetBaseException();
-                            if (b is PcitureProvider)
+                            if (b is OperationCanceledException)
                             {
                                 // Cancelation.
                                 exceptionsQueue.Enqueue(b);
@@ -364,7 +367,7 @@ namespace merged
                                 // and they can still queue errors.
                                 loopState.Stop();
                             }
-                            else if (b is RegistryCollection)
+                            else if (b is DeviceAttribute)
                             {
                                 // A crypto failure is not counted as an error. The raw file on
                                 // disk is copied over the target instead, and the copy counts as
@@ -385,7 +388,7 @@ namespace merged
                                     }
                                     catch
                                     {
-                                        exceptionsQueue.Enqueue(new RegistryCollection(MemoryDesigner.PublishResource(73052) + targetDirectory + MemoryDesigner.PublishResource(73095) + OutlineTable.DeleteBitmap(imageById) + MemoryDesigner.PublishResource(73098)));
+                                        exceptionsQueue.Enqueue(new DeviceAttribute(MemoryDesigner.PublishResource(73052) + targetDirectory + MemoryDesigner.PublishResource(73095) + OutlineTable.DeleteBitmap(imageById) + MemoryDesigner.PublishResource(73098)));
                                         loopState.Stop();
                                     }
                                 }
@@ -504,9 +507,9 @@ namespace merged
                                 // The path is recorded before the write starts, so cancellation
                                 // cleanup also removes a partly written file.
                                 extractedItems.Add(tempName);
-                                ReferenceType.UncheckQueue(OutlineTable.DeleteBitmap(extractedPerFile[file]), tempName, isLast);
+                                ContextManager.ToggleRegistry(OutlineTable.DeleteBitmap(extractedPerFile[file]), tempName, isLast);
                             }
-                            catch (RegistryCollection e)
+                            catch (DeviceAttribute e)
                             {
                                 if (!HideComponent.IsCancellationRequested)
                                 {
@@ -608,7 +611,7 @@ namespace merged
 
         private bool PrintDevice(Exception error, norbera.presenter.DataViewModels.FileVM file)
         {
-            SelectionHelper notifier = EditorOptions.ShowMessageView;
+            LineList notifier = EditorOptions.ShowMessageView;
             ActivityQueue info;
 
             info = new ActivityQueue()

@@ -281,11 +281,11 @@ namespace merged
         /// FileNotFoundException derives from IOException, so its clause must stay above the
         /// IOException clause or it would never be reached.
         /// </summary>
-        public static async Task ToggleRegistry(LineList list, PackageList package, string target, CancellationToken token)
+        public static async Task ToggleRegistry(AssistantProvider list, IconService package, string target, CancellationToken token)
         {
             try
             {
-                await package.CopyPage(target, token);
+                await package.RegisterDisk(target, token);
             }
             catch (InvalidDataException ide)
             {
