@@ -1,6 +1,5 @@
 using AppKit;
 using CoreGraphics;
-using dictionaryMac.mac;
 using Foundation;
 using System;
 using System.Linq;
@@ -8,14 +7,14 @@ using merged;
 using MenuScope = merged.MenuScope;
 namespace dictionaryMac
 {
-	public sealed class GroupFactory : OutlineLayout<PathList>
+	public sealed class GroupFactory : OutlineLayout<WindowContext>
 	{
 		public GroupFactory() : base()
 		{
 			SplitCommand = (sender, e) => { };
 		}
 
-		public new event EventHandler<EditorLayout> SplitCommand;
+		public new event EventHandler<AddinResolver> SplitCommand;
 
 		/// <summary>
 		/// Selecting a row raises SplitCommand with that voicemail and always returns false, so a
@@ -24,13 +23,13 @@ namespace dictionaryMac
 		public override bool ShouldSelectRow(NSTableView tableView, nint row)
 		{
 			var voiceMail = cuu.ElementAt((int)row);
-			SplitCommand(this, new EditorLayout(voiceMail));
+			SplitCommand(this, new AddinResolver(voiceMail));
 
 			return false;
 		}
 
 		protected override NSView ResolveTextFile(NSTableView tableView, NSTableColumn column,
-			nint row, PathList item)
+			nint row, WindowContext item)
 		{
 			NSView view = null;
 			string text = string.Empty;

@@ -10,7 +10,7 @@ namespace merged
 		{
 			// The delegate runs only when the audio is requested. It writes the recording to a new
 			// temporary file and blocks until done; Wait wraps failures in AggregateException.
-			return new StreamOptions(id, ToolboxSerializer.DeleteBitmap(item.fileTime), item.name, System.TimeSpan.FromSeconds(item.duration), () => {
+			return new StreamOptions(id, NetworkInvoker.ResolveTextFile(item.fileTime), item.name, System.TimeSpan.FromSeconds(item.duration), () => {
 				if (item == null || item.native == null) {
 					throw new System.Exception(MemoryDesigner.PublishResource(66662));
 				}

@@ -23,7 +23,7 @@ namespace merged
 		XmlFileCollection namesLength = new(false);
 		FormInfo parentWrapper = new();
 		XmlFileCollection rootValues = new(false);
-		ToolbarDesigner captionHandle = new();
+		dictionaryMac.GroupFactory captionHandle = new();
 
 		public PackageTree(IntPtr handle) : base(handle) { DisableComponent(); }
 
@@ -35,7 +35,7 @@ namespace merged
 			// Both native constructors call this, so the event handlers are wired whichever path
 			// AppKit uses to build the view.
 			parentWrapper.urlInitialized += IncreaseAddin;
-			captionHandle.optionsInitialized += BatchBuild;
+			captionHandle.SplitCommand += BatchBuild;
 		}
 
 		protected override bool SaveDeployment => true;
@@ -94,7 +94,7 @@ namespace merged
 			// the previous count.
 			rootValues.AddDomain(addressCount.DeleteBitmap.Count());
 
-			captionHandle.JoinSelection(addressCount.DeleteBitmap);
+			((OutlineLayout<WindowContext>)captionHandle).SplitCommand(addressCount.DeleteBitmap);
 			detailsTableView.DataSource = rootValues;
 			detailsTableView.Delegate = captionHandle;
 			detailsTableView.ReloadData();
@@ -102,7 +102,7 @@ namespace merged
 
 		void SearchCommand()
 		{
-			var rows = managerEnabled.AttachClient.PublishResource();
+			var rows = managerEnabled.AttachClient.Select(row => new Builder<ActionSettings>(row.Title, row)).ToList();
 			namesLength.AddDomain(rows.Count());
 			parentWrapper.LoadActivity(rows);
 			callsTableView.DataSource = namesLength;

@@ -1,4 +1,5 @@
 using norbera.presenter;
+using norbera.presenter.DataViewModels;
 
 namespace merged
 {
@@ -9,7 +10,7 @@ namespace merged
 		{
 			// The delegate writes the recording to a new temporary file on request and blocks the
 			// calling thread until the write finishes.
-			return new WindowContext(id, ToolboxSerializer.DeleteBitmap(item.date), ActivatorSet.FreeDevice(item), item.sender, System.TimeSpan.FromSeconds(item.duration), () => {
+			return new WindowContext(id, NetworkInvoker.ResolveTextFile(item.date), ActivatorSet.FreeDevice(item), item.sender, System.TimeSpan.FromSeconds(item.duration), () => {
 				// A voicemail without a recording fails only when its audio is requested.
 				if (item.recording == null || item.recording.native == null) {
 					throw new System.Exception(MemoryDesigner.PublishResource(66733));
