@@ -3,8 +3,8 @@ using System;
 namespace merged
 {
 	/// <summary>
-	/// Written from its callers (ServerInvoker, the voicemail details delegate): one voicemail row,
-	/// titled by its date, with the caller's name and number.
+	/// Stand-in written from its callers (ServerInvoker, the voicemail details delegate): one
+	/// voicemail row, titled by its date, with the caller's name and number.
 	/// </summary>
 	public sealed class WindowContext : ActivatorInvoker
 	{
@@ -21,8 +21,8 @@ namespace merged
 	}
 
 	/// <summary>
-	/// Written from its callers (DatabaseDesigner, the recordings delegate): one voice-memo row with
-	/// its date.
+	/// Stand-in written from its callers (DatabaseDesigner, the recordings delegate): one
+	/// voice-memo row with its date.
 	/// </summary>
 	public sealed class StreamOptions : ActivatorInvoker
 	{
