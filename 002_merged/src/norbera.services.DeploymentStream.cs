@@ -3,8 +3,8 @@ namespace norbera.services {
 	/// The base of the platform's contract ServerSerializer (AddinLayout.platform), written from
 	/// its callers: the application's name (DeviceToken hands it to EditorOptions as appLongName),
 	/// the platform's text for a key (FreeDevice), the folders where backups are kept
-	/// (NavigateDisk) and two switches the menus and the export read (RemoveOptions,
-	/// BatchBuildPackage).
+	/// (NavigateDisk) and the switches the menus and the export read (RemoveOptions,
+	/// BatchBuildPackage, BuildDisk).
 	/// </summary>
 	public interface DeploymentStream {
         string ToggleRegistry {
@@ -18,6 +18,12 @@ namespace norbera.services {
             get;
         }
         bool BatchBuildPackage {
+            get;
+        }
+        /// <summary>
+        /// Whether the PIN recovery can run here: DirectoryList enables its menu item by it.
+        /// </summary>
+        bool BuildDisk {
             get;
         }
     }

@@ -473,7 +473,7 @@ namespace Obneto
 				AssemblyConverter.PublishGroup(option);
 			}
 			this.queryHandle.PublishSolution = option;
-			DockingPaneSettings.fontAvailable.LoadActivity = option;
+			DeviceToken.ali.LoadActivity = option;
 			CommandDesigner.childOutput.CloseConfig = option;
 		}
 

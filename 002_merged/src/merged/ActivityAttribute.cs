@@ -238,6 +238,8 @@ namespace merged
             return true;
         }
 
+        public string EditOutline => "";
+
         public void DetachStub()
         {
             outputEnabled.JoinWindow();

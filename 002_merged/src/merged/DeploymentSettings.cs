@@ -9,6 +9,11 @@ namespace merged
 	{
 		private TemplateSerializer view;
 
+		/// <summary>
+		/// Whether sample data is shown: the preferences' switch, as VectorContext passes it on.
+		/// </summary>
+		public bool LoadActivity { get; set; }
+
 		public void ToggleRegistry(TemplateSerializer view, StreamProvider token)
 		{
 			this.view = view;

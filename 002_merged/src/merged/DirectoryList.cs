@@ -26,12 +26,12 @@ namespace merged
 		
 		public FunctionAttribute aly = new FunctionAttribute();
 		
-		public void ToggleRegistry(ConnectionManager view, StreamProvider token)
+		public void ToggleRegistry(TemplateSerializer view, StreamProvider token)
 		{
 			connectionManager = view;
 			
 			// Reads DeviceToken.aku, so this must run after the layout has been created.
-			connectionManager.DeleteDomain = ((NodeCollection)DeviceToken.aku.platform).get_BuildDisk();
+			connectionManager.DeleteDomain = DeviceToken.aku.platform.BuildDisk;
 			
 			token.ToggleRegistry += ToggleRegistry;
 			view.RemoveOptions += DeviceToken.ale.ToggleRegistry;
@@ -65,7 +65,7 @@ namespace merged
 			};
 			
 			lockCollection.ReduceAssistant(view.expertMode);
-			alu.ReduceAssistant(view.InsertActivator);
+			alu.UpdateLine(view, view.ListIcon, view.deviceTextView);
 			alx.DisposePackage(view.backupPermissionsView, alu);
 			aly.ToggleRegistry(view.icloudReminder);
 			// The same five resolvers, in the same order, are given to both alw and alv.
