@@ -18,7 +18,7 @@ namespace merged
 		
 		public PackageResolver alw;
 		
-		public TreeNodeScope alv = new TreeNodeScope();
+		public FunctionProvider alv = new FunctionProvider();
 		
 		private ConnectionManager connectionManager;
 		
@@ -78,7 +78,7 @@ namespace merged
 				CommandDesigner.managerAvailable
 			});
 			alw.urlInitialized += enabled => view.IncreasePlugin = enabled;
-			alv.ToggleRegistry(view.backupMenu, new BuilderAttribute[]
+			alv.UncheckQueue(view.backupMenu, new BuilderAttribute[]
 			{
 				CommandDesigner.urlInitialized,
 				CommandDesigner.userDataHandle,
