@@ -16,7 +16,7 @@ namespace merged
 		{
 			// The status text must be set before ListForm runs, because the header is built from
 			// propStoreDisposed.
-			propStoreDisposed = ServerContext.UncheckQueue(details, activeWindow.outputHandle.FreeCommand);
+			propStoreDisposed = ToolboxProvider.ToggleRegistry(details, activeWindow.outputHandle.FreeCommand);
 			details = new DetailsVM(lastTimer, true, ListForm(), DeviceToken.aku.ToggleRegistry, icon);
 			// True only on the first call, before a helper is assigned; later helpers' callbacks
 			// skip the status refresh below.
@@ -25,7 +25,7 @@ namespace merged
 			containerCollection.OpenPlugin(() => {
 				if (!isFirstHelper)
 					return;
-				var portNames = ServerContext.UncheckQueue(details, activeWindow.outputHandle.FreeCommand);
+				var portNames = ToolboxProvider.ToggleRegistry(details, activeWindow.outputHandle.FreeCommand);
 				// Raise the change and rebuild the header only when the status text differs, so an
 				// unchanged status causes no notification.
 				if (propStoreDisposed != portNames) {
@@ -85,7 +85,7 @@ namespace merged
 
 		public void SaveStore()
 		{
-			ServerContext.NavigateDisk(activeWindow, DeviceToken.aku, details, MemoryDesigner.PublishResource(7457), UnregisterStore);
+			ToolboxProvider.ToggleRegistry(activeWindow, DeviceToken.aku, details, MemoryDesigner.PublishResource(7457), UnregisterStore);
 		}
 
 		public void CloneOutline()
@@ -105,7 +105,7 @@ namespace merged
 			var valuesOffsetMap = DeviceToken.ala.alu;
 			valuesOffsetMap.OrderPane(
 				new List<TextFileList> { TextFileList.userDataHandle, TextFileList.outputEnabled },
-				new List<PageLoader> { PageLoader.urlInitialized, ServerContext.UpdateMethod(activeWindow.outputHandle.DisableGroup), PageLoader.userDataHandle, PageLoader.childOutput, PageLoader.idHandle },
+				new List<PageLoader> { PageLoader.urlInitialized, ToolboxProvider.ToggleRegistry(activeWindow.outputHandle.DisableGroup), PageLoader.userDataHandle, PageLoader.childOutput, PageLoader.idHandle },
 				!outputEnabled ? MemoryDesigner.PublishResource(15000) : null,
 				!outputEnabled ? string.Format(MemoryDesigner.PublishResource(15039), activeWindow.outputHandle.SelectFile ? MemoryDesigner.PublishResource(15510) : MemoryDesigner.PublishResource(15499)) : null,
 				() => {
@@ -124,8 +124,8 @@ namespace merged
 			DeviceToken.ala.lockCollection.OrderPane(PathStream.AddDomain, MemoryDesigner.PublishResource(8381),
 				MemoryDesigner.PublishResource(15573));
 
-			ServerContext.FreeBitmap(OptionsLayout.urlInitialized, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
-			ServerContext.FreeBitmap(activeWindow, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
+			ToolboxProvider.ToggleRegistry(OptionsLayout.urlInitialized, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
+			ToolboxProvider.ToggleRegistry(activeWindow, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);
 
 			// Reads Trusted again instead of reusing outputEnabled.
 			if (activeWindow.outputHandle.Trusted) {

@@ -85,26 +85,26 @@ namespace merged {
             AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(12268), PartitionFactory.ToggleRegistry(12291), amount + PartitionFactory.ToggleRegistry(12318) + detailsVM.DeviceType + PartitionFactory.ToggleRegistry(12318) + detailsVM.Firmware, -1);
             mainWindow.mainView.OpenPciture(detailsVM);
             mainWindow.mainView.FreeEmulator = NetworkLayout.userDataList;
-            DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(variables.ToggleRegistry), variables.token);
+            DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(variables.ToggleRegistry), variables.token);
         }
 
-        public static WindowLayout ToggleRegistry(string inputString) {
+        public static PageLoader ToggleRegistry(string inputString) {
             // The first match wins. Text matching none of the checks gets the same layout as the
             // second check. A null inputString throws NullReferenceException.
             if(inputString.ToString().Contains(PartitionFactory.ToggleRegistry(12325))) {
-                return WindowLayout.addressHeader;
+                return PageLoader.managerAvailable;
             }
             if(inputString.ToString().Contains(PartitionFactory.ToggleRegistry(12334))) {
-                return WindowLayout.nextWrapper;
+                return PageLoader.outputEnabled;
             }
             if(inputString.ToString().Contains(PartitionFactory.ToggleRegistry(12347))) {
-                return WindowLayout.nextLog;
+                return PageLoader.rootAddress;
             }
 
-            return WindowLayout.nextWrapper;
+            return PageLoader.outputEnabled;
         }
 
-        public static void ToggleRegistry(CommandType unit, Func<string, LineHelper> resolver, CancellationToken token) {
+        public static void ToggleRegistry(CommandType unit, Func<string, MenuTree> resolver, CancellationToken token) {
             // Calls are serialized. Cancellation is checked after each site, so it stops before
             // the next site and before the menu reload.
             lock (userDataList) {
@@ -117,14 +117,14 @@ namespace merged {
             }
         }
 
-        static void ToggleRegistry(ConnectionContext contextDB, CommandType unit, Func<string, LineHelper> resolver, CancellationToken token) {
+        static void ToggleRegistry(ConnectionContext contextDB, CommandType unit, Func<string, MenuTree> resolver, CancellationToken token) {
             PaneHelper variables = new PaneHelper();
             variables.contextDB = contextDB;
             variables.token = token;
             variables.unit = unit;
             variables.resolver = resolver;
 
-            DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(variables.ToggleRegistry));
+            DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(variables.ToggleRegistry));
         }
 
         private sealed class XmlFileResolver {
@@ -140,7 +140,7 @@ namespace merged {
             public ConnectionContext contextDB;
             public CancellationToken token;
             public CommandType unit;
-            public Func<string, LineHelper> resolver;
+            public Func<string, MenuTree> resolver;
 
             internal void ToggleRegistry() {
                 ReferenceSet state = new ReferenceSet();
