@@ -20,7 +20,7 @@ namespace merged {
         /// Starts as a no-op canceller so the first run can cancel its predecessor without a null
         /// check.
         /// </summary>
-        static DirectoryDictionary currentRun = new DirectoryDictionary(new AssemblyToken(() => { }));
+        static MemoryDictionary currentRun = new MemoryDictionary(new ContextEventArgs(() => { }));
         static object cancelHandle = new object();
 
         /// <summary>
@@ -113,11 +113,11 @@ namespace merged {
                     token.ThrowIfCancellationRequested();
                 }
 
-                ToggleRegistry(MenuItemResolver.ToggleRegistry.menu, unit, resolver, token);
+                ToggleRegistry(DeviceToken.aku.appView.menu, unit, resolver, token);
             }
         }
 
-        static void ToggleRegistry(ConnectionContext contextDB, CommandType unit, Func<string, MenuTree> resolver, CancellationToken token) {
+        static void ToggleRegistry(NetworkEditor contextDB, CommandType unit, Func<string, MenuTree> resolver, CancellationToken token) {
             PaneHelper variables = new PaneHelper();
             variables.contextDB = contextDB;
             variables.token = token;
@@ -137,7 +137,7 @@ namespace merged {
         }
 
         private sealed class PaneHelper {
-            public ConnectionContext contextDB;
+            public NetworkEditor contextDB;
             public CancellationToken token;
             public CommandType unit;
             public Func<string, MenuTree> resolver;
@@ -154,9 +154,9 @@ namespace merged {
 
                 // Cancelling the previous run replaces its callbacks with no-ops. Its late
                 // entries, counts and state then never reach the shared menu or view.
-                DirectoryDictionary canceller = new DirectoryDictionary(new AssemblyToken(state.BuildDisk));
+                MemoryDictionary canceller = new MemoryDictionary(new ContextEventArgs(state.BuildDisk));
                 lock (state.sync) {
-                    currentRun.ToggleRegistry();
+                    currentRun.DeleteBitmap();
                     currentRun = canceller;
                 }
 
@@ -264,7 +264,7 @@ namespace merged {
 
             internal void ToggleRegistry(int count) {
                 lock (sync) {
-                    MenuItemResolver.ToggleRegistry.ToggleRegistry(count);
+                    DeviceToken.aku.appView.LoadActivity(count);
                 }
             }
 
@@ -276,8 +276,8 @@ namespace merged {
 
             internal void ToggleRegistry() {
                 lock (sync) {
-                    MenuItemResolver.ToggleRegistry.menu.ToggleRegistry();
-                    MenuItemResolver.ToggleRegistry.screen.BuildDisk();
+                    DeviceToken.aku.appView.menu.ToggleRegistry();
+                    DeviceToken.aku.appView.screen.BuildDisk();
                 }
             }
 
