@@ -63,5 +63,15 @@ namespace merged
 		/// The progress sheet, made ready for a new run.
 		/// </summary>
 		StoreSet SelectDisk ();
+
+		/// <summary>
+		/// Shows an opened source's details.
+		/// </summary>
+		void AllocateEditor (norbera.presenter.DetailsVM data);
+
+		/// <summary>
+		/// The apps view's state: loading, whether any app was found, whether loading failed.
+		/// </summary>
+		void DeployImage (bool getEmulator, bool getList, bool getIcon);
 	}
 }

@@ -83,7 +83,7 @@ namespace merged {
 
             ResourceDictionary.nextWrapper = "";
             AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(12268), PartitionFactory.ToggleRegistry(12291), amount + PartitionFactory.ToggleRegistry(12318) + detailsVM.DeviceType + PartitionFactory.ToggleRegistry(12318) + detailsVM.Firmware, -1);
-            mainWindow.mainView.OpenPciture(detailsVM);
+            mainWindow.mainView.AllocateEditor(detailsVM);
             mainWindow.mainView.FreeEmulator = NetworkLayout.userDataList;
             DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(variables.ToggleRegistry), variables.token);
         }
@@ -270,7 +270,7 @@ namespace merged {
 
             internal void ToggleRegistry(bool loading, bool state, bool failed) {
                 lock (sync) {
-                    DeviceToken.aku.mainView.GeneratePciture(loading, state, failed);
+                    DeviceToken.aku.mainView.DeployImage(loading, state, failed);
                 }
             }
 
