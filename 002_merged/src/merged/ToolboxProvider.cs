@@ -146,7 +146,7 @@ namespace merged {
                 ReferenceSet state = new ReferenceSet();
                 state.owner = this;
                 state.sync = new object();
-                state.addEntry = new Action<PaneContext>(state.ToggleRegistry);
+                state.addEntry = new Action<NetworkRequest>(state.ToggleRegistry);
                 state.setCount = new Action<int>(state.ToggleRegistry);
                 state.setState = new Action<bool, bool, bool>(state.ToggleRegistry);
                 state.clear = new ContextAttribute(state.ToggleRegistry);
@@ -231,10 +231,10 @@ namespace merged {
                         if (state.cancelled) {
                             return;
                         }
-                        PaneContext entry = new PaneContext();
-                        entry.lockCollection = provider.ToggleRegistry;
-                        entry.arm = resolver(provider.info.Id);
-                        entry.arn = provider.info;
+                        NetworkRequest entry = new NetworkRequest();
+                        entry.urlInitialized = provider.ToggleRegistry;
+                        entry.userDataHandle = resolver(provider.info.Id);
+                        entry.childOutput = provider.info;
                         state.addEntry(entry);
                         state.setCount(++count);
                     }
@@ -247,7 +247,7 @@ namespace merged {
 
         private sealed class ReferenceSet {
             public object sync;
-            public Action<PaneContext> addEntry;
+            public Action<NetworkRequest> addEntry;
             public Action<int> setCount;
             public Action<bool, bool, bool> setState;
             public ContextAttribute clear;
@@ -256,7 +256,7 @@ namespace merged {
             public TaskCompletionSource<EventArgs> loaded;
             public PaneHelper owner;
 
-            internal void ToggleRegistry(PaneContext entry) {
+            internal void ToggleRegistry(NetworkRequest entry) {
                 lock (sync) {
                     owner.contextDB.BuildDisk(entry);
                 }

@@ -3,8 +3,8 @@ namespace merged
     /// <summary>
     /// Специальный объект, в котором собирается вся информация о запросе
     /// </summary>
-    /// <remarks>Named NetworkContext in the version it comes from; nothing uses it, and the program
-    /// uses that name for its parameterless callback.</remarks>
+    /// <remarks>Named NetworkContext in the version it comes from (the program uses that name for its
+    /// parameterless callback); ToolboxProvider fills one per app for the apps list.</remarks>
     public sealed class NetworkRequest
     {
         /// <summary>
