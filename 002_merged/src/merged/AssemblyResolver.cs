@@ -7,5 +7,14 @@ namespace merged
     public sealed class AssemblyResolver : TemplateContext
     {
         public AppKit.NSView AppInfo { get; set; }
+
+        public void BuildDisk()
+        {
+            SelectionTable.DeleteBitmap(() =>
+            {
+                if (AppInfo != null)
+                    AppInfo.Hidden = true;
+            });
+        }
     }
 }

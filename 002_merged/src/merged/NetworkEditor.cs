@@ -6,5 +6,14 @@ namespace merged
     /// </summary>
     public interface NetworkEditor
     {
+        /// <summary>
+        /// Adds one app to the list.
+        /// </summary>
+        void BuildDisk(NetworkRequest entry);
+
+        /// <summary>
+        /// Empties the list.
+        /// </summary>
+        void ToggleRegistry();
     }
 }

@@ -6,5 +6,9 @@ namespace merged
     /// </summary>
     public interface TemplateContext
     {
+        /// <summary>
+        /// Hides the app details while the list is emptied for a new load.
+        /// </summary>
+        void BuildDisk();
     }
 }
