@@ -20,7 +20,7 @@ namespace merged {
         /// Starts as a no-op canceller so the first run can cancel its predecessor without a null
         /// check.
         /// </summary>
-        static DirectoryDictionary currentRun = new DirectoryDictionary(new AssemblyToken(() => { }));
+        static MemoryDictionary currentRun = new MemoryDictionary(new ContextEventArgs(() => { }));
         static object cancelHandle = new object();
 
         /// <summary>
@@ -83,28 +83,28 @@ namespace merged {
 
             ResourceDictionary.nextWrapper = "";
             AssistantType.eih.ConnectLine(PartitionFactory.ToggleRegistry(12268), PartitionFactory.ToggleRegistry(12291), amount + PartitionFactory.ToggleRegistry(12318) + detailsVM.DeviceType + PartitionFactory.ToggleRegistry(12318) + detailsVM.Firmware, -1);
-            mainWindow.mainView.OpenPciture(detailsVM);
+            mainWindow.mainView.AllocateEditor(detailsVM);
             mainWindow.mainView.FreeEmulator = NetworkLayout.userDataList;
-            DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(variables.ToggleRegistry), variables.token);
+            DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(variables.ToggleRegistry), variables.token);
         }
 
-        public static WindowLayout ToggleRegistry(string inputString) {
+        public static PageLoader ToggleRegistry(string inputString) {
             // The first match wins. Text matching none of the checks gets the same layout as the
             // second check. A null inputString throws NullReferenceException.
             if(inputString.ToString().Contains(PartitionFactory.ToggleRegistry(12325))) {
-                return WindowLayout.addressHeader;
+                return PageLoader.managerAvailable;
             }
             if(inputString.ToString().Contains(PartitionFactory.ToggleRegistry(12334))) {
-                return WindowLayout.nextWrapper;
+                return PageLoader.outputEnabled;
             }
             if(inputString.ToString().Contains(PartitionFactory.ToggleRegistry(12347))) {
-                return WindowLayout.nextLog;
+                return PageLoader.rootAddress;
             }
 
-            return WindowLayout.nextWrapper;
+            return PageLoader.outputEnabled;
         }
 
-        public static void ToggleRegistry(CommandType unit, Func<string, LineHelper> resolver, CancellationToken token) {
+        public static void ToggleRegistry(CommandType unit, Func<string, MenuTree> resolver, CancellationToken token) {
             // Calls are serialized. Cancellation is checked after each site, so it stops before
             // the next site and before the menu reload.
             lock (userDataList) {
@@ -113,18 +113,18 @@ namespace merged {
                     token.ThrowIfCancellationRequested();
                 }
 
-                ToggleRegistry(MenuItemResolver.ToggleRegistry.menu, unit, resolver, token);
+                ToggleRegistry(DeviceToken.aku.appView.menu, unit, resolver, token);
             }
         }
 
-        static void ToggleRegistry(ConnectionContext contextDB, CommandType unit, Func<string, LineHelper> resolver, CancellationToken token) {
+        static void ToggleRegistry(NetworkEditor contextDB, CommandType unit, Func<string, MenuTree> resolver, CancellationToken token) {
             PaneHelper variables = new PaneHelper();
             variables.contextDB = contextDB;
             variables.token = token;
             variables.unit = unit;
             variables.resolver = resolver;
 
-            DeviceToken.aku.threadHandler.RemoveDomain(new AssemblyToken(variables.ToggleRegistry));
+            DeviceToken.aku.threadHandler.DisposeOutline(new ContextEventArgs(variables.ToggleRegistry));
         }
 
         private sealed class XmlFileResolver {
@@ -137,16 +137,16 @@ namespace merged {
         }
 
         private sealed class PaneHelper {
-            public ConnectionContext contextDB;
+            public NetworkEditor contextDB;
             public CancellationToken token;
             public CommandType unit;
-            public Func<string, LineHelper> resolver;
+            public Func<string, MenuTree> resolver;
 
             internal void ToggleRegistry() {
                 ReferenceSet state = new ReferenceSet();
                 state.owner = this;
                 state.sync = new object();
-                state.addEntry = new Action<PaneContext>(state.ToggleRegistry);
+                state.addEntry = new Action<NetworkRequest>(state.ToggleRegistry);
                 state.setCount = new Action<int>(state.ToggleRegistry);
                 state.setState = new Action<bool, bool, bool>(state.ToggleRegistry);
                 state.clear = new ContextAttribute(state.ToggleRegistry);
@@ -154,9 +154,9 @@ namespace merged {
 
                 // Cancelling the previous run replaces its callbacks with no-ops. Its late
                 // entries, counts and state then never reach the shared menu or view.
-                DirectoryDictionary canceller = new DirectoryDictionary(new AssemblyToken(state.BuildDisk));
+                MemoryDictionary canceller = new MemoryDictionary(new ContextEventArgs(state.BuildDisk));
                 lock (state.sync) {
-                    currentRun.ToggleRegistry();
+                    currentRun.DeleteBitmap();
                     currentRun = canceller;
                 }
 
@@ -231,10 +231,10 @@ namespace merged {
                         if (state.cancelled) {
                             return;
                         }
-                        PaneContext entry = new PaneContext();
-                        entry.lockCollection = provider.ToggleRegistry;
-                        entry.arm = resolver(provider.info.Id);
-                        entry.arn = provider.info;
+                        NetworkRequest entry = new NetworkRequest();
+                        entry.urlInitialized = provider.ToggleRegistry;
+                        entry.userDataHandle = resolver(provider.info.Id);
+                        entry.childOutput = provider.info;
                         state.addEntry(entry);
                         state.setCount(++count);
                     }
@@ -247,7 +247,7 @@ namespace merged {
 
         private sealed class ReferenceSet {
             public object sync;
-            public Action<PaneContext> addEntry;
+            public Action<NetworkRequest> addEntry;
             public Action<int> setCount;
             public Action<bool, bool, bool> setState;
             public ContextAttribute clear;
@@ -256,7 +256,7 @@ namespace merged {
             public TaskCompletionSource<EventArgs> loaded;
             public PaneHelper owner;
 
-            internal void ToggleRegistry(PaneContext entry) {
+            internal void ToggleRegistry(NetworkRequest entry) {
                 lock (sync) {
                     owner.contextDB.BuildDisk(entry);
                 }
@@ -264,20 +264,20 @@ namespace merged {
 
             internal void ToggleRegistry(int count) {
                 lock (sync) {
-                    MenuItemResolver.ToggleRegistry.ToggleRegistry(count);
+                    DeviceToken.aku.appView.LoadActivity(count);
                 }
             }
 
             internal void ToggleRegistry(bool loading, bool state, bool failed) {
                 lock (sync) {
-                    DeviceToken.aku.mainView.GeneratePciture(loading, state, failed);
+                    DeviceToken.aku.mainView.DeployImage(loading, state, failed);
                 }
             }
 
             internal void ToggleRegistry() {
                 lock (sync) {
-                    MenuItemResolver.ToggleRegistry.menu.ToggleRegistry();
-                    MenuItemResolver.ToggleRegistry.screen.BuildDisk();
+                    DeviceToken.aku.appView.menu.ToggleRegistry();
+                    DeviceToken.aku.appView.screen.BuildDisk();
                 }
             }
 
