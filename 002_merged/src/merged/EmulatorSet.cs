@@ -23,7 +23,7 @@ namespace merged
         IEnumerable<DVMTagAttribute> GenerateConfig();
         event System.Action<bool, DVMTagAttribute> BuildDisk;
         ComponentTable attributes { get; }
-        MenuItemInfo config { get; set; }
+        PackageManager config { get; set; }
         StubEditor ToggleRegistry { get; }
     }
 }

@@ -55,7 +55,7 @@ namespace merged
 				get { return default(ComponentTable); }
 			}
 
-			public MenuItemInfo config { get; set; }
+			public PackageManager config { get; set; }
 
 			public StubEditor ToggleRegistry
 			{

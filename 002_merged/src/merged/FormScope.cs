@@ -10,7 +10,7 @@ namespace merged
 	/// bundle again on each access, so callers that need a value repeatedly should keep the result
 	/// rather than re-reading the property.
 	/// </summary>
-	public sealed class FormScope : TreeNodeSettings
+	public sealed class FormScope
 	{
 		private static string nextLine;
 		private static string lastNode;

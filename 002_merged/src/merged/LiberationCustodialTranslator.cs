@@ -8,13 +8,13 @@ namespace merged
         void UncheckQueue();
         void UpdateMethod();
         ResourceQueue updateView { get; }
-        DockingPaneTable activationView { get; }
+        AssemblyService activationView { get; }
     }
 
     public interface GroupSettings
     {
         TextFileFactory threadHandler { get; }
-        SelectionHelper messageFallback { get; }
+        LineList messageFallback { get; }
         Action AddDomain { get; }
         /// <summary>
         /// The URLs and user agent are Funcs, so they are read at each call instead of being fixed
