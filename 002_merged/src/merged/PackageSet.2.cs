@@ -397,6 +397,15 @@ namespace merged
 			{
 				return childOutput.LocationMode;
 			}
+
+			/// <summary>
+			/// The script's resolver, asked first for each file: a Stream it returns is read in the
+			/// file's place, anything else refers the lookup back to the backup.
+			/// </summary>
+			public void read_or_ref(Func<string, object> resolve)
+			{
+				childOutput.back_resolve = resolve;
+			}
 		}
 	}
 }

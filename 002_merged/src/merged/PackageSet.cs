@@ -245,7 +245,7 @@ namespace merged
             PackageSet.UpdateMethod.Operations.SetMember<Func<string, string, bool, string>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195248), new Func<string, string, bool, string>(locals.JoinCommand));
             PackageSet.UpdateMethod.Operations.SetMember<Func<IDictionary<object, object>>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195267), new Func<IDictionary<object, object>>(locals.urlInitialized.get_file_list));
             PackageSet.UpdateMethod.Operations.SetMember<Func<LineToken>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195294), new Func<LineToken>(locals.urlInitialized.get_location_mode));
-            PackageSet.UpdateMethod.Operations.SetMember<EditorOptions>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195329), new EditorOptions(locals.urlInitialized.read_or_ref));
+            PackageSet.UpdateMethod.Operations.SetMember<Action<Func<string, object>>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195329), new Action<Func<string, object>>(locals.urlInitialized.read_or_ref));
             PackageSet.UpdateMethod.Operations.SetMember<Action<object, string>>(locals.urlInitialized.userDataHandle, MemoryDesigner.PublishResource(195352), new Action<object, string>(locals.DisposeOutline));
 
             return locals.urlInitialized;

@@ -51,7 +51,7 @@ namespace merged
                 // Text is encoded with the "Cyrillic" code page before parsing. Characters outside
                 // that page are replaced by the encoder's fallback. Any exception, including an
                 // unknown encoding name, makes this return false.
-                json = NavigateDisk(ResourceSet.UpdateMethod(Encoding.GetEncoding("Cyrillic").GetBytes(jsonText), 0));
+                json = NavigateDisk(NodeAttribute.ToggleRegistry(Encoding.GetEncoding("Cyrillic").GetBytes(jsonText), 0));
             } catch {
                 return false;
             }
@@ -59,13 +59,13 @@ namespace merged
         }
 
         /// <summary>
-        /// Same contract, but the string is parsed without re-encoding.
+        /// Same contract, but the string names the property-list file to read.
         /// </summary>
         public bool LoadActivity(string jsonText, out dynamic json)
         {
             json = null;
             try {
-                json = NavigateDisk(ResourceSet.UpdateMethod(jsonText));
+                json = NavigateDisk(NodeAttribute.ToggleRegistry(jsonText));
             } catch {
                 return false;
             }
@@ -85,7 +85,7 @@ namespace merged
                 return dict;
             }
             if (obj is List<dynamic>) {
-                var list = new List();
+                var list = new PythonList();
                 foreach (var value in (obj as List<dynamic>)) {
                     list.Add(NavigateDisk(value));
                 }
