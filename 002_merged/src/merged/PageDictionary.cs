@@ -114,6 +114,22 @@ namespace merged
         }
 
         /// <summary>
+        /// Schedules the unloading of the stored folders: each is dropped as BuildActivator drops
+        /// one, but stays in the stored list.
+        /// </summary>
+        void ViewMenu()
+        {
+            EditorOptions.ThreadHandler.DisposeOutline(new ContextEventArgs(() =>
+            {
+                foreach (string path in RebuildPath())
+                {
+                    m_SearchThemeTable.LoadActivity(path);
+                    m_LoadDisplay?.FreeBitmap(path);
+                }
+            }));
+        }
+
+        /// <summary>
         /// Gets all loaded trees with the given path.
         /// </summary>
         public IEnumerable<TextFileTree> DisposeFile(string path)
