@@ -25,6 +25,8 @@ namespace merged
             this.childOutput = getNewPath;
             this.userDataHandle = unpackImageBlock;
             this.urlInitialized = copyToClipboard ?? Console.WriteLine;
+            // .NET knows the "Cyrillic" code page that UncheckQueue uses only through this provider.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         }
 
         public Task<Stream> QuoteBookmark(Task<Stream> streamTask, int timeout)
