@@ -11,7 +11,7 @@ namespace merged
     /// Tiles are built once per pane and carry one of the four action fields as their click
     /// handler. Subscribers are attached through the add_/remove_ methods.
     /// </summary>
-    public sealed class ActivityAttribute : XmlFileSet, TemplateDictionary
+    public class ActivityAttribute : XmlFileSet, TemplateDictionary
     {
         private Action urlInitialized;
         private Action userDataHandle;

@@ -24,7 +24,7 @@ namespace merged
 		
 		public MenuDesigner alx = new MenuDesigner();
 		
-		public FunctionAttribute aly = new FunctionAttribute();
+		public ICloudReminderPresenter aly = new ICloudReminderPresenter();
 		
 		public void ToggleRegistry(TemplateSerializer view, StreamProvider token)
 		{

@@ -32,6 +32,11 @@ namespace merged
 
 		NodeHelper deviceTextView { get; }
 
+		/// <summary>
+		/// The iCloud reminder box, whose presenter is ICloudReminderPresenter (DirectoryList.aly).
+		/// </summary>
+		ICloudReminderView icloudReminder { get; }
+
 		DeviceStack SplitStore { get; set; }
 
 		/// <summary>
