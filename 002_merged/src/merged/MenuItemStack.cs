@@ -80,7 +80,7 @@ namespace merged {
 				// to the end, even when no extension is found.
 				var s = y.Result;
 				var r =BookmarkCollection.PublishResource (s);
-				if (r != PackageContext.queryHandle) {
+				if (r != PcitureStream.rootFont) {
 					at.urlInitialized = QuoteNode (at.urlInitialized, r.Extension, false);
 				}
 				s.CopyTo (Stream.Null);
