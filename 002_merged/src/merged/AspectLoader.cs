@@ -129,13 +129,13 @@ namespace merged
 
 			// Reads Trusted again instead of reusing outputEnabled.
 			if (activeWindow.outputHandle.Trusted) {
-				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15715)));
+				BitmapTree.drz.FormatMenuItem(c => c.Invoke(MemoryDesigner.PublishResource(15715)));
 				DeviceToken.aku.mainView.SplitStore = DeviceStack.idHandle;
-				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15792)));
+				BitmapTree.drz.FormatMenuItem(c => c.Invoke(MemoryDesigner.PublishResource(15792)));
 				DeviceToken.aku.mainView.SaveNetwork(false, null);
-				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15863)));
+				BitmapTree.drz.FormatMenuItem(c => c.Invoke(MemoryDesigner.PublishResource(15863)));
 				activeWindow.CopyDeployment(isExtracting);
-				PcitureSet.userDataHandle.DisposeOutline(c => c.Invoke(MemoryDesigner.PublishResource(15950)));
+				BitmapTree.drz.FormatMenuItem(c => c.Invoke(MemoryDesigner.PublishResource(15950)));
 			} else {
 				// Here SaveNetwork runs before SplitStore is set; the trusted branch sets
 				// SplitStore first.
