@@ -18,5 +18,6 @@ namespace merged
         /// The application's icon (DeviceToken hands it to EditorOptions as the app icon).
         /// </summary>
         byte[] ToggleRegistry { get; }
+        System.IO.Stream CleanConnection();
     }
 }

@@ -323,15 +323,15 @@ namespace merged
 
   #region Bookmark Browser
 
-  public sealed class ProcessEditor : AspectResolver<BrowserHistory, SelectionScope> {
+  public sealed class ProcessEditor : AspectResolver<BrowserHistory, MethodContext> {
     public ProcessEditor() {}
 
-    protected override SelectionScope UncheckQueue(int index,
+    protected override MethodContext UncheckQueue(int index,
                                                            BrowserHistory source) {
-      return new SelectionScope(index, source);
+      return new MethodContext(index, source);
     }
 
-    protected override bool UpdateMethod(SelectionScope data,
+    protected override bool UpdateMethod(MethodContext data,
                                                 DateTime begin,
                                                 DateTime end) {
       // Only the calendar day counts and both ends are inclusive: a visit at 08:00 on the 3rd
@@ -340,7 +340,7 @@ namespace merged
              data.Source.VisitDateTime.Date <= end.Date;
     }
 
-    protected override bool TestBuilder(SelectionScope data,
+    protected override bool TestBuilder(MethodContext data,
                                               string searchPattern) {
       // Matching ignores case and checks title or address. An empty or missing field never
       // matches, and an empty pattern matches any non-empty field.
@@ -357,7 +357,7 @@ namespace merged
       return isTitleMatch || isURLMatch;
     }
 
-    protected override bool DisposePackage(SelectionScope data,
+    protected override bool DisposePackage(MethodContext data,
                                                DateTime searchDate) {
       // Matches visits on the same calendar day, whatever the time.
       return data.Source.VisitDateTime.Date.Equals(searchDate.Date);
