@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
+using norbera.provider;
 using Newtonsoft.Json.Linq;
 
 namespace merged

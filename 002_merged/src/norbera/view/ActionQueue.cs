@@ -6,10 +6,9 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using norbera.presenter.DataViewModels;
-using GeneratedOutput.DataModels;
-using GeneratedOutput.PresenterProtocols;
 using System.Collections.ObjectModel;
 using merged;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace norbera.view {
     [Register ("NotesPreviewView")]
@@ -107,12 +106,12 @@ namespace norbera.view {
         private void IncreaseControl (object sender, EventArgs e)
         {
             var newIndex = sourceComboBox.SelectedIndex;
-            // The index is only valid while the combo box items still mirror FreeBitmap. LoadQueue
+            // The index is only valid while the combo box items still mirror Matches. LoadQueue
             // rebuilds both together.
-            FormEventArgs ArticleSite = this.filterSet.FreeBitmap[(int)newIndex];
+            FormEventArgs ArticleSite = this.filterSet.Matches[(int)newIndex];
             // The chosen source is kept so a later search applies the same source filter.
             this.messageEnabled = ArticleSite;
-            this.filterSet.JoinSelection(this.messageEnabled);
+            this.filterSet.SelectHandler(this.messageEnabled);
 
             RebuildSelection ();
         }
@@ -172,7 +171,7 @@ namespace norbera.view {
 
         private void LoadQueue()
         {
-            ObservableCollection<FormEventArgs> Articles = this.filterSet.FreeBitmap;
+            ObservableCollection<FormEventArgs> Articles = this.filterSet.Matches;
             List<string> beamSettings = new List<string> ();
             using (IEnumerator<FormEventArgs> enumerator = Articles.GetEnumerator ()) {
                 while (enumerator.MoveNext()) {
@@ -181,7 +180,7 @@ namespace norbera.view {
                 }
             }
 
-            // Titles are added in FreeBitmap order, so combo box index N is FreeBitmap[N].
+            // Titles are added in Matches order, so combo box index N is Matches[N].
             // IncreaseControl depends on this when it maps the selected index back.
             this.rootVersion.PublishResource (beamSettings);
             // LoadQueue can be reached from the static event and from ResolveImage. AppKit
@@ -240,12 +239,12 @@ namespace norbera.view {
 
         protected override void EditOutline(Note note)
         {
-            // Must run first, because FormattedTitle and UncheckEditor are read from addressCount
+            // Must run first, because FormattedTitle and AttachmentsTitle are read from addressCount
             // afterwards.
             addressCount.TestBuilder(note);
 
             noteContent.Value = this.addressCount.FormattedTitle;
-            lNote.StringValue = String.Format(MemoryDesigner.PublishResource(147231), AssemblyConverter.AttachClient(note.NoteType), this.addressCount.UncheckEditor);
+            lNote.StringValue = String.Format(MemoryDesigner.PublishResource(147231), AssemblyConverter.AttachClient(note.NoteType), this.addressCount.AttachmentsTitle);
 
             CloneActivator(note);
         }
@@ -261,7 +260,7 @@ namespace norbera.view {
             multiselectionLabel.StringValue = multiSelectionText;
 
             noteContent.Font = NSFont.SystemFontOfSize (13);
-            noteContent.Value = addressCount.LoadActivity;
+            noteContent.Value = addressCount.Body;
 
             // All detail views share one visibility and show only when isMultiselected is true.
             // The multiselection label takes the opposite state.
