@@ -305,6 +305,13 @@ namespace norbera.presenter
                     GenerateConfig();
             }
 
+            private void GenerateConfig() {
+                // The state is set to -1 before the enumerator is disposed, so a repeated Dispose
+                // no longer matches -3 or 1 and skips cleanup.
+                state = -1;
+                entryEnumerator.Dispose();
+            }
+
             ToolbarEditor<A> IEnumerator<ToolbarEditor<A>>.Current
             {
                 get
@@ -385,7 +392,7 @@ namespace norbera.presenter
         private sealed class Assembly
         {
             public HashSet<string> lockCollection;
-            public ViewManager viewManager;
+            public BookmarkSettings viewManager;
             public ToolboxAttribute toolbox;
             public ToolboxList toolboxList;
 
@@ -409,7 +416,7 @@ namespace norbera.presenter
             internal IEnumerable<JObject> ToggleRegistry() {
                 // lockCollection[0] names the record source and lockCollection[1] the flag field,
                 // so at least two entries are required.
-                IEnumerable<JObject> records = owner.viewManager.ReplaceConfig(lockCollection[0], CancellationToken.None);
+                IEnumerable<JObject> records = owner.viewManager.ReduceProcess(lockCollection[0], false, CancellationToken.None);
                 // The default filter is stored on first use and reused on later calls.
                 return records.Where(filter ?? (filter = ToggleRegistry));
             }
@@ -436,7 +443,7 @@ namespace norbera.presenter
             }
 
             internal IEnumerable<DataViewModel> ExitDockingPane() {
-                return ClientService.ToggleRegistry(aspect.owner.viewManager.EditForm, lockCollection(), tag, new BookmarkContext(aspect.owner.viewManager.EnableStore), aspect.owner.toolbox.BatchBuildStream, aspect.owner.toolboxList.emulator.attributes, CancellationToken.None);
+                return AspectEventArgs.ViewMenu(aspect.owner.viewManager.UnregisterStore, lockCollection(), tag, new BuilderLayout(aspect.owner.viewManager.Sort), (t, b, ct) => aspect.owner.toolbox.BatchBuildStream(t, ct), aspect.owner.toolboxList.emulator.attributes, CancellationToken.None);
             }
         }
         private sealed class StubStack
@@ -446,7 +453,7 @@ namespace norbera.presenter
 
             internal System.Collections.Generic.IEnumerable<Newtonsoft.Json.Linq.JObject> ToggleRegistry() {
                 // Blocks on the asynchronous read. Each call fetches and parses the records again.
-                JArray records = JArray.Parse(ResourceDictionary.ToggleRegistry(owner.viewManager.EnableStore(lockCollection).InsertProject(CancellationToken.None).Result)) ?? new JArray();
+                JArray records = JArray.Parse(ResourceDictionary.ToggleRegistry(owner.viewManager.Sort(lockCollection).OpenServer(CancellationToken.None).Result)) ?? new JArray();
                 // Non-object array elements are skipped, and the result is materialized into an
                 // array.
                 return records.Where(ccc => ccc is JObject).Cast<JObject>().ToArray();
@@ -464,7 +471,7 @@ namespace norbera.presenter
             }
 
             internal IEnumerable<DataViewModel> ExitDockingPane() {
-                return ClientService.ToggleRegistry(stack.owner.viewManager.EditForm, lockCollection(), tag, new BookmarkContext(stack.owner.viewManager.EnableStore), stack.owner.toolbox.BatchBuildStream, stack.owner.toolboxList.emulator.attributes, CancellationToken.None);
+                return AspectEventArgs.ViewMenu(stack.owner.viewManager.UnregisterStore, lockCollection(), tag, new BuilderLayout(stack.owner.viewManager.Sort), (t, b, ct) => stack.owner.toolbox.BatchBuildStream(t, ct), stack.owner.toolboxList.emulator.attributes, CancellationToken.None);
             }
         }
         private sealed class ItemConverters
