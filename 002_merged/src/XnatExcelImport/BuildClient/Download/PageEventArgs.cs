@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace merged
+{
+	/// <summary>
+	/// The signed-in account's listing (OutlineLoader.metadata): its backups, one RegistryInvoker
+	/// a device, each with its snapshots.
+	/// </summary>
+	public sealed class PageEventArgs
+	{
+		public List<RegistryInvoker> urlInitialized { get; } = new List<RegistryInvoker>();
+	}
+}
