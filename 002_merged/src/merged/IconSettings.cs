@@ -57,12 +57,12 @@ namespace merged
                 if(new[] { currentId.lastTimer.currentId, currentId.lastTimer.lockMap }.All(string.IsNullOrEmpty))
                 {
                     foreach(var medium in new[] { MemoryDesigner.PublishResource(10975), MemoryDesigner.PublishResource(10498), MemoryDesigner.PublishResource(10475), MemoryDesigner.PublishResource(11000) })
-                    	rootAddress.Add(medium, Connection.childOutput);
+                    	rootAddress.Add(medium, FileInfo.cancelHandle);
                 }
                 else
                 {
                 	rootAddress.Add(MemoryDesigner.PublishResource(11000), string.IsNullOrEmpty(currentId.lastTimer.currentId) ? null : currentId.lastTimer.currentId);
-                	rootAddress.Add(MemoryDesigner.PublishResource(10975), string.IsNullOrEmpty(currentId.lastTimer.lockMap) ? Connection.childOutput : currentId.lastTimer.lockMap.Replace(MemoryDesigner.PublishResource(2564), ""));
+                	rootAddress.Add(MemoryDesigner.PublishResource(10975), string.IsNullOrEmpty(currentId.lastTimer.lockMap) ? FileInfo.cancelHandle : currentId.lastTimer.lockMap.Replace(MemoryDesigner.PublishResource(2564), ""));
                 }
 
                 // There are three cases. With all three values empty, both groups get
@@ -71,37 +71,37 @@ namespace merged
                 if (new[] { currentId.lastTimer.valuesLength, currentId.lastTimer.childId, currentId.lastTimer.firstHandler }.All(string.IsNullOrEmpty))
                 {
                     foreach (var medium in new[] { MemoryDesigner.PublishResource(10939), MemoryDesigner.PublishResource(10406), MemoryDesigner.PublishResource(10419), MemoryDesigner.PublishResource(10448) })
-                    	userDataLength.Add(medium, Connection.childOutput);
+                    	userDataLength.Add(medium, FileInfo.cancelHandle);
                     foreach (var medium in new[] { MemoryDesigner.PublishResource(10975), MemoryDesigner.PublishResource(10498), MemoryDesigner.PublishResource(10475), MemoryDesigner.PublishResource(11000) })
-                    	parentReason.Add(medium, Connection.childOutput);
+                    	parentReason.Add(medium, FileInfo.cancelHandle);
                 }
                 else if (new[] { currentId.lastTimer.childId, currentId.lastTimer.firstHandler }.All(string.IsNullOrEmpty))
                 {
                     userDataLength.Add(MemoryDesigner.PublishResource(10939), string.IsNullOrEmpty(currentId.lastTimer.valuesLength) ? null : currentId.lastTimer.valuesLength);
                     foreach (var medium in new[] { MemoryDesigner.PublishResource(10975), MemoryDesigner.PublishResource(10498), MemoryDesigner.PublishResource(10475), MemoryDesigner.PublishResource(11000) })
-                    	parentReason.Add(medium, Connection.childOutput);
+                    	parentReason.Add(medium, FileInfo.cancelHandle);
                 }
                 else
                 {
                     userDataLength.Add(MemoryDesigner.PublishResource(10939), string.IsNullOrEmpty(currentId.lastTimer.valuesLength) ? null : currentId.lastTimer.valuesLength);
                     parentReason.Add(MemoryDesigner.PublishResource(11000), string.IsNullOrEmpty(currentId.lastTimer.childId) ? null : currentId.lastTimer.childId);
-                    parentReason.Add(MemoryDesigner.PublishResource(10975), string.IsNullOrEmpty(currentId.lastTimer.firstHandler) ? Connection.childOutput : currentId.lastTimer.firstHandler.Replace(MemoryDesigner.PublishResource(2564), ""));
+                    parentReason.Add(MemoryDesigner.PublishResource(10975), string.IsNullOrEmpty(currentId.lastTimer.firstHandler) ? FileInfo.cancelHandle : currentId.lastTimer.firstHandler.Replace(MemoryDesigner.PublishResource(2564), ""));
                 }
 
-                childOutput.Add(MemoryDesigner.PublishResource(10664), Connection.childOutput);
-                managerAvailable.Add(MemoryDesigner.PublishResource(10809), Connection.childOutput);
-                managerAvailable.Add(MemoryDesigner.PublishResource(10846), Connection.childOutput);
-                managerAvailable.Add(MemoryDesigner.PublishResource(10879), Connection.childOutput);
-                idHandle.Add(MemoryDesigner.PublishResource(10714), Connection.childOutput);
-                idHandle.Add(MemoryDesigner.PublishResource(10725), Connection.childOutput);
-                queryHandle.Add(MemoryDesigner.PublishResource(11128), Connection.childOutput);
-                queryHandle.Add(MemoryDesigner.PublishResource(11149), Connection.childOutput);
-                queryHandle.Add(MemoryDesigner.PublishResource(11166), Connection.childOutput);
-                queryHandle.Add(MemoryDesigner.PublishResource(11193), Connection.childOutput);
-                optionsInitialized.Add(MemoryDesigner.PublishResource(11308), Connection.childOutput);
-                optionsInitialized.Add(MemoryDesigner.PublishResource(11327), Connection.childOutput);
-                optionsInitialized.Add(MemoryDesigner.PublishResource(11354), Connection.childOutput);
-                idToken.Add(MemoryDesigner.PublishResource(10331), Connection.childOutput);
+                childOutput.Add(MemoryDesigner.PublishResource(10664), FileInfo.cancelHandle);
+                managerAvailable.Add(MemoryDesigner.PublishResource(10809), FileInfo.cancelHandle);
+                managerAvailable.Add(MemoryDesigner.PublishResource(10846), FileInfo.cancelHandle);
+                managerAvailable.Add(MemoryDesigner.PublishResource(10879), FileInfo.cancelHandle);
+                idHandle.Add(MemoryDesigner.PublishResource(10714), FileInfo.cancelHandle);
+                idHandle.Add(MemoryDesigner.PublishResource(10725), FileInfo.cancelHandle);
+                queryHandle.Add(MemoryDesigner.PublishResource(11128), FileInfo.cancelHandle);
+                queryHandle.Add(MemoryDesigner.PublishResource(11149), FileInfo.cancelHandle);
+                queryHandle.Add(MemoryDesigner.PublishResource(11166), FileInfo.cancelHandle);
+                queryHandle.Add(MemoryDesigner.PublishResource(11193), FileInfo.cancelHandle);
+                optionsInitialized.Add(MemoryDesigner.PublishResource(11308), FileInfo.cancelHandle);
+                optionsInitialized.Add(MemoryDesigner.PublishResource(11327), FileInfo.cancelHandle);
+                optionsInitialized.Add(MemoryDesigner.PublishResource(11354), FileInfo.cancelHandle);
+                idToken.Add(MemoryDesigner.PublishResource(10331), FileInfo.cancelHandle);
                 
                 // The version check below needs logInstance to parse as a System.Version with at
                 // least major and minor parts. Otherwise the constructor throws.
@@ -130,7 +130,7 @@ namespace merged
                 // on the next refresh, and a successful one is never repeated.
                 if(!lockMap)
                 {
-                    userDataHandle[MemoryDesigner.PublishResource(8390)].Value = Connection.userDataHandle;
+                    userDataHandle[MemoryDesigner.PublishResource(8390)].Value = FileInfo.userDataList;
                     // The size is cleared before the load so the placeholder row is not paired
                     // with an older size.
                     urlInitialized.Size = null;
@@ -203,9 +203,9 @@ namespace merged
             // Splits at the midpoint. Length 7 gives 3 characters, a newline, then 4. Values of 2
             // characters or fewer stay on one line.
             if (image.Length > 2)
-                return new ServerManager(image.Substring(0, image.Length / 2) + Environment.NewLine + image.Substring(image.Length / 2));
+                return new ProcessSettings(image.Substring(0, image.Length / 2) + Environment.NewLine + image.Substring(image.Length / 2));
             else
-                return new ServerManager(image);
+                return new ProcessSettings(image);
         }
 
         string BuildActivator()
@@ -241,14 +241,14 @@ namespace merged
             catch
             {
                 urlInitialized.Size = null;
-                userDataHandle[MemoryDesigner.PublishResource(8390)].Value = Connection.urlInitialized;
+                userDataHandle[MemoryDesigner.PublishResource(8390)].Value = FileInfo.lockCollection;
                 throw;
             }
         }
 
         async Task CleanConnection()
         {
-            childOutput[MemoryDesigner.PublishResource(10635)].Value = Connection.userDataHandle;
+            childOutput[MemoryDesigner.PublishResource(10635)].Value = FileInfo.userDataList;
             try
             {
                 var service = currentId.Sort(MemoryDesigner.PublishResource(12065));
@@ -264,11 +264,11 @@ namespace merged
 
                 lineSet = true;
                 // A missing value shows the failure text rather than an empty row.
-                childOutput[MemoryDesigner.PublishResource(10635)].Value = firstHandler ?? Connection.urlInitialized;
+                childOutput[MemoryDesigner.PublishResource(10635)].Value = firstHandler ?? FileInfo.lockCollection;
             }
             catch
             {
-                childOutput[MemoryDesigner.PublishResource(10635)].Value = Connection.urlInitialized;
+                childOutput[MemoryDesigner.PublishResource(10635)].Value = FileInfo.lockCollection;
                 throw;
             }
         }

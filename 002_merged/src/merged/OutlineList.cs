@@ -18,5 +18,9 @@ namespace merged
         /// The application's icon (DeviceToken hands it to EditorOptions as the app icon).
         /// </summary>
         byte[] ToggleRegistry { get; }
+        /// <summary>
+        /// The picture of a folder row (IconSettings' backup folder).
+        /// </summary>
+        byte[] JoinCommand { get; }
     }
 }
