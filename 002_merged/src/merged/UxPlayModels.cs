@@ -92,7 +92,7 @@ namespace merged
     }
 
     public bool get_CloseConfig() {
-      return MenuEventArgs.IncreaseFile(filesSource.Task);
+      return norbera.provider.MenuEventArgs.IncreaseFile(filesSource.Task);
     }
 
     /// <summary>
@@ -108,11 +108,11 @@ namespace merged
     public override ConditionSet TestBuilder(string name) {
       var item = userDataHandle.Sort(name);
       if (item is GroupLayout.TemplateProvider file) {
-        return new GroupLayout.ToolbarStream(file, urlInitialized.get_attributes());
+        return new GroupLayout.ToolbarStream(file, urlInitialized.attributes);
       }
 
       if (item is LineStack dir) {
-        return dir.ReduceEmulator(urlInitialized.get_attributes());
+        return dir.ReduceEmulator(urlInitialized.attributes);
       }
 
       return null;
@@ -224,7 +224,7 @@ namespace merged
           token.ThrowIfCancellationRequested();
           // FileMode.Create overwrites any existing file. Failures surface as exceptions, so the
           // method never returns false.
-          using (var destStream = new FileStream(filename, FileMode.Create)) {
+          using (var destStream = new System.IO.FileStream(filename, FileMode.Create)) {
             inputStream.CopyTo(destStream);
           }
         }
@@ -312,7 +312,7 @@ namespace merged
 			using (var stream = await source.DeployProcess(token)) {
 			  token.ThrowIfCancellationRequested();
 			  // Overwrites an existing file at the local path.
-			  using (var destStream = new FileStream(local, FileMode.Create)) {
+			  using (var destStream = new System.IO.FileStream(local, FileMode.Create)) {
 			    await stream.CopyToAsync(destStream);
 			  }
 			}
@@ -323,15 +323,15 @@ namespace merged
 
   #region Bookmark Browser
 
-  public sealed class ProcessEditor : AspectResolver<BrowserHistory, SelectionScope> {
+  public sealed class ProcessEditor : AspectResolver<BrowserHistory, MethodContext> {
     public ProcessEditor() {}
 
-    protected override SelectionScope UncheckQueue(int index,
+    protected override MethodContext UncheckQueue(int index,
                                                            BrowserHistory source) {
-      return new SelectionScope(index, source);
+      return new MethodContext(index, source);
     }
 
-    protected override bool UpdateMethod(SelectionScope data,
+    protected override bool UpdateMethod(MethodContext data,
                                                 DateTime begin,
                                                 DateTime end) {
       // Only the calendar day counts and both ends are inclusive: a visit at 08:00 on the 3rd
@@ -340,7 +340,7 @@ namespace merged
              data.Source.VisitDateTime.Date <= end.Date;
     }
 
-    protected override bool TestBuilder(SelectionScope data,
+    protected override bool TestBuilder(MethodContext data,
                                               string searchPattern) {
       // Matching ignores case and checks title or address. An empty or missing field never
       // matches, and an empty pattern matches any non-empty field.
@@ -357,7 +357,7 @@ namespace merged
       return isTitleMatch || isURLMatch;
     }
 
-    protected override bool DisposePackage(SelectionScope data,
+    protected override bool DisposePackage(MethodContext data,
                                                DateTime searchDate) {
       // Matches visits on the same calendar day, whatever the time.
       return data.Source.VisitDateTime.Date.Equals(searchDate.Date);
