@@ -45,7 +45,7 @@ namespace norbera.provider
 
 		public ActionScope category
 		{
-			get { return null; }
+			get { return default(ActionScope); }
 		}
 
 		public string name
@@ -229,7 +229,7 @@ namespace norbera.provider
 
 		void NavigatePane()
 		{
-			ServerContext.FreeBitmap(source, key => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, key), CancellationToken.None);
+			ToolboxProvider.ToggleRegistry(source, key => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, key), CancellationToken.None);
 		}
 
 	}
