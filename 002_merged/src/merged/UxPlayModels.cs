@@ -93,7 +93,7 @@ namespace merged
     }
 
     public bool get_CloseConfig() {
-      return MenuEventArgs.IncreaseFile(filesSource.Task);
+      return norbera.provider.MenuEventArgs.IncreaseFile(filesSource.Task);
     }
 
     /// <summary>
@@ -109,11 +109,11 @@ namespace merged
     public override ConditionSet TestBuilder(string name) {
       var item = userDataHandle.Sort(name);
       if (item is GroupLayout.TemplateProvider file) {
-        return new GroupLayout.ToolbarStream(file, urlInitialized.get_attributes());
+        return new GroupLayout.ToolbarStream(file, urlInitialized.attributes);
       }
 
       if (item is LineStack dir) {
-        return dir.ReduceEmulator(urlInitialized.get_attributes());
+        return dir.ReduceEmulator(urlInitialized.attributes);
       }
 
       return null;
@@ -225,7 +225,7 @@ namespace merged
           token.ThrowIfCancellationRequested();
           // FileMode.Create overwrites any existing file. Failures surface as exceptions, so the
           // method never returns false.
-          using (var destStream = new FileStream(filename, FileMode.Create)) {
+          using (var destStream = new System.IO.FileStream(filename, FileMode.Create)) {
             inputStream.CopyTo(destStream);
           }
         }
@@ -313,7 +313,7 @@ namespace merged
 			using (var stream = await source.DeployProcess(token)) {
 			  token.ThrowIfCancellationRequested();
 			  // Overwrites an existing file at the local path.
-			  using (var destStream = new FileStream(local, FileMode.Create)) {
+			  using (var destStream = new System.IO.FileStream(local, FileMode.Create)) {
 			    await stream.CopyToAsync(destStream);
 			  }
 			}
