@@ -16,7 +16,7 @@ namespace merged {
 		ReferenceInfo(ToolbarEventArgs<A> a){
 			syncRoot = new Object();
 			producer = a;
-			pendingResult = a.BeginInvoke (null, null);
+			pendingResult = System.Threading.Tasks.Task.Run (() => a ());
 		}
 
 		public static ReferenceInfo<A> CopyAddin(ToolbarEventArgs<A> expression){
@@ -30,7 +30,7 @@ namespace merged {
 			lock(syncRoot)
 			{
 				if (!hasResult) {
-					result = producer.EndInvoke (pendingResult);
+					result = ((System.Threading.Tasks.Task<A>)pendingResult).Result;
 					hasResult = true;
 				}
 			}
@@ -42,7 +42,7 @@ namespace merged {
 		/// Waits for the result on a separate asynchronous call before running the action.
 		/// </summary>
 		public void CopyAddin(Action<A> action){
-			IAsyncResult asyncResult = new BuilderInfo (delegate { action (CopyAddin()); }).BeginInvoke (null, null);
+			IAsyncResult asyncResult = System.Threading.Tasks.Task.Run (delegate { action (CopyAddin()); });
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace merged
                 return;
             }
 
-            details.Add(label, description, null, null);
+            details.Add(label, new ObservableDetailVM(description, null, null));
         }
 
         public static object JoinCommand(string key)
