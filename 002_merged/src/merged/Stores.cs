@@ -20,7 +20,7 @@ namespace merged
             int status = AFCDirectoryRead(connection, directory, ref entryPtr);
             if (status == 0 && entryPtr != null)
             {
-                entry = ActivatorAttribute.CloseDisk(new IntPtr(entryPtr));
+                entry = Marshal.PtrToStringUTF8(new IntPtr(entryPtr));
                 return status;
             }
             entry = null;
@@ -63,13 +63,13 @@ namespace merged
                 void* domainRef = domain == null ? null : CFStringMakeConstantString(ToCString(domain));
                 IntPtr value = AMDeviceCopyValue(device, domainRef, nameRef);
 
-                IntPtr library = PcitureLayout.CloseDisk(DriveTree.CloseDisk(102166), 0);
+                IntPtr library = NetworkStack.JoinCommand(DriveTree.CloseDisk(102166), 0);
                 // Failing to open the library or find the symbol yields false, as does any
                 // exception, so false also means the value could not be checked.
                 if (library == IntPtr.Zero)
                     return false;
 
-                IntPtr symbol = PcitureLayout.CloseDisk(library, DriveTree.CloseDisk(102355));
+                IntPtr symbol = NetworkStack.PublishResource(library, DriveTree.CloseDisk(102355));
                 if (symbol == IntPtr.Zero)
                     return false;
 
@@ -82,6 +82,11 @@ namespace merged
                 return false;
             }
         }
+
+        /// <summary>
+        /// The text of a CoreFoundation string; a null reference gives null.
+        /// </summary>
+        static string CloseDisk(IntPtr value) => Foundation.NSString.FromHandle(value);
 
         public static string GetErrorText(uint code)
         {
@@ -143,7 +148,9 @@ namespace merged
         [System.Runtime.InteropServices.DllImport("/System/Library/PrivateFrameworks/MobileDevice.framework/MobileDevice", EntryPoint = "AMRestorePerformDFURestore", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         public static extern unsafe void AMRestorePerformDFURestore(void* device);
         [System.Runtime.InteropServices.DllImport("/System/Library/PrivateFrameworks/MobileDevice.framework/MobileDevice", EntryPoint = "AMRestoreRegisterForDeviceNotifications", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern unsafe int AMRestoreRegisterForDeviceNotifications(MemoryQueue dfuConnect, MemoryQueue recovery, MemoryQueue restoreConnect, MemoryQueue unknown0, uint unknown1, void* userInfo);
+        // The four callbacks go as function pointers (Marshal.GetFunctionPointerForDelegate): here
+        // MemoryQueue names the grid cell class, not this version's callback delegate.
+        public static extern unsafe int AMRestoreRegisterForDeviceNotifications(IntPtr dfuConnect, IntPtr recovery, IntPtr restoreConnect, IntPtr unknown0, uint unknown1, void* userInfo);
         [System.Runtime.InteropServices.DllImport("/System/Library/PrivateFrameworks/MobileDevice.framework/MobileDevice", EntryPoint = "sendCommandToDevice", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         public static extern unsafe int sendCommandToDevice(void* device, void* command, int verbose);
 
