@@ -8,6 +8,11 @@ namespace merged
 	/// </summary>
 	public sealed class PageEventArgs
 	{
+		/// <summary>
+		/// The account's id, the key of CommandQueue's loaders.
+		/// </summary>
+		public string userDataHandle { get; set; }
+
 		public List<RegistryInvoker> urlInitialized { get; } = new List<RegistryInvoker>();
 	}
 }
