@@ -6,5 +6,7 @@ namespace merged
     /// </summary>
     public interface ClientContext
     {
+        /// <summary>The file's id in the backup (its manifest hash).</summary>
+        string FileId { get; }
     }
 }

@@ -206,7 +206,7 @@ namespace merged {
 				OutlineLoader loader = this.loaders[backup.urlInitialized.urlInitialized.userDataHandle];
 				string root = DeviceToken.Platform.NavigateDisk.FirstOrDefault();
 				string latest = this.GetLatestName(backup.urlInitialized);
-				string folderName = ReferenceType.PublishResource(backup.urlInitialized.managerAvailable + MemoryDesigner.PublishResource(2564) + latest + MemoryDesigner.PublishResource(44128), ReferenceType.AddinToken.urlInitialized, false);
+				string folderName = ContextManager.ToggleRegistry(backup.urlInitialized.managerAvailable + MemoryDesigner.PublishResource(2564) + latest + MemoryDesigner.PublishResource(44128), ContextManager.ToolbarInvoker.lockCollection, false);
 
 				if (!this.ChooseFolder(root, folderName, out string folder)) {
 					progress.TestBuilder(MemoryDesigner.PublishResource(44153), MemoryDesigner.PublishResource(44172));
@@ -294,7 +294,7 @@ namespace merged {
 								.Where(pair => pair.Value.IsFaulted)
 								.Where(pair => pair.Value.Exception.InnerException is ServerStack)
 								.Select(pair => new KeyValuePair<ClientContext, ServerStack>(pair.Key, pair.Value.Exception.InnerException as ServerStack));
-							PluginProvider.PublishResource.DeleteBitmap(MemoryDesigner.PublishResource(44398), new object[0]);
+							BitmapTree.drz.FormatMenuItem(log => log(MemoryDesigner.PublishResource(44398), new object[0]));
 							// Precedence: the first recorded failure wins, then a cancel. Only
 							// otherwise are per-file problems collected, and those do not abort
 							// the restore.
@@ -324,24 +324,24 @@ namespace merged {
 
 					// The models are enumerated again so the manifest lists every file present on
 					// disk, including ones kept from an earlier run.
-					List<FormDictionary.PackageProvider> packages = scope.BatchBuildStream(ActionLoader.JoinCommand(typeof(FileVM)), CancellationToken.None)
+					List<ToolbarDictionary.ContextQueue> packages = scope.BatchBuildStream(ActionLoader.JoinCommand(typeof(FileVM)), CancellationToken.None)
 						.Cast<FileVM>()
 						.Select(file => file.native)
 						.Where(native => File.Exists(Path.Combine(target, native.ManifestHash)))
-						.Select(native => new FormDictionary.PackageProvider { urlInitialized = native.domain, userDataHandle = native.itemPath, idHandle = native.lastModified, childOutput = native.Size })
+						.Select(native => new ToolbarDictionary.ContextQueue { variableHandle = native.domain, uriList = native.itemPath, edc = native.lastModified, edb = native.Size })
 						.ToList();
 					// Single throws unless exactly one registry matches the backup id. Last and
 					// Max below need a non-empty queryHandle. Such exceptions end up as UNKNOWN
 					// errors.
 					RegistryInvoker registryInvoker = page.urlInitialized.Single(registry => registry.userDataHandle == backupId);
-					FormDictionary.ClientEventArgs clientEventArgs = new FormDictionary.ClientEventArgs {
-						childOutput = registryInvoker.managerAvailable,
-						idHandle = registryInvoker.outputEnabled,
-						urlInitialized = registryInvoker.userDataLength
+					ToolbarDictionary.MemoryCollection clientEventArgs = new ToolbarDictionary.MemoryCollection {
+						versionInstance = registryInvoker.managerAvailable,
+						variableHandle = registryInvoker.outputEnabled,
+						uriList = registryInvoker.userDataLength
 					};
-					clientEventArgs.userDataHandle = registryInvoker.queryHandle.OrderBy(config => config.rootAddress).Last().idHandle;
-					clientEventArgs.managerAvailable = registryInvoker.queryHandle.Max(config => config.rootAddress);
-					if (!FormDictionary.LoadActivity(target, clientEventArgs, packages)) {
+					clientEventArgs.fontAvailable = registryInvoker.queryHandle.OrderBy(config => config.rootAddress).Last().idHandle;
+					clientEventArgs.ede = registryInvoker.queryHandle.Max(config => config.rootAddress);
+					if (!ToolbarDictionary.FormatMenuItem(target, clientEventArgs, packages)) {
 						throw ServerStack.AddDomain(StoreInfo.codes.FAILED_TO_CREATE_MANIFESTS, null, null, false);
 					}
 					succeeded = true;
@@ -353,7 +353,7 @@ namespace merged {
 					} else {
 						error = StoreInfo.UncheckQueue(StoreInfo.codes.UNKNOWN, string.Join(Environment.NewLine, DialogQueue.fgz(ex)));
 						DialogQueue.PathSettings symbolInvoker = DialogQueue.fhd(ex);
-						PluginProvider.PublishResource.DeleteBitmap(symbolInvoker.versionInstance, new object[0]);
+						BitmapTree.drz.FormatMenuItem(log => log(symbolInvoker.versionInstance, new object[0]));
 						DialogQueue.FormatMenuItem(new CommandQueue.PluginSite(ex), DialogQueue.MenuItemList.uriList);
 					}
 				}
@@ -439,9 +439,9 @@ namespace merged {
 				dictionary[item.Item1.ToString()] = 1;
 			}
 			string arg = string.Join(Environment.NewLine, dictionary.Select(pair => pair.Key + MemoryDesigner.PublishResource(44094) + pair.Value.ToString() + MemoryDesigner.PublishResource(44113)));
-			PluginProvider.PublishResource.DeleteBitmap(MemoryDesigner.PublishResource(42895), new object[] { arg });
+			BitmapTree.drz.FormatMenuItem(log => log(MemoryDesigner.PublishResource(42895), new object[] { arg }));
 			foreach (Tuple<StoreInfo, string> item2 in problems) {
-				PluginProvider.PublishResource.DeleteBitmap(MemoryDesigner.PublishResource(42980), new object[] { item2.Item2, item2.Item1 });
+				BitmapTree.drz.FormatMenuItem(log => log(MemoryDesigner.PublishResource(42980), new object[] { item2.Item2, item2.Item1 }));
 			}
 			return arg;
 		}

@@ -20,6 +20,7 @@ namespace merged
 			TASK_ERROR,
 			LIMIT_REACHED,
 			TERMS_OF_SERVICE_UPDATE,
+			NO_ACCESS_TO_PRODUCT,
 			NO_FILES_DOWNLOADED,
 			MFA_CANCELLED,
 			FILE_SIZE_MISMATCH,
@@ -108,6 +109,12 @@ namespace merged
 					"#Error_ServiceAgreementRequired_Challenge",
 					"#Error_ServiceAgreementRequired_Caption",
 					codes.TERMS_OF_SERVICE_UPDATE
+				),
+				new StoreInfo(
+					null,
+					"#Error_NoAccessToProduct",
+					"",
+					codes.NO_ACCESS_TO_PRODUCT
 				),
 				new StoreInfo(
 					null,
