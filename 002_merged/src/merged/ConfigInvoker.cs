@@ -5,7 +5,7 @@ using DockingPaneScope = XnatExcelImport.BuildClient.Download.DockingPaneScope;
 
 namespace merged
 {
-    internal sealed class ConfigInvoker : LineList, norbera.services.StoreSerializer
+    internal sealed class ConfigInvoker : CloudFile, norbera.services.StoreSerializer
     {
         /// <summary>
         /// Starts with size 0 and the current time until SplitCommand copies the real values.

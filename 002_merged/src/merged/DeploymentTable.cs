@@ -105,7 +105,7 @@ namespace merged
             var itemPath = (string)rootAddress.GetValue("Path");
 
             // Unlike photos, Path and RealPath stay separate here, and Type becomes the category.
-            yield return new LineList(name, Size, dateModified, itemPath, realPath, domain, this);
+            yield return new CloudFile(name, Size, dateModified, itemPath, realPath, domain, this);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace merged
                         // The date comes from the root object, not the item, so all items in one
                         // file share it. The joined path fills both the item path and the real
                         // path.
-                        yield return new LineList(name, Size, ReplaceBookmark(rootAddress), realPath, realPath, "PhotoLibraryItem", this);
+                        yield return new CloudFile(name, Size, ReplaceBookmark(rootAddress), realPath, realPath, "PhotoLibraryItem", this);
                     }
 
                     break;
@@ -101,7 +101,7 @@ namespace merged
                         }
                         // This case builds items the same way as Photos; only the category tag
                         // differs.
-                        yield return new LineList(name, Size, ReplaceBookmark(rootAddress), realPath, realPath, "ContactPhotos", this);
+                        yield return new CloudFile(name, Size, ReplaceBookmark(rootAddress), realPath, realPath, "ContactPhotos", this);
                     }
 
                     break;
