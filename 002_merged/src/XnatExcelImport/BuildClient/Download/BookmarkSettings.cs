@@ -6,9 +6,8 @@ using norbera.presenter;
 namespace merged
 {
 	/// <summary>
-	/// Written from its implementer (DockingPaneScope, the iCloud download source) and its caller
-	/// (ProcessSettings): a source of JSON records by path, of its files by path and of the record
-	/// readers per data tag.
+	/// A source of downloadable records (XnatExcelImport's DockingPaneScope): the item kinds it
+	/// lists, the JSON records under a path, and the file at a path.
 	/// </summary>
 	public interface BookmarkSettings
 	{
