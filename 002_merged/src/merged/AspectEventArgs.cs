@@ -413,8 +413,8 @@ public static class AspectEventArgs
 					ExitGroup(json, MemoryDesigner.PublishResource(122539)),
 					FreeBitmap(UpdateMethod(json, MemoryDesigner.PublishResource(121766))),
 					TimeSpan.FromSeconds(duration),
-					IncomingDirection: !TestBuilder(UpdateMethod(json, MemoryDesigner.PublishResource(121751))),
-					Unanswered: TestBuilder(UpdateMethod(json, MemoryDesigner.PublishResource(122554))))
+					!TestBuilder(UpdateMethod(json, MemoryDesigner.PublishResource(121751))),
+					!TestBuilder(UpdateMethod(json, MemoryDesigner.PublishResource(122554))))
 				{
 					Location = ExitGroup(json, MemoryDesigner.PublishResource(1696)),
 
@@ -434,8 +434,8 @@ public static class AspectEventArgs
 
 				var appLocation = new Location(
 					default(DateTime?),
-					NavigateDisk(UpdateMethod(location, MemoryDesigner.PublishResource(120108))),
-					NavigateDisk(UpdateMethod(location, MemoryDesigner.PublishResource(120091))),
+					(decimal)(NavigateDisk(UpdateMethod(location, MemoryDesigner.PublishResource(120108))) ?? 0),
+					(decimal)(NavigateDisk(UpdateMethod(location, MemoryDesigner.PublishResource(120091))) ?? 0),
 					ExitGroup(location, MemoryDesigner.PublishResource(122675)), ExitGroup(location, MemoryDesigner.PublishResource(122539)),
 					MemoryDesigner.PublishResource(122686));
 
@@ -460,9 +460,12 @@ public static class AspectEventArgs
 
 				var appAlarms = UncheckSelection(UpdateMethod(json, MemoryDesigner.PublishResource(122904))).ToList();
 
+				// The program's Appointment keeps the notes as its description, the location text,
+				// the times and the recurrence; it has no organiser, address, status, privacy or
+				// alarms, and no time zone or id comes with the record.
 				return new Appointment(
-					summary, name, addr1, addr2, appLocation, location1, start, end, appStatus, appAllDay,
-					appRecurrence, appInterval, appDuration, appRecurrenceEnd, appWeekStart, notes, appPrivate, appAlarms);
+					notes, location1, summary, start, end, "", appAllDay,
+					appRecurrence, appDuration, appInterval, appRecurrenceEnd, appWeekStart, null, false);
 			} },
 
 			{ ActionLoader.JoinCommand(typeof(Location)), (json, getFile, options) => DisableGroup((JObject)json) },
@@ -1771,7 +1774,8 @@ public static class AspectEventArgs
 				cLng = outVal;
 			}
 
-		var location = new Location(cdt, cLat, cLng, null, null, can);
+		// The program's Location holds decimals: a missing coordinate becomes 0.
+		var location = new Location(cdt, (decimal)(cLat ?? 0), (decimal)(cLng ?? 0), null, null, can);
 		return location;
 	}
 
@@ -1783,7 +1787,8 @@ public static class AspectEventArgs
 	{
 		var coordinates = MemoryDesigner.PublishResource(5969) ;
 
-		if (targetLoc.Latitude.HasValue && targetLoc.Longitude.HasValue)
+		// A missing coordinate is stored as 0 (DisableGroup), so 0, 0 counts as missing.
+		if (targetLoc.Latitude != 0 || targetLoc.Longitude != 0)
 		{
 			coordinates = targetLoc.Latitude + MemoryDesigner.PublishResource(76663)  + targetLoc.Longitude;
 		}

@@ -19,6 +19,14 @@ namespace norbera.presenter.DataViewModels {
 
         public bool iMessage;
 
+        /// <summary>
+        /// Written from their callers (AspectEventArgs, ConnectionTree): the conversation's id, the
+        /// conversation's other members, and the message's place in a reply thread (null outside one).
+        /// </summary>
+        public string ConversationId;
+        public string[] queryHandle;
+        public merged.ReferenceEventArgs ThreadInfo;
+
         public Sms() { }
         /// <summary>
         /// Date takes the received time. IsFromMe is the inverse of incoming, so an incoming
