@@ -20,12 +20,11 @@ namespace norbera.presenter.DataViewModels {
         public bool iMessage;
 
         /// <summary>
-        /// Written from their callers (AspectEventArgs, ConnectionTree): the conversation's id, the
-        /// conversation's other members, and the message's place in a reply thread (null outside one).
+        /// Written from their caller (AspectEventArgs): the conversation's id and the conversation's
+        /// other members.
         /// </summary>
         public string ConversationId;
         public string[] queryHandle;
-        public merged.ReferenceEventArgs ThreadInfo;
 
         public Sms() { }
         /// <summary>
