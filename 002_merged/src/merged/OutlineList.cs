@@ -4,7 +4,7 @@ namespace merged
     /// The platform's bundled resource files, each as its bytes (ServerSerializer.resources):
     /// DomainSite hands them out by media type.
     /// </summary>
-    public interface OutlineList
+    public partial interface OutlineList
     {
         byte[] DeleteBuilder { get; }
         byte[] RebuildBuilder { get; }
