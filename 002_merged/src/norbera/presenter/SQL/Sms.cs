@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace norbera.presenter.DataViewModels {
     [DVMTag("SMS", "SMS", "SMS")]
-    public class Sms: DataViewModel, merged.ViewDictionary, merged.OptionsResolver {
+    public partial class Sms: DataViewModel, merged.ViewDictionary, merged.OptionsResolver {
         /// <summary>
         /// The address-book entry of the actor, when one was matched.
         /// </summary>
