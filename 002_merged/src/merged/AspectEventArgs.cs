@@ -1201,7 +1201,9 @@ public static class AspectEventArgs
 			var vectorInfo = new VectorInfo<A>();
 			vectorInfo.urlInitialized = fileInfo.UncheckEditor;
 			fileInfo.idHandle = vectorInfo.PublishResource;
-			result = selector(new VectorEditor(new ActionDesigner(new SelectionSerializer(vectorInfo.urlInitialized), MemoryDesigner.PublishResource(47028) ), fileInfo.childOutput.Attributes)
+			// The loader is read as is: the wrapper another version put around it (ActionDesigner
+			// with a kind text; here ActionDesigner is the ECG view's presenter) is not in this tree.
+			result = selector(new VectorEditor(new SelectionSerializer(vectorInfo.urlInitialized), fileInfo.childOutput.Attributes)
 			{
 				itemPath = fileInfo.childOutput.itemPath,
 				name = fileInfo.childOutput.name,
@@ -1342,7 +1344,8 @@ public static class AspectEventArgs
 				() => TextFileScope.IncreaseFile(urlInitialized(new StringBuilder(userDataHandle).Append(MemoryDesigner.PublishResource(7865) ).Append(w.ToString()).Append(MemoryDesigner.PublishResource(123561) ).ToString()))
 			);
 
-			return new VectorEditor(new ActionDesigner(stream, MemoryDesigner.PublishResource(47028) ), childOutput.Attributes)
+			// The loader is read as is, as in the full-size case above.
+			return new VectorEditor(stream, childOutput.Attributes)
 			{
 				itemPath = childOutput.itemPath,
 				domain = childOutput.domain,
