@@ -2,47 +2,50 @@ using System.IO;
 
 namespace merged
 {
+	/// <summary>
+	/// Tells a file's type by its leading bytes, over the types PcitureStream describes.
+	/// </summary>
 	public static class BookmarkCollection
 	{
 		/// <summary>
 		/// Tried in this order and the first match wins, so order decides which format is reported.
 		/// </summary>
-		static readonly PackageContext[] urlInitialized = new PackageContext[]
+		static readonly PcitureStream[] urlInitialized = new PcitureStream[]
 		{
-			PackageContext.urlInitialized,
-			PackageContext.userDataHandle,
-			PackageContext.childOutput,
-			PackageContext.idHandle,
-			PackageContext.managerAvailable,
-			PackageContext.outputEnabled,
-			PackageContext.rootAddress,
-			PackageContext.userDataLength,
-			PackageContext.parentReason
+			PcitureStream.nextLine,
+			PcitureStream.lastNode,
+			PcitureStream.currentLog,
+			PcitureStream.urlInitialized,
+			PcitureStream.addressCount,
+			PcitureStream.propStorePosition,
+			PcitureStream.outputCount,
+			PcitureStream.messageMap,
+			PcitureStream.timerEnabled
 		};
-		public static PackageContext PublishResource(Stream headerFile)
+		public static PcitureStream PublishResource(Stream headerFile)
 		{
 			// One Read may return fewer bytes; any unread tail stays zero.
 			byte[] header = new byte[24];
 			int bytesRead = headerFile.Read(header, 0, header.Length);
 			return PublishResource(header);
 		}
-		public static PackageContext PublishResource(string path)
+		public static PcitureStream PublishResource(string path)
 		{
 			using (System.IO.FileStream stream = new System.IO.FileStream(path, FileMode.Open))
 			{
 				return PublishResource(stream);
 			}
 		}
-		public static PackageContext PublishResource(byte[] header)
+		public static PcitureStream PublishResource(byte[] header)
 		{
-			foreach (PackageContext format in urlInitialized)
+			foreach (PcitureStream format in urlInitialized)
 			{
-				if (format.FreeDevice(header))
+				if (format.ResolveTextFile(header))
 					return format;
 			}
 
 			// Fallback when nothing matches.
-			return PackageContext.queryHandle;
+			return PcitureStream.rootFont;
 		}
 	}
 }
