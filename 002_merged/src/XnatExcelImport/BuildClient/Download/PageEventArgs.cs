@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace merged
+{
+	/// <summary>
+	/// The signed-in account's listing (OutlineLoader.metadata): its backups, one RegistryInvoker
+	/// a device, each with its snapshots.
+	/// </summary>
+	public sealed class PageEventArgs
+	{
+		public List<RegistryInvoker> urlInitialized { get; } = new List<RegistryInvoker>();
+
+		/// <summary>
+		/// The account's id, under which CommandQueue keeps the account's signed-in client.
+		/// </summary>
+		public string userDataHandle { get; set; }
+	}
+}
