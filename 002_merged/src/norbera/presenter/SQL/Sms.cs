@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace norbera.presenter.DataViewModels {
     [DVMTag("SMS", "SMS", "SMS")]
-    public class Sms: DataViewModel, merged.ViewDictionary, merged.OptionsResolver {
+    public partial class Sms: DataViewModel, merged.ViewDictionary, merged.OptionsResolver {
         /// <summary>
         /// The address-book entry of the actor, when one was matched.
         /// </summary>
@@ -18,6 +18,13 @@ namespace norbera.presenter.DataViewModels {
         public bool Archived;
 
         public bool iMessage;
+
+        /// <summary>
+        /// Written from their caller (AspectEventArgs): the conversation's id and the conversation's
+        /// other members.
+        /// </summary>
+        public string ConversationId;
+        public string[] queryHandle;
 
         public Sms() { }
         /// <summary>
