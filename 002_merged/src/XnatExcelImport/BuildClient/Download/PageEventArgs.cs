@@ -14,10 +14,5 @@ namespace merged
 		public string userDataHandle { get; set; }
 
 		public List<RegistryInvoker> urlInitialized { get; } = new List<RegistryInvoker>();
-
-		/// <summary>
-		/// The account's id, under which CommandQueue keeps the account's signed-in client.
-		/// </summary>
-		public string userDataHandle { get; set; }
 	}
 }
