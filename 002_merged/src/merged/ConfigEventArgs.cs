@@ -31,7 +31,7 @@ namespace merged
 					                                              // Progress with an exCount of zero or less is not
 					                                              // passed on, so the caller sees only positive
 					                                              // counts.
-					                                              result = new ImageToken(new CGRect(0, 0, 330, 253), (command, output) => { PathSet.UncheckEditor(command, progress => { if (progress.exCount > 0) output(progress); }, PathStream.TestBuilder, CancellationToken.None); }, ContextScope.IncreaseFile);
+					                                              result = new ImageToken(new CGRect(0, 0, 330, 253), (command, output) => { PathSet.UncheckEditor(command, progress => { if (progress.exCount > 0) output(progress); }, PathStream.TestBuilder, CancellationToken.None); }, (command, registry, index, token) => MenuItemInfo.IncreaseFile(command, registry, token));
 				                                              }
 			                                              });
 			return result;

@@ -3,10 +3,7 @@ using System.Linq;
 using System.Threading;
 using Foundation;
 using AppKit;
-using norbera.IO;
-using norbera.template;
-using norbera.imageProcessing;
-using norbera.IO.binary;
+using FileContext = Obneto.FileContext;
 using norbera.presenter;
 using TemplateDictionary = norbera.services.TemplateDictionary;
 
