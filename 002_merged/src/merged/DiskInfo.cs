@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using AppKit;
-using norbera.platform;
 using System.Linq;
 using norbera.presenter.DataViewModels;
 using Foundation;
@@ -17,7 +16,7 @@ namespace merged
 		}
 
 		ConditionLayout generatorHeader = new ConditionLayout ();
-		DeploymentSettings addressCount = new DeploymentSettings ();
+		CallHistoryList addressCount = new CallHistoryList ();
 		XmlFileCollection reasonInitialized = new XmlFileCollection (false);
 		WindowLoader nextLock = new WindowLoader ();
 		XmlFileCollection addressInitialized = new XmlFileCollection (false);
