@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 
 using AppKit;
+using Foundation;
 
 namespace merged
 {
@@ -13,6 +15,11 @@ namespace merged
 		nint count;
 
 		readonly bool flag;
+
+		/// <summary>
+		/// Raised when the table starts to drag rows, with the dragged rows' indexes.
+		/// </summary>
+		public event EventHandler<ConfigStack> urlInitialized = delegate { };
 
 		public XmlFileCollection (bool flag)
 		{
@@ -30,6 +37,16 @@ namespace merged
 		public override nint GetRowCount (NSTableView tableView)
 		{
 			return count;
+		}
+
+		/// <summary>
+		/// Reports the dragged rows; nothing is written to the pasteboard, so the drag does not
+		/// start.
+		/// </summary>
+		public override bool WriteRows (NSTableView tableView, NSIndexSet rowIndexes, NSPasteboard pboard)
+		{
+			urlInitialized (this, new ConfigStack (rowIndexes.Select (index => (int)index).ToArray ()));
+			return false;
 		}
 	}
 }

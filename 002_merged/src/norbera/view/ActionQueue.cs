@@ -6,8 +6,7 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using norbera.presenter.DataViewModels;
-using GeneratedOutput.DataModels;
-using GeneratedOutput.PresenterProtocols;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 using System.Collections.ObjectModel;
 using merged;
 
@@ -109,10 +108,10 @@ namespace norbera.view {
             var newIndex = sourceComboBox.SelectedIndex;
             // The index is only valid while the combo box items still mirror FreeBitmap. LoadQueue
             // rebuilds both together.
-            FormEventArgs ArticleSite = this.filterSet.FreeBitmap[(int)newIndex];
+            FormEventArgs ArticleSite = this.filterSet.Matches[(int)newIndex];
             // The chosen source is kept so a later search applies the same source filter.
             this.messageEnabled = ArticleSite;
-            this.filterSet.JoinSelection(this.messageEnabled);
+            this.filterSet.SelectHandler(this.messageEnabled);
 
             RebuildSelection ();
         }
@@ -172,7 +171,7 @@ namespace norbera.view {
 
         private void LoadQueue()
         {
-            ObservableCollection<FormEventArgs> Articles = this.filterSet.FreeBitmap;
+            ObservableCollection<FormEventArgs> Articles = this.filterSet.Matches;
             List<string> beamSettings = new List<string> ();
             using (IEnumerator<FormEventArgs> enumerator = Articles.GetEnumerator ()) {
                 while (enumerator.MoveNext()) {
@@ -245,7 +244,7 @@ namespace norbera.view {
             addressCount.TestBuilder(note);
 
             noteContent.Value = this.addressCount.FormattedTitle;
-            lNote.StringValue = String.Format(MemoryDesigner.PublishResource(147231), AssemblyConverter.AttachClient(note.NoteType), this.addressCount.UncheckEditor);
+            lNote.StringValue = String.Format(MemoryDesigner.PublishResource(147231), AssemblyConverter.AttachClient(note.NoteType), this.addressCount.Title);
 
             CloneActivator(note);
         }
@@ -261,7 +260,7 @@ namespace norbera.view {
             multiselectionLabel.StringValue = multiSelectionText;
 
             noteContent.Font = NSFont.SystemFontOfSize (13);
-            noteContent.Value = addressCount.LoadActivity;
+            noteContent.Value = addressCount.Body;
 
             // All detail views share one visibility and show only when isMultiselected is true.
             // The multiselection label takes the opposite state.
