@@ -6,9 +6,9 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using norbera.presenter.DataViewModels;
-using AssemblyConverter = norbera.presenter.AssemblyConverter;
 using System.Collections.ObjectModel;
 using merged;
+using AssemblyConverter = norbera.presenter.AssemblyConverter;
 
 namespace norbera.view {
     [Register ("NotesPreviewView")]
@@ -106,7 +106,7 @@ namespace norbera.view {
         private void IncreaseControl (object sender, EventArgs e)
         {
             var newIndex = sourceComboBox.SelectedIndex;
-            // The index is only valid while the combo box items still mirror FreeBitmap. LoadQueue
+            // The index is only valid while the combo box items still mirror Matches. LoadQueue
             // rebuilds both together.
             FormEventArgs ArticleSite = this.filterSet.Matches[(int)newIndex];
             // The chosen source is kept so a later search applies the same source filter.
@@ -180,7 +180,7 @@ namespace norbera.view {
                 }
             }
 
-            // Titles are added in FreeBitmap order, so combo box index N is FreeBitmap[N].
+            // Titles are added in Matches order, so combo box index N is Matches[N].
             // IncreaseControl depends on this when it maps the selected index back.
             this.rootVersion.PublishResource (beamSettings);
             // LoadQueue can be reached from the static event and from ResolveImage. AppKit
@@ -239,12 +239,12 @@ namespace norbera.view {
 
         protected override void EditOutline(Note note)
         {
-            // Must run first, because FormattedTitle and UncheckEditor are read from addressCount
+            // Must run first, because FormattedTitle and AttachmentsTitle are read from addressCount
             // afterwards.
             addressCount.TestBuilder(note);
 
             noteContent.Value = this.addressCount.FormattedTitle;
-            lNote.StringValue = String.Format(MemoryDesigner.PublishResource(147231), AssemblyConverter.AttachClient(note.NoteType), this.addressCount.Title);
+            lNote.StringValue = String.Format(MemoryDesigner.PublishResource(147231), AssemblyConverter.AttachClient(note.NoteType), this.addressCount.AttachmentsTitle);
 
             CloneActivator(note);
         }
