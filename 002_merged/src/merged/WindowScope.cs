@@ -33,7 +33,7 @@ namespace merged
 
 		// ===================================================================
 		public string Title {
-			get { return _note != null ? _note.Title : tileDescription.userDataHandle.supporterDisposed; }
+			get { return _note != null ? _note.Title : string.Empty; }
 		}
 
 		// ===================================================================
@@ -56,7 +56,7 @@ namespace merged
 		// ===================================================================
 		public string Content {
 			// Falls back to the title when the note has no open body.
-			get { return _note != null ? (_note.OpenBody ?? _note.Title) : tileDescription.userDataHandle.bookmarks; }
+			get { return _note != null ? (_note.OpenBody ?? _note.Title) : string.Empty; }
 		}
 
 		// ===================================================================
@@ -81,7 +81,7 @@ namespace merged
 				// A note without a modified time shows resource text instead.
 				var modified = _note.Modified != null ? AssemblyConverter.RegisterVector(_note.Modified.Value) : MemoryDesigner.PublishResource(66514);
 				FormattedTitle = string.Format(MemoryDesigner.PublishResource(66539), AssemblyConverter.AttachClient(_note.NoteType), _note.Title, modified);
-				if (_note.NoteType == NoteType.Standard) {
+				if (_note.NoteType == NoteType.LOCAL) {
 					// Only standard notes get the extra attachments suffix.
 					AttachmentsTitle = AttachmentsTitle + MemoryDesigner.PublishResource(66578);
 				}
