@@ -1,5 +1,5 @@
 using System;
-using static merged.MenuQueue;
+using static merged.AssistantType;
 using static merged.MemoryDesigner;
 using static merged.CommandDesigner;
 using System.Runtime.CompilerServices;
@@ -69,7 +69,7 @@ namespace Obneto
                 var flag = manager.HasFlag(DirectoryFactory.userDataHandle);
                 restore = MemoryDesigner.PublishResource(39715) + name + (flag ? MemoryDesigner.PublishResource(39732) : "");
                 command = null;
-                var messageStatus = ShowEditor();
+                var messageStatus = fkt();
                 length = new int?(10);
                 // A status of 2 or above refuses before the idHandle flag is read, so every
                 // command built below sees a status of only 0 or 1.
@@ -97,7 +97,7 @@ namespace Obneto
                 restore = MemoryDesigner.PublishResource(39753);
                 length = null;
                 command = null;
-                var messageStatus = ShowEditor();
+                var messageStatus = fkt();
                 if (messageStatus >= 2)
                 {
                     return false;
@@ -122,7 +122,7 @@ namespace Obneto
                 restore = MemoryDesigner.PublishResource(39784);
                 length = null;
                 command = null;
-                var messageStatus = ShowEditor();
+                var messageStatus = fkt();
                 if (messageStatus >= 2)
                 {
                     return false;
@@ -147,7 +147,7 @@ namespace Obneto
                 // The command is built before either check, so a refusal still leaves command
                 // non-null.
                 command = new RegistryManager().DisposeOutline();
-                if (ShowEditor() >= 2)
+                if (fkt() >= 2)
                 {
                     return false;
                 }
@@ -168,9 +168,9 @@ namespace Obneto
             {
                 restore = MemoryDesigner.PublishResource(39854);
                 length = null;
-                // Allowed only while ListForm() returns null. The return value mirrors whether
+                // Allowed only while FormatMenuItem() returns null. The return value mirrors whether
                 // command was set.
-                command = ((ListForm() == null) ? new RegistryManager().AddDomain : null);
+                command = ((FormatMenuItem() == null) ? new RegistryManager().AddDomain : null);
                 return command != null;
             }
 
@@ -180,7 +180,7 @@ namespace Obneto
                 length = null;
                 // Same bound as the other gates: 0 and 1 allow, and 2 or above refuses with
                 // command null.
-                if (ShowEditor() <= 1)
+                if (fkt() <= 1)
                 {
                     command = new RegistryManager().UncheckEditor;
                     return true;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PathProvider = merged.FormEventArgs;
 
 namespace merged
 {
@@ -14,8 +13,8 @@ namespace merged
     {
         #region Properties
         protected IList<A> nextLine;
-        ObservableCollection<PathProvider> categories;
-        public ObservableCollection<PathProvider> Categories { get {return categories;} }
+        ObservableCollection<FormEventArgs> categories;
+        public ObservableCollection<FormEventArgs> Categories { get {return categories;} }
         ObservableCollection<T1> items;
         public ObservableCollection<T1> Items { get {return items;} }
 
@@ -24,7 +23,7 @@ namespace merged
         #region Methods
         protected abstract bool SplitCommand(string file, A index);
         protected DeviceProvider() {
-            categories = new ObservableCollection<PathProvider>();
+            categories = new ObservableCollection<FormEventArgs>();
             items = new ObservableCollection<T1>();
         }
 
@@ -44,7 +43,7 @@ namespace merged
             UncheckPlugin(source, Categories.Count == 0 ? null : Categories[0]);
         }
 
-        public void UncheckPlugin(PathProvider category)
+        public void UncheckPlugin(FormEventArgs category)
         {
             UncheckPlugin(this.nextLine, category);
         }
@@ -53,7 +52,7 @@ namespace merged
         /// Does nothing before a source has been set or when it is empty; the filter is lower-cased
         /// before being passed to SplitCommand.
         /// </summary>
-        public void UncheckPlugin(string filter, PathProvider category) {
+        public void UncheckPlugin(string filter, FormEventArgs category) {
             if (this.nextLine == null || this.nextLine.Count() == 0) return;
             IEnumerable<A> filtered = null;
             if (!string.IsNullOrEmpty(filter))
@@ -80,7 +79,7 @@ namespace merged
         /// Old items are deselected after being removed so they stop pushing selection back to
         /// their source.
         /// </summary>
-        void UncheckPlugin(IEnumerable<A> source, PathProvider category) {
+        void UncheckPlugin(IEnumerable<A> source, FormEventArgs category) {
             var previousItems = Items.ToList();
             Items.Clear();
             previousItems.ForEach(c => c.IsSelected = false);
@@ -92,8 +91,8 @@ namespace merged
             }
         }
 
-        protected abstract PathProvider[] EditProject(IEnumerable<A> source);
-        protected abstract T1[] CheckRegistry(IEnumerable<A> source, PathProvider category);
+        protected abstract FormEventArgs[] EditProject(IEnumerable<A> source);
+        protected abstract T1[] CheckRegistry(IEnumerable<A> source, FormEventArgs category);
         #endregion
     }
 }

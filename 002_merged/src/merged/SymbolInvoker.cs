@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PathProvider = merged.FormEventArgs;
 using norbera.presenter.DataViewModels;
 
 namespace merged
@@ -24,19 +23,19 @@ namespace merged
         /// empty string. Ordering uses only the first character, so names sharing it keep their
         /// first-seen order.
         /// </summary>
-        protected override PathProvider[] EditProject(IEnumerable<Contact> contacts) {
+        protected override FormEventArgs[] EditProject(IEnumerable<Contact> contacts) {
             var sorted = contacts.SelectMany(GetCategories).Distinct().OrderBy(c => string.IsNullOrEmpty(c) ? 0 : c[0]);
-            var result = new List<PathProvider>();
+            var result = new List<FormEventArgs>();
             var index = 0;
             foreach (var category in sorted)
             {
-                result.Add(new PathProvider(index, category, false));
+                result.Add(new FormEventArgs(index, category, false));
                 index++;
             }
             return result.ToArray();
         }
 
-        protected override DiskManager[] CheckRegistry(IEnumerable<Contact> contacts, PathProvider category) {
+        protected override DiskManager[] CheckRegistry(IEnumerable<Contact> contacts, FormEventArgs category) {
             var filter = new CategoryFilter
             {
                 Category = category
@@ -63,7 +62,7 @@ namespace merged
 
         private sealed class CategoryFilter
         {
-            public PathProvider Category;
+            public FormEventArgs Category;
 
             public bool ResolveTextFile(Contact contact)
             {

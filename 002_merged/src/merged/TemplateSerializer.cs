@@ -78,5 +78,12 @@ namespace merged
 		/// The apps view's state: loading, whether any app was found, whether loading failed.
 		/// </summary>
 		void DeployImage (bool getEmulator, bool getList, bool getIcon);
+
+		/// <summary>
+		/// The iCloud sign-in form, and the view that asks for a sign-in's second factor.
+		/// </summary>
+		ConditionInvoker GenerateCommand { get; }
+
+		norbera.services.QueueType icloud2FAChallenge { get; }
 	}
 }
