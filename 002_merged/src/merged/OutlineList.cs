@@ -55,5 +55,9 @@ namespace merged
         /// The picture of the entry that TreeNodeConverter lists, as a stream.
         /// </summary>
         System.IO.Stream CleanConnection();
+        /// <summary>
+        /// The sample backup, a zip archive that PaneTable unpacks.
+        /// </summary>
+        byte[] DisposeOutline { get; }
     }
 }

@@ -14,7 +14,7 @@ namespace merged {
 
         private Task<WindowList> firstOutput;
 
-        private PluginOptions previousWindow;
+        private AddinLayout previousWindow;
 
         private CancellationTokenSource logMap;
 
@@ -31,6 +31,14 @@ namespace merged {
         private static long previousPath;
 
         private readonly Task<byte[]> lastTimer;
+
+        /// <summary>
+        /// The picture starts loading as soon as the entry is built, on the thread pool.
+        /// </summary>
+        public PaneTable(AddinLayout host) : base(host.BuildDisk) {
+            this.previousWindow = host;
+            this.lastTimer = Task.Run(() => host.platform.resources.ToggleRegistry);
+        }
 
         /// <summary>
         /// Runs the extraction on the thread pool rather than on the caller's thread.
@@ -82,9 +90,9 @@ namespace merged {
                 PageLoader.managerAvailable
             });
 
-            this.previousWindow.get_mainView().set_SplitStore(DeviceStack.managerAvailable);
+            this.previousWindow.mainView.SplitStore = DeviceStack.managerAvailable;
 
-            this.previousWindow.get_mainView().SaveNetwork(false, null);
+            this.previousWindow.mainView.SaveNetwork(false, null);
         }
 
         public void CheckConnection() {
@@ -95,7 +103,7 @@ namespace merged {
             // The token is taken now, so the continuation checks the source that was current when
             // this call was made.
             var cancellationToken = this.logMap.Token;
-            this.previousWindow.get_mainView().SaveNetwork(true, MemoryDesigner.PublishResource(61415));
+            this.previousWindow.mainView.SaveNetwork(true, MemoryDesigner.PublishResource(61415));
             firstOutput.ContinueWith((task) => {
                 if (!cancellationToken.IsCancellationRequested) {
                     if (task.IsFaulted) {
@@ -113,7 +121,7 @@ namespace merged {
                         // instead of reusing the fault.
                         this.firstOutput = null;
 
-                        this.previousWindow.get_mainView().SaveNetwork(false, null);
+                        this.previousWindow.mainView.SaveNetwork(false, null);
                     } else {
                         this.firstOutput.Result.SaveStore();
                         // Cancelling later calls CloneOutline on the result. If the token is
@@ -208,7 +216,7 @@ namespace merged {
             if (!basePath.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)) {
                 basePath += Path.DirectorySeparatorChar;
             }
-            byte[] data = this.previousWindow.get_platform().get_resources().get_DisposeOutline();
+            byte[] data = this.previousWindow.platform.resources.DisposeOutline;
             using (var ms = new MemoryStream(data))
             using (var archive = new ZipArchive(ms))
             foreach (var file in archive.Entries.Where(x => x.Name != string.Empty)) {
