@@ -312,6 +312,104 @@ namespace norbera.presenter
                 entryEnumerator.Dispose();
             }
 
+            /// <summary>
+            /// The iterator's body (rewritten: the decompiled one was lost). The items of type A
+            /// are read from the device once, on the first call, and kept by Id; each call then
+            /// yields one item with a wrapper of the device that lists what belongs to the item:
+            /// its related files (matched by lowercased manifest hash, also read as property
+            /// lists, databases and pictures) and, when the device is a record source, the records
+            /// its related feeds and data name. State 0 starts, -3 runs, 1 has yielded, -1 is done.
+            /// </summary>
+            bool IEnumerator.MoveNext() {
+                try {
+                    switch (state) {
+                    case 0:
+                        state = -1;
+                        currentType = typeof(FileVM);
+                        targetType = typeof(PlistVM);
+                        cancelHandle = typeof(SqliteDatabaseVM);
+                        activeColor = typeof(ImageVM);
+                        toolboxList = new ToolbarEditor<A>.ToolboxList();
+                        toolboxList.emulator = device;
+                        toolboxList.tag = merged.ActionLoader.JoinCommand(typeof(A));
+                        toolboxList.ToggleRegistry();
+                        // A later item with the same Id replaces the earlier one.
+                        toolboxList.itemsById = new Dictionary<string, A>();
+                        foreach (A item in toolboxList.lockCollection)
+                            toolboxList.itemsById[(ItemConverters.getId ?? (ItemConverters.getId = ItemConverters.lockCollection.GetId))(item)] = item;
+                        entryEnumerator = toolboxList.itemsById.GetEnumerator();
+                        state = -3;
+                        break;
+                    case 1:
+                        state = -3;
+                        break;
+                    default:
+                        return false;
+                    }
+
+                    if (entryEnumerator.MoveNext()) {
+                        KeyValuePair<string, A> entry = entryEnumerator.Current;
+                        string[] id = new[] { entry.Key };
+                        Assembly owner = new Assembly();
+                        owner.toolboxList = toolboxList;
+                        owner.lockCollection = new HashSet<string>(id.SelectMany(toolboxList.relatedFilesLookup ?? (toolboxList.relatedFilesLookup = toolboxList.ToggleRegistry))
+                            .Select(ItemConverters.toLower ?? (ItemConverters.toLower = ItemConverters.lockCollection.ToggleRegistry)));
+                        owner.toolbox = new ToolboxAttribute(device);
+                        owner.toolbox.extraAttributes = attributes;
+                        owner.toolbox.sourceName = device.sourceName;
+                        owner.toolbox.UpdateToolbar(currentType, owner.ToggleRegistry);
+                        owner.toolbox.UpdateToolbar(targetType, new[] { ".plist" }, ItemConverters.toPlist ?? (ItemConverters.toPlist = ItemConverters.lockCollection.BuildDisk), owner.lockCollection);
+                        owner.toolbox.UpdateToolbar(cancelHandle, new[] { ".sqlite", ".sqlitedb", ".db" }, ItemConverters.userDataList ?? (ItemConverters.userDataList = ItemConverters.lockCollection.RemoveDomain), owner.lockCollection);
+                        owner.toolbox.UpdateToolbar(activeColor, new[] { ".jpg", ".jpeg", ".png", ".heic" }, ItemConverters.cancelHandle ?? (ItemConverters.cancelHandle = ItemConverters.lockCollection.EditMenuItem), owner.lockCollection);
+
+                        // Feeds and data are written "kind:flag" and "kind:path", the kind being
+                        // a record type's alias; entries of unknown kinds are skipped.
+                        owner.viewManager = device as BookmarkSettings;
+                        if (owner.viewManager != null) {
+                            foreach (string feed in id.SelectMany(toolboxList.userDataList ?? (toolboxList.userDataList = toolboxList.BuildDisk))) {
+                                string[] parts = feed.Split(new[] { ':' }, 2);
+                                if (parts.Length < 2 || !AspectEventArgs.childOutput.JoinCommand(parts[0]))
+                                    continue;
+                                AspectManager aspect = new AspectManager();
+                                aspect.lockCollection = parts;
+                                aspect.owner = owner;
+                                GroupConverter group = new GroupConverter();
+                                group.lockCollection = aspect.ToggleRegistry;
+                                group.tag = merged.ActionLoader.JoinCommand(AspectEventArgs.childOutput[parts[0]]);
+                                group.aspect = aspect;
+                                owner.toolbox.UpdateToolbar(AspectEventArgs.childOutput[parts[0]], null, group.ToggleRegistry, group.ExitDockingPane);
+                            }
+                            foreach (string data in id.SelectMany(toolboxList.cancelHandle ?? (toolboxList.cancelHandle = toolboxList.RemoveDomain))) {
+                                string[] parts = data.Split(new[] { ':' }, 2);
+                                if (parts.Length < 2 || !AspectEventArgs.childOutput.JoinCommand(parts[0]))
+                                    continue;
+                                StubStack stack = new StubStack();
+                                stack.lockCollection = parts[1];
+                                stack.owner = owner;
+                                ActivatorSet activator = new ActivatorSet();
+                                activator.lockCollection = stack.ToggleRegistry;
+                                activator.tag = merged.ActionLoader.JoinCommand(AspectEventArgs.childOutput[parts[0]]);
+                                activator.stack = stack;
+                                owner.toolbox.UpdateToolbar(AspectEventArgs.childOutput[parts[0]], null, activator.ToggleRegistry, activator.ExitDockingPane);
+                            }
+                        }
+
+                        current = new ToolbarEditor<A>(entry.Value, owner.toolbox);
+                        state = 1;
+                        return true;
+                    }
+
+                    GenerateConfig();
+                    entryEnumerator = default(Dictionary<string, A>.Enumerator);
+                    return false;
+                } catch {
+                    // A failure while running disposes the dictionary enumerator, as the
+                    // compiler's fault block does.
+                    ((IDisposable)this).Dispose();
+                    throw;
+                }
+            }
+
             ToolbarEditor<A> IEnumerator<ToolbarEditor<A>>.Current
             {
                 get

@@ -99,7 +99,7 @@ namespace norbera.presenter.Windows
                                     // and closing may call it again.
                                     FormHelper.EnableForm();
                                     FormHelper.EnableForm = () => { };
-                                    foreach (var item in ProcessSettings<WatchData>.DeleteBitmap(q.source, DirectoryFactory.outputEnabled))
+                                    foreach (var item in ToolbarEditor<WatchData>.BuildDisk(q.source, DirectoryFactory.outputEnabled))
                                     {
                                         var lhs = new ActionInvoker(item, q);
                                         sourceInitialized(lhs);
