@@ -19,23 +19,10 @@ namespace merged
 		/// <summary>The entry of the backup the watch was found in.</summary>
 		public readonly ToolboxQueue owner;
 
-		readonly DetailsVM detailsVM;
-
 		public ActionInvoker(DatabaseProvider<WatchData> item, ToolboxQueue owner)
 		{
 			this.item = item;
 			this.owner = owner;
-
-			// The rows are fixed here from the watch's record, so later changes to it are not
-			// shown.
-			detailsVM = new DetailsVM(null, true, DetailsHeader.CreateBackupHeader(name, Watch.SystemVersion, date, name, Watch.SystemVersion, false, false), DeviceToken.aku.BuildDisk, icon)
-			{
-				{ "extraction_details_system_version", Watch.SystemVersion, null, null, null },
-				{ "extraction_details_imei", Watch.IMEI, null, null, null },
-				{ "extraction_details_device_name", Watch.Name, null, null, null },
-				{ "extraction_details_serial_number", Watch.Serial, null, null, null },
-				{ "extraction_details_id", Watch.FolderGUID, null, null, null }
-			};
 		}
 
 		WatchData Watch => item.info;
@@ -63,7 +50,18 @@ namespace merged
 
 		public MenuSerializer icon => default(MenuSerializer);
 
-		public DetailsVM details => detailsVM;
+		/// <summary>
+		/// Each read builds a new view model from the watch's record, headed by its name, system
+		/// version and pairing date.
+		/// </summary>
+		public DetailsVM details => new DetailsVM(null, true, DetailsHeader.CreateBackupHeader(name, Watch.SystemVersion, date, name, Watch.SystemVersion, false, false), DeviceToken.aku.BuildDisk, icon)
+		{
+			{ "extraction_details_system_version", Watch.SystemVersion, null, null, null },
+			{ "extraction_details_imei", Watch.IMEI, null, null, null },
+			{ "extraction_details_device_name", Watch.Name, null, null, null },
+			{ "extraction_details_serial_number", Watch.Serial, null, null, null },
+			{ "extraction_details_id", Watch.FolderGUID, null, null, null }
+		};
 
 		public bool DisableGroup() => true;
 
