@@ -12,6 +12,17 @@ namespace merged
 		public PathSettings activeWindow;
 		AssistantHelper containerCollection;
 
+		/// <summary>
+		/// The picture starts loading on the thread pool as soon as the entry is built; the details
+		/// (and the status text under the name) are built at once.
+		/// </summary>
+		public AspectLoader(PathSettings device) : base(DeviceToken.aku.BuildDisk)
+		{
+			activeWindow = device;
+			lastTimer = Task.Run(() => DeviceToken.aku.platform.resources.ToggleRegistry);
+			ClearOutline();
+		}
+
 		void ClearOutline()
 		{
 			// The status text must be set before ListForm runs, because the header is built from
@@ -121,7 +132,7 @@ namespace merged
 					SaveStore();
 				}, !outputEnabled ? new List<TextFileList> { TextFileList.userDataHandle } : null);
 
-			DeviceToken.ala.lockCollection.OrderPane(PathStream.AddDomain, MemoryDesigner.PublishResource(8381),
+			DeviceToken.ala.alt.OrderPane(PathStream.AddDomain, MemoryDesigner.PublishResource(8381),
 				MemoryDesigner.PublishResource(15573));
 
 			ToolboxProvider.ToggleRegistry(OptionsLayout.urlInitialized, s => DeviceToken.aku.uiFactory.PublishResource(QueueInfo.urlInitialized, s), isExtracting);

@@ -14,6 +14,8 @@ namespace merged
 	{
 		public ComponentResolver lockCollection = new ComponentResolver();
 		
+		public DirectoryStream alt = new DirectoryStream();
+		
 		public SymbolTable alu = new SymbolTable();
 		
 		public PackageResolver alw;
@@ -65,6 +67,7 @@ namespace merged
 			};
 			
 			lockCollection.ReduceAssistant(view.expertMode);
+			alt.UpdateLine(view.FormatNode);
 			alu.UpdateLine(view, view.ListIcon, view.deviceTextView);
 			alx.DisposePackage(view.backupPermissionsView, alu);
 			aly.ToggleRegistry(view.icloudReminder);

@@ -59,6 +59,10 @@ namespace norbera.presenter
             get { return header == null ? null : header.Title; }
         }
 
+        public string DeviceType => header?.DeviceType;
+
+        public string Firmware => header?.Firmware;
+
         /// <summary>
         /// Adds a row; a later row of the same name replaces the earlier one. With a formatter
         /// the row shows the formatter's text for the value; with a handler the row is a link
