@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Same pass over the pages of an already loaded document. The name table starts empty for
 		/// each call, so nothing is shared between calls.
 		/// </summary>
-		internal static void GenerateEmulator(global::Mivoza.Pdf.NetStandard.PdfFixedDocument handler)
+		internal static void GenerateEmulator(global::Mivoza.Pdf.PdfFixedDocument handler)
 		{
 			global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosDictionary> knownFonts = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosDictionary>();
 			for (int i = 0; i < handler.Pages.Count; i++)
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// missing counts as a match. Both present without a Length gives -1 on each side, which
 		/// also counts as equal.
 		/// </summary>
-		private static bool FontFilesMatch(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary firstDescriptor, global::Mivoza.Pdf.Core.Cos.PdfCosDictionary secondDescriptor, string fontFileKey)
+		private static bool FontFilesMatch(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary firstDescriptor, global::Mivoza.Pdf.Core.Cos.PdfCosDictionary secondDescriptor, global::Mivoza.Pdf.Core.Cos.PdfCosName fontFileKey)
 		{
 			global::Mivoza.Pdf.Core.Cos.PdfCosDictionary firstFile = firstDescriptor[fontFileKey] as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary;
 			global::Mivoza.Pdf.Core.Cos.PdfCosDictionary secondFile = secondDescriptor[fontFileKey] as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary;
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal static void GenerateEmulator(global::Mivoza.Pdf.NetStandard.PdfFixedDocument handler)
+		internal static void GenerateEmulator(global::Mivoza.Pdf.PdfFixedDocument handler)
 		{
 			global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosStream> knownImages = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosStream>();
 			for (int i = 0; i < handler.Pages.Count; i++)
@@ -329,7 +329,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal static void GenerateEmulator(global::Mivoza.Pdf.NetStandard.PdfFixedDocument handler)
+		internal static void GenerateEmulator(global::Mivoza.Pdf.PdfFixedDocument handler)
 		{
 			global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosObject> knownColorSpaces = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosObject>();
 			for (int i = 0; i < handler.Pages.Count; i++)
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal static void GenerateEmulator(global::Mivoza.Pdf.NetStandard.PdfFixedDocument handler)
+		internal static void GenerateEmulator(global::Mivoza.Pdf.PdfFixedDocument handler)
 		{
 			global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosObject> knownStates = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Core.Cos.PdfCosObject>();
 			for (int i = 0; i < handler.Pages.Count; i++)
