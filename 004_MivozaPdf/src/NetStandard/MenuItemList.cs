@@ -76,13 +76,13 @@ namespace Mivoza.Pdf.NetStandard
             }
             else if (op == PdfContentStreamOperatorType.BeginImage)
             {
-                PdfCosDictionary imageDictionary = wrapperCount.ShowControl(workBuffer, 0, 0);
-                int bride = wrapperCount.HideStream.ReadByte();
+                PdfCosDictionary imageDictionary = categoryMap.DisposePane(workBuffer, 0L, 0);
+                int bride = categoryMap.BatchBuildConnection.ReadByte();
                 if (bride == '\r')
                 {
-                    if (wrapperCount.HideStream.Peek() == '\n')
+                    if (categoryMap.BatchBuildConnection.Peek() == '\n')
                     {
-                        bride = wrapperCount.HideStream.ReadByte();
+                        bride = categoryMap.BatchBuildConnection.ReadByte();
                     }
                 }
 
@@ -91,12 +91,12 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     if (bride == 'E')
                     {
-                        bride = wrapperCount.HideStream.ReadByte();
+                        bride = categoryMap.BatchBuildConnection.ReadByte();
                         if (bride == 'I')
                         {
-                            if (IconSettings.DeleteQueue(wrapperCount.HideStream.Peek()))
+                            if (OutlineResolver.ReduceTreeNode(categoryMap.BatchBuildConnection.Peek()))
                             {
-                                if (IconSettings.DeleteQueue(previousByte) || previousByte == '>' || previousByte == '~')
+                                if (OutlineResolver.ReduceTreeNode(previousByte) || previousByte == '>' || previousByte == '~')
                                 {
                                     break;
                                 }
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     }
                     previousByte = bride;
-                    bride = wrapperCount.HideStream.ReadByte();
+                    bride = categoryMap.BatchBuildConnection.ReadByte();
                 }
             }
             else if (op == PdfContentStreamOperatorType.SetStrokeColorSpace)

@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.NetStandard
                     PdfMatrix temp = new PdfMatrix(state.CTM);
                     temp.Multiply(state.Tm);
 
-                    PdfPoint point = temp.SelectReference();
+                    PdfPoint point = temp.GetUnitScales();
 
                     PdfTextFragment fragment = new PdfTextFragment();
                     fragment.FontSize = state.FontSize;
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     // Clips the image outline against the area. A null or empty result means no
                     // overlap.
-                    var transformedPoints = redactionContext.SplitPackage[i].SearchBuilder(points);
+                    var transformedPoints = redactionContext.SplitPackage[i].MapPoints(points);
                     if (transformedPoints != null && transformedPoints.Length > 0)
                     {
                         state.CTM.InverseTransformPoints(transformedPoints);
