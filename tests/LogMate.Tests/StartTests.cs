@@ -17,6 +17,34 @@ namespace LogMate.Tests
 			return Path.Combine (root, "002_merged", "bin", "LogMate.app", "Contents");
 		}
 
+		// Runs the built program as the README's start command does; gives its exit code and output.
+		static (int code, string output) RunProgram (int seconds, params string [] arguments)
+		{
+			var start = new System.Diagnostics.ProcessStartInfo ("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			start.ArgumentList.Add (Path.Combine (BundleContents (), "MonoBundle", "LogMate.dll"));
+			foreach (var argument in arguments)
+				start.ArgumentList.Add (argument);
+			using (var process = System.Diagnostics.Process.Start (start)) {
+				var error = process.StandardError.ReadToEndAsync ();
+				var output = process.StandardOutput.ReadToEndAsync ();
+				if (!process.WaitForExit (seconds * 1000))
+					process.Kill (true);
+				process.WaitForExit ();
+				return (process.HasExited ? process.ExitCode : -1, output.Result + error.Result);
+			}
+		}
+
+		[Fact]
+		public void ConsoleModeListsItsFiveCommands ()
+		{
+			// emulatorVector, then the help word and the command word (hidden strings: their keys).
+			var (code, output) = RunProgram (60, "emulatorVector", "127029", "26575");
+
+			Assert.Equal (0, code);
+			foreach (var command in new [] { "16047", "16429", "16155", "16196", "16221" })
+				Assert.Contains (command, output);
+		}
+
 		[Fact]
 		public void SettingsShippedInTheBuildOutputHoldEveryKeyTheSettingsTokenReads ()
 		{
