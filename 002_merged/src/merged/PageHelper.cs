@@ -65,7 +65,7 @@ namespace merged {
 						if (uo.Result != null) {
 							// FileMode.Create overwrites an existing file, so two stories whose
 							// URLs end in the same name leave only one file.
-							using (var oi = new FileStream (Path.Combine (JoinRegistry, Path.GetFileName (sOfMemory.Url)), FileMode.Create)) {
+							using (var oi = new System.IO.FileStream (Path.Combine (JoinRegistry, Path.GetFileName (sOfMemory.Url)), FileMode.Create)) {
 								uo.Result.CopyTo (oi);
 								// Continuations run concurrently, so the count is taken under a
 								// lock. Only non-null streams are counted.

@@ -5,6 +5,7 @@ using System.Linq;
 using norbera.presenter;
 using norbera.presenter.DataViewModels;
 using merged;
+using norbera.provider;
 
 namespace merged
 {
@@ -193,7 +194,7 @@ namespace merged
 					if (!this.urlInitialized.Contains(file.native.ManifestHash))
 					{
 						this.urlInitialized.Add(file.native.ManifestHash);
-						string text = Path.Combine(this.userDataHandle, file.fso.name);
+						string text = Path.Combine(this.userDataHandle, file.native.name);
 
 						// A name such as one with ".." segments that resolves outside the folder
 						// gives a null pair, which is filtered out later.
@@ -262,11 +263,11 @@ namespace merged
 			}
 
 			/// <summary>
-			/// The file's native object must be a LineList.
+			/// The file's native object is downloaded to the target path, under its manifest hash.
 			/// </summary>
 			internal DirectoryQueue UncheckQueue(ValueTuple<FileVM, string> args)
 			{
-				return ((args.Item1.native as LineList).OrderReference(args.Item2, this.idHandle.HideComponent));
+				return new DirectoryQueue(args.Item1.native, args.Item2, this.idHandle.HideComponent, args.Item1.native.ManifestHash);
 			}
 		}
 

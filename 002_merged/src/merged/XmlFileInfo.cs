@@ -19,6 +19,8 @@ namespace merged
 		public static readonly ReadOnlyCollection<DVMTagAttribute> managerAvailable = models
 			.Where (t => typeof(OptionsResolver).IsAssignableFrom (t)).Select (ActionLoader.JoinCommand).ToList ().AsReadOnly ();
 
+		public static readonly PendingDownloads userDataHandle = new PendingDownloads ();
+
 		static SolutionHelper[] pages;
 
 		static DialogCollection[] converters;

@@ -17,7 +17,7 @@ namespace norbera.presenter.DataViewModels
         public string Key { get; set; }
         public string Iv { get; set; }
 
-        public ResourceCollection DownloadFile { get; set; }
+        public IconService DownloadFile { get; set; }
 
         public string Id { get; set; }
         public string Username { get; set; }
