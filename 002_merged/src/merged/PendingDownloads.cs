@@ -8,7 +8,8 @@ namespace merged
 	/// version calls it FunctionContext.ya.EditProject, made anew for each load, and
 	/// DownloadUtilities.DownloadFileIfCan): the hint that a file is about to be read. A file that
 	/// has no copy on disk (PathOnDisk null) has to come from its source's server; each such file
-	/// is noted once, by its manifest hash.
+	/// is noted once, by its manifest hash. The download itself is the file's own (OpenServer,
+	/// RegisterDisk, a DirectoryQueue batch), so noting it starts none twice.
 	/// </summary>
 	public sealed class PendingDownloads
 	{
@@ -23,15 +24,6 @@ namespace merged
 				return false;
 			lock (requested)
 				return requested.Add (file.ManifestHash ?? file.itemPath ?? file.name);
-		}
-
-		/// <summary>
-		/// Forgets the noted files, as a new load starts.
-		/// </summary>
-		public void Clear ()
-		{
-			lock (requested)
-				requested.Clear ();
 		}
 	}
 }
