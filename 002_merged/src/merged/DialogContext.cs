@@ -31,6 +31,7 @@ namespace merged
 		public DialogContext(StubManager registry)
 		{
 			this.registry = registry;
+			platform = new MacPlatform();
 			mainWindow = new StreamScope();
 			var permissions = new ConnectionFactory(mainWindow, EditorOptions.AppLongName);
 			mainWindow.backupPermissionsView = permissions;

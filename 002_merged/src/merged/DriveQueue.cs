@@ -175,7 +175,7 @@ namespace merged
             return variableHandle;
         }
 
-        static string ApplicationRootFolder
+        internal static string ApplicationRootFolder
         {
             // Two levels up from the base directory. For example,
             // ".../LogMate.app/Contents/MonoBundle/" gives ".../LogMate.app/Contents".
