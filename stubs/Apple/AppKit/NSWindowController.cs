@@ -48,7 +48,8 @@ namespace AppKit
 		/// <summary>Loads the window "from its nib": an empty window titled with the nib's name, the outlets filled (see StandIn.LoadNib).</summary>
 		public virtual void LoadWindow ()
 		{
-			Window = new NSWindow { Title = WindowNibName ?? string.Empty };
+			Window = StandIn.MakeWindow (this);
+			window.Title = WindowNibName ?? string.Empty;
 			StandIn.LoadNib (Owner ?? this, window.ContentView);
 		}
 		public virtual void WindowWillLoad () { }

@@ -13,7 +13,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	static class StandIn
+	static partial class StandIn
 	{
 		/// <summary>The answer of target to the selector, or fallback when there is no target or it doesn't answer.</summary>
 		public static T Ask<T> (NSObject target, string selector, T fallback, params object [] args)
@@ -57,7 +57,7 @@ namespace AppKit
 		internal static NSView MakeView (NSObject owner)
 		{
 			var declared = OwnTypes (owner.GetType ()).Select (t => t.GetProperty ("View", Members)?.PropertyType)
-				.FirstOrDefault (t => t != null && typeof (NSView).IsAssignableFrom (t));
+				.FirstOrDefault (t => t != null && typeof (NSView).IsAssignableFrom (t)) ?? ReadAs (owner, "get_View", typeof (NSView));
 			return (declared == null ? null : MakeNibObject (declared) as NSView) ?? new NSView ();
 		}
 
