@@ -16,6 +16,11 @@ namespace merged
         {
         }
 
+        [Export("initWithCoder:")]
+        public ServerLayout(NSCoder coder) : base(coder)
+        {
+        }
+
         public event Action ViewPlistClicked = delegate { };
         public event Action AddFileClicked = delegate { };
         public event Action ReplaceFileClicked = delegate { };

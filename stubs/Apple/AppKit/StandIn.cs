@@ -93,6 +93,8 @@ namespace AppKit
 						continue;
 					p.SetValue (owner, obj);
 					made.Add (obj);
+					if (obj is NSView shown)
+						MakeMenu (owner, p, shown, depth);
 					if (obj is NSView view && root != null)
 						Place (view, root);
 				}

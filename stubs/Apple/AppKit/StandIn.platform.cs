@@ -23,6 +23,35 @@ namespace AppKit
 				.FirstOrDefault (p => !p.CanWrite && p.PropertyType != baseType && baseType.IsAssignableFrom (p.PropertyType) && Calls (p.GetMethod, getter))?.PropertyType;
 		}
 
+		/// <summary>
+		/// A view's menu in the nib (its menu outlet): of the class that the owner's code reads the outlet's
+		/// menu as (outlet.Menu cast to a subclass of NSMenu), loaded as a nib object; none when no code does.
+		/// </summary>
+		internal static void MakeMenu (NSObject owner, PropertyInfo outlet, NSView view, int depth)
+		{
+			if (view.Menu != null)
+				return;
+			foreach (var method in OwnTypes (owner.GetType ()).SelectMany (t => t.GetMethods (Members).Concat (t.GetProperties (Members).Select (p => p.GetMethod)))) {
+				var il = method?.GetMethodBody ()?.GetILAsByteArray ();
+				for (int i = 0; il != null && i + 14 < il.Length; i++) {
+					if ((il [i] != 0x28 && il [i] != 0x6F) || il [i + 5] != 0x6F || (il [i + 10] != 0x74 && il [i + 10] != 0x75))
+						continue;
+					try {
+						if (method.Module != outlet.GetMethod.Module || BitConverter.ToInt32 (il, i + 1) != outlet.GetMethod.MetadataToken || method.Module.ResolveMethod (BitConverter.ToInt32 (il, i + 6)).Name != "get_Menu")
+							continue;
+						var type = method.Module.ResolveType (BitConverter.ToInt32 (il, i + 11));
+						if (typeof (NSMenu).IsAssignableFrom (type) && MakeNibObject (type) is NSMenu menu) {
+							view.Menu = menu;
+							if (!LoadNib (menu, null, depth + 1))
+								menu.AwakeFromNib ();
+							return;
+						}
+					} catch (Exception) {
+					}
+				}
+			}
+		}
+
 		/// <summary>Whether the method's body calls a method of that name (a call or callvirt to it).</summary>
 		static bool Calls (MethodInfo method, string name)
 		{
