@@ -122,6 +122,7 @@ namespace merged
 			activeWindow = new BitmapLayout();
 			fontAvailable = new CleanMyPhone.SolutionScope();
 			childId = new PaneSelector(this);
+			valuesLength = new DiskResolver();
 
 			Func<DetailsVM, object>[] detailSelectors = new Func<DetailsVM, object>[] {
 				data => data.Details
