@@ -258,6 +258,8 @@ namespace merged
 			var emulatorView = (expertMode as EmulatorContext).RebuildBuilder;
 			// valuesLength is read here, so it must be non-null before AwakeFromNib.
 			var resolverView = valuesLength.UpdateMethod;
+			// The main menu's outlets are connected once its controller's nib is loaded.
+			var mainMenuView = MainMenuController.View;
 			(backupMenu as BitmapStack).UpdateMethod = menuBackups;
 
 			currentId = new AspectAttribute();
