@@ -48,6 +48,12 @@ namespace merged
 			backupExistsView = new PageStream();
 			selectBackupVMView = new MemoryType();
 			deviceBackupPasswordView = new ToolboxType();
+			nagView = new BookmarkHelper();
+			message = new SolutionToken(messageSheetView);
+			viewLicenseView = new LicenseViewController();
+			pathRenameView = new PathRenameController();
+			plistEditorView = new PlistEditorController();
+			enableECGView = new EnableEcgController();
 			// The window holds no data views of its own: DeviceToken adds the program's (the expert
 			// mode's tree, the coordinator and the backup views) to these.
 			dataViews = new BookmarkSite[0];
