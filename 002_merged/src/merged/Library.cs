@@ -332,7 +332,8 @@ namespace merged
 		/// </summary>
         public static string FormatMenuItem()
         {
-            return Environment.GetEnvironmentVariable(WindowSite.FormatMenuItem(76505));
+            // The variable's name is a hidden string: where it is not set, the user's home folder.
+            return Environment.GetEnvironmentVariable(WindowSite.FormatMenuItem(76505)) ?? Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
         }
 
         /// <summary>
