@@ -31,7 +31,9 @@ namespace merged
 		public DialogContext(StubManager registry)
 		{
 			this.registry = registry;
-			platform = new MacPlatform();
+			var mac = new MacPlatform(registry);
+			platform = mac;
+			cau = mac;
 			mainWindow = new StreamScope();
 			var permissions = new ConnectionFactory(mainWindow, EditorOptions.AppLongName);
 			mainWindow.backupPermissionsView = permissions;

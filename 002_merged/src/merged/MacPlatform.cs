@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using AppKit;
 using norbera.services;
 
@@ -12,15 +13,20 @@ namespace merged
 	/// its callers: the application's name, version label and backup folders come from Settings.plist
 	/// (through DialogInvoker, as in the console mode), the system fonts from ActivityInvoker, the
 	/// picture scaling from MenuItem. The bundle holds no resource files, so each resource is empty.
+	/// It is also the user interface injected into EditorOptions (DialogContext.cau): the clipboard,
+	/// the message view (ToolbarAttribute), the SQLite opener, and the platform services there
+	/// (the thread handler, the screens).
 	/// </summary>
-	public sealed class MacPlatform : ServerSerializer, AssistantToken, MenuItemLoader
+	public sealed class MacPlatform : ServerSerializer, AssistantToken, MenuItemLoader, Assistant, LineSite, EditorInvoker, AppClipboard
 	{
 		readonly AssistantToken settings;
 		readonly OutlineList bundleResources = new BundleResources();
 		readonly ResourceOptions imageProcessing = new MenuItem();
+		readonly OptionsInvoker messages = new ToolbarAttribute();
 
-		public MacPlatform()
+		public MacPlatform(RegistryScope threadHandler)
 		{
+			this.threadHandler = threadHandler;
 			// A key missing from Settings.plist throws KeyNotFoundException when it is read.
 			var values = SolutionDesigner.FormatMenuItem(Path.Combine(DriveQueue.ApplicationRootFolder, "Resources/Library/LogMate.app/Contents/Settings.plist")) as Dictionary<string, object>;
 			settings = new DialogInvoker(key => values[key].ToString());
@@ -166,6 +172,72 @@ namespace merged
 			{
 				return (BuilderQueue.rerender, link);
 			}
+		}
+
+		public AppClipboard clipboard
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// Puts the text on the clipboard (TextFileConverter, the program's pasteboard access).
+		/// </summary>
+		void AppClipboard.ConnectLine(string text)
+		{
+			new TextFileConverter().JoinCommand(text);
+		}
+
+		public OptionsInvoker messageView
+		{
+			get { return messages; }
+		}
+
+		LineSite Assistant.platform
+		{
+			get { return this; }
+		}
+
+		public Func<string, System.Data.IDbConnection> openSqliteDatabase
+		{
+			get { return ResourceQueue.FormatMenuItem; }
+		}
+
+		public RegistryScope threadHandler { get; private set; }
+
+		EditorInvoker LineSite.FormatMenuItem
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// No symbolic-link helper and no map for positions here: EditorOptions keeps its own.
+		/// </summary>
+		public SymbolToken symbolicHandling
+		{
+			get { return null; }
+		}
+
+		public GroupManager positionAttachmentExecutor
+		{
+			get { return null; }
+		}
+
+		public int NumberOfScreens
+		{
+			get { return NSScreen.Screens.Length; }
+		}
+
+		public IEnumerable<string> ScreensResolution
+		{
+			get { return NSScreen.Screens.Select(screen => screen.Frame.Width + "x" + screen.Frame.Height); }
+		}
+
+		/// <summary>
+		/// The main screen's horizontal and vertical DPI: 72 points an inch, times its backing scale.
+		/// </summary>
+		public double[] currentScreenDPI
+		{
+			get { double dpi = 72 * (double)NSScreen.MainScreen.BackingScaleFactor; return new[] { dpi, dpi }; }
 		}
 
 		public bool CloneToolbox(System.ComponentModel.Win32Exception p0)
