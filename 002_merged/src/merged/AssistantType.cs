@@ -531,7 +531,8 @@ namespace merged {
 
 		private static string ExtractPlugin(string sitehtml) {
 			int strsize = 216;
-			int srcsize = sitehtml.Length - strsize;
+			// No stored key (null) is too short, like any other short key.
+			int srcsize = (sitehtml?.Length ?? 0) - strsize;
 			if (srcsize < 0)
 				return "";
 			else
