@@ -1122,6 +1122,10 @@ namespace merged {
 				status = response.StatusCode;
 				responseFromServer = new StreamReader(response.GetResponseStream ()).ReadToEnd ();
 			}
+			// An address that is no URL (its text is a hidden string here) reaches no server: no answer.
+			catch (UriFormatException) {
+				return null;
+			}
 			catch (WebException e) {
 				var response = (HttpWebResponse)e.Response;
 				if (trace) {

@@ -111,7 +111,11 @@ namespace merged
 			// them for new ones.
 			knownReports = new HashSet<string>(DeleteExistingReports());
 
-			string watcherPath = Path.Combine(GetBundleDirectory(), MemoryDesigner.PublishResource(509634), MemoryDesigner.PublishResource(137013), appName);
+			// Outside an app bundle there is no watcher to start.
+			string bundleDirectory = GetBundleDirectory();
+			if (bundleDirectory == null)
+				return;
+			string watcherPath = Path.Combine(bundleDirectory, MemoryDesigner.PublishResource(509634), MemoryDesigner.PublishResource(137013), appName);
 
 			// The argument order must match what FreeBitmap reads back by position.
 			watcherProcess = Process.Start(watcherPath, watcherArgument + MemoryDesigner.PublishResource(2564) + Process.GetCurrentProcess().Id.ToString() + MemoryDesigner.PublishResource(509651) + reportContext + MemoryDesigner.PublishResource(509656)
@@ -120,8 +124,8 @@ namespace merged
 
 		public void CloneToolbox()
 		{
-			// Only valid after AttachClient, which alone sets watcherProcess.
-			watcherProcess.Kill();
+			// Only AttachClient sets watcherProcess, and only inside an app bundle.
+			watcherProcess?.Kill();
 		}
 
 		string GetBundleDirectory()
@@ -130,8 +134,8 @@ namespace merged
 			var directory = Path.GetDirectoryName(entryLocation);
 
 			// Walks up from the entry assembly's folder until a folder name ends with the marker,
-			// ignoring case.
-			while (!directory.EndsWith(MemoryDesigner.PublishResource(68140), StringComparison.OrdinalIgnoreCase))
+			// ignoring case; null when none does.
+			while (directory != null && !directory.EndsWith(MemoryDesigner.PublishResource(68140), StringComparison.OrdinalIgnoreCase))
 			{
 				directory = Path.GetDirectoryName(directory);
 			}
