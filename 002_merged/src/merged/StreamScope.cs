@@ -194,11 +194,12 @@ namespace merged
 			BuildSymbol.DidBecomeKey += SearchSelection;
 			BuildSymbol.DidResignKey += DisposeCondition;
 
-			// new Version throws if the resource is not a valid version string. The first item's
-			// title depends on which side of that version OptionsLoader.urlInitialized falls.
-			addDataSelect.Items[0].Title = OptionsLoader.urlInitialized > new Version(MemoryDesigner.PublishResource(137186))
-				? MemoryDesigner.PublishResource(137214)
-				: MemoryDesigner.PublishResource(137197);
+			// The first item's title depends on which side of that version OptionsLoader.urlInitialized
+			// falls; it stays as it is when the popup has no items or the resource is no version string.
+			if (addDataSelect.Items.Length > 0 && Version.TryParse(MemoryDesigner.PublishResource(137186), out var firstVersion))
+				addDataSelect.Items[0].Title = OptionsLoader.urlInitialized > firstVersion
+					? MemoryDesigner.PublishResource(137214)
+					: MemoryDesigner.PublishResource(137197);
 		}
 
 		public override void AwakeFromNib()
