@@ -1008,6 +1008,9 @@ namespace merged {
 				}
 				var response = (HttpWebResponse)await request.GetResponseAsync ();
 				response.GetResponseStream ().Close ();
+			} catch (UriFormatException) {
+				// An address that is no URL (its text is a hidden string here) reaches no server.
+				return false;
 			} catch (WebException e) {
 				var response = (HttpWebResponse)e.Response;
 				if (response != null) {
