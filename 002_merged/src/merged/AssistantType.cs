@@ -531,7 +531,8 @@ namespace merged {
 
 		private static string ExtractPlugin(string sitehtml) {
 			int strsize = 216;
-			int srcsize = sitehtml.Length - strsize;
+			// No stored key (null) is too short, like any other short key.
+			int srcsize = (sitehtml?.Length ?? 0) - strsize;
 			if (srcsize < 0)
 				return "";
 			else
@@ -1007,6 +1008,9 @@ namespace merged {
 				}
 				var response = (HttpWebResponse)await request.GetResponseAsync ();
 				response.GetResponseStream ().Close ();
+			} catch (UriFormatException) {
+				// An address that is no URL (its text is a hidden string here) reaches no server.
+				return false;
 			} catch (WebException e) {
 				var response = (HttpWebResponse)e.Response;
 				if (response != null) {
@@ -1120,6 +1124,10 @@ namespace merged {
 				var response = (HttpWebResponse)request.GetResponse();
 				status = response.StatusCode;
 				responseFromServer = new StreamReader(response.GetResponseStream ()).ReadToEnd ();
+			}
+			// An address that is no URL (its text is a hidden string here) reaches no server: no answer.
+			catch (UriFormatException) {
+				return null;
 			}
 			catch (WebException e) {
 				var response = (HttpWebResponse)e.Response;

@@ -122,6 +122,7 @@ namespace merged
 			activeWindow = new BitmapLayout();
 			fontAvailable = new CleanMyPhone.SolutionScope();
 			childId = new PaneSelector(this);
+			valuesLength = new DiskResolver();
 
 			Func<DetailsVM, object>[] detailSelectors = new Func<DetailsVM, object>[] {
 				data => data.Details
@@ -193,11 +194,12 @@ namespace merged
 			BuildSymbol.DidBecomeKey += SearchSelection;
 			BuildSymbol.DidResignKey += DisposeCondition;
 
-			// new Version throws if the resource is not a valid version string. The first item's
-			// title depends on which side of that version OptionsLoader.urlInitialized falls.
-			addDataSelect.Items[0].Title = OptionsLoader.urlInitialized > new Version(MemoryDesigner.PublishResource(137186))
-				? MemoryDesigner.PublishResource(137214)
-				: MemoryDesigner.PublishResource(137197);
+			// The first item's title depends on which side of that version OptionsLoader.urlInitialized
+			// falls; it stays as it is when the popup has no items or the resource is no version string.
+			if (addDataSelect.Items.Length > 0 && Version.TryParse(MemoryDesigner.PublishResource(137186), out var firstVersion))
+				addDataSelect.Items[0].Title = OptionsLoader.urlInitialized > firstVersion
+					? MemoryDesigner.PublishResource(137214)
+					: MemoryDesigner.PublishResource(137197);
 		}
 
 		public override void AwakeFromNib()
@@ -257,6 +259,8 @@ namespace merged
 			var emulatorView = (expertMode as EmulatorContext).RebuildBuilder;
 			// valuesLength is read here, so it must be non-null before AwakeFromNib.
 			var resolverView = valuesLength.UpdateMethod;
+			// The main menu's outlets are connected once its controller's nib is loaded.
+			var mainMenuView = MainMenuController.View;
 			(backupMenu as BitmapStack).UpdateMethod = menuBackups;
 
 			currentId = new AspectAttribute();
