@@ -46,6 +46,39 @@ namespace LogMate.Tests
 		}
 
 		[Fact]
+		public void WindowModeShowsTheMainWindowAndKeepsRunning ()
+		{
+			var start = new System.Diagnostics.ProcessStartInfo ("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			start.ArgumentList.Add (Path.Combine (BundleContents (), "MonoBundle", "LogMate.dll"));
+			using (var process = System.Diagnostics.Process.Start (start)) {
+				var shown = new System.Threading.ManualResetEventSlim ();
+				var output = new System.Text.StringBuilder ();
+				process.OutputDataReceived += (sender, e) => {
+					lock (output)
+						output.AppendLine (e.Data);
+					if (e.Data == "[window] MainWindow")
+						shown.Set ();
+				};
+				process.ErrorDataReceived += (sender, e) => {
+					lock (output)
+						output.AppendLine (e.Data);
+				};
+				process.BeginOutputReadLine ();
+				process.BeginErrorReadLine ();
+				bool seen = shown.Wait (60000);
+				// The run loop ends only when no window is open: the main window keeps it going.
+				bool running = !process.HasExited;
+				if (running)
+					process.Kill (true);
+				process.WaitForExit ();
+				lock (output) {
+					Assert.True (seen, output.ToString ());
+					Assert.True (running, output.ToString ());
+				}
+			}
+		}
+
+		[Fact]
 		public void SettingsShippedInTheBuildOutputHoldEveryKeyTheSettingsTokenReads ()
 		{
 			var settings = SolutionDesigner.FormatMenuItem (Path.Combine (BundleContents (), "Resources/Library/LogMate.app/Contents/Settings.plist")) as Dictionary<string, object>;
