@@ -18,9 +18,11 @@ namespace LogMate.Tests
 		}
 
 		// Runs the built program as the README's start command does; gives its exit code and output.
-		static (int code, string output) RunProgram (int seconds, params string [] arguments)
+		static (int code, string output) RunProgram (int seconds, params string [] arguments) => RunProgramIn (null, seconds, arguments);
+
+		static (int code, string output) RunProgramIn (string folder, int seconds, params string [] arguments)
 		{
-			var start = new System.Diagnostics.ProcessStartInfo ("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			var start = new System.Diagnostics.ProcessStartInfo ("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = folder ?? "" };
 			start.ArgumentList.Add (Path.Combine (BundleContents (), "MonoBundle", "LogMate.dll"));
 			foreach (var argument in arguments)
 				start.ArgumentList.Add (argument);
@@ -43,6 +45,58 @@ namespace LogMate.Tests
 			Assert.Equal (0, code);
 			foreach (var command in new [] { "16047", "16429", "16155", "16196", "16221" })
 				Assert.Contains (command, output);
+		}
+
+		// A working folder holding a backup in Settings.plist's backup location ("Backup"), as iTunes
+		// writes one: Info.plist, Manifest.plist, Status.plist, Manifest.db and one stored file.
+		static string FolderWithBackup ()
+		{
+			var folder = Path.Combine (Path.GetTempPath (), "start-" + Guid.NewGuid ());
+			var backup = Path.Combine (folder, "Backup", "00008030-001A2B3C4D5E6F70");
+			Directory.CreateDirectory (backup);
+			var info = new Claunia.PropertyList.NSDictionary ();
+			info.Add ("Unique Identifier", "00008030-001A2B3C4D5E6F70");
+			info.Add ("Device Name", "Test iPhone");
+			info.Add ("Product Version", "16.1");
+			info.Add ("Last Backup Date", new Claunia.PropertyList.NSDate (new DateTime (2024, 5, 1, 12, 0, 0, DateTimeKind.Utc)));
+			Claunia.PropertyList.PropertyListParser.SaveAsXml (info, new System.IO.FileInfo (Path.Combine (backup, "Info.plist")));
+			var manifest = new Claunia.PropertyList.NSDictionary ();
+			manifest.Add ("IsEncrypted", false);
+			Claunia.PropertyList.PropertyListParser.SaveAsXml (manifest, new System.IO.FileInfo (Path.Combine (backup, "Manifest.plist")));
+			var status = new Claunia.PropertyList.NSDictionary ();
+			status.Add ("SnapshotState", "finished");
+			Claunia.PropertyList.PropertyListParser.SaveAsXml (status, new System.IO.FileInfo (Path.Combine (backup, "Status.plist")));
+			var fileID = EmulatorStream.CopyAddin ("HomeDomain", "Library/SMS/sms.db");
+			using (var connection = new Microsoft.Data.Sqlite.SqliteConnection ("Data Source=" + Path.Combine (backup, "Manifest.db") + ";Pooling=False")) {
+				connection.Open ();
+				var command = connection.CreateCommand ();
+				command.CommandText = "CREATE TABLE Files (fileID TEXT PRIMARY KEY, domain TEXT, relativePath TEXT, flags INTEGER, file BLOB);" +
+					"INSERT INTO Files VALUES ($id, 'HomeDomain', 'Library/SMS/sms.db', 1, NULL)";
+				command.Parameters.AddWithValue ("$id", fileID);
+				command.ExecuteNonQuery ();
+			}
+			Directory.CreateDirectory (Path.Combine (backup, fileID.Substring (0, 2)));
+			File.WriteAllText (Path.Combine (backup, fileID.Substring (0, 2), fileID), "messages");
+			return folder;
+		}
+
+		[Fact]
+		public void ConsoleModeListsTheFilesOfTheBackupFound ()
+		{
+			var (code, output) = RunProgramIn (FolderWithBackup (), 60, "emulatorVector", "26575", "16155");
+
+			Assert.Equal (0, code);
+			Assert.Contains ("HomeDomain/Library/SMS/sms.db", output);
+		}
+
+		[Fact]
+		public void ConsoleModeCopiesTheBackupsFilesOut ()
+		{
+			var folder = FolderWithBackup ();
+			var (code, output) = RunProgramIn (folder, 60, "emulatorVector", "26575", "16196");
+
+			Assert.Equal (0, code);
+			Assert.Equal ("messages", File.ReadAllText (Path.Combine (folder, "HomeDomain", "Library", "SMS", "sms.db")));
 		}
 
 		[Fact]
